@@ -1,0 +1,184 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using NORSAVANCommon.Node.Attributes;
+using NORSAVANCommon.Node.Common;
+namespace DorroFen.MediaFile
+{
+    /// <summary>
+    /// Folder node that mirrors a directory on disk: sound files become SoundFile children and
+    /// subdirectories become nested SoundFolder children.
+    /// </summary>
+    [Serializable]
+    [NodeInfo(DisplayName = "Folder", Icon = "Folder.svg", Info = "Stores sound files.", Parents = "DorroFen.MediaFile.SoundFolder, DorroFen", ConfigPanel = "General.Config.SoundsPanel", FolderNode = true)]
+    public class SoundFolder : NodeBase, IMediaFile
+    {
+        string mPath;
+        public SoundFolder() : base()
+        {
+        }
+        public SoundFolder(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
+        {
+        }
+        public string Path
+        {
+            get
+            {
+                return mPath;
+            }
+            set
+            {
+                mPath = value;
+                OnPropertyChanged("Path");
+            }
+        }
+        public static string[] FileTypes => new string[1] { ".mp3" };
+        protected override void OnInit()
+        {
+            base.OnInit();
+            ((IMediaFile)this).UpdateMediaPath(Host.Id, System.IO.Path.Combine(Host.BuildingFilePath, "Media", "Sounds"));
+            // Syncing runs on every init, so nodes added or removed on disk since the last start
+            // show up here.
+            BuildImagesFromSubDir(base.Host, this.Path);
+        }
+        /// <summary>
+        /// Brings the children of host in line with imagesDir. If the directory is missing, nothing
+        /// is added and nothing is removed.
+        /// </summary>
+        public static void BuildImagesFromSubDir(NodeHost host, string imagesDir)
+        {
+            if (!Directory.Exists(imagesDir))
+            {
+                return;
+            }
+            string[] files = Directory.GetFiles(imagesDir);
+            foreach (string text in files)
+            {
+                bool flag = false;
+                foreach (NodeHost childrenOfType in host.GetChildrenOfType<SoundFile>())
+                {
+                    // Matching is by substring against the full path, not by exact file name, so a
+                    // child whose name occurs anywhere in the path counts as present.
+                    if (text.Contains(childrenOfType.Name))
+                    {
+                        flag = true;
+                    }
+                }
+                if (!flag)
+                {
+                    bool flag2 = false;
+                    string[] fileTypes = FileTypes;
+                    // A file is accepted when any listed extension appears anywhere in its path,
+                    // not only at the end.
+                    foreach (string value in fileTypes)
+                    {
+                        if (text.Contains(value))
+                        {
+                            flag2 = true;
+                        }
+                    }
+                    if (flag2)
+                    {
+                        string name = System.IO.Path.GetFileName(text);
+                        host.AddSubnode(name, new SoundFile());
+                    }
+                }
+            }
+            // Stale children are collected first and removed after the loop, because removing them
+            // while enumerating the children would change the sequence being walked.
+            List<NodeHost> list = new List<NodeHost>();
+            foreach (NodeHost childrenOfType2 in host.GetChildrenOfType<SoundFile>())
+            {
+                bool flag3 = false;
+                string[] array = files;
+                foreach (string value2 in array)
+                {
+                    if (value2.Contains(childrenOfType2.Name))
+                    {
+                        flag3 = true;
+                    }
+                }
+                if (!flag3)
+                {
+                    list.Add(childrenOfType2);
+                }
+            }
+            foreach (NodeHost item in list)
+            {
+                item.Remove();
+            }
+            // Folders are handled after files. A new subfolder is filled recursively right away,
+            // but subfolders already present are not rescanned here.
+            string[] directories = Directory.GetDirectories(imagesDir);
+            foreach (string text2 in directories)
+            {
+                bool flag4 = false;
+                foreach (NodeHost childrenOfType3 in host.GetChildrenOfType<SoundFolder>())
+                {
+                    if (text2.Contains(childrenOfType3.Name))
+                    {
+                        flag4 = true;
+                    }
+                }
+                if (!flag4)
+                {
+                    string text3 = System.IO.Path.GetFileName(text2);
+                    BuildImagesFromSubDir(host.AddSubnode(text3, new SoundFolder()), text2);
+                }
+            }
+            List<NodeHost> list2 = new List<NodeHost>();
+            foreach (NodeHost childrenOfType4 in host.GetChildrenOfType<SoundFolder>())
+            {
+                bool flag5 = false;
+                string[] array2 = directories;
+                foreach (string value3 in array2)
+                {
+                    if (value3.Contains(childrenOfType4.Name))
+                    {
+                        flag5 = true;
+                    }
+                }
+                if (!flag5)
+                {
+                    list2.Add(childrenOfType4);
+                }
+            }
+            foreach (NodeHost item2 in list2)
+            {
+                item2.Remove();
+            }
+        }
+        /// <summary>
+        /// Deletes the whole directory tree behind Path, including every file and subfolder in it.
+        /// </summary>
+        public void DeleteDataFile()
+        {
+            if (Directory.Exists(Path))
+            {
+                Directory.Delete(Path, recursive: true);
+            }
+        }
+        public void SetDataFile(Stream ms)
+        {
+        }
+        public Stream GetDataFile()
+        {
+            return null;
+        }
+        public void MoveData(string newObjectPath)
+        {
+            // Maps the node path to a location under BuildingFilePath and switches backslashes to
+            // the OS separator. For example, "General\Files\Sounds\Alarms" with node name "Bell"
+            // becomes BuildingFilePath/Media/Sounds/Alarms/Bell.
+            newObjectPath = System.IO.Path.Combine(base.Host.BuildingFilePath, newObjectPath.Replace("General\\Files\\Sounds", "Media\\Sounds").Replace('\\', System.IO.Path.DirectorySeparatorChar), base.Host.Name);
+            // Only an existing directory is moved. If the target equals the current path, nothing
+            // happens, and the media path is not updated either.
+            if (Path != newObjectPath && Directory.Exists(Path))
+            {
+                Directory.Move(Path, newObjectPath);
+                ((IMediaFile)this).UpdateMediaPath(Host.Id, newObjectPath);
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using BOSCommon.Object.Attributes;
+using BOSCommon.Object;
+using System;
+using System.Runtime.Serialization;
+
+namespace DorroFen.Settings
+{
+    /// <summary>
+    /// Settings value whose only job is to open the network editor.
+    /// </summary>
+    [Serializable]
+    [Editor("General.Settings.NetworkManagerEditor")]
+    public class NetworkManager : GenericObject
+    {
+        public NetworkManager()
+        {
+
+        }
+
+        public NetworkManager(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+
+        }
+
+        /// <summary>
+        /// The label "Open -&gt;" is what the value shows in a settings grid.
+        /// </summary>
+        public override string ToString()
+        {
+            return "Open ->";
+        }
+    }
+}

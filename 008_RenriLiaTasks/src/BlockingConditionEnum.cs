@@ -1,0 +1,18 @@
+using BOSCommon.Node;
+using BOSCommon.Node.Common;
+using BOSCommon.Node.Common.Collections;
+using TelvaZo.Common;
+using System.Diagnostics.CodeAnalysis;
+
+namespace RenriLia.Tasks
+{
+    /// <summary>
+    /// Values are explicit, so reordering members keeps their numbers.
+    /// </summary>
+    public enum BlockingConditionEnum
+    {
+        None = 0,
+        BlockingValue = 1,
+        BlockedByOutput = 2
+    }
+}

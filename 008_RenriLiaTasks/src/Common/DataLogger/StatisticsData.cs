@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using BOSCommon.Log.Common;
+
+namespace RenriLia.Tasks.Common.DataLogger
+{
+    /// <summary>
+    /// Serializable only works if every member type, including LogDataBase and the plot data it is
+    /// built from, is serializable too.
+    /// </summary>
+    [Serializable]
+    public class StatisticsData
+    {
+        public List<LogDataBase> Data { get; set; }
+        public double MinValue { get; set; }
+        public double MaxValue { get; set; }
+        public double SumValue { get; set; }
+        public double AverageValue { get; set; }
+        
+        public string ObjectName { get; set; }
+        public string PropertyName { get; set; }
+
+        public StatisticsData(CounterPlotData counterPlotData)
+        {
+        
+        }
+        
+        public StatisticsData(AnalogPlotData analogPlotData)
+        {
+        
+        }
+    }
+}

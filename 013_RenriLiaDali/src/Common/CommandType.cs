@@ -1,0 +1,160 @@
+namespace RenriLia.Dali.Common
+{
+    /// <summary>
+    /// Values are the command byte of a bus frame, so each member must stay within 0x00 to 0xFF and
+    /// keep its exact number; renumbering changes what devices receive.
+    /// </summary>
+    public enum CommandType
+    {
+        Off = 0x00,
+        Up = 0x01,
+        Down = 0x02,
+        StepUp = 0x03,
+        StepDown = 0x04,
+        RecallMaxLevel = 0x05,
+        RecallMinLevel = 0x06,
+        StepDownAndOff = 0x07,
+        OnAndStepUp = 0x08,
+        /// <summary>
+        /// Scene commands run in blocks of sixteen, so the scene index is the low nibble:
+        /// GoToScene1 is 0x10 and GoToScene16 is 0x10 + 15 = 0x1f.
+        /// </summary>
+        GoToScene1 = 0x10,
+        GoToScene2 = 0x11,
+        GoToScene3 = 0x12,
+        GoToScene4 = 0x13,
+        GoToScene5 = 0x14,
+        GoToScene6 = 0x15,
+        GoToScene7 = 0x16,
+        GoToScene8 = 0x17,
+        GoToScene9 = 0x18,
+        GoToScene10 = 0x19,
+        GoToScene11 = 0x1a,
+        GoToScene12 = 0x1b,
+        GoToScene13 = 0x1c,
+        GoToScene14 = 0x1d,
+        GoToScene15 = 0x1e,
+        GoToScene16 = 0x1f,
+        Reset = 0x20,
+        /// <summary>
+        /// Values 0x22 to 0x29 and 0x30 to 0x3f are not assigned here, so casting those bytes
+        /// yields an unnamed enum value.
+        /// </summary>
+        StoreToDTR = 0x21,
+        StoreDTRAsMaxLevel = 0x2a,
+        StoreDTRAsMinLevel = 0x2b,
+        StoreDTRAsSystemFailureLevel = 0x2c,
+        StoreDTRAsPowerOnLevel = 0x2d,
+        StoreDTRAsFadeTime = 0x2e,
+        StoreDTRAsFadeRate = 0x2f,
+        /// <summary>
+        /// The store, remove, add-to-group and remove-from-group blocks follow the same offset
+        /// rule: StoreDTRAsScene5 is 0x40 + 4 = 0x44 and RemoveFromGroup16 is 0x70 + 15 = 0x7f.
+        /// </summary>
+        StoreDTRAsScene1 = 0x40,
+        StoreDTRAsScene2 = 0x41,
+        StoreDTRAsScene3 = 0x42,
+        StoreDTRAsScene4 = 0x43,
+        StoreDTRAsScene5 = 0x44,
+        StoreDTRAsScene6 = 0x45,
+        StoreDTRAsScene7 = 0x46,
+        StoreDTRAsScene8 = 0x47,
+        StoreDTRAsScene9 = 0x48,
+        StoreDTRAsScene10 = 0x49,
+        StoreDTRAsScene11 = 0x4a,
+        StoreDTRAsScene12 = 0x4b,
+        StoreDTRAsScene13 = 0x4c,
+        StoreDTRAsScene14 = 0x4d,
+        StoreDTRAsScene15 = 0x4e,
+        StoreDTRAsScene16 = 0x4f,
+        RemoveFromScene1 = 0x50,
+        RemoveFromScene2 = 0x51,
+        RemoveFromScene3 = 0x52,
+        RemoveFromScene4 = 0x53,
+        RemoveFromScene5 = 0x54,
+        RemoveFromScene6 = 0x55,
+        RemoveFromScene7 = 0x56,
+        RemoveFromScene8 = 0x57,
+        RemoveFromScene9 = 0x58,
+        RemoveFromScene10 = 0x59,
+        RemoveFromScene11 = 0x5a,
+        RemoveFromScene12 = 0x5b,
+        RemoveFromScene13 = 0x5c,
+        RemoveFromScene14 = 0x5d,
+        RemoveFromScene15 = 0x5e,
+        RemoveFromScene16 = 0x5f,
+        AddToGroup1 = 0x60,
+        AddToGroup2 = 0x61,
+        AddToGroup3 = 0x62,
+        AddToGroup4 = 0x63,
+        AddToGroup5 = 0x64,
+        AddToGroup6 = 0x65,
+        AddToGroup7 = 0x66,
+        AddToGroup8 = 0x67,
+        AddToGroup9 = 0x68,
+        AddToGroup10 = 0x69,
+        AddToGroup11 = 0x6a,
+        AddToGroup12 = 0x6b,
+        AddToGroup13 = 0x6c,
+        AddToGroup14 = 0x6d,
+        AddToGroup15 = 0x6e,
+        AddToGroup16 = 0x6f,
+        RemoveFromGroup1 = 0x70,
+        RemoveFromGroup2 = 0x71,
+        RemoveFromGroup3 = 0x72,
+        RemoveFromGroup4 = 0x73,
+        RemoveFromGroup5 = 0x74,
+        RemoveFromGroup6 = 0x75,
+        RemoveFromGroup7 = 0x76,
+        RemoveFromGroup8 = 0x77,
+        RemoveFromGroup9 = 0x78,
+        RemoveFromGroup10 = 0x79,
+        RemoveFromGroup11 = 0x7a,
+        RemoveFromGroup12 = 0x7b,
+        RemoveFromGroup13 = 0x7c,
+        RemoveFromGroup14 = 0x7d,
+        RemoveFromGroup15 = 0x7e,
+        RemoveFromGroup16 = 0x7f,
+        /// <summary>
+        /// Nothing is named between 0x81 and 0xdf, so bytes in that span, including the query codes
+        /// kept in QueryCommand, do not map to a name here.
+        /// </summary>
+        StoreDTRAsShortAddress = 0x80,
+        /// <summary>
+        /// Each extended member's decimal suffix equals its value, for example ExtendedCommand224
+        /// is 0xe0.
+        /// </summary>
+        ExtendedCommand224 = 0xe0,
+        ExtendedCommand225 = 0xe1,
+        ExtendedCommand226 = 0xe2,
+        ExtendedCommand227 = 0xe3,
+        ExtendedCommand228 = 0xe4,
+        ExtendedCommand229 = 0xe5,
+        ExtendedCommand230 = 0xe6,
+        ExtendedCommand231 = 0xe7,
+        ExtendedCommand232 = 0xe8,
+        ExtendedCommand233 = 0xe9,
+        ExtendedCommand234 = 0xea,
+        ExtendedCommand235 = 0xeb,
+        ExtendedCommand236 = 0xec,
+        ExtendedCommand237 = 0xed,
+        ExtendedCommand238 = 0xee,
+        ExtendedCommand239 = 0xef,
+        ExtendedCommand240 = 0xf0,
+        ExtendedCommand241 = 0xf1,
+        ExtendedCommand242 = 0xf2,
+        ExtendedCommand243 = 0xf3,
+        ExtendedCommand244 = 0xf4,
+        ExtendedCommand245 = 0xf5,
+        ExtendedCommand246 = 0xf6,
+        ExtendedCommand247 = 0xf7,
+        ExtendedCommand248 = 0xf8,
+        ExtendedCommand249 = 0xf9,
+        ExtendedCommand250 = 0xfa,
+        ExtendedCommand251 = 0xfb,
+        ExtendedCommand252 = 0xfc,
+        ExtendedCommand253 = 0xfd,
+        ExtendedCommand254 = 0xfe,
+        ExtendedCommand255 = 0xff
+    }
+}

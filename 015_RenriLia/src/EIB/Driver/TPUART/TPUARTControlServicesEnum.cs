@@ -1,0 +1,11 @@
+namespace RenriLia.EIB.Driver.TPUART
+{
+    public enum TPUARTControlServicesEnum
+    {
+        None,
+        ResetIndication,
+        StateIndication,
+        DataConfirmSuccess,
+        DataConfirmFail,
+    }
+}

@@ -1,0 +1,88 @@
+using BOSCommon.Config.SettingsAdapters;
+using BOSCommon.Node.Common;
+using RenriLia.EIB;
+using RenriLia.EIB.Driver.Common;
+using Knx.Falcon.Sdk;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+
+namespace RenriLia.EIB.Config
+{
+	/// <summary>
+	/// USBSelector
+	/// </summary>
+	public class USBSelector : UITypeEditor
+	{
+		/// <summary>
+		/// The list box is reused across edits, so its state carries over from one opening to the
+		/// next.
+		/// </summary>
+		readonly ListBox mComboBoxDescriptions = new ListBox();
+		private IWindowsFormsEditorService mWfes;
+		private USBDevices mValue;
+
+		/// <summary>
+		/// Get edit style
+		/// </summary>
+		/// <param name="context">context</param>
+		/// <returns>UITypeEditorEditStyle</returns>
+		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+		{
+			return UITypeEditorEditStyle.DropDown;
+		}
+
+		/// <summary>
+		/// Edit value
+		/// </summary>
+		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+		{
+			if (provider != null)
+			{
+				mWfes = provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
+			}
+
+			if (mWfes != null)
+			{
+				if (context != null)
+				{
+					List<USBDevices> deviceList = (List<USBDevices>)((SettingsInfoGridAdapter)context.Instance).Host.CallFunction("GetUSBDevices", null);
+					// A fresh BindingContext is needed so the data source binds even though the
+					// list box is hosted outside any form.
+					mComboBoxDescriptions.BindingContext = new BindingContext();
+					mComboBoxDescriptions.DataSource = deviceList;
+				}
+
+				mComboBoxDescriptions.Dock = DockStyle.Fill;
+				// A handler is added on every edit and never removed, so handlers accumulate on
+				// the shared list box.
+				mComboBoxDescriptions.SelectedIndexChanged += new EventHandler(comboBoxLanguage_SelectedIndexChanged);
+				mComboBoxDescriptions.SelectedItem = value;
+				mWfes.DropDownControl(mComboBoxDescriptions);
+				// Whatever is selected when the drop-down closes becomes the new value, including
+				// the preselected item.
+				mValue = (USBDevices)mComboBoxDescriptions.SelectedItem;
+				return mValue;            
+			}
+
+			return value;
+		}
+
+		/// <summary>
+		/// Device selected handler
+		/// </summary>
+		/// <param name="sender">sender</param>
+		/// <param name="e">Event arguments</param>
+		void comboBoxLanguage_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			if (mWfes != null)
+			{
+				mValue = (USBDevices)mComboBoxDescriptions.SelectedItem;
+				mWfes.CloseDropDown();
+			}
+		}
+	}
+}

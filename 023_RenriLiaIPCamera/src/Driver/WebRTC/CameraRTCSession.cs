@@ -1,0 +1,9 @@
+namespace RenriLia.IPCamera.Driver.WebRTC
+{
+    public class CameraRTCSession
+    {
+        public CameraRTCSession()
+        {
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using NORSAVANCommon.References;
+using NORSAVANCommon.Object.Attributes;
+using System.Runtime.Serialization;
+using System;
+using ZalraNor.References.Base;
+
+namespace ZalraNor.References
+{
+	/// <summary>
+	/// Fixed text characteristic: the value is typed in the settings, not read from a bound data
+	/// point.
+	/// </summary>
+	[Serializable]
+	public class FirmwareRevision : ReferenceBase
+	{
+		ValueReference valueReference;
+		string firmwareRevisionValue;
+
+		public FirmwareRevision()
+		{
+		}
+		public FirmwareRevision(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		{
+		}
+		public override string Format { get { return "string"; } }
+		public override string Type { get { return "52"; } }
+
+		/// <summary>
+		/// The bound reference is kept for the base contract; the reported value comes from
+		/// FirmwareRevisionValue.
+		/// </summary>
+		public override ValueReference ValueReference { get { return valueReference; } set { valueReference = value; OnPropertyChanged("ValueReference"); } }
+		protected override bool IsDouble => false;
+		protected override bool SupportsRead => true;
+		public override bool SupportsWrite => false;
+		/// <summary>
+		/// No notify, because the text does not change at run time.
+		/// </summary>
+		protected override bool SupportsNotify => false;
+		protected override bool SupportsMinValue => false;
+		protected override bool SupportsMaxValue => false;
+		protected override bool SupportsStepValue => false;
+
+		[SettingInfo(DisplayName = "Firmware Revision")]
+		public string FirmwareRevisionValue { get { return firmwareRevisionValue; } set { firmwareRevisionValue = value; OnPropertyChanged("FirmwareRevisionValue"); } }
+
+		/// <summary>
+		/// A null or empty revision counts as unset.
+		/// </summary>
+		public override bool IsSet()
+		{
+			return !string.IsNullOrEmpty(FirmwareRevisionValue);
+		}
+		/// <summary>
+		/// Convert.ToString turns null into an empty string, which IsSet then treats as unset.
+		/// </summary>
+		public override void SetValue(object value)
+		{
+			string tt = Convert.ToString(value);
+			FirmwareRevisionValue = tt;
+		}
+
+		public override object GetValue()
+		{
+			return FirmwareRevisionValue;
+		}
+	}
+}

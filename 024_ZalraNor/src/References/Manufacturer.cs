@@ -1,0 +1,68 @@
+using NORSAVANCommon.References;
+using NORSAVANCommon.Object.Attributes;
+using System.Runtime.Serialization;
+using System;
+using ZalraNor.References.Base;
+
+namespace ZalraNor.References
+{
+	/// <summary>
+	/// Fixed text characteristic: the value is typed in the settings, not read from a bound data
+	/// point.
+	/// </summary>
+	[Serializable]
+	public class Manufacturer : ReferenceBase
+	{
+		ValueReference valueReference;
+		string manufacturerValue;
+
+		public Manufacturer()
+		{
+		}
+		public Manufacturer(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		{
+		}
+		public override string Format { get { return "string"; } }
+		public override string Type { get { return "20"; } }
+
+		/// <summary>
+		/// The bound reference is kept for the base contract; the reported value comes from
+		/// ManufacturerValue.
+		/// </summary>
+		public override ValueReference ValueReference { get { return valueReference; } set { valueReference = value; OnPropertyChanged("ValueReference"); } }
+		protected override bool IsDouble => false;
+		protected override bool SupportsRead => true;
+		public override bool SupportsWrite => false;
+		/// <summary>
+		/// No notify, because the text does not change at run time.
+		/// </summary>
+		protected override bool SupportsNotify => false;
+		protected override bool SupportsMinValue => false;
+		protected override bool SupportsMaxValue => false;
+		protected override bool SupportsStepValue => false;
+
+		[SettingInfo(DisplayName = "Manufacturer")]
+		public string ManufacturerValue { get { return manufacturerValue; } set { manufacturerValue = value; OnPropertyChanged("ManufacturerValue"); } }
+
+		/// <summary>
+		/// A null or empty name counts as unset.
+		/// </summary>
+		public override bool IsSet()
+		{
+			return !string.IsNullOrEmpty(ManufacturerValue);
+		}
+		/// <summary>
+		/// Convert.ToString turns null into an empty string, which IsSet then treats as unset.
+		/// </summary>
+		public override void SetValue(object value)
+		{
+			string tt = Convert.ToString(value);
+			ManufacturerValue = tt;
+		}
+
+		public override object GetValue()
+		{
+			return ManufacturerValue;
+		}
+	}
+}

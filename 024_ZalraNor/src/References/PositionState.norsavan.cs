@@ -1,0 +1,68 @@
+using System;
+using System.Runtime.Serialization;
+using NORSAVANCommon;
+using NORSAVANCommon.Object.Attributes;
+using NORSAVANCommon.References;
+using ZalraNor.References.Base;
+
+namespace ZalraNor.References
+{
+	/// <summary>
+	/// Exposes an integer as a read-only uint8 characteristic. OnCreate limits it to three values:
+	/// 0, 1 and 2.
+	/// </summary>
+	[Serializable]
+	public class PositionState : IntReference
+	{
+		#region Properties
+
+		[SettingInfo(DisplayName = "Position State", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		public override ValueReference ValueReference
+		{
+			get { return ev; }
+			set { ev = value; OnPropertyChanged("ValueReference"); }
+		}
+		private ValueReference ev;
+
+		public override string Format => "uint8";
+
+		public override string Type => "72";
+
+		protected override bool IsDouble => false;
+
+		protected override bool SupportsRead => true;
+
+		public override bool SupportsWrite => false;
+
+		protected override bool SupportsNotify => true;
+
+		protected override bool SupportsMinValue => true;
+
+		protected override bool SupportsMaxValue => true;
+
+		protected override bool SupportsStepValue => true;
+		#endregion
+
+		#region Constructors
+
+		public PositionState()
+		{ }
+
+		// This constructor is needed for serialization.
+		public PositionState(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		{ }
+        #endregion
+        /// <summary>
+        /// Call base.OnCreate first so these limits replace the base defaults.
+        /// </summary>
+        protected override void OnCreate()
+        {
+            base.OnCreate();
+
+            // With a step of 1 from 0 to 2, the allowed values are exactly 0, 1 and 2.
+            MinValue = 0;
+            MaxValue = 2;
+            StepValue = 1;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Runtime.Serialization;
+using NORSAVANCommon;
+using NORSAVANCommon.Object.Attributes;
+using NORSAVANCommon.References;
+using ZalraNor.References.Base;
+
+namespace ZalraNor.References
+{
+	/// <summary>
+	/// Exposes an integer as a writable float characteristic with type code 29. Its range is 0 to
+	/// 100 in steps of 1.
+	/// </summary>
+	[Serializable]
+	public class RotationSpeed : IntReference
+    {
+        #region Properties
+
+        [SettingInfo(DisplayName = "Rotation Speed", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+        public override ValueReference ValueReference
+        {
+            get { return fd; }
+            set { fd = value; OnPropertyChanged("ValueReference"); }
+        }
+        private ValueReference fd;
+
+        /// <summary>
+        /// The advertised format is float, but the Int32 filter and the step of 1 mean only whole
+        /// numbers from 0 to 100 are used.
+        /// </summary>
+        public override string Format => "float";
+
+        public override string Type => "29";
+
+        protected override bool IsDouble => false;
+
+        protected override bool SupportsRead => true;
+
+        public override bool SupportsWrite => true;
+
+        protected override bool SupportsNotify => true;
+
+        protected override bool SupportsMinValue => true;
+
+        protected override bool SupportsMaxValue => true;
+
+        protected override bool SupportsStepValue => true;
+        #endregion
+
+        #region Constructors
+
+        public RotationSpeed()
+		{ }
+
+		// This constructor is needed for serialization.
+		public RotationSpeed(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		{ }
+        #endregion
+
+        /// <summary>
+        /// Call base.OnCreate first so these limits replace the base defaults.
+        /// </summary>
+        protected override void OnCreate()
+        {
+            base.OnCreate();
+
+			// A step of 1 over 0 to 100 gives 101 allowed values.
+			MinValue = 0;
+			MaxValue = 100;
+			StepValue = 1;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using BOSCommon.Drivers.Matter;
+using BOSCommon.Node.Attributes;
+using RenriLia.Matter.Models.MatterMessageModels;
+using System;
+using System.Collections.Generic;
+
+namespace RenriLia.Matter.Clusters.Application.MeasurementAndSensing.ConcentrationMeasurement
+{
+    /// <summary>
+    /// PM10 variant of the shared concentration cluster; all attribute handling and feature flags
+    /// come from the base class, with only the cluster id and name set here.
+    /// </summary>
+    [Serializable]
+    public class PM10ConcentrationMeasurementCluster : ConcentrationMeasurementCluster
+    {
+        public PM10ConcentrationMeasurementCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.PM10ConcentrationMeasurement, "PM10 Concentration", attributeValueObjects)
+        {
+        }
+
+        public PM10ConcentrationMeasurementCluster()
+        {
+        }
+
+        [NodeSetting(DisplayName = "BOS Supported Cluster Revision", Category = "Info", ReadOnly = true)]
+        public override ushort BOSSupportedClusterRevision
+        {
+            get => 0x0003;
+        }
+    }
+}

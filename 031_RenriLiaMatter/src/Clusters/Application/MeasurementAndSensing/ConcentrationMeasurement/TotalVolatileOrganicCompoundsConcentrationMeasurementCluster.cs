@@ -1,0 +1,31 @@
+using BOSCommon.Drivers.Matter;
+using BOSCommon.Node.Attributes;
+using RenriLia.Matter.Models.MatterMessageModels;
+using System;
+using System.Collections.Generic;
+
+namespace RenriLia.Matter.Clusters.Application.MeasurementAndSensing.ConcentrationMeasurement
+{
+    /// <summary>
+    /// Total volatile organic compounds variant of the shared concentration cluster; all attribute
+    /// handling and feature flags come from the base class, with only the cluster id and name set
+    /// here.
+    /// </summary>
+    [Serializable]
+    public class TotalVolatileOrganicCompoundsConcentrationMeasurementCluster : ConcentrationMeasurementCluster
+    {
+        public TotalVolatileOrganicCompoundsConcentrationMeasurementCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.TotalVolatileOrganicCompoundsConcentrationMeasurement, "Total Volatile Organic Compounds Concentration", attributeValueObjects)
+        {
+        }
+
+        public TotalVolatileOrganicCompoundsConcentrationMeasurementCluster()
+        {
+        }
+
+        [NodeSetting(DisplayName = "BOS Supported Cluster Revision", Category = "Info", ReadOnly = true)]
+        public override ushort BOSSupportedClusterRevision
+        {
+            get => 0x0003;
+        }
+    }
+}

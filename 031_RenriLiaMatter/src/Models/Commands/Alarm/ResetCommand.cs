@@ -1,0 +1,10 @@
+namespace RenriLia.Matter.Models.Commands.Alarm
+{
+    /// <summary>
+    /// Generic reset model. Alarms is default(TAlarmBitmap) until it is set.
+    /// </summary>
+    public class ResetCommand<TAlarmBitmap>
+    {
+        public TAlarmBitmap Alarms { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+
+namespace RenriLia.Matter.Models.Events.BasicInformation;
+
+/// <summary>
+/// Not nullable, so a missing key deserializes as 0.
+/// </summary>
+public class StartUpEvent
+{
+    [JsonProperty("softwareVersion")]
+    public uint SoftwareVersion { get; set; }
+}

@@ -1,0 +1,24 @@
+using Newtonsoft.Json;
+
+namespace RenriLia.Matter.Models.MatterMessageModels
+{
+    #region PUBLIC CLASSES
+
+    /// <summary>
+    /// Payload of an endpoint-added event, naming the node and the new endpoint.
+    /// </summary>
+    public class EndpointAddedData
+    {
+        #region PUBLIC PROPERTIES
+
+        [JsonProperty(PropertyName = "node_id")]
+        public ulong NodeId { get; set; }
+
+        [JsonProperty(PropertyName = "endpoint_id")]
+        public ushort EndpointId { get; set; }
+
+        #endregion
+    }
+
+    #endregion
+}

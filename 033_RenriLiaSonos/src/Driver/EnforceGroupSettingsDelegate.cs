@@ -1,0 +1,7 @@
+namespace RenriLia.Sonos.Driver
+{
+    /// <summary>
+    /// Callback with no arguments used to reapply group settings.
+    /// </summary>
+    public delegate void EnforceGroupSettingsDelegate();
+}

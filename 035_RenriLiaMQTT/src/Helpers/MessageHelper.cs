@@ -1,0 +1,78 @@
+using System;
+
+namespace RenriLia.MQTT.Helpers
+{
+    public class MessageHelper
+    {
+        /// <summary>
+        /// Returns true when the published topic matches a subscription filter that may contain the
+        /// + and # wildcards.
+        /// </summary>
+        public static bool CompareTopics(string publishedTopic, string subscribedTopic)
+        {
+            if (publishedTopic == subscribedTopic)
+            {
+                return true;
+            }
+
+            var arrayDepth1 = publishedTopic.Split('/');
+            var arrayDepth2 = subscribedTopic.Split('/');
+
+            int arrayDepth1Depth = arrayDepth1.Length;
+            int arrayDepth2Depth = arrayDepth2.Length;
+
+            // A '#' is treated as standing in the last level of the filter. The levels before it
+            // must match exactly or be '+'.
+            if (arrayDepth1Depth >= arrayDepth2Depth && subscribedTopic.Contains('#'))
+            {
+                int manyLevelMonitoringPosition = arrayDepth2Depth - 1;
+
+                // A filter that is a single level containing '#' matches any topic.
+                if (manyLevelMonitoringPosition == 0)
+                {
+                    return true;
+                }
+
+                bool topicIdenticallyBool = false;
+                // An empty loop never happens here, because manyLevelMonitoringPosition is at
+                // least 1.
+                for (int i = 0; i < manyLevelMonitoringPosition; i++)
+                {
+                    topicIdenticallyBool = arrayDepth2[i].Equals(arrayDepth1[i]);
+
+                    if (!topicIdenticallyBool)
+                    {
+                        topicIdenticallyBool = arrayDepth2[i].Equals("+");
+
+                        if (!topicIdenticallyBool) break;
+                    }
+                }
+            
+                return topicIdenticallyBool;
+            }
+
+            // Without '#', both topics need the same depth. For example, "a/+/c" matches "a/b/c"
+            // but not "a/b".
+            if (arrayDepth1Depth == arrayDepth2Depth)
+            {
+                bool topicIdenticallyBool = false;
+
+                for (int i = 0; i < arrayDepth2Depth; i++)
+                {
+                    topicIdenticallyBool = arrayDepth2[i].Equals(arrayDepth1[i]);
+
+                    if (!topicIdenticallyBool)
+                    {
+                        topicIdenticallyBool = arrayDepth2[i].Equals("+");
+
+                        if (!topicIdenticallyBool) break;
+                    }
+                }
+
+                return topicIdenticallyBool;
+            }
+
+            return false;
+        }
+    }
+}

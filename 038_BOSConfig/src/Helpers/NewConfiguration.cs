@@ -1,0 +1,13 @@
+namespace BOSConfig.Helpers;
+
+using BOSCommon;
+using BOSCommon.DataProcessing;
+using Controllers;
+using Services;
+
+internal class NewConfiguration
+{
+    public NewConfiguration()
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace TelvaZo.Controls
+{
+    public enum DoubleControlType
+    {
+        Label,
+        UpDownSetter,
+        AngleArrow,
+        /// <summary>
+        /// The value 3 is skipped, so stored numbers from 4 on stay fixed; keep these values when
+        /// editing.
+        /// </summary>
+        SliderSetter = 4,
+        SliderForm,
+        KeypadSetter,
+    }
+}
