@@ -1,0 +1,9 @@
+using BOSServer;
+
+namespace BOSService
+{
+    public partial class BOSService
+    {
+        private BOSServerMain mCMServer;
+    }
+}
