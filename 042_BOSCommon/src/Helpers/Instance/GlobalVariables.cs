@@ -38,7 +38,7 @@ namespace BOSCommon.Helpers.Instance
         {
             get
             {
-                string configured = Environment.GetEnvironmentVariable(DataDirectoryVariable);
+                var configured = Environment.GetEnvironmentVariable(DataDirectoryVariable);
                 if (!string.IsNullOrWhiteSpace(configured))
                 {
                     return Path.GetFullPath(configured);
@@ -56,8 +56,8 @@ namespace BOSCommon.Helpers.Instance
             get
             {
                 Assembly assembly = Assembly.GetEntryAssembly() ?? typeof(GlobalVariables).Assembly;
-                string title = assembly.GetCustomAttribute<AssemblyTitleAttribute>()?.Title;
-                return string.IsNullOrEmpty(title) ? assembly.GetName().Name : title;
+                var title = assembly.GetCustomAttribute<AssemblyTitleAttribute>()?.Title;
+                return string.IsNullOrEmpty(title) ? assembly.GetName().Name ?? string.Empty : title;
             }
         }
 
