@@ -8,12 +8,12 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Text.Json;
 using System.Threading.Tasks;
-using NORSAVANCommon.Host;
-using NORSAVANCommon.Log;
-using NORSAVANCommon.Log.Common;
-using NORSAVANCommon.ValueTypes;
-using NORSAVANCommon.Node.Attributes;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Host;
+using BOSCommon.Log;
+using BOSCommon.Log.Common;
+using BOSCommon.ValueTypes;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 using CosineKitty;
 
 #pragma warning disable 1591
@@ -21,7 +21,7 @@ namespace DorroFen;
 
 [Serializable]
 [NodeInfo(DisplayName = "Sun", Icon = "Sun.svg", Info = "Calculates sunset/sunrise time from building's geographical location.", SystemNode = true)]
-public class Sun : NodeBase, NORSAVANCommon.Obsolete.IConvertSettings, NORSAVANCommon.Obsolete.IConvertValues
+public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obsolete.IConvertValues
 {
 	public Sun()
 	{
@@ -117,7 +117,7 @@ public class Sun : NodeBase, NORSAVANCommon.Obsolete.IConvertSettings, NORSAVANC
     private TimeOnly _SolarNoonTime;
 
     [NodeValue(DisplayName = "Day Mode", ReadOnly = true, PersistToDatabase = false, Description = "Integer value indicating day mode (0=Dawn, 1=Day, 2=Dusk, 3=Night).")]
-    public NORSAVANEnum Mode
+    public BOSEnum Mode
     {
         get => _Mode;
         set
@@ -126,7 +126,7 @@ public class Sun : NodeBase, NORSAVANCommon.Obsolete.IConvertSettings, NORSAVANC
             OnPropertyChanged("Mode");
         }
     }
-    private NORSAVANEnum _Mode = new(typeof(DayPhase));
+    private BOSEnum _Mode = new(typeof(DayPhase));
 
     [NodeValue(DisplayName = "Dawn", ReadOnly = true, PersistToDatabase = false, Description = "Property indicating dawn state.", Template = "Dawn")]
     public bool Dawn
@@ -249,7 +249,7 @@ public class Sun : NodeBase, NORSAVANCommon.Obsolete.IConvertSettings, NORSAVANC
     private double _Altitude;
 
     [NodeValue(DisplayName = "Moon Mode", ReadOnly = true, PersistToDatabase = false, Description = "Integer value indicating moon mode (0=NewMoon, 1=WaxingCrescent, 2=FirstQuarter, 3=WaxingGibbous, 4=FullMoon, 5=WaningGibbous, 6=LastQuarter, 7=WaningCrescent).")]
-    public NORSAVANEnum MoonMode
+    public BOSEnum MoonMode
     {
         get => _MoonMode;
         set
@@ -258,7 +258,7 @@ public class Sun : NodeBase, NORSAVANCommon.Obsolete.IConvertSettings, NORSAVANC
             OnPropertyChanged("MoonMode");
         }
     }
-    private NORSAVANEnum _MoonMode = new(new List<string> { "New Moon", "Waxing Crescent", "First Quarter", "Waxing Gibbous", "Full Moon", "Waning Gibbous", "Last Quarter", "Waning Crescent" });
+    private BOSEnum _MoonMode = new(new List<string> { "New Moon", "Waxing Crescent", "First Quarter", "Waxing Gibbous", "Full Moon", "Waning Gibbous", "Last Quarter", "Waning Crescent" });
 
     [NodeValue(DisplayName = "Moon Illumination", ReadOnly = true, PersistToDatabase = false, Description = "Calculated Moon Illumination.", Template = "Percent [%]")]
     public int MoonIllumination

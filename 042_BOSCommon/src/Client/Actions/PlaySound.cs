@@ -1,0 +1,19 @@
+using System;
+
+namespace BOSCommon.Client.Actions
+{
+    /// <summary>
+    /// Client action: play a sound file of the media library.
+    /// </summary>
+    [Serializable]
+    public class PlaySound
+    {
+        /// <summary>Path of the sound file; empty for none.</summary>
+        public string Sound { get; set; } = "";
+
+        public override string ToString()
+        {
+            return Sound;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+
+namespace BOSCommon.Drawing
+{
+    /// <summary>
+    /// A color of a node or theme: either an ARGB value or, when SystemColorName is set, the
+    /// named color of the building's system colors (General\Templates\System Colors).
+    /// </summary>
+    [Serializable]
+    public class Color
+    {
+        public Color()
+        {
+            A = 255;
+        }
+
+        /// <summary>A color that follows the system color of this name.</summary>
+        public Color(string systemColorName) : this()
+        {
+            SystemColorName = systemColorName;
+        }
+
+        public byte A { get; set; }
+        public byte R { get; set; }
+        public byte G { get; set; }
+        public byte B { get; set; }
+
+        /// <summary>Name of the system color this color stands for; null for a plain ARGB color.</summary>
+        public string SystemColorName { get; set; }
+
+        public bool IsSystemColor => !string.IsNullOrEmpty(SystemColorName);
+
+        /// <summary>Fully transparent black.</summary>
+        public static Color Empty => new Color { A = 0 };
+
+        public static Color FromArgb(int red, int green, int blue) => FromArgb(255, red, green, blue);
+
+        public static Color FromArgb(int alpha, int red, int green, int blue)
+        {
+            return new Color { A = (byte)alpha, R = (byte)red, G = (byte)green, B = (byte)blue };
+        }
+
+        public override string ToString()
+        {
+            return IsSystemColor ? SystemColorName : $"#{A:X2}{R:X2}{G:X2}{B:X2}";
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace BOSCommon.Helpers
+{
+    /// <summary>
+    /// Helpers over binary-serialized objects.
+    /// </summary>
+    public static class ByteArrayUtil
+    {
+        /// <summary>
+        /// Deep copy through binary serialization; the object graph must be [Serializable].
+        /// </summary>
+        public static object GetObjectClone(this object obj)
+        {
+            if (obj == null)
+                return null;
+
+            using MemoryStream stream = new MemoryStream();
+            BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Serialize(stream, obj);
+            stream.Position = 0;
+            return formatter.Deserialize(stream);
+        }
+    }
+}

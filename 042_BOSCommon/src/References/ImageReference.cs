@@ -1,0 +1,46 @@
+using System;
+using System.Runtime.Serialization;
+using BOSCommon.References.Common;
+
+namespace BOSCommon.References
+{
+    /// <summary>
+    /// Reference to an image of the media library (General\Files\Images). The path may be given
+    /// in full or relative to the images folder.
+    /// </summary>
+    [Serializable]
+    public class ImageReference : ReferenceBase
+    {
+        /// <summary>Tree path of the images folder.</summary>
+        public const string ImagesPath = "General\\Files\\Images";
+
+        public ImageReference()
+        {
+        }
+
+        public ImageReference(string path)
+        {
+            ObjectName = path ?? string.Empty;
+        }
+
+        public ImageReference(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
+        {
+        }
+
+        /// <summary>
+        /// Path the web clients load the image from: Media/Images/..., with forward slashes; empty
+        /// for no image.
+        /// </summary>
+        public string WebPath
+        {
+            get
+            {
+                if (Empty)
+                    return string.Empty;
+
+                string relative = ObjectName.StartsWith(ImagesPath + "\\") ? ObjectName.Substring(ImagesPath.Length + 1) : ObjectName;
+                return "Media/Images/" + relative.Replace('\\', '/');
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using BOSCommon.Helpers.Translations;
+using BOSCommon.References;
+
+namespace BOSCommon.ValueTypes
+{
+    /// <summary>
+    /// A message text that is translated for its reader and may show live values: {0}, {1}, ...
+    /// stand for the values of References[0], References[1], ...
+    /// </summary>
+    [Serializable]
+    public class CMString
+    {
+        public CMString()
+        {
+            Text = string.Empty;
+            References = new List<ValueReference>();
+        }
+
+        public CMString(string text) : this()
+        {
+            Text = text;
+        }
+
+        public string Text { get; set; }
+
+        public List<ValueReference> References { get; set; }
+
+        /// <summary>The text translated into the culture's language, with the values filled in.</summary>
+        public string GetTranslatedString(CultureInfo culture)
+        {
+            return Format(Translator.Translate(Text, culture), culture);
+        }
+
+        /// <summary>The text with the values filled in, untranslated.</summary>
+        public override string ToString()
+        {
+            return Format(Text, CultureInfo.CurrentCulture);
+        }
+
+        private string Format(string text, CultureInfo culture)
+        {
+            if (string.IsNullOrEmpty(text) || References == null || References.Count == 0)
+                return text ?? string.Empty;
+
+            for (int i = 0; i < References.Count; i++)
+            {
+                object value = References[i]?.Value;
+                text = text.Replace("{" + i + "}", Convert.ToString(value, culture) ?? "");
+            }
+            return text;
+        }
+    }
+}
