@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Runtime.Serialization;
 using BOSCommon;
 using BOSCommon.Client.Actions;
+using TelvaZo.Nodes;
 using BOSCommon.Data;
 using BOSCommon.Enums;
 using BOSCommon.Helpers;

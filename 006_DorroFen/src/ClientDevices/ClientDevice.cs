@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using BOSCloud.Data;
 using BOSCommon;
 using BOSCommon.Client.Actions;
+using TelvaZo.Nodes;
 using BOSCommon.Node;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BOSCommon.Log.Common;
 
-namespace RenriLia.Tasks.Common.DataLogger
+namespace BOSCommon.Common
 {
     /// <summary>
     /// Serializable only works if every member type, including LogDataBase and the plot data it is
@@ -20,12 +20,12 @@ namespace RenriLia.Tasks.Common.DataLogger
         public string ObjectName { get; set; }
         public string PropertyName { get; set; }
 
-        public StatisticsData(CounterPlotData counterPlotData)
+        public StatisticsData(ICounterStatisticData counterPlotData)
         {
         
         }
         
-        public StatisticsData(AnalogPlotData analogPlotData)
+        public StatisticsData(IStatisticData analogPlotData)
         {
         
         }
