@@ -1,28 +1,25 @@
 using System;
+using System.Collections.Generic;
 
 namespace BOSCommon.Log.Common
 {
     /// <summary>One line of the devices log: what a node (device) reported and when.</summary>
     [Serializable]
-    public class DevicesLog
+    public class DevicesLog : LogDataCommon
     {
+        public const string TableName = "Devices";
+
         public DevicesLog()
         {
         }
 
         public DevicesLog(MessageType type, string assembly, string device, string message)
         {
-            Time = DateTime.Now;
             Type = type;
             Assembly = assembly;
             Device = device;
             Message = message;
         }
-
-        /// <summary>Row number in the log store; 0 until stored.</summary>
-        public long ID { get; set; }
-
-        public DateTime Time { get; set; }
 
         public MessageType Type { get; set; }
 
@@ -36,6 +33,16 @@ namespace BOSCommon.Log.Common
 
         /// <summary>Icon of the node, filled in for clients; not stored.</summary>
         public string Image { get; set; }
+
+        public override List<SearchFilterColumnDetails> GetSearchColumns()
+        {
+            return new List<SearchFilterColumnDetails>
+            {
+                new SearchFilterColumnDetails("type", Type.ToString()),
+                new SearchFilterColumnDetails("device", Device),
+                new SearchFilterColumnDetails("message", Message),
+            };
+        }
 
         /// <summary>Two stored rows are the same message when their IDs match.</summary>
         public override bool Equals(object obj)
