@@ -8,12 +8,12 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Text.Json;
 using System.Threading.Tasks;
-using NORSAVANCommon.Host;
-using NORSAVANCommon.Log;
-using NORSAVANCommon.Log.Common;
-using NORSAVANCommon.ValueTypes;
-using NORSAVANCommon.Node.Attributes;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Host;
+using BOSCommon.Log;
+using BOSCommon.Log.Common;
+using BOSCommon.ValueTypes;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 using CosineKitty;
 
 #pragma warning disable 1591
@@ -21,7 +21,7 @@ namespace DorroFen;
 
 [Serializable]
 [NodeInfo(DisplayName = "Sun", Icon = "Sun.svg", Info = "Calculates sunset/sunrise time from building's geographical location.", SystemNode = true)]
-public class Sun : NodeBase, NORSAVANCommon.Obsolete.IConvertSettings, NORSAVANCommon.Obsolete.IConvertValues
+public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obsolete.IConvertValues
 {
 	public Sun()
 	{

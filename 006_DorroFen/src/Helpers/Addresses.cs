@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.Node.Object;
+using BOSCommon.Object.Attributes;
+using BOSCommon.Node.Object;
 
 namespace DorroFen.Helpers
 {

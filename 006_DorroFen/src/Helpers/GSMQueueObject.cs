@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Threading.Tasks;
-using NORSAVANCommon.Drivers.Common;
+using BOSCommon.Drivers.Common;
 
 namespace DorroFen.Helpers
 {

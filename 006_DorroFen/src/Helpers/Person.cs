@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References.Common;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References.Common;
 
 namespace DorroFen.Helpers
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Node.Attributes;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 namespace DorroFen.MediaFile
 {
     /// <summary>
