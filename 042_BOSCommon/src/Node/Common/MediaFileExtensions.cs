@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Concurrent;
 
 namespace BOSCommon.Node.Common
@@ -9,17 +8,17 @@ namespace BOSCommon.Node.Common
     /// </summary>
     public static class MediaFileExtensions
     {
-        private static readonly ConcurrentDictionary<Guid, string> mMediaPaths = new ConcurrentDictionary<Guid, string>();
+        private static readonly ConcurrentDictionary<long, string> mMediaPaths = new ConcurrentDictionary<long, string>();
 
         /// <summary>Sets the file's path and records it under the node's id.</summary>
-        public static void UpdateMediaPath(this IMediaFile file, Guid id, string path)
+        public static void UpdateMediaPath(this IMediaFile file, long id, string path)
         {
             file.Path = path;
             mMediaPaths[id] = path;
         }
 
         /// <summary>Path on disk of the media node with this id, or null.</summary>
-        public static string GetMediaPath(Guid id)
+        public static string GetMediaPath(long id)
         {
             return mMediaPaths.TryGetValue(id, out string path) ? path : null;
         }
