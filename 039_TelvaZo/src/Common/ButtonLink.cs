@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
+using BOSCommon.Interfaces;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
 
 namespace TelvaZo.Common
 {

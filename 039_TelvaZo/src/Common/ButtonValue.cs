@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Node.Common;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Interfaces;
+using BOSCommon.Node.Common;
+using BOSCommon.Object.Attributes;
 using TelvaZo.References;
 
 namespace TelvaZo.Common

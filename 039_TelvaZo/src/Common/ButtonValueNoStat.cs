@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Interfaces;
+using BOSCommon.Object.Attributes;
 using TelvaZo.References;
 
 namespace TelvaZo.Common

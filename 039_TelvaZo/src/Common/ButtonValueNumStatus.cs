@@ -1,4 +1,4 @@
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using DorroFen.Attributes;
 using TelvaZo.Common.Enums;
 using TelvaZo.References;

@@ -1,6 +1,6 @@
-using NORSAVANCommon.Drawing;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Drawing;
+using BOSCommon.Interfaces;
+using BOSCommon.Object.Attributes;
 using TelvaZo.Common.Enums;
 using TelvaZo.Helpers;
 using TelvaZo.References;

@@ -2,15 +2,15 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Drawing;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.Object.Base;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.References;
+using BOSCommon.Drawing;
+using BOSCommon.Helpers;
+using BOSCommon.Object.Attributes;
+using BOSCommon.Object.Base;
+using BOSCommon.Interfaces;
+using BOSCommon.References;
 using TelvaZo.Common;
-using NORSAVANCommon.Helpers.Namespace;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.Node.Common;
 
 
 namespace TelvaZo.Controls

@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
-using NORSAVANCommon.Object.Base;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Helpers.Namespace;
-using NORSAVANCommon.References;
+using BOSCommon.Object.Base;
+using BOSCommon.Interfaces;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.References;
 
 
 

@@ -1,15 +1,15 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object;
+using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
 using TelvaZo.Common.Enums;
-using NORSAVANCommon.Object.Base;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Drawing;
-using NORSAVANCommon.Helpers.Namespace;
-using NORSAVANCommon.Node.Interfaces;
-using NORSAVANCommon.References;
+using BOSCommon.Object.Base;
+using BOSCommon.Interfaces;
+using BOSCommon.Drawing;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.Node.Interfaces;
+using BOSCommon.References;
 
 namespace TelvaZo.Controls
 {

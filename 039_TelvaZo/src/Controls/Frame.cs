@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Helpers.Namespace;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Object;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
+using BOSCommon.Helpers;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.Interfaces;
+using BOSCommon.Object;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
 using TelvaZo.Common;
 using System.Runtime.Serialization;
 using System.Text.Json.Serialization;
-using NORSAVANCommon.Drawing;
+using BOSCommon.Drawing;
 using TelvaZo.Nodes;
 
 namespace TelvaZo.Controls
@@ -481,5 +481,36 @@ namespace TelvaZo.Controls
         private BackgroundImageSizeType mBackgroundImageSize;
         private Color mBackColor;
         private int mRoundness;
+    }
+
+    public enum FrameOrientation
+    {
+        Vertical,
+        Horizontal,
+    }
+
+    public enum FrameMenuControl
+    {
+        None,
+        First,
+        Last,
+    }
+    /// <summary>
+    /// Automatic and Manual follow the same pattern as ButtonBaseStyle.
+    /// </summary>
+    public enum FrameStyle
+    {
+        Automatic,
+        Main,
+        Internal,
+        Menu,
+        Manual
+    }
+    /// <summary>
+    /// Builds a Frame to be shown on the given panel.
+    /// </summary>
+    public interface IDeviceFormBuilder
+    {
+        Frame GetForm(IThemePanel panel);
     }
 }

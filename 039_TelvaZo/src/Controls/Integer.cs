@@ -1,16 +1,16 @@
 using System;
-using NORSAVANCommon;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.Helpers.Namespace;
+using BOSCommon;
+using BOSCommon.Object.Attributes;
+using BOSCommon.Helpers.Namespace;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Node.Interfaces;
+using BOSCommon.Node.Interfaces;
 using TelvaZo.Nodes;
 using TelvaZo.Common;
 using TelvaZo.Common.Enums;
-using NORSAVANCommon.References;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Drawing;
+using BOSCommon.References;
+using BOSCommon.Interfaces;
+using BOSCommon.Helpers;
+using BOSCommon.Drawing;
 
 namespace TelvaZo.Controls
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Drawing;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Helpers.Namespace;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Node.Common;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Drawing;
+using BOSCommon.Helpers;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.Interfaces;
+using BOSCommon.Node.Common;
+using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
 
 namespace TelvaZo.Controls

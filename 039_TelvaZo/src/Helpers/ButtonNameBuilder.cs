@@ -1,6 +1,6 @@
-using NORSAVANCommon.Config.Common;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.References.Common;
+using BOSCommon.Config.Common;
+using BOSCommon.Interfaces;
+using BOSCommon.References.Common;
 using TelvaZo.Common;
 
 namespace TelvaZo.Helpers

@@ -1,8 +1,8 @@
 using System;
-using NORSAVANCommon;
-using NORSAVANCommon.Node.Attributes;
+using BOSCommon;
+using BOSCommon.Node.Attributes;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Data;
+using BOSCommon.Data;
 using DorroFen.Helpers;
 
 namespace TelvaZo.Nodes;
