@@ -56,8 +56,8 @@ namespace TelvaZo.Controls
             // Defaults are applied through the properties so each one raises its change
             // notification; Color.Empty leaves the back colour unset.
             BackColor = Color.Empty;
-            TimeColor = NORSAVANColors.TextSelected;
-            DateColor = NORSAVANColors.TextDark;
+            TimeColor = BOSColors.TextSelected;
+            DateColor = BOSColors.TextDark;
             // Both flags start true, so the ratio reset inside their setters never runs here and
             // ClockToDateRatio below sets 0.75 through the clamped setter.
             DisplayClock = true;

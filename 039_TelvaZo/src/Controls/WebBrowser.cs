@@ -45,7 +45,7 @@ namespace TelvaZo.Controls
             base.OnCreate();
 
             Size = new Size(300, 300);
-            URL = NORSAVANUrls.WebsiteUrl + "Software/Manuals/NORSAVANClient?print=true";
+            URL = BOSUrls.WebsiteUrl + "Software/Manuals/NORSAVANClient?print=true";
             // Zero is the default interval, in minutes, and is stored as given with no range
             // check.
             RefreshInterval = 0;

@@ -35,7 +35,7 @@ public abstract class PanelBase : NodeBase, IThemePanel, IThemeContainer, ITheme
     private Size _size;
     private List<IThemeControl> _controls;
     private ImageReference _image;
-    private NORSAVANCommon.Drawing.Color _backgroundColor;
+    private BOSCommon.Drawing.Color _backgroundColor;
     private ImageReference _backgroundImage;
     private ImageReference _layoutImage;
     private string _text;
@@ -213,7 +213,7 @@ public abstract class PanelBase : NodeBase, IThemePanel, IThemeContainer, ITheme
     }
 
     [NodeSetting(DisplayName = "Background Color", Category = "\t\t\t\tAppearance", Description = "Panel's background color.")]
-    public NORSAVANCommon.Drawing.Color BackgroundColor
+    public BOSCommon.Drawing.Color BackgroundColor
     {
         get => _backgroundColor;
         set
@@ -332,7 +332,7 @@ public abstract class PanelBase : NodeBase, IThemePanel, IThemeContainer, ITheme
 
         BackgroundImage = new ImageReference("Backgrounds\\Background.jpg");
         LayoutImage = new ImageReference("");
-        BackgroundColor = new NORSAVANCommon.Drawing.Color("Background");
+        BackgroundColor = new BOSCommon.Drawing.Color("Background");
         ColumnWidthHeightRatio = 0.67;
         Controls = new List<IThemeControl>();
         PositioningType = PositioningTypes.Automatic;
@@ -529,7 +529,7 @@ public abstract class PanelBase : NodeBase, IThemePanel, IThemeContainer, ITheme
         ((MainNode)base.Host.GetParentObject(typeof(MainNode))).PlaySound(sound);
     }
 
-    public void SpeakText(NORSAVANCommon.ValueTypes.CMString text)
+    public void SpeakText(BOSCommon.ValueTypes.CMString text)
     {
         ((MainNode)base.Host.GetParentObject(typeof(MainNode))).SpeakText(text);
     }
@@ -552,17 +552,17 @@ public abstract class PanelBase : NodeBase, IThemePanel, IThemeContainer, ITheme
 
             if (set.Name == "Image" && set.Value is string s)
             {
-                set.Value = new NORSAVANCommon.References.ImageReference(s);
+                set.Value = new BOSCommon.References.ImageReference(s);
             }
 
             if (set.Name == "BackgroundImage" && set.Value is string s2)
             {
-                set.Value = new NORSAVANCommon.References.ImageReference(s2);
+                set.Value = new BOSCommon.References.ImageReference(s2);
             }
 
             if (set.Name == "LayoutImage" && set.Value is string s3)
             {
-                set.Value = new NORSAVANCommon.References.ImageReference(s3);
+                set.Value = new BOSCommon.References.ImageReference(s3);
             }
         }
 
@@ -584,7 +584,7 @@ public abstract class PanelBase : NodeBase, IThemePanel, IThemeContainer, ITheme
     [NodeFunction(Description = "Resets All Styles")]
     public virtual void ResetStyle()
     {
-        BackgroundColor = new NORSAVANCommon.Drawing.Color("Background");
+        BackgroundColor = new BOSCommon.Drawing.Color("Background");
         // Resetting clears the background image to an empty reference rather than restoring the
         // default that OnCreate sets.
         BackgroundImage = new ImageReference("");

@@ -21,7 +21,7 @@ namespace RenriLia.Tasks.Loggers.Database;
 /// Logger table stored in its own SQLite file under DataPath; every access is serialized through
 /// CanAccess.
 /// </summary>
-public abstract class LogTableBase<T> : BOSCommon.Database.DatabaseTable<T> where T : LogDataBase, IDbItem, new()
+public abstract class LogTableBase<T> : BOSCommon.Database.DatabaseTable<T, DataLogDatabase<T>> where T : LogDataBase, IDbItem, new()
 {
     public override DataLogDatabase<T> GetDb()
     {
@@ -74,10 +74,10 @@ public abstract class LogTableBase<T> : BOSCommon.Database.DatabaseTable<T> wher
             // Local time, so the cutoff follows the same clock that Time values are compared
             // against; e.g. 30 days keeps only the last 30 days.
             var cutoff = DateTime.Now.AddDays(-daysToDeleteOldRecords);
-            // ExecuteDelete runs a single SQL DELETE without loading rows into memory.
-            db.Set<T>()
-                .Where(x => x.Time < cutoff)
-                .ExecuteDelete();
+            // EF Core 3.1 has no ExecuteDelete: the old rows are removed through the context.
+            db.Set<T>().RemoveRange(db.Set<T>()
+                .Where(x => x.Time < cutoff));
+            db.SaveChanges();
         }
         finally
         {
