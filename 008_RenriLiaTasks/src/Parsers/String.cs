@@ -29,13 +29,14 @@ namespace RenriLia.Tasks.Parsers;
     private string mDecodedValue = "";
     public String()
     {
-        // Restricts which value types this receiver reacts to, using the type of Value (string).
-        SetRelevantTypeFilter(Value.GetType());
+        // Restricts which value types this receiver reacts to, using the type of Value (string);
+        // Value is still null here, so its type is named.
+        SetRelevantTypeFilter(typeof(string));
     }
 
     public String(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
     {
-        SetRelevantTypeFilter(Value.GetType());
+        SetRelevantTypeFilter(typeof(string));
     }
     protected override void OnCreate()
     {
