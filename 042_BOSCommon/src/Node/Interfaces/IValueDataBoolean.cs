@@ -1,0 +1,9 @@
+namespace BOSCommon.Node.Interfaces
+{
+    /// <summary>
+    /// Marks a control showing a boolean value.
+    /// </summary>
+    public interface IValueDataBoolean
+    {
+    }
+}
