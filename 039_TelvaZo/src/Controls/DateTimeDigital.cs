@@ -2,15 +2,15 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Drawing;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.Object.Base;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.References;
+using BOSCommon.Drawing;
+using BOSCommon.Helpers;
+using BOSCommon.Object.Attributes;
+using BOSCommon.Object.Base;
+using BOSCommon.Interfaces;
+using BOSCommon.References;
 using TelvaZo.Common;
-using NORSAVANCommon.Helpers.Namespace;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.Node.Common;
 
 
 namespace TelvaZo.Controls
@@ -56,8 +56,8 @@ namespace TelvaZo.Controls
             // Defaults are applied through the properties so each one raises its change
             // notification; Color.Empty leaves the back colour unset.
             BackColor = Color.Empty;
-            TimeColor = NORSAVANColors.TextSelected;
-            DateColor = NORSAVANColors.TextDark;
+            TimeColor = BOSColors.TextSelected;
+            DateColor = BOSColors.TextDark;
             // Both flags start true, so the ratio reset inside their setters never runs here and
             // ClockToDateRatio below sets 0.75 through the clamped setter.
             DisplayClock = true;
