@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.IO.Ports;
+using System.Threading;
+using System.Threading.Tasks;
+using BOSCommon.Drivers.Common;
+using BOSCommon.Node.Common;
+
+namespace BOSCommon.Drivers
+{
+    /// <summary>
+    /// Serial port driver: opens the port with the given line settings, reads on its own thread and
+    /// hands received bytes to the parser; a failing port is reopened after a delay.
+    /// </summary>
+    public abstract class BOSSerialClient : DriverBaseParser
+    {
+        private readonly string mPortName;
+        private readonly int mBaudRate;
+        private readonly int mDataBits;
+        private readonly Parity mParity;
+        private readonly StopBits mStopBits;
+        private readonly Handshake mHandshake;
+        private SerialPort mPort;
+
+        protected BOSSerialClient(NodeBase device, string portName, int baudRate, int dataBits, Parity parity, StopBits stopBits, Handshake handshake)
+            : base(device)
+        {
+            mPortName = portName;
+            mBaudRate = baudRate;
+            mDataBits = dataBits;
+            mParity = parity;
+            mStopBits = stopBits;
+            mHandshake = handshake;
+        }
+
+        protected BOSSerialClient(NodeBase device, string portName, int baudRate)
+            : this(device, portName, baudRate, 8, Parity.None, StopBits.One, Handshake.None)
+        {
+        }
+
+        protected override Task OpenAsync(CancellationToken ct)
+        {
+            if (string.IsNullOrWhiteSpace(mPortName))
+            {
+                throw new InvalidOperationException("No serial port set.");
+            }
+
+            var port = new SerialPort(mPortName, mBaudRate, mParity, mDataBits, mStopBits)
+            {
+                Handshake = mHandshake,
+                ReadTimeout = 500,
+                WriteTimeout = 5000,
+            };
+            port.Open();
+            mPort = port;
+            return Task.CompletedTask;
+        }
+
+        protected override void OnSessionStarted(CancellationToken ct)
+        {
+            var port = mPort;
+            var thread = new Thread(() => ReceiveLoop(port, ct)) { IsBackground = true, Name = "Serial " + mPortName };
+            thread.Start();
+        }
+
+        protected override Task CloseAsync()
+        {
+            var port = mPort;
+            mPort = null;
+            if (port != null)
+            {
+                if (port.IsOpen)
+                {
+                    port.Close();
+                }
+
+                port.Dispose();
+            }
+
+            return Task.CompletedTask;
+        }
+
+        protected override Task WriteBytesAsync(byte[] data, CancellationToken ct)
+        {
+            var port = mPort ?? throw new InvalidOperationException("Port not open.");
+            port.Write(data, 0, data.Length);
+            return Task.CompletedTask;
+        }
+
+        private void ReceiveLoop(SerialPort port, CancellationToken ct)
+        {
+            var buffer = new byte[4096];
+            while (!ct.IsCancellationRequested)
+            {
+                int read;
+                try
+                {
+                    read = port.Read(buffer, 0, buffer.Length);
+                }
+                catch (TimeoutException)
+                {
+                    continue;
+                }
+                catch (Exception ex) when (ex is IOException || ex is InvalidOperationException || ex is ObjectDisposedException)
+                {
+                    if (!ct.IsCancellationRequested)
+                    {
+                        Reconnect("Serial port " + mPortName + ": " + ex.Message, ReconnectDelay);
+                    }
+
+                    return;
+                }
+
+                if (read > 0)
+                {
+                    ProcessReceivedAsync(buffer, read).GetAwaiter().GetResult();
+                }
+            }
+        }
+    }
+}

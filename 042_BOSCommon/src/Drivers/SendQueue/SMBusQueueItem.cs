@@ -1,0 +1,29 @@
+using BOSCommon.Drivers.Common;
+
+namespace BOSCommon.Drivers.SendQueue
+{
+    /// <summary>
+    /// One SMBus (I2C) write to the bus device; when <see cref="RequireResponse"/> is set, one byte
+    /// is read back into <see cref="Response"/> before OnSentAsync runs.
+    /// </summary>
+    public class SMBusQueueItem : QueueItem
+    {
+        /// <summary>Address on the bus behind the I2C device (e.g. a DALI short address).</summary>
+        public byte Address { get; }
+
+        public bool RequireResponse { get; }
+
+        /// <summary>The byte read back, or -1 when none came.</summary>
+        public int Response { get; set; } = -1;
+
+        /// <summary>Set by callers for items sent while discovering devices.</summary>
+        public bool Discovery { get; set; }
+
+        public SMBusQueueItem(string name, byte[] data, byte address, bool requireResponse)
+            : base(name, data)
+        {
+            Address = address;
+            RequireResponse = requireResponse;
+        }
+    }
+}
