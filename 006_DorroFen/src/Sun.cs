@@ -117,7 +117,7 @@ public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obso
     private TimeOnly _SolarNoonTime;
 
     [NodeValue(DisplayName = "Day Mode", ReadOnly = true, PersistToDatabase = false, Description = "Integer value indicating day mode (0=Dawn, 1=Day, 2=Dusk, 3=Night).")]
-    public NORSAVANEnum Mode
+    public BOSEnum Mode
     {
         get => _Mode;
         set
@@ -126,7 +126,7 @@ public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obso
             OnPropertyChanged("Mode");
         }
     }
-    private NORSAVANEnum _Mode = new(typeof(DayPhase));
+    private BOSEnum _Mode = new(typeof(DayPhase));
 
     [NodeValue(DisplayName = "Dawn", ReadOnly = true, PersistToDatabase = false, Description = "Property indicating dawn state.", Template = "Dawn")]
     public bool Dawn
@@ -249,7 +249,7 @@ public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obso
     private double _Altitude;
 
     [NodeValue(DisplayName = "Moon Mode", ReadOnly = true, PersistToDatabase = false, Description = "Integer value indicating moon mode (0=NewMoon, 1=WaxingCrescent, 2=FirstQuarter, 3=WaxingGibbous, 4=FullMoon, 5=WaningGibbous, 6=LastQuarter, 7=WaningCrescent).")]
-    public NORSAVANEnum MoonMode
+    public BOSEnum MoonMode
     {
         get => _MoonMode;
         set
@@ -258,7 +258,7 @@ public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obso
             OnPropertyChanged("MoonMode");
         }
     }
-    private NORSAVANEnum _MoonMode = new(new List<string> { "New Moon", "Waxing Crescent", "First Quarter", "Waxing Gibbous", "Full Moon", "Waning Gibbous", "Last Quarter", "Waning Crescent" });
+    private BOSEnum _MoonMode = new(new List<string> { "New Moon", "Waxing Crescent", "First Quarter", "Waxing Gibbous", "Full Moon", "Waning Gibbous", "Last Quarter", "Waning Crescent" });
 
     [NodeValue(DisplayName = "Moon Illumination", ReadOnly = true, PersistToDatabase = false, Description = "Calculated Moon Illumination.", Template = "Percent [%]")]
     public int MoonIllumination
