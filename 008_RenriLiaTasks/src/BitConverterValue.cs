@@ -1,4 +1,3 @@
-using BOSCommon.Converters;
 using BOSCommon.Node;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;

@@ -1,6 +1,5 @@
 using BOSCommon.Node;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Common.Collections;
 using TelvaZo.Common;
 using System.Diagnostics.CodeAnalysis;
 

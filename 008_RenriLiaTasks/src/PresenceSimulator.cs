@@ -8,8 +8,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using BOSCommon;
 using BOSCommon.ValueTypes;
-using DorroFen.DevicesDataItems;
-using DorroFen.Values;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.References;

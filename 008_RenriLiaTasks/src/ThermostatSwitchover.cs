@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using BOSCommon.Exceptions;
 using BOSCommon.Log.Common;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;

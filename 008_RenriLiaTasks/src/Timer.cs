@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 namespace RenriLia.Tasks
 {
-    using Tasks.Common;
     using RenriLia.Tasks.Common.Schedule;
     using BOSCommon.Node.Attributes;
     using BOSCommon.Node.Common;

@@ -1,7 +1,6 @@
 using BOSCommon.Interfaces;
 using BOSCommon.Node;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Common.Collections;
 using TelvaZo.Common;
 
 namespace RenriLia.Tasks.Common

@@ -1,4 +1,3 @@
-using BOSCommon.IO;
 using BOSCommon.Node.Object;
 using BOSCommon.Object.Attributes;
 using RenriLia.Tasks.TaskCommands;

@@ -1,5 +1,4 @@
 using System.Text.Json.Serialization;
-using BOSCommon.IO;
 using BOSCommon.Node.Object;
 using BOSCommon.Object.Attributes;
 using RenriLia.Tasks.TaskCommands;

@@ -1,5 +1,4 @@
 using BOSCommon.Interfaces;
-using BOSCommon.IO;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
 using BOSCommon.Object.Attributes;

@@ -3,7 +3,6 @@ using System.Linq;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
-using BOSCommon.Node.Objects.General.Templates;
 using BOSCommon.References;
 
 namespace RenriLia.Tasks.Helpers;

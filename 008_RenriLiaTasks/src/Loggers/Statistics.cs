@@ -1,5 +1,4 @@
 using BOSCommon.Common;
-using BOSCommon.DataTransferObjects.Task.TaskStatus;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.ValueTypes;

@@ -5,10 +5,8 @@ using System.Runtime.Serialization;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
 using BOSCommon.Node.Object;
-using BOSCommon.Client;
 using System.Globalization;
 using BOSCommon.References.Common;
-using DorroFen.Instance;
 
 namespace RenriLia.Tasks.MathCommands
 {

@@ -1,5 +1,4 @@
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Attributes.Permissions;
 using RenriLia.Tasks.Common;
 using Newtonsoft.Json.Linq;
 using System;

@@ -8,7 +8,6 @@ using BOSCommon.Helpers;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Object;
 using BOSCommon.Object.Attributes;
-using BOSCommon.Object.Common;
 using BOSCommon.References;
 using BOSCommon.References.Common;
 using RenriLia.Tasks.Common;

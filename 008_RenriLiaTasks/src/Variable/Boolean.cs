@@ -12,7 +12,6 @@ namespace RenriLia.Tasks.Variable
     using BOSCommon.ValueTypes;
     using BOSCommon.Helpers;
     using BOSCommon.References;
-    using Tasks;
 
     [Serializable]
     [NodeInfo(DisplayName = "Boolean", Icon = "Boolean.svg", Info = "Object used for storing boolean type values.", Parents = "DorroFen.Tasks, DorroFen; DorroFen.DeviceTasks, DorroFen", Catergory = "Variables")]

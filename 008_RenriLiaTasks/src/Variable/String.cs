@@ -3,7 +3,6 @@ using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
-using BOSCommon.Object.Common;
 using BOSCommon.References;
 using BOSCommon.References.Common;
 using RenriLia.Tasks.Common;

@@ -1,7 +1,6 @@
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Object.Common;
 using RenriLia.Tasks.Common;
 using System.Runtime.Serialization;
 

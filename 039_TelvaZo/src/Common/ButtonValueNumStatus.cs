@@ -1,5 +1,4 @@
 using BOSCommon.Object.Attributes;
-using DorroFen.Attributes;
 using TelvaZo.Common.Enums;
 using TelvaZo.References;
 using System;

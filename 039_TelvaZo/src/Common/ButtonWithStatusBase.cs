@@ -1,31 +1,18 @@
 using System.Runtime.Serialization;
-using PropertyChanged;
 
 using BOSCommon;
-using BOSCommon.Enums;
 using BOSCommon.Node;
-using BOSCommon.Node.Enums;
 using BOSCommon.Node.Common;
 using BOSCommon.Object;
 using BOSCommon.Object.Attributes;
 using BOSCommon.Object.Namespace;
-using BOSCommon.Object.Floating;
-using BOSCommon.Value.References;
-using BOSCommon.Function.References;
-using BOSCommon.Links.References;
 using BOSCommon.References;
-using BOSCommon.Panels.References;
-using BOSCommon.Objects.References;
-using BOSCommon.Resources.References;
-using TelvaZo.Objects;
 using BOSCommon.Interfaces;
 #if BOS
-using BOS.Module.Controller;
 #endif
 
 
 using BOSCommon.Drawing;
-using BOSCommon.Exceptions;
 
 namespace TelvaZo.Common
 {

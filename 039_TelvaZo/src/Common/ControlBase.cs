@@ -1,11 +1,8 @@
 using System.Linq;
 using System.Runtime.Serialization;
-using PropertyChanged;
 
 using BOSCommon;
-using BOSCommon.Enums;
 using BOSCommon.Node;
-using BOSCommon.Node.Enums;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
 using BOSCommon.Node.Attributes;

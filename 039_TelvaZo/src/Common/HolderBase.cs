@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 
-using PropertyChanged;
 
 using BOSCommon.Object.Attributes;
 using BOSCommon.Node.Common;

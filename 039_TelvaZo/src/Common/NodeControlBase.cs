@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 
-using PropertyChanged;
 
 using BOSCommon.Drawing;
 using BOSCommon.Object.Attributes;
@@ -11,7 +10,6 @@ using TelvaZo.References;
 
 using BOSCommon.References;
 using BOSCommon.Interfaces;
-using BOSCommon.Object.Attributes.NodeStandardProperties;
 
 namespace TelvaZo.Common
 {

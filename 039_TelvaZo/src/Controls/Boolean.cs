@@ -14,8 +14,6 @@ using BOSCommon.Object.Attributes;
 using BOSCommon.Node.Object;
 using System.Runtime.Serialization;
 using BOSCommon.Helpers;
-using BOSCommon.Helpers.Dictionaries;
-using StringDictionary = BOSCommon.Helpers.Dictionaries.StringDictionary;
 using TelvaZo.Common;
 using TelvaZo.Helpers;
 

@@ -9,8 +9,6 @@ using BOSCommon.Data;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Object;
 using BOSCommon.Helpers;
-using BOSCommon.Helpers.Dictionaries;
-using StringDictionary = BOSCommon.Helpers.Dictionaries.StringDictionary;
 using System.Runtime.Serialization;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Object.Attributes;

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers;
 using BOSCommon.Object.Attributes;
-using BOSCommon.Object.Base;
 using BOSCommon.Interfaces;
 using BOSCommon.References;
 using TelvaZo.Common;

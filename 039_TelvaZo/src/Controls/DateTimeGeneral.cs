@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
-using BOSCommon.Object.Base;
 using BOSCommon.Interfaces;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.References;

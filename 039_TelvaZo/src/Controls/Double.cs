@@ -4,7 +4,6 @@ using BOSCommon.Object;
 using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
 using TelvaZo.Common.Enums;
-using BOSCommon.Object.Base;
 using BOSCommon.Interfaces;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers.Namespace;

@@ -4,7 +4,6 @@ using BOSCommon.Helpers;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Enums;
 using BOSCommon.Node.Object;
 using BOSCommon.Object;
 using BOSCommon.Object.Attributes;

@@ -2,7 +2,7 @@ using BOSCommon;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Messages;
+using BOSCommon.Interfaces;
 using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
 using System;

@@ -2,7 +2,6 @@ using BOSCommon;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Messages;
 using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
 using TelvaZo.References;

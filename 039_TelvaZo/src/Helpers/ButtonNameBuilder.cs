@@ -1,4 +1,3 @@
-using BOSCommon.Config.Common;
 using BOSCommon.Interfaces;
 using BOSCommon.References.Common;
 using TelvaZo.Common;

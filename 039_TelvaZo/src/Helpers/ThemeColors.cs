@@ -10,7 +10,6 @@ using BOSCommon.Node.Object;
 using BOSCommon.Data;
 using BOSCommon.Object;
 using BOSCommon.Object.Attributes;
-using BOSCommon.Helpers.Dictionaries;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using BOSCommon.Helpers;

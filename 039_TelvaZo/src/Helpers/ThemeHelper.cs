@@ -11,7 +11,6 @@ using BOSCommon.Node.Object;
 using BOSCommon.Data;
 using BOSCommon.Object;
 using BOSCommon.Object.Attributes;
-using BOSCommon.Helpers.Dictionaries;
 using System.Xml.Serialization;
 using BOSCommon.Helpers;
 using BOSCommon.References;

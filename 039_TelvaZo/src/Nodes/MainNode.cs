@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.References;
-using BOSCommon.Translators;
 using BOSCommon.Drawing;
 using BOSCommon;
 using BOSCommon.Helpers;
@@ -12,7 +11,6 @@ using BOSCommon.Node.Object;
 using System.ComponentModel;
 
 using BOSCommon.Data;
-using BOSCommon.Client;
 using TelvaZo.Common;
 
 namespace TelvaZo.Nodes

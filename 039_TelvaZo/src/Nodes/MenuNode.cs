@@ -3,16 +3,11 @@ using System.Runtime.Serialization;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.References;
-using BOSCommon.Translators;
 using System.ComponentModel;
 using BOSCommon.Helpers;
 using DorroFen.Helpers;
-using DorroFen.Data.Tags;
 using BOSCommon.Data;
-using BOSCommon.Values;
 using System.Collections.Generic;
-using static BOSCommon.Node.Common.RemoteServer;
-using DorroFen.Messages;
 using BOSCommon.Interfaces;
 using BOSCommon.Obsolete;
 

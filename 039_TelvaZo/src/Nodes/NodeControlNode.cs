@@ -5,9 +5,6 @@ using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
 using BOSCommon.References;
 using BOSCommon.References.Common;
-using BOSCommon.Translators;
-using BOSCommon.Values;
-using DorroFen.Data.Devices;
 using TelvaZo.Controls;
 
 namespace TelvaZo.Nodes

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Editor;
 using BOSCommon.References.Common;
-using BOSCommon.Translators;
 using BOSCommon.Object.Attributes;
 
 namespace TelvaZo.References

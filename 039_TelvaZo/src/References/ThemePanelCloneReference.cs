@@ -1,13 +1,11 @@
 using System;
 using System.Runtime.Serialization;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Editor;
 using BOSCommon.References.Common;
 using BOSCommon.Object.Attributes;
 
 using BOSCommon.Node.Object;
 using BOSCommon;
-using DorroFen.Data.Tags;
 using BOSCommon.Node.Common;
 
 namespace TelvaZo.References

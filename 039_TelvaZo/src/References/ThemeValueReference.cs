@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using BOSCommon.Node.Editor;
 using BOSCommon.References;
 using BOSCommon.Interfaces;
 using BOSCommon.References.Common;

@@ -2,7 +2,6 @@ using BOSCommon.Common;
 using BOSCommon.Data;
 using BOSCommon.Node.Common;
 using BOSCommon.Object.Attributes;
-using BOSCommon.Object.Common;
 using BOSCommon.References;
 using BOSCommon.References.Common;
 using System;

@@ -1,5 +1,4 @@
 using BOSCommon.Interfaces;
-using BOSCommon.NameSpace;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
 using TelvaZo.Common;

@@ -7,7 +7,6 @@ using BOSCommon.Object.Attributes;
 using BOSCommon.References;
 using TelvaZo.Common;
 using TelvaZo.References;
-using TelvaZo.References.Common;
 
 namespace RenriLia.Tasks.Controls.VariableGroup
 {

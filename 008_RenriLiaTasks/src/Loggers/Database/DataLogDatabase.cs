@@ -1,14 +1,9 @@
 using System.Data.Common;
 using System.IO;
 using BOSCommon.Database;
-using BOSCommon.Extensions;
-using BOSCommon.Handlers.Log;
 using BOSCommon.Helpers;
-using BOSCommon.Interface;
 using BOSCommon.Log.Common;
 using BOSCommon.Log.Filters;
-using BOSCommon.Results;
-using RenriLia.Tasks.Loggers.Common.Models.JqDataTables;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 

@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BOSCommon.Database;
-using BOSCommon.Extensions;
-using BOSCommon.Handlers.Log;
 using BOSCommon.Helpers;
-using BOSCommon.Interface;
 using BOSCommon.Interfaces;
 using BOSCommon.Log.Common;
 using BOSCommon.Log.Filters;
-using BOSCommon.Mock;
 using BOSCommon.References;
-using BOSCommon.Results;
-using RenriLia.Tasks.Loggers.Common.Models.JqDataTables;
 using Microsoft.EntityFrameworkCore;
 
 namespace RenriLia.Tasks.Loggers.Database;
