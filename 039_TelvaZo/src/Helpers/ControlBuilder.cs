@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BOSCommon;
 using BOSCommon.Drawing;
+using BOSCommon.NameSpace;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Interfaces;
 using BOSCommon.Node.Object;

@@ -1,4 +1,5 @@
 using BOSCommon.Interfaces;
+using BOSCommon.NameSpace;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
 using TelvaZo.Common;

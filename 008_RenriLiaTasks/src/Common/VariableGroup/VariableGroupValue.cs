@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Runtime.Serialization;
 using BOSCommon.References;
+using BOSCommon.NameSpace;
 using TelvaZo;
 using BOSCommon.Object;
 using BOSCommon.Node.Attributes;
