@@ -6,6 +6,7 @@ using BOSCommon.Drawing;
 using BOSCommon.Node.Object;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
+using TelvaZo.Helpers;
 
 namespace TelvaZo
 {

@@ -8,6 +8,7 @@ namespace TelvaZo.Controls
         ToggleButton,
         Label,
         SetButton,
-        MouseDownButton
+        MouseDownButton,
+        BlindActuator
     }
 }

@@ -185,7 +185,7 @@ namespace TelvaZo.Controls
         }
 
         [SettingInfo(DisplayName = "Controls", Description = "Control collection.", Hidden = true)]
-        public TelvaZo.Common.HolderBase BottomMenuFrame
+        public Frame BottomMenuFrame
         {
             get { return mBottomMenuFrame; }
             // Changing a menu frame changes the AllControls list and the Menu status of the child
@@ -472,7 +472,7 @@ namespace TelvaZo.Controls
         private int mTitleHeight;
         private double mTopMenuSize;
         private double mBottomMenuSize;
-        private HolderBase mBottomMenuFrame;
+        private Frame mBottomMenuFrame;
         private HolderBase mTopMenuFrame;
         private bool mIconic;
         private string mText;

@@ -12,5 +12,6 @@ namespace TelvaZo.Controls
         FixedValueSender,
         SliderForm,
         KeypadSetter,
+        EnumSetter,
     }
 }
