@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Object.Attributes;
@@ -52,7 +53,7 @@ namespace BOSCommon.Object
         }
 
         /// <summary>Raises PropertyChanged for the named property.</summary>
-        protected virtual void OnPropertyChanged(string propertyName)
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }

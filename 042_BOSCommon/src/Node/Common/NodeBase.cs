@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using BOSCommon.Helpers.Serialization;
+using BOSCommon.Log.Common;
 using BOSCommon.Log.Data;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Object;
@@ -37,6 +39,9 @@ namespace BOSCommon.Node.Common
 
         [NonSerialized]
         private bool mLoggingLocked;
+
+        [NonSerialized]
+        private bool mLogDeviceExceptions = true;
 
         public NodeBase()
         {
@@ -256,7 +261,7 @@ namespace BOSCommon.Node.Common
         #region Notification and logging
 
         /// <summary>Raises PropertyChanged and tells the host, which passes the change on to the tree's listeners.</summary>
-        protected override void OnPropertyChanged(string propertyName)
+        protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
             Host?.OnNodePropertyChanged(propertyName);
@@ -266,6 +271,34 @@ namespace BOSCommon.Node.Common
         internal void RaisePropertyChanged(string propertyName)
         {
             OnPropertyChanged(propertyName);
+        }
+
+        /// <summary>Raises the change of a property whose value changed in place (its setter did not run).</summary>
+        public void ForcePropertyChange(string propertyName)
+        {
+            OnPropertyChanged(propertyName);
+        }
+
+        /// <summary>
+        /// Reports an error of the device behind the node to the device log. After one is
+        /// written, further ones are dropped until LogDeviceExceptions(true) (e.g. when the
+        /// connection is back), so a lost device does not flood the log.
+        /// </summary>
+        public void DeviceException(string message, Exception exception = null)
+        {
+            if (!mLogDeviceExceptions)
+            {
+                return;
+            }
+
+            mLogDeviceExceptions = false;
+            Host?.Server?.LogDeviceMessage(MessageType.Exception, GetType().Assembly.GetName().Name, Host.Path, message, exception);
+        }
+
+        /// <summary>Lets DeviceException write to the log again (or stops it, with false).</summary>
+        public void LogDeviceExceptions(bool enable = true)
+        {
+            mLogDeviceExceptions = enable;
         }
 
         /// <summary>Writes a line to the debug log, marked with its source and the node's path.</summary>

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
+using BOSCommon.Helpers;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Interfaces;
 using BOSCommon.Log.Common;
@@ -233,6 +234,18 @@ namespace BOSCommon.Node.Common
             return GetChildren().Select(x => x.mNodeObject).OfType<T>().ToArray();
         }
 
+        /// <summary>The children whose node object is of type T.</summary>
+        public NodeHost[] GetChildrenOfType<T>()
+        {
+            return GetChildren().Where(x => x.mNodeObject is T).ToArray();
+        }
+
+        /// <summary>This host and all its descendants, parents first (the same as enumerating the host).</summary>
+        public IEnumerable<NodeHost> GetNodeWithDescendants()
+        {
+            return this.ToList();
+        }
+
         /// <summary>The node objects of all descendants (not this node) that are of type T.</summary>
         public T[] GetDescendantsNodeObjectsOfType<T>()
         {
@@ -429,7 +442,7 @@ namespace BOSCommon.Node.Common
         {
             lock (mNodes)
             {
-                host.mName = UniqueName(host.mName);
+                host.mName = ConfigurationValidators.GetUniqueName(this, host.mName);
                 mNodes.Insert(index < 0 || index > mNodes.Count ? mNodes.Count : index, host);
             }
 
@@ -467,22 +480,6 @@ namespace BOSCommon.Node.Common
             {
                 host.StartTreeAsync().ContinueWith(t => host.Exception("Error starting node.", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
             }
-        }
-
-        private string UniqueName(string name)
-        {
-            if (mNodes.All(x => x.mName != name))
-            {
-                return name;
-            }
-
-            int number = 1;
-            while (mNodes.Any(x => x.mName == name + number))
-            {
-                number++;
-            }
-
-            return name + number;
         }
 
         private long NextId()
@@ -793,10 +790,40 @@ namespace BOSCommon.Node.Common
             return GetProperty(name, typeof(NodeSettingAttribute)).GetValue(mNodeObject, null);
         }
 
-        /// <summary>Sets the node's [NodeSetting] property of this name (the value is converted to its type).</summary>
-        public void SetSetting(string name, object value)
+        /// <summary>
+        /// Sets the node's [NodeSetting] property of this name (the value is converted to its
+        /// type). With restart, a started node whose setting has NodeSetting.Restart is then
+        /// stopped and started again (in the background; errors are reported).
+        /// </summary>
+        public void SetSetting(string name, object value, bool restart = true)
         {
-            SetProperty(GetProperty(name, typeof(NodeSettingAttribute)), value);
+            PropertyInfo property = GetProperty(name, typeof(NodeSettingAttribute));
+            SetProperty(property, value);
+            if (restart && mStarted && property.GetCustomAttribute<NodeSettingAttribute>(true).Restart)
+            {
+                Task.Run(RestartAsync);
+            }
+        }
+
+        /// <summary>Stops the node (not its children) and starts it again. Errors are reported.</summary>
+        public async Task RestartAsync()
+        {
+            if (!mStarted)
+            {
+                return;
+            }
+
+            mStarted = false;
+            await StopNodeAsync();
+            mStarted = true;
+            try
+            {
+                await mNodeObject.StartAsync();
+            }
+            catch (Exception ex)
+            {
+                Exception("Error starting node.", ex);
+            }
         }
 
         private PropertyInfo GetProperty(string name, Type attribute)
@@ -910,29 +937,49 @@ namespace BOSCommon.Node.Common
             mName = info.GetString("Name");
             mId = info.GetInt64("Id");
             string typeName = info.GetString("Type");
-            Type type = BosSerializer.ResolveType(typeName);
+            mNodeObject = LoadNodeObject(typeName, type => info.GetValue("NodeObject", type), () => BosSerializer.GetRawValue(info, "NodeObject"));
+            mNodeObject?.SetHost(this);
+            var nodes = (List<NodeHost>)info.GetValue("Nodes", typeof(List<NodeHost>)) ?? new List<NodeHost>();
+            foreach (NodeHost node in nodes.Where(x => x != null))
+            {
+                AddLoaded(node);
+            }
+        }
+
+        /// <summary>
+        /// Reads a stored node object of the named type. When the type can't be loaded or its
+        /// data can't be read, a BosSerializer.UnresolvedNodeType node keeping the raw data is
+        /// returned instead (when none is set, the error is thrown).
+        /// </summary>
+        internal static NodeBase LoadNodeObject(string typeName, Func<Type, object> read, Func<string> rawJson)
+        {
             try
             {
+                Type type = BosSerializer.ResolveType(typeName);
                 if (type == null)
                 {
                     throw new SerializationException($"Type '{typeName}' not found.");
                 }
 
-                mNodeObject = (NodeBase)info.GetValue("NodeObject", type);
+                return (NodeBase)read(type);
             }
             catch (Exception) when (BosSerializer.UnresolvedNodeType != null)
             {
-                mNodeObject = (NodeBase)Reflector.CreateInstance(BosSerializer.UnresolvedNodeType);
-                ((IUnresolvedNode)mNodeObject).UnresolvedNodeObject = BosSerializer.PackUnresolved(typeName, BosSerializer.GetRawValue(info, "NodeObject"));
+                var node = (NodeBase)Reflector.CreateInstance(BosSerializer.UnresolvedNodeType);
+                ((IUnresolvedNode)node).UnresolvedNodeObject = BosSerializer.PackUnresolved(typeName, rawJson());
+                return node;
+            }
+        }
+
+        /// <summary>Adds a loaded host (with its ids) as last child while a tree is read, without events or lifecycle.</summary>
+        internal void AddLoaded(NodeHost host)
+        {
+            lock (mNodes)
+            {
+                mNodes.Add(host);
             }
 
-            mNodeObject?.SetHost(this);
-            var nodes = (List<NodeHost>)info.GetValue("Nodes", typeof(List<NodeHost>)) ?? new List<NodeHost>();
-            foreach (NodeHost node in nodes.Where(x => x != null))
-            {
-                node.mParent = this;
-                mNodes.Add(node);
-            }
+            host.mParent = this;
         }
 
         /// <summary>Stores the name, id, node object (with its type name) and children.</summary>

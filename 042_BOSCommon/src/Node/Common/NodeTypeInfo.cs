@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using BOSCommon.Helpers.Serialization;
 using BOSCommon.Node.Attributes;
 
 namespace BOSCommon.Node.Common
@@ -17,7 +18,8 @@ namespace BOSCommon.Node.Common
 
         private NodeTypeInfo(Type type)
         {
-            Type = type;
+            NodeType = type;
+            Type = BosSerializer.GetTypeName(type);
             Attribute = type.GetCustomAttribute<NodeInfoAttribute>(false) ?? new NodeInfoAttribute();
         }
 
@@ -28,7 +30,10 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>The node type.</summary>
-        public Type Type { get; }
+        public Type NodeType { get; }
+
+        /// <summary>The node type's name, "Namespace.Type, Assembly".</summary>
+        public string Type { get; }
 
         /// <summary>The type's [NodeInfo] (an empty one when it has none).</summary>
         public NodeInfoAttribute Attribute { get; }
@@ -36,7 +41,7 @@ namespace BOSCommon.Node.Common
         /// <summary>Display name of the type; the class name when [NodeInfo] gives none.</summary>
         public string DisplayName
         {
-            get { return string.IsNullOrEmpty(Attribute.DisplayName) ? Type.Name : Attribute.DisplayName; }
+            get { return string.IsNullOrEmpty(Attribute.DisplayName) ? NodeType.Name : Attribute.DisplayName; }
         }
 
         /// <summary>Icon file name of the type, e.g. "Building.svg".</summary>
@@ -91,13 +96,13 @@ namespace BOSCommon.Node.Common
         /// <summary>The [NodeValue] properties of the type.</summary>
         public List<PropertyInfo> NodeValues
         {
-            get { return Type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.IsDefined(typeof(NodeValueAttribute), true)).ToList(); }
+            get { return NodeType.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.IsDefined(typeof(NodeValueAttribute), true)).ToList(); }
         }
 
         /// <summary>The [NodeFunction] methods of the type.</summary>
         public List<MethodInfo> NodeFunctions
         {
-            get { return Type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.IsDefined(typeof(NodeFunctionAttribute), true)).ToList(); }
+            get { return NodeType.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.IsDefined(typeof(NodeFunctionAttribute), true)).ToList(); }
         }
     }
 }
