@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Drawing;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Helpers.Namespace;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Node.Common;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Drawing;
+using BOSCommon.Helpers;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.Interfaces;
+using BOSCommon.Node.Common;
+using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
 
 namespace TelvaZo.Controls
@@ -45,7 +45,7 @@ namespace TelvaZo.Controls
             base.OnCreate();
 
             Size = new Size(300, 300);
-            URL = NORSAVANUrls.WebsiteUrl + "Software/Manuals/NORSAVANClient?print=true";
+            URL = BOSUrls.WebsiteUrl + "Software/Manuals/NORSAVANClient?print=true";
             // Zero is the default interval, in minutes, and is stored as given with no range
             // check.
             RefreshInterval = 0;
