@@ -658,12 +658,12 @@ public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obso
 	private static string? LocationProblem(double latitude, double longitude)
 	{
 		// NaN and infinity are rejected along with values beyond ±90 and ±180.
-		if (!double.IsFinite(latitude) || !double.IsFinite(longitude)
+		if (double.IsNaN(latitude) || double.IsInfinity(latitude) || double.IsNaN(longitude) || double.IsInfinity(longitude) // no double.IsFinite on net48
 			|| Math.Abs(latitude) > 90 || Math.Abs(longitude) > 180)
 		{
 			// Invariant culture keeps the message the same on every host. The text is also
 			// compared for deduplication.
-			return string.Create(CultureInfo.InvariantCulture, $"Sun location is out of range: Latitude {latitude}, Longitude {longitude}.");
+			return FormattableString.Invariant($"Sun location is out of range: Latitude {latitude}, Longitude {longitude}.");
 		}
 		return null;
 	}
@@ -684,7 +684,7 @@ public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obso
 			// 0,0 from the guesser reads as no location at all.
 			if (HasNoLocation(latitude, longitude) || LocationProblem(latitude, longitude) != null)
 			{
-				throw new InvalidDataException(string.Create(CultureInfo.InvariantCulture, $"got {latitude}, {longitude}"));
+				throw new InvalidDataException(FormattableString.Invariant($"got {latitude}, {longitude}"));
 			}
 			// Never over a location set while this was in flight.
 			if (HasNoLocation(Latitude, Longitude))

@@ -10,7 +10,7 @@ namespace DorroFen.Helpers
         /// Returns (false, message) on the first failed rule. attemptsRemaining, when it is not
         /// blank, is appended on a new line of the message.
         /// </summary>
-        public static (bool IsValid, string Message) ValidateEmail(string emailAddress, string attemptsRemaining)
+        public static (bool IsValid, string Message) ValidateEmail(string emailAddress, string attemptsRemaining = null)
         {
             string errMessage = "Please check the format of the email address.";
             if (!string.IsNullOrWhiteSpace(attemptsRemaining))
@@ -29,7 +29,9 @@ namespace DorroFen.Helpers
                 return new(false, errMessage);
             }
 
-            if (!MailAddress.TryCreate(emailAddress, out var mailAddress))
+            MailAddress mailAddress;
+            try { mailAddress = new MailAddress(emailAddress); } // net48 has no MailAddress.TryCreate
+            catch (FormatException)
             {
                 return new(false, errMessage);
             }
