@@ -33,7 +33,7 @@ namespace DorroFen
             base.OnInit();
             // Jigsaw is only added on Win or Linux hardware and is moved to the top of General.
             // The lookup by name keeps a restart from adding a second one.
-            if (Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType == BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.Win || Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType == BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.Linux)
+            if (BOSCommon.Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType == BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.Win || BOSCommon.Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType == BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.Linux)
             {
                 if (Host.GetNode("Jigsaw", true) == null)
                 {
@@ -42,7 +42,7 @@ namespace DorroFen
             }
             // Colibri is only added on RenriLia hardware, at index 0 under General. If both
             // conditions ran, the later Move would place it first.
-            if (Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType == BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.RenriLia)
+            if (BOSCommon.Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType == BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.RenriLia)
             {
                 if (Host.GetNode("Colibri", true) == null)
                 {
@@ -60,11 +60,11 @@ namespace DorroFen
             NodeHost zwave = Host.GetNode("Colibri", true);
             // Removes a Jigsaw copied from a Win or Linux building onto other hardware. Without
             // this, the node would persist after the file is moved.
-            if (knxjigsaw != null && (Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType != BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.Win && Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType != BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.Linux))
+            if (knxjigsaw != null && (BOSCommon.Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType != BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.Win && BOSCommon.Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType != BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.Linux))
             {
                 knxjigsaw.Remove();
             }
-            if (zwave != null && Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType != BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.RenriLia)
+            if (zwave != null && BOSCommon.Helpers.Instance.BOSServerInstance.Server.HardwareInfo.HardwareType != BOSCommon.Helpers.Hardware.HardwareInfo.HardwareTypeEnum.RenriLia)
             {
                 zwave.Remove();
             }

@@ -78,10 +78,10 @@ namespace DorroFen
             
             // After a version change, extract without overwriting so files the user changed are
             // kept. The version is stored only after the extraction.
-            if (LastMergeVersion != Helpers.Instance.GlobalVariables.GetVersionOld().ToString())
+            if (LastMergeVersion != BOSCommon.Helpers.Instance.GlobalVariables.GetVersionOld().ToString())
             {
                 LoadDefaultMedia(false);
-                LastMergeVersion = Helpers.Instance.GlobalVariables.GetVersionOld().ToString();
+                LastMergeVersion = BOSCommon.Helpers.Instance.GlobalVariables.GetVersionOld().ToString();
             }
 
         }

@@ -1,6 +1,6 @@
 namespace BOSCommon.Log.Data
 {
-    /// <summary>Where a debug-log line comes from; shown and filtered on in the debug log.</summary>
+    /// <summary>Where a debug-log line comes from (the part of the server, node or driver); shown and searched in the debug log.</summary>
     public enum DebugLogSourceType
     {
         General,
@@ -15,5 +15,44 @@ namespace BOSCommon.Log.Data
         Exception,
         Info,
         Warning,
+        Api,
+        Application,
+        BOS,
+        Body,
+        BosAction,
+        Code,
+        Communication,
+        DataProcessing,
+        Debug,
+        Devices,
+        DriverReceive,
+        DriverSend,
+        Engine,
+        ExceptionMessage,
+        Information,
+        Liveview,
+        Matter,
+        NodeAction,
+        NorsavanHome,
+        Output,
+        ProjectLoad,
+        Protocol,
+        RS,
+        RawReceive,
+        Receive,
+        Recv,
+        Rx,
+        Send,
+        SenderReceive,
+        SentMessage,
+        Serial,
+        Serialization,
+        ServerToBOS,
+        Service,
+        Shape,
+        StartStop,
+        Trace,
+        Transmit,
+        WarningError,
     }
 }
