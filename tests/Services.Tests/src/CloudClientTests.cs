@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using BOSCloud;
+using BOSCloud.Data;
+using BOSCloud.Enums;
+using BOSCloudStub;
+using BOSCommon.Cloud;
+using Xunit;
+
+namespace Services.Tests
+{
+    /// <summary>The cloud client against the stand-in, in-process on a free loopback port.</summary>
+    public class CloudClientTests : IDisposable
+    {
+        private readonly string mOutbox = Path.GetTempFileName();
+        private readonly CloudStubServer mStub;
+        private readonly BOSCloudClient mClient;
+
+        public CloudClientTests()
+        {
+            string prefix = "http://127.0.0.1:" + FreePort() + "/";
+            mStub = new CloudStubServer(prefix, mOutbox);
+            mStub.Start();
+            mClient = new BOSCloudClient(new Uri(prefix));
+        }
+
+        public void Dispose()
+        {
+            mClient.Dispose();
+            mStub.Dispose();
+            File.Delete(mOutbox);
+        }
+
+        [Fact]
+        public async Task TheLicenceIsAlwaysRefused()
+        {
+            License2 license = await mClient.GetLicenseAsync("hw-1", "Test Server", "4.12.2");
+
+            Assert.NotEqual(License2Status.Ok, license.LicenseStatus);
+            Assert.Equal(License2Status.NotValid, license.LicenseStatus);
+            Assert.Equal("Test Server", license.ServerName);
+            Assert.False(license.SupportActive);
+        }
+
+        [Fact]
+        public async Task AnUnreachableCloudGivesAnInvalidLicence()
+        {
+            using (var client = new BOSCloudClient(new Uri("http://127.0.0.1:" + FreePort() + "/")))
+            {
+                License2 license = await client.GetLicenseAsync("hw-1", "Test Server", "4.12.2");
+                Assert.Equal(License2Status.Invalid, license.LicenseStatus);
+            }
+        }
+
+        [Fact]
+        public async Task RelayCallsAreRecordedInTheOutbox()
+        {
+            SendMessageResult mail = await mClient.SendEmailAsync("id", "user@example.com", "Subject", "Body");
+            SendMessageResult push = await mClient.SendNotificationiOSAsync("id", "token", "Alarm", PushNotificationTypes.ToWireValue(PushNotificationType.Critical));
+            SendMessageResult sync = await mClient.SyncAPIAccessesAsync("id", new List<ApiAccess> { new ApiAccess { EmailNormalized = "a@b.c", GroupName = "Home", Type = ApiType.Alexa } });
+
+            Assert.True(mail.Success && push.Success && sync.Success);
+            string outbox = File.ReadAllText(mOutbox);
+            Assert.Contains("/api/email", outbox);
+            Assert.Contains("user@example.com", outbox);
+            Assert.Contains("\"critical\"", outbox);
+            Assert.Contains("/api/apiaccess", outbox);
+        }
+
+        [Fact]
+        public async Task UpdatesSpeedTestAndTimeAreAnswered()
+        {
+            UpdateData updates = await mClient.GetUpdatesAsync("Release", "4.12.2");
+            SpeedTestData speed = await mClient.SpeedTestAsync(64 * 1024);
+            DateTime time = await mClient.GetTimeAsync();
+
+            Assert.False(updates.Update);
+            Assert.Equal("Release", updates.Type);
+            Assert.True(speed.DownloadSpeedMbps > 0 && speed.UploadSpeedMbps > 0 && speed.PingMs >= 0);
+            Assert.InRange(time, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
+        }
+
+        [Fact]
+        public void TheStandInListensOnLoopbackOnly()
+        {
+            Assert.Throws<ArgumentException>(() => new CloudStubServer("http://0.0.0.0:5080/", null));
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
