@@ -57,7 +57,7 @@ namespace BOSCommon.Drivers
         /// </summary>
         public virtual void BeginWebReceive(NetworkStream stream, IPAddress address)
         {
-            mDevice?.WriteDebug(DebugLogSourceType.Network, "Client connected", address?.ToString());
+            mDevice?.WriteDebug(DebugLogSourceType.Network, "Client connected: " + address);
         }
 
         /// <summary>Writes a text (UTF-8) to the client.</summary>
@@ -99,7 +99,7 @@ namespace BOSCommon.Drivers
             }
             catch (Exception ex)
             {
-                mDevice?.WriteDebug(DebugLogSourceType.Error, "TcpServer", ex.Message);
+                mDevice?.WriteDebug(DebugLogSourceType.Error, "TcpServer: " + ex.Message);
             }
         }
     }

@@ -107,7 +107,7 @@ namespace BOSCommon.Drivers
 
                 try
                 {
-                    WriteDebug(DebugLogSourceType.Receive, "Receive " + result.RemoteEndPoint, FormatBytes(result.Buffer));
+                    WriteDebug(DebugLogSourceType.Driver, "Receive " + result.RemoteEndPoint, FormatBytes(result.Buffer));
                     await OnReceiveAsync(result.Buffer, result.Buffer.Length, result.RemoteEndPoint);
                 }
                 catch (Exception ex)

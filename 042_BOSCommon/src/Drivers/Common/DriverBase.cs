@@ -40,6 +40,9 @@ namespace BOSCommon.Drivers.Common
         /// <summary>The node the driver works for.</summary>
         public NodeBase NodeObject { get; }
 
+        /// <summary>The node the driver works for, when it is a device node.</summary>
+        public NodeBaseDevice Device => NodeObject as NodeBaseDevice;
+
         /// <summary>How sent and received bytes are shown in the debug log.</summary>
         public virtual DebugType DebugEncoding => DebugType.Hex;
 
@@ -538,7 +541,7 @@ namespace BOSCommon.Drivers.Common
         {
             try
             {
-                NodeObject?.WriteDebug(type, text, data);
+                NodeObject?.WriteDebug(type, string.IsNullOrEmpty(data) ? text : text + ": " + data);
             }
             catch (Exception)
             {

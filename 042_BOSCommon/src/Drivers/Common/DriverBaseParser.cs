@@ -56,7 +56,7 @@ namespace BOSCommon.Drivers.Common
             {
                 var chunk = new byte[length];
                 Array.Copy(buffer, chunk, length);
-                WriteDebug(DebugLogSourceType.Receive, "Receive", FormatBytes(chunk));
+                WriteDebug(DebugLogSourceType.Driver, "Receive", FormatBytes(chunk));
 
                 if (Parser == null)
                 {

@@ -27,11 +27,11 @@ namespace BOSCommon.Drivers.Helpers
                 using var client = new UdpClient();
                 client.EnableBroadcast = true;
                 client.Send(packet, packet.Length, target);
-                host?.NodeObject?.WriteDebug(DebugLogSourceType.Network, "Wake on LAN", macAddress + " -> " + target);
+                host?.NodeObject?.WriteDebug(DebugLogSourceType.Network, "Wake on LAN: " + macAddress + " -> " + target);
             }
             catch (Exception ex)
             {
-                host?.NodeObject?.WriteDebug(DebugLogSourceType.Error, "Wake on LAN", ex.Message);
+                host?.NodeObject?.WriteDebug(DebugLogSourceType.Error, "Wake on LAN: " + ex.Message);
             }
         }
 

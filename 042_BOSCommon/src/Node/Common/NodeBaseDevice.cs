@@ -129,10 +129,28 @@ namespace BOSCommon.Node.Common
             WriteDebug(DebugLogSourceType.Device, "[DeviceDisconnected]");
         }
 
-        /// <summary>Writes a device error to the debug log (not to the exception log).</summary>
+        /// <summary>Writes a device error to the debug log only.</summary>
         public void DebugException(string text, Exception exception = null)
         {
-            WriteDebug(DebugLogSourceType.Exception, text, exception?.ToString() ?? "");
+            WriteDebug(DebugLogSourceType.Exception, exception == null ? text : text + ": " + exception.Message);
+        }
+
+        /// <summary>Reports a device error in the node's exception log.</summary>
+        public void DeviceException(string text, Exception exception = null)
+        {
+            Host?.Exception(text, exception);
+        }
+
+        /// <summary>Writes a line and its data to the debug log.</summary>
+        public void WriteDebug(DebugLogSourceType sourceType, string message, string data)
+        {
+            WriteDebug(sourceType, string.IsNullOrEmpty(data) ? message : message + ": " + data);
+        }
+
+        /// <summary>Writes a line and bytes (as hex) to the debug log.</summary>
+        public void WriteDebug(DebugLogSourceType sourceType, string message, byte[] data)
+        {
+            WriteDebug(sourceType, message, data == null ? "" : BitConverter.ToString(data));
         }
 
         #region Discovery
