@@ -1,12 +1,8 @@
 #pragma warning disable CS1591
 using BOSCommon.Drivers.Common;
 using BOSCommon.Drivers.Exceptions;
-using BOSCommon.Drivers.Common.Controls;
-using BOSCommon.Drivers.Common.BACnet;
-using BOSCommon.Drivers.Common.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Interfaces;
-using BOSCommon.Workers;
 using RenriLia.SBus.Device;
 using RenriLia.SBus.Driver;
 using System;
