@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using BOSCommon.Dtos;
@@ -45,7 +44,7 @@ namespace BOSCommon.Helpers
 
         private static void AddChildren(NodeHost parent, long parentId, ILookup<long, NodeItemDto> byParent)
         {
-            foreach (NodeItemDto item in byParent[parentId])
+            foreach (NodeItemDto item in byParent[parentId].Where(x => x.Id != parentId))
             {
                 // AddSubnodeCopy attaches without running OnCreate, so the stored settings stay.
                 NodeHost child = parent.AddSubnodeCopy(new NodeHost(item.Name, parent, item.Node));
