@@ -8,7 +8,13 @@ namespace BOSCommon.Log.Common
         Error,
         Exception,
         Debug,
+        /// <summary>A report the user asked for; does not count as a new error message.</summary>
         Report,
+        /// <summary>A text the device itself sent (e.g. a UPS event).</summary>
+        TextMessage,
+        Success,
+        Verbose,
+        Message,
         Informational = Information,
         Info = Information,
     }
