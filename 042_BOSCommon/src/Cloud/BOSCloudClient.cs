@@ -95,6 +95,12 @@ namespace BOSCommon.Cloud
             return RelayAsync("api/apiaccess", new { accessId, accesses });
         }
 
+        /// <summary>Google Home "Request Sync": asks Google to read the device list of the linked account (the user's lower-case e-mail) again.</summary>
+        public Task<SendMessageResult> RequestSyncAsync(string agentUserId)
+        {
+            return RelayAsync("api/google/requestsync", new { agentUserId });
+        }
+
         /// <summary>Opens or closes the vendor's technical-support access to this server.</summary>
         public Task<SendMessageResult> SetTechnicalSupportAsync(string accessId, bool active)
         {

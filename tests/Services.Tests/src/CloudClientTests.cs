@@ -63,12 +63,15 @@ namespace Services.Tests
             SendMessageResult push = await mClient.SendNotificationiOSAsync("id", "token", "Alarm", PushNotificationTypes.ToWireValue(PushNotificationType.Critical));
             SendMessageResult sync = await mClient.SyncAPIAccessesAsync("id", new List<ApiAccess> { new ApiAccess { EmailNormalized = "a@b.c", GroupName = "Home", Type = ApiType.Alexa } });
 
-            Assert.True(mail.Success && push.Success && sync.Success);
+            SendMessageResult requestSync = await mClient.RequestSyncAsync("a@b.c");
+
+            Assert.True(mail.Success && push.Success && sync.Success && requestSync.Success);
             string outbox = File.ReadAllText(mOutbox);
             Assert.Contains("/api/email", outbox);
             Assert.Contains("user@example.com", outbox);
             Assert.Contains("\"critical\"", outbox);
             Assert.Contains("/api/apiaccess", outbox);
+            Assert.Contains("/api/google/requestsync", outbox);
         }
 
         [Fact]
