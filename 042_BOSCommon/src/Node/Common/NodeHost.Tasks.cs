@@ -1,0 +1,127 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Object;
+using BOSCommon.Object;
+using BOSCommon.References.Common;
+
+namespace BOSCommon.Node.Common
+{
+    public partial class NodeHost
+    {
+        /// <summary>
+        /// The references in the settings of the whole tree that point at this node (a user's
+        /// theme, a panel's linked node). Each one's Host is the node holding it.
+        /// </summary>
+        public IEnumerable<ReferenceBase> Usages
+        {
+            get { return FindUsages().Select(x => x.Reference).ToList(); }
+        }
+
+        /// <summary>
+        /// Tells the nodes that reference this one that it changed: each raises a change of the
+        /// setting that holds the reference, so clients showing it refresh.
+        /// </summary>
+        public void NotifyUsages()
+        {
+            foreach (var usage in FindUsages().ToList())
+            {
+                usage.Reference.Host?.ForcePropertyChange(usage.SettingName);
+            }
+        }
+
+        /// <summary>
+        /// The [NodeValue] of this name with its current value; null when the node has none.
+        /// </summary>
+        public NodeValueData GetValueData(string name)
+        {
+            return NodeObject?.GetValueData(name);
+        }
+
+        /// <summary>
+        /// The declared type of the [NodeValue] of this name; null when the node has none.
+        /// </summary>
+        public Type GetValueType(string name)
+        {
+            return NodeObject?.GetValueProperties().FirstOrDefault(p => p.Name == name)?.PropertyType;
+        }
+
+        /// <summary>
+        /// The parameters of the [NodeFunction] of this name; null when the node has no such function.
+        /// </summary>
+        public ParameterTypeInfo[] GetFunctionParameters(string functionName)
+        {
+            MethodInfo method = NodeObject?.GetFunctionMethods().FirstOrDefault(m => m.Name == functionName);
+            return method?.GetParameters().Select(p => new ParameterTypeInfo(p)).ToArray();
+        }
+
+        /// <summary>
+        /// Starts this node and its subtree again after NodeStopAsync (a panel reloading itself).
+        /// </summary>
+        public Task NodeStartAsync()
+        {
+            return StartTreeAsync();
+        }
+
+        /// <summary>
+        /// Stops this node and its subtree.
+        /// </summary>
+        public Task NodeStopAsync()
+        {
+            return StopTreeAsync();
+        }
+
+        private IEnumerable<(ReferenceBase Reference, string SettingName)> FindUsages()
+        {
+            NodeHost root = BuildingNode ?? this;
+            foreach (NodeHost host in root)
+            {
+                if (host.NodeObject == null)
+                {
+                    continue;
+                }
+                foreach (PropertyInfo property in host.NodeObject.GetSettingProperties())
+                {
+                    object value;
+                    try
+                    {
+                        value = property.GetValue(host.NodeObject, null);
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
+                    foreach (ReferenceBase reference in ReferencesIn(value))
+                    {
+                        if (ReferenceEquals(reference.ReferencedHost, this))
+                        {
+                            yield return (reference, property.Name);
+                        }
+                    }
+                }
+            }
+        }
+
+        private static IEnumerable<ReferenceBase> ReferencesIn(object value)
+        {
+            if (value is ReferenceBase reference)
+            {
+                yield return reference;
+            }
+            else if (value is IEnumerable list && !(value is string))
+            {
+                foreach (object item in list)
+                {
+                    if (item is ReferenceBase itemReference)
+                    {
+                        yield return itemReference;
+                    }
+                }
+            }
+        }
+    }
+}
