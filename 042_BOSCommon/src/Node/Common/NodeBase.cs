@@ -312,6 +312,12 @@ namespace BOSCommon.Node.Common
             Host?.Server?.Debug($"[{sourceType}] {Host.Path}: {message}");
         }
 
+        /// <summary>Writes a line with its data (e.g. a received packet) to the debug log.</summary>
+        public void WriteDebug(DebugLogSourceType sourceType, string message, string data)
+        {
+            WriteDebug(sourceType, message + ": " + data);
+        }
+
         #endregion
     }
 }

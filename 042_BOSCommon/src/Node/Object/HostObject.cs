@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using BOSCommon.Node.Common;
@@ -68,10 +69,10 @@ namespace BOSCommon.Node.Object
         {
         }
 
-        /// <summary>Inits the HostObjects (and lists of them) held in this object's settings.</summary>
+        /// <summary>Inits the HostObjects (and lists of them) held in this object's stored settings.</summary>
         protected virtual void InitChildren()
         {
-            foreach (PropertyInfo property in GetSettingProperties(GetType()))
+            foreach (PropertyInfo property in GetSettingProperties(GetType()).Where(p => p.CanRead && p.CanWrite))
             {
                 InitValue(property.GetValue(this, null));
             }
