@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using BOSCommon.Helpers.Instance;
+using BOSServer.Helpers;
+
+namespace BOSServer.Tests
+{
+    /// <summary>
+    /// A temporary data folder (BOS_DATA_DIR) with a PortSettings.json of free loopback ports;
+    /// servers started from it listen on 127.0.0.1 only. Removed again on dispose.
+    /// </summary>
+    public sealed class TestDataFolder : IDisposable
+    {
+        public TestDataFolder()
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "bos-server-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            Environment.SetEnvironmentVariable("BOS_DATA_DIR", Folder);
+
+            HttpPort = FreePort();
+            HttpsPort = FreePort();
+            File.WriteAllText(Path.Combine(Folder, PortSettings.FileName), "{ \"HttpPort\": " + HttpPort + ", \"HttpsPort\": " + HttpsPort + " }");
+        }
+
+        public string Folder { get; }
+
+        public int HttpPort { get; }
+
+        public int HttpsPort { get; }
+
+        public string BaseUrl => "http://127.0.0.1:" + HttpPort + "/";
+
+        /// <summary>Starts a server on this folder, as BOSService does (Load).</summary>
+        public BOSServerMain Start()
+        {
+            BOSServerMain main = new BOSServerMain { ListenHost = "127.0.0.1" };
+            main.Load();
+            return main;
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("BOS_DATA_DIR", null);
+            BOSServerInstance.Server = null;
+            try
+            {
+                Directory.Delete(Folder, true);
+            }
+            catch (IOException)
+            {
+                // A file still open; the temporary folder is left behind.
+            }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
