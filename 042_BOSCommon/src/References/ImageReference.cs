@@ -27,6 +27,9 @@ namespace BOSCommon.References
         {
         }
 
+        /// <summary>Full tree path of the image, also when ObjectName is relative to the images folder.</summary>
+        protected override string TargetPath => ObjectName.StartsWith(ImagesPath + "\\") ? ObjectName : ImagesPath + "\\" + ObjectName;
+
         /// <summary>
         /// Path the web clients load the image from: Media/Images/..., with forward slashes; empty
         /// for no image.
@@ -38,8 +41,7 @@ namespace BOSCommon.References
                 if (Empty)
                     return string.Empty;
 
-                string relative = ObjectName.StartsWith(ImagesPath + "\\") ? ObjectName.Substring(ImagesPath.Length + 1) : ObjectName;
-                return "Media/Images/" + relative.Replace('\\', '/');
+                return "Media/Images/" + TargetPath.Substring(ImagesPath.Length + 1).Replace('\\', '/');
             }
         }
     }

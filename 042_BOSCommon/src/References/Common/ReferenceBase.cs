@@ -59,8 +59,11 @@ namespace BOSCommon.References.Common
         protected override void OnInit()
         {
             base.OnInit();
-            ReferencedHost = Empty ? null : Host?.MainNode?.GetNode(ObjectName);
+            ReferencedHost = Empty ? null : Host?.MainNode?.GetNode(TargetPath);
         }
+
+        /// <summary>Tree path of the referenced node; ObjectName unless a reference stores it shortened.</summary>
+        protected virtual string TargetPath => ObjectName;
 
         /// <summary>Called when the referenced node is removed from the tree.</summary>
         public virtual void TargetRemoved()
