@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using BOSCommon.Helpers.Instance;
 
 namespace BOSServer
@@ -25,7 +26,19 @@ namespace BOSServer
         public void Load()
         {
             Server = new Server { ListenHost = ListenHost };
-            Server.StartAsync().GetAwaiter().GetResult();
+            // Run off the caller's synchronisation context, so the nodes' awaits can't wait for the blocked caller.
+            Server server = Server;
+            try
+            {
+                Task.Run(() => server.StartAsync()).GetAwaiter().GetResult();
+            }
+            catch
+            {
+                // A failed start has already stopped what it started.
+                Server = null;
+                BOSServerInstance.Server = null;
+                throw;
+            }
         }
 
         /// <summary>
@@ -38,7 +51,8 @@ namespace BOSServer
                 return;
             }
 
-            Server.StopAsync().GetAwaiter().GetResult();
+            Server server = Server;
+            Task.Run(() => server.StopAsync()).GetAwaiter().GetResult();
             if (BOSServerInstance.Server == Server)
             {
                 BOSServerInstance.Server = null;

@@ -78,19 +78,29 @@ namespace BOSServer
             mWebServer.Start();
             Console("Listening on " + mWebServer.Prefix);
 
-            PluginLoader.LoadFolder(Path.GetDirectoryName(typeof(Server).Assembly.Location), ex => Exception(ex, "Plug-in not loaded."));
-            BosSerializer.UnresolvedNodeType = typeof(DorroFen.EmptyNode);
-            Root = LoadOrCreateTree();
-
-            await Root.StartTreeAsync().ConfigureAwait(false);
-            (Root.NodeObject as IBuilding)?.SetStarted();
-            Started = true;
-            ConfigurationLoading = false;
-
-            if (CreatedNew)
+            try
             {
-                // A new configuration is stored at once, so it is there even if the server is not stopped cleanly.
-                Save();
+                PluginLoader.LoadFolder(Path.GetDirectoryName(typeof(Server).Assembly.Location), ex => Exception(ex, "Plug-in not loaded."));
+                BosSerializer.UnresolvedNodeType = typeof(DorroFen.EmptyNode);
+                Root = LoadOrCreateTree();
+
+                await Root.StartTreeAsync().ConfigureAwait(false);
+                (Root.NodeObject as IBuilding)?.SetStarted();
+                Started = true;
+                ConfigurationLoading = false;
+
+                if (CreatedNew)
+                {
+                    // A new configuration is stored at once, so it is there even if the server is not stopped cleanly.
+                    Save();
+                }
+            }
+            catch (Exception)
+            {
+                // A configuration that can't be loaded is left as it is on disk; the listener goes down with the failed start.
+                mWebServer.Stop();
+                StopServices();
+                throw;
             }
 
             mLastTick = DateTime.Now;
