@@ -1,13 +1,16 @@
 using System;
+using System.Runtime.Serialization;
+using BOSCommon.Node.Object;
+using BOSCommon.Object.Attributes;
 
 namespace BOSCommon.Drawing
 {
     /// <summary>
-    /// A color of a node or theme: either an ARGB value or, when SystemColorName is set, the
-    /// named color of the building's system colors (General\Templates\System Colors).
+    /// A color setting of a node or theme control: either an ARGB value or, when SystemColorName
+    /// is set, the named color of the building's system colors.
     /// </summary>
     [Serializable]
-    public class Color
+    public partial class Color : HostObject
     {
         public Color()
         {
@@ -20,18 +23,35 @@ namespace BOSCommon.Drawing
             SystemColorName = systemColorName;
         }
 
+        public Color(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+        [SettingInfo]
         public byte A { get; set; }
+
+        [SettingInfo]
         public byte R { get; set; }
+
+        [SettingInfo]
         public byte G { get; set; }
+
+        [SettingInfo]
         public byte B { get; set; }
 
         /// <summary>Name of the system color this color stands for; null for a plain ARGB color.</summary>
+        [SettingInfo]
         public string SystemColorName { get; set; }
 
         public bool IsSystemColor => !string.IsNullOrEmpty(SystemColorName);
 
+        /// <summary>Fully transparent and no system color: no color is set.</summary>
+        public bool IsEmpty => A == 0 && !IsSystemColor;
+
         /// <summary>Fully transparent black.</summary>
         public static Color Empty => new Color { A = 0 };
+
+        public static Color White => FromArgb(255, 255, 255);
 
         public static Color FromArgb(int red, int green, int blue) => FromArgb(255, red, green, blue);
 

@@ -9,7 +9,7 @@ namespace BOSCommon.References
     /// in full or relative to the images folder.
     /// </summary>
     [Serializable]
-    public class ImageReference : ReferenceBase
+    public partial class ImageReference : ReferenceBase
     {
         /// <summary>Tree path of the images folder.</summary>
         public const string ImagesPath = "General\\Files\\Images";

@@ -8,7 +8,7 @@ namespace BOSCommon.References
     /// Reference to a node of the tree, filtered in the configurator by ObjectReferenceTypeFilter.
     /// </summary>
     [Serializable]
-    public class NodeReference : ReferenceBase
+    public partial class NodeReference : ReferenceBase
     {
         public NodeReference()
         {

@@ -8,7 +8,7 @@ namespace BOSCommon.References
     /// Reference to a panel of a visualization theme, that a client opens (ShowPanel).
     /// </summary>
     [Serializable]
-    public class ThemePanelReference : ReferenceBase
+    public partial class ThemePanelReference : ReferenceBase
     {
         public ThemePanelReference()
         {

@@ -1,6 +1,7 @@
 // Stands in for the .NET 6 System.TimeOnly, which net48 lacks: a time of day (00:00 to 23:59:59.9999999),
 // with only the members the project calls.
 using System.Globalization;
+using Newtonsoft.Json;
 
 namespace System
 {
@@ -22,6 +23,8 @@ namespace System
                 throw new ArgumentOutOfRangeException(nameof(hour), "Not a time of day.");
         }
 
+        /// <summary>Also the constructor JSON reads a TimeOnly back with (its Ticks).</summary>
+        [JsonConstructor]
         public TimeOnly(long ticks)
         {
             if ((ulong)ticks >= TimeSpan.TicksPerDay)

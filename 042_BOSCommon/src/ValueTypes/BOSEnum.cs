@@ -5,42 +5,47 @@ using System.Linq;
 namespace BOSCommon.ValueTypes
 {
     /// <summary>
-    /// An enumerated node value: the selected index (Mode) and the names of all the states
-    /// (StatusValues), taken from an enum type or from a list. Older files call it NORSAVANEnum.
+    /// An enumerated node value: the selected state's number (Mode) and all the states
+    /// (StatusValues), taken from an enum type or from a list of texts. Older files call it
+    /// NORSAVANEnum.
     /// </summary>
     [Serializable]
-    public class BOSEnum
+    public partial class BOSEnum
     {
         public BOSEnum()
         {
-            StatusValues = new List<string>();
+            StatusValues = new List<EnumItem>();
         }
 
-        /// <summary>States are the names of the enum's members, in declaration order.</summary>
+        /// <summary>One state per member of the enum type: its number and its name.</summary>
         public BOSEnum(Type enumType)
         {
-            StatusValues = Enum.GetNames(enumType).ToList();
+            StatusValues = Enum.GetValues(enumType).Cast<object>()
+                .Select(v => new EnumItem(Convert.ToInt32(v), Enum.GetName(enumType, v)))
+                .ToList();
         }
 
+        /// <summary>One state per text, numbered from 0.</summary>
         public BOSEnum(List<string> statusValues)
         {
-            StatusValues = statusValues;
+            CreateFromList(statusValues);
         }
 
-        /// <summary>Index of the selected state; -1 or out of range means none.</summary>
+        /// <summary>Number of the selected state; -1 for none.</summary>
         public int Mode { get; set; }
 
-        public List<string> StatusValues { get; set; }
+        public List<EnumItem> StatusValues { get; set; }
 
+        /// <summary>Replaces the states by the texts, numbered from 0.</summary>
         public void CreateFromList(List<string> statusValues)
         {
-            StatusValues = statusValues;
+            StatusValues = statusValues.Select((text, index) => new EnumItem(index, text)).ToList();
         }
 
-        /// <summary>Name of the selected state, or the number when it has no name.</summary>
+        /// <summary>Text of the selected state, or its number when no state has it.</summary>
         public override string ToString()
         {
-            return StatusValues != null && Mode >= 0 && Mode < StatusValues.Count ? StatusValues[Mode] : Mode.ToString();
+            return StatusValues?.FirstOrDefault(x => x.Value == Mode)?.Text ?? Mode.ToString();
         }
     }
 }

@@ -1,17 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Runtime.Serialization;
 using BOSCommon.Helpers.Translations;
+using BOSCommon.Node.Object;
+using BOSCommon.Object.Attributes;
 using BOSCommon.References;
 
 namespace BOSCommon.ValueTypes
 {
     /// <summary>
     /// A message text that is translated for its reader and may show live values: {0}, {1}, ...
-    /// stand for the values of References[0], References[1], ...
+    /// stand for the values of References[0], References[1], ... It is a HostObject so that its
+    /// references are resolved with the node that holds it.
     /// </summary>
     [Serializable]
-    public class CMString
+    public partial class CMString : HostObject
     {
         public CMString()
         {
@@ -24,8 +28,14 @@ namespace BOSCommon.ValueTypes
             Text = text;
         }
 
+        public CMString(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+        [SettingInfo]
         public string Text { get; set; }
 
+        [SettingInfo]
         public List<ValueReference> References { get; set; }
 
         /// <summary>The text translated into the culture's language, with the values filled in.</summary>

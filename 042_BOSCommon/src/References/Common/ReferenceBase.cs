@@ -11,7 +11,7 @@ namespace BOSCommon.References.Common
     /// resolved from the main node into ReferencedHost.
     /// </summary>
     [Serializable]
-    public abstract class ReferenceBase : HostObject
+    public abstract partial class ReferenceBase : HostObject
     {
         private string mObjectName;
 
