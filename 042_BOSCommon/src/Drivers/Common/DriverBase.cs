@@ -29,6 +29,7 @@ namespace BOSCommon.Drivers.Common
         private bool mWanted;
         private bool mStarted;
         private bool mConnected;
+        private volatile bool mClosing;
 
         protected DriverBase(NodeBase device)
         {
@@ -152,6 +153,7 @@ namespace BOSCommon.Drivers.Common
         public void Reconnect(string reason, int delayMs)
         {
             WriteDebug(DebugLogSourceType.Driver, "Reconnect", reason);
+            mClosing = true;
             Task.Run(async () =>
             {
                 await CloseSessionAsync();
@@ -188,6 +190,7 @@ namespace BOSCommon.Drivers.Common
                     return;
                 }
 
+                mClosing = false;
                 var cancel = new CancellationTokenSource();
                 try
                 {
@@ -441,6 +444,12 @@ namespace BOSCommon.Drivers.Common
             {
                 try
                 {
+                    if (mClosing)
+                    {
+                        // A reconnect is under way: nothing more goes out on this connection.
+                        await Task.Delay(Timeout.Infinite, ct);
+                    }
+
                     var item = TakeNext();
                     if (item == null)
                     {
@@ -495,13 +504,16 @@ namespace BOSCommon.Drivers.Common
 
             try
             {
+                ct.ThrowIfCancellationRequested();
                 WriteDebug(DebugLogSourceType.Driver, "Send " + item, FormatBytes(item.Data));
                 await WriteItemAsync(item, ct);
             }
-            catch (Exception ex) when (!ct.IsCancellationRequested)
+            catch (Exception ex)
             {
-                WriteDebug(DebugLogSourceType.Error, "Send " + item, ex.Message);
+                // The item goes out again on the next connection.
                 Requeue(item);
+                ct.ThrowIfCancellationRequested();
+                WriteDebug(DebugLogSourceType.Error, "Send " + item, ex.Message);
                 Reconnect("Write failed", 3000);
                 await Task.Delay(Timeout.Infinite, ct);
             }
@@ -514,12 +526,27 @@ namespace BOSCommon.Drivers.Common
             }
 
             var timeout = Task.Delay(TimeSpan.FromMilliseconds(ackItem.AckTimeout), ct);
-            if (await Task.WhenAny(ackWait.Task, timeout) == ackWait.Task)
+            await Task.WhenAny(ackWait.Task, timeout);
+            if (ct.IsCancellationRequested)
+            {
+                // The connection closed while the reply was awaited: send the item again on the
+                // next connection (a limited number of times).
+                if (!ackWait.Task.IsCompleted || !ackWait.Task.Result)
+                {
+                    if (ackItem.Requeues < QueueItemAck.MaxRequeues)
+                    {
+                        ackItem.Requeues++;
+                        Requeue(ackItem);
+                    }
+                }
+
+                ct.ThrowIfCancellationRequested();
+            }
+
+            if (ackWait.Task.IsCompleted)
             {
                 return;
             }
-
-            ct.ThrowIfCancellationRequested();
             lock (mLock)
             {
                 if (ReferenceEquals(mAckWait, ackWait))

@@ -10,7 +10,7 @@ namespace BOSCommon.Drivers.Common
     public class QueueItemAck : QueueItem
     {
         /// <summary>How often an unanswered item is put back before it is dropped.</summary>
-        private const int MaxRequeues = 3;
+        internal const int MaxRequeues = 3;
 
         /// <summary>Milliseconds to wait for the acknowledgement.</summary>
         public virtual double AckTimeout => 5000;
