@@ -1,24 +1,27 @@
 using System;
-using BOSCommon.Node.Common;
 
 namespace BOSCommon.Dtos
 {
     /// <summary>
-    /// One node of an exported tree (a .ccexport's nodes.json is a list of them): the node object
-    /// with its settings, its name, and its place in the tree by id.
+    /// One node of a tree written as a flat list (e.g. nodes.json of a .ccexport archive):
+    /// the node's id, its parent's id, name, type and node object.
     /// </summary>
     [Serializable]
     public class NodeItemDto
     {
-        /// <summary>Id of the node in the exported tree.</summary>
+        /// <summary>Id of the node.</summary>
         public long Id { get; set; }
 
-        /// <summary>Id of the parent node; 0 for the root.</summary>
+        /// <summary>Id of the parent node; 0 for a node at the top of the list's tree.</summary>
         public long ParentId { get; set; }
 
+        /// <summary>Name of the node.</summary>
         public string Name { get; set; }
 
-        /// <summary>The node object, written with its type ("$type").</summary>
-        public NodeBase Node { get; set; }
+        /// <summary>Type of the node object, "Namespace.Type, Assembly".</summary>
+        public string Type { get; set; }
+
+        /// <summary>The node object as BosSerializer JSON.</summary>
+        public string NodeObject { get; set; }
     }
 }

@@ -1,54 +1,75 @@
 using System.Collections.Generic;
 using System.Linq;
 using BOSCommon.Dtos;
+using BOSCommon.Helpers.Serialization;
 using BOSCommon.Node.Common;
 
 namespace BOSCommon.Helpers
 {
-    /// <summary>
-    /// Turns exported node lists (NodeItemDto) into node trees that can be imported into the
-    /// configuration (NodeHost.ImportNode / ReplaceNode).
-    /// </summary>
+    /// <summary>Converts node trees to and from flat lists of NodeItemDto.</summary>
     public static class ConfigurationHelper
     {
         /// <summary>
-        /// The tree of the list, outside any configuration: the root is the item with ParentId 0,
-        /// children follow in list order. Items whose parent is not in the list are left out.
+        /// Builds the tree of the list under a new host without node object: items with ParentId
+        /// 0 (or an id not in the list) become its children, the others children of their
+        /// parent, in list order. A node whose type can't be loaded becomes
+        /// BosSerializer.UnresolvedNodeType.
         /// </summary>
         public static NodeHost BuildNodeTreeFromDtoList(List<NodeItemDto> items)
         {
-            NodeItemDto rootItem = items.Single(x => x.ParentId == 0);
-            NodeHost root = new NodeHost(rootItem.Name, rootItem.Node);
-            AddChildren(root, rootItem.Id, items.ToLookup(x => x.ParentId));
+            var root = new NodeHost(null, null);
+            var hosts = new Dictionary<long, NodeHost>();
+            foreach (NodeItemDto item in items)
+            {
+                var host = new NodeHost(item.Name, NodeHost.LoadNodeObject(item.Type, type => BosSerializer.Deserialize(item.NodeObject, type), () => item.NodeObject));
+                host.Id = item.Id;
+                hosts[item.Id] = host;
+            }
+
+            foreach (NodeItemDto item in items)
+            {
+                NodeHost parent = item.ParentId != 0 && hosts.TryGetValue(item.ParentId, out NodeHost found) ? found : root;
+                parent.AddLoaded(hosts[item.Id]);
+            }
+
             return root;
         }
 
-        /// <summary>
-        /// Clears the ids of the tree's nodes so that the configuration gives them new ones,
-        /// except for the nodes whose paths are in keepIds. For every cleared id the paths of the
-        /// nodes that had it are added to clearedIds.
-        /// </summary>
-        public static void PrepareForNewIds(NodeHost root, List<string> keepIds, Dictionary<long, List<string>> clearedIds)
+        /// <summary>The nodes below the host as a flat list, parents before children.</summary>
+        public static List<NodeItemDto> BuildDtoListFromNodeTree(NodeHost host)
         {
-            foreach (NodeHost host in root)
+            return host.Skip(1).Select(x => new NodeItemDto
             {
-                if (keepIds.Contains(host.Path) || host.Id == 0)
-                    continue;
-
-                if (!clearedIds.TryGetValue(host.Id, out List<string> paths))
-                    clearedIds[host.Id] = paths = new List<string>();
-                paths.Add(host.Path);
-                host.Id = 0;
-            }
+                Id = x.Id,
+                ParentId = x.Parent == host ? 0 : x.Parent.Id,
+                Name = x.Name,
+                Type = BosSerializer.GetTypeName(x.NodeObject?.GetType()),
+                NodeObject = BosSerializer.Serialize(x.NodeObject),
+            }).ToList();
         }
 
-        private static void AddChildren(NodeHost parent, long parentId, ILookup<long, NodeItemDto> byParent)
+        /// <summary>
+        /// Prepares a tree for adding to a configuration: every id in it is cleared, so the
+        /// nodes get new ids when they are added. paths gets the path of every node below the
+        /// host (relative to it); oldIds gets, for every cleared id, the paths that had it.
+        /// </summary>
+        public static void PrepareForNewIds(NodeHost host, List<string> paths, Dictionary<long, List<string>> oldIds)
         {
-            foreach (NodeItemDto item in byParent[parentId].Where(x => x.Id != parentId))
+            foreach (NodeHost node in host.Skip(1))
             {
-                // AddSubnodeCopy attaches without running OnCreate, so the stored settings stay.
-                NodeHost child = parent.AddSubnodeCopy(new NodeHost(item.Name, parent, item.Node));
-                AddChildren(child, item.Id, byParent);
+                string path = node.Path;
+                paths.Add(path);
+                if (node.Id != 0)
+                {
+                    if (!oldIds.TryGetValue(node.Id, out List<string> list))
+                    {
+                        oldIds[node.Id] = list = new List<string>();
+                    }
+
+                    list.Add(path);
+                }
+
+                node.Id = 0;
             }
         }
     }

@@ -1,19 +1,38 @@
 using System.Linq;
+using BOSCommon.Node.Common;
 
 namespace BOSCommon.Helpers
 {
-    /// <summary>
-    /// Checks of node names. A name is one step of a node path ("General\Users\Ann") and of the
-    /// media file paths made from it, so it may hold no path or file-name separator.
-    /// </summary>
+    /// <summary>Checks of node names.</summary>
     public static class ConfigurationValidators
     {
-        private static readonly char[] IllegalChars = { '\\', '/', ':', '*', '?', '"', '<', '>', '|' };
-
-        /// <summary>True when the name is empty or holds a character a node name can not have.</summary>
+        /// <summary>True when the name holds a character a node name can't have: '\' (the path separator) or '~'.</summary>
         public static bool CheckIfObjectContainsIllegalChars(string name)
         {
-            return string.IsNullOrWhiteSpace(name) || name.Any(c => char.IsControl(c) || IllegalChars.Contains(c));
+            return name != null && (name.Contains(NodeHost.PathSeparator) || name.Contains('~'));
+        }
+
+        /// <summary>True when the parent already has a child of this name.</summary>
+        public static bool CheckIfObjectAlreadyExists(NodeHost parent, string name)
+        {
+            return parent.GetChildren().Any(x => x.Name == name);
+        }
+
+        /// <summary>The name, or when the parent already has a child of that name, the name followed by the lowest free number ("Lamps1").</summary>
+        public static string GetUniqueName(NodeHost parent, string name)
+        {
+            if (!CheckIfObjectAlreadyExists(parent, name))
+            {
+                return name;
+            }
+
+            int number = 1;
+            while (CheckIfObjectAlreadyExists(parent, name + number))
+            {
+                number++;
+            }
+
+            return name + number;
         }
     }
 }
