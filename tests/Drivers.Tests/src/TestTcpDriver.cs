@@ -64,9 +64,9 @@ namespace Drivers.Tests
 
         public override double AckTimeout => mTimeout;
 
-        public TaskCompletionSource<bool> Acked { get; } = new TaskCompletionSource<bool>();
+        public TaskCompletionSource<bool> Acked { get; } = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
 
-        public TaskCompletionSource<bool> TimedOut { get; } = new TaskCompletionSource<bool>();
+        public TaskCompletionSource<bool> TimedOut { get; } = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         /// <summary>When true, a timeout only lets the queue go on (no requeue, no reconnect).</summary>
         public bool ResumeOnTimeout { get; set; }
