@@ -35,6 +35,19 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
+        /// To be called once the node has its new name: the node object and the node references
+        /// pointing at it follow the new name.
+        /// </summary>
+        public void OnRenamed()
+        {
+            NodeObject?.Rename();
+            foreach (var usage in FindUsages().ToList())
+            {
+                (usage.Reference as BOSCommon.References.NodeReference)?.ObjectRenamed?.Invoke();
+            }
+        }
+
+        /// <summary>
         /// The [NodeValue] of this name with its current value; null when the node has none.
         /// </summary>
         public NodeValueData GetValueData(string name)
