@@ -13,6 +13,7 @@ using TelvaZo.Common;
 using TelvaZo.Controls;
 using TelvaZo.References;
 using System.Linq;
+using System.Reflection;
 using BOSCommon.Node.Attributes;
 
 namespace TelvaZo.Helpers
@@ -63,7 +64,7 @@ namespace TelvaZo.Helpers
                 var valueInfo = host.NodeTypeInfo.NodeValues.FirstOrDefault(x => x.Name == valueControl.ValueName);
                 // A value with no matching description is always added, as it has no filter to
                 // check.
-                if (valueInfo == null || MatchesFilter(host, valueInfo.Attribute.FilterPropertyName, valueInfo.Attribute.FilterPropertyValue))
+                if (valueInfo == null || MatchesFilter(host, valueInfo.GetCustomAttribute<NodeValueAttribute>(true).FilterPropertyName, valueInfo.GetCustomAttribute<NodeValueAttribute>(true).FilterPropertyValue))
                 {
                     available.Add(valueControl);
                 }
@@ -72,7 +73,7 @@ namespace TelvaZo.Helpers
             foreach (var functionControl in host.NodeTypeInfo.GetFunctionControls())
             {
                 var functionInfo = host.NodeTypeInfo.NodeFunctions.FirstOrDefault(x => x.Name == functionControl.FunctionName);
-                if (functionInfo == null || MatchesFilter(host, functionInfo.FilterPropertyName, functionInfo.FilterPropertyValue))
+                if (functionInfo == null || MatchesFilter(host, functionInfo.GetCustomAttribute<NodeFunctionAttribute>(true).FilterPropertyName, functionInfo.GetCustomAttribute<NodeFunctionAttribute>(true).FilterPropertyValue))
                 {
                     available.Add(functionControl);
                 }

@@ -149,7 +149,7 @@ namespace TelvaZo.Nodes
         {
             if (Admin)
             {
-                return userType == UserType.Admin || userType == UserType.Master;
+                return userType == UserType.Administrator || userType == UserType.SuperUser;
             }
             else
             {

@@ -137,7 +137,7 @@ public class PanelNode : PanelBase
     {
         if (Admin)
         {
-            return userType == UserType.Admin || userType == UserType.Service;
+            return userType == UserType.Administrator || userType == UserType.SuperUser;
         }
 
         // Users is set in OnCreate. If it is null here, for example from data that never went

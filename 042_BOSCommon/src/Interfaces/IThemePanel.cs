@@ -1,5 +1,7 @@
+using BOSCommon.Client.Actions;
 using BOSCommon.References;
 using BOSCommon.References.Common;
+using BOSCommon.ValueTypes;
 
 namespace BOSCommon.Interfaces
 {
@@ -14,5 +16,15 @@ namespace BOSCommon.Interfaces
         string Text { get; set; }
 
         void RegisterReference(ReferenceBase value);
+
+        /// <summary>
+        /// Plays the sound on the clients showing the panel's theme.
+        /// </summary>
+        void PlaySound(PlaySound sound);
+
+        /// <summary>
+        /// Speaks the text on the clients showing the panel's theme.
+        /// </summary>
+        void SpeakText(CMString text);
     }
 }
