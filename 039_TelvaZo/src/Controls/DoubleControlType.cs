@@ -5,6 +5,7 @@ namespace TelvaZo.Controls
         Label,
         UpDownSetter,
         AngleArrow,
+        WindArrow,
         /// <summary>
         /// The value 3 is skipped, so stored numbers from 4 on stay fixed; keep these values when
         /// editing.
@@ -12,5 +13,6 @@ namespace TelvaZo.Controls
         SliderSetter = 4,
         SliderForm,
         KeypadSetter,
+        BarLabel,
     }
 }

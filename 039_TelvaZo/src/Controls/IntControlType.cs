@@ -13,5 +13,10 @@ namespace TelvaZo.Controls
         SliderForm,
         KeypadSetter,
         EnumSetter,
+        InfoLabel,
+        StatusButton,
+        UpDowmSender,
+        UpDownForm,
+        ConstantSender,
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 
 namespace BOSCommon.References
 {
@@ -7,6 +9,33 @@ namespace BOSCommon.References
     {
         [NonSerialized]
         private NodeValueData mValueData;
+
+        [NonSerialized]
+        private ObjectPropertyChangedDelegate mValueChanged;
+
+        [NonSerialized]
+        private INotifyPropertyChanged mWatchedNode;
+
+        /// <summary>
+        /// Raised when the referenced value changes on its node (node path, value name, new value).
+        /// Handlers may be added before the reference is resolved; they are heard once it is.
+        /// </summary>
+        public new event ObjectPropertyChangedDelegate PropertyChanged
+        {
+            add
+            {
+                mValueChanged += value;
+                WatchReferencedNode();
+            }
+            remove
+            {
+                mValueChanged -= value;
+                if (mValueChanged == null)
+                {
+                    UnwatchReferencedNode();
+                }
+            }
+        }
 
         /// <summary>
         /// Description of the referenced value (its attribute, template, unit); read from the
@@ -23,6 +52,47 @@ namespace BOSCommon.References
         /// </summary>
         public Type PropertyType => ReferencedHost?.GetValueType(PropertyName);
 
+        protected override void OnInit()
+        {
+            base.OnInit();
+            if (mValueChanged != null)
+            {
+                WatchReferencedNode();
+            }
+        }
+
+        private void WatchReferencedNode()
+        {
+            INotifyPropertyChanged node = ReferencedHost?.NodeObject;
+            if (ReferenceEquals(node, mWatchedNode))
+            {
+                return;
+            }
+            UnwatchReferencedNode();
+            if (node != null)
+            {
+                node.PropertyChanged += OnReferencedNodePropertyChanged;
+                mWatchedNode = node;
+            }
+        }
+
+        private void UnwatchReferencedNode()
+        {
+            if (mWatchedNode != null)
+            {
+                mWatchedNode.PropertyChanged -= OnReferencedNodePropertyChanged;
+                mWatchedNode = null;
+            }
+        }
+
+        private void OnReferencedNodePropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == PropertyName && ReferencedHost != null)
+            {
+                mValueChanged?.Invoke(ReferencedHost.Path, PropertyName, ReferencedHost.GetValue(PropertyName));
+            }
+        }
+
         /// <summary>
         /// Makes the reference empty.
         /// </summary>
@@ -32,6 +102,7 @@ namespace BOSCommon.References
             PropertyName = null;
             ReferencedHost = null;
             mValueData = null;
+            UnwatchReferencedNode();
         }
     }
 }

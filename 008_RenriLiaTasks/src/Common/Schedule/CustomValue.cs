@@ -5,7 +5,7 @@ using BOSCommon.Object;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
 using TelvaZo.Common;
-using Task = BOSCommon.Node.Object.Task;
+using Task = RenriLia.Tasks.Common;
 
 
 namespace RenriLia.Tasks.Common.Schedule

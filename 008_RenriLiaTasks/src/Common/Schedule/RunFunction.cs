@@ -9,7 +9,7 @@ using BOSCommon.Helpers.Serialization.Converters;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
-using Task = BOSCommon.Node.Object.Task;
+using Task = RenriLia.Tasks.Common;
 
 
 namespace RenriLia.Tasks.Common.Schedule

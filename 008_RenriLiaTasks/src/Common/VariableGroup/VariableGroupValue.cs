@@ -6,7 +6,7 @@ using TelvaZo;
 using BOSCommon.Object;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Object.Attributes;
-using Task = BOSCommon.Node.Object.Task;
+using Task = RenriLia.Tasks.Common;
 
 
 namespace RenriLia.Tasks.Common.VariableGroup

@@ -29,6 +29,31 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
+        /// Opens the node's own database connections again after DisconnectDatabase (nodes that log
+        /// to a database override it).
+        /// </summary>
+        public virtual void ConnectDatabase()
+        {
+        }
+
+        /// <summary>
+        /// Stops what the node is running (a program's commands, a scene's sequence); nodes that run
+        /// something override it.
+        /// </summary>
+        protected virtual void OnAbort()
+        {
+        }
+
+        /// <summary>
+        /// True for a node that raises its own change notifications for values it changes in place
+        /// (scenes, variable groups), so they need no extra notification.
+        /// </summary>
+        public virtual bool IsFodySpecial()
+        {
+            return false;
+        }
+
+        /// <summary>
         /// The [NodeValue] of this name with its current value; null when the node has none.
         /// </summary>
         public NodeValueData GetValueData(string name)
