@@ -69,6 +69,21 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
+        /// The [NodeFunction] of this name; null when the node has none.
+        /// </summary>
+        public NodeFunctionData GetFunctionData(string name)
+        {
+            foreach (var method in GetFunctionMethods())
+            {
+                if (method.Name == name)
+                {
+                    return new NodeFunctionData(method);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Sets a setting through the node's host, restarting the node when the setting asks for it.
         /// </summary>
         public void SetSetting(string name, object value)
