@@ -9,7 +9,6 @@ using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
 using BOSCommon.References;
 using RenriLia.Tasks.Common.DataLogger;
-using RenriLia.Tasks.Config.DataLoggerEditors;
 using RenriLia.Tasks.Controls;
 using RenriLia.Tasks.Helpers;
 using RenriLia.Tasks.Loggers.Database;

@@ -470,7 +470,7 @@ namespace RenriLia.Tasks
 			mOperatingTimer.Stop();
 		}
 
-		private void Switch(Scene.SceneValue device, bool turnOn)
+		private void Switch(Common.Scene.SceneValue device, bool turnOn)
 		{
 			if (turnOn)
 			{

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 
 namespace RenriLia.Tasks
 {
+    using RenriLia.Tasks.Common;
     using RenriLia.Tasks.Common.Schedule;
     using BOSCommon.Node.Attributes;
     using BOSCommon.Node.Common;

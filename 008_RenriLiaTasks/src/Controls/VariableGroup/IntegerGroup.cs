@@ -237,7 +237,7 @@ namespace RenriLia.Tasks.Controls.VariableGroup
         /// template.
         /// </summary>
         [SettingInfo(DisplayName = "Unit", Category = "\tStatus", Description = "Value unit.",
-            FilterPropertyName = nameof(ShowEnumValues), FilterPropertyValue = false, Translate = true, TemplateSettable = true)]
+            FilterPropertyName = "ShowEnumValues", FilterPropertyValue = false, Translate = true, TemplateSettable = true)]
         public string Unit { get { return unit; } set { unit = value; OnPropertyChanged(); } }
 
         /// <summary>
