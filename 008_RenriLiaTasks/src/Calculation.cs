@@ -19,7 +19,7 @@ namespace RenriLia.Tasks
     {
         private double mValue;
         private IMathFunction mCalculus;
-        private Timer mUpdateTimer;
+        private System.Timers.Timer mUpdateTimer;
         /// <summary>
         /// Guard against overlapping runs from the timer thread and from trigger callbacks.
         /// </summary>
@@ -113,7 +113,7 @@ namespace RenriLia.Tasks
 
             // AutoReset is off and the handler restarts the timer after each run, so a slow
             // calculation never overlaps the next tick.
-            mUpdateTimer = new Timer
+            mUpdateTimer = new System.Timers.Timer
             {
                 AutoReset = false,
                 Interval = TimerDelay

@@ -33,7 +33,7 @@ namespace RenriLia.Tasks
 		private bool _blocked;
 		private double _currentBrightness;
 		private int _delay;
-		private Timer _delayTimer;
+		private System.Timers.Timer _delayTimer;
 		private double _brightnessThreshold;
 		private bool _changingOutput;
 		private bool _changingBlockedValue;
@@ -330,7 +330,7 @@ namespace RenriLia.Tasks
 			}
 			// One-shot timer: each Elapsed is a single switch-off attempt and must be restarted by
 			// a falling input.
-			_delayTimer = new Timer(_delay * 1000) { AutoReset = false };
+			_delayTimer = new System.Timers.Timer(_delay * 1000) { AutoReset = false };
 			_delayTimer.Elapsed += delayTimer_Elapsed;
 		}
 

@@ -17,7 +17,7 @@ namespace RenriLia.Tasks
 		Parents = "DorroFen.Tasks, DorroFen; DorroFen.DeviceTasks, DorroFen", Catergory = "Tasks")]
 	public class OperatingTime : NodeBase
 	{
-		private Timer mTimer;
+		private System.Timers.Timer mTimer;
 		private BOSCommon.References.ValueReference _inputValue;
 		private double _consumptionFactor;
 
@@ -107,7 +107,7 @@ namespace RenriLia.Tasks
 			SecondCounter = (int)Host.GetSavedValue("SecondCounter", SecondCounter);
 			// One-shot one-second timer that restarts only while the input stays on, so counting
 			// stops within a second after it turns off.
-			mTimer = new Timer(1000) { AutoReset = false };
+			mTimer = new System.Timers.Timer(1000) { AutoReset = false };
 			mTimer.Elapsed += mTimer_Elapsed;
 		}
 

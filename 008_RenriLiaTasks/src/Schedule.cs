@@ -23,7 +23,7 @@ namespace RenriLia.Tasks
         Catergory = "Tasks")]
     public class Schedule : NodeBase
     {
-        private Timer mScheduleTimer;
+        private System.Timers.Timer mScheduleTimer;
         /// <summary>
         /// Minute of the last pass that evaluated events. Each event fires at most once per clock
         /// minute even though the timer ticks every second; starting at 0 means a task started
@@ -222,7 +222,7 @@ namespace RenriLia.Tasks
             // The persisted Enabled value wins over the value set in OnCreate.
             mEnabled = (bool)Host.GetSavedValue("Enabled", mEnabled);
 
-            mScheduleTimer = new Timer();
+            mScheduleTimer = new System.Timers.Timer();
             // One-shot timer restarted at the end of each tick, so a slow pass never overlaps the
             // next one.
             mScheduleTimer.AutoReset = false;

@@ -75,7 +75,7 @@ namespace RenriLia.Tasks
         private DateTime mPreviousTime;
         private DateTime mPreviousPwmTime;
 
-        private Timer? mUpdateTimer;
+        private System.Timers.Timer? mUpdateTimer;
         private static int mTimerDelay = 1000;
 
         private ThermostatTypeEnum mThermostatType;
@@ -523,7 +523,7 @@ namespace RenriLia.Tasks
             mPreviousTime = DateTime.Now;
             // This is a one-shot timer that is restarted after each handler. Evaluations therefore
             // never overlap and are spaced about one second apart, plus the handler time.
-            mUpdateTimer = new Timer(mTimerDelay) { AutoReset = false };
+            mUpdateTimer = new System.Timers.Timer(mTimerDelay) { AutoReset = false };
             mUpdateTimer.Elapsed += UpdateTimerElapsed;
             Host.ForcePropertyChange(nameof(IsPIDAndManual));
         }

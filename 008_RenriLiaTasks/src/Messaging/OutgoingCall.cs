@@ -21,7 +21,7 @@ namespace RenriLia.Tasks.Messaging
 	{
 		#region Fields
 		private int mMaxRecipients = 2;
-		private Timer mBlockingCallTimer;
+		private System.Timers.Timer mBlockingCallTimer;
 		private bool mCallBlocked = false;
 		#endregion
 
@@ -150,7 +150,7 @@ namespace RenriLia.Tasks.Messaging
 			{
 				// One-shot timer: minutes to milliseconds, e.g. 2 gives 120000. The product
 				// overflows int for intervals above about 35791 minutes.
-				mBlockingCallTimer = new Timer(BlockIntervalMinutes * 60 * 1000) { AutoReset = false };
+				mBlockingCallTimer = new System.Timers.Timer(BlockIntervalMinutes * 60 * 1000) { AutoReset = false };
 				mBlockingCallTimer.Elapsed += mBlockingCallTimer_Elapsed; ;
 			}
 		}

@@ -27,7 +27,7 @@ namespace RenriLia.Tasks.Messaging;
 [Serializable]
 public class OutgoingMessage : NodeBase, IConvertSettings
 {
-	private Timer mBlockingEmailTimer;
+	private System.Timers.Timer mBlockingEmailTimer;
 
 	private bool mEmailBlocked;
 
@@ -319,7 +319,7 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 		{
 			// One-shot timer: for example, 5 minutes gives 5 * 60 * 1000 = 300000 ms. Large
 			// intervals overflow the int product before it is converted to double.
-			mBlockingEmailTimer = new Timer((double)(BlockIntervalMinutes * 60 * 1000))
+			mBlockingEmailTimer = new System.Timers.Timer((double)(BlockIntervalMinutes * 60 * 1000))
 			{
 				AutoReset = false
 			};

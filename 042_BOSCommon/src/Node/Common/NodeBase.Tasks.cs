@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Node.Attributes;
 
@@ -5,6 +8,31 @@ namespace BOSCommon.Node.Common
 {
     public partial class NodeBase
     {
+        [NonSerialized]
+        private Dictionary<string, object> mPropertyValues;
+
+        /// <summary>
+        /// The value a property keeps with Set (a property without its own field); the type's
+        /// default until it is set.
+        /// </summary>
+        protected T Get<T>([CallerMemberName] string propertyName = null)
+        {
+            if (mPropertyValues != null && mPropertyValues.TryGetValue(propertyName, out object value) && value is T typed)
+            {
+                return typed;
+            }
+            return default;
+        }
+
+        /// <summary>
+        /// Keeps the property's value (see Get) and raises its change.
+        /// </summary>
+        protected void Set<T>(T value, [CallerMemberName] string propertyName = null)
+        {
+            (mPropertyValues ??= new Dictionary<string, object>())[propertyName] = value;
+            OnPropertyChanged(propertyName);
+        }
+
         /// <summary>
         /// The node's type by name and its display name.
         /// </summary>
