@@ -374,7 +374,7 @@ namespace RenriLia.Tasks
 
 		private void SleepTimerElapsed(object sender, ElapsedEventArgs e)
 		{
-			DateTime now = DateTime.Now;
+			System.DateTime now = System.DateTime.Now;
 			// The mStoppedByTimer check keeps the repeated polls within the sleep minute from
 			// switching off more than once.
 			if (now.Hour == SleepHour && now.Minute == SleepMinute && !mStoppedByTimer && mRunning)
@@ -419,10 +419,10 @@ namespace RenriLia.Tasks
 			}
 			else
 			{
-				var deviceList = new List<Scene.SceneValue>();
+				var deviceList = new List<Common.Scene.SceneValue>();
 				Random rnd = new Random();
-				List<Scene.SceneValue> enabledDevices = new List<Scene.SceneValue>();
-				foreach (Scene.SceneValue element in Settings.Values)
+				List<Common.Scene.SceneValue> enabledDevices = new List<Common.Scene.SceneValue>();
+				foreach (Common.Scene.SceneValue element in Settings.Values)
 				{
 					if (element.Enabled)
 					{

@@ -66,7 +66,7 @@ namespace RenriLia.Tasks.Common
         /// Mirrors the type checks in ConvertToDouble. It returns true for exactly the types that
         /// ConvertToDouble turns into a real value.
         /// </summary>
-        public static bool CanConvertToDouble(object value)
+        public static bool CanConvertToDouble(this object value)
         {
             // Null cannot be converted. Strings and other unlisted types also return false.
             if (value == null) return false;
@@ -86,7 +86,7 @@ namespace RenriLia.Tasks.Common
         /// Returns 0 for null and for unsupported types, which looks the same as a real zero. Call
         /// CanConvertToDouble first to tell them apart.
         /// </summary>
-        public static double ConvertToDouble(object value)
+        public static double ConvertToDouble(this object value)
         {
             if (value == null) return 0d;
 

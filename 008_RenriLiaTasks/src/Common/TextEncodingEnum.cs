@@ -17,6 +17,7 @@ namespace RenriLia.Tasks.Common
         BigEndianUnicode,
         Iso88591,
         HexToDecBigEndian,
-        HexToDecLittleEndian
+        HexToDecLittleEndian,
+        Raw = None
     }
 }

@@ -1,3 +1,4 @@
+using TelvaZo;
 using System.Runtime.Serialization;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers.Namespace;

@@ -108,7 +108,7 @@ namespace RenriLia.Tasks.Parsers
         {
             // Local Value is converted to UTC before taking seconds since the epoch. The cast to
             // int overflows for dates after early 2038.
-            get => (int)(Value.ToUniversalTime() - System.DateTime.UnixEpoch).TotalSeconds;
+            get => (int)(Value.ToUniversalTime() - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
             set
             {
                 // The UTC seconds are turned back into local time, so reading UnixTime after

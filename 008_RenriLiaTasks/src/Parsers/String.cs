@@ -13,6 +13,8 @@ using System.Text.RegularExpressions;
 
 namespace RenriLia.Tasks.Parsers;
 
+using BitConverter = System.BitConverter;
+
 /// <summary>
 /// Value holds the raw input (a hex string when an Encoding is set) and DecodedValue its text form;
 /// subnodes receive the decoded text when Value is set and the hex when DecodedValue is set.

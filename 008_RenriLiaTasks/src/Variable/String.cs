@@ -12,6 +12,8 @@ using System.Text;
 
 namespace RenriLia.Tasks.Variable
 {
+    using BitConverter = System.BitConverter;
+
     /// <summary>
     /// String object.
     /// </summary>

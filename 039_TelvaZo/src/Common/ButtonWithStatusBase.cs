@@ -375,5 +375,6 @@ namespace TelvaZo.Common
         Background,
         Text,
         Manual,
+        None,
     }
 }

@@ -170,6 +170,14 @@ namespace TelvaZo.Common
             UpdateTemplate();
         }
 
+        /// <summary>
+        /// Attaches the control to its node under the given holder control.
+        /// </summary>
+        public void Init(NodeHost host, IThemeControl holder)
+        {
+            Init(host, holder as HostObject);
+        }
+
         public ControlBase ShallowCopy()
         {
             // MemberwiseClone copies fields only, so the copy shares reference-type members such

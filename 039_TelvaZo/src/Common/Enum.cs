@@ -7,6 +7,7 @@ namespace TelvaZo.Common
         ValueForm,
         RunFunction,
         PanelLink,
+        FormOnly,
     }
 
     public enum BackgroundImageSizeType

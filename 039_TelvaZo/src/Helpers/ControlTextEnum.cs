@@ -8,5 +8,8 @@ namespace TelvaZo.Helpers
         ObjectName,
         MemberName,
         Empty,
+        Button,
+        Specified,
+        ValueInfo,
     }
 }

@@ -12,6 +12,7 @@ namespace RenriLia.Tasks.Common.Schedule
         Days, 
         Weeks, 
         Months, 
-        Years
+        Years,
+        None = Never
     }
 }

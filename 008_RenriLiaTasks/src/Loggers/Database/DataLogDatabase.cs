@@ -56,7 +56,7 @@ public class DataLogDatabase<T> : DbContext where T : LogDataBase
     {
         // Pooled connections keep the file open, so the pool is cleared before the files are
         // deleted.
-        SqliteConnection.ClearPool((SqliteConnection)Database.GetDbConnection());
+        Database.CloseConnection(); // Microsoft.Data.Sqlite 3.1 keeps no pool: closing releases the file.
 
         if (File.Exists(DbFile))
         {

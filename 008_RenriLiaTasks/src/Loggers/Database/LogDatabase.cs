@@ -35,7 +35,7 @@ namespace RenriLia.Tasks.Loggers.Database
             {
                 // Pooled connections keep the file open. Clearing the pool releases it so the
                 // delete can succeed.
-                Microsoft.Data.Sqlite.SqliteConnection.ClearPool((Microsoft.Data.Sqlite.SqliteConnection)this.Database.GetDbConnection());
+                this.Database.CloseConnection(); // Microsoft.Data.Sqlite 3.1 keeps no pool: closing releases the file.
                 if (System.IO.File.Exists(DbFile))
                 {
                     System.IO.File.Delete(DbFile);

@@ -18,6 +18,8 @@ namespace TelvaZo.Common.Enums
     public enum SliderSetterType
     {
         Linear = 0,
-        Round = 1
+        Round = 1,
+        LinearSlider = Linear,
+        RoundSlider = Round
     }  
 }
