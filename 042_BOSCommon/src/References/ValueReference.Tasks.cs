@@ -94,6 +94,33 @@ namespace BOSCommon.References
         }
 
         /// <summary>
+        /// Type name of the referenced value ("Namespace.Type, Assembly"); null when it is not
+        /// resolved.
+        /// </summary>
+        public string PropertyTypeName => PropertyType == null ? null : BOSCommon.Helpers.Serialization.BosSerializer.GetTypeName(PropertyType);
+
+        /// <summary>
+        /// The value converted to the referenced value's type, so it can be written there; the
+        /// value unchanged when the reference is not resolved or it does not convert.
+        /// </summary>
+        public object ConvertValue(object value)
+        {
+            Type type = PropertyType;
+            if (type == null || value == null || type.IsInstanceOfType(value))
+            {
+                return value;
+            }
+            try
+            {
+                return BOSCommon.Helpers.Serialization.BosSerializer.ConvertValue(value, type);
+            }
+            catch (Exception)
+            {
+                return value;
+            }
+        }
+
+        /// <summary>
         /// Makes the reference empty.
         /// </summary>
         public void ClearReference()

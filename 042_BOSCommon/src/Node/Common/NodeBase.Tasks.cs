@@ -112,6 +112,15 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
+        /// Announces a value whose field was written directly (its setter, with its side effects,
+        /// did not run): clients and references see the change.
+        /// </summary>
+        protected void ValueChanged(string name, object value)
+        {
+            OnPropertyChanged(name);
+        }
+
+        /// <summary>
         /// Sets a setting through the node's host, restarting the node when the setting asks for it.
         /// </summary>
         public void SetSetting(string name, object value)
