@@ -32,6 +32,7 @@ namespace NodeModel.Tests
             Assert.Same(root, root.GetNode("Building"));
             Assert.Same(users, root.GetNode("General").GetNode("Users", true));
             Assert.Null(users.GetNode("Users", true));
+            Assert.Same(users, root.GetNode("General").GetNode(@"General\Users", true));
         }
 
         [Fact]

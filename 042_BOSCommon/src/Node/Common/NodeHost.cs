@@ -253,7 +253,8 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
-        /// Finds a node by path. relative: the path starts below this node. Otherwise the path
+        /// Finds a node by path. relative: the path starts below this node (a full path of a
+        /// descendant is also found). Otherwise the path
         /// starts below the root (a path naming only the root returns the root) and, when no
         /// such node exists, below this node. Null when not found.
         /// </summary>
@@ -266,7 +267,9 @@ namespace BOSCommon.Node.Common
 
             if (relative)
             {
-                return Find(path);
+                // A full path of a descendant is accepted as well (e.g. a path a client got from this node).
+                string prefix = mParent == null ? null : Path + PathSeparator;
+                return Find(path) ?? (prefix != null && path.StartsWith(prefix, StringComparison.Ordinal) ? Find(path.Substring(prefix.Length)) : null);
             }
 
             NodeHost root = MainNode;
