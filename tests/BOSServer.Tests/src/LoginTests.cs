@@ -24,51 +24,35 @@ namespace BOSServer.Tests
         [Fact]
         public async Task Version_IsTheServerVersion()
         {
-            using (TestDataFolder data = new TestDataFolder())
+            await WithServerAsync(async (data, main) =>
             {
-                BOSServerMain main = data.Start();
-                try
+                using (HttpClient client = new HttpClient())
                 {
-                    using (HttpClient client = new HttpClient())
-                    {
-                        string json = await client.GetStringAsync(data.BaseUrl + "api/config/version");
-                        Assert.Equal(GlobalVariables.GetBosBuildVersionString(), JsonConvert.DeserializeObject<string>(json));
-                    }
+                    string json = await client.GetStringAsync(data.BaseUrl + "api/config/version");
+                    Assert.Equal(GlobalVariables.GetBosBuildVersionString(), JsonConvert.DeserializeObject<string>(json));
                 }
-                finally
-                {
-                    main.Close();
-                }
-            }
+            });
         }
 
         [Fact]
         public async Task Login_RightPasswordAccepted_WrongPasswordRefused()
         {
-            using (TestDataFolder data = new TestDataFolder())
+            await WithServerAsync(async (data, main) =>
             {
-                BOSServerMain main = data.Start();
-                try
-                {
-                    // The new administrator has the User node's default password.
-                    (LoginResult right, HttpResponseMessage rightResponse) = await LoginAsync(data, DefaultTree.AdminUserName, "Pass");
-                    Assert.Equal(LoginResult.StatusOk, right.Status);
-                    Assert.Equal(@"General\Users\Admin", right.UserPath);
-                    Assert.Contains(rightResponse.Headers.GetValues("Set-Cookie"), c => c.StartsWith(SessionStore.CookieName + "="));
+                // The new administrator has the User node's default password.
+                (LoginResult right, HttpResponseMessage rightResponse) = await LoginAsync(data, DefaultTree.AdminUserName, "Pass");
+                Assert.Equal(LoginResult.StatusOk, right.Status);
+                Assert.Equal(@"General\Users\Admin", right.UserPath);
+                Assert.Contains(rightResponse.Headers.GetValues("Set-Cookie"), c => c.StartsWith(SessionStore.CookieName + "="));
 
-                    (LoginResult wrong, HttpResponseMessage wrongResponse) = await LoginAsync(data, DefaultTree.AdminUserName, "pass");
-                    Assert.Equal(LoginResult.StatusLoginError, wrong.Status);
-                    Assert.Null(wrong.UserPath);
-                    Assert.False(wrongResponse.Headers.Contains("Set-Cookie"));
+                (LoginResult wrong, HttpResponseMessage wrongResponse) = await LoginAsync(data, DefaultTree.AdminUserName, "pass");
+                Assert.Equal(LoginResult.StatusLoginError, wrong.Status);
+                Assert.Null(wrong.UserPath);
+                Assert.False(wrongResponse.Headers.Contains("Set-Cookie"));
 
-                    (LoginResult unknown, _) = await LoginAsync(data, "nobody", "Pass");
-                    Assert.Equal(LoginResult.StatusLoginError, unknown.Status);
-                }
-                finally
-                {
-                    main.Close();
-                }
-            }
+                (LoginResult unknown, _) = await LoginAsync(data, "nobody", "Pass");
+                Assert.Equal(LoginResult.StatusLoginError, unknown.Status);
+            });
         }
 
         [Fact]
@@ -97,14 +81,23 @@ namespace BOSServer.Tests
         [Fact]
         public async Task Login_NonAdministratorRefused()
         {
+            await WithServerAsync(async (data, main) =>
+            {
+                User admin = main.Server.Root.UsersHost.GetChildrensNodeObjectsOfType<User>().Single();
+                admin.Privileges = BOSCommon.Data.UserType.User;
+                Assert.Equal(LoginResult.StatusLoginError, (await LoginAsync(data, DefaultTree.AdminUserName, "Pass")).Item1.Status);
+            });
+        }
+
+        /// <summary>Runs the test against a server started on a new data folder, and closes it after.</summary>
+        private static async Task WithServerAsync(Func<TestDataFolder, BOSServerMain, Task> test)
+        {
             using (TestDataFolder data = new TestDataFolder())
             {
                 BOSServerMain main = data.Start();
                 try
                 {
-                    User admin = main.Server.Root.UsersHost.GetChildrensNodeObjectsOfType<User>().Single();
-                    admin.Privileges = BOSCommon.Data.UserType.User;
-                    Assert.Equal(LoginResult.StatusLoginError, (await LoginAsync(data, DefaultTree.AdminUserName, "Pass")).Item1.Status);
+                    await test(data, main);
                 }
                 finally
                 {
