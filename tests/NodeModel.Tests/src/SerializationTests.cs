@@ -129,6 +129,13 @@ namespace NodeModel.Tests
             target.ImportNode(tree);
             Assert.NotNull(root.GetNode(@"Copy\General\Users"));
             Assert.Equal(root.Count(), root.Select(x => x.Id).Distinct().Count());
+
+            // Importing again merges by name: no new nodes, and existing ones take the imported settings.
+            root.GetNode(@"Copy\General").SetSetting("Count", 1);
+            NodeHost again = ConfigurationHelper.BuildNodeTreeFromDtoList(dtos);
+            target.ImportNode(again);
+            Assert.Equal(6, root.Count());
+            Assert.Equal(7, root.GetNode(@"Copy\General").GetSetting("Count"));
         }
 
         [Fact]

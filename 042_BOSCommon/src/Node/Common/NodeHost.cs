@@ -356,7 +356,8 @@ namespace BOSCommon.Node.Common
 
         /// <summary>
         /// Merges a tree into this node: each child of import is added, or, when a child of the
-        /// same name exists, merged into it the same way. Returns this host.
+        /// same name exists, merged into it the same way; an existing node of the imported
+        /// node's type takes the imported settings. Returns this host.
         /// </summary>
         public NodeHost ImportNode(NodeHost import)
         {
@@ -372,6 +373,14 @@ namespace BOSCommon.Node.Common
                 }
                 else
                 {
+                    if (existing.mNodeObject != null && child.mNodeObject != null && existing.mNodeObject.GetType() == child.mNodeObject.GetType())
+                    {
+                        foreach (PropertyInfo property in child.mNodeObject.GetSettingProperties().Where(p => p.CanRead && p.CanWrite))
+                        {
+                            property.SetValue(existing.mNodeObject, property.GetValue(child.mNodeObject, null), null);
+                        }
+                    }
+
                     existing.ImportNode(child);
                 }
             }
