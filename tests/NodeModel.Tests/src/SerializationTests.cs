@@ -139,6 +139,33 @@ namespace NodeModel.Tests
         }
 
         [Fact]
+        public void DeepTree_RoundTrips()
+        {
+            NodeHost root = NodeHost.CreateRoot("Building", new TestNode(), null, null);
+            NodeHost host = root;
+            for (int i = 0; i < 40; i++)
+            {
+                host = host.AddSubnode("Level" + i, new TestNode());
+            }
+
+            NodeHost back = RoundTrip(root);
+            Assert.Equal(host.Path, back.Last().Path);
+
+            // The same tree whose node type can't be loaded is kept as it is.
+            string json = BosSerializer.Serialize(root).Replace(BosSerializer.GetTypeName(typeof(TestNode)), "Missing.Node, Missing");
+            Type previous = BosSerializer.UnresolvedNodeType;
+            BosSerializer.UnresolvedNodeType = typeof(UnresolvedTestNode);
+            try
+            {
+                Assert.Equal(json, BosSerializer.Serialize(BosSerializer.Deserialize<NodeHost>(json)));
+            }
+            finally
+            {
+                BosSerializer.UnresolvedNodeType = previous;
+            }
+        }
+
+        [Fact]
         public void PlainValues_AreWrittenWithoutTypeNames()
         {
             Assert.Equal("[\"a\",\"b\"]", BosSerializer.Serialize(new[] { "a", "b" }));

@@ -29,6 +29,8 @@ namespace BOSCommon.Helpers.Serialization
             ContractResolver = new BosContractResolver(),
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             DateParseHandling = DateParseHandling.DateTime,
+            // A configuration tree nests far deeper than Json.NET's default limit of 64.
+            MaxDepth = null,
         };
 
         /// <summary>
@@ -226,7 +228,7 @@ namespace BOSCommon.Helpers.Serialization
         /// <summary>Stores JSON text as it is (it is written unchanged into the output).</summary>
         public static void AddRawValue(SerializationInfo info, string name, string json)
         {
-            info.AddValue(name, json == null ? null : JToken.Parse(json));
+            info.AddValue(name, json == null ? null : ParseToken(json));
         }
 
         /// <summary>The data of a node whose type could not be loaded, as JSON {"Type": typeName, "NodeObject": raw}.</summary>
@@ -235,7 +237,7 @@ namespace BOSCommon.Helpers.Serialization
             var o = new JObject
             {
                 ["Type"] = typeName,
-                ["NodeObject"] = rawJson == null ? JValue.CreateNull() : JToken.Parse(rawJson),
+                ["NodeObject"] = rawJson == null ? JValue.CreateNull() : ParseToken(rawJson),
             };
             return o.ToString(Formatting.None);
         }
@@ -280,8 +282,17 @@ namespace BOSCommon.Helpers.Serialization
                 return Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
             }
 
-            JToken jtoken = value as JToken ?? JToken.Parse(Serialize(value));
+            JToken jtoken = value as JToken ?? ParseToken(Serialize(value));
             return jtoken.ToObject(type, JsonSerializer.Create(mSettings));
+        }
+
+        /// <summary>Reads JSON text as it is (dates stay text), at any depth.</summary>
+        private static JToken ParseToken(string json)
+        {
+            using (var reader = new JsonTextReader(new StringReader(json)) { MaxDepth = null, DateParseHandling = DateParseHandling.None })
+            {
+                return JToken.ReadFrom(reader);
+            }
         }
 
         /// <summary>Resolves stored type names against the loaded assemblies.</summary>
