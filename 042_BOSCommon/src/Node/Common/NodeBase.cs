@@ -315,7 +315,7 @@ namespace BOSCommon.Node.Common
         /// <summary>Writes a line with its data (e.g. a received packet) to the debug log.</summary>
         public void WriteDebug(DebugLogSourceType sourceType, string message, string data)
         {
-            WriteDebug(sourceType, message + ": " + data);
+            WriteDebug(sourceType, string.IsNullOrEmpty(data) ? message : message + ": " + data);
         }
 
         #endregion

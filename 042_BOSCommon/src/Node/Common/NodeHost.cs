@@ -90,11 +90,11 @@ namespace BOSCommon.Node.Common
 
         #region Tree
 
-        /// <summary>Name of the node, unique among its siblings.</summary>
+        /// <summary>Name of the node, unique among its siblings. Setting another name renames the node (see Rename).</summary>
         public string Name
         {
             get { return mName; }
-            set { mName = value; }
+            set { Rename(value); }
         }
 
         /// <summary>Number of the node, unique in the tree and kept in the configuration.</summary>
@@ -444,10 +444,16 @@ namespace BOSCommon.Node.Common
             return this;
         }
 
-        /// <summary>Renames the node.</summary>
+        /// <summary>Renames the node; when the name changes, the node object's Rename runs.</summary>
         public void Rename(string name)
         {
+            if (mName == name)
+            {
+                return;
+            }
+
             mName = name;
+            mNodeObject?.Rename();
         }
 
         private void Attach(NodeHost host, int index)
