@@ -27,7 +27,6 @@ using BOSCommon.Data;
 using BOSCloud.Enums;
 using DorroFen.Settings;
 using System.Reflection;
-using BOSCommon.Node.Extensions;
 using BOSCommon.ServiceRestart;
 using BOSCommon.Services.Network;
 using System.Globalization;

@@ -1,14 +1,9 @@
 using BOSCommon;
 using BOSCommon.Common;
 using BOSCommon.Drivers.Common;
-using BOSCommon.Data.Variables;
 using BOSCommon.Log.Common;
-using BOSCommon.Nodes;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Nodes;
-using BOSCommon.Node.Tasks;
-using BOSCommon.Node.Types;
 using System;
 using System.IO.Ports;
 using System.Linq;

@@ -3,12 +3,8 @@ using System.Runtime.Serialization;
 using System.Text;
 
 using BOSCommon;
-using BOSCommon.Library;
-using BOSCommon.Nodes;
-using BOSCommon.Node.Types;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Attributes;
-using DorroFen.Comms;
 
 namespace DorroFen
 {

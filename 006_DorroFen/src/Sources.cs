@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization;
 
 using BOSCommon;
-using BOSCommon.Nodes;
-using BOSCommon.Node.Types;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Attributes;
 

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Text.Json;
 using System.Threading.Tasks;
-using BOSCommon.Host;
 using BOSCommon.Log;
 using BOSCommon.Log.Common;
 using BOSCommon.ValueTypes;

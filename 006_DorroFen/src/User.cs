@@ -12,7 +12,6 @@ using BOSCommon;
 using BOSCommon.Client.Actions;
 using TelvaZo.Nodes;
 using BOSCommon.Data;
-using BOSCommon.Enums;
 using BOSCommon.Helpers;
 using BOSCommon.Helpers.Translations;
 using BOSCommon.Node.Attributes;

@@ -1,5 +1,3 @@
-using BOSCommon.BosObject;
-using BOSCommon.DataManipulation;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using System;

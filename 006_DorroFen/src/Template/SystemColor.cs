@@ -1,7 +1,5 @@
 using System;
 using BOSCommon;
-using BOSCommon.Node.Common.NodeError;
-using BOSCommon.Attributes;
 using BOSCommon.Interfaces;
 using BOSCommon.Drawing;
 using BOSCommon.Node.Attributes;

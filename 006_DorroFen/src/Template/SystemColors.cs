@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using BOSCommon;
-using BOSCommon.Node.Common.NodeError;
-using BOSCommon.Attributes;
 using BOSCommon.Interfaces;
 using BOSCommon.Drawing;
 using BOSCommon.Node.Attributes;

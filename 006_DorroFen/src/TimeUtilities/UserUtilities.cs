@@ -2,7 +2,6 @@ using BOSCommon.Object;
 using System;
 using BOSCommon;
 using BOSCommon.ValueTypes;
-using BOSCommon.Attributes;
 using BOSCommon.Object.Attributes;
 using BOSCommon.Client.Actions;
 
