@@ -64,12 +64,20 @@ namespace BOSCommon.Object
             return BosSerializer.Clone(this);
         }
 
-        /// <summary>Stores every [SettingInfo] property by name.</summary>
+        /// <summary>Stores every [SettingInfo] property by name (object-typed ones with their value's type).</summary>
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             foreach (PropertyInfo property in GetSettingProperties(GetType()))
             {
-                info.AddValue(property.Name, property.GetValue(this, null), property.PropertyType);
+                object value = property.GetValue(this, null);
+                if (KeepsValueType(property.PropertyType))
+                {
+                    BosSerializer.AddTypedValue(info, property.Name, value);
+                }
+                else
+                {
+                    info.AddValue(property.Name, value, property.PropertyType);
+                }
             }
         }
 
@@ -94,9 +102,19 @@ namespace BOSCommon.Object
 
                 if (property.CanWrite)
                 {
-                    property.SetValue(this, info.GetValue(name, property.PropertyType), null);
+                    object value = names.Contains(name + BosSerializer.TypeSuffix) ? BosSerializer.GetTypedValue(info, name) : info.GetValue(name, property.PropertyType);
+                    property.SetValue(this, value, null);
                 }
             }
+        }
+
+        /// <summary>
+        /// A property of type object or of an interface type may hold a number or an enum, which
+        /// would read back as another type: such values are stored with their type.
+        /// </summary>
+        private static bool KeepsValueType(Type propertyType)
+        {
+            return propertyType == typeof(object) || propertyType.IsInterface;
         }
 
         /// <summary>The public properties of a type marked with [SettingInfo].</summary>

@@ -22,7 +22,7 @@ namespace NodeModel.Tests
             node.Any = 42;
             node.Temperature = 21.5;
             node.Volatile = 3;
-            node.Addresses.Persons.Add(new Person { Name = "Ann", Age = 30 });
+            node.Addresses.Persons.Add(new Person { Name = "Ann", Age = 30, Tag = Mode.B, TagType = "enum" });
             root.AddSubnode("General", new TestNode()).AddSubnode("Users", new TestNode());
             return root;
         }
@@ -50,6 +50,8 @@ namespace NodeModel.Tests
             Assert.IsType<int>(node.Any);
             Assert.Equal("Ann", node.Addresses.Persons.Single().Name);
             Assert.Equal(30, node.Addresses.Persons[0].Age);
+            Assert.Equal(Mode.B, node.Addresses.Persons[0].Tag);
+            Assert.Equal("enum", node.Addresses.Persons[0].TagType);
             Assert.Equal(new[] { "Building", "General", @"General\Users" }, back.Select(x => x.Path));
             Assert.Same(back, node.Host);
         }

@@ -36,6 +36,12 @@ namespace NodeModel.Tests
 
         [SettingInfo(OldSerName = "Years")]
         public int Age { get; set; }
+
+        [SettingInfo]
+        public object Tag { get; set; }
+
+        [SettingInfo]
+        public string TagType { get; set; }
     }
 
     /// <summary>A settings object living in the tree: counts its OnInit calls.</summary>

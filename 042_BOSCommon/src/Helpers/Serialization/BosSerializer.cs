@@ -33,6 +33,9 @@ namespace BOSCommon.Helpers.Serialization
             MaxDepth = null,
         };
 
+        /// <summary>Ending of the entry that holds the type of a value stored by AddTypedValue.</summary>
+        public const string TypeSuffix = "$Type";
+
         /// <summary>
         /// Node type created in place of a node whose type can't be loaded (e.g. its assembly is
         /// missing). It must derive from NodeBase and implement IUnresolvedNode; it keeps the
@@ -179,12 +182,12 @@ namespace BOSCommon.Helpers.Serialization
         }
 
         /// <summary>
-        /// Stores a value of any type together with its type name ("name" and "nameType"), so it
-        /// is read back with its exact type (an int stays an int, an enum an enum).
+        /// Stores a value of any type together with its type name ("name" and "name$Type"), so
+        /// it is read back with its exact type (an int stays an int, an enum an enum).
         /// </summary>
         public static void AddTypedValue(SerializationInfo info, string name, object value)
         {
-            info.AddValue(name + "Type", value == null ? null : GetTypeName(value.GetType()));
+            info.AddValue(name + TypeSuffix, value == null ? null : GetTypeName(value.GetType()));
             info.AddValue(name, value, value == null ? typeof(object) : value.GetType());
         }
 
@@ -200,7 +203,7 @@ namespace BOSCommon.Helpers.Serialization
                 return null;
             }
 
-            string typeName = names.Contains(name + "Type") ? info.GetString(name + "Type") : null;
+            string typeName = names.Contains(name + TypeSuffix) ? info.GetString(name + TypeSuffix) : null;
             if (typeName == null)
             {
                 return info.GetValue(name, typeof(object));
