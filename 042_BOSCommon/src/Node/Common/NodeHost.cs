@@ -591,25 +591,27 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
-        /// Initialises this node and its subtree, parents first: a loaded node gets OnConvert,
+        /// Initialises this node and its subtree in tree order (parents first): a loaded node gets OnConvert,
         /// then every node Init (its HostObject settings are attached, then OnInit). Nodes added
         /// during the pass are initialised too. An error is reported and stops only its node.
         /// </summary>
         public void InitTree()
         {
-            var pending = new Queue<NodeHost>();
-            pending.Enqueue(this);
+            // Each node's children are read after its OnInit, so the nodes it adds are included.
+            var pending = new Stack<NodeHost>();
+            pending.Push(this);
             while (pending.Count > 0)
             {
-                NodeHost host = pending.Dequeue();
+                NodeHost host = pending.Pop();
                 if (!host.mInitialized && host.IsInTreeOf(this))
                 {
                     host.InitNode();
                 }
 
-                foreach (NodeHost child in host.GetChildren())
+                NodeHost[] children = host.GetChildren();
+                for (int i = children.Length - 1; i >= 0; i--)
                 {
-                    pending.Enqueue(child);
+                    pending.Push(children[i]);
                 }
             }
         }
