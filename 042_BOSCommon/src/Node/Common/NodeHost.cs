@@ -597,22 +597,20 @@ namespace BOSCommon.Node.Common
         /// </summary>
         public void InitTree()
         {
-            // Each node's children are read after its OnInit, so the nodes it adds are included.
-            var pending = new Stack<NodeHost>();
-            pending.Push(this);
-            while (pending.Count > 0)
-            {
-                NodeHost host = pending.Pop();
-                if (!host.mInitialized && host.IsInTreeOf(this))
-                {
-                    host.InitNode();
-                }
+            InitSubtree(this);
+        }
 
-                NodeHost[] children = host.GetChildren();
-                for (int i = children.Length - 1; i >= 0; i--)
-                {
-                    pending.Push(children[i]);
-                }
+        private void InitSubtree(NodeHost top)
+        {
+            if (!mInitialized && IsInTreeOf(top))
+            {
+                InitNode();
+            }
+
+            // The children are read after OnInit, so the nodes it added are included.
+            foreach (NodeHost child in GetChildren())
+            {
+                child.InitSubtree(top);
             }
         }
 
