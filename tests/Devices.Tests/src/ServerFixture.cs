@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
 using BOSCommon.Helpers.Instance;
 using BOSServer;
 using BOSServer.Helpers;
@@ -63,21 +62,6 @@ namespace Devices.Tests
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
-        }
-
-        /// <summary>Waits until <paramref name="condition"/> holds.</summary>
-        public static async Task UntilAsync(Func<bool> condition, int timeoutMs, string what)
-        {
-            var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
-            while (!condition())
-            {
-                if (DateTime.UtcNow > end)
-                {
-                    throw new TimeoutException("Timed out waiting for " + what + ".");
-                }
-
-                await Task.Delay(100);
-            }
         }
     }
 }
