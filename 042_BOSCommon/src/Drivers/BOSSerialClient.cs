@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.IO.Ports;
 using System.Threading;
 using System.Threading.Tasks;
@@ -36,6 +38,21 @@ namespace BOSCommon.Drivers
         protected BOSSerialClient(NodeBase device, string portName, int baudRate)
             : this(device, portName, baudRate, 8, Parity.None, StopBits.One, Handshake.None)
         {
+        }
+
+        /// <summary>
+        /// Names of the serial ports of this machine, sorted (e.g. COM1 on Windows, /dev/ttyUSB0 on Linux).
+        /// </summary>
+        public static List<string> GetPortNames()
+        {
+            try
+            {
+                return SerialPort.GetPortNames().Distinct().OrderBy(x => x, StringComparer.Ordinal).ToList();
+            }
+            catch (Exception)
+            {
+                return new List<string>();
+            }
         }
 
         protected override Task OpenAsync(CancellationToken ct)
