@@ -22,9 +22,7 @@ namespace Drivers.Tests
                 System.Threading.Thread.Sleep(400);
                 return "ACK " + line + "\n";
             };
-            var driver = new TestTcpDriver(peer.Port);
-            await driver.ConnectAsync();
-            try
+            await TestTcpDriver.RunAsync(peer, async driver =>
             {
                 var first = new TestItem("one");
                 var second = new TestItem("two");
@@ -39,11 +37,7 @@ namespace Drivers.Tests
                 await WaitAsync(first.Acked.Task);
                 await WaitAsync(second.Acked.Task);
                 Assert.False(first.TimedOut.Task.IsCompleted);
-            }
-            finally
-            {
-                await driver.DisconnectAsync();
-            }
+            });
         }
 
         [Fact]
@@ -51,9 +45,7 @@ namespace Drivers.Tests
         {
             using var peer = new LinePeer();
             peer.Reply = line => line == "silent" ? null : "ACK " + line + "\n";
-            var driver = new TestTcpDriver(peer.Port);
-            await driver.ConnectAsync();
-            try
+            await TestTcpDriver.RunAsync(peer, async driver =>
             {
                 var silent = new TestItem("silent", 300) { ResumeOnTimeout = true };
                 var next = new TestItem("next");
@@ -67,11 +59,7 @@ namespace Drivers.Tests
                 await WaitAsync(silent.TimedOut.Task);
                 await WaitAsync(next.Acked.Task);
                 Assert.False(silent.Acked.Task.IsCompleted);
-            }
-            finally
-            {
-                await driver.DisconnectAsync();
-            }
+            });
         }
 
         [Fact]
@@ -81,9 +69,7 @@ namespace Drivers.Tests
             var answered = 0;
             // The first copy gets no answer; the copy sent again is answered.
             peer.Reply = line => System.Threading.Interlocked.Increment(ref answered) == 1 ? null : "ACK " + line + "\n";
-            var driver = new TestTcpDriver(peer.Port);
-            await driver.ConnectAsync();
-            try
+            await TestTcpDriver.RunAsync(peer, async driver =>
             {
                 var item = new TestItem("again", 300);
                 driver.Enqueue(item);
@@ -94,11 +80,7 @@ namespace Drivers.Tests
                 await WaitAsync(item.Acked.Task);
                 Assert.True(peer.Sessions >= 2, "The driver did not reconnect.");
                 Assert.True(driver.Starts >= 2);
-            }
-            finally
-            {
-                await driver.DisconnectAsync();
-            }
+            });
         }
 
         [Fact]
@@ -106,9 +88,7 @@ namespace Drivers.Tests
         {
             using var peer = new LinePeer();
             peer.Reply = line => null;
-            var driver = new TestTcpDriver(peer.Port);
-            await driver.ConnectAsync();
-            try
+            await TestTcpDriver.RunAsync(peer, async driver =>
             {
                 var first = new TestItem("first", 200) { ResumeOnTimeout = true };
                 var second = new TestItem("second", 5000);
@@ -125,11 +105,7 @@ namespace Drivers.Tests
                 Assert.False(peer.Lines.TryTake(out _, 500), "The third item left before the second was acknowledged.");
                 await second.OnAckAsync();
                 Assert.Equal("third", peer.NextLine().Line);
-            }
-            finally
-            {
-                await driver.DisconnectAsync();
-            }
+            });
         }
     }
 }

@@ -20,10 +20,10 @@ namespace Drivers.Tests
         public async Task The_driver_connects_again_after_the_peer_drops_it()
         {
             using var peer = new LinePeer();
-            var driver = new TestTcpDriver(peer.Port);
-            await driver.ConnectAsync();
-            try
+            TestTcpDriver connected = null;
+            await TestTcpDriver.RunAsync(peer, async driver =>
             {
+                connected = driver;
                 await UntilAsync(() => peer.Sessions == 1 && driver.Connected);
 
                 peer.DropClients();
@@ -35,13 +35,9 @@ namespace Drivers.Tests
                 driver.Enqueue(item);
                 Assert.Equal("after", peer.NextLine().Line);
                 Assert.True(await Task.WhenAny(item.Acked.Task, Task.Delay(5000)) == item.Acked.Task);
-            }
-            finally
-            {
-                await driver.DisconnectAsync();
-            }
+            });
 
-            Assert.False(driver.Connected);
+            Assert.False(connected.Connected);
         }
 
         [Fact]

@@ -26,6 +26,21 @@ namespace Drivers.Tests
 
         public BlockingCollection<string> Received { get; } = new BlockingCollection<string>();
 
+        /// <summary>Runs <paramref name="body"/> with a driver connected to <paramref name="peer"/>; disconnects after.</summary>
+        public static async Task RunAsync(LinePeer peer, System.Func<TestTcpDriver, Task> body)
+        {
+            var driver = new TestTcpDriver(peer.Port);
+            await driver.ConnectAsync();
+            try
+            {
+                await body(driver);
+            }
+            finally
+            {
+                await driver.DisconnectAsync();
+            }
+        }
+
         public override Task StartAsync()
         {
             Interlocked.Increment(ref Starts);
