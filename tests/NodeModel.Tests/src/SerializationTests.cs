@@ -22,7 +22,7 @@ namespace NodeModel.Tests
             node.Any = 42;
             node.Temperature = 21.5;
             node.Volatile = 3;
-            node.Addresses.Persons.Add(new Person { Name = "Ann", Age = 30 });
+            node.Addresses.Persons.Add(new Person { Name = "Ann", Age = 30, Tag = Mode.B, TagType = "enum" });
             root.AddSubnode("General", new TestNode()).AddSubnode("Users", new TestNode());
             return root;
         }
@@ -50,6 +50,8 @@ namespace NodeModel.Tests
             Assert.IsType<int>(node.Any);
             Assert.Equal("Ann", node.Addresses.Persons.Single().Name);
             Assert.Equal(30, node.Addresses.Persons[0].Age);
+            Assert.Equal(Mode.B, node.Addresses.Persons[0].Tag);
+            Assert.Equal("enum", node.Addresses.Persons[0].TagType);
             Assert.Equal(new[] { "Building", "General", @"General\Users" }, back.Select(x => x.Path));
             Assert.Same(back, node.Host);
         }
@@ -136,6 +138,33 @@ namespace NodeModel.Tests
             target.ImportNode(again);
             Assert.Equal(6, root.Count());
             Assert.Equal(7, root.GetNode(@"Copy\General").GetSetting("Count"));
+        }
+
+        [Fact]
+        public void DeepTree_RoundTrips()
+        {
+            NodeHost root = NodeHost.CreateRoot("Building", new TestNode(), null, null);
+            NodeHost host = root;
+            for (int i = 0; i < 40; i++)
+            {
+                host = host.AddSubnode("Level" + i, new TestNode());
+            }
+
+            NodeHost back = RoundTrip(root);
+            Assert.Equal(host.Path, back.Last().Path);
+
+            // The same tree whose node type can't be loaded is kept as it is.
+            string json = BosSerializer.Serialize(root).Replace(BosSerializer.GetTypeName(typeof(TestNode)), "Missing.Node, Missing");
+            Type previous = BosSerializer.UnresolvedNodeType;
+            BosSerializer.UnresolvedNodeType = typeof(UnresolvedTestNode);
+            try
+            {
+                Assert.Equal(json, BosSerializer.Serialize(BosSerializer.Deserialize<NodeHost>(json)));
+            }
+            finally
+            {
+                BosSerializer.UnresolvedNodeType = previous;
+            }
         }
 
         [Fact]

@@ -29,7 +29,12 @@ namespace BOSCommon.Helpers.Serialization
             ContractResolver = new BosContractResolver(),
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             DateParseHandling = DateParseHandling.DateTime,
+            // A configuration tree nests far deeper than Json.NET's default limit of 64.
+            MaxDepth = null,
         };
+
+        /// <summary>Ending of the entry that holds the type of a value stored by AddTypedValue.</summary>
+        public const string TypeSuffix = "$Type";
 
         /// <summary>
         /// Node type created in place of a node whose type can't be loaded (e.g. its assembly is
@@ -177,12 +182,12 @@ namespace BOSCommon.Helpers.Serialization
         }
 
         /// <summary>
-        /// Stores a value of any type together with its type name ("name" and "nameType"), so it
-        /// is read back with its exact type (an int stays an int, an enum an enum).
+        /// Stores a value of any type together with its type name ("name" and "name$Type"), so
+        /// it is read back with its exact type (an int stays an int, an enum an enum).
         /// </summary>
         public static void AddTypedValue(SerializationInfo info, string name, object value)
         {
-            info.AddValue(name + "Type", value == null ? null : GetTypeName(value.GetType()));
+            info.AddValue(name + TypeSuffix, value == null ? null : GetTypeName(value.GetType()));
             info.AddValue(name, value, value == null ? typeof(object) : value.GetType());
         }
 
@@ -198,7 +203,7 @@ namespace BOSCommon.Helpers.Serialization
                 return null;
             }
 
-            string typeName = names.Contains(name + "Type") ? info.GetString(name + "Type") : null;
+            string typeName = names.Contains(name + TypeSuffix) ? info.GetString(name + TypeSuffix) : null;
             if (typeName == null)
             {
                 return info.GetValue(name, typeof(object));
@@ -226,7 +231,7 @@ namespace BOSCommon.Helpers.Serialization
         /// <summary>Stores JSON text as it is (it is written unchanged into the output).</summary>
         public static void AddRawValue(SerializationInfo info, string name, string json)
         {
-            info.AddValue(name, json == null ? null : JToken.Parse(json));
+            info.AddValue(name, json == null ? null : ParseToken(json));
         }
 
         /// <summary>The data of a node whose type could not be loaded, as JSON {"Type": typeName, "NodeObject": raw}.</summary>
@@ -235,7 +240,7 @@ namespace BOSCommon.Helpers.Serialization
             var o = new JObject
             {
                 ["Type"] = typeName,
-                ["NodeObject"] = rawJson == null ? JValue.CreateNull() : JToken.Parse(rawJson),
+                ["NodeObject"] = rawJson == null ? JValue.CreateNull() : ParseToken(rawJson),
             };
             return o.ToString(Formatting.None);
         }
@@ -280,8 +285,17 @@ namespace BOSCommon.Helpers.Serialization
                 return Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
             }
 
-            JToken jtoken = value as JToken ?? JToken.Parse(Serialize(value));
+            JToken jtoken = value as JToken ?? ParseToken(Serialize(value));
             return jtoken.ToObject(type, JsonSerializer.Create(mSettings));
+        }
+
+        /// <summary>Reads JSON text as it is (dates stay text), at any depth.</summary>
+        private static JToken ParseToken(string json)
+        {
+            using (var reader = new JsonTextReader(new StringReader(json)) { MaxDepth = null, DateParseHandling = DateParseHandling.None })
+            {
+                return JToken.ReadFrom(reader);
+            }
         }
 
         /// <summary>Resolves stored type names against the loaded assemblies.</summary>

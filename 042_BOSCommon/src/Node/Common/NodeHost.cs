@@ -90,11 +90,11 @@ namespace BOSCommon.Node.Common
 
         #region Tree
 
-        /// <summary>Name of the node, unique among its siblings.</summary>
+        /// <summary>Name of the node, unique among its siblings. Setting another name renames the node (see Rename).</summary>
         public string Name
         {
             get { return mName; }
-            set { mName = value; }
+            set { Rename(value); }
         }
 
         /// <summary>Number of the node, unique in the tree and kept in the configuration.</summary>
@@ -444,10 +444,16 @@ namespace BOSCommon.Node.Common
             return this;
         }
 
-        /// <summary>Renames the node.</summary>
+        /// <summary>Renames the node; when the name changes, the node object's Rename runs.</summary>
         public void Rename(string name)
         {
+            if (mName == name)
+            {
+                return;
+            }
+
             mName = name;
+            mNodeObject?.Rename();
         }
 
         private void Attach(NodeHost host, int index)
@@ -585,25 +591,27 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
-        /// Initialises this node and its subtree, parents first: a loaded node gets OnConvert,
+        /// Initialises this node and its subtree in tree order (parents first): a loaded node gets OnConvert,
         /// then every node Init (its HostObject settings are attached, then OnInit). Nodes added
         /// during the pass are initialised too. An error is reported and stops only its node.
         /// </summary>
         public void InitTree()
         {
-            var pending = new Queue<NodeHost>();
-            pending.Enqueue(this);
+            // Each node's children are read after its OnInit, so the nodes it adds are included.
+            var pending = new Stack<NodeHost>();
+            pending.Push(this);
             while (pending.Count > 0)
             {
-                NodeHost host = pending.Dequeue();
+                NodeHost host = pending.Pop();
                 if (!host.mInitialized && host.IsInTreeOf(this))
                 {
                     host.InitNode();
                 }
 
-                foreach (NodeHost child in host.GetChildren())
+                NodeHost[] children = host.GetChildren();
+                for (int i = children.Length - 1; i >= 0; i--)
                 {
-                    pending.Enqueue(child);
+                    pending.Push(children[i]);
                 }
             }
         }

@@ -1,0 +1,79 @@
+using BOSCommon.Helpers.Serialization;
+using BOSCommon.Node.Attributes;
+
+namespace BOSCommon.Node.Common
+{
+    public partial class NodeBase
+    {
+        /// <summary>
+        /// The node's type by name and its display name.
+        /// </summary>
+        public NodeTypeData TypeData
+        {
+            get
+            {
+                return new NodeTypeData
+                {
+                    Type = BosSerializer.GetTypeName(GetType()),
+                    DisplayName = NodeTypeInfo.GetNodeTypeInfo(GetType()).DisplayName,
+                };
+            }
+        }
+
+        /// <summary>
+        /// Called after the node's host was renamed, so a node that shows its name (a theme panel's
+        /// text) can follow it.
+        /// </summary>
+        public virtual void Rename()
+        {
+        }
+
+        /// <summary>
+        /// Opens the node's own database connections again after DisconnectDatabase (nodes that log
+        /// to a database override it).
+        /// </summary>
+        public virtual void ConnectDatabase()
+        {
+        }
+
+        /// <summary>
+        /// Stops what the node is running (a program's commands, a scene's sequence); nodes that run
+        /// something override it.
+        /// </summary>
+        protected virtual void OnAbort()
+        {
+        }
+
+        /// <summary>
+        /// True for a node that raises its own change notifications for values it changes in place
+        /// (scenes, variable groups), so they need no extra notification.
+        /// </summary>
+        public virtual bool IsFodySpecial()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// The [NodeValue] of this name with its current value; null when the node has none.
+        /// </summary>
+        public NodeValueData GetValueData(string name)
+        {
+            foreach (var property in GetValueProperties())
+            {
+                if (property.Name == name)
+                {
+                    return new NodeValueData(property, this);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Sets a setting through the node's host, restarting the node when the setting asks for it.
+        /// </summary>
+        public void SetSetting(string name, object value)
+        {
+            Host.SetSetting(name, value);
+        }
+    }
+}
