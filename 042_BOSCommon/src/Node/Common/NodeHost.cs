@@ -90,11 +90,11 @@ namespace BOSCommon.Node.Common
 
         #region Tree
 
-        /// <summary>Name of the node, unique among its siblings.</summary>
+        /// <summary>Name of the node, unique among its siblings. Setting another name renames the node (see Rename).</summary>
         public string Name
         {
             get { return mName; }
-            set { mName = value; }
+            set { Rename(value); }
         }
 
         /// <summary>Number of the node, unique in the tree and kept in the configuration.</summary>
@@ -253,7 +253,8 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
-        /// Finds a node by path. relative: the path starts below this node. Otherwise the path
+        /// Finds a node by path. relative: the path starts below this node (a full path of a
+        /// descendant is also found). Otherwise the path
         /// starts below the root (a path naming only the root returns the root) and, when no
         /// such node exists, below this node. Null when not found.
         /// </summary>
@@ -266,7 +267,9 @@ namespace BOSCommon.Node.Common
 
             if (relative)
             {
-                return Find(path);
+                // A full path of a descendant is accepted as well (e.g. a path a client got from this node).
+                string prefix = mParent == null ? null : Path + PathSeparator;
+                return Find(path) ?? (prefix != null && path.StartsWith(prefix, StringComparison.Ordinal) ? Find(path.Substring(prefix.Length)) : null);
             }
 
             NodeHost root = MainNode;
@@ -353,7 +356,8 @@ namespace BOSCommon.Node.Common
 
         /// <summary>
         /// Merges a tree into this node: each child of import is added, or, when a child of the
-        /// same name exists, merged into it the same way. Returns this host.
+        /// same name exists, merged into it the same way; an existing node of the imported
+        /// node's type takes the imported settings. Returns this host.
         /// </summary>
         public NodeHost ImportNode(NodeHost import)
         {
@@ -369,6 +373,14 @@ namespace BOSCommon.Node.Common
                 }
                 else
                 {
+                    if (existing.mNodeObject != null && child.mNodeObject != null && existing.mNodeObject.GetType() == child.mNodeObject.GetType())
+                    {
+                        foreach (PropertyInfo property in child.mNodeObject.GetSettingProperties().Where(p => p.CanRead && p.CanWrite))
+                        {
+                            property.SetValue(existing.mNodeObject, property.GetValue(child.mNodeObject, null), null);
+                        }
+                    }
+
                     existing.ImportNode(child);
                 }
             }
@@ -432,10 +444,16 @@ namespace BOSCommon.Node.Common
             return this;
         }
 
-        /// <summary>Renames the node.</summary>
+        /// <summary>Renames the node; when the name changes, the node object's Rename runs.</summary>
         public void Rename(string name)
         {
+            if (mName == name)
+            {
+                return;
+            }
+
             mName = name;
+            mNodeObject?.Rename();
         }
 
         private void Attach(NodeHost host, int index)
@@ -573,26 +591,26 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
-        /// Initialises this node and its subtree, parents first: a loaded node gets OnConvert,
+        /// Initialises this node and its subtree in tree order (parents first): a loaded node gets OnConvert,
         /// then every node Init (its HostObject settings are attached, then OnInit). Nodes added
         /// during the pass are initialised too. An error is reported and stops only its node.
         /// </summary>
         public void InitTree()
         {
-            var pending = new Queue<NodeHost>();
-            pending.Enqueue(this);
-            while (pending.Count > 0)
-            {
-                NodeHost host = pending.Dequeue();
-                if (!host.mInitialized && host.IsInTreeOf(this))
-                {
-                    host.InitNode();
-                }
+            InitSubtree(this);
+        }
 
-                foreach (NodeHost child in host.GetChildren())
-                {
-                    pending.Enqueue(child);
-                }
+        private void InitSubtree(NodeHost top)
+        {
+            if (!mInitialized && IsInTreeOf(top))
+            {
+                InitNode();
+            }
+
+            // The children are read after OnInit, so the nodes it added are included.
+            foreach (NodeHost child in GetChildren())
+            {
+                child.InitSubtree(top);
             }
         }
 
