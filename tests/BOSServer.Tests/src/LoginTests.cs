@@ -26,7 +26,7 @@ namespace BOSServer.Tests
         {
             await WithServerAsync(async (data, main) =>
             {
-                using (HttpClient client = new HttpClient())
+                using (HttpClient client = data.CreateClient())
                 {
                     string json = await client.GetStringAsync(data.BaseUrl + "api/config/version");
                     Assert.Equal(GlobalVariables.GetBosBuildVersionString(), JsonConvert.DeserializeObject<string>(json));
@@ -108,7 +108,7 @@ namespace BOSServer.Tests
 
         private static async Task<(LoginResult, HttpResponseMessage)> LoginAsync(TestDataFolder data, string userName, string password)
         {
-            using (HttpClient client = new HttpClient(new HttpClientHandler { UseCookies = false }))
+            using (HttpClient client = data.CreateClient())
             {
                 string body = JsonConvert.SerializeObject(new LoginParams { UserName = userName, Password = password, DeviceName = "" });
                 HttpResponseMessage response = await client.PostAsync(data.BaseUrl + "api/config/login", new StringContent(body, Encoding.UTF8, "application/json"));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using BOSCommon.Helpers.Instance;
 using BOSServer.Helpers;
@@ -9,7 +10,8 @@ namespace BOSServer.Tests
 {
     /// <summary>
     /// A temporary data folder (BOS_DATA_DIR) with a PortSettings.json of free loopback ports;
-    /// servers started from it listen on 127.0.0.1 only. Removed again on dispose.
+    /// servers started from it listen on 127.0.0.1 only. Removed again on dispose. Test clients
+    /// talk to the server without a proxy.
     /// </summary>
     public sealed class TestDataFolder : IDisposable
     {
@@ -18,6 +20,10 @@ namespace BOSServer.Tests
             Folder = Path.Combine(Path.GetTempPath(), "bos-server-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("BOS_DATA_DIR", Folder);
+
+            // Web requests of the nodes (e.g. Sun's location guess) go to a closed loopback proxy,
+            // so a test sends nothing off this machine.
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + FreePort() + "/");
 
             HttpPort = FreePort();
             HttpsPort = FreePort();
@@ -31,6 +37,12 @@ namespace BOSServer.Tests
         public int HttpsPort { get; }
 
         public string BaseUrl => "http://127.0.0.1:" + HttpPort + "/";
+
+        /// <summary>A client for the server's listener (no proxy, no cookie store).</summary>
+        public HttpClient CreateClient()
+        {
+            return new HttpClient(new HttpClientHandler { UseProxy = false, UseCookies = false });
+        }
 
         /// <summary>Starts a server on this folder, as BOSService does (Load).</summary>
         public BOSServerMain Start()
