@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using BOSCommon.Helpers.Translations;
+using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Object;
 using BOSCommon.Object;
@@ -13,6 +15,24 @@ namespace BOSCommon.Node.Common
 {
     public partial class NodeHost
     {
+        /// <summary>
+        /// The configurator's session while the tree is open in the configurator; null in the
+        /// server, where nodes then do their run-time work.
+        /// </summary>
+        public IConfig Config { get; set; }
+
+        /// <summary>
+        /// Registers a text of this node (a name, a menu text) with the building's translations,
+        /// so it can be translated; nothing happens before the translations are loaded.
+        /// </summary>
+        public void RegisterTranslationString(string text)
+        {
+            if (!string.IsNullOrEmpty(text))
+            {
+                Translator.Source?.RegisterTranslationString(Path, text);
+            }
+        }
+
         /// <summary>
         /// The references in the settings of the whole tree that point at this node (a user's
         /// theme, a panel's linked node). Each one's Host is the node holding it.
