@@ -391,7 +391,7 @@ namespace RenriLia.Tasks.Controls
 							this.SetValueDisplaySettings(plot.ReferencedHost);
 						}
 						
-						var counter = plot.ReferencedHost.NodeObject as RenriLia.Tasks.VariableControl.CounterLog;
+						var counter = plot.ReferencedHost.NodeObject as RenriLia.Tasks.CounterLog;
 						if (counter != null)
 						{
 							this.WriteInterval = (int)counter.WriteInterval;

@@ -94,7 +94,7 @@ namespace RenriLia.Tasks.Messaging
 				// can result.
 				if (AddressBook.ToString().StartsWith("[First"))
 				{
-					List<DorroFen.User> users = Host.UsersHost.NodeObject.GetAllUsers();
+					List<DorroFen.User> users = ((DorroFen.Users)Host.UsersHost.NodeObject).GetAllUsers();
 					int maxRecipients = mMaxRecipients;
 					if (users.Count < maxRecipients)
 					{
@@ -118,7 +118,7 @@ namespace RenriLia.Tasks.Messaging
 						}
 					}
 				}
-				Host.UsersHost.NodeObject.CallMultipleUserThroughGateway(sendList);
+				((DorroFen.Users)Host.UsersHost.NodeObject).CallMultipleUserThroughGateway(sendList);
 				// The timer exists only when blocking was enabled at init; otherwise calls are
 				// never blocked. Changes to the blocking settings take effect only after re-init.
 				if (mBlockingCallTimer != null)

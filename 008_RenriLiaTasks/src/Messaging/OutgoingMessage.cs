@@ -393,31 +393,31 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 		{
 			if (MessageType == OutgoingMessageType.Alert)
 			{
-				base.Host.UsersHost.NodeObject.SendEventMessage(EventType.Normal, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.Normal, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
 			}
 			else if (MessageType == OutgoingMessageType.CriticalAlert)
 			{
-				base.Host.UsersHost.NodeObject.SendEventMessage(EventType.AlarmSecurity, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.AlarmSecurity, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
 			}
 			if (MessageType == OutgoingMessageType.Event)
 			{
-				base.Host.UsersHost.NodeObject.SendEventMessage(EventType.Information, Subject, Image, Text, Sound, TTSText, TTSDelay, Guid.NewGuid(), pushAcknowledgement: false);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.Information, Subject, Image, Text, Sound, TTSText, TTSDelay, Guid.NewGuid(), pushAcknowledgement: false);
 			}
 			if (MessageType == OutgoingMessageType.Email)
 			{
-				base.Host.UsersHost.NodeObject.SendEmail(Subject, Text);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEmail(Subject, Text);
 			}
 			if (MessageType == OutgoingMessageType.SMS)
 			{
-				base.Host.UsersHost.NodeObject.SendSMS(Text);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendSMS(Text);
 			}
 			if (MessageType == OutgoingMessageType.Push)
 			{
-				base.Host.UsersHost.NodeObject.SendPush(Text);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendPush(Text);
 			}
 			if (MessageType == OutgoingMessageType.CriticalPush)
 			{
-				base.Host.UsersHost.NodeObject.SendCriticalPush(Text);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendCriticalPush(Text);
 			}
 		}
 		else
@@ -428,31 +428,31 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 			{
 				if (MessageType == OutgoingMessageType.Alert)
 				{
-					person.ReferencedHost.NodeObject.SendEventMessage(EventType.Normal, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.Normal, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
 				}
 				else if (MessageType == OutgoingMessageType.CriticalAlert)
 				{
-					person.ReferencedHost.NodeObject.SendEventMessage(EventType.AlarmSecurity, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.AlarmSecurity, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
 				}
 				if (MessageType == OutgoingMessageType.Event)
 				{
-					person.ReferencedHost.NodeObject.SendEventMessage(EventType.Information, Subject, Image, Text, Sound, TTSText, TTSDelay, Guid.NewGuid(), pushAcknowledgement: false);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.Information, Subject, Image, Text, Sound, TTSText, TTSDelay, Guid.NewGuid(), pushAcknowledgement: false);
 				}
 				if (MessageType == OutgoingMessageType.Email)
 				{
-					person.ReferencedHost.NodeObject.SendEmail(Subject, Text);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendEmail(Subject, Text);
 				}
 				if (MessageType == OutgoingMessageType.SMS)
 				{
-					person.ReferencedHost.NodeObject.SendSMS(Text);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendSMS(Text);
 				}
 				if (MessageType == OutgoingMessageType.Push)
 				{
-					person.ReferencedHost.NodeObject.SendPush(Text);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendPush(Text);
 				}
 				if (MessageType == OutgoingMessageType.CriticalPush)
 				{
-					person.ReferencedHost.NodeObject.SendCriticalPush(Text);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendCriticalPush(Text);
 				}
 			}
 		}

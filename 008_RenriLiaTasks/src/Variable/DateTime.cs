@@ -188,7 +188,7 @@ public class DateTime : NodeBase, IConvertValues
     {
         // The value is converted to UTC before subtracting the epoch, so the result does not
         // depend on the server's time zone. The cast to int limits it to dates before early 2038.
-        get => (int)(this.Value.ToUniversalTime() - System.DateTime.UnixEpoch).TotalSeconds;
+        get => (int)(this.Value.ToUniversalTime() - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
         set
         {
             // Seconds are read as UTC and turned into local time, so reading UnixTime back gives

@@ -315,7 +315,7 @@ public class Mode : NodeBase
             return true;
         }
 
-        if (value is not double doubleValue || !double.IsFinite(doubleValue))
+        if (value is not double doubleValue || double.IsNaN(doubleValue) || double.IsInfinity(doubleValue))
         {
             return false;
         }

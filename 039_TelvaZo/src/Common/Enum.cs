@@ -18,6 +18,7 @@ namespace TelvaZo.Common
         Strech,
         Cover,
         Contain,
+        FullSize,
     }
 
     /// <summary>
@@ -30,6 +31,7 @@ namespace TelvaZo.Common
         Button,
         Icon,
         Manual,
+        SingleCommand,
     }
 
     public enum ButtonOrientation

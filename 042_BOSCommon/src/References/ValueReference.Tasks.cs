@@ -121,6 +121,14 @@ namespace BOSCommon.References
         }
 
         /// <summary>
+        /// Makes the reference empty (as ClearReference).
+        /// </summary>
+        public void Clear()
+        {
+            ClearReference();
+        }
+
+        /// <summary>
         /// Makes the reference empty.
         /// </summary>
         public void ClearReference()

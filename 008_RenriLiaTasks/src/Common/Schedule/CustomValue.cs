@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using BOSCommon.Node.Common;
 using BOSCommon.Interfaces;
 using BOSCommon.Object;
 using BOSCommon.Object.Attributes;

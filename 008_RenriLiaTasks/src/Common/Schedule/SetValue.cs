@@ -1,3 +1,4 @@
+using BOSCommon.Node.Common;
 using BOSCommon.Interfaces;
 using BOSCommon.NameSpace;
 using BOSCommon.Object.Attributes;

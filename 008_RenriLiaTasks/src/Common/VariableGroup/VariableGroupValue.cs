@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Runtime.Serialization;
+using BOSCommon.Node.Common;
 using BOSCommon.References;
 using BOSCommon.NameSpace;
 using TelvaZo;

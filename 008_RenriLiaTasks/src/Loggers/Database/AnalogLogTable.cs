@@ -4,6 +4,7 @@ using RenriLia.Tasks.Common.DataLogger;
 using Microsoft.EntityFrameworkCore;
 using System.Globalization;
 using System.Text;
+using System.Threading;
 
 namespace RenriLia.Tasks.Loggers.Database;
 

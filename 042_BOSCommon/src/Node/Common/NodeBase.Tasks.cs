@@ -121,6 +121,14 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
+        /// Sets the node's [NodeValue] of this name (converted to its type) through its host.
+        /// </summary>
+        public void SetValue(string name, object value)
+        {
+            Host.SetValue(name, value);
+        }
+
+        /// <summary>
         /// Sets a setting through the node's host, restarting the node when the setting asks for it.
         /// </summary>
         public void SetSetting(string name, object value)

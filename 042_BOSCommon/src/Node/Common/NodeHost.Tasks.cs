@@ -68,6 +68,14 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
+        /// The stored value of this name as the default's type (see GetSavedValue).
+        /// </summary>
+        public T GetSavedValue<T>(string name, T defaultValue)
+        {
+            return GetSavedValue(name, (object)defaultValue) is T value ? value : defaultValue;
+        }
+
+        /// <summary>
         /// The [NodeValue] of this name with its current value; null when the node has none.
         /// </summary>
         public NodeValueData GetValueData(string name)
