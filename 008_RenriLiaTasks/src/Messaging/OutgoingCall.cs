@@ -112,9 +112,9 @@ namespace RenriLia.Tasks.Messaging
 				{
 					foreach (Person person in AddressBook.Persons)
 					{
-						if (!string.IsNullOrEmpty(person.ReferencedHost.NodeObject.GSMNumber))
+						if (!string.IsNullOrEmpty(((DorroFen.User)person.ReferencedHost.NodeObject).GSMNumber))
 						{
-							sendList.Add(person.ReferencedHost.NodeObject.GSMNumber);
+							sendList.Add(((DorroFen.User)person.ReferencedHost.NodeObject).GSMNumber);
 						}
 					}
 				}

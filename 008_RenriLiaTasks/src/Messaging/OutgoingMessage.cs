@@ -401,7 +401,7 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 			}
 			if (MessageType == OutgoingMessageType.Event)
 			{
-				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.Information, Subject, Image, Text, Sound, TTSText, TTSDelay, Guid.NewGuid(), pushAcknowledgement: false);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.Information, Subject, Image, Text, Sound, TTSText, TTSDelay, Guid.NewGuid(), acknowledgmentRequired: false);
 			}
 			if (MessageType == OutgoingMessageType.Email)
 			{
@@ -436,7 +436,7 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 				}
 				if (MessageType == OutgoingMessageType.Event)
 				{
-					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.Information, Subject, Image, Text, Sound, TTSText, TTSDelay, Guid.NewGuid(), pushAcknowledgement: false);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.Information, Subject, Image, Text, Sound, TTSText, TTSDelay, Guid.NewGuid(), acknowledgmentRequired: false);
 				}
 				if (MessageType == OutgoingMessageType.Email)
 				{

@@ -79,6 +79,35 @@ public abstract class LogTableBase<T> : BOSCommon.Database.DatabaseTable<T, Data
         }
     }
 
+    private bool mDisconnected;
+
+    /// <summary>
+    /// Keeps every reader and writer out of the database file (for a backup or a restore) until
+    /// ConnectDatabases.
+    /// </summary>
+    public void DisconnectDatabases()
+    {
+        CanAccess.Wait();
+        if (mDisconnected)
+        {
+            CanAccess.Release();
+            return;
+        }
+        mDisconnected = true;
+    }
+
+    /// <summary>
+    /// Lets readers and writers at the database file again after DisconnectDatabases.
+    /// </summary>
+    public void ConnectDatabases()
+    {
+        if (mDisconnected)
+        {
+            mDisconnected = false;
+            CanAccess.Release();
+        }
+    }
+
     public void DeleteAllData()
     {
         CanAccess.Wait();

@@ -34,6 +34,21 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
+        /// Folder for the node's own data files (a data logger's database): NodeData\{Id} beside
+        /// the configuration file, so it follows the node through renames and moves.
+        /// </summary>
+        public string DataPath
+        {
+            get
+            {
+                string building = string.IsNullOrEmpty(BuildingFilePath)
+                    ? System.IO.Path.Combine(BOSCommon.Helpers.Instance.GlobalVariables.ApplicationDataPath, "Building")
+                    : System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(BuildingFilePath));
+                return System.IO.Path.Combine(building, "NodeData", Id.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
+        /// <summary>
         /// The references in the settings of the whole tree that point at this node (a user's
         /// theme, a panel's linked node). Each one's Host is the node holding it.
         /// </summary>
