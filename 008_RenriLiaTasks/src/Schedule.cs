@@ -260,14 +260,31 @@ namespace RenriLia.Tasks
             }
         }
 
+        /// <summary>
+        /// The server's clock: each minute's tick runs the events due at that time. The own
+        /// one-second timer does the same on the local clock; the minute gate runs each minute once.
+        /// </summary>
+        public override void MinuteTick(DateTime time)
+        {
+            base.MinuteTick(time);
+            RunDueEvents(time);
+        }
+
         private void scheduleTimer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            RunDueEvents(DateTime.Now);
+
+            // Rearms the one-shot timer. When the task is stopped the field is null, this throws
+            // inside the handler, and the loop ends.
+            mScheduleTimer.Start();
+        }
+
+        private void RunDueEvents(DateTime timeNow)
         {
             try
             {
                 if (Enabled)
                 {
-                    DateTime timeNow = DateTime.Now;
-
                     // Ticks arrive every second, so this gate limits evaluation to the first tick
                     // of each new minute. Example: ticks at 10:15:00 and 10:15:01 give one pass,
                     // 10:16:00 gives the next.
@@ -313,10 +330,6 @@ namespace RenriLia.Tasks
             catch (Exception)
             {
             }
-
-            // Rearms the one-shot timer. When the task is stopped the field is null, this throws
-            // inside the handler, and the loop ends.
-            mScheduleTimer.Start();
         }
 
         public static string SunTimeName(ScheduleEventType type)
