@@ -1,0 +1,93 @@
+using System.Linq;
+using BOSCommon.Node.Common;
+using RenriLia.Tasks;
+using RenriLia.Tasks.TaskCommands;
+using RenriLia.Tasks.TaskTriggers;
+using Xunit;
+using IntegerVariable = RenriLia.Tasks.Variable.Integer;
+using BooleanVariable = RenriLia.Tasks.Variable.Boolean;
+
+namespace Tasks.Tests
+{
+    /// <summary>
+    /// A program whose trigger watches a variable runs its command tree (set value, delay,
+    /// if/else) in the started server when the variable changes.
+    /// </summary>
+    public class ProgramTests
+    {
+        [Fact]
+        public void TriggerOnVariable_RunsSetValueDelayAndIfElse()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost input = server.Tasks.AddSubnode("Input", new IntegerVariable());
+                NodeHost step = server.Tasks.AddSubnode("Step", new IntegerVariable());
+                NodeHost big = server.Tasks.AddSubnode("Big", new BooleanVariable());
+                NodeHost small = server.Tasks.AddSubnode("Small", new BooleanVariable());
+                NodeHost programHost = server.Tasks.AddSubnode("Program", new Program());
+
+                var program = (Program)programHost.NodeObject;
+                program.Triggers.TriggerList.Add(new IfTrigger
+                {
+                    Reference = RunningServer.ValueOf(input),
+                    Condition = IfTrigger.ConditionTypes.ValueChanged,
+                });
+
+                // Step = 1, wait 1 s, Step = 2; then if Input > 5: Big = true, else Small = true.
+                var condition = new If { Reference = RunningServer.ValueOf(input), Condition = If.ConditionTypes.IsGreaterThan, Value = 5 };
+                condition.CommandList.Add(new SetValue { Reference = RunningServer.ValueOf(big), Value = true });
+                var otherwise = new Else();
+                otherwise.CommandList.Add(new SetValue { Reference = RunningServer.ValueOf(small), Value = true });
+                program.Commands.CommandList.Add(new SetValue { Reference = RunningServer.ValueOf(step), Value = 1 });
+                program.Commands.CommandList.Add(new Delay { Time = 1, DelayInterval = DelayIntervalEnum.Seconds });
+                program.Commands.CommandList.Add(new SetValue { Reference = RunningServer.ValueOf(step), Value = 2 });
+                program.Commands.CommandList.Add(condition);
+                program.Commands.CommandList.Add(otherwise);
+
+                server.Reload();
+                input = server.Tasks.GetNode("Input", true);
+                step = server.Tasks.GetNode("Step", true);
+                big = server.Tasks.GetNode("Big", true);
+                small = server.Tasks.GetNode("Small", true);
+                Assert.Equal(0, (int)step.GetValue("Value"));
+
+                input.SetValue("Value", 7);
+
+                // The delay holds the second assignment back.
+                Assert.True(RunningServer.WaitFor(() => (int)step.GetValue("Value") == 1));
+                Assert.Equal(1, (int)step.GetValue("Value"));
+                Assert.True(RunningServer.WaitFor(() => (int)step.GetValue("Value") == 2));
+                Assert.True(RunningServer.WaitFor(() => (bool)big.GetValue("Value")));
+                Assert.False((bool)small.GetValue("Value"));
+
+                // The else branch runs when the condition fails.
+                Assert.True(RunningServer.WaitFor(() => !((Program)server.Tasks.GetNode("Program", true).NodeObject).Running));
+                input.SetValue("Value", 3);
+                Assert.True(RunningServer.WaitFor(() => (bool)small.GetValue("Value")));
+            }
+        }
+
+        [Fact]
+        public void Trigger_WithoutChange_DoesNotRun()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost input = server.Tasks.AddSubnode("Input", new IntegerVariable());
+                NodeHost output = server.Tasks.AddSubnode("Output", new IntegerVariable());
+                var program = (Program)server.Tasks.AddSubnode("Program", new Program()).NodeObject;
+                program.Triggers.TriggerList.Add(new IfTrigger { Reference = RunningServer.ValueOf(input), Condition = IfTrigger.ConditionTypes.IsGreaterThan, Value = 10 });
+                program.Commands.CommandList.Add(new SetValue { Reference = RunningServer.ValueOf(output), Value = 42 });
+
+                server.Reload();
+                input = server.Tasks.GetNode("Input", true);
+                output = server.Tasks.GetNode("Output", true);
+
+                input.SetValue("Value", 4);
+                Assert.False(RunningServer.WaitFor(() => (int)output.GetValue("Value") == 42, 1500));
+
+                input.SetValue("Value", 11);
+                Assert.True(RunningServer.WaitFor(() => (int)output.GetValue("Value") == 42));
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.Globalization;
+using System.Linq;
+using BOSCommon.Data;
+using BOSCommon.Interfaces;
+using BOSCommon.Node.Common;
+using TelvaZo.Controls;
+using TelvaZo.Helpers;
+using TelvaZo.Nodes;
+using Xunit;
+
+namespace Tasks.Tests
+{
+    /// <summary>
+    /// A theme with a panel and controls, saved and loaded by the server, comes back from
+    /// ThemeHelper.GetTheme for a user; an admin-only panel only for administrators.
+    /// </summary>
+    public class ThemeTests
+    {
+        [Fact]
+        public void ThemeWithPanelAndControls_ComesBackForUser()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost themes = server.Root.GetNode("Themes");
+                NodeHost theme = themes.AddSubnode("Home", new MainNode());
+                var panel = (PanelNode)theme.AddSubnode("Living Room", new PanelNode()).NodeObject;
+                panel.Controls.Add(new TextLabel { Text = "Welcome" });
+                panel.Controls.Add(new Spacer());
+                theme.AddSubnode("Service", new PanelNode { Admin = true });
+
+                server.Reload();
+                theme = server.Root.GetNode(@"Themes\Home");
+                string userPath = server.Root.UsersHost.GetChildren().First().Path;
+
+                ThemeNodeHostWeb web = ThemeHelper.GetTheme(theme, new ThemeNodeHostWeb(), CultureInfo.InvariantCulture, userPath, UserType.User);
+
+                Assert.Equal(theme.Path, web.Path);
+                Assert.IsType<MainNode>(web.ThemeObject);
+                ThemeNodeHostWeb room = Assert.Single(web.Nodes);
+                Assert.Equal(theme.GetNode("Living Room", true).Path, room.Path);
+                var loaded = (PanelNode)theme.GetNode("Living Room", true).NodeObject;
+                Assert.Equal(2, loaded.Controls.Count);
+                Assert.Equal("Welcome", ((TextLabel)loaded.Controls[0]).Text);
+                Assert.Equal("0.0", loaded.Controls[0].ID);
+
+                ThemeNodeHostWeb forAdmin = ThemeHelper.GetTheme(theme, new ThemeNodeHostWeb(), CultureInfo.InvariantCulture, userPath, UserType.Administrator);
+                Assert.Equal(2, forAdmin.Nodes.Count);
+                Assert.True(forAdmin.Nodes.Single(n => n.Path.EndsWith("Service")).Admin);
+            }
+        }
+    }
+}
