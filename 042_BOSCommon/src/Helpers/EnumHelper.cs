@@ -9,7 +9,7 @@ namespace BOSCommon.Helpers
     /// </summary>
     public static class EnumHelper
     {
-        public static string GetEnumDescription(Enum value)
+        public static string GetEnumDescription(this Enum value)
         {
             if (value == null)
             {
