@@ -82,6 +82,20 @@ namespace NodeModel.Tests
         }
 
         [Fact]
+        public async Task Restart_StopsAndStartsTheNodeOnce()
+        {
+            NodeHost root = CreateTree();
+            await root.StartTreeAsync();
+            var node = (TestNode)root.NodeObject;
+
+            await Task.WhenAll(root.RestartAsync(), root.StopTreeAsync());
+            await root.RestartAsync();
+
+            Assert.Equal(new[] { "create", "init", "start", "stop", "start", "stop" }, node.Log);
+            Assert.False(root.Started);
+        }
+
+        [Fact]
         public async Task Remove_StopsTheSubtreeAndRaisesNodeRemoved()
         {
             NodeHost root = CreateTree();

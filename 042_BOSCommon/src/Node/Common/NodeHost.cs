@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
+using System.Threading;
 using System.Threading.Tasks;
 using BOSCommon.Helpers;
 using BOSCommon.Helpers.Serialization;
@@ -34,6 +35,7 @@ namespace BOSCommon.Node.Common
         private NodeBase mNodeObject;
         private bool mInitialized;
         private bool mStarted;
+        private readonly SemaphoreSlim mLifecycleLock = new SemaphoreSlim(1, 1);
 
         // Held by the root only.
         private IBOSServer mServer;
@@ -412,11 +414,7 @@ namespace BOSCommon.Node.Common
             parent.Detach(this);
             foreach (NodeHost host in this.Reverse())
             {
-                if (host.mStarted)
-                {
-                    host.mStarted = false;
-                    host.StopNodeAsync();
-                }
+                host.StopNodeAsync();
             }
 
             root.NodeRemoved?.Invoke(this);
@@ -666,22 +664,9 @@ namespace BOSCommon.Node.Common
             InitTree();
             foreach (NodeHost host in this)
             {
-                if (host.mStarted || !host.IsInTreeOf(this))
+                if (host.IsInTreeOf(this))
                 {
-                    continue;
-                }
-
-                host.mStarted = true;
-                try
-                {
-                    if (host.mNodeObject != null)
-                    {
-                        await host.mNodeObject.StartAsync();
-                    }
-                }
-                catch (Exception ex)
-                {
-                    host.Exception("Error starting node.", ex);
+                    await host.ChangeStateAsync(true, false);
                 }
             }
         }
@@ -691,28 +676,61 @@ namespace BOSCommon.Node.Common
         {
             foreach (NodeHost host in this.Reverse())
             {
-                if (!host.mStarted)
-                {
-                    continue;
-                }
-
-                host.mStarted = false;
                 await host.StopNodeAsync();
             }
         }
 
-        private async Task StopNodeAsync()
+        private Task StopNodeAsync()
+        {
+            return ChangeStateAsync(false, false);
+        }
+
+        /// <summary>
+        /// Starts (start) or stops the node when it is not yet in that state; with restart, a
+        /// started node is stopped and started again. One change runs at a time per node, so a
+        /// restart and a stop of the tree can't overlap. Errors are reported.
+        /// </summary>
+        private async Task ChangeStateAsync(bool start, bool restart)
+        {
+            await mLifecycleLock.WaitAsync().ConfigureAwait(false);
+            try
+            {
+                if (restart ? !mStarted : mStarted == start)
+                {
+                    return;
+                }
+
+                if (mStarted)
+                {
+                    mStarted = false;
+                    await RunAsync(() => mNodeObject?.StopAsync(), "Error stopping node.");
+                }
+
+                if (start || restart)
+                {
+                    mStarted = true;
+                    await RunAsync(() => mNodeObject?.StartAsync(), "Error starting node.");
+                }
+            }
+            finally
+            {
+                mLifecycleLock.Release();
+            }
+        }
+
+        private async Task RunAsync(Func<Task> action, string error)
         {
             try
             {
-                if (mNodeObject != null)
+                Task task = action();
+                if (task != null)
                 {
-                    await mNodeObject.StopAsync();
+                    await task;
                 }
             }
             catch (Exception ex)
             {
-                Exception("Error stopping node.", ex);
+                Exception(error, ex);
             }
         }
 
@@ -823,25 +841,10 @@ namespace BOSCommon.Node.Common
             }
         }
 
-        /// <summary>Stops the node (not its children) and starts it again. Errors are reported.</summary>
-        public async Task RestartAsync()
+        /// <summary>Stops the node (not its children) and starts it again, when it is started. Errors are reported.</summary>
+        public Task RestartAsync()
         {
-            if (!mStarted)
-            {
-                return;
-            }
-
-            mStarted = false;
-            await StopNodeAsync();
-            mStarted = true;
-            try
-            {
-                await mNodeObject.StartAsync();
-            }
-            catch (Exception ex)
-            {
-                Exception("Error starting node.", ex);
-            }
+            return ChangeStateAsync(false, true);
         }
 
         private PropertyInfo GetProperty(string name, Type attribute)
