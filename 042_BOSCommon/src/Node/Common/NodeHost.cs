@@ -442,7 +442,7 @@ namespace BOSCommon.Node.Common
             return this;
         }
 
-        /// <summary>Renames the node; when the name changes, the node object's Rename runs.</summary>
+        /// <summary>Renames the node; when the name changes, OnRenamed tells the node object and the references to it.</summary>
         public void Rename(string name)
         {
             if (mName == name)
@@ -451,7 +451,7 @@ namespace BOSCommon.Node.Common
             }
 
             mName = name;
-            mNodeObject?.Rename();
+            OnRenamed();
         }
 
         private void Attach(NodeHost host, int index)
