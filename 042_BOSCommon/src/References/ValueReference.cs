@@ -32,8 +32,15 @@ namespace BOSCommon.References
             }
         }
 
-        /// <summary>Current value of the referenced property; null when the node is not resolved.</summary>
-        public object Value => ReferencedHost?.GetValue(PropertyName);
+        /// <summary>
+        /// Current value of the referenced property; null when the node is not resolved. Setting
+        /// it sets the node's value; nothing happens while the node is not resolved.
+        /// </summary>
+        public object Value
+        {
+            get => ReferencedHost?.GetValue(PropertyName);
+            set => ReferencedHost?.SetValue(PropertyName, value);
+        }
 
         public override string ToString()
         {
