@@ -40,8 +40,8 @@ namespace BOSServer
         private ServerSettings mSettings = new ServerSettings();
         private DateTime mNextSpeedTest;
 
-        /// <summary>Raw (DER) data of the certificate of the TLS listener; null while no TLS listener runs.</summary>
-        public byte[] ServerCertificateData => null;
+        /// <summary>Raw (DER) data of the https port's certificate; null before the start.</summary>
+        public byte[] ServerCertificateData => mCertificate?.RawData;
 
         private void StartServices()
         {

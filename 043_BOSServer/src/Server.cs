@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using BOSCommon.Helpers.Instance;
@@ -20,6 +21,8 @@ namespace BOSServer
     {
         private readonly object mStopLock = new object();
         private WebServer mWebServer;
+        private TlsForwarder mTlsForwarder;
+        private X509Certificate2 mCertificate;
         private Timer mMinuteTimer;
         private DateTime mLastTick;
         private Task mStopTask;
@@ -45,7 +48,8 @@ namespace BOSServer
         public int HttpPort { get; private set; }
 
         /// <summary>
-        /// The https port from PortSettings. No TLS listener is started yet.
+        /// The https port from PortSettings: TLS with the server certificate, passed on to the
+        /// HTTP listener.
         /// </summary>
         public int HttpsPort { get; private set; }
 
@@ -80,6 +84,11 @@ namespace BOSServer
 
             try
             {
+                mCertificate = ServerCertificate.LoadOrCreate(GetAppDataDir());
+                mTlsForwarder = new TlsForwarder(ListenHost, HttpsPort, HttpPort, mCertificate, (ex, text) => Exception(ex, text));
+                mTlsForwarder.Start();
+                Console("Listening on https://" + ListenHost + ":" + HttpsPort + "/");
+
                 PluginLoader.LoadFolder(Path.GetDirectoryName(typeof(Server).Assembly.Location), ex => Exception(ex, "Plug-in not loaded."));
                 BosSerializer.UnresolvedNodeType = typeof(DorroFen.EmptyNode);
                 Root = LoadOrCreateTree();
@@ -98,6 +107,7 @@ namespace BOSServer
             catch (Exception)
             {
                 // A configuration that can't be loaded is left as it is on disk; the listener goes down with the failed start.
+                mTlsForwarder?.Stop();
                 mWebServer.Stop();
                 StopServices();
                 throw;
@@ -138,6 +148,7 @@ namespace BOSServer
             }
 
             Started = false;
+            mTlsForwarder?.Stop();
             mWebServer?.Stop();
             mSessions.Clear();
 

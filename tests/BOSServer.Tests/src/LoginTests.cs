@@ -35,6 +35,31 @@ namespace BOSServer.Tests
         }
 
         [Fact]
+        public async Task HttpsPort_AnswersWithTheServerCertificate()
+        {
+            await WithServerAsync(async (data, main) =>
+            {
+                byte[] seen = null;
+                HttpClientHandler handler = new HttpClientHandler
+                {
+                    UseProxy = false,
+                    ServerCertificateCustomValidationCallback = (request, certificate, chain, errors) =>
+                    {
+                        seen = certificate.RawData;
+                        return true;
+                    },
+                };
+                using (HttpClient client = new HttpClient(handler))
+                {
+                    string json = await client.GetStringAsync("https://127.0.0.1:" + data.HttpsPort + "/api/config/version");
+                    Assert.Equal(GlobalVariables.GetBosBuildVersionString(), JsonConvert.DeserializeObject<string>(json));
+                }
+
+                Assert.Equal(main.Server.ServerCertificateData, seen);
+            });
+        }
+
+        [Fact]
         public async Task Login_RightPasswordAccepted_WrongPasswordRefused()
         {
             await WithServerAsync(async (data, main) =>
