@@ -25,7 +25,7 @@ namespace BOSCommon.Drivers.Common
         private Task mWorker;
         private Timer mReconnectTimer;
         private QueueItem mLastPacket;
-        private TaskCompletionSource<bool> mAckWait;
+        private AckWait mAckWait;
         private bool mWanted;
         private bool mStarted;
         private bool mConnected;
@@ -229,7 +229,7 @@ namespace BOSCommon.Drivers.Common
 
                 mStarted = false;
                 mSessionCancel?.Cancel();
-                mAckWait?.TrySetResult(false);
+                mAckWait?.Signal(AckSignal.Closed);
                 mSignal.Release();
 
                 var worker = mWorker;
@@ -350,7 +350,7 @@ namespace BOSCommon.Drivers.Common
         {
             lock (mLock)
             {
-                mAckWait?.TrySetResult(true);
+                mAckWait?.Signal(AckSignal.Resumed);
             }
 
             return Task.CompletedTask;
@@ -365,7 +365,7 @@ namespace BOSCommon.Drivers.Common
             {
                 lock (mLock)
                 {
-                    if (mQueue.Count == 0 && (mAckWait == null || mAckWait.Task.IsCompleted))
+                    if (mQueue.Count == 0 && mAckWait == null)
                     {
                         return;
                     }
@@ -375,14 +375,26 @@ namespace BOSCommon.Drivers.Common
             }
         }
 
-        /// <summary>Acknowledges <paramref name="item"/> if it is the one awaited.</summary>
-        internal void Acknowledge(QueueItem item)
+        /// <summary>Signals the wait for <paramref name="item"/>, if it is the one awaited.</summary>
+        internal void Signal(QueueItem item, AckSignal signal)
         {
             lock (mLock)
             {
-                if (ReferenceEquals(mLastPacket, item))
+                if (mAckWait != null && ReferenceEquals(mAckWait.Item, item))
                 {
-                    mAckWait?.TrySetResult(true);
+                    mAckWait.Signal(signal);
+                }
+            }
+        }
+
+        /// <summary>Suspends the reply timeout of <paramref name="item"/>, if it is the one awaited.</summary>
+        internal void StopTimer(QueueItem item)
+        {
+            lock (mLock)
+            {
+                if (mAckWait != null && ReferenceEquals(mAckWait.Item, item))
+                {
+                    mAckWait.StopTimer();
                 }
             }
         }
@@ -396,18 +408,6 @@ namespace BOSCommon.Drivers.Common
             }
 
             mSignal.Release();
-        }
-
-        /// <summary>Writes <paramref name="item"/> again and waits for its acknowledgement.</summary>
-        internal async Task ResendAsync(QueueItemAck item)
-        {
-            var cancel = mSessionCancel;
-            if (cancel == null || cancel.IsCancellationRequested)
-            {
-                return;
-            }
-
-            await SendItemAsync(item, cancel.Token);
         }
 
         private QueueItem TakeNext()
@@ -490,18 +490,36 @@ namespace BOSCommon.Drivers.Common
         private async Task SendItemAsync(QueueItem item, CancellationToken ct)
         {
             var ackItem = item as QueueItemAck;
-            TaskCompletionSource<bool> ackWait = null;
+            var wait = ackItem == null ? null : new AckWait(item);
             lock (mLock)
             {
                 mLastPacket = item;
-                if (ackItem != null)
-                {
-                    ackWait = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-                }
-
-                mAckWait = ackWait;
+                mAckWait = wait;
             }
 
+            try
+            {
+                await WriteOrRequeueAsync(item, ct);
+                await item.OnSentAsync();
+                if (wait != null)
+                {
+                    await WaitForReplyAsync(ackItem, wait, ct);
+                }
+            }
+            finally
+            {
+                lock (mLock)
+                {
+                    if (ReferenceEquals(mAckWait, wait))
+                    {
+                        mAckWait = null;
+                    }
+                }
+            }
+        }
+
+        private async Task WriteOrRequeueAsync(QueueItem item, CancellationToken ct)
+        {
             try
             {
                 ct.ThrowIfCancellationRequested();
@@ -517,46 +535,63 @@ namespace BOSCommon.Drivers.Common
                 Reconnect("Write failed", 3000);
                 await Task.Delay(Timeout.Infinite, ct);
             }
+        }
 
-            await item.OnSentAsync();
-
-            if (ackWait == null)
+        /// <summary>
+        /// Holds the queue until the item is acknowledged (and, for a query, answered), resumed,
+        /// or its timeout handler has run; a resend writes it again and waits anew.
+        /// </summary>
+        private async Task WaitForReplyAsync(QueueItemAck item, AckWait wait, CancellationToken ct)
+        {
+            var query = item as QueueItemAckQuery;
+            var acked = false;
+            while (true)
             {
-                return;
-            }
-
-            var timeout = Task.Delay(TimeSpan.FromMilliseconds(ackItem.AckTimeout), ct);
-            await Task.WhenAny(ackWait.Task, timeout);
-            if (ct.IsCancellationRequested)
-            {
-                // The connection closed while the reply was awaited: send the item again on the
-                // next connection (a limited number of times).
-                if (!ackWait.Task.IsCompleted || !ackWait.Task.Result)
+                var signal = await wait.WaitAsync(acked ? query.ResponseTimeout : item.AckTimeout, ct);
+                if (signal == null)
                 {
-                    if (ackItem.Requeues < QueueItemAck.MaxRequeues)
+                    WriteDebug(DebugLogSourceType.Driver, (acked ? "NoResponse " : "NoAck ") + item);
+                    if (acked)
                     {
-                        ackItem.Requeues++;
-                        Requeue(ackItem);
+                        await query.OnResponseTimeoutAsync();
+                    }
+                    else
+                    {
+                        await item.OnAckTimeoutAsync();
+                    }
+
+                    // The handler may have asked for a resend; anything else lets the queue go on.
+                    signal = wait.TakePending();
+                    if (signal != AckSignal.Resend)
+                    {
+                        return;
                     }
                 }
 
-                ct.ThrowIfCancellationRequested();
-            }
-
-            if (ackWait.Task.IsCompleted)
-            {
-                return;
-            }
-            lock (mLock)
-            {
-                if (ReferenceEquals(mAckWait, ackWait))
+                switch (signal)
                 {
-                    mAckWait = null;
+                    case AckSignal.Acked when query != null && !acked:
+                        acked = true;
+                        continue;
+                    case AckSignal.Resend:
+                        acked = false;
+                        await WriteOrRequeueAsync(item, ct);
+                        continue;
+                    case AckSignal.Closed:
+                        // The connection closed while the reply was awaited: send the item again on
+                        // the next connection (a limited number of times).
+                        if (!acked && item.Requeues < QueueItemAck.MaxRequeues)
+                        {
+                            item.Requeues++;
+                            Requeue(item);
+                        }
+
+                        ct.ThrowIfCancellationRequested();
+                        return;
+                    default:
+                        return;
                 }
             }
-
-            WriteDebug(DebugLogSourceType.Driver, "NoAck " + item, "");
-            await ackItem.OnAckTimeoutAsync();
         }
 
         #endregion

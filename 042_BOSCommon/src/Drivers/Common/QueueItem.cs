@@ -44,7 +44,8 @@ namespace BOSCommon.Drivers.Common
         /// </summary>
         public Task ResumeAsync()
         {
-            return Driver?.ResumeAsync() ?? Task.CompletedTask;
+            Driver?.Signal(this, AckSignal.Resumed);
+            return Task.CompletedTask;
         }
 
         public override string ToString()

@@ -32,7 +32,7 @@ namespace BOSCommon.Drivers.Common
         /// </summary>
         public virtual Task OnAckAsync()
         {
-            Driver?.Acknowledge(this);
+            Driver?.Signal(this, AckSignal.Acked);
             return Task.CompletedTask;
         }
 
@@ -62,7 +62,16 @@ namespace BOSCommon.Drivers.Common
         /// </summary>
         public Task ResendAsync()
         {
-            return Driver?.ResendAsync(this) ?? Task.CompletedTask;
+            Driver?.Signal(this, AckSignal.Resend);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Suspends the reply timeout until the item is resumed, resent or acknowledged.
+        /// </summary>
+        protected void StopTimer()
+        {
+            Driver?.StopTimer(this);
         }
     }
 }
