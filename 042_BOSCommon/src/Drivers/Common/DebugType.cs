@@ -13,5 +13,7 @@ namespace BOSCommon.Drivers.Common
         ASCII = Ascii,
         /// <summary>Bytes decoded as UTF-8 text.</summary>
         Text,
+        /// <summary>Bytes as dashed hex, marked as sent data.</summary>
+        DataOut,
     }
 }
