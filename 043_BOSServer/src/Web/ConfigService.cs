@@ -65,6 +65,9 @@ namespace BOSServer.Web
                     return true;
                 }
 
+                // Missing fields count as empty, which the users' check refuses like a wrong password.
+                par.UserName = par.UserName ?? "";
+                par.Password = par.Password ?? "";
                 LoginResult result = mServer.LoginConfig(par, out string token);
                 if (token != null)
                 {

@@ -77,6 +77,9 @@ namespace BOSServer.Tests
 
                 (LoginResult unknown, _) = await LoginAsync(data, "nobody", "Pass");
                 Assert.Equal(LoginResult.StatusLoginError, unknown.Status);
+
+                (LoginResult noPassword, _) = await LoginAsync(data, DefaultTree.AdminUserName, null);
+                Assert.Equal(LoginResult.StatusLoginError, noPassword.Status);
             });
         }
 
