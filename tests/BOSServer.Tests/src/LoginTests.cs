@@ -84,6 +84,18 @@ namespace BOSServer.Tests
         }
 
         [Fact]
+        public async Task Login_WhileConfigurationLoads_AnswersConfigurationLoading()
+        {
+            await WithServerAsync(async (data, main) =>
+            {
+                main.Server.ConfigurationLoading = true;
+                (LoginResult busy, HttpResponseMessage response) = await LoginAsync(data, DefaultTree.AdminUserName, "Pass");
+                Assert.Equal(LoginResult.StatusConfigurationLoading, busy.Status);
+                Assert.False(response.Headers.Contains("Set-Cookie"));
+            });
+        }
+
+        [Fact]
         public async Task Login_ChangedPasswordSurvivesRestart()
         {
             using (TestDataFolder data = new TestDataFolder())
