@@ -4,9 +4,11 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using BOSCommon.Helpers.Instance;
+using BOSCommon.Helpers.Translations;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
+using BOSCommon.Translations;
 using BOSServer.Helpers;
 using BOSServer.Web;
 
@@ -23,6 +25,7 @@ namespace BOSServer
         private WebServer mWebServer;
         private TlsForwarder mTlsForwarder;
         private X509Certificate2 mCertificate;
+        private IConfigurationTranslator mTranslator;
         private Timer mMinuteTimer;
         private DateTime mLastTick;
         private Task mStopTask;
@@ -92,6 +95,9 @@ namespace BOSServer
                 PluginLoader.LoadFolder(Path.GetDirectoryName(typeof(Server).Assembly.Location), ex => Exception(ex, "Plug-in not loaded."));
                 BosSerializer.UnresolvedNodeType = typeof(DorroFen.EmptyNode);
                 Root = LoadOrCreateTree();
+                // Texts are translated by the building's Translations node.
+                mTranslator = Root.Select(host => host.NodeObject).OfType<IConfigurationTranslator>().FirstOrDefault();
+                Translator.Source = mTranslator;
 
                 await Root.StartTreeAsync().ConfigureAwait(false);
                 (Root.NodeObject as IBuilding)?.SetStarted();
@@ -155,6 +161,11 @@ namespace BOSServer
             if (Root != null)
             {
                 Save();
+            }
+
+            if (mTranslator != null && Translator.Source == mTranslator)
+            {
+                Translator.Source = null;
             }
 
             StopServices();

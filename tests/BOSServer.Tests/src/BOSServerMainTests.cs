@@ -45,6 +45,7 @@ namespace BOSServer.Tests
                     Assert.IsType<Media>(root.GetNode(@"General\Files").NodeObject);
                     Assert.IsType<Templates>(root.GetNode(@"General\Templates").NodeObject);
                     Assert.IsType<Translations>(root.GetNode(@"General\Translations").NodeObject);
+                    Assert.Same(root.GetNode(@"General\Translations").NodeObject, BOSCommon.Helpers.Translations.Translator.Source);
 
                     User admin = root.UsersHost.GetChildrensNodeObjectsOfType<User>().Single();
                     Assert.Equal(DefaultTree.AdminUserName, admin.Username);
