@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
+using System.Threading;
 using System.Threading.Tasks;
 using BOSCommon.Helpers;
 using BOSCommon.Helpers.Serialization;
@@ -34,6 +35,7 @@ namespace BOSCommon.Node.Common
         private NodeBase mNodeObject;
         private bool mInitialized;
         private bool mStarted;
+        private readonly SemaphoreSlim mLifecycleLock = new SemaphoreSlim(1, 1);
 
         // Held by the root only.
         private IBOSServer mServer;
@@ -412,11 +414,7 @@ namespace BOSCommon.Node.Common
             parent.Detach(this);
             foreach (NodeHost host in this.Reverse())
             {
-                if (host.mStarted)
-                {
-                    host.mStarted = false;
-                    host.StopNodeAsync();
-                }
+                host.StopNodeAsync();
             }
 
             root.NodeRemoved?.Invoke(this);
@@ -444,7 +442,7 @@ namespace BOSCommon.Node.Common
             return this;
         }
 
-        /// <summary>Renames the node; when the name changes, the node object's Rename runs.</summary>
+        /// <summary>Renames the node; when the name changes, OnRenamed tells the node object and the references to it.</summary>
         public void Rename(string name)
         {
             if (mName == name)
@@ -453,7 +451,7 @@ namespace BOSCommon.Node.Common
             }
 
             mName = name;
-            mNodeObject?.Rename();
+            OnRenamed();
         }
 
         private void Attach(NodeHost host, int index)
@@ -597,22 +595,20 @@ namespace BOSCommon.Node.Common
         /// </summary>
         public void InitTree()
         {
-            // Each node's children are read after its OnInit, so the nodes it adds are included.
-            var pending = new Stack<NodeHost>();
-            pending.Push(this);
-            while (pending.Count > 0)
-            {
-                NodeHost host = pending.Pop();
-                if (!host.mInitialized && host.IsInTreeOf(this))
-                {
-                    host.InitNode();
-                }
+            InitSubtree(this);
+        }
 
-                NodeHost[] children = host.GetChildren();
-                for (int i = children.Length - 1; i >= 0; i--)
-                {
-                    pending.Push(children[i]);
-                }
+        private void InitSubtree(NodeHost top)
+        {
+            if (!mInitialized && IsInTreeOf(top))
+            {
+                InitNode();
+            }
+
+            // The children are read after OnInit, so the nodes it added are included.
+            foreach (NodeHost child in GetChildren())
+            {
+                child.InitSubtree(top);
             }
         }
 
@@ -668,22 +664,9 @@ namespace BOSCommon.Node.Common
             InitTree();
             foreach (NodeHost host in this)
             {
-                if (host.mStarted || !host.IsInTreeOf(this))
+                if (host.IsInTreeOf(this))
                 {
-                    continue;
-                }
-
-                host.mStarted = true;
-                try
-                {
-                    if (host.mNodeObject != null)
-                    {
-                        await host.mNodeObject.StartAsync();
-                    }
-                }
-                catch (Exception ex)
-                {
-                    host.Exception("Error starting node.", ex);
+                    await host.ChangeStateAsync(true, false);
                 }
             }
         }
@@ -693,28 +676,61 @@ namespace BOSCommon.Node.Common
         {
             foreach (NodeHost host in this.Reverse())
             {
-                if (!host.mStarted)
-                {
-                    continue;
-                }
-
-                host.mStarted = false;
                 await host.StopNodeAsync();
             }
         }
 
-        private async Task StopNodeAsync()
+        private Task StopNodeAsync()
+        {
+            return ChangeStateAsync(false, false);
+        }
+
+        /// <summary>
+        /// Starts (start) or stops the node when it is not yet in that state; with restart, a
+        /// started node is stopped and started again. One change runs at a time per node, so a
+        /// restart and a stop of the tree can't overlap. Errors are reported.
+        /// </summary>
+        private async Task ChangeStateAsync(bool start, bool restart)
+        {
+            await mLifecycleLock.WaitAsync().ConfigureAwait(false);
+            try
+            {
+                if (restart ? !mStarted : mStarted == start)
+                {
+                    return;
+                }
+
+                if (mStarted)
+                {
+                    mStarted = false;
+                    await RunAsync(() => mNodeObject?.StopAsync(), "Error stopping node.");
+                }
+
+                if (start || restart)
+                {
+                    mStarted = true;
+                    await RunAsync(() => mNodeObject?.StartAsync(), "Error starting node.");
+                }
+            }
+            finally
+            {
+                mLifecycleLock.Release();
+            }
+        }
+
+        private async Task RunAsync(Func<Task> action, string error)
         {
             try
             {
-                if (mNodeObject != null)
+                Task task = action();
+                if (task != null)
                 {
-                    await mNodeObject.StopAsync();
+                    await task;
                 }
             }
             catch (Exception ex)
             {
-                Exception("Error stopping node.", ex);
+                Exception(error, ex);
             }
         }
 
@@ -825,25 +841,10 @@ namespace BOSCommon.Node.Common
             }
         }
 
-        /// <summary>Stops the node (not its children) and starts it again. Errors are reported.</summary>
-        public async Task RestartAsync()
+        /// <summary>Stops the node (not its children) and starts it again, when it is started. Errors are reported.</summary>
+        public Task RestartAsync()
         {
-            if (!mStarted)
-            {
-                return;
-            }
-
-            mStarted = false;
-            await StopNodeAsync();
-            mStarted = true;
-            try
-            {
-                await mNodeObject.StartAsync();
-            }
-            catch (Exception ex)
-            {
-                Exception("Error starting node.", ex);
-            }
+            return ChangeStateAsync(false, true);
         }
 
         private PropertyInfo GetProperty(string name, Type attribute)
