@@ -1,6 +1,9 @@
 using System.Net;
 using System.Threading.Tasks;
+using BOSCommon.Client.Actions;
+using BOSCommon.References;
 using Devices.Scenarios;
+using DorroFen.ClientDevices;
 using IRTrans.StandIn;
 using Xunit;
 
@@ -34,13 +37,22 @@ namespace Devices.Tests
         }
 
         [Fact]
-        public async Task Computer_reports_power_from_ping_and_sends_a_magic_packet()
+        public async Task Computer_reports_power_from_ping_sends_a_magic_packet_and_sleeps_through_its_client()
         {
             using var scenario = new ComputerScenario();
             using var server = new ServerFixture();
             ComputerScenario.AddNodes(server.Devices);
+            // The remote computer's bOS Client, reached through a Windows client node of the user.
+            var client = server.Main.Server.Root.UsersHost.GetNode("Admin", true).AddSubnode("Laptop", new WindowsClient());
+            var reference = new NodeReference { ObjectName = client.Path };
+            server.Devices.GetNode("PC", true).SetSetting("WindowsClient", reference);
             server.Restart();
             await scenario.RunAsync(server.Devices);
+
+            // Power off in sleep mode (the default) queues a sleep action for the client.
+            server.Devices.GetNode("PC", true).SetValue("Power", false);
+            var laptop = (WindowsClient)server.Main.Server.Root.UsersHost.GetNode(@"Admin\Laptop", true).NodeObject;
+            Assert.Contains(laptop.ClientActions, x => x.Action is SleepMode);
         }
     }
 }
