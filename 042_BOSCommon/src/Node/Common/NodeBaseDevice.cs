@@ -24,6 +24,9 @@ namespace BOSCommon.Node.Common
 
         private bool mConnected;
 
+        [NonSerialized]
+        private Task mConnecting;
+
         protected NodeBaseDevice()
         {
         }
@@ -57,13 +60,22 @@ namespace BOSCommon.Node.Common
             if (ConnectOnStart)
             {
                 // Connecting may wait for a timeout; the rest of the tree starts meanwhile.
-                _ = Task.Run(ConnectAsync);
+                mConnecting = Task.Run(ConnectAsync);
             }
         }
 
         protected override async Task OnStopAsync()
         {
             await base.OnStopAsync();
+
+            // A connect still under way finishes first, so it cannot reopen the driver afterwards.
+            var connecting = mConnecting;
+            mConnecting = null;
+            if (connecting != null)
+            {
+                await connecting;
+            }
+
             await DisconnectAsync();
         }
 
