@@ -60,7 +60,7 @@ namespace BOSServer
         {
             mCurrentSession.Value = mSessions.Get(context.Request.Cookies[SessionStore.CookieName]?.Value);
 
-            if (await configService.TryHandleAsync(context).ConfigureAwait(false))
+            if (await configService.TryHandleAsync(context).ConfigureAwait(false) || await mConfigApi.TryHandleAsync(context).ConfigureAwait(false))
             {
                 return;
             }

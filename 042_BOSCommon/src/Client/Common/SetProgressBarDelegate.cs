@@ -1,0 +1,5 @@
+namespace BOSCommon.Client.Common
+{
+    /// <summary>A connection's progress in percent.</summary>
+    public delegate void SetProgressBarDelegate(int progress);
+}

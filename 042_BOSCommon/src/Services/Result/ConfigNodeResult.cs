@@ -1,0 +1,12 @@
+namespace BOSCommon.Services.Result
+{
+    /// <summary>The server's answer to a ConfigNodeParams change.</summary>
+    public class ConfigNodeResult
+    {
+        /// <summary>Path of the node after the change (an added or renamed node may get a unique name).</summary>
+        public string Path { get; set; }
+
+        /// <summary>Why the change was refused; null when it was made.</summary>
+        public string Error { get; set; }
+    }
+}
