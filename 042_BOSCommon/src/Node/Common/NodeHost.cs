@@ -339,6 +339,7 @@ namespace BOSCommon.Node.Common
                 host.Exception("Error creating node.", ex);
             }
 
+            SendAdded(host);
             Activate(host);
             return host;
         }
@@ -350,6 +351,7 @@ namespace BOSCommon.Node.Common
             copy.mName = host.mName;
             copy.ClearIds();
             Attach(copy, -1);
+            SendAdded(copy);
             Activate(copy);
             return copy;
         }
@@ -399,14 +401,16 @@ namespace BOSCommon.Node.Common
             return ImportNode(import);
         }
 
-        /// <summary>Removes the node and its subtree from the tree; running nodes are stopped.</summary>
-        public void Remove()
+        /// <summary>Removes the node and its subtree from the tree; running nodes are stopped. False for the root.</summary>
+        public bool Remove()
         {
             NodeHost parent = mParent;
             if (parent == null)
             {
-                return;
+                return false;
             }
+
+            ServerClient?.RemoveNode(Path);
 
             NodeHost root = MainNode;
             parent.Detach(this);
@@ -420,13 +424,14 @@ namespace BOSCommon.Node.Common
             }
 
             root.NodeRemoved?.Invoke(this);
+            return true;
         }
 
         /// <summary>
         /// Moves the node under the node at parentPath (a path from the root, see GetNode) at the
-        /// index (-1 or beyond the end: last). Returns this host.
+        /// index (-1 or beyond the end: last). Returns true.
         /// </summary>
-        public NodeHost Move(string parentPath, int index)
+        public bool Move(string parentPath, int index)
         {
             NodeHost newParent = MainNode.GetNode(parentPath);
             if (newParent == null)
@@ -434,6 +439,7 @@ namespace BOSCommon.Node.Common
                 throw new ArgumentException($"Node '{parentPath}' not found.", nameof(parentPath));
             }
 
+            ServerClient?.MoveNode(Path, parentPath, index);
             mParent?.Detach(this);
             lock (newParent.mNodes)
             {
@@ -441,19 +447,21 @@ namespace BOSCommon.Node.Common
             }
 
             mParent = newParent;
-            return this;
+            return true;
         }
 
         /// <summary>Renames the node; when the name changes, the node object's Rename runs.</summary>
-        public void Rename(string name)
+        public bool Rename(string name)
         {
             if (mName == name)
             {
-                return;
+                return true;
             }
 
+            ServerClient?.RenameNode(Path, name);
             mName = name;
             mNodeObject?.Rename();
+            return true;
         }
 
         private void Attach(NodeHost host, int index)
@@ -816,6 +824,7 @@ namespace BOSCommon.Node.Common
         public void SetSetting(string name, object value, bool restart = true)
         {
             PropertyInfo property = GetProperty(name, typeof(NodeSettingAttribute));
+            ServerClient?.SetSetting(Path, name, value);
             SetProperty(property, value);
             if (restart && mStarted && property.GetCustomAttribute<NodeSettingAttribute>(true).Restart)
             {

@@ -1,0 +1,47 @@
+using System;
+using System.Net;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+namespace UICommon.Controls
+{
+    /// <summary>
+    /// Stand-in for the WebView2 browser control (not available under Mono): a plain panel that
+    /// shows the address it was sent to as a link that opens in the system browser.
+    /// </summary>
+    public class BOSWebView : UserControl
+    {
+        private readonly LinkLabel mLink = new LinkLabel { Dock = DockStyle.Fill, TextAlign = System.Drawing.ContentAlignment.MiddleCenter };
+
+        public BOSWebView()
+        {
+            Controls.Add(mLink);
+            mLink.LinkClicked += (s, e) =>
+            {
+                if (Source != null)
+                {
+                    System.Diagnostics.Process.Start(Source.ToString());
+                }
+            };
+        }
+
+        public BOSWebView(Control owner) : this()
+        {
+        }
+
+        /// <summary>The address shown.</summary>
+        public Uri Source { get; private set; }
+
+        public void Navigate(string url)
+        {
+            Source = new Uri(url);
+            mLink.Text = url;
+        }
+
+        /// <summary>Cookies go with the system browser's own session; nothing to keep here.</summary>
+        public Task AddCookieAsync(string url, Cookie cookie)
+        {
+            return Task.CompletedTask;
+        }
+    }
+}
