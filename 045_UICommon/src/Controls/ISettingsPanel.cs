@@ -1,0 +1,9 @@
+namespace UICommon.Controls
+{
+    /// <summary>A settings grid whose editing cells report an edited value.</summary>
+    public interface ISettingsPanel
+    {
+        /// <summary>The value of the cell was edited.</summary>
+        void CellChanged(int columnIndex, int rowIndex);
+    }
+}
