@@ -26,11 +26,36 @@ namespace BOSServer.Tests
         {
             await WithServerAsync(async (data, main) =>
             {
-                using (HttpClient client = new HttpClient())
+                using (HttpClient client = data.CreateClient())
                 {
                     string json = await client.GetStringAsync(data.BaseUrl + "api/config/version");
                     Assert.Equal(GlobalVariables.GetBosBuildVersionString(), JsonConvert.DeserializeObject<string>(json));
                 }
+            });
+        }
+
+        [Fact]
+        public async Task HttpsPort_AnswersWithTheServerCertificate()
+        {
+            await WithServerAsync(async (data, main) =>
+            {
+                byte[] seen = null;
+                HttpClientHandler handler = new HttpClientHandler
+                {
+                    UseProxy = false,
+                    ServerCertificateCustomValidationCallback = (request, certificate, chain, errors) =>
+                    {
+                        seen = certificate.RawData;
+                        return true;
+                    },
+                };
+                using (HttpClient client = new HttpClient(handler))
+                {
+                    string json = await client.GetStringAsync("https://127.0.0.1:" + data.HttpsPort + "/api/config/version");
+                    Assert.Equal(GlobalVariables.GetBosBuildVersionString(), JsonConvert.DeserializeObject<string>(json));
+                }
+
+                Assert.Equal(main.Server.ServerCertificateData, seen);
             });
         }
 
@@ -108,7 +133,7 @@ namespace BOSServer.Tests
 
         private static async Task<(LoginResult, HttpResponseMessage)> LoginAsync(TestDataFolder data, string userName, string password)
         {
-            using (HttpClient client = new HttpClient(new HttpClientHandler { UseCookies = false }))
+            using (HttpClient client = data.CreateClient())
             {
                 string body = JsonConvert.SerializeObject(new LoginParams { UserName = userName, Password = password, DeviceName = "" });
                 HttpResponseMessage response = await client.PostAsync(data.BaseUrl + "api/config/login", new StringContent(body, Encoding.UTF8, "application/json"));

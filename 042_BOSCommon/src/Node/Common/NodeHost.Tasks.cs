@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using BOSCommon.Helpers.Translations;
+using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Object;
 using BOSCommon.Object;
@@ -13,6 +15,39 @@ namespace BOSCommon.Node.Common
 {
     public partial class NodeHost
     {
+        /// <summary>
+        /// The configurator's session while the tree is open in the configurator; null in the
+        /// server, where nodes then do their run-time work.
+        /// </summary>
+        public IConfig Config { get; set; }
+
+        /// <summary>
+        /// Registers a text of this node (a name, a menu text) with the building's translations,
+        /// so it can be translated; nothing happens before the translations are loaded.
+        /// </summary>
+        public void RegisterTranslationString(string text)
+        {
+            if (!string.IsNullOrEmpty(text))
+            {
+                Translator.Source?.RegisterTranslationString(Path, text);
+            }
+        }
+
+        /// <summary>
+        /// Folder for the node's own data files (a data logger's database): NodeData\{Id} beside
+        /// the configuration file, so it follows the node through renames and moves.
+        /// </summary>
+        public string DataPath
+        {
+            get
+            {
+                string building = string.IsNullOrEmpty(BuildingFilePath)
+                    ? System.IO.Path.Combine(BOSCommon.Helpers.Instance.GlobalVariables.ApplicationDataPath, "Building")
+                    : System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(BuildingFilePath));
+                return System.IO.Path.Combine(building, "NodeData", Id.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
         /// <summary>
         /// The references in the settings of the whole tree that point at this node (a user's
         /// theme, a panel's linked node). Each one's Host is the node holding it.
@@ -45,6 +80,14 @@ namespace BOSCommon.Node.Common
             {
                 (usage.Reference as BOSCommon.References.NodeReference)?.ObjectRenamed?.Invoke();
             }
+        }
+
+        /// <summary>
+        /// The stored value of this name as the default's type (see GetSavedValue).
+        /// </summary>
+        public T GetSavedValue<T>(string name, T defaultValue)
+        {
+            return GetSavedValue(name, (object)defaultValue) is T value ? value : defaultValue;
         }
 
         /// <summary>
