@@ -12,8 +12,5 @@ namespace BOSConfig.Helpers
 
         /// <summary>Name of the profile last connected to.</summary>
         public string LastProfile { get; set; }
-
-        /// <summary>Show nodes still in development in the Add form.</summary>
-        public bool ShowInDevelopment { get; set; }
     }
 }

@@ -15,7 +15,6 @@ using BOSCommon.Helpers.Serialization;
 using BOSCommon.Log;
 using BOSCommon.Log.Undo;
 using BOSCommon.Object;
-using BOSCommon.Config.Helpers;
 using BOSCommon.NameSpace;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;

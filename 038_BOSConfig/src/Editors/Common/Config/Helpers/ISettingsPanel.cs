@@ -1,4 +1,4 @@
-namespace UICommon.Controls
+namespace BOSConfig.Editors.Common.Config.Helpers
 {
     /// <summary>A settings grid whose editing cells report an edited value.</summary>
     public interface ISettingsPanel
