@@ -48,6 +48,40 @@ namespace BOSCommon.Node.Common
             }
         }
 
+        [NonSerialized]
+        private Dictionary<string, Dictionary<string, object>> mValueSettings;
+
+        private Dictionary<string, Dictionary<string, object>> ValueSettings => System.Threading.LazyInitializer.EnsureInitialized(ref mValueSettings);
+
+        /// <summary>
+        /// Sets a display setting (a TemplateBase member: Template, Unit, ...) of one of the node's
+        /// values, over what its [NodeValue] says; a logger takes them from its input this way.
+        /// </summary>
+        public void SetValueSetting(string valueName, string settingName, object value)
+        {
+            lock (ValueSettings)
+            {
+                if (!ValueSettings.TryGetValue(valueName, out Dictionary<string, object> settings))
+                {
+                    settings = new Dictionary<string, object>();
+                    ValueSettings[valueName] = settings;
+                }
+                settings[settingName] = value;
+            }
+            ForcePropertyChange(valueName);
+        }
+
+        /// <summary>
+        /// A display setting set with SetValueSetting; null when none was set.
+        /// </summary>
+        public object GetValueSetting(string valueName, string settingName)
+        {
+            lock (ValueSettings)
+            {
+                return ValueSettings.TryGetValue(valueName, out Dictionary<string, object> settings) && settings.TryGetValue(settingName, out object value) ? value : null;
+            }
+        }
+
         /// <summary>
         /// The references in the settings of the whole tree that point at this node (a user's
         /// theme, a panel's linked node). Each one's Host is the node holding it.
