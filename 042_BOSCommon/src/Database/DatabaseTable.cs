@@ -54,11 +54,16 @@ namespace BOSCommon.Database
             await CanAccess.WaitAsync(cancellationToken).ConfigureAwait(false);
             try
             {
-                using (TDb db = GetDb())
+                // EF Core 3.1's async calls fail under Mono (Mono's ValueTask is not the one EF Core
+                // was built against), so the write runs synchronously on the thread pool.
+                await Task.Run(() =>
                 {
-                    db.Set<T>().Add(item);
-                    await db.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
-                }
+                    using (TDb db = GetDb())
+                    {
+                        db.Set<T>().Add(item);
+                        db.SaveChanges();
+                    }
+                }, cancellationToken).ConfigureAwait(false);
             }
             finally
             {

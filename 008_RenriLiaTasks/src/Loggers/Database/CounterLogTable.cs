@@ -27,25 +27,26 @@ namespace RenriLia.Tasks.Loggers.Database
 
         public async Task<LastCounterEntry> WriteCounterValueToLoggerDatabaseAsync(DateTime time, double value, double delta, bool isActualValue, double kValue, LastCounterEntry lastEntry)
         {
-            await using (var db = GetDb())
+            // EF Core 3.1 runs synchronously here: its async calls fail under Mono (another ValueTask type).
+            using (var db = GetDb())
             {
 
                 // A reading for an already stored timestamp is merged into that row: the value is
                 // replaced and the delta is added to both Delta and Total.
-                CounterLogItem updatedItem = await db.Items.FirstOrDefaultAsync((CounterLogItem x) => x.Time == time);
+                CounterLogItem updatedItem = db.Items.FirstOrDefault((CounterLogItem x) => x.Time == time);
                 if (updatedItem != null)
                 {
                     updatedItem.Value = value;
                     updatedItem.Delta += delta;
                     updatedItem.Total += delta;
-                    await db.SaveChangesAsync();
+                    db.SaveChanges();
 
                     lastEntry.Total = updatedItem.Total;
                 }
                 else
                 {
 
-                    CounterLogItem existingItem = await db.Items.OrderByDescending(x => x.Time).FirstOrDefaultAsync();
+                    CounterLogItem existingItem = db.Items.OrderByDescending(x => x.Time).FirstOrDefault();
                     if (existingItem != null)
                     {
                         // Readings older than the newest row are folded into the newest row
@@ -55,7 +56,7 @@ namespace RenriLia.Tasks.Loggers.Database
                             existingItem.Value = value;
                             existingItem.Delta += delta;
                             existingItem.Total += delta;
-                            await db.SaveChangesAsync();
+                            db.SaveChanges();
 
                             lastEntry.Total = existingItem.Total;
                             return lastEntry;
