@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -12,7 +13,7 @@ namespace BOSCommon.Drivers
     /// TCP listener for a device that connects to the server: each accepted client is served on its
     /// own thread by <see cref="BeginWebReceive"/> and closed when it returns.
     /// </summary>
-    public abstract class BOSTcpServer
+    public abstract partial class BOSTcpServer
     {
         private readonly NodeBase mDevice;
         private readonly int mRequestedPort;
@@ -39,6 +40,7 @@ namespace BOSCommon.Drivers
             var listener = new TcpListener(IPAddress.Any, mRequestedPort);
             listener.Start();
             mListener = listener;
+            AbortSource = new CancellationTokenSource();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             mAcceptThread = new Thread(() => AcceptLoop(listener)) { IsBackground = true, Name = "TcpServer " + Port };
             mAcceptThread.Start();
@@ -50,6 +52,7 @@ namespace BOSCommon.Drivers
             var listener = mListener;
             mListener = null;
             listener?.Stop();
+            AbortSource?.Cancel();
         }
 
         /// <summary>
@@ -58,6 +61,42 @@ namespace BOSCommon.Drivers
         public virtual void BeginWebReceive(NetworkStream stream, IPAddress address)
         {
             mDevice?.WriteDebug(DebugLogSourceType.Network, "Client connected: " + address);
+        }
+
+        /// <summary>Cancelled by StopServer: loops serving a client end on it.</summary>
+        protected CancellationTokenSource AbortSource { get; private set; } = new CancellationTokenSource();
+
+        /// <summary>
+        /// Serves one accepted client; the connection is closed when this returns. By default the
+        /// client's address goes to BeginWebReceive.
+        /// </summary>
+        public virtual void BeginReceive(NetworkStream stream, TcpClient client)
+        {
+            BeginWebReceive(stream, (client.Client.RemoteEndPoint as IPEndPoint)?.Address);
+        }
+
+        /// <summary>Writes bytes to the client.</summary>
+        public void Send(Stream stream, byte[] data)
+        {
+            stream.Write(data, 0, data.Length);
+            stream.Flush();
+        }
+
+        /// <summary>False once the client closed its side (a read would return nothing).</summary>
+        protected bool IsConnected(TcpClient client)
+        {
+            try
+            {
+                return client.Client.Connected && !(client.Client.Poll(0, SelectMode.SelectRead) && client.Client.Available == 0);
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+            catch (ObjectDisposedException)
+            {
+                return false;
+            }
         }
 
         /// <summary>Writes a text (UTF-8) to the client.</summary>
@@ -93,8 +132,7 @@ namespace BOSCommon.Drivers
             {
                 using (client)
                 {
-                    var address = (client.Client.RemoteEndPoint as IPEndPoint)?.Address;
-                    BeginWebReceive(client.GetStream(), address);
+                    BeginReceive(client.GetStream(), client);
                 }
             }
             catch (Exception ex)
