@@ -126,6 +126,8 @@ namespace BOSCommon.Node.Common
             }
 
             Connected = true;
+            // Device errors are reported again once per connection.
+            LogDeviceExceptions(true);
             WriteDebug(DebugLogSourceType.Device, "[DeviceConnected]");
         }
 
@@ -145,18 +147,6 @@ namespace BOSCommon.Node.Common
         public void DebugException(string text, Exception exception = null)
         {
             WriteDebug(DebugLogSourceType.Exception, exception == null ? text : text + ": " + exception.Message);
-        }
-
-        /// <summary>Reports a device error in the node's exception log.</summary>
-        public void DeviceException(string text, Exception exception = null)
-        {
-            Host?.Exception(text, exception);
-        }
-
-        /// <summary>Writes a line and its data to the debug log.</summary>
-        public void WriteDebug(DebugLogSourceType sourceType, string message, string data)
-        {
-            WriteDebug(sourceType, string.IsNullOrEmpty(data) ? message : message + ": " + data);
         }
 
         /// <summary>Writes a line and bytes (as hex) to the debug log.</summary>
