@@ -1,7 +1,5 @@
-using System.Net;
 using System.Threading.Tasks;
 using Devices.Scenarios;
-using IRTrans.StandIn;
 using Xunit;
 
 namespace DeviceNodes.Tests
@@ -11,10 +9,9 @@ namespace DeviceNodes.Tests
         [Fact]
         public async Task IRTrans_sends_commands_shows_received_codes_and_reconnects()
         {
-            using var device = new IRTransDevice(IPAddress.Loopback, 21000);
-            device.Start();
+            using var device = IRTransScenario.StartDevice("127.0.0.3");
             using var tree = new TestTree();
-            IRTransScenario.AddNodes(tree.Devices);
+            IRTransScenario.AddNodes(tree.Devices, "127.0.0.3");
             await tree.StartAsync();
             await IRTransScenario.RunAsync(tree.Devices, device);
         }

@@ -1,10 +1,8 @@
-using System.Net;
 using System.Threading.Tasks;
 using BOSCommon.Client.Actions;
 using BOSCommon.References;
 using Devices.Scenarios;
 using DorroFen.ClientDevices;
-using IRTrans.StandIn;
 using Xunit;
 
 namespace Devices.Tests
@@ -18,10 +16,9 @@ namespace Devices.Tests
         [Fact]
         public async Task IRTrans_sends_a_command_and_shows_a_received_code()
         {
-            using var device = new IRTransDevice(IPAddress.Loopback, 21000);
-            device.Start();
+            using var device = IRTransScenario.StartDevice("127.0.0.1");
             using var server = new ServerFixture();
-            IRTransScenario.AddNodes(server.Devices);
+            IRTransScenario.AddNodes(server.Devices, "127.0.0.1");
             server.Restart();
             await IRTransScenario.RunAsync(server.Devices, device);
         }

@@ -9,14 +9,22 @@ namespace Devices.Scenarios
 {
     /// <summary>
     /// An IRTrans node "IR" with an IR device "tv" (remote "tv"), a command "power" and a toggled
-    /// state "mute", against the stand-in (which the driver reaches on port 21000 of the IP setting).
+    /// state "mute", against the stand-in (which the driver reaches on port 21000 of the IP setting;
+    /// each test project uses its own loopback address, so they can run side by side).
     /// </summary>
     public static class IRTransScenario
     {
-        public static void AddNodes(NodeHost parent)
+        public static IRTransDevice StartDevice(string address)
+        {
+            var device = new IRTransDevice(System.Net.IPAddress.Parse(address), 21000);
+            device.Start();
+            return device;
+        }
+
+        public static void AddNodes(NodeHost parent, string address)
         {
             var irTrans = parent.AddSubnode("IR", new RenriLia.IRTrans.IRTrans());
-            irTrans.SetSetting("IP", "127.0.0.1");
+            irTrans.SetSetting("IP", address);
             var tv = irTrans.AddSubnode("tv", new IRDevice());
             tv.SetSetting("Remote", "tv");
             tv.AddSubnode("power", new IRDeviceCommand()).SetSetting("Command", "power");
