@@ -1,30 +1,27 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using BOSCommon.Drivers;
 
 namespace Drivers.Tests
 {
     /// <summary>
-    /// A TCP peer on 127.0.0.1 (free port) that reads lines ended by LF and answers each through
-    /// <see cref="Reply"/>; it records the lines, the sessions, and can drop its clients.
+    /// A TCP peer (the framework's BOSTcpServer on a free port) that reads lines ended by LF and
+    /// answers each through <see cref="Reply"/>; it records the lines and the sessions, and can drop
+    /// its clients.
     /// </summary>
-    public sealed class LinePeer : IDisposable
+    public sealed class LinePeer : BOSTcpServer, IDisposable
     {
-        private readonly TcpListener mListener = new TcpListener(IPAddress.Loopback, 0);
         private readonly List<TcpClient> mClients = new List<TcpClient>();
-        private volatile bool mRunning = true;
 
         public LinePeer()
+            : base(null, 0)
         {
-            mListener.Start();
-            new Thread(AcceptLoop) { IsBackground = true }.Start();
+            StartServer();
         }
-
-        public int Port => ((IPEndPoint)mListener.LocalEndpoint).Port;
 
         /// <summary>Answer for a line (without LF); null sends nothing.</summary>
         public Func<string, string> Reply { get; set; } = line => "ACK " + line + "\n";
@@ -32,18 +29,6 @@ namespace Drivers.Tests
         public BlockingCollection<(string Line, DateTime Time)> Lines { get; } = new BlockingCollection<(string, DateTime)>();
 
         public int Sessions;
-
-        public void Send(string text)
-        {
-            lock (mClients)
-            {
-                foreach (var client in mClients)
-                {
-                    var bytes = Encoding.ASCII.GetBytes(text);
-                    client.GetStream().Write(bytes, 0, bytes.Length);
-                }
-            }
-        }
 
         public void DropClients()
         {
@@ -70,42 +55,22 @@ namespace Drivers.Tests
 
         public void Dispose()
         {
-            mRunning = false;
-            mListener.Stop();
+            StopServer();
             DropClients();
         }
 
-        private void AcceptLoop()
+        public override void BeginReceive(NetworkStream stream, TcpClient client)
         {
-            while (mRunning)
+            lock (mClients)
             {
-                TcpClient client;
-                try
-                {
-                    client = mListener.AcceptTcpClient();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-
-                lock (mClients)
-                {
-                    mClients.Add(client);
-                }
-
-                Interlocked.Increment(ref Sessions);
-                new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                mClients.Add(client);
             }
-        }
 
-        private void Serve(TcpClient client)
-        {
+            Interlocked.Increment(ref Sessions);
             var text = new StringBuilder();
             var buffer = new byte[1024];
             try
             {
-                var stream = client.GetStream();
                 int read;
                 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
                 {
@@ -119,8 +84,7 @@ namespace Drivers.Tests
                         var reply = Reply(line);
                         if (reply != null)
                         {
-                            var bytes = Encoding.ASCII.GetBytes(reply);
-                            stream.Write(bytes, 0, bytes.Length);
+                            Send(stream, Encoding.ASCII.GetBytes(reply));
                         }
                     }
                 }
