@@ -24,6 +24,8 @@ namespace BOSCommon.Node.Common
 
         private bool mConnected;
 
+        private bool mEnabled;
+
         [NonSerialized]
         private Task mConnecting;
 
@@ -50,8 +52,25 @@ namespace BOSCommon.Node.Common
             }
         }
 
+        [NodeSetting(DisplayName = "Enabled", Description = "The device is connected while the node runs.")]
+        public bool Enabled
+        {
+            get => mEnabled;
+            set
+            {
+                mEnabled = value;
+                OnPropertyChanged(nameof(Enabled));
+            }
+        }
+
         /// <summary>True when the node starts its driver (see NodeBaseDeviceDemo).</summary>
-        protected virtual bool ConnectOnStart => true;
+        protected virtual bool ConnectOnStart => Enabled;
+
+        protected override void OnCreate()
+        {
+            base.OnCreate();
+            Enabled = true;
+        }
 
         protected override async Task OnStartAsync()
         {

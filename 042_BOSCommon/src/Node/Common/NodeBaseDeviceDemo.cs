@@ -33,6 +33,6 @@ namespace BOSCommon.Node.Common
             }
         }
 
-        protected override bool ConnectOnStart => !DemoMode;
+        protected override bool ConnectOnStart => base.ConnectOnStart && !DemoMode;
     }
 }
