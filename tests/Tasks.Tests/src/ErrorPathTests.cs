@@ -1,0 +1,75 @@
+using System;
+using BOSCommon.Node.Common;
+using BOSCommon.References;
+using RenriLia.Tasks;
+using RenriLia.Tasks.TaskCommands;
+using RenriLia.Tasks.TaskTriggers;
+using Xunit;
+using IntegerVariable = RenriLia.Tasks.Variable.Integer;
+
+namespace Tasks.Tests
+{
+    /// <summary>
+    /// Nodes and commands with missing or wrong parts do not stop the server or their program.
+    /// </summary>
+    public class ErrorPathTests
+    {
+        [Fact]
+        public void ParserString_IsCreatedAndStartedByTheServer()
+        {
+            using (var server = new RunningServer())
+            {
+                Type type = Type.GetType("RenriLia.Tasks.Parsers.String, RenriLia.Tasks", true);
+                NodeHost parser = server.Tasks.AddSubnode("Text", (NodeBase)Activator.CreateInstance(type, true));
+
+                server.Reload();
+                parser = server.Tasks.GetNode("Text", true);
+                Assert.NotNull(parser);
+                Assert.True(RunningServer.WaitFor(() => parser.Started));
+                Assert.Equal(string.Empty, parser.GetValue("Value"));
+            }
+        }
+
+        [Fact]
+        public void DisabledProgram_IgnoresItsTrigger()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost input = server.Tasks.AddSubnode("Input", new IntegerVariable());
+                NodeHost output = server.Tasks.AddSubnode("Output", new IntegerVariable());
+                var program = (Program)server.Tasks.AddSubnode("Program", new Program()).NodeObject;
+                program.Enabled = false;
+                program.Triggers.TriggerList.Add(new IfTrigger { Reference = RunningServer.ValueOf(input), Condition = IfTrigger.ConditionTypes.ValueChanged });
+                program.Commands.CommandList.Add(new SetValue { Reference = RunningServer.ValueOf(output), Value = 1 });
+
+                server.Reload();
+                server.Tasks.GetNode("Input", true).SetValue("Value", 5);
+                Assert.False(RunningServer.WaitFor(() => (int)server.Tasks.GetNode("Output", true).GetValue("Value") == 1, 1500));
+            }
+        }
+
+        [Fact]
+        public void EmptyReferences_DoNotBreakCommands()
+        {
+            var condition = new If { Reference = new ValueReference(), Condition = If.ConditionTypes.Equals, Value = 1 };
+            Assert.False(condition.EvaluateCondition());
+            Assert.False(If.CheckCondition(null, If.ConditionTypes.Equals, 1));
+            Assert.Equal(RenriLia.Tasks.Common.ExecuteResult.Continue, new Delay { UseReference = true }.Execute());
+            Assert.Null(new ValueReference().Value);
+            Assert.Null(new FunctionReference { FunctionName = "Run" }.ExecuteFunction(null));
+        }
+
+        [Fact]
+        public void LoggerWithoutInput_StartsAndReturnsNoRows()
+        {
+            using (var server = new RunningServer())
+            {
+                server.Tasks.AddSubnode("EmptyLog", new AnalogLog());
+                server.Reload();
+                NodeHost logger = server.Tasks.GetNode("EmptyLog", true);
+                Assert.True(RunningServer.WaitFor(() => logger.Started));
+                Assert.Empty((System.Collections.IList)logger.CallFunction("GetLogData", new BOSCommon.Log.Filters.LogFilter()));
+            }
+        }
+    }
+}
