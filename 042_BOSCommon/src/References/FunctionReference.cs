@@ -13,7 +13,7 @@ namespace BOSCommon.References
     /// schedules and buttons run it with their stored arguments.
     /// </summary>
     [Serializable]
-    public class FunctionReference : ReferenceBase
+    public partial class FunctionReference : ReferenceBase
     {
         private string mFunctionName;
 
@@ -46,6 +46,14 @@ namespace BOSCommon.References
                 return null;
             }
             return ReferencedHost.CallFunction(FunctionName, (parameters ?? new List<object>()).ToArray());
+        }
+
+        /// <summary>
+        /// Runs the function on a thread of its own, so the caller does not wait for it.
+        /// </summary>
+        public void ExecuteFunctionNewThread(List<object> parameters = null)
+        {
+            new System.Threading.Thread(() => ExecuteFunction(parameters)) { IsBackground = true }.Start();
         }
 
         /// <summary>
