@@ -49,11 +49,22 @@ namespace BOSCommon.References
         }
 
         /// <summary>
-        /// Runs the function on a thread of its own, so the caller does not wait for it.
+        /// Runs the function on a thread of its own, so the caller does not wait for it; an error is
+        /// reported on the referenced node.
         /// </summary>
         public void ExecuteFunctionNewThread(List<object> parameters = null)
         {
-            new System.Threading.Thread(() => ExecuteFunction(parameters)) { IsBackground = true }.Start();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    ExecuteFunction(parameters);
+                }
+                catch (Exception ex)
+                {
+                    ReferencedHost?.Exception("Error running function " + FunctionName + ".", ex);
+                }
+            }) { IsBackground = true }.Start();
         }
 
         /// <summary>
