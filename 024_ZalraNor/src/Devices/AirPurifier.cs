@@ -1,7 +1,7 @@
 #region
 
 using System.Runtime.Serialization;
-using NORSAVANCommon.Node.Attributes;
+using BOSCommon.Node.Attributes;
 using ZalraNor.Devices.Base;
 using ZalraNor.HAP;
 using ZalraNor.HAP.Service;

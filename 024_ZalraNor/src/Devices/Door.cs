@@ -1,4 +1,4 @@
-using NORSAVANCommon.Node.Attributes;
+using BOSCommon.Node.Attributes;
 using ZalraNor.HAP.Service;
 using ZalraNor.References;
 using System;

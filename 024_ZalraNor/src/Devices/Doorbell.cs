@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Node.Attributes;
+using BOSCommon.Node.Attributes;
 using ZalraNor.Devices.Base;
 using ZalraNor.References;
 using ZalraNor.References.Base;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using NORSAVANCommon.Node.Attributes;
+using BOSCommon.Node.Attributes;
 using ZalraNor.Devices.Base;
 using ZalraNor.HAP;
 using ZalraNor.HAP.Service;

@@ -1,5 +1,4 @@
-using NORSAVANCommon.Attributes;
-using NORSAVANCommon.Node.Attributes;
+using BOSCommon.Node.Attributes;
 using ZalraNor.Devices.Base;
 using ZalraNor.HAP;
 using ZalraNor.HAP.Service;

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Attributes;
-using NORSAVANCommon.Node.Attributes;
+using BOSCommon.Node.Attributes;
 using ZalraNor.Devices.Base;
 using ZalraNor.HAP;
 using ZalraNor.HAP.Service;

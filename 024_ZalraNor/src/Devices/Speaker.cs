@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using NORSAVANCommon.Node.Attributes;
+using BOSCommon.Node.Attributes;
 using ZalraNor.Devices.Base;
 using ZalraNor.HAP.Service;
 using ZalraNor.References;

@@ -2,7 +2,6 @@ using ZalraNor.Common;
 using ZalraNor.HAP;
 using ZalraNor.HAP.Service;
 using ZalraNor.References;
-using ZalraNor.Services.Base;
 using Makaretu.Dns;
 
 namespace ZalraNor.Driver

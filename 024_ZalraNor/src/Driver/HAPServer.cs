@@ -1,8 +1,8 @@
 using System.Net.Sockets;
 using System.Text;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Log.Data;
-using NORSAVANCommon.Services.Http;
+using BOSCommon.Interfaces;
+using BOSCommon.Log.Data;
+using BOSCommon.Services.Http;
 using ZalraNor.Common;
 using ZalraNor.Driver.Common;
 using ZalraNor.Driver.Enums;
@@ -12,13 +12,13 @@ using ZalraNor.HAP.Service;
 using NaCl.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NORSAVANCommon.Drivers;
+using BOSCommon.Drivers;
 using System;
 using ZalraNor.Devices.Base;
 
 namespace ZalraNor.Driver
 {
-    class HAPServer : NORSAVANTcpServer
+    class HAPServer : BOSTcpServer
     {
         private readonly Endpoints mEndpoints;
         private bool mPairingInProgress;
@@ -35,7 +35,7 @@ namespace ZalraNor.Driver
         {
             mEndpoints.WriteDebug(DebugLogSourceType.Driver, $"New connection to HAPServer from {client.Client.RemoteEndPoint}");
 
-            var req = new NorsavanHttpRequest();
+            var req = new BosHttpRequest();
             req.FromStream(stream);
 
             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Received " + req.Name);
@@ -66,7 +66,7 @@ namespace ZalraNor.Driver
             mCharacteristicsChangeList.CharacteristicChanged(aid, iid, value);
         }
 
-        private void HandlePairSetup(TcpClient client, NetworkStream stream, NorsavanHttpRequest firstRequest)
+        private void HandlePairSetup(TcpClient client, NetworkStream stream, BosHttpRequest firstRequest)
         {
             mPairingInProgress = true;
             try
@@ -79,7 +79,7 @@ namespace ZalraNor.Driver
                 {
                     if (stream.DataAvailable || firstRequest != null)
                     {
-                        var req = new NorsavanHttpRequest();
+                        var req = new BosHttpRequest();
                         if (firstRequest != null)
                         {
                             req = firstRequest;
@@ -145,7 +145,7 @@ namespace ZalraNor.Driver
             }
         }
 
-        private void HandleConnection(TcpClient client, NetworkStream stream, NorsavanHttpRequest firstRequest)
+        private void HandleConnection(TcpClient client, NetworkStream stream, BosHttpRequest firstRequest)
         {
             HAPSessionData? authData = null;
             var pairVerify = new PairVerify(mEndpoints);
@@ -509,7 +509,7 @@ namespace ZalraNor.Driver
 
                             continue;
                         }
-                        var newData = new NorsavanHttpRequest();
+                        var newData = new BosHttpRequest();
                         if (firstRequest != null)
                         {
                             newData = firstRequest;

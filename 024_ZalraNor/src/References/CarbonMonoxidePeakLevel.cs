@@ -1,6 +1,6 @@
 using ZalraNor.References.Base;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
 
 namespace ZalraNor.References
 {

@@ -1,5 +1,5 @@
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
 using ZalraNor.References.Base;
 
 namespace ZalraNor.References

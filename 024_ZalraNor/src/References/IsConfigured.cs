@@ -1,5 +1,5 @@
-using NORSAVANCommon.References;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.References;
+using BOSCommon.Object.Attributes;
 using System.Runtime.Serialization;
 using System;
 using ZalraNor.References.Base;

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
+using BOSCommon;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
 using ZalraNor.References.Base;
 
 namespace ZalraNor.References

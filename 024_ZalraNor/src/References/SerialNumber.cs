@@ -1,5 +1,5 @@
-using NORSAVANCommon.Object;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object;
+using BOSCommon.Object.Attributes;
 using ZalraNor.References.Base;
 using System.Runtime.Serialization;
 
@@ -13,7 +13,7 @@ namespace ZalraNor.References
     public class SerialNumber : ReferenceBase
     {
         #region VARIABLES
-        private NORSAVANCommon.References.ValueReference val;
+        private BOSCommon.References.ValueReference val;
         /// <summary>
         /// The value set in configuration is exposed through SerialNumberValue and returned by
         /// GetValue.
@@ -37,7 +37,7 @@ namespace ZalraNor.References
         /// No SettingInfo attribute is present, so this binding is not offered in the settings the
         /// way the other characteristics' bindings are.
         /// </summary>
-        public override NORSAVANCommon.References.ValueReference ValueReference
+        public override BOSCommon.References.ValueReference ValueReference
         {
             get { return val; }
             set

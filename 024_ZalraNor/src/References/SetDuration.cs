@@ -1,5 +1,5 @@
-using NORSAVANCommon.Object;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object;
+using BOSCommon.Object.Attributes;
 using ZalraNor.References.Base;
 using System.Runtime.Serialization;
 
@@ -12,7 +12,7 @@ namespace ZalraNor.References
     public class SetDuration : IntReference
     {
         #region VARIABLES
-        private NORSAVANCommon.References.ValueReference val;
+        private BOSCommon.References.ValueReference val;
         #endregion
 
         #region CONSTRUCTOR
@@ -36,7 +36,7 @@ namespace ZalraNor.References
         protected override bool SupportsStepValue { get { return true; } }
 
         [SettingInfo(DisplayName = "Set Duration", ObjectReferenceTypeFilter = Constants.INT_OBJECT_REF_TYPE_FILTER)]
-        public override NORSAVANCommon.References.ValueReference ValueReference
+        public override BOSCommon.References.ValueReference ValueReference
         {
             get { return val; }
             set

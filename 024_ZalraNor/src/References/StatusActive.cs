@@ -1,5 +1,5 @@
-using NORSAVANCommon.Object;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object;
+using BOSCommon.Object.Attributes;
 using ZalraNor.References.Base;
 using System.Runtime.Serialization;
 
@@ -13,7 +13,7 @@ namespace ZalraNor.References
     public class StatusActive : BoolReference
     {
         #region VARIABLES
-        private NORSAVANCommon.References.ValueReference val;
+        private BOSCommon.References.ValueReference val;
         #endregion
 
         #region CONSTRUCTOR
@@ -43,7 +43,7 @@ namespace ZalraNor.References
         /// Only boolean sources can be bound to this characteristic.
         /// </summary>
         [SettingInfo(DisplayName = "Status Active", ObjectReferenceTypeFilter = Constants.BOOL_OBJECT_REF_TYPE_FILTER)]
-        public override NORSAVANCommon.References.ValueReference ValueReference
+        public override BOSCommon.References.ValueReference ValueReference
         {
             get { return val; }
             set

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.References;
+using BOSCommon.References;
 using ZalraNor.References.Base;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 
 namespace ZalraNor.References
 {

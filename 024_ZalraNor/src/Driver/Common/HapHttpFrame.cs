@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using NORSAVANCommon.Log.Data;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Log.Data;
+using BOSCommon.Node.Common;
 using ZalraNor.Driver.Enums;
 
 namespace ZalraNor.Driver.Common;

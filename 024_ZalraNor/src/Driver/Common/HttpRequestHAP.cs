@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using NORSAVANCommon.Services.Http;
+using BOSCommon.Services.Http;
 
 namespace ZalraNor.Driver.Common;
 
-public class HttpRequestHAP : NorsavanHttpRequest
+public class HttpRequestHAP : BosHttpRequest
 {
     public byte[] Data2 { get; set; }
     private byte[] mLine2;

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using AronParker.Hkdf;
 using NSec.Cryptography;
-using NORSAVANCommon.Log.Data;
+using BOSCommon.Log.Data;
 using ZalraNor.Common;
 
 namespace ZalraNor.Driver.Pairing

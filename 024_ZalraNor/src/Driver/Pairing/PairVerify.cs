@@ -30,7 +30,7 @@ internal class PairVerify(Endpoints endpoints)
     {
         if (!tlvs.TryGetValue(TlvType.PublicKey, out List<byte> iosPublicKey) || iosPublicKey.Count != 32)
         {
-            mEndpoints.WriteDebug(NORSAVANCommon.Log.Data.DebugLogSourceType.Service, "Public key is missing or has an invalid length.");
+            mEndpoints.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Service, "Public key is missing or has an invalid length.");
             IsError = true;
             return PairingHelpers.AuthenticationError(2, mEndpoints, HttpStatusCode.OK200, ErrorCode.Authentication);
         }
@@ -83,7 +83,7 @@ internal class PairVerify(Endpoints endpoints)
 
         if (mSessionKey == null || !tlvs.TryGetValue(TlvType.EncryptedData, out List<byte> encryptedData) || encryptedData.Count < 16)
         {
-            mEndpoints.WriteDebug(NORSAVANCommon.Log.Data.DebugLogSourceType.Service, "Encrypted data is missing or too short.");
+            mEndpoints.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Service, "Encrypted data is missing or too short.");
             IsError = true;
             return PairingHelpers.AuthenticationError(4, mEndpoints, HttpStatusCode.OK200, ErrorCode.Authentication);
         }
@@ -98,7 +98,7 @@ internal class PairVerify(Endpoints endpoints)
         }
         catch (Exception ex)
         {
-            mEndpoints.WriteDebug(NORSAVANCommon.Log.Data.DebugLogSourceType.NorsavanHome, ex.ToString());
+            mEndpoints.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.NorsavanHome, ex.ToString());
             IsError = true;
             return PairingHelpers.AuthenticationError(4, mEndpoints, HttpStatusCode.OK200, ErrorCode.Authentication);
         }
@@ -106,7 +106,7 @@ internal class PairVerify(Endpoints endpoints)
         var subTlv = Driver.Common.Tlv.Decode(decSubTlv.ToList());
         if (!subTlv.ContainsKey(TlvType.Identifier) || !subTlv.ContainsKey(TlvType.Signature))
         {
-            mEndpoints.WriteDebug(NORSAVANCommon.Log.Data.DebugLogSourceType.Service, "Identifier or signature is missing.");
+            mEndpoints.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Service, "Identifier or signature is missing.");
             IsError = true;
             return PairingHelpers.AuthenticationError(4, mEndpoints, HttpStatusCode.OK200, ErrorCode.Authentication);
         }
@@ -116,7 +116,7 @@ internal class PairVerify(Endpoints endpoints)
 
         if (User == null)
         {
-            mEndpoints.WriteDebug(NORSAVANCommon.Log.Data.DebugLogSourceType.Service, "User is not authenticated.");
+            mEndpoints.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Service, "User is not authenticated.");
             IsError = true;
             return PairingHelpers.AuthenticationError(4, mEndpoints, HttpStatusCode.OK200, ErrorCode.Authentication);
         }
@@ -126,7 +126,7 @@ internal class PairVerify(Endpoints endpoints)
 
         if (!SignatureAlgorithm.Ed25519.Verify(requestPublicKey, iosInfoTextBytes, subTlv[TlvType.Signature].ToArray()))
         {
-            mEndpoints.WriteDebug(NORSAVANCommon.Log.Data.DebugLogSourceType.Service, "Signature does not match.");
+            mEndpoints.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Service, "Signature does not match.");
             IsError = true;
             return PairingHelpers.AuthenticationError(4, mEndpoints, HttpStatusCode.OK200, ErrorCode.Authentication);
         }

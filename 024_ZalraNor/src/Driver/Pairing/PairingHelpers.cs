@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ZalraNor.Driver.Common;
 using ZalraNor.Driver.Enums;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Node.Common;
 
 namespace ZalraNor.Driver.Pairing
 {

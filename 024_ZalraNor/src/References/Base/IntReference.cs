@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.ServiceWrapper;
-using NORSAVANCommon.References;
-using NORSAVANCommon.Attributes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
 
 namespace ZalraNor.References.Base
 {

@@ -1,15 +1,13 @@
-using NORSAVANCommon.DataBinding;
-using NORSAVANCommon.Node.Object;
-using NORSAVANCommon.References.Common;
-using NORSAVANCommon.References;
+using BOSCommon.Node.Object;
+using BOSCommon.References.Common;
+using BOSCommon.References;
 using ZalraNor.Devices.Base;
 using ZalraNor.HAP;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using ObsoleteAttribute = NORSAVANCommon.Object.Attributes.ObsoleteAttribute;
-using SettingInfoAttribute = NORSAVANCommon.Object.Attributes.SettingInfoAttribute;
+using SettingInfoAttribute = BOSCommon.Object.Attributes.SettingInfoAttribute;
 
 namespace ZalraNor.References.Base
 {
