@@ -175,8 +175,8 @@ namespace ZalraNor.Driver.Pairing
             string devicePairingId = BitConverter.ToString(subTlvs[TlvType.Identifier].ToArray()).Replace("-", "");
             // The controller is stored and the bridge is marked paired before the reply is built,
             // so an exception after this point still leaves the pairing recorded.
-            mEndpoints.AddUser(devicePairingId, devicePublicKeyHex, true);
-            mEndpoints.SetPaired();
+            mEndpoints.AddUser(devicePairingId, devicePublicKeyHex, true, 1);
+            mEndpoints.SetPaired(true);
 
             // Plaintext export is allowed because the raw private key has to be persisted for
             // later sessions.

@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using BOSCommon.Node.Common;
+using BOSCommon.References;
+using BOSServer.Tests;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ZalraNor;
+using ZalraNor.Devices;
+
+namespace HomeKit.Tests
+{
+    /// <summary>
+    /// Issue 6: a HomeKit controller pairs with the bridge of the started server and switches a
+    /// variable through a Switch accessory.
+    /// </summary>
+    public class HomeKitBridgeTests
+    {
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
+
+        [Fact]
+        public void Controller_PairsVerifiesReadsAccessoriesAndSwitchesVariable()
+        {
+            // mDNS stays on the loopback interface.
+            Environment.SetEnvironmentVariable("BOS_MDNS_ADDRESS", "127.0.0.1");
+            using (TestDataFolder data = new TestDataFolder())
+            {
+                // The configuration: a variable, and a bridge with a Switch mapped to it; saved and
+                // loaded again, as the configurator leaves it.
+                BOSServer.BOSServerMain main = data.Start();
+                NodeHost root = main.Server.Root;
+                NodeHost light = root.AddSubnode("Light", new BooleanVariable());
+                NodeHost homeKit = root.GetNode(@"General\API\HomeKit") ?? root.AddSubnode("HomeKit", new ZalraNor.HomeKit());
+                NodeHost bridge = homeKit.AddSubnode("Bridge", new Endpoints());
+                bridge.SetSetting("Enabled", true);
+                NodeHost lamp = bridge.AddSubnode("Lamp", new Switch());
+                ((Switch)lamp.NodeObject).OnReference.ValueReference = new ValueReference { ObjectName = light.Path, PropertyName = "Value" };
+                main.Close();
+
+                main = data.Start();
+                try
+                {
+                    root = main.Server.Root;
+                    bridge = root.GetNode(bridge.Path);
+                    light = root.GetNode(light.Path);
+                    Endpoints endpoints = (Endpoints)bridge.NodeObject;
+                    Switch lampSwitch = (Switch)root.GetNode(lamp.Path).NodeObject;
+                    Assert.True(bridge.Started);
+                    Assert.NotEqual(0, endpoints.Port);
+
+                    using (HapController controller = new HapController(endpoints.Port))
+                    {
+                        // A wrong setup code is refused at M4 (authentication error).
+                        var refused = controller.PairSetup(() => WrongCode(endpoints.Password));
+                        Assert.Equal((byte?)2, refused.Error);
+                        Assert.Equal(4, refused.State);
+                        Assert.False(endpoints.Paired);
+                        Assert.Equal(1, endpoints.FailedAuthAttempts);
+
+                        // The code the bridge shows pairs.
+                        var paired = controller.PairSetup(() => endpoints.Password);
+                        Assert.Null(paired.Error);
+                        Assert.Equal(6, paired.State);
+                        Assert.True(endpoints.Paired);
+                        Assert.Equal(endpoints.AccessoryPairingID, controller.AccessoryPairingId);
+                        Assert.Single(endpoints.Users);
+
+                        controller.PairVerify();
+
+                        HapResponse accessories = controller.Send("GET", "/accessories");
+                        Assert.Equal(200, accessories.Status);
+                        Assert.Equal("application/hap+json", accessories.Headers["Content-Type"]);
+                        JObject database = JObject.Parse(accessories.Text);
+                        Assert.Equal(new uint[] { 1, lampSwitch.Aid }, database["accessories"].Select(x => (uint)x["aid"]).ToArray());
+                        JToken on = database["accessories"][1]["services"].Single(x => (string)x["type"] == "49")["characteristics"].Single(x => (string)x["type"] == "25");
+                        Assert.Equal(9, (int)on["iid"]);
+                        Assert.False((bool)on["value"]);
+
+                        HapResponse put = controller.Send("PUT", "/characteristics", "{\"characteristics\":[{\"aid\":" + lampSwitch.Aid + ",\"iid\":9,\"value\":true}]}");
+                        Assert.Equal(204, put.Status);
+                        Assert.True((bool)light.GetValue("Value"));
+
+                        HapResponse read = controller.Send("GET", "/characteristics?id=" + lampSwitch.Aid + ".9");
+                        Assert.Equal(200, read.Status);
+                        Assert.True((bool)JObject.Parse(read.Text)["characteristics"][0]["value"]);
+
+                        // Subscribed, the controller hears the variable's changes as events.
+                        HapResponse subscribe = controller.Send("PUT", "/characteristics", "{\"characteristics\":[{\"aid\":" + lampSwitch.Aid + ",\"iid\":9,\"ev\":true}]}");
+                        Assert.Equal(204, subscribe.Status);
+                        light.SetValue("Value", false);
+                        HapResponse notification = controller.ReadEvent(Timeout);
+                        Assert.Equal("EVENT/1.0", notification.Protocol);
+                        JToken changed = JObject.Parse(notification.Text)["characteristics"].Single();
+                        Assert.Equal(lampSwitch.Aid, (uint)changed["aid"]);
+                        Assert.Equal(9, (int)changed["iid"]);
+                        Assert.False((bool)changed["value"]);
+
+                        // A frame whose tag doesn't match ends the session.
+                        controller.WriteFrame(HapResponse.Request("GET", "/accessories"), frame => { frame[frame.Length - 1] ^= 0xFF; return frame; });
+                        Assert.True(controller.SessionClosed(Timeout));
+                    }
+                }
+                finally
+                {
+                    main.Close();
+                    Environment.SetEnvironmentVariable("BOS_MDNS_ADDRESS", null);
+                }
+            }
+        }
+
+        /// <summary>Another valid-looking code: the first digit changed.</summary>
+        private static string WrongCode(string code)
+        {
+            return (code[0] == '9' ? '1' : (char)(code[0] + 1)) + code.Substring(1);
+        }
+    }
+}
