@@ -48,6 +48,13 @@ namespace HomeKit.Tests
                     Assert.True(bridge.Started);
                     Assert.NotEqual(0, endpoints.Port);
 
+                    // Bonjour announces the unpaired bridge: its port, pairing id and status flag.
+                    MdnsProbe.Service advertised = MdnsProbe.Browse(Timeout);
+                    Assert.Equal("Bridge._hap._tcp.local", advertised.Instance);
+                    Assert.Equal(endpoints.Port, advertised.Port);
+                    Assert.Equal(endpoints.AccessoryPairingID, advertised.Txt["id"]);
+                    Assert.Equal("1", advertised.Txt["sf"]);
+
                     using (HapController controller = new HapController(endpoints.Port))
                     {
                         // A wrong setup code is refused at M4 (authentication error).
