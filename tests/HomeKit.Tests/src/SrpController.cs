@@ -1,56 +1,47 @@
 using System;
 using System.Text;
 using Org.BouncyCastle.Crypto.Agreement.Srp;
+using Org.BouncyCastle.Crypto.Digests;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
 
 namespace HomeKit.Tests
 {
     /// <summary>
-    /// The controller's side of HAP's SRP-6a (RFC 5054 3072-bit group, SHA-512, user "Pair-Setup"):
-    /// x = H(s | H(I ":" P)), k = H(N | PAD(g)), u = H(PAD(A) | PAD(B)), S = (B - k g^x)^(a + u x),
-    /// K = H(PAD(S)), M1 = H(H(N) xor H(g) | H(I) | s | PAD(A) | PAD(B) | K), M2 = H(PAD(A) | M1 | K).
+    /// The controller's side of HAP's SRP-6a: RFC 5054 (3072-bit group, SHA-512, user "Pair-Setup")
+    /// by BouncyCastle's Srp6Client for A and S; then K = H(PAD(S)),
+    /// M1 = H(H(N) xor H(g) | H(I) | s | PAD(A) | PAD(B) | K) and M2 = H(PAD(A) | M1 | K).
     /// </summary>
     public class SrpController
     {
         private const string UserName = "Pair-Setup";
-        private static readonly BigInteger N = Srp6StandardGroups.rfc5054_3072.N;
-        private static readonly BigInteger G = Srp6StandardGroups.rfc5054_3072.G;
         private const int PaddedLength = 384;
+        private static readonly Srp6GroupParameters Group = Srp6StandardGroups.rfc5054_3072;
 
-        private readonly BigInteger mA;
-
-        public SrpController()
-        {
-            mA = new BigInteger(1, RandomBytes(32));
-            PublicKey = Pad(G.ModPow(mA, N));
-        }
-
-        /// <summary>A, padded to 384 bytes.</summary>
-        public byte[] PublicKey { get; }
-
-        /// <summary>The shared key K, once <see cref="ComputeProof"/> ran.</summary>
-        public byte[] SessionKey { get; private set; }
-
+        private readonly Srp6Client mClient = new Srp6Client();
         private byte[] mProof;
+
+        /// <summary>A, padded to 384 bytes (once <see cref="ComputeProof"/> ran).</summary>
+        public byte[] PublicKey { get; private set; }
+
+        /// <summary>The shared key K (once <see cref="ComputeProof"/> ran).</summary>
+        public byte[] SessionKey { get; private set; }
 
         /// <summary>M1 for the accessory's salt and public key B and the setup code.</summary>
         public byte[] ComputeProof(byte[] salt, byte[] accessoryPublicKey, string setupCode)
         {
-            var B = new BigInteger(1, accessoryPublicKey);
-            var bPadded = Pad(B);
-            var x = new BigInteger(1, HapCrypto.Sha512(salt, HapCrypto.Sha512(Encoding.UTF8.GetBytes(UserName + ":" + setupCode))));
-            var k = new BigInteger(1, HapCrypto.Sha512(Pad(N), Pad(G)));
-            var u = new BigInteger(1, HapCrypto.Sha512(PublicKey, bPadded));
-            var S = B.Subtract(k.Multiply(G.ModPow(x, N))).Mod(N).ModPow(mA.Add(u.Multiply(x)), N);
+            mClient.Init(Group, new Sha512Digest(), HapCrypto.Random);
+            PublicKey = Pad(mClient.GenerateClientCredentials(salt, Encoding.UTF8.GetBytes(UserName), Encoding.UTF8.GetBytes(setupCode)));
+            var S = mClient.CalculateSecret(new BigInteger(1, accessoryPublicKey));
             SessionKey = HapCrypto.Sha512(Pad(S));
 
-            var hN = HapCrypto.Sha512(N.ToByteArrayUnsigned());
-            var hG = HapCrypto.Sha512(G.ToByteArrayUnsigned());
+            var hN = HapCrypto.Sha512(Group.N.ToByteArrayUnsigned());
+            var hG = HapCrypto.Sha512(Group.G.ToByteArrayUnsigned());
             for (var i = 0; i < hN.Length; i++)
             {
                 hN[i] ^= hG[i];
             }
-            mProof = HapCrypto.Sha512(hN, HapCrypto.Sha512(Encoding.UTF8.GetBytes(UserName)), salt, PublicKey, bPadded, SessionKey);
+            mProof = HapCrypto.Sha512(hN, HapCrypto.Sha512(Encoding.UTF8.GetBytes(UserName)), salt, PublicKey, Pad(new BigInteger(1, accessoryPublicKey)), SessionKey);
             return mProof;
         }
 
@@ -67,13 +58,6 @@ namespace HomeKit.Tests
             var result = new byte[PaddedLength];
             Buffer.BlockCopy(raw, 0, result, PaddedLength - raw.Length, raw.Length);
             return result;
-        }
-
-        private static byte[] RandomBytes(int count)
-        {
-            var bytes = new byte[count];
-            HapCrypto.Random.NextBytes(bytes);
-            return bytes;
         }
     }
 }
