@@ -24,6 +24,9 @@ namespace BOSCommon.Node.Common
 
         private bool mConnected;
 
+        [NonSerialized]
+        private Task mConnecting;
+
         protected NodeBaseDevice()
         {
         }
@@ -57,13 +60,22 @@ namespace BOSCommon.Node.Common
             if (ConnectOnStart)
             {
                 // Connecting may wait for a timeout; the rest of the tree starts meanwhile.
-                _ = Task.Run(ConnectAsync);
+                mConnecting = Task.Run(ConnectAsync);
             }
         }
 
         protected override async Task OnStopAsync()
         {
             await base.OnStopAsync();
+
+            // A connect still under way finishes first, so it cannot reopen the driver afterwards.
+            var connecting = mConnecting;
+            mConnecting = null;
+            if (connecting != null)
+            {
+                await connecting;
+            }
+
             await DisconnectAsync();
         }
 
@@ -114,6 +126,8 @@ namespace BOSCommon.Node.Common
             }
 
             Connected = true;
+            // Device errors are reported again once per connection.
+            LogDeviceExceptions(true);
             WriteDebug(DebugLogSourceType.Device, "[DeviceConnected]");
         }
 
@@ -133,18 +147,6 @@ namespace BOSCommon.Node.Common
         public void DebugException(string text, Exception exception = null)
         {
             WriteDebug(DebugLogSourceType.Exception, exception == null ? text : text + ": " + exception.Message);
-        }
-
-        /// <summary>Reports a device error in the node's exception log.</summary>
-        public void DeviceException(string text, Exception exception = null)
-        {
-            Host?.Exception(text, exception);
-        }
-
-        /// <summary>Writes a line and its data to the debug log.</summary>
-        public void WriteDebug(DebugLogSourceType sourceType, string message, string data)
-        {
-            WriteDebug(sourceType, string.IsNullOrEmpty(data) ? message : message + ": " + data);
         }
 
         /// <summary>Writes a line and bytes (as hex) to the debug log.</summary>

@@ -34,6 +34,55 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>
+        /// Folder for the node's own data files (a data logger's database): NodeData\{Id} beside
+        /// the configuration file, so it follows the node through renames and moves.
+        /// </summary>
+        public string DataPath
+        {
+            get
+            {
+                string building = string.IsNullOrEmpty(BuildingFilePath)
+                    ? System.IO.Path.Combine(BOSCommon.Helpers.Instance.GlobalVariables.ApplicationDataPath, "Building")
+                    : System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(BuildingFilePath));
+                return System.IO.Path.Combine(building, "NodeData", Id.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
+        [NonSerialized]
+        private Dictionary<string, Dictionary<string, object>> mValueSettings;
+
+        private Dictionary<string, Dictionary<string, object>> ValueSettings => System.Threading.LazyInitializer.EnsureInitialized(ref mValueSettings);
+
+        /// <summary>
+        /// Sets a display setting (a TemplateBase member: Template, Unit, ...) of one of the node's
+        /// values, over what its [NodeValue] says; a logger takes them from its input this way.
+        /// </summary>
+        public void SetValueSetting(string valueName, string settingName, object value)
+        {
+            lock (ValueSettings)
+            {
+                if (!ValueSettings.TryGetValue(valueName, out Dictionary<string, object> settings))
+                {
+                    settings = new Dictionary<string, object>();
+                    ValueSettings[valueName] = settings;
+                }
+                settings[settingName] = value;
+            }
+            ForcePropertyChange(valueName);
+        }
+
+        /// <summary>
+        /// A display setting set with SetValueSetting; null when none was set.
+        /// </summary>
+        public object GetValueSetting(string valueName, string settingName)
+        {
+            lock (ValueSettings)
+            {
+                return ValueSettings.TryGetValue(valueName, out Dictionary<string, object> settings) && settings.TryGetValue(settingName, out object value) ? value : null;
+            }
+        }
+
+        /// <summary>
         /// The references in the settings of the whole tree that point at this node (a user's
         /// theme, a panel's linked node). Each one's Host is the node holding it.
         /// </summary>
@@ -65,6 +114,14 @@ namespace BOSCommon.Node.Common
             {
                 (usage.Reference as BOSCommon.References.NodeReference)?.ObjectRenamed?.Invoke();
             }
+        }
+
+        /// <summary>
+        /// The stored value of this name as the default's type (see GetSavedValue).
+        /// </summary>
+        public T GetSavedValue<T>(string name, T defaultValue)
+        {
+            return GetSavedValue(name, (object)defaultValue) is T value ? value : defaultValue;
         }
 
         /// <summary>
