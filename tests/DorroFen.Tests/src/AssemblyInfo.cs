@@ -1,0 +1,4 @@
+using Xunit;
+
+// The server's data folder (BOS_DATA_DIR), BOS_CLOUD_URL and BOSServerInstance.Server are process-wide.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
