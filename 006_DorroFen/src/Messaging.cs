@@ -196,6 +196,7 @@ namespace DorroFen
 
             if (EnableGSM)
             {
+                mGSMModem = new GSMModemDriver(this); // port settings as they are now, not as at init
                 await mGSMModem.ConnectAsync();
             }
         }

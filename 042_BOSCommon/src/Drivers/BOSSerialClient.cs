@@ -23,6 +23,7 @@ namespace BOSCommon.Drivers
         private readonly StopBits mStopBits;
         private readonly Handshake mHandshake;
         private SerialPort mPort;
+        private Stream mPty;
 
         protected BOSSerialClient(NodeBase device, string portName, int baudRate, int dataBits, Parity parity, StopBits stopBits, Handshake handshake)
             : base(device)
@@ -68,7 +69,18 @@ namespace BOSCommon.Drivers
                 ReadTimeout = 500,
                 WriteTimeout = 5000,
             };
-            port.Open();
+            try
+            {
+                port.Open();
+            }
+            catch (IOException) when (mPortName.StartsWith("/dev/pts/"))
+            {
+                // Mono's SerialPort can't open a pseudo-terminal (a device stand-in) on newer kernels: use it as a file.
+                port.Dispose();
+                mPty = new FileStream(mPortName, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+                return Task.CompletedTask;
+            }
+
             mPort = port;
             return Task.CompletedTask;
         }
@@ -76,7 +88,8 @@ namespace BOSCommon.Drivers
         protected override void OnSessionStarted(CancellationToken ct)
         {
             var port = mPort;
-            var thread = new Thread(() => ReceiveLoop(port, ct)) { IsBackground = true, Name = "Serial " + mPortName };
+            Func<byte[], int> read = port != null ? buffer => port.Read(buffer, 0, buffer.Length) : mPty is Stream pty ? buffer => pty.Read(buffer, 0, buffer.Length) : null;
+            var thread = new Thread(() => ReceiveLoop(read, ct)) { IsBackground = true, Name = "Serial " + mPortName };
             thread.Start();
         }
 
@@ -84,6 +97,8 @@ namespace BOSCommon.Drivers
         {
             var port = mPort;
             mPort = null;
+            mPty?.Dispose();
+            mPty = null;
             if (port != null)
             {
                 if (port.IsOpen)
@@ -99,12 +114,19 @@ namespace BOSCommon.Drivers
 
         protected override Task WriteBytesAsync(byte[] data, CancellationToken ct)
         {
+            if (mPty != null)
+            {
+                mPty.Write(data, 0, data.Length);
+                mPty.Flush();
+                return Task.CompletedTask;
+            }
+
             var port = mPort ?? throw new InvalidOperationException("Port not open.");
             port.Write(data, 0, data.Length);
             return Task.CompletedTask;
         }
 
-        private void ReceiveLoop(SerialPort port, CancellationToken ct)
+        private void ReceiveLoop(Func<byte[], int> readPort, CancellationToken ct)
         {
             var buffer = new byte[4096];
             while (!ct.IsCancellationRequested)
@@ -112,7 +134,7 @@ namespace BOSCommon.Drivers
                 int read;
                 try
                 {
-                    read = port.Read(buffer, 0, buffer.Length);
+                    read = readPort(buffer);
                 }
                 catch (TimeoutException)
                 {

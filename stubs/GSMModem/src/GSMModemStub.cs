@@ -116,8 +116,9 @@ namespace GSMModemStub
                     mLine.Clear();
                     Write("\r\n+CMGS: " + SentSms.Count + "\r\n\r\nOK\r\n");
                 }
-                else
+                else if (mLine.Length > 0 || (c != '\r' && c != '\n'))
                 {
+                    // (the end of the AT+CMGS line is no part of the text)
                     mLine.Append(c);
                 }
 

@@ -83,7 +83,7 @@ namespace DorroFen.Tests
                 messaging.SetSetting("EnableGSM", true);
 
                 Assert.True(RunningServer.WaitFor(() => (bool)messaging.GetValue("Connected")), "modem not connected: " + string.Join(" | ", modem.Commands));
-                Assert.Equal(67, messaging.GetValue("SignalStrength"));
+                Assert.True(RunningServer.WaitFor(() => (int)messaging.GetValue("SignalStrength") == 67), "no signal strength"); // +CSQ: 20 of 30
 
                 ada.CallFunction("SendSMS", new CMString("Water leak in the cellar."));
                 Assert.True(modem.SentSms.TryTake(out var sms, 30000), "no SMS: " + string.Join(" | ", modem.Commands));
@@ -92,7 +92,7 @@ namespace DorroFen.Tests
                 modem.ReceiveSms("+15550100123", "Heating ON");
                 Assert.True(RunningServer.WaitFor(() => (string)ada.GetValue("ReceivedSMS") == "heating on"), "SMS not routed: " + string.Join(" | ", modem.Commands));
                 Assert.Equal("Heating ON", messaging.GetValue("LastIncomingMessage"));
-                Assert.Contains(modem.Commands, c => c.StartsWith("AT+CMGD="));
+                Assert.True(RunningServer.WaitFor(() => modem.Commands.Contains("AT+CMGD=1")), "read SMS not deleted");
             }
         }
 

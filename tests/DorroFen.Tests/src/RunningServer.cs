@@ -16,6 +16,9 @@ namespace DorroFen.Tests
         public RunningServer()
         {
             Data = new TestDataFolder();
+
+            // Loopback (the stand-ins) is reached directly; anything else goes to TestDataFolder's closed proxy.
+            Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
             Main = Data.Start();
         }
 
