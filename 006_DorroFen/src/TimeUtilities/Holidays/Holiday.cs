@@ -124,7 +124,10 @@ namespace DorroFen.TimeUtilities.Holidays
             var parentObj = holidays.FirstOrDefault(x => x.Name == HolidayName);
             if (parentObj != null)
             {
-                Date = parentObj.Date.AddDays(DaysAfterHoliday);
+                // The holiday's occurrence this day follows, so e.g. Easter Monday is a holiday on that Monday too.
+                Holiday parent = (Holiday)parentObj.Clone();
+                parent.Calculate(startingDate.AddDays(-DaysAfterHoliday), holidays);
+                Date = parent.Date.AddDays(DaysAfterHoliday);
             }
         }
 
