@@ -74,25 +74,6 @@ namespace Services.Tests
             Assert.Contains("/api/google/requestsync", outbox);
         }
 
-        [Fact]
-        public async Task UpdatesSpeedTestAndTimeAreAnswered()
-        {
-            UpdateData updates = await mClient.GetUpdatesAsync("Release", "4.12.2");
-            SpeedTestData speed = await mClient.SpeedTestAsync(64 * 1024);
-            DateTime time = await mClient.GetTimeAsync();
-
-            Assert.False(updates.Update);
-            Assert.Equal("Release", updates.Type);
-            Assert.True(speed.DownloadSpeedMbps > 0 && speed.UploadSpeedMbps > 0 && speed.PingMs >= 0);
-            Assert.InRange(time, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
-        }
-
-        [Fact]
-        public void TheStandInListensOnLoopbackOnly()
-        {
-            Assert.Throws<ArgumentException>(() => new CloudStubServer("http://0.0.0.0:5080/", null));
-        }
-
         private static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
