@@ -1,11 +1,14 @@
 using System;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using BOSCommon.Helpers.Instance;
+using BOSCommon.Helpers.Translations;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
+using BOSCommon.Translations;
 using BOSServer.Helpers;
 using BOSServer.Web;
 
@@ -20,6 +23,9 @@ namespace BOSServer
     {
         private readonly object mStopLock = new object();
         private WebServer mWebServer;
+        private TlsForwarder mTlsForwarder;
+        private X509Certificate2 mCertificate;
+        private IConfigurationTranslator mTranslator;
         private Timer mMinuteTimer;
         private DateTime mLastTick;
         private Task mStopTask;
@@ -45,7 +51,8 @@ namespace BOSServer
         public int HttpPort { get; private set; }
 
         /// <summary>
-        /// The https port from PortSettings. No TLS listener is started yet.
+        /// The https port from PortSettings: TLS with the server certificate, passed on to the
+        /// HTTP listener.
         /// </summary>
         public int HttpsPort { get; private set; }
 
@@ -80,9 +87,17 @@ namespace BOSServer
 
             try
             {
+                mCertificate = ServerCertificate.LoadOrCreate(GetAppDataDir());
+                mTlsForwarder = new TlsForwarder(ListenHost, HttpsPort, HttpPort, mCertificate, (ex, text) => Exception(ex, text));
+                mTlsForwarder.Start();
+                Console("Listening on https://" + ListenHost + ":" + HttpsPort + "/");
+
                 PluginLoader.LoadFolder(Path.GetDirectoryName(typeof(Server).Assembly.Location), ex => Exception(ex, "Plug-in not loaded."));
                 BosSerializer.UnresolvedNodeType = typeof(DorroFen.EmptyNode);
                 Root = LoadOrCreateTree();
+                // Texts are translated by the building's Translations node.
+                mTranslator = Root.Select(host => host.NodeObject).OfType<IConfigurationTranslator>().FirstOrDefault();
+                Translator.Source = mTranslator;
 
                 await Root.StartTreeAsync().ConfigureAwait(false);
                 (Root.NodeObject as IBuilding)?.SetStarted();
@@ -98,6 +113,7 @@ namespace BOSServer
             catch (Exception)
             {
                 // A configuration that can't be loaded is left as it is on disk; the listener goes down with the failed start.
+                mTlsForwarder?.Stop();
                 mWebServer.Stop();
                 StopServices();
                 throw;
@@ -138,12 +154,18 @@ namespace BOSServer
             }
 
             Started = false;
+            mTlsForwarder?.Stop();
             mWebServer?.Stop();
             mSessions.Clear();
 
             if (Root != null)
             {
                 Save();
+            }
+
+            if (mTranslator != null && Translator.Source == mTranslator)
+            {
+                Translator.Source = null;
             }
 
             StopServices();
