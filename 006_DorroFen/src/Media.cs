@@ -54,6 +54,13 @@ namespace DorroFen
         public string LastMergeVersion { get => _lastMergeVersion; set { _lastMergeVersion = value; OnPropertyChanged(nameof(LastMergeVersion)); } }
         string _lastMergeVersion;
 
+        /// <summary>The defaults from BOSDefault are unpacked (or merged after an update) when the node starts.</summary>
+        protected override async Task OnStartAsync()
+        {
+            await base.OnStartAsync();
+            InitMedia();
+        }
+
         #region System functions
 
         /// <summary>

@@ -71,6 +71,13 @@ namespace DorroFen
 
         #endregion Settings
 
+        /// <summary>The defaults from BOSDefault are unpacked (or merged after an update) when the node starts.</summary>
+        protected override async Task OnStartAsync()
+        {
+            await base.OnStartAsync();
+            InitTemplates();
+        }
+
         /// <summary>
         ///     Initializes TelvaZoTemplates node with default templates.
         /// </summary>

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using BOSCommon.Node.Common;
+using DorroFen.TimeUtilities.Holidays;
+using Xunit;
+
+namespace DorroFen.Tests
+{
+    /// <summary>General\Time's holidays and General\Sun's position in the started server.</summary>
+    public class TimeAndSunTests
+    {
+        [Fact]
+        public void Sun_PositionOnMinuteTick_MatchesAlmanac()
+        {
+            // NREL's Solar Position Algorithm (Reda and Andreas, 2004), its worked example: Golden,
+            // Colorado, 17 October 2003 12:30:30 MST: zenith 50.11162 (altitude 39.888), azimuth 194.34024.
+            using (var server = new RunningServer())
+            {
+                NodeHost sunHost = server.Root.GetNode(@"General\Sun");
+                var sun = (Sun)sunHost.NodeObject;
+                sun.UtcNow = () => new DateTime(2003, 10, 17, 19, 30, 30, DateTimeKind.Utc);
+                sunHost.SetSetting("Latitude", 39.742476, false);
+                sunHost.SetSetting("Longitude", -105.1786, false);
+
+                server.Root.MinuteTickTree(DateTime.Now);
+
+                Assert.InRange((double)sunHost.GetValue("Altitude"), 39.888 - 1, 39.888 + 1);
+                Assert.InRange((double)sunHost.GetValue("Azimuth"), 194.340 - 1, 194.340 + 1);
+            }
+        }
+
+        [Fact]
+        public void Holidays_RulesGiveTheirDates_AndTodayIsHoliday()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost time = server.Root.GetNode(@"General\Time");
+                DateTime today = DateTime.Today;
+                time.SetSetting("Holidays", new List<Holiday>
+                {
+                    new Holiday { Name = "Easter", Type = HolidayType.Easter },
+                    new Holiday { Name = "Easter Monday", Type = HolidayType.DaysAfterHoliday, HolidayName = "Easter", DaysAfterHoliday = 1 },
+                    new Holiday { Name = "Thanksgiving", Type = HolidayType.WeekOfMonth, Month5 = 11, WeekOfMonth = 4, DayOfWeek5 = DayOfWeek.Thursday },
+                    new Holiday { Name = "Memorial Day", Type = HolidayType.WeekOfMonth, Month5 = 5, WeekOfMonth = 5, DayOfWeek5 = DayOfWeek.Monday },
+                    new Holiday { Name = "Founding", Type = HolidayType.FixedDay, Month2 = today.Month, Day2 = today.Day },
+                });
+
+                time.CallFunction("Update");
+                Assert.True((bool)time.GetValue("IsHoliday"));
+                Assert.Equal("Founding", time.GetValue("HolidayName"));
+
+                var holidays = (List<Holiday>)time.GetSetting("Holidays");
+                Assert.Equal("Easter", HolidayCalculator.Calculate(holidays, new DateTime(2025, 4, 20))?.Name);
+                Assert.Equal("Easter Monday", HolidayCalculator.Calculate(holidays, new DateTime(2025, 4, 21))?.Name);
+                Assert.Null(HolidayCalculator.Calculate(holidays, new DateTime(2025, 4, 22)));
+                Assert.Equal("Easter Monday", HolidayCalculator.Calculate(holidays, new DateTime(2026, 4, 6))?.Name);
+                Assert.Equal("Thanksgiving", HolidayCalculator.Calculate(holidays, new DateTime(2025, 11, 27))?.Name);
+                Assert.Equal("Memorial Day", HolidayCalculator.Calculate(holidays, new DateTime(2024, 5, 27))?.Name);
+            }
+        }
+
+        [Theory]
+        [InlineData(typeof(MonthValidator), 1, 12)]
+        [InlineData(typeof(DayValidator), 1, 31)]
+        [InlineData(typeof(WeekOfMonthValidator), 1, 5)]
+        [InlineData(typeof(FixedDayXYearsValidator), 1, 100)]
+        [InlineData(typeof(FixedDateStartYearValidator), 1, 3000)]
+        public void HolidayValidators_AcceptTheirRange(Type validatorType, int minimum, int maximum)
+        {
+            // Holiday's settings name them by type name, as the configurator loads them.
+            var validator = (IValidationAttribute)Activator.CreateInstance(Type.GetType(validatorType.FullName + ", DorroFen"));
+
+            Assert.True(validator.Validate(null, minimum));
+            Assert.True(validator.Validate(null, maximum));
+            Assert.False(validator.Validate(null, minimum - 1));
+            Assert.False(validator.Validate(null, maximum + 1));
+            Assert.False(validator.Validate(null, "1"));
+            Assert.False(string.IsNullOrEmpty(validator.Message));
+        }
+    }
+}
