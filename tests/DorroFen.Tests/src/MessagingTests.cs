@@ -3,6 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using BOSCommon.Services.Result;
 using BOSCloudStub;
 using BOSCommon.Node.Common;
 using BOSCommon.ValueTypes;
@@ -25,12 +28,7 @@ namespace DorroFen.Tests
             using (var server = new RunningServer())
             {
                 smtp.Start();
-                NodeHost messaging = server.Root.MessagesHost;
-                messaging.SetSetting("EnableEmail", true);
-                messaging.SetSetting("SMTPServer", "127.0.0.1");
-                messaging.SetSetting("SMTPPort", smtp.Port);
-                messaging.SetSetting("UseTLS", false);
-                messaging.SetSetting("MailFrom", "bos@example.com");
+                UseSmtp(server.Root.MessagesHost, smtp);
                 NodeHost ada = server.Root.UsersHost.AddSubnode("Ada", new User());
                 ada.SetSetting("EmailAddress", "ada@example.com");
 
@@ -41,6 +39,27 @@ namespace DorroFen.Tests
                 Assert.Equal("ada@example.com", mail.To);
                 Assert.Contains("Subject: Garage", mail.Data);
                 Assert.Contains("The garage door is open.", mail.Data);
+            }
+        }
+
+        [Fact]
+        public async Task SetUser_MailsCredentials_ThatLogIn()
+        {
+            using (var smtp = new SmtpStubServer())
+            using (var server = new RunningServer())
+            {
+                smtp.Start();
+                UseSmtp(server.Root.MessagesHost, smtp);
+                NodeHost guest = server.Root.UsersHost.AddSubnode("Guest", new User());
+
+                Assert.True((bool)guest.CallFunction("SetUser", new CMString("grace@example.com"), new CMString("Grace"), new CMString("Hopper"), new CMString(""), new CMString("English")));
+
+                Assert.True(smtp.Messages.TryTake(out ReceivedMail mail, 30000), "no mail reached the SMTP stand-in");
+                Assert.Equal("grace@example.com", mail.To);
+                string body = WebUtility.HtmlDecode(Regex.Replace(mail.Data.Replace("=\r\n", ""), "=([0-9A-F]{2})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString()));
+                string password = Regex.Match(body, "Password: (.*?)<br>").Groups[1].Value;
+                Assert.Equal(10, password.Length);
+                Assert.Equal(LoginResult.StatusOk, (await UsersTests.LoginAsync(server, "grace@example.com", password)).Status);
             }
         }
 
@@ -71,7 +90,7 @@ namespace DorroFen.Tests
         }
 
         [Fact]
-        public void Sms_SentThroughModem_AndIncomingSmsRoutedToUser()
+        public void SmsAndCall_ThroughModem_AndIncomingSmsRoutedToUser()
         {
             using (var modem = new GSMModemStubServer())
             using (var server = new RunningServer())
@@ -93,7 +112,20 @@ namespace DorroFen.Tests
                 Assert.True(RunningServer.WaitFor(() => (string)ada.GetValue("ReceivedSMS") == "heating on"), "SMS not routed: " + string.Join(" | ", modem.Commands));
                 Assert.Equal("Heating ON", messaging.GetValue("LastIncomingMessage"));
                 Assert.True(RunningServer.WaitFor(() => modem.Commands.Contains("AT+CMGD=1")), "read SMS not deleted");
+
+                messaging.CallFunction("MakeCall", "+15550100123");
+                Assert.True(modem.Calls.TryTake(out string number, 30000), "no call: " + string.Join(" | ", modem.Commands));
+                Assert.Equal("+15550100123", number);
             }
+        }
+
+        private static void UseSmtp(NodeHost messaging, SmtpStubServer smtp)
+        {
+            messaging.SetSetting("EnableEmail", true);
+            messaging.SetSetting("SMTPServer", "127.0.0.1");
+            messaging.SetSetting("SMTPPort", smtp.Port);
+            messaging.SetSetting("UseTLS", false);
+            messaging.SetSetting("MailFrom", "bos@example.com");
         }
 
         private static int FreePort()

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using BOSCommon.Helpers.Hardware;
 using BOSCommon.Node.Common;
 using DorroFen.TimeUtilities.Holidays;
+using Services.Tests;
 using Xunit;
 
 namespace DorroFen.Tests
@@ -56,6 +59,28 @@ namespace DorroFen.Tests
                 Assert.Equal("Easter Monday", HolidayCalculator.Calculate(holidays, new DateTime(2026, 4, 6))?.Name);
                 Assert.Equal("Thanksgiving", HolidayCalculator.Calculate(holidays, new DateTime(2025, 11, 27))?.Name);
                 Assert.Equal("Memorial Day", HolidayCalculator.Calculate(holidays, new DateTime(2024, 5, 27))?.Name);
+            }
+        }
+
+        [Fact]
+        public void TimeZone_SetThroughTheOSSeam()
+        {
+            IOS system = OS.Current;
+            var os = new RecordingOS();
+            OS.Current = os;
+            try
+            {
+                using (var server = new RunningServer())
+                {
+                    NodeHost time = server.Root.GetNode(@"General\Time");
+                    Assert.True((bool)time.CallFunction("SetCurrentTimeZone", "Europe/Ljubljana"));
+                    Assert.False((bool)time.CallFunction("SetCurrentTimeZone", "Europe/Ljubljana; reboot"));
+                    Assert.Equal("timedatectl set-timezone Europe/Ljubljana", os.Commands.Single(c => c.StartsWith("timedatectl")));
+                }
+            }
+            finally
+            {
+                OS.Current = system;
             }
         }
 
