@@ -6,7 +6,7 @@ using Xunit;
 
 namespace DorroFen.Tests
 {
-    /// <summary>General\Files in the started server: image and sound files stored and read back.</summary>
+    /// <summary>General\Files and General\Templates in the started server.</summary>
     public class MediaTests
     {
         [Fact]
@@ -32,6 +32,18 @@ namespace DorroFen.Tests
                 var sound = (SoundFile)server.Root.GetNode(@"General\Files\Sounds\bell.wav").NodeObject;
                 Assert.Equal(png, ((MemoryStream)image.GetDataFile()).ToArray());
                 Assert.Equal(wav, ((MemoryStream)sound.GetDataFile()).ToArray());
+            }
+        }
+
+        [Fact]
+        public void NodeTemplates_FollowTheNodeTypesOnOffer()
+        {
+            using (var server = new RunningServer())
+            {
+                // Unpacked from BOSDefault's Templates.ccexport at the first start, then mirrored from NamespaceBrowser.
+                NodeHost devices = server.Root.GetNode(@"General\Templates\Nodes\Devices");
+                Assert.Same(devices, devices.CallFunction("GetTemplates", "DorroFen.Devices, DorroFen"));
+                Assert.Contains(devices.GetChildren(), x => (string)x.GetSetting("Type") == "DorroFen.DevicesFolder, DorroFen");
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -8,6 +9,7 @@ using BOSCommon.Data;
 using BOSCommon.References;
 using BOSCommon.Services.Params;
 using BOSCommon.Services.Result;
+using BOSCommon.Translations;
 using BOSCommon.ValueTypes;
 using BOSCommon.Node.Common;
 using DorroFen.ClientDevices;
@@ -110,6 +112,24 @@ namespace DorroFen.Tests
                 var timeline = (System.Collections.Generic.List<Event>)ada.CallFunction("GetTimeline", 0, null, null);
                 Assert.Equal("Front door open", timeline.Single().Message);
                 Assert.Equal(0, ada.GetValue("NewAlerts"));
+            }
+        }
+
+        [Fact]
+        public void Alert_InTheUsersLanguage_FromTranslations()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost translations = server.Root.GetNode(@"General\Translations");
+                translations.CallFunction("SelectLanguages", new List<string> { "de" });
+                translations.CallFunction("RegisterTranslationString", @"General\Users", "Front door open");
+                ((List<TranslationData>)translations.GetSetting("TranslationDataList")).Single(x => x.Key == "Front door open").TrySetTranslation("de", "Haustür offen");
+                NodeHost ada = server.Root.UsersHost.AddSubnode("Ada", new User());
+                ada.SetSetting("LanguageEnglishName", "German");
+
+                ada.CallFunction("SendAlert", new CMString("Front door open"));
+
+                Assert.Equal("Haustür offen", ((User)ada.NodeObject).Events.Single().Message);
             }
         }
 
