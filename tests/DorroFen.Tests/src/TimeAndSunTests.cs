@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BOSCommon.Helpers.Hardware;
 using BOSCommon.Node.Common;
+using DorroFen.TimeUtilities;
 using DorroFen.TimeUtilities.Holidays;
 using Services.Tests;
 using Xunit;
@@ -33,7 +34,7 @@ namespace DorroFen.Tests
         }
 
         [Fact]
-        public void Holidays_RulesGiveTheirDates_AndTodayIsHoliday()
+        public void HolidaysVacationsAndWorkingDays()
         {
             using (var server = new RunningServer())
             {
@@ -48,9 +49,17 @@ namespace DorroFen.Tests
                     new Holiday { Name = "Founding", Type = HolidayType.FixedDay, Month2 = today.Month, Day2 = today.Day },
                 });
 
+                time.SetSetting("Vacations", new List<Vacation> { new Vacation(DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1), "Summer") });
+                time.SetSetting("WorkingDays", new WorkingDays { Saturday = true, Sunday = true });
+                server.Restart();
+                time = server.Root.GetNode(@"General\Time");
+
                 time.CallFunction("Update");
                 Assert.True((bool)time.GetValue("IsHoliday"));
                 Assert.Equal("Founding", time.GetValue("HolidayName"));
+                Assert.True((bool)time.GetValue("IsVacation"));
+                Assert.Equal("Summer", time.GetValue("VacationName"));
+                Assert.False((bool)time.GetValue("IsWorkingDay"));
 
                 var holidays = (List<Holiday>)time.GetSetting("Holidays");
                 Assert.Equal("Easter", HolidayCalculator.Calculate(holidays, new DateTime(2025, 4, 20))?.Name);
@@ -59,6 +68,12 @@ namespace DorroFen.Tests
                 Assert.Equal("Easter Monday", HolidayCalculator.Calculate(holidays, new DateTime(2026, 4, 6))?.Name);
                 Assert.Equal("Thanksgiving", HolidayCalculator.Calculate(holidays, new DateTime(2025, 11, 27))?.Name);
                 Assert.Equal("Memorial Day", HolidayCalculator.Calculate(holidays, new DateTime(2024, 5, 27))?.Name);
+
+                // Every day of the week is a working day once it is neither holiday nor vacation.
+                time.SetSetting("Holidays", new List<Holiday>(), false);
+                time.SetSetting("Vacations", new List<Vacation>(), false);
+                time.CallFunction("Update");
+                Assert.True((bool)time.GetValue("IsWorkingDay"));
             }
         }
 

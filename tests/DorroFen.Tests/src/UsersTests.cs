@@ -39,6 +39,10 @@ namespace DorroFen.Tests
 
                 // The password is stored hashed (PasswordHasher), never as given.
                 Assert.NotEqual("Secret-123", ada.GetSetting("Password"));
+
+                // Cleared, the account can no longer log in (the administrator "admin" remains).
+                Assert.True((bool)ada.CallFunction("ClearUser"));
+                Assert.Equal(LoginResult.StatusLoginError, (await LoginAsync(server, "ada", "Secret-123")).Status);
             }
         }
 
