@@ -456,12 +456,16 @@ namespace BOSCommon.Drivers.Common
                         if (CyclicalRead && DateTime.UtcNow - lastCycle >= TimeSpan.FromMilliseconds(ReadDelay))
                         {
                             lastCycle = DateTime.UtcNow;
-                            foreach (var readItem in GetReadItems() ?? new List<QueueItem>())
+                            var readItems = GetReadItems() ?? new List<QueueItem>();
+                            foreach (var readItem in readItems)
                             {
                                 EnqueueRead(readItem);
                             }
 
-                            continue;
+                            if (readItems.Count > 0)
+                            {
+                                continue;
+                            }
                         }
 
                         await mSignal.WaitAsync(CyclicalRead ? Math.Max(ReadDelay, 50) : Timeout.Infinite, ct);
