@@ -64,7 +64,7 @@ namespace DorroFen.Tests
         }
 
         [Fact]
-        public void Email_WithoutSmtp_GoesThroughCloudRelay()
+        public void EmailWithoutSmtp_AndPush_GoThroughCloudRelay()
         {
             string outbox = Path.GetTempFileName();
             using (var cloud = new CloudStubServer("http://127.0.0.1:" + FreePort() + "/", outbox))
@@ -79,6 +79,13 @@ namespace DorroFen.Tests
 
                         Assert.True(RunningServer.WaitFor(() => File.ReadAllText(outbox).Contains("Relayed.")), "nothing relayed");
                         Assert.Contains("ada@example.com", File.ReadAllText(outbox));
+
+                        // Push notifications to a user's phone take the same relay.
+                        NodeHost ada = server.Root.UsersHost.AddSubnode("Ada", new User());
+                        ((User)ada.NodeObject).SetClientDevice("127.0.0.1", "AdaPhone", "Android", "push-token-1");
+                        ada.CallFunction("SendAlertPush", new CMString("Window open."));
+                        Assert.True(RunningServer.WaitFor(() => File.ReadAllText(outbox).Contains("Window open.")), "no push relayed");
+                        Assert.Contains("push-token-1", File.ReadAllText(outbox));
                     }
                 }
                 finally

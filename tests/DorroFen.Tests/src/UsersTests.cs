@@ -148,11 +148,17 @@ namespace DorroFen.Tests
 
                 ClientDevice phone = user.SetClientDevice("127.0.0.1", "AdaPhone", "Android", "token");
                 Assert.IsType<AndroidClient>(phone);
-                Assert.Same(phone, ada.GetNode("AdaPhone", true).NodeObject);
+                NodeHost phoneHost = ada.GetNode("AdaPhone", true);
+                Assert.Same(phone, phoneHost.NodeObject);
 
                 ada.CallFunction("SpeakText", new CMString("Hello"));
                 var actions = user.GetClientActions(before, "AdaPhone");
                 Assert.Equal("Hello", Assert.IsType<SpeakText>(actions.Single().Action).Text);
+
+                // Actions of the device itself go only to that device.
+                phoneHost.CallFunction("OpenUrl", "http://127.0.0.1/panel");
+                Assert.Equal(2, user.GetClientActions(before, "AdaPhone").Count);
+                Assert.Single(user.GetClientActions(before, "OtherPhone"));
                 Assert.Empty(user.GetClientActions(DateTime.Now.AddMinutes(1), "AdaPhone"));
             }
         }
