@@ -66,7 +66,7 @@ namespace BOSServer.Tests
             }
         }
 
-        private static int FreePort()
+        public static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

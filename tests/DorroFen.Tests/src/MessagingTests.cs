@@ -67,7 +67,7 @@ namespace DorroFen.Tests
         public void EmailWithoutSmtp_AndPush_GoThroughCloudRelay()
         {
             string outbox = Path.GetTempFileName();
-            using (var cloud = new CloudStubServer("http://127.0.0.1:" + FreePort() + "/", outbox))
+            using (var cloud = new CloudStubServer("http://127.0.0.1:" + BOSServer.Tests.TestDataFolder.FreePort() + "/", outbox))
             {
                 cloud.Start();
                 Environment.SetEnvironmentVariable("BOS_CLOUD_URL", cloud.Prefix);
@@ -133,15 +133,6 @@ namespace DorroFen.Tests
             messaging.SetSetting("SMTPPort", smtp.Port);
             messaging.SetSetting("UseTLS", false);
             messaging.SetSetting("MailFrom", "bos@example.com");
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
