@@ -46,6 +46,36 @@ namespace Tasks.Tests
             }
         }
 
+        [Fact]
+        public void CounterLog_AddsDeltasIntoItsRow()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost meter = server.Tasks.AddSubnode("Meter", new DoubleVariable());
+                var logger = (CounterLog)server.Tasks.AddSubnode("MeterLog", new CounterLog()).NodeObject;
+                logger.InputValue = RunningServer.ValueOf(meter);
+
+                server.Reload();
+                meter = server.Tasks.GetNode("Meter", true);
+                NodeHost loggerHost = server.Tasks.GetNode("MeterLog", true);
+
+                meter.SetValue("Value", 10.0);
+                Assert.True(RunningServer.WaitFor(() => CounterRows(loggerHost).Count == 1));
+                // A reading that comes while a write is still running is only counted, not written.
+                System.Threading.Thread.Sleep(300);
+                meter.SetValue("Value", 15.0);
+
+                // Readings of one write interval share a row: its value is the last reading.
+                Assert.True(RunningServer.WaitFor(() => CounterRows(loggerHost).Count == 1 && CounterRows(loggerHost)[0].Value == 15.0));
+                Assert.Equal(15.0, CounterRows(loggerHost)[0].Total, 6);
+            }
+        }
+
+        private static List<CounterLogItem> CounterRows(NodeHost loggerHost)
+        {
+            return (List<CounterLogItem>)loggerHost.CallFunction("GetLogData", new LogFilter());
+        }
+
         private static List<AnalogLogItem> Rows(NodeHost loggerHost)
         {
             return (List<AnalogLogItem>)loggerHost.CallFunction("GetLogData", new LogFilter());
