@@ -32,6 +32,8 @@ namespace Tasks.Tests
 
                 foreach (double value in new[] { 20.5, 21.0, 21.5 })
                 {
+                    // One write at a time: a value that comes while one runs is dropped.
+                    System.Threading.Thread.Sleep(300);
                     int before = Rows(loggerHost).Count;
                     temperature.SetValue("Value", value);
                     Assert.True(RunningServer.WaitFor(() => Rows(loggerHost).Count == before + 1));
