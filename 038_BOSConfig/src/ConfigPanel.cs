@@ -7,8 +7,12 @@ using System.Threading.Tasks;
 using BOSCommon.Client;
 using BOSCommon.Client.Data;
 using BOSCommon.Client.Panels;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.Helpers.Serialization;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
+using BOSCommon.References.Common;
+using System.Reflection;
 using BOSCommon.References;
 using BOSConfig.Connections;
 using BOSConfig.Editors.Common.Config.Controls;
@@ -315,6 +319,144 @@ namespace BOSConfig
         public void RefreshSubnodes(NodeHost host)
         {
             TreeView.RecreateSubTree(host);
+        }
+
+        public void ShowFunctions(NodeHost host)
+        {
+            // The functions panel waits for its part (FunctionParametersControl); the node's settings are shown.
+            ShowSettings(host);
+        }
+
+        public void ShowHelp(string typeString)
+        {
+            NodeTypeInfo info = NamespaceBrowser.GetNodeTypeInfo(typeString);
+            MessageBox.Show(this, info == null ? typeString : info.DisplayName + Environment.NewLine + Environment.NewLine + info.Info, "Help", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        public List<string> FindExternalUsages(string path)
+        {
+            var usages = new List<string>();
+            foreach (NodeHost host in Configuration)
+            {
+                if (host.NodeObject == null || IsAtOrBelow(host.Path, path))
+                {
+                    continue;
+                }
+
+                foreach (PropertyInfo property in host.NodeObject.GetSettingProperties().Where(p => typeof(ReferenceBase).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0))
+                {
+                    string target = (property.GetValue(host.NodeObject, null) as ReferenceBase)?.ReferencedHost?.Path;
+                    if (target != null && IsAtOrBelow(target, path))
+                    {
+                        usages.Add(host.Path + " (" + property.Name + ")");
+                    }
+                }
+            }
+
+            return usages;
+        }
+
+        private static bool IsAtOrBelow(string path, string parentPath)
+        {
+            return path == parentPath || path.StartsWith(parentPath + NodeHost.PathSeparator);
+        }
+
+        public Image GetIcon(string icon, int size)
+        {
+            // The icons ship as blank placeholders: one empty image per size.
+            size = Math.Max(size, 1);
+            lock (mIcons)
+            {
+                if (!mIcons.TryGetValue(size, out Image image))
+                {
+                    image = new Bitmap(size, size);
+                    mIcons[size] = image;
+                }
+
+                return image;
+            }
+        }
+
+        private readonly Dictionary<int, Image> mIcons = new Dictionary<int, Image>();
+
+        public Bitmap GetImageFromArray(byte[] source, string name, int size)
+        {
+            using (var stream = new MemoryStream(source))
+            using (Image image = Image.FromStream(stream))
+            {
+                return size > 0 ? new Bitmap(image, size, size) : new Bitmap(image);
+            }
+        }
+
+        public object GetMedia(ImageReference image, int size)
+        {
+            byte[] buffer = image?.GetMediaBuffer(size);
+            if (buffer == null && image?.ReferencedHost != null)
+            {
+                buffer = WebClient.GetMedia(image.ReferencedHost.Path);
+                image.SetMediaBuffer(size, buffer);
+            }
+
+            return buffer == null ? null : GetImageFromArray(buffer, image.ObjectName, size);
+        }
+
+        public void PlaySound(string path)
+        {
+            byte[] sound = WebClient.GetMedia(path);
+            if (sound != null)
+            {
+                using (var player = new System.Media.SoundPlayer(new MemoryStream(sound)))
+                {
+                    player.Play();
+                }
+            }
+        }
+
+        public Task ToggleMessagingAsync()
+        {
+            throw new NotSupportedException("Toggling messaging is not available in this configurator.");
+        }
+
+        /// <summary>Adds a node exported to a file (ExportNode) under the selected node.</summary>
+        public Task ImportNodeAsync()
+        {
+            NodeHost target = SelectedHost;
+            using (var dialog = new OpenFileDialog { Filter = NodeFileFilter })
+            {
+                if (target != null && dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    TreeView.ImportNodeAdd(BosSerializer.Deserialize<NodeHost>(File.ReadAllText(dialog.FileName)), target);
+                }
+            }
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>Writes the selected node with its subtree (as the server has it) to a file.</summary>
+        public void ExportNode()
+        {
+            NodeHost host = SelectedHost;
+            using (var dialog = new SaveFileDialog { Filter = NodeFileFilter, FileName = host?.Name })
+            {
+                if (host != null && dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    File.WriteAllText(dialog.FileName, BosSerializer.Serialize(GetNodeCopy(host.Path)));
+                }
+            }
+        }
+
+        private const string NodeFileFilter = "bOS node (*.bosnode)|*.bosnode";
+
+        /// <summary>Back to the node selected before.</summary>
+        public void Undo()
+        {
+            TreeView.GoBack();
+        }
+
+        /// <summary>Forward again to the node left by Undo.</summary>
+        public void Redo()
+        {
+            TreeView.GoFwd();
         }
 
         #endregion

@@ -69,6 +69,15 @@ namespace BOSCommon.Client
             return BosSerializer.Deserialize<NodeHost>(Send(HttpMethod.Get, "api/config/node?path=" + Uri.EscapeDataString(path), null));
         }
 
+        /// <summary>The file of a media node (image, sound) at path; null when it has none.</summary>
+        public byte[] GetMedia(string path)
+        {
+            using (HttpResponseMessage response = mClient.GetAsync("api/config/node/media?path=" + Uri.EscapeDataString(path)).ConfigureAwait(false).GetAwaiter().GetResult())
+            {
+                return response.IsSuccessStatusCode ? response.Content.ReadAsByteArrayAsync().ConfigureAwait(false).GetAwaiter().GetResult() : null;
+            }
+        }
+
         /// <summary>The current values ([NodeValue]) of the node at path, by name.</summary>
         public Dictionary<string, object> GetValues(string path)
         {

@@ -22,6 +22,7 @@ namespace BOSServer.Web
     /// (else 401):
     /// GET /api/config/tree (the tree), GET /api/config/node?path= (one subtree),
     /// GET /api/config/node/values?path= (current values by name, each a ConfigValue),
+    /// GET /api/config/node/media?path= (the file of a media node),
     /// POST /api/config/node/{add|remove|rename|move|setting|value} with a ConfigNodeParams body,
     /// answered by a ConfigNodeResult (Error set when the change was refused). Every change is
     /// saved at once.
@@ -65,6 +66,22 @@ namespace BOSServer.Web
             {
                 case "tree":
                     await WriteAsync(context.Response, 200, "application/json", BosSerializer.Serialize(root)).ConfigureAwait(false);
+                    return true;
+                case "node/media":
+                    string file = (root.GetNode(request.QueryString["path"] ?? "")?.NodeObject as IMediaFile)?.Path;
+                    if (file == null || !File.Exists(file))
+                    {
+                        await WriteAsync(context.Response, 404, "text/plain", "No media file.").ConfigureAwait(false);
+                    }
+                    else
+                    {
+                        byte[] bytes = File.ReadAllBytes(file);
+                        context.Response.ContentType = "application/octet-stream";
+                        context.Response.ContentLength64 = bytes.Length;
+                        await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length).ConfigureAwait(false);
+                        context.Response.Close();
+                    }
+
                     return true;
                 case "node":
                 case "node/values":

@@ -14,7 +14,7 @@ namespace BOSCommon.Helpers.Namespace
     /// NodeBase classes with [NodeInfo], control types the classes with [ControlInfo]. The lists
     /// are read again whenever more assemblies were loaded.
     /// </summary>
-    public static class NamespaceBrowser
+    public static partial class NamespaceBrowser
     {
         private static readonly object mLock = new object();
         private static int mAssemblyCount;

@@ -3,35 +3,36 @@ using System.Collections.Generic;
 namespace BOSCommon.Log.Undo
 {
     /// <summary>
-    /// A history of steps to go back and forward through (the tree's navigation): Do adds a step
-    /// and drops the steps that were undone; Undo/Redo return the step moved to.
+    /// Steps that can be undone and redone (the tree's navigation history): Do records a step
+    /// and forgets the steps undone before; Undo returns the last step done (to be taken back),
+    /// Redo the next step undone (to be done again).
     /// </summary>
     public class UndoBuffer
     {
         private readonly List<object> mSteps = new List<object>();
-        private int mPosition = -1;
+        private int mDone;
 
-        public bool CanUndo => mPosition > 0;
+        public bool CanUndo => mDone > 0;
 
-        public bool CanRedo => mPosition < mSteps.Count - 1;
+        public bool CanRedo => mDone < mSteps.Count;
 
         public void Do(object step)
         {
-            mSteps.RemoveRange(mPosition + 1, mSteps.Count - mPosition - 1);
+            mSteps.RemoveRange(mDone, mSteps.Count - mDone);
             mSteps.Add(step);
-            mPosition = mSteps.Count - 1;
+            mDone = mSteps.Count;
         }
 
-        /// <summary>The step before the current one; null when there is none.</summary>
+        /// <summary>The last step done, now undone; null when there is none.</summary>
         public object Undo()
         {
-            return CanUndo ? mSteps[--mPosition] : null;
+            return CanUndo ? mSteps[--mDone] : null;
         }
 
-        /// <summary>The step after the current one; null when there is none.</summary>
+        /// <summary>The step undone last, now done again; null when there is none.</summary>
         public object Redo()
         {
-            return CanRedo ? mSteps[++mPosition] : null;
+            return CanRedo ? mSteps[mDone++] : null;
         }
     }
 }

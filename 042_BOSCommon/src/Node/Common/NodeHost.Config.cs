@@ -1,5 +1,12 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using BOSCommon.Client;
 using BOSCommon.Interfaces;
+using BOSCommon.Node.Attributes;
+using BOSCommon.References;
+using BOSCommon.References.Common;
 
 namespace BOSCommon.Node.Common
 {
@@ -59,6 +66,114 @@ namespace BOSCommon.Node.Common
             }
 
             host.MarkOnServer();
+        }
+
+        /// <summary>The bytes of a media node's file (image, sound) as the configurator has them; null until loaded.</summary>
+        public byte[] MediaFile { get; set; }
+
+        /// <summary>Takes the file of a media node from the stream (a file chosen when the node is added).</summary>
+        public void SetMediaFile(Stream stream)
+        {
+            using (var memory = new MemoryStream())
+            {
+                stream.CopyTo(memory);
+                MediaFile = memory.ToArray();
+            }
+        }
+
+        /// <summary>Loads the media file of the node at path from the server into MediaFile (once).</summary>
+        public void DownloadMediaFile(string path)
+        {
+            if (MediaFile == null && NodeObject is IMediaFile && Config?.WebClient != null)
+            {
+                MediaFile = Config.WebClient.GetMedia(path);
+            }
+        }
+
+        /// <summary>The node's own image when its type shows one as icon ([NodeInfo] NodeIcon, e.g. a user's Image); else null.</summary>
+        public ImageReference GetIconReference()
+        {
+            if (NodeTypeInfo?.Attribute.NodeIcon != true)
+            {
+                return null;
+            }
+
+            return mNodeObject.GetSettingProperties().Where(p => p.PropertyType == typeof(ImageReference)).Select(p => p.GetValue(mNodeObject, null) as ImageReference).FirstOrDefault(r => r != null && !r.Empty);
+        }
+
+        /// <summary>The node's icon for the size: its own image once downloaded, else its type's icon.</summary>
+        public System.Drawing.Image GetIcon(int size)
+        {
+            byte[] buffer = GetIconReference()?.GetMediaBuffer(size);
+            if (buffer != null)
+            {
+                return System.Drawing.Image.FromStream(new MemoryStream(buffer));
+            }
+
+            return Config?.GetIcon(NodeTypeInfo?.Icon, size);
+        }
+
+        /// <summary>The colour a colour node holds (its first Color setting); null for other nodes.</summary>
+        public BOSCommon.Drawing.Color GetColor()
+        {
+            return mNodeObject?.GetSettingProperties().Where(p => p.PropertyType == typeof(BOSCommon.Drawing.Color)).Select(p => p.GetValue(mNodeObject, null) as BOSCommon.Drawing.Color).FirstOrDefault(c => c != null);
+        }
+
+        /// <summary>True when a reference among the node's settings points at a node that is not there.</summary>
+        public bool HasRefenrencesInError
+        {
+            get
+            {
+                return mNodeObject != null && mNodeObject.GetSettingProperties().Where(p => typeof(ReferenceBase).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0)
+                    .Any(p => (p.GetValue(mNodeObject, null) as ReferenceBase)?.Error == true);
+            }
+        }
+
+        /// <summary>True when the node or a node below it has references in error.</summary>
+        public bool HasErrorNotification()
+        {
+            return this.Any(h => h.HasRefenrencesInError);
+        }
+
+        /// <summary>The children the tree shows: those with a node object.</summary>
+        public NodeHost[] GetVisibleChildren()
+        {
+            return GetChildren().Where(h => h.NodeObject != null).ToArray();
+        }
+
+        /// <summary>The root of the tree the node is in.</summary>
+        public NodeHost TopMostNode => MainNode;
+
+        /// <summary>The node and its descendants whose type is the given type name ("Namespace.Type, Assembly").</summary>
+        public IEnumerable<NodeHost> GetDescendantsOfType(string typeString)
+        {
+            return this.Where(h => h.NodeObject?.TypeString == typeString);
+        }
+
+        /// <summary>Position of the node among its siblings.</summary>
+        public int Index => mParent == null ? 0 : System.Array.IndexOf(mParent.GetChildren(), this);
+
+        /// <summary>Adds a copy of the host under this node at the index (-1: last) and returns it.</summary>
+        public NodeHost AddSubnodeCopy(NodeHost host, int index)
+        {
+            NodeHost copy = AddSubnodeCopy(host);
+            if (index >= 0)
+            {
+                copy.Move(Path, index);
+            }
+
+            return copy;
+        }
+
+        /// <summary>Adds a copy of the host under this node at the index, named name (null: the host's name).</summary>
+        public NodeHost AddSubnodeCopy(NodeHost host, int index, string name)
+        {
+            if (name != null)
+            {
+                host.Name = name;
+            }
+
+            return AddSubnodeCopy(host, index);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace BOSCommon.Node.Common
     /// What the [NodeInfo] attribute says about a node type, plus the type's settings, values
     /// and functions. One instance per type (GetNodeTypeInfo).
     /// </summary>
-    public class NodeTypeInfo
+    public partial class NodeTypeInfo
     {
         private static readonly ConcurrentDictionary<Type, NodeTypeInfo> mCache = new ConcurrentDictionary<Type, NodeTypeInfo>();
 

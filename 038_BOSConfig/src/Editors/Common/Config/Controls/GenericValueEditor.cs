@@ -191,7 +191,7 @@ namespace BOSConfig.Editors.Common.Config.Controls
 
         void IWindowsFormsEditorService.DropDownControl(Control control)
         {
-            using (mDropDown = new Form { FormBorderStyle = FormBorderStyle.SizableToolWindow, StartPosition = FormStartPosition.Manual, ShowInTaskbar = false, ClientSize = control.Size })
+            using (mDropDown = new DropDownForm { ClientSize = control.Size })
             {
                 mDropDown.Location = PointToScreen(new Point(0, Height));
                 control.Dock = DockStyle.Fill;

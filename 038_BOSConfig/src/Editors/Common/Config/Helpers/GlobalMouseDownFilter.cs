@@ -82,7 +82,7 @@ internal sealed class GlobalMouseDownFilter : IMessageFilter
     private static bool IsInsideDropDownForm(nint hWnd)
     {
         nint h = hWnd;
-        while (h != nint.Zero)
+        while (h != 0)
         {
             if (Control.FromHandle(h) is DropDownForm) return true;
             h = GetParent(h);

@@ -1,12 +1,12 @@
 using System;
 
-namespace BOSCommon.Helpers.Instance
+namespace BOSCommon.Client
 {
     /// <summary>Compares version strings such as "4.12.2".</summary>
-    public static class VersionComparer
+    public class VersionComparer
     {
-        /// <summary>True when version is newer than other; a missing or unreadable version is never newer.</summary>
-        public static bool VersionNewer(string version, string other)
+        /// <summary>True when version is newer than other; a missing or unreadable version is never newer, and newer than an unreadable other.</summary>
+        public bool VersionNewer(string version, string other)
         {
             if (!Version.TryParse(version, out Version a))
             {
