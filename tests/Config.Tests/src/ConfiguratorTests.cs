@@ -1,0 +1,245 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BOSCommon.Client.Panels;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
+using BOSConfig;
+using BOSConfig.Editors.Common.Config.Controls;
+using BOSConfig.Editors.Common.Config.Forms;
+using Xunit;
+
+namespace Config.Tests
+{
+    /// <summary>
+    /// The configurator's jobs through the real MainForm and ConfigPanel (a Windows Forms
+    /// message loop on an STA thread, under Xvfb) against a server started on a temporary data
+    /// folder: connect, log in, show the tree, add, set, rename, delete (each kept by the server
+    /// over a restart) and show live values.
+    /// </summary>
+    public class ConfiguratorTests
+    {
+        private const string AdminPassword = "Pass";
+
+        [Fact]
+        public void Start_ShowsTheConnectionScreen()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                Assert.True(ui.Invoke(() => ui.Form.ConnectionPanel != null && ui.Form.Controls.Contains(ui.Form.ConnectionPanel) && ui.Form.ConnectionPanel.Visible));
+                Assert.NotNull(ui.Invoke(() => ui.Form.ConnectionPanel.SelectedProfile));
+                Assert.Null(ui.Invoke(() => ui.Form.ConfigPanel));
+            }
+        }
+
+        [Fact]
+        public void Login_WrongPassword_IsRefusedWithTheMessage()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.Connect(server, BOSServer.DefaultTree.AdminUserName, "wrong");
+                string message = ui.WaitForDialog("the login error");
+
+                Assert.Equal("Wrong username or password.", message);
+                Assert.Equal(ConnectionStatusFormState.ErrorLogin, panel.ConnectionState);
+                ui.WaitUntil(() => ui.Form.ConfigPanel == null && ui.Form.Controls.Contains(ui.Form.ConnectionPanel), "the connection screen again");
+            }
+        }
+
+        [Fact]
+        public void Login_NoServer_ReportsTheConnectionError()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                var profile = new BOSCommon.Client.Data.ConnectionProfile { Name = "Nobody", Address = "127.0.0.1", Port = TestServer.FreePort(), UserName = "admin", Password = AdminPassword };
+                ui.Invoke(() => ui.Form.ConnectionPanel.Connect(profile));
+                string message = ui.WaitForDialog("the connection error");
+
+                Assert.Equal("Error connecting to server Nobody.", message);
+                ui.WaitUntil(() => ui.Form.ConfigPanel == null, "the connection screen again");
+            }
+        }
+
+        [Fact]
+        public void Login_Administrator_ShowsBuildingAndItsChildren()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                string[] children = ui.Invoke(() =>
+                {
+                    TreeNode root = panel.TreeView.Nodes[0];
+                    Assert.Equal("Building", root.Text);
+                    return root.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                });
+                Assert.Contains("General", children);
+                Assert.Contains("Devices", children);
+                Assert.Contains("Areas", children);
+                Assert.Equal(server.Root.GetChildren().Select(h => h.Name).OrderBy(x => x), children.OrderBy(x => x));
+            }
+        }
+
+        [Fact]
+        public void AddNode_ThroughTheAddForm_ReachesTheServer_AndSurvivesARestart()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() =>
+                {
+                    panel.TreeView.SelectPath("Areas");
+                    var form = new AddNodeForm(false, panel.TreeView, panel.SelectedHost);
+                    form.Show(panel);
+                    ListView types = Field<ListView>(form, "listView1");
+                    ListViewItem area = types.Items.Cast<ListViewItem>().Single(i => ((NodeTypeInfo)i.Tag).Type == "DorroFen.Area, DorroFen");
+                    area.Selected = true;
+                    form.deviceName.Text = "Kitchen";
+                    Field<Button>(form, "okButton").PerformClick();
+                });
+
+                ui.WaitUntil(() => panel.Configuration.GetNode(@"Areas\Kitchen") != null, "the new node in the configurator");
+                Assert.Equal("DorroFen.Area, DorroFen", server.Root.GetNode(@"Areas\Kitchen")?.NodeObject.TypeString);
+                Assert.Equal(@"Areas\Kitchen", ui.Invoke(() => panel.SelectedHost.Path));
+
+                server.Restart();
+                Assert.Equal("DorroFen.Area, DorroFen", server.Root.GetNode(@"Areas\Kitchen")?.NodeObject.TypeString);
+            }
+        }
+
+        [Fact]
+        public void ChangeSetting_InTheSettingsGrid_ReachesTheServer_AndSurvivesARestart()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                int before = (int)server.Root.GetSetting("BackupsToKeep");
+
+                ui.Invoke(() => EditSetting(panel, "Building", "BackupsToKeep", before + 1));
+
+                Assert.Equal(before + 1, (int)server.Root.GetSetting("BackupsToKeep"));
+                server.Restart();
+                Assert.Equal(before + 1, (int)server.Root.GetSetting("BackupsToKeep"));
+            }
+        }
+
+        [Fact]
+        public void ChangeSetting_RefusedByItsValidator_ShowsTheMessage_AndLeavesTheServerAlone()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                int before = (int)server.Root.GetSetting("BackupsToKeep");
+
+                ui.Form.BeginInvoke((Action)(() => EditSetting(panel, "Building", "BackupsToKeep", 99)));
+                string message = ui.WaitForDialog("the validator's message");
+
+                Assert.Equal("Please enter a number of backups between 1 and 50.", message);
+                Assert.Equal(before, (int)server.Root.GetSetting("BackupsToKeep"));
+                Assert.Equal(before, ui.Invoke(() => (int)panel.Configuration.GetSetting("BackupsToKeep")));
+            }
+        }
+
+        [Fact]
+        public void RenameNode_InTheTree_ReachesTheServer_AndSurvivesARestart()
+        {
+            using (var server = new TestServer())
+            {
+                server.Root.GetNode("Areas").AddSubnode("Hall", new DorroFen.Area());
+                using (var ui = new ConfiguratorUi())
+                {
+                    ConfigPanel panel = ui.ConnectAsAdmin(server);
+                    ui.Invoke(() =>
+                    {
+                        panel.TreeView.SelectPath(@"Areas\Hall");
+                        var args = new NodeLabelEditEventArgs(panel.TreeView.SelectedNode, "Lobby");
+                        typeof(NodeTreeView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel.TreeView, new object[] { panel.TreeView, args });
+                        Assert.False(args.CancelEdit);
+                    });
+
+                    Assert.Null(server.Root.GetNode(@"Areas\Hall"));
+                    Assert.NotNull(server.Root.GetNode(@"Areas\Lobby"));
+                }
+
+                server.Restart();
+                Assert.NotNull(server.Root.GetNode(@"Areas\Lobby"));
+                Assert.Null(server.Root.GetNode(@"Areas\Hall"));
+            }
+        }
+
+        [Fact]
+        public void DeleteNode_InTheTree_ReachesTheServer_AndSurvivesARestart()
+        {
+            using (var server = new TestServer())
+            {
+                server.Root.GetNode("Areas").AddSubnode("Garage", new DorroFen.Area());
+                using (var ui = new ConfiguratorUi())
+                {
+                    ConfigPanel panel = ui.ConnectAsAdmin(server);
+                    ui.Invoke(() =>
+                    {
+                        panel.TreeView.SelectPath(@"Areas\Garage");
+                        panel.TreeView.DeleteNode();
+                    });
+
+                    Assert.Null(ui.Invoke(() => panel.Configuration.GetNode(@"Areas\Garage")));
+                    Assert.Null(server.Root.GetNode(@"Areas\Garage"));
+                }
+
+                server.Restart();
+                Assert.Null(server.Root.GetNode(@"Areas\Garage"));
+            }
+        }
+
+        [Fact]
+        public void ValuesPanel_ShowsLiveValues()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() => panel.ShowValueSettings(panel.Configuration));
+                Assert.Equal(false, ShownValue(ui, panel, "RemoteSupportActivated"));
+
+                server.Root.SetValue("RemoteSupportActivated", true);
+
+                ui.WaitUntil(() => Equals(ShownValue(ui, panel, "RemoteSupportActivated"), true), "the new value in the values panel", 15);
+            }
+        }
+
+        /// <summary>The value the values grid shows for the value name.</summary>
+        private static object ShownValue(ConfiguratorUi ui, ConfigPanel panel, string name)
+        {
+            return ui.Invoke(() =>
+            {
+                DataGridView grid = Field<DataGridView>(panel.ValuePanel, "dgvObjects");
+                DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((NodeValueData)r.Tag).Name == name);
+                return row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.ValuePanel, "Value"))].Value;
+            });
+        }
+
+        /// <summary>Edits a setting of the node in the settings grid as the grid's cell editor does: the cell's value, then CellChanged.</summary>
+        private static void EditSetting(ConfigPanel panel, string path, string setting, object value)
+        {
+            panel.ShowSettings(panel.Configuration.GetNode(path));
+            DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
+            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => r.Tag is NodeSettingData data && data.Name == setting && data.NodeObject.Host.Path == panel.Configuration.GetNode(path).Path);
+            int column = grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "Value"));
+            grid[column, row.Index].Value = value;
+            panel.SettingPanel.CellChanged(column, row.Index);
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+    }
+}

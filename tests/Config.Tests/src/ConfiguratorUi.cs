@@ -1,0 +1,156 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using BOSCommon.Client.Data;
+using BOSConfig;
+
+namespace Config.Tests
+{
+    /// <summary>
+    /// The configurator's MainForm run on its own STA thread with a message loop, as `mono
+    /// BOSConfig.exe` runs it; the test reaches it through Invoke. Message boxes the code shows
+    /// are closed by CloseDialogs, which returns their texts.
+    /// </summary>
+    public sealed class ConfiguratorUi : IDisposable
+    {
+        private readonly Thread mThread;
+        private readonly ManualResetEventSlim mShown = new ManualResetEventSlim();
+
+        public ConfiguratorUi(params string[] args)
+        {
+            mThread = new Thread(() =>
+            {
+                Application.EnableVisualStyles();
+                Form = new MainForm(args);
+                Form.Shown += (s, e) => mShown.Set();
+                Application.Run(Form);
+            });
+            mThread.SetApartmentState(ApartmentState.STA);
+            mThread.IsBackground = true;
+            mThread.Start();
+            if (!mShown.Wait(TimeSpan.FromSeconds(60)))
+            {
+                throw new TimeoutException("MainForm was not shown.");
+            }
+        }
+
+        public MainForm Form { get; private set; }
+
+        /// <summary>Runs the function on the window's thread.</summary>
+        public T Invoke<T>(Func<T> function)
+        {
+            return (T)Form.Invoke(function);
+        }
+
+        public void Invoke(Action action)
+        {
+            Form.Invoke(action);
+        }
+
+        /// <summary>Waits (checking on the window's thread) until the condition holds.</summary>
+        public void WaitUntil(Func<bool> condition, string what, int seconds = 30)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!Invoke(condition))
+            {
+                if (watch.Elapsed > TimeSpan.FromSeconds(seconds))
+                {
+                    throw new TimeoutException("Timed out waiting for " + what + ".");
+                }
+
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>Logs in through the connection screen with a profile of the test server.</summary>
+        public ConfigPanel Connect(TestServer server, string userName, string password)
+        {
+            var profile = new ConnectionProfile { Name = "Test", Address = "127.0.0.1", Port = server.HttpPort, UserName = userName, Password = password };
+            Invoke(() => Form.ConnectionPanel.Connect(profile));
+            return Invoke(() => Form.ConfigPanel);
+        }
+
+        /// <summary>Logs in as the default administrator and waits until the tree is shown.</summary>
+        public ConfigPanel ConnectAsAdmin(TestServer server)
+        {
+            ConfigPanel panel = Connect(server, BOSServer.DefaultTree.AdminUserName, "Pass");
+            WaitUntil(() => panel.ConnectionState == BOSCommon.Client.Panels.ConnectionStatusFormState.Connected || DialogTexts().Length > 0, "the login");
+            Assert(panel.TreeView != null, "Login failed: " + string.Join(" / ", CloseDialogs()));
+            return panel;
+        }
+
+        /// <summary>The texts of the message boxes open now.</summary>
+        public string[] DialogTexts()
+        {
+            return Invoke(() => Application.OpenForms.Cast<Form>().Where(IsMessageBox).Select(MessageOf).ToArray());
+        }
+
+        /// <summary>Closes the message boxes open now and returns their texts.</summary>
+        public string[] CloseDialogs()
+        {
+            return Invoke(() =>
+            {
+                Form[] boxes = Application.OpenForms.Cast<Form>().Where(IsMessageBox).ToArray();
+                string[] texts = boxes.Select(MessageOf).ToArray();
+                foreach (Form box in boxes)
+                {
+                    box.Close();
+                }
+
+                return texts;
+            });
+        }
+
+        /// <summary>Waits for a message box, closes it and returns its text.</summary>
+        public string WaitForDialog(string what)
+        {
+            WaitUntil(() => Application.OpenForms.Cast<Form>().Any(IsMessageBox), what);
+            return string.Join(" / ", CloseDialogs());
+        }
+
+        private static bool IsMessageBox(Form form)
+        {
+            return form.GetType().Name == "MessageBoxForm";
+        }
+
+        /// <summary>Mono's message box keeps its text in a private field.</summary>
+        private static string MessageOf(Form form)
+        {
+            FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+            return field?.GetValue(form) as string ?? form.Text;
+        }
+
+        private static void Assert(bool condition, string message)
+        {
+            if (!condition)
+            {
+                throw new Xunit.Sdk.XunitException(message);
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                Form.Invoke((Action)(() =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToArray())
+                    {
+                        form.Close();
+                    }
+
+                    Form.Close();
+                }));
+            }
+            catch (Exception)
+            {
+                // Already closed.
+            }
+
+            mThread.Join(TimeSpan.FromSeconds(10));
+        }
+    }
+}
