@@ -19,7 +19,7 @@ namespace BOSCommon.Helpers.Serialization
     /// "Namespace.Type, Assembly" wherever the declared type does not name them, and resolved
     /// against the assemblies loaded in the process.
     /// </summary>
-    public static class BosSerializer
+    public static partial class BosSerializer
     {
         private static readonly JsonSerializerSettings mSettings = new JsonSerializerSettings
         {

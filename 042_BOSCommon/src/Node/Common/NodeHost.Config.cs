@@ -175,5 +175,17 @@ namespace BOSCommon.Node.Common
 
             return AddSubnodeCopy(host, index);
         }
+
+        /// <summary>The node's own values, as one list.</summary>
+        public List<NodeValueList> GetNodeValues()
+        {
+            return new List<NodeValueList> { new NodeValueList(Path, mNodeObject?.NodeValues ?? new List<NodeValueData>()) };
+        }
+
+        /// <summary>The values of the node and of every node below it that has values, node by node.</summary>
+        public List<NodeValueList> GetDescendantsWithValuesList()
+        {
+            return this.Where(h => h.mNodeObject != null).Select(h => new NodeValueList(h.Path, h.mNodeObject.NodeValues)).Where(l => l.Values.Count > 0).ToList();
+        }
     }
 }

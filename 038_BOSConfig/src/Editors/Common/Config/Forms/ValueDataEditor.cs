@@ -1,0 +1,71 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using BOSCommon.Node.Attributes;
+
+namespace BOSConfig.Editors.Common.Config.Forms
+{
+    /// <summary>
+    /// Edits how a value is shown: its unit, decimal places, limits and the texts of false and
+    /// true. OK writes them into the NodeValueData; the values grid then sends them to the node.
+    /// </summary>
+    public class ValueDataEditor : Form
+    {
+        private static readonly string[] Fields = { "Unit", "DecimalPlaces", "MinValue", "MaxValue", "TextFalse", "TextTrue" };
+        private readonly DataGridView mGrid = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill, Name = "gridUnits" };
+        private NodeValueData mData;
+
+        public ValueDataEditor()
+        {
+            Name = "ValueDataEditor";
+            Text = "Value display";
+            ClientSize = new Size(380, 240);
+            StartPosition = FormStartPosition.CenterParent;
+            mGrid.Columns.Add("Name", "Setting");
+            mGrid.Columns.Add("Value", "Value");
+            mGrid.Columns[0].ReadOnly = true;
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
+            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            ok.Click += (s, e) => Save();
+            buttons.Controls.Add(cancel);
+            buttons.Controls.Add(ok);
+            Controls.Add(mGrid);
+            Controls.Add(buttons);
+            CancelButton = cancel;
+        }
+
+        public void ShowData(NodeValueData data)
+        {
+            mData = data;
+            Text = data.DisplayName;
+            mGrid.Rows.Clear();
+            foreach (string field in Fields)
+            {
+                PropertyInfo property = typeof(NodeValueData).GetProperty(field);
+                if (property != null)
+                {
+                    mGrid.Rows.Add(field, Convert.ToString(property.GetValue(data, null)));
+                }
+            }
+        }
+
+        private void Save()
+        {
+            foreach (DataGridViewRow row in mGrid.Rows)
+            {
+                PropertyInfo property = typeof(NodeValueData).GetProperty((string)row.Cells[0].Value);
+                if (property?.CanWrite != true)
+                {
+                    continue;
+                }
+
+                string text = row.Cells[1].Value as string;
+                Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                object value = string.IsNullOrEmpty(text) && (!type.IsValueType || Nullable.GetUnderlyingType(property.PropertyType) != null) ? null
+                    : type == typeof(object) ? text : TypeDescriptor.GetConverter(type).ConvertFromString(text);
+                property.SetValue(mData, value, null);
+            }
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System.Linq;
+using BOSCommon.Interfaces;
+using BOSCommon.Node.Common;
+using BOSCommon.References;
+
+namespace BOSConfig.Editors.Common.Config.Media
+{
+    /// <summary>Picks an image of the configuration's images folder (General\Files\Images); SelectedItem is the reference to it.</summary>
+    public class ImagesEditor : Form
+    {
+        private readonly TreeView mTree = new TreeView { Dock = DockStyle.Fill, HideSelection = false, Name = "treeImages" };
+
+        public ImagesEditor()
+        {
+            Name = "ImagesEditor";
+            Text = "Images";
+            ClientSize = new Size(360, 420);
+            StartPosition = FormStartPosition.CenterParent;
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
+            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            buttons.Controls.Add(cancel);
+            buttons.Controls.Add(ok);
+            Controls.Add(mTree);
+            Controls.Add(buttons);
+            AcceptButton = ok;
+            CancelButton = cancel;
+            mTree.NodeMouseDoubleClick += (s, e) =>
+            {
+                DialogResult = DialogResult.OK;
+                Close();
+            };
+        }
+
+        /// <summary>The image chosen (relative to the images folder); null when a folder or nothing is selected.</summary>
+        public ImageReference SelectedItem => mTree.SelectedNode?.Tag is NodeHost host && host.NodeObject is IMediaFile
+            ? new ImageReference(host.Path.Substring(ImageReference.ImagesPath.Length + 1))
+            : null;
+
+        /// <summary>Shows the images of the session's configuration and selects the current one.</summary>
+        public void ShowData(IConfig config, ImageReference current)
+        {
+            mTree.Nodes.Clear();
+            NodeHost images = config.Configuration?.GetNode(ImageReference.ImagesPath);
+            if (images == null)
+            {
+                return;
+            }
+
+            TreeNode root = Add(mTree.Nodes, images);
+            root.Expand();
+            string path = current?.ReferencedHost?.Path;
+            mTree.SelectedNode = path == null ? root : Find(root, path) ?? root;
+        }
+
+        private static TreeNode Add(TreeNodeCollection nodes, NodeHost host)
+        {
+            TreeNode node = nodes.Add(host.Name);
+            node.Tag = host;
+            foreach (NodeHost child in host.GetChildren())
+            {
+                Add(node.Nodes, child);
+            }
+
+            return node;
+        }
+
+        private static TreeNode Find(TreeNode node, string path)
+        {
+            return ((NodeHost)node.Tag).Path == path ? node : node.Nodes.Cast<TreeNode>().Select(n => Find(n, path)).FirstOrDefault(n => n != null);
+        }
+    }
+}
