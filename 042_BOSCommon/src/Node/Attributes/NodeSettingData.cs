@@ -11,7 +11,7 @@ namespace BOSCommon.Node.Attributes
     /// list on load to migrate data of older versions.
     /// </summary>
     [Serializable]
-    public class NodeSettingData : NodeData<NodeSettingAttribute>
+    public partial class NodeSettingData : NodeData<NodeSettingAttribute>
     {
         public NodeSettingData(string name, object value) : base(name, value)
         {
@@ -20,6 +20,8 @@ namespace BOSCommon.Node.Attributes
         /// <summary>The setting of the property on the node, with its current value and attribute.</summary>
         public NodeSettingData(PropertyInfo info, NodeBase node) : base(info, node)
         {
+            Property = info;
+            NodeObject = node;
         }
 
         public NodeSettingData(SerializationInfo info, StreamingContext context) : base(info, context)

@@ -127,6 +127,7 @@ namespace BOSCommon.Node.Common
         public List<NodeSettingData> NodeSettings
         {
             get { return GetSettingProperties().Select(p => new NodeSettingData(p, this)).ToList(); }
+            set { ApplySettings(value); }
         }
 
         /// <summary>The node's values with their current values and attributes.</summary>

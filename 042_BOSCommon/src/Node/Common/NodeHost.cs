@@ -243,7 +243,7 @@ namespace BOSCommon.Node.Common
         }
 
         /// <summary>This host and all its descendants, parents first (the same as enumerating the host).</summary>
-        public IEnumerable<NodeHost> GetNodeWithDescendants()
+        public List<NodeHost> GetNodeWithDescendants()
         {
             return this.ToList();
         }

@@ -143,7 +143,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
                         filter = new BOSCommon.Log.Filters.SearchFilter();
                         // These keys name the searched columns; each value supplies its entries
                         // under the same keys below.
-                        filter.SetSearchCriteria(filterString, new() { "path", "name", "template", "unit", "type", "value" });
+                        filter.SetSearchCriteria(filterString, new List<string> { "path", "name", "template", "unit", "type", "value" });
                     }
 
                     var list = host.GetDescendantsWithValuesList();
@@ -952,7 +952,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
                 int desired = Math.Max(combo.Width, maxWidth + scrollBarWidth);
                 // This is re-sent on every drop-down because the template list can differ from
                 // cell to cell.
-                SendMessage(combo.Handle, CB_SETDROPPEDWIDTH, desired, IntPtr.Zero);
+                SendMessage(combo.Handle, CB_SETDROPPEDWIDTH, (IntPtr)desired, IntPtr.Zero);
             }
             catch (Exception)
             {
