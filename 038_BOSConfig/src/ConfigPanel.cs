@@ -136,7 +136,17 @@ namespace BOSConfig
                 OnUiThread(() => mStatus.Text = "Loading configuration");
                 ServerVersion = client.GetServerVersion();
                 NodeHost root = client.GetConfiguration();
-                OnUiThread(() => ShowConfiguration(client, root));
+                OnUiThread(() =>
+                {
+                    try
+                    {
+                        ShowConfiguration(client, root);
+                    }
+                    catch (Exception ex)
+                    {
+                        OnConnectionStatus(ConnectionStatusFormState.ErrorLoginBusyServerSetup, "Error showing the configuration: " + ex.Message);
+                    }
+                });
             }
             catch (Exception ex)
             {

@@ -87,7 +87,7 @@ namespace BOSConfig.Panels
 
             if (settings.Profiles.Count == 0)
             {
-                settings.Profiles.Add(new ConnectionProfile { Name = "Local server", Address = "127.0.0.1", UserName = "Admin" });
+                settings.Profiles.Add(new ConnectionProfile { Name = "Local server", Address = "127.0.0.1", UserName = "admin" });
             }
 
             foreach (ConnectionProfile profile in settings.Profiles)
@@ -129,7 +129,7 @@ namespace BOSConfig.Panels
 
         private void NewProfile()
         {
-            var profile = new ConnectionProfile { Name = "Server " + (mProfiles.Items.Count + 1), Address = "127.0.0.1", UserName = "Admin" };
+            var profile = new ConnectionProfile { Name = "Server " + (mProfiles.Items.Count + 1), Address = "127.0.0.1", UserName = "admin" };
             Settings?.Profiles.Add(profile);
             mProfiles.Items.Add(profile);
             mProfiles.SelectedItem = profile;

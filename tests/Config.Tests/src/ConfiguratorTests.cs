@@ -161,7 +161,7 @@ namespace Config.Tests
                     {
                         panel.TreeView.SelectPath(@"Areas\Hall");
                         var args = new NodeLabelEditEventArgs(panel.TreeView.SelectedNode, "Lobby");
-                        typeof(NodeTreeView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel.TreeView, new object[] { panel.TreeView, args });
+                        typeof(NodeTreeView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(object), typeof(NodeLabelEditEventArgs) }, null).Invoke(panel.TreeView, new object[] { panel.TreeView, args });
                         Assert.False(args.CancelEdit);
                     });
 

@@ -77,8 +77,8 @@ namespace Config.Tests
         public ConfigPanel ConnectAsAdmin(TestServer server)
         {
             ConfigPanel panel = Connect(server, BOSServer.DefaultTree.AdminUserName, "Pass");
-            WaitUntil(() => panel.ConnectionState == BOSCommon.Client.Panels.ConnectionStatusFormState.Connected || DialogTexts().Length > 0, "the login");
-            Assert(panel.TreeView != null, "Login failed: " + string.Join(" / ", CloseDialogs()));
+            WaitUntil(() => panel.TreeView != null || DialogTexts().Length > 0, "the login and the tree");
+            Assert(panel.TreeView != null, "Login failed: " + panel.ConnectionState + " " + panel.ConnectionMessage + " " + string.Join(" / ", CloseDialogs()));
             return panel;
         }
 

@@ -38,7 +38,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
         public void ShowData(NodeValueData data)
         {
             mData = data;
-            Text = data.DisplayName;
+            Text = data.Attribute?.GetDisplayName(data.Name) ?? data.Name;
             mGrid.Rows.Clear();
             foreach (string field in Fields)
             {

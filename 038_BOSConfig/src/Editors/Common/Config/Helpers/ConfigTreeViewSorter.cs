@@ -60,7 +60,7 @@ namespace BOSConfig.Editors.Common.Config.Helpers
                 return CompareNodes(order, nodeX, nodeY);
             }
             
-            if (nodeX.Parent.Tag is NodeHost hostY && hostY.NodeObject is General general)
+            if (nodeX.Parent.Tag is NodeHost hostY && hostY.NodeObject is DorroFen.General general)
             {
                 Dictionary<string, int> order = ToDictionary(GeneralSubnodeOrder);
                 return CompareNodes(order, nodeX, nodeY);
