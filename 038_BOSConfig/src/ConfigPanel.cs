@@ -229,15 +229,35 @@ namespace BOSConfig
             mRefreshingValues = true;
             string path = host.Path;
             WebClient client = WebClient;
-            Task.Run(() => client.GetValues(path)).ContinueWith(t =>
+            Task.Run(() =>
             {
-                mRefreshingValues = false;
-                if (t.IsFaulted || IsDisposed || ValuePanel.Host != host)
+                Dictionary<string, object> values = null;
+                try
                 {
-                    return;
+                    values = client.GetValues(path);
+                }
+                catch (Exception)
+                {
+                    // The server did not answer this time; the next tick asks again.
                 }
 
-                foreach (KeyValuePair<string, object> value in t.Result)
+                OnUiThread(() =>
+                {
+                    mRefreshingValues = false;
+                    if (values != null && ValuePanel.Host == host)
+                    {
+                        ShowValues(host, values);
+                    }
+                });
+            });
+        }
+
+        /// <summary>Takes the server's values into the node's copy and shows those that changed.</summary>
+        private void ShowValues(NodeHost host, Dictionary<string, object> values)
+        {
+            foreach (KeyValuePair<string, object> value in values)
+            {
+                try
                 {
                     if (!Equals(host.GetValue(value.Key), value.Value))
                     {
@@ -245,7 +265,11 @@ namespace BOSConfig
                         ValuePanel.RefreshValues(value.Key, value.Value);
                     }
                 }
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+                catch (Exception)
+                {
+                    // A value the node's copy can't take is left as it was.
+                }
+            }
         }
 
         private void OnUiThread(Action action)

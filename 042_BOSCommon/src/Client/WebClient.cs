@@ -117,6 +117,12 @@ namespace BOSCommon.Client
             Change("value", new ConfigNodeParams { Path = path, Name = name, Data = BosSerializer.Serialize(new ConfigValue { Value = value }) });
         }
 
+        /// <summary>Sets display settings of a value of the node (NodeHost.SetValueSetting), by setting name.</summary>
+        public void SetValueSettings(string path, string valueName, Dictionary<string, object> settings)
+        {
+            Change("valuesettings", new ConfigNodeParams { Path = path, Name = valueName, Data = BosSerializer.Serialize(new ConfigValue { Value = settings }) });
+        }
+
         private string Change(string action, ConfigNodeParams par)
         {
             ConfigNodeResult result = JsonConvert.DeserializeObject<ConfigNodeResult>(Send(HttpMethod.Post, "api/config/node/" + action, JsonConvert.SerializeObject(par)));

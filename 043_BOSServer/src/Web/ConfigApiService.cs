@@ -23,7 +23,7 @@ namespace BOSServer.Web
     /// GET /api/config/tree (the tree), GET /api/config/node?path= (one subtree),
     /// GET /api/config/node/values?path= (current values by name, each a ConfigValue),
     /// GET /api/config/node/media?path= (the file of a media node),
-    /// POST /api/config/node/{add|remove|rename|move|setting|value} with a ConfigNodeParams body,
+    /// POST /api/config/node/{add|remove|rename|move|setting|value|valuesettings} with a ConfigNodeParams body,
     /// answered by a ConfigNodeResult (Error set when the change was refused). Every change is
     /// saved at once.
     /// </summary>
@@ -180,6 +180,13 @@ namespace BOSServer.Web
                     return new ConfigNodeResult { Path = host.Path };
                 case "value":
                     host.SetValue(par.Name, BosSerializer.Deserialize<ConfigValue>(par.Data)?.Value);
+                    return new ConfigNodeResult { Path = host.Path };
+                case "valuesettings":
+                    foreach (KeyValuePair<string, object> setting in (BosSerializer.Deserialize<ConfigValue>(par.Data)?.Value as Dictionary<string, object>) ?? new Dictionary<string, object>())
+                    {
+                        host.SetValueSetting(par.Name, setting.Key, setting.Value);
+                    }
+
                     return new ConfigNodeResult { Path = host.Path };
                 default:
                     return null;

@@ -160,9 +160,12 @@ namespace Config.Tests
                     ui.Invoke(() =>
                     {
                         panel.TreeView.SelectPath(@"Areas\Hall");
-                        var args = new NodeLabelEditEventArgs(panel.TreeView.SelectedNode, "Lobby");
-                        typeof(NodeTreeView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(object), typeof(NodeLabelEditEventArgs) }, null).Invoke(panel.TreeView, new object[] { panel.TreeView, args });
-                        Assert.False(args.CancelEdit);
+                        // The tree's own label edit: the edit box takes the new name, ending the edit renames.
+                        panel.TreeView.RenameNode();
+                        TextBox box = panel.TreeView.Controls.OfType<TextBox>().Single();
+                        box.Text = "Lobby";
+                        panel.TreeView.SelectedNode.EndEdit(false);
+                        Assert.Equal("Lobby", panel.TreeView.SelectedNode.Text);
                     });
 
                     Assert.Null(server.Root.GetNode(@"Areas\Hall"));

@@ -187,5 +187,25 @@ namespace BOSCommon.Node.Common
         {
             return this.Where(h => h.mNodeObject != null).Select(h => new NodeValueList(h.Path, h.mNodeObject.NodeValues)).Where(l => l.Values.Count > 0).ToList();
         }
+
+        /// <summary>Sets how a value of the node is shown (unit, decimals, limits, texts), here and on the server.</summary>
+        public void SetValueUnits(string valueName, BOSCommon.Services.Params.SetValueUnitsParams units)
+        {
+            var settings = new Dictionary<string, object>
+            {
+                { "Unit", units.Unit },
+                { "DecimalPlaces", units.DecimalPlaces },
+                { "MinValue", units.MinValue },
+                { "MaxValue", units.MaxValue },
+                { "TextTrue", units.TextTrue },
+                { "TextFalse", units.TextFalse },
+                { "Descriptions", units.Descriptions }
+            };
+            ServerClient?.SetValueSettings(Path, valueName, settings);
+            foreach (KeyValuePair<string, object> setting in settings)
+            {
+                SetValueSetting(valueName, setting.Key, setting.Value);
+            }
+        }
     }
 }
