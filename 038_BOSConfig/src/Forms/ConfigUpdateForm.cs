@@ -1,4 +1,5 @@
 using System;
+using BOSConfig.Editors.Common.Config.Helpers;
 
 namespace BOSConfig.Forms
 {
@@ -16,18 +17,10 @@ namespace BOSConfig.Forms
             Name = "ConfigUpdateForm";
             ClientSize = new Size(420, 140);
             FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
             MaximizeBox = false;
             MinimizeBox = false;
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "Update", DialogResult = DialogResult.OK };
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
             Controls.Add(mText);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogButtons.Add(this, "Update");
         }
 
         public void LoadPanel(ConfigPanel config, string localVersion, string serverVersion)

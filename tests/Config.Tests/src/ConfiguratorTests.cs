@@ -55,7 +55,7 @@ namespace Config.Tests
             using (var server = new TestServer())
             using (var ui = new ConfiguratorUi())
             {
-                var profile = new BOSCommon.Client.Data.ConnectionProfile { Name = "Nobody", Address = "127.0.0.1", Port = TestServer.FreePort(), UserName = "admin", Password = AdminPassword };
+                var profile = new BOSCommon.Client.Data.ConnectionProfile { Name = "Nobody", Address = "127.0.0.1", Port = server.UnusedPort, UserName = "admin", Password = AdminPassword };
                 ui.Invoke(() => ui.Form.ConnectionPanel.Connect(profile));
                 string message = ui.WaitForDialog("the connection error");
 

@@ -1,5 +1,6 @@
 using BOSCommon.Node.Attributes;
 using BOSConfig.Editors.Common.Config.Controls;
+using BOSConfig.Editors.Common.Config.Helpers;
 
 namespace BOSConfig.Editors.Common.Config.Forms
 {
@@ -14,18 +15,10 @@ namespace BOSConfig.Editors.Common.Config.Forms
             Text = "Set value";
             ClientSize = new Size(360, 90);
             FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = false;
             MaximizeBox = false;
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
             Controls.Add(mEditor);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogButtons.Add(this);
             Padding = new Padding(8);
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using BOSCommon.Node.Attributes;
+using BOSConfig.Editors.Common.Config.Helpers;
 
 namespace BOSConfig.Editors.Common.Config.Forms
 {
@@ -20,19 +21,12 @@ namespace BOSConfig.Editors.Common.Config.Forms
             Name = "ValueDataEditor";
             Text = "Value display";
             ClientSize = new Size(380, 240);
-            StartPosition = FormStartPosition.CenterParent;
             mGrid.Columns.Add("Name", "Setting");
             mGrid.Columns.Add("Value", "Value");
             mGrid.Columns[0].ReadOnly = true;
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            ok.Click += (s, e) => Save();
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
             Controls.Add(mGrid);
-            Controls.Add(buttons);
-            CancelButton = cancel;
+            DialogButtons.Add(this).Click += (s, e) => Save();
+            AcceptButton = null;
         }
 
         public void ShowData(NodeValueData data)

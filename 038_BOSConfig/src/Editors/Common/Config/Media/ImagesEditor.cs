@@ -2,6 +2,7 @@ using System.Linq;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 using BOSCommon.References;
+using BOSConfig.Editors.Common.Config.Helpers;
 
 namespace BOSConfig.Editors.Common.Config.Media
 {
@@ -15,16 +16,8 @@ namespace BOSConfig.Editors.Common.Config.Media
             Name = "ImagesEditor";
             Text = "Images";
             ClientSize = new Size(360, 420);
-            StartPosition = FormStartPosition.CenterParent;
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
             Controls.Add(mTree);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogButtons.Add(this);
             mTree.NodeMouseDoubleClick += (s, e) =>
             {
                 DialogResult = DialogResult.OK;

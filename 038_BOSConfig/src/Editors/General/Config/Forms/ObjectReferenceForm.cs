@@ -3,6 +3,7 @@ using System.Linq;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 using BOSCommon.References.Common;
+using BOSConfig.Editors.Common.Config.Helpers;
 
 namespace BOSConfig.Editors.General.Config.Forms
 {
@@ -21,16 +22,9 @@ namespace BOSConfig.Editors.General.Config.Forms
             Name = "ObjectReferenceForm";
             Text = "Select object";
             ClientSize = new Size(400, 480);
-            StartPosition = FormStartPosition.CenterParent;
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Enabled = false };
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
             Controls.Add(mTree);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Button ok = DialogButtons.Add(this);
+            ok.Enabled = false;
             mTree.AfterSelect += (s, e) => ok.Enabled = IsSelectable(e.Node.Tag as NodeHost);
 
             if (root != null)
