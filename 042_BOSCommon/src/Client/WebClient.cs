@@ -69,6 +69,15 @@ namespace BOSCommon.Client
             return BosSerializer.Deserialize<NodeHost>(Send(HttpMethod.Get, "api/config/node?path=" + Uri.EscapeDataString(path), null));
         }
 
+        /// <summary>The file of a media node (image, sound) at path; null when it has none.</summary>
+        public byte[] GetMedia(string path)
+        {
+            using (HttpResponseMessage response = mClient.GetAsync("api/config/node/media?path=" + Uri.EscapeDataString(path)).ConfigureAwait(false).GetAwaiter().GetResult())
+            {
+                return response.IsSuccessStatusCode ? response.Content.ReadAsByteArrayAsync().ConfigureAwait(false).GetAwaiter().GetResult() : null;
+            }
+        }
+
         /// <summary>The current values ([NodeValue]) of the node at path, by name.</summary>
         public Dictionary<string, object> GetValues(string path)
         {
@@ -106,6 +115,12 @@ namespace BOSCommon.Client
         public void SetValue(string path, string name, object value)
         {
             Change("value", new ConfigNodeParams { Path = path, Name = name, Data = BosSerializer.Serialize(new ConfigValue { Value = value }) });
+        }
+
+        /// <summary>Sets display settings of a value of the node (NodeHost.SetValueSetting), by setting name.</summary>
+        public void SetValueSettings(string path, string valueName, Dictionary<string, object> settings)
+        {
+            Change("valuesettings", new ConfigNodeParams { Path = path, Name = valueName, Data = BosSerializer.Serialize(new ConfigValue { Value = settings }) });
         }
 
         private string Change(string action, ConfigNodeParams par)

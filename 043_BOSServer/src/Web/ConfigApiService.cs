@@ -22,7 +22,8 @@ namespace BOSServer.Web
     /// (else 401):
     /// GET /api/config/tree (the tree), GET /api/config/node?path= (one subtree),
     /// GET /api/config/node/values?path= (current values by name, each a ConfigValue),
-    /// POST /api/config/node/{add|remove|rename|move|setting|value} with a ConfigNodeParams body,
+    /// GET /api/config/node/media?path= (the file of a media node),
+    /// POST /api/config/node/{add|remove|rename|move|setting|value|valuesettings} with a ConfigNodeParams body,
     /// answered by a ConfigNodeResult (Error set when the change was refused). Every change is
     /// saved at once.
     /// </summary>
@@ -65,6 +66,22 @@ namespace BOSServer.Web
             {
                 case "tree":
                     await WriteAsync(context.Response, 200, "application/json", BosSerializer.Serialize(root)).ConfigureAwait(false);
+                    return true;
+                case "node/media":
+                    string file = (root.GetNode(request.QueryString["path"] ?? "")?.NodeObject as IMediaFile)?.Path;
+                    if (file == null || !File.Exists(file))
+                    {
+                        await WriteAsync(context.Response, 404, "text/plain", "No media file.").ConfigureAwait(false);
+                    }
+                    else
+                    {
+                        byte[] bytes = File.ReadAllBytes(file);
+                        context.Response.ContentType = "application/octet-stream";
+                        context.Response.ContentLength64 = bytes.Length;
+                        await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length).ConfigureAwait(false);
+                        context.Response.Close();
+                    }
+
                     return true;
                 case "node":
                 case "node/values":
@@ -163,6 +180,13 @@ namespace BOSServer.Web
                     return new ConfigNodeResult { Path = host.Path };
                 case "value":
                     host.SetValue(par.Name, BosSerializer.Deserialize<ConfigValue>(par.Data)?.Value);
+                    return new ConfigNodeResult { Path = host.Path };
+                case "valuesettings":
+                    foreach (KeyValuePair<string, object> setting in (BosSerializer.Deserialize<ConfigValue>(par.Data)?.Value as Dictionary<string, object>) ?? new Dictionary<string, object>())
+                    {
+                        host.SetValueSetting(par.Name, setting.Key, setting.Value);
+                    }
+
                     return new ConfigNodeResult { Path = host.Path };
                 default:
                     return null;
