@@ -16,6 +16,9 @@ namespace BOSCommon.Common
         public double MaxValue { get; set; }
         public double SumValue { get; set; }
         public double AverageValue { get; set; }
+
+        /// <summary>A counter's running total at the end of the period.</summary>
+        public double TotalValue { get; set; }
         
         public string ObjectName { get; set; }
         public string PropertyName { get; set; }

@@ -58,6 +58,15 @@ namespace BOSCommon.Object
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        /// <summary>
+        /// Converts a setting's value stored by an older version (under its OldSerName) to what the
+        /// property holds now; the value as it is by default.
+        /// </summary>
+        protected virtual object ConvertSetting(string name, object value)
+        {
+            return value;
+        }
+
         /// <summary>A deep copy made by serializing the object and loading it again.</summary>
         public virtual object Clone()
         {
@@ -102,7 +111,26 @@ namespace BOSCommon.Object
 
                 if (property.CanWrite)
                 {
-                    object value = names.Contains(name + BosSerializer.TypeSuffix) ? BosSerializer.GetTypedValue(info, name) : info.GetValue(name, property.PropertyType);
+                    object value;
+                    if (names.Contains(name + BosSerializer.TypeSuffix))
+                    {
+                        value = BosSerializer.GetTypedValue(info, name);
+                    }
+                    else if (name == property.Name)
+                    {
+                        value = info.GetValue(name, property.PropertyType);
+                    }
+                    else
+                    {
+                        // A value stored under an older name may be of an older type: the object
+                        // converts it (ConvertSetting), else it is converted to the property's type.
+                        value = ConvertSetting(property.Name, info.GetValue(name, typeof(object)));
+                        if (value != null && !property.PropertyType.IsInstanceOfType(value))
+                        {
+                            value = BosSerializer.ConvertValue(value, property.PropertyType);
+                        }
+                    }
+
                     property.SetValue(this, value, null);
                 }
             }

@@ -68,6 +68,12 @@ namespace BOSCommon.Node.Attributes
         /// <summary>Users can't rename the node.</summary>
         public bool PreventRename { get; set; }
 
+        /// <summary>Name of the control template new value controls of the node take.</summary>
+        public string DefaultTemplate { get; set; }
+
+        /// <summary>Not finished: the configurator offers it only in development builds.</summary>
+        public bool InDevelopment { get; set; }
+
         /// <summary>The parent types as a list.</summary>
         public string[] GetParents()
         {

@@ -12,11 +12,5 @@ namespace BOSCommon.Node.Attributes
     {
         /// <summary>Changing the setting restarts the node (default true).</summary>
         public bool Restart { get; set; } = true;
-
-        /// <summary>Configurator control that shows the setting in place of the grid cell.</summary>
-        public string ConfigControl { get; set; }
-
-        /// <summary>The value is a password: shown masked.</summary>
-        public bool PasswordField { get; set; }
     }
 }

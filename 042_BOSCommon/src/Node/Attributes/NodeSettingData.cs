@@ -13,6 +13,11 @@ namespace BOSCommon.Node.Attributes
     [Serializable]
     public class NodeSettingData : NodeData<NodeSettingAttribute>
     {
+        /// <summary>An entry a converter fills in (Name, Value, ValueType).</summary>
+        public NodeSettingData() : base(null, null)
+        {
+        }
+
         public NodeSettingData(string name, object value) : base(name, value)
         {
         }
@@ -25,5 +30,8 @@ namespace BOSCommon.Node.Attributes
         public NodeSettingData(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
+
+        /// <summary>Type of the value, set by a converter that adds a setting of a new type.</summary>
+        public Type ValueType { get; set; }
     }
 }

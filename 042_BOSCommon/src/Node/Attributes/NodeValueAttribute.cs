@@ -24,5 +24,20 @@ namespace BOSCommon.Node.Attributes
 
         /// <summary>Changes are written to the monitor log (default true).</summary>
         public bool IncludeInMonitorLog { get; set; } = true;
+
+        /// <summary>Unit shown after the value (e.g. "%").</summary>
+        public string Unit { get; set; }
+
+        /// <summary>Lowest value clients may set; null for no limit.</summary>
+        public object MinValue { get; set; }
+
+        /// <summary>Highest value clients may set; null for no limit.</summary>
+        public object MaxValue { get; set; }
+
+        /// <summary>Value of a new node.</summary>
+        public object DefaultValue { get; set; }
+
+        /// <summary>The value is an output the node drives (a thermostat's valve), not an input.</summary>
+        public bool Output { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace BOSCommon.Node.Attributes
     /// list on load to migrate data of older versions.
     /// </summary>
     [Serializable]
-    public class NodeValueData : NodeData<NodeValueAttribute>
+    public partial class NodeValueData : NodeData<NodeValueAttribute>
     {
         public NodeValueData(string name, object value) : base(name, value)
         {

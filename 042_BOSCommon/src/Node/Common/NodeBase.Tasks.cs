@@ -90,7 +90,7 @@ namespace BOSCommon.Node.Common
             {
                 if (property.Name == name)
                 {
-                    return new NodeValueData(property, this);
+                    return new NodeValueData(property, this) { Host = Host, ValueType = property.PropertyType };
                 }
             }
             return null;

@@ -63,26 +63,26 @@ namespace BOSCommon.Node.Common
         {
         }
 
-        /// <summary>Starts the node: runs OnStartAsync.</summary>
+        /// <summary>Starts the node: the HostObjects in its settings (a program's triggers), then OnStartAsync.</summary>
         public virtual Task StartAsync()
         {
-            return OnStartAsync();
+            return HostStartAsync();
         }
 
-        /// <summary>Stops the node: runs OnStopAsync.</summary>
+        /// <summary>Stops the node: OnStopAsync, then the HostObjects in its settings.</summary>
         public virtual Task StopAsync()
         {
-            return OnStopAsync();
+            return HostStopAsync();
         }
 
         /// <summary>Called when the node starts, after every node of the tree was initialised.</summary>
-        protected virtual Task OnStartAsync()
+        protected override Task OnStartAsync()
         {
             return Task.CompletedTask;
         }
 
         /// <summary>Called when the node stops.</summary>
-        protected virtual Task OnStopAsync()
+        protected override Task OnStopAsync()
         {
             return Task.CompletedTask;
         }

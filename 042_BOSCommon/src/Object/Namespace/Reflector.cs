@@ -15,5 +15,11 @@ namespace BOSCommon.Object.Namespace
 
             return Activator.CreateInstance(type, true);
         }
+
+        /// <summary>The type's name as the configuration stores it: "Namespace.Type, Assembly".</summary>
+        public static string GetTypeString(Type type)
+        {
+            return BOSCommon.Helpers.Serialization.BosSerializer.GetTypeName(type);
+        }
     }
 }
