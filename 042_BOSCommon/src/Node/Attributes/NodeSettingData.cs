@@ -31,7 +31,17 @@ namespace BOSCommon.Node.Attributes
         {
         }
 
-        /// <summary>Type of the value, set by a converter that adds a setting of a new type.</summary>
-        public Type ValueType { get; set; }
+        [NonSerialized]
+        private Type mValueType;
+
+        /// <summary>
+        /// Type of the value: the one set (by a converter that adds a setting of a new type, or for
+        /// a live setting its property's type), else the stored value's own type.
+        /// </summary>
+        public Type ValueType
+        {
+            get { return mValueType ?? Value?.GetType(); }
+            set { mValueType = value; }
+        }
     }
 }
