@@ -32,6 +32,8 @@ namespace Tasks.Tests
 
                 foreach (double value in new[] { 20.5, 21.0, 21.5 })
                 {
+                    // One write at a time: a value that comes while one runs is dropped.
+                    System.Threading.Thread.Sleep(300);
                     int before = Rows(loggerHost).Count;
                     temperature.SetValue("Value", value);
                     Assert.True(RunningServer.WaitFor(() => Rows(loggerHost).Count == before + 1));
@@ -44,6 +46,36 @@ namespace Tasks.Tests
                 loggerHost.CallFunction("DeleteAllData");
                 Assert.Empty(Rows(loggerHost));
             }
+        }
+
+        [Fact]
+        public void CounterLog_AddsDeltasIntoItsRow()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost meter = server.Tasks.AddSubnode("Meter", new DoubleVariable());
+                var logger = (CounterLog)server.Tasks.AddSubnode("MeterLog", new CounterLog()).NodeObject;
+                logger.InputValue = RunningServer.ValueOf(meter);
+
+                server.Reload();
+                meter = server.Tasks.GetNode("Meter", true);
+                NodeHost loggerHost = server.Tasks.GetNode("MeterLog", true);
+
+                meter.SetValue("Value", 10.0);
+                Assert.True(RunningServer.WaitFor(() => CounterRows(loggerHost).Count == 1));
+                // A reading that comes while a write is still running is only counted, not written.
+                System.Threading.Thread.Sleep(300);
+                meter.SetValue("Value", 15.0);
+
+                // Readings of one write interval share a row: its value is the last reading.
+                Assert.True(RunningServer.WaitFor(() => CounterRows(loggerHost).Count == 1 && CounterRows(loggerHost)[0].Value == 15.0));
+                Assert.Equal(15.0, CounterRows(loggerHost)[0].Total, 6);
+            }
+        }
+
+        private static List<CounterLogItem> CounterRows(NodeHost loggerHost)
+        {
+            return (List<CounterLogItem>)loggerHost.CallFunction("GetLogData", new LogFilter());
         }
 
         private static List<AnalogLogItem> Rows(NodeHost loggerHost)

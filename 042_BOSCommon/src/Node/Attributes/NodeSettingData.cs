@@ -13,6 +13,11 @@ namespace BOSCommon.Node.Attributes
     [Serializable]
     public class NodeSettingData : NodeData<NodeSettingAttribute>
     {
+        /// <summary>An entry a converter fills in (Name, Value, ValueType).</summary>
+        public NodeSettingData() : base(null, null)
+        {
+        }
+
         public NodeSettingData(string name, object value) : base(name, value)
         {
         }
@@ -24,6 +29,19 @@ namespace BOSCommon.Node.Attributes
 
         public NodeSettingData(SerializationInfo info, StreamingContext context) : base(info, context)
         {
+        }
+
+        [NonSerialized]
+        private Type mValueType;
+
+        /// <summary>
+        /// Type of the value: the one set (by a converter that adds a setting of a new type, or for
+        /// a live setting its property's type), else the stored value's own type.
+        /// </summary>
+        public Type ValueType
+        {
+            get { return mValueType ?? Value?.GetType(); }
+            set { mValueType = value; }
         }
     }
 }
