@@ -29,12 +29,14 @@ namespace HomeKit.Tests
                 // loaded again, as the configurator leaves it.
                 BOSServer.BOSServerMain main = data.Start();
                 NodeHost root = main.Server.Root;
-                NodeHost light = root.AddSubnode("Light", new BooleanVariable());
+                NodeHost light = root.GetNode("Tasks").AddSubnode("Light", new RenriLia.Tasks.Variable.Boolean());
                 NodeHost homeKit = root.GetNode(@"General\API\HomeKit") ?? root.AddSubnode("HomeKit", new ZalraNor.HomeKit());
                 NodeHost bridge = homeKit.AddSubnode("Bridge", new Endpoints());
                 bridge.SetSetting("Enabled", true);
                 NodeHost lamp = bridge.AddSubnode("Lamp", new Switch());
-                ((Switch)lamp.NodeObject).OnReference.ValueReference = new ValueReference { ObjectName = light.Path, PropertyName = "Value" };
+                ValueReference onReference = ((Switch)lamp.NodeObject).OnReference.ValueReference;
+                onReference.ObjectName = light.Path;
+                onReference.PropertyName = "Value";
                 main.Close();
 
                 main = data.Start();
