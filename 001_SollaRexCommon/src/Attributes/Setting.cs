@@ -53,7 +53,7 @@ namespace SollaRex.Common.Attributes
             SettingSynonym = new List<string>();
             // Stores the language code taken from the enum's Description attribute, e.g.
             // LanguageEnum.German becomes "de", not the member name.
-            Language = NORSAVANCommon.Helpers.EnumHelper.GetEnumDescription(language);
+            Language = BOSCommon.Helpers.EnumHelper.GetEnumDescription(language);
         }
         /// <summary>
         /// For example: "full mode"

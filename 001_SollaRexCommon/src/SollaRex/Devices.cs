@@ -8,8 +8,8 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
-using NORSAVANCommon.Node.Attributes;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 using SollaRex.Common;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
@@ -248,7 +248,7 @@ namespace SollaRex
             var userEmails = (List<string>)Host.UsersHost.CallFunction("GetUserEmailsByGoogleHomeDevicesPath", Host.Path);
             try
             {
-                var client = new HttpClient() { BaseAddress = new Uri(NORSAVANCommon.Helpers.NORSAVANUrls.WebsiteUrl) };
+                var client = new HttpClient() { BaseAddress = new Uri(BOSCommon.Helpers.BOSUrls.WebsiteUrl) };
                 foreach (string agentId in userEmails)
                 {
                     reportState.AgentUserId = agentId;

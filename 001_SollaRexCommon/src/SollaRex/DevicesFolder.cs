@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Node.Attributes;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 
 namespace SollaRex
 {

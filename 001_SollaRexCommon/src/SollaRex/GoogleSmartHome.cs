@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Node.Attributes;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 using SollaRex.Common;
 using SollaRex.Common.Data;
 using Newtonsoft.Json.Linq;

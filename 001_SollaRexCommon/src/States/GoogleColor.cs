@@ -1,7 +1,7 @@
 using System;
 using System.Text;
-using NORSAVANCommon;
-using NORSAVANCommon.Drawing;
+using BOSCommon;
+using BOSCommon.Drawing;
 using Newtonsoft.Json;
 
 namespace SollaRex.Common.States

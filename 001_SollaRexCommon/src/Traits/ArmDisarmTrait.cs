@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Helpers;
+using BOSCommon.Helpers;
 using SollaRex.Common.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
@@ -7,7 +7,7 @@ using SollaRex.Common.References;
 using SollaRex.Common.States;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 
 namespace SollaRex.Common.Traits
 {
@@ -21,7 +21,7 @@ namespace SollaRex.Common.Traits
         public ArmDisarmTrait() : base()
         {
             ArmDisarmReference = new GoogleValueBoolean();
-            CurrentArmLevelReference = new GoogleValueNORSAVANEnum();
+            CurrentArmLevelReference = new GoogleValueBOSEnum();
             SynonymsLanguageEnum = LanguageEnum.English;
             ArmLevelsOrdered = false;
             ExitAllowance = 0;
@@ -50,10 +50,10 @@ namespace SollaRex.Common.Traits
 			}
 		}
 		
-		private GoogleValueNORSAVANEnum currentArmLevelReference;
+		private GoogleValueBOSEnum currentArmLevelReference;
 
-        [SettingInfo(DisplayName = "Arm Levels", Category = "Arm Levels", Description = "[Optional] Supported security levels of the device. If not set, the device only supports one level.", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-        public GoogleValueNORSAVANEnum CurrentArmLevelReference
+        [SettingInfo(DisplayName = "Arm Levels", Category = "Arm Levels", Description = "[Optional] Supported security levels of the device. If not set, the device only supports one level.", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+        public GoogleValueBOSEnum CurrentArmLevelReference
         {
             get
             {
@@ -137,7 +137,7 @@ namespace SollaRex.Common.Traits
             device.Traits.Add("action.devices.traits.ArmDisarm");
 
             //availableArmLevels
-            if (CurrentArmLevelReference.Value is NORSAVANCommon.ValueTypes.NORSAVANEnum norsavanEnum)
+            if (CurrentArmLevelReference.Value is BOSCommon.ValueTypes.BOSEnum norsavanEnum)
             {
                 AvailableLevels availableLevels = new AvailableLevels
                 {

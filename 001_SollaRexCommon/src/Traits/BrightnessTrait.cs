@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using Newtonsoft.Json.Linq;
 
 namespace SollaRex.Common.Traits

@@ -1,10 +1,10 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.ValueTypes;
 using SollaRex.Common.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using Newtonsoft.Json.Linq;
 
 namespace SollaRex.Common.Traits
@@ -18,17 +18,17 @@ namespace SollaRex.Common.Traits
     {
         public ChannelTrait() : base()
         {
-            ChannelsReference = new GoogleValueNORSAVANEnum();
+            ChannelsReference = new GoogleValueBOSEnum();
         }
 
         public ChannelTrait(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{
 		}
 
-		private GoogleValueNORSAVANEnum channelsReference;
+		private GoogleValueBOSEnum channelsReference;
 
-		[SettingInfo(DisplayName = "Channels", Description = "List of channels.", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-		public GoogleValueNORSAVANEnum ChannelsReference
+		[SettingInfo(DisplayName = "Channels", Description = "List of channels.", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+		public GoogleValueBOSEnum ChannelsReference
 		{
 			get
 			{
@@ -63,7 +63,7 @@ namespace SollaRex.Common.Traits
 
             // Channels are listed only when the linked value is an enum; otherwise the trait is
             // advertised with no channels.
-            if (ChannelsReference.Value is NORSAVANEnum channels)
+            if (ChannelsReference.Value is BOSEnum channels)
             {
                 List<Channel> result = new List<Channel>();
                 foreach (var item in channels.StatusValues)
@@ -115,8 +115,8 @@ namespace SollaRex.Common.Traits
             else if (command.Command == "action.devices.commands.relativeChannel")
             {
                 var relativeChange = command.Params["relativeChannelChange"].ToObject<int>();
-                NORSAVANEnum currentChannel = (NORSAVANEnum)this.ChannelsReference.GetValue();
-                NORSAVANEnum channels = (NORSAVANEnum)this.ChannelsReference.Value;
+                BOSEnum currentChannel = (BOSEnum)this.ChannelsReference.GetValue();
+                BOSEnum channels = (BOSEnum)this.ChannelsReference.Value;
 
                 // If the current mode is not in the list, FindIndex returns -1 and the step starts
                 // from there, so +1 lands on the first channel.

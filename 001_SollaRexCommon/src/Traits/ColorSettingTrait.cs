@@ -1,12 +1,12 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Drawing;
+using BOSCommon.Drawing;
 using SollaRex.Common.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.Helpers;
 using SollaRex.Common.References;
 using SollaRex.Common.States;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using Newtonsoft.Json.Linq;
 
 namespace SollaRex.Common.Traits
@@ -34,7 +34,7 @@ namespace SollaRex.Common.Traits
 
 		private GoogleValueRGB colorReference;
 
-		[SettingInfo(DisplayName = "RGB Color", Category = "RGB Color", Description = "This trait applies to devices that can change color.", ObjectReferenceTypeFilter = "NORSAVANCommon.Drawing.Color, NORSAVANCommon")]
+		[SettingInfo(DisplayName = "RGB Color", Category = "RGB Color", Description = "This trait applies to devices that can change color.", ObjectReferenceTypeFilter = "BOSCommon.Drawing.Color, BOSCommon")]
 		public GoogleValueRGB ColorRGBReference
 		{
 			get

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.ValueTypes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;
@@ -16,7 +16,7 @@ namespace SollaRex.Common.Traits
     {
         public CookTrait() : base()
         {
-            CookingModesReference = new GoogleValueNORSAVANEnum();
+            CookingModesReference = new GoogleValueBOSEnum();
             // Start/stop is never subscribed or reported as state; it is only written by commands.
             StartStopReference = new GoogleValueBoolean();
         }
@@ -25,10 +25,10 @@ namespace SollaRex.Common.Traits
 		{
 		}
 
-		private GoogleValueNORSAVANEnum cookingModesReference;
+		private GoogleValueBOSEnum cookingModesReference;
 
-		[SettingInfo(DisplayName = "Cooking Modes", Description = "Cooking modes supported by this device. Supported values: UNKNOWN_COOKING_MODE, BAKE, BEAT, BLEND, BOIL, BREW, BROIL, CONVECTION_BAKE, COOK, DEFROST, DEHYDRATE, FERMENT, FRY, GRILL, KNEAD, MICROWAVE, MIX, PRESSURE_COOK, PUREE, ROAST, SAUTE, SLOW_COOK, SOUS_VIDE, STEAM, STEW, STIR, WARM, WHIP", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-		public GoogleValueNORSAVANEnum CookingModesReference
+		[SettingInfo(DisplayName = "Cooking Modes", Description = "Cooking modes supported by this device. Supported values: UNKNOWN_COOKING_MODE, BAKE, BEAT, BLEND, BOIL, BREW, BROIL, CONVECTION_BAKE, COOK, DEFROST, DEHYDRATE, FERMENT, FRY, GRILL, KNEAD, MICROWAVE, MIX, PRESSURE_COOK, PUREE, ROAST, SAUTE, SLOW_COOK, SOUS_VIDE, STEAM, STEW, STIR, WARM, WHIP", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+		public GoogleValueBOSEnum CookingModesReference
 		{
 			get
 			{
@@ -76,7 +76,7 @@ namespace SollaRex.Common.Traits
 
             // The modes sent are the enum texts, so they should be the assistant's mode names
             // listed in the setting description.
-            if (CookingModesReference.Value is NORSAVANEnum cookingModes)
+            if (CookingModesReference.Value is BOSEnum cookingModes)
             {
                 List<string> values = new List<string>();
                 foreach (var item in cookingModes.StatusValues)

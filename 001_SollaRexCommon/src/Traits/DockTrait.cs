@@ -1,6 +1,6 @@
-using NORSAVANCommon;
+using BOSCommon;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;

@@ -4,8 +4,8 @@ using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;
 using SollaRex.Common.Attributes;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Helpers;
+using BOSCommon.Object.Attributes;
 
 namespace SollaRex.Common.Traits
 {
@@ -28,7 +28,7 @@ namespace SollaRex.Common.Traits
             QueryOnlyEnergyStorage = false;
             EnergyStorageDistanceUnitForUX = DistanceEnum.None;
             IsRechargeable = true;
-            DescriptiveCapacityRemaining = new GoogleValueNORSAVANEnum();
+            DescriptiveCapacityRemaining = new GoogleValueBOSEnum();
             CapacityRemainingReference = new GoogleValueInteger();
             CapacityUntilFullReference = new GoogleValueInteger();
             IsChargingReference = new GoogleValueBoolean();
@@ -87,11 +87,11 @@ namespace SollaRex.Common.Traits
             }
         }
 
-        private GoogleValueNORSAVANEnum descriptiveCapacityRemaining;
+        private GoogleValueBOSEnum descriptiveCapacityRemaining;
         [SettingInfo(DisplayName = "Descriptive Capacity Remaining",
             Description = "A qualitative description of the energy capacity level. Note this is for when there's no numeric capacity data. If numeric capacity data is also available, it will be preferred over descriptive when possible. Supported values: CRITICALLY_LOW, LOW, MEDIUM, HIGH, FULL",
-            ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-        public GoogleValueNORSAVANEnum DescriptiveCapacityRemaining
+            ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+        public GoogleValueBOSEnum DescriptiveCapacityRemaining
         {
             get => descriptiveCapacityRemaining;
             set

@@ -4,11 +4,10 @@ using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;
 using SollaRex.Common.Attributes;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using SollaRex.Protocols;
-using NORSAVANCommon.References;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Helpers;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
+using BOSCommon.ValueTypes;
 
 namespace SollaRex.Common.Traits
 {
@@ -26,7 +25,7 @@ namespace SollaRex.Common.Traits
 
         public FanSpeedTrait()
         {
-            FanSpeedReference = new GoogleValueNORSAVANEnum();
+            FanSpeedReference = new GoogleValueBOSEnum();
             FanSpeedPercentageReference = new GoogleValueInteger();
             FanSpeedLanguageEnum = LanguageEnum.English;
             Reversible = false;
@@ -48,10 +47,10 @@ namespace SollaRex.Common.Traits
             }
         }
 
-        private GoogleValueNORSAVANEnum fanSpeedReference;
+        private GoogleValueBOSEnum fanSpeedReference;
         [SettingInfo(DisplayName = "Fan Speed", Description = "Set fan speed modes. This or 'Fan Speed Percentage' (or both) reference must be set.",
-            ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-        public GoogleValueNORSAVANEnum FanSpeedReference
+            ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+        public GoogleValueBOSEnum FanSpeedReference
         {
             get => fanSpeedReference;
             set
@@ -152,7 +151,7 @@ namespace SollaRex.Common.Traits
             {
                 // The available speeds come from the items of the bound enum, in their stored
                 // order, which matters when FanSpeedsOrdered is true.
-                NORSAVANEnum readingsEnum = (NORSAVANEnum)FanSpeedReference.Value;
+                BOSEnum readingsEnum = (BOSEnum)FanSpeedReference.Value;
 
                 FanSpeeds fanSpeeds = new()
                 {

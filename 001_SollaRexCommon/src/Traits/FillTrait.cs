@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Helpers;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
+using BOSCommon.ValueTypes;
 using SollaRex.Common.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
@@ -25,7 +25,7 @@ public class FillTrait : TraitBase
     /// </summary>
     private GoogleValueBoolean _filledReference;
     private GoogleValueInteger _fillPercentage;
-    private GoogleValueNORSAVANEnum _fillLevels;
+    private GoogleValueBOSEnum _fillLevels;
     private LanguageEnum _fillModesLanguageEnum;
     private bool _ordered;
 
@@ -37,7 +37,7 @@ public class FillTrait : TraitBase
     {
         FilledReference = new GoogleValueBoolean();
         FillPercentageReference = new GoogleValueInteger();
-        FillLevelsReference = new GoogleValueNORSAVANEnum();
+        FillLevelsReference = new GoogleValueBOSEnum();
         FillModesLanguageEnum = LanguageEnum.English;
         Ordered = false;
     }
@@ -68,8 +68,8 @@ public class FillTrait : TraitBase
         }
     }
 
-    [SettingInfo("Fill Levels", "[Optional]", Category = "Fill Levels", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-    public GoogleValueNORSAVANEnum FillLevelsReference
+    [SettingInfo("Fill Levels", "[Optional]", Category = "Fill Levels", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+    public GoogleValueBOSEnum FillLevelsReference
     {
         get => _fillLevels;
         set
@@ -134,7 +134,7 @@ public class FillTrait : TraitBase
         device.Traits.Add("action.devices.traits.Fill");
         // Levels are declared only when the reference currently holds an enum; each status text
         // becomes both the level name and its single synonym in the chosen language.
-        if (FillLevelsReference.Value is NORSAVANEnum boe)
+        if (FillLevelsReference.Value is BOSEnum boe)
         {
             var aStatusValue = new AvailableLevels
             {

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
+using BOSCommon.ValueTypes;
 using SollaRex.Common.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
@@ -17,7 +17,7 @@ namespace SollaRex.Common.Traits;
 [Serializable]
 public class InputSelectorTrait : TraitBase
 {
-    private GoogleValueNORSAVANEnum _inputsReference;
+    private GoogleValueBOSEnum _inputsReference;
     private LanguageEnum _synonymsLanguageEnum;
     private bool _inputsOrdered;
     private bool _commandOnly;
@@ -34,8 +34,8 @@ public class InputSelectorTrait : TraitBase
     {
     }
 
-    [SettingInfo("Inputs", "List of audio or video inputs.", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-    public GoogleValueNORSAVANEnum InputsReference
+    [SettingInfo("Inputs", "List of audio or video inputs.", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+    public GoogleValueBOSEnum InputsReference
     {
         get => _inputsReference;
         set
@@ -101,7 +101,7 @@ public class InputSelectorTrait : TraitBase
         // Inputs are listed only when the reference holds an enum; each status text serves as key
         // and single synonym.
         var lInputs = InputsReference.Value;
-        if (lInputs is NORSAVANEnum oInputsBE)
+        if (lInputs is BOSEnum oInputsBE)
         {
             var l = new List<KeyValue>();
             foreach (var eInput in oInputsBE.StatusValues)
@@ -162,8 +162,8 @@ public class InputSelectorTrait : TraitBase
         {
             // The current mode is matched by value against the configured list to find its
             // position.
-            var lCurrentInput = (NORSAVANEnum)InputsReference.GetValue();
-            var boe = (NORSAVANEnum)InputsReference.Value;
+            var lCurrentInput = (BOSEnum)InputsReference.GetValue();
+            var boe = (BOSEnum)InputsReference.Value;
             var index = boe.StatusValues.FindIndex(x => x.Value == lCurrentInput.Mode);
             if (command.Command == "action.devices.commands.NextInput")
             {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
+using BOSCommon.ValueTypes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;
@@ -24,7 +24,7 @@ namespace SollaRex.Common.Traits
 
         public LightEffectsTrait()
         {
-            EffectsReference = new GoogleValueNORSAVANEnum();
+            EffectsReference = new GoogleValueBOSEnum();
             StopEffectFunctionReference = new FunctionReference();
         }
 
@@ -33,8 +33,8 @@ namespace SollaRex.Common.Traits
         {
         }
 
-        [SettingInfo(DisplayName = "Effects", Description = "List of effects that device supports.", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-        public GoogleValueNORSAVANEnum EffectsReference { get; set; }
+        [SettingInfo(DisplayName = "Effects", Description = "List of effects that device supports.", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+        public GoogleValueBOSEnum EffectsReference { get; set; }
 
         [SettingInfo(DisplayName = "Stop Effect")]
         public FunctionReference StopEffectFunctionReference { get; set; }
@@ -65,9 +65,9 @@ namespace SollaRex.Common.Traits
 
             device.Traits.Add("action.devices.traits.LightEffects");
 
-            // The cast assumes the linked value is a NORSAVANEnum, which the settings filter on
+            // The cast assumes the linked value is a BOSEnum, which the settings filter on
             // EffectsReference restricts it to; any other value type throws here.
-            var values = (NORSAVANEnum) EffectsReference.Value;
+            var values = (BOSEnum) EffectsReference.Value;
             var validEffects = new List<string>();
             // Only enum entries whose text exactly matches a known effect name are reported, so an
             // enum with no matching entries yields an empty supportedEffects list while the trait

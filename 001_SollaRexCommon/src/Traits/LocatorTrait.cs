@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.Helpers;

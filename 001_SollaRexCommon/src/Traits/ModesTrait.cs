@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using NORSAVANCommon.Log.Data;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References.Common;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Log.Data;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References.Common;
+using BOSCommon.ValueTypes;
 using SollaRex.Common.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
@@ -22,15 +22,15 @@ namespace SollaRex.Common.Traits
     {
         #region Properties
 
-        private GoogleValueNORSAVANEnum _modesReference;
+        private GoogleValueBOSEnum _modesReference;
         private LanguageEnum _language;
         private bool _ordered;
 
         /// <summary>
-        /// get or set the Reference where golden (NORSAVANEnums) values are getting read or written to
+        /// get or set the Reference where golden (BOSEnums) values are getting read or written to
         /// </summary>
-        [SettingInfo(DisplayName = "Modes Enum", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-        public GoogleValueNORSAVANEnum ModesReference
+        [SettingInfo(DisplayName = "Modes Enum", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+        public GoogleValueBOSEnum ModesReference
         {
             get { return _modesReference; }
             set
@@ -79,7 +79,7 @@ namespace SollaRex.Common.Traits
         /// </summary>
         public ModesTrait()
         {
-            ModesReference = new GoogleValueNORSAVANEnum();
+            ModesReference = new GoogleValueBOSEnum();
             Language = LanguageEnum.English;
             Ordered = false;
         }
@@ -134,8 +134,8 @@ namespace SollaRex.Common.Traits
 
             device.Traits.Add("action.devices.traits.Modes");
 
-            // The cast assumes the referenced value is a NORSAVANEnum; any other type throws here.
-            NORSAVANEnum referenceValues = (NORSAVANEnum)ModesReference.Value;
+            // The cast assumes the referenced value is a BOSEnum; any other type throws here.
+            BOSEnum referenceValues = (BOSEnum)ModesReference.Value;
 
             // Only one mode is published, and its name is the key that state reports and SetModes
             // commands must use.

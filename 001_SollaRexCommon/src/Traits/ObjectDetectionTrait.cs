@@ -4,12 +4,11 @@ using SollaRex.Common.Data;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using NORSAVANCommon.References.Common;
+using BOSCommon.References.Common;
 using System.Threading.Tasks;
-using NORSAVANCommon.Log.Data;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Log.Data;
+using BOSCommon.Object.Attributes;
 using SollaRex.Common.References;
-using SollaRex.Hosts.Objects;
 
 namespace SollaRex.Common.Traits
 {

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 
 namespace SollaRex.Common.Traits
 {

@@ -1,9 +1,8 @@
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using SollaRex.Common.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;
-using SollaRex.Extensions.ResponseExtensions;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

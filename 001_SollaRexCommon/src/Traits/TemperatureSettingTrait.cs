@@ -1,9 +1,8 @@
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.ValueTypes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using SollaRex.Common.References;
-using SollaRex.Extensions.ResponseExtensions;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -22,7 +21,7 @@ namespace SollaRex.Common.Traits
     {
         public TemperatureSettingTrait() : base()
         {
-            ThermostatModeReference = new GoogleValueNORSAVANEnum();
+            ThermostatModeReference = new GoogleValueBOSEnum();
             ThermostatSetpointReference = new GoogleValueDouble();
             ThermostatHighSetpointReference = new GoogleValueDouble();
             ThermostatLowSetpointReference = new GoogleValueDouble();
@@ -42,9 +41,9 @@ namespace SollaRex.Common.Traits
         [SettingInfo(
             DisplayName = "Mode",
             Description = "The only possible modes are: off, heat, cool, on, heatcool, auto, fan-only, purifier, eco, dry. This is required.",
-            ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon"
+            ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon"
         )]
-        public GoogleValueNORSAVANEnum ThermostatModeReference
+        public GoogleValueBOSEnum ThermostatModeReference
         {
             get => field;
             set
@@ -179,9 +178,9 @@ namespace SollaRex.Common.Traits
 
             device.Traits.Add("action.devices.traits.TemperatureSetting");
 
-            // The mode list is built only when the bound value is a NORSAVANEnum; otherwise
+            // The mode list is built only when the bound value is a BOSEnum; otherwise
             // availableThermostatModes is left out.
-            if (ThermostatModeReference.Value is NORSAVANEnum enums)
+            if (ThermostatModeReference.Value is BOSEnum enums)
             {
                 List<string> list = [];
                 // Mode names are lowercased, so a status text "Heat" is sent as "heat"; the texts

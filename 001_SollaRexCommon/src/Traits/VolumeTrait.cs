@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using SollaRex.Common.Enums;
 using SollaRex.Common.Data;
 using SollaRex.Common.References;

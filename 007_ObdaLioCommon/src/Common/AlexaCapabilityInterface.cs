@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Node.Object;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Node.Object;
+using BOSCommon.Object.Attributes;
 
 namespace ObdaLio.Common.Common
 {

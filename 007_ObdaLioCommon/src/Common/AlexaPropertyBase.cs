@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
-using NORSAVANCommon.References;
-using NORSAVANCommon.References.Common;
+using BOSCommon.References;
+using BOSCommon.References.Common;
 
 namespace ObdaLio.Common.Common
 {

@@ -5,9 +5,9 @@ using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References.Common;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References.Common;
+using BOSCommon.ValueTypes;
 
 namespace ObdaLio.Common.Interfaces
 {
@@ -20,7 +20,7 @@ namespace ObdaLio.Common.Interfaces
     {
         public AlexaChannelController()
         {
-            ChannelNamesReference = new AlexaNORSAVANEnumProperty();
+            ChannelNamesReference = new AlexaBOSEnumProperty();
             ChannelNumberReference = new AlexaIntegerProperty();
         }
 
@@ -31,9 +31,9 @@ namespace ObdaLio.Common.Interfaces
 
         public override string InterfaceName { get => "Alexa.ChannelController"; }
 
-        AlexaNORSAVANEnumProperty _channelNamesReference;
-        [SettingInfo(DisplayName = "Channel Names Enum", Description = "Channel names.", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-        public AlexaNORSAVANEnumProperty ChannelNamesReference { get => _channelNamesReference; set { _channelNamesReference = value; OnPropertyChanged("ChannelNamesReference"); } }
+        AlexaBOSEnumProperty _channelNamesReference;
+        [SettingInfo(DisplayName = "Channel Names Enum", Description = "Channel names.", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+        public AlexaBOSEnumProperty ChannelNamesReference { get => _channelNamesReference; set { _channelNamesReference = value; OnPropertyChanged("ChannelNamesReference"); } }
 
         AlexaIntegerProperty _channelNumberReference;
         [SettingInfo(DisplayName = "Channel Number Reference", Description = "Channel number.", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
@@ -111,7 +111,7 @@ namespace ObdaLio.Common.Interfaces
                         // The call sign is matched against the enum item texts, ignoring case. The
                         // first match sets the mode, and no match leaves the channel unchanged
                         // with a normal response.
-                        NORSAVANEnum channelNamesEnum = (NORSAVANEnum)ChannelNamesReference.Value;
+                        BOSEnum channelNamesEnum = (BOSEnum)ChannelNamesReference.Value;
 
                         foreach (EnumItem item in channelNamesEnum.StatusValues)
                         {

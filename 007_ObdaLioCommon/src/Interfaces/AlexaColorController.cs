@@ -5,9 +5,9 @@ using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References.Common;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References.Common;
+using BOSCommon.ValueTypes;
 
 namespace ObdaLio.Common.Interfaces
 {
@@ -30,7 +30,7 @@ namespace ObdaLio.Common.Interfaces
         public override string InterfaceName { get => "Alexa.ColorController"; }
 
         AlexaColorProperty _colorReference;
-        [SettingInfo(DisplayName = "Color Reference", Description = "Change the color of an endpoint such as a color-changing light bulb. Alexa, set the *device* to *color*. See Alexa.ColorController for more info.", ObjectReferenceTypeFilter = "NORSAVANCommon.Drawing.Color, NORSAVANCommon")]
+        [SettingInfo(DisplayName = "Color Reference", Description = "Change the color of an endpoint such as a color-changing light bulb. Alexa, set the *device* to *color*. See Alexa.ColorController for more info.", ObjectReferenceTypeFilter = "BOSCommon.Drawing.Color, BOSCommon")]
         public AlexaColorProperty ColorReference { get => _colorReference; set { _colorReference = value; OnPropertyChanged("ColorReference"); } }
 
         #region Start/Stop Methods
@@ -90,7 +90,7 @@ namespace ObdaLio.Common.Interfaces
                 // The colour arrives as HSB, is converted to RGB, and each channel is truncated to
                 // an int before building the ARGB colour.
                 RGBColor rgbColor = new RGBColor(directive.Payload.Color.Hue, directive.Payload.Color.Saturation, directive.Payload.Color.Brightness);
-                var converted = NORSAVANCommon.Drawing.Color.FromArgb((int)rgbColor.R, (int)rgbColor.G, (int)rgbColor.B);
+                var converted = BOSCommon.Drawing.Color.FromArgb((int)rgbColor.R, (int)rgbColor.G, (int)rgbColor.B);
                 this.ColorReference.SetReferenceValue(converted);
             }
             else

@@ -5,9 +5,9 @@ using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References.Common;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References.Common;
+using BOSCommon.ValueTypes;
 
 namespace ObdaLio.Common.Interfaces
 {

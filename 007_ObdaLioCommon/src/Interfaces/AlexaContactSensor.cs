@@ -5,8 +5,8 @@ using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References.Common;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References.Common;
 
 namespace ObdaLio.Common.Interfaces
 {

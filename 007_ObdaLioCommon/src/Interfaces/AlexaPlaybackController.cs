@@ -1,7 +1,7 @@
 using ObdaLio.Common.Common;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References;
 using System;
 using System.Collections.Generic;
 using ObdaLio.Common.Enums;

@@ -1,12 +1,12 @@
 using ObdaLio.Common.Common;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ObdaLio.Common.Enums;
 using ObdaLio.Helpers;
 using System.Runtime.Serialization;
-using NORSAVANCommon.References.Common;
+using BOSCommon.References.Common;
 using ObdaLio.Common.Properties;
 
 namespace ObdaLio.Common.Interfaces;

@@ -2,12 +2,12 @@ using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using NORSAVANCommon.References.Common;
+using BOSCommon.References.Common;
 
 namespace ObdaLio.Common.Interfaces;
 

@@ -2,8 +2,8 @@ using System.Runtime.Serialization;
 using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Helpers;
+using BOSCommon.Object.Attributes;
 
 
 namespace ObdaLio.Common.Interfaces

@@ -1,9 +1,9 @@
 using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
-using NORSAVANCommon.References;
+using BOSCommon.References;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 using ObdaLio.Helpers;
 
 namespace ObdaLio.Common.Interfaces

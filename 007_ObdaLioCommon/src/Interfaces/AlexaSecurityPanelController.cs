@@ -2,9 +2,9 @@ using System.Runtime.Serialization;
 using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
-using NORSAVANCommon.ValueTypes;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.Helpers;
+using BOSCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.Helpers;
 using ObdaLio.Helpers;
 
 namespace ObdaLio.Common.Interfaces
@@ -20,7 +20,7 @@ namespace ObdaLio.Common.Interfaces
 		public AlexaSecurityPanelController() : base()
 		{
 			//Create Default Object
-			ArmStateReference = new AlexaNORSAVANEnumProperty();
+			ArmStateReference = new AlexaBOSEnumProperty();
 			AlarmReference = new AlexaBooleanProperty();
 		}
 
@@ -40,8 +40,8 @@ namespace ObdaLio.Common.Interfaces
 				return "Alexa.SecurityPanelController";
 			}
 		}
-        [SettingInfo(DisplayName = "Arm State", Description = "Enum of arm states. Accepted values are ARMED_AWAY, ARMED_STAY, ARMED_NIGHT and DISARMED.", ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
-        public AlexaNORSAVANEnumProperty ArmStateReference
+        [SettingInfo(DisplayName = "Arm State", Description = "Enum of arm states. Accepted values are ARMED_AWAY, ARMED_STAY, ARMED_NIGHT and DISARMED.", ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
+        public AlexaBOSEnumProperty ArmStateReference
         {
             get
             {
@@ -108,9 +108,9 @@ namespace ObdaLio.Common.Interfaces
             if (!IsSet())
                 return null;
 
-            // The arm state reference must hold a NORSAVANEnum; any other value type fails this
+            // The arm state reference must hold a BOSEnum; any other value type fails this
             // cast.
-            NORSAVANEnum enumValue = (NORSAVANEnum)ArmStateReference.Value;
+            BOSEnum enumValue = (BOSEnum)ArmStateReference.Value;
 
             // Cannot support this if any of the values are not supported.
             foreach(EnumItem item in enumValue.StatusValues)
@@ -156,7 +156,7 @@ namespace ObdaLio.Common.Interfaces
 
                         // Only the Mode of the existing enum changes, so its item list and other
                         // settings stay as configured.
-                        var oldValue = (NORSAVANEnum)ArmStateReference.Value; // Keep the settings.
+                        var oldValue = (BOSEnum)ArmStateReference.Value; // Keep the settings.
 
                         // Find the matching value so the enum index can be matched up to the correct value.
                         var matchingValue = oldValue.StatusValues.FirstOrDefault(x => string.Equals(x.Text, directive.Payload.ArmState, StringComparison.InvariantCultureIgnoreCase));
@@ -169,7 +169,7 @@ namespace ObdaLio.Common.Interfaces
                 // mode stays unchanged.
                 case "Disarm":
                     {
-                        var oldValue = (NORSAVANEnum)ArmStateReference.Value; // Keep the settings.
+                        var oldValue = (BOSEnum)ArmStateReference.Value; // Keep the settings.
                         foreach (var item in oldValue.StatusValues)
                         {
                             if (item.Text.ToLower().Contains("Disarm".ToLower()))
@@ -279,7 +279,7 @@ namespace ObdaLio.Common.Interfaces
 
         }
 
-        private AlexaNORSAVANEnumProperty na;
+        private AlexaBOSEnumProperty na;
         private AlexaBooleanProperty nb;
         private AlexaAlarmType nc;
 

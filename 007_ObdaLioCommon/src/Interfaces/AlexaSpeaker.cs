@@ -3,7 +3,7 @@ using ObdaLio.Common.Common;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Object.Attributes;
 
 namespace ObdaLio.Common.Interfaces
 {

@@ -7,8 +7,8 @@ using ObdaLio.Common.Constants;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References.Common;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References.Common;
 
 namespace ObdaLio.Common.Interfaces
 {

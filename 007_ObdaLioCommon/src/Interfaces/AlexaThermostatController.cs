@@ -8,9 +8,9 @@ using ObdaLio.Common.Constants;
 using ObdaLio.Common.Enums;
 using ObdaLio.Common.Properties;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.References.Common;
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.Object.Attributes;
+using BOSCommon.References.Common;
+using BOSCommon.ValueTypes;
 
 namespace ObdaLio.Common.Interfaces
 {
@@ -100,7 +100,7 @@ namespace ObdaLio.Common.Interfaces
 
         [SettingInfo(DisplayName = "Thermostat Mode Reference",
             Description = "Supported modes are \"AUTO\", \"COOL\", \"ECO\", \"HEAT\" and \"OFF\". A thermostat is a device that senses temperature and attempts to keep that temperature reading close to a setpoint, and/or within a specified temperature range. See Alexa.ThermostatController for more info.",
-            ObjectReferenceTypeFilter = "NORSAVANCommon.ValueTypes.NORSAVANEnum, NORSAVANCommon")]
+            ObjectReferenceTypeFilter = "BOSCommon.ValueTypes.BOSEnum, BOSCommon")]
         public AlexaStringProperty ThermostatModeReference
         {
             get
@@ -249,9 +249,9 @@ namespace ObdaLio.Common.Interfaces
                 if (ThermostatModeReference.Empty)
                     return AlexaErrorResponseHelper.CreateErrorResponse(directive, AlexaErrorResponseEnum.NO_SUCH_ENDPOINT, "Endpoint does not exist.");
 
-                // The mode reference is expected to hold a NORSAVANEnum, as its type filter
+                // The mode reference is expected to hold a BOSEnum, as its type filter
                 // allows; any other value makes this cast throw.
-                NORSAVANEnum boosEnumValue = (NORSAVANEnum)ThermostatModeReference.Value;
+                BOSEnum boosEnumValue = (BOSEnum)ThermostatModeReference.Value;
                 for (int i = 0; i < boosEnumValue.StatusValues.Count; i++)
                 {
                     // Matching is by case-insensitive substring, so the first status whose text

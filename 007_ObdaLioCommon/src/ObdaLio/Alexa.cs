@@ -4,9 +4,9 @@ using ObdaLio.Common;
 using ObdaLio.Common.Discovery;
 using ObdaLio.Common.Enums;
 using ObdaLio.Helpers;
-using NORSAVANCommon.Node.Attributes;
-using NORSAVANCommon.Node.Common;
-using NORSAVANCloud.Data;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
+using BOSCloud.Data;
 using DiscoveryResponse = ObdaLio.Common.Discovery.DiscoverResponse;
 
 namespace ObdaLio;

@@ -1,4 +1,4 @@
-using NORSAVANCommon.ValueTypes;
+using BOSCommon.ValueTypes;
 using SollaRex.Common.Enums;
 using Newtonsoft.Json;
 using System;
@@ -11,25 +11,25 @@ namespace SollaRex.Common.References
     /// status texts.
     /// </summary>
     [Serializable]
-    public class GoogleValueNORSAVANEnum : GoogleValueReferenceBase
+    public class GoogleValueBOSEnum : GoogleValueReferenceBase
     {
-        public GoogleValueNORSAVANEnum() : base()
+        public GoogleValueBOSEnum() : base()
         {
 
         }
 
-        public GoogleValueNORSAVANEnum(SerializationInfo info, StreamingContext contex)
+        public GoogleValueBOSEnum(SerializationInfo info, StreamingContext contex)
             : base(info, contex)
         {
         }
 
         public override object GetValue()
         {
-            // Returns a new enum instance when the stored value is not a NORSAVANEnum.
-            if (this.Value is NORSAVANEnum)
+            // Returns a new enum instance when the stored value is not a BOSEnum.
+            if (this.Value is BOSEnum)
                 return this.Value;
             else
-                return new NORSAVANEnum();
+                return new BOSEnum();
         }
 
         public override ExecuteStateEnum SetReferenceValue(object value)
@@ -37,7 +37,7 @@ namespace SollaRex.Common.References
             // The incoming value must be a string; matching is a case-insensitive substring test,
             // so "on" also matches any text containing "on".
             string newState = ((string) value).ToLower();
-            var bosenum = (NORSAVANEnum)this.Value;
+            var bosenum = (BOSEnum)this.Value;
             foreach (var v in bosenum.StatusValues)
             {
                // The first matching status wins; when none matches the value is left unchanged and
