@@ -11,7 +11,6 @@ using BOSCommon.ValueTypes;
 using BOSCommon;
 using BOSCommon.Object.Attributes;
 using System.Security.Cryptography;
-using BOSCommon.Constants;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 

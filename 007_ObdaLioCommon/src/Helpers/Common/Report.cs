@@ -1,4 +1,11 @@
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using BOSCloud.Data;
+using BOSCommon.Helpers;
 using BOSCommon.Node.Common;
+using Newtonsoft.Json;
 
 namespace ObdaLio.Helpers.Common
 {
@@ -22,5 +29,36 @@ namespace ObdaLio.Helpers.Common
         /// or with no account when email is null.
         /// </summary>
         public abstract void SendReport(string email = null);
+
+        /// <summary>
+        /// Posts the report to the vendor cloud (BOSUrls.APIUrl + path) in the background: the
+        /// licence's access id, the linked account's e-mail, the endpoint group's name and the Alexa
+        /// event. The cloud adds the account's token and passes it on to Alexa. A failure is
+        /// logged on the endpoint.
+        /// </summary>
+        protected void Post(string path, string email, object alexaEvent)
+        {
+            var license = Endpoint.Host.MainNode.CallFunction("GetLicense") as License2;
+            string body = JsonConvert.SerializeObject(new
+            {
+                accessId = license?.AccessID,
+                email = email?.ToLower(),
+                groupName = Endpoint.Host.Parent?.Name,
+                report = alexaEvent
+            });
+            Task.Run(async () =>
+            {
+                try
+                {
+                    using var client = new HttpClient { BaseAddress = new Uri(BOSUrls.APIUrl + "/"), Timeout = TimeSpan.FromSeconds(30) };
+                    using HttpResponseMessage response = await client.PostAsync(path, new StringContent(body, Encoding.UTF8, "application/json")).ConfigureAwait(false);
+                    response.EnsureSuccessStatusCode();
+                }
+                catch (Exception ex)
+                {
+                    Endpoint.Host.Exception("Alexa report could not be sent.", ex);
+                }
+            });
+        }
     }
 }
