@@ -76,11 +76,4 @@ namespace SollaRex.Common.Data
             Attributes[name] = value;
         }
     }
-
-    /// <summary>The names of a device in a SYNC answer.</summary>
-    public class GoogleDeviceName
-    {
-        [JsonProperty("name")]
-        public string Name { get; set; }
-    }
 }

@@ -1,0 +1,10 @@
+namespace ObdaLio.Common.Enums
+{
+    /// <summary>Equalizer bands (sent by name).</summary>
+    public enum AlexaSupportedEqualizerBands
+    {
+        BASS,
+        MIDRANGE,
+        TREBLE
+    }
+}
