@@ -65,6 +65,11 @@ namespace BOSServer
                 return;
             }
 
+            if (await new BridgeService(this).TryHandleAsync(context).ConfigureAwait(false))
+            {
+                return;
+            }
+
             context.Response.StatusCode = 404;
             context.Response.Close();
         }
