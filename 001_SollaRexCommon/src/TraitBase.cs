@@ -89,7 +89,7 @@ namespace SollaRex.Common
                 return ExecuteStateEnum.WrongTrait;
             }
 
-            if (TwoFactorAuth != TwoFactorAuthEnum.NoNeeded)
+            if (TwoFactorAuth != TwoFactorAuthEnum.None)
             {
                 if (command.Challenge == null)
                 {

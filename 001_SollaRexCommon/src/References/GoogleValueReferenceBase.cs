@@ -25,29 +25,23 @@ namespace SollaRex.Common.References
 
         /// <summary>
         /// Writes the commanded value to the referenced node (converted to the value's own type);
-        /// ERROR when the node is missing or refuses the value.
+        /// ERROR when the reference is not resolved or the node refuses the value.
         /// </summary>
         public virtual ExecuteStateEnum SetReferenceValue(object value)
         {
-            return SetValue(value) ? ExecuteStateEnum.SUCCESS : ExecuteStateEnum.ERROR;
-        }
-
-        /// <summary>Writes the value as it is; false when it could not be written.</summary>
-        public bool SetValue(object value)
-        {
             if (ReferencedHost == null)
             {
-                return false;
+                return ExecuteStateEnum.ERROR;
             }
             try
             {
-                ReferencedHost.SetValue(PropertyName, value);
-                return true;
+                SetValue(value);
+                return ExecuteStateEnum.SUCCESS;
             }
             catch (Exception ex)
             {
                 Host?.Exception("Google Home could not set " + ObjectName + "." + PropertyName + ".", ex);
-                return false;
+                return ExecuteStateEnum.ERROR;
             }
         }
     }

@@ -1,10 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using BOSCommon.References;
 
-namespace ObdaLio.Helpers
+namespace BOSCommon.References
 {
-    /// <summary>Runs referenced functions for directives without making Alexa wait for them.</summary>
+    /// <summary>Runs referenced functions without making the caller (a voice-assistant command) wait for them.</summary>
     public static class FunctionReferenceExtensions
     {
         /// <summary>
@@ -25,7 +24,7 @@ namespace ObdaLio.Helpers
                 }
                 catch (Exception ex)
                 {
-                    (reference.ReferencedHost ?? reference.Host)?.Exception("Alexa could not run " + reference.FunctionName + ".", ex);
+                    (reference.ReferencedHost ?? reference.Host)?.Exception("Could not run " + reference.FunctionName + ".", ex);
                 }
             });
         }
