@@ -248,7 +248,7 @@ namespace SollaRex
             var userEmails = (List<string>)Host.UsersHost.CallFunction("GetUserEmailsByGoogleHomeDevicesPath", Host.Path);
             try
             {
-                var client = new HttpClient() { BaseAddress = new Uri(BOSCommon.Helpers.BOSUrls.WebsiteUrl) };
+                var client = new HttpClient() { BaseAddress = new Uri(BOSCommon.Helpers.BOSUrls.APIUrl) };
                 foreach (string agentId in userEmails)
                 {
                     reportState.AgentUserId = agentId;

@@ -1,6 +1,10 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
 namespace ObdaLio.Common.Discovery
 {
     /// <summary>How an endpoint is shown in the Alexa app (sent by name).</summary>
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum AlexaDisplayCategory
     {
         ACTIVITY_TRIGGER,

@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Bridges.Tests
+{
+    /// <summary>
+    /// Alexa directives as the vendor cloud passes them on (POST /api/alexa, RPC credentials),
+    /// answered by the Alexa node of the running server.
+    /// </summary>
+    public class AlexaTests
+    {
+        private static JObject Directive(string nameSpace, string name, string endpointId = null, string group = null)
+        {
+            var header = new JObject
+            {
+                ["namespace"] = nameSpace,
+                ["name"] = name,
+                ["payloadVersion"] = "3",
+                ["messageId"] = Guid.NewGuid().ToString(),
+                ["correlationToken"] = "token-1",
+            };
+            if (group != null)
+            {
+                header["applianceGroup"] = group;
+            }
+            var directive = new JObject { ["header"] = header, ["payload"] = new JObject() };
+            if (endpointId != null)
+            {
+                directive["endpoint"] = new JObject
+                {
+                    ["scope"] = new JObject { ["type"] = "BearerToken", ["token"] = "access-token" },
+                    ["endpointId"] = endpointId,
+                    ["cookie"] = new JObject(),
+                };
+            }
+            return new JObject { ["directive"] = directive };
+        }
+
+        [Fact]
+        public async Task Discover_ListsTheGroupsEndpoints()
+        {
+            using (var server = new BridgeServer())
+            {
+                JToken answer = await server.PostJsonAsync("api/alexa", Directive("Alexa.Discovery", "Discover", group: "Home"));
+
+                Assert.Equal("Discover.Response", (string)answer["event"]["header"]["name"]);
+                JToken endpoint = answer["event"]["payload"]["endpoints"].Single();
+                Assert.Equal(server.AlexaLamp.Guid.ToString(), (string)endpoint["endpointId"]);
+                Assert.Equal("Lamp", (string)endpoint["friendlyName"]);
+                Assert.Equal("OTHER", (string)endpoint["displayCategories"].Single());
+                Assert.Contains(endpoint["capabilities"], c => (string)c["interface"] == "Alexa.PowerController"
+                    && (string)c["properties"]["supported"][0]["name"] == "powerState");
+                Assert.True(endpoint["cookie"]["AccessId"] != null);
+            }
+        }
+
+        [Fact]
+        public async Task TurnOn_SwitchesTheMappedVariable_AndReportsTheChangeToTheCloud()
+        {
+            using (var server = new BridgeServer())
+            {
+                Assert.False((bool)server.Light.GetValue("Value"));
+                string id = server.AlexaLamp.Guid.ToString();
+
+                JToken answer = await server.PostJsonAsync("api/alexa", Directive("Alexa.PowerController", "TurnOn", id));
+
+                Assert.True((bool)server.Light.GetValue("Value"));
+                Assert.Equal("Response", (string)answer["event"]["header"]["name"]);
+                Assert.Equal("token-1", (string)answer["event"]["header"]["correlationToken"]);
+                Assert.Equal(id, (string)answer["event"]["endpoint"]["endpointId"]);
+                JToken power = answer["context"]["properties"].Single(p => (string)p["name"] == "powerState");
+                Assert.Equal("ON", (string)power["value"]);
+
+                // The endpoint's power is proactively reported: the change goes to the cloud as a
+                // ChangeReport (after the 2 s that gather changes into one report).
+                JObject report = (await server.WaitForCloudAsync("/api/Alexa/ChangeReport", TimeSpan.FromSeconds(15))).FirstOrDefault();
+                Assert.NotNull(report);
+                JToken change = report["body"]["report"]["event"];
+                Assert.Equal("ChangeReport", (string)change["header"]["name"]);
+                Assert.Equal(id, (string)change["endpoint"]["endpointId"]);
+                Assert.Equal("ON", (string)change["payload"]["change"]["properties"].Single()["value"]);
+
+                await server.PostJsonAsync("api/alexa", Directive("Alexa.PowerController", "TurnOff", id));
+                Assert.False((bool)server.Light.GetValue("Value"));
+            }
+        }
+
+        [Fact]
+        public async Task UnknownEndpoint_IsAnErrorResponse()
+        {
+            using (var server = new BridgeServer())
+            {
+                JToken answer = await server.PostJsonAsync("api/alexa", Directive("Alexa.PowerController", "TurnOn", Guid.NewGuid().ToString()));
+
+                Assert.Equal("ErrorResponse", (string)answer["event"]["header"]["name"]);
+                Assert.Equal("NO_SUCH_ENDPOINT", (string)answer["event"]["payload"]["type"]);
+                Assert.False((bool)server.Light.GetValue("Value"));
+            }
+        }
+
+        [Fact]
+        public async Task DiscoverOfAMissingGroup_HasNoAnswer()
+        {
+            using (var server = new BridgeServer())
+            {
+                JToken answer = await server.PostJsonAsync("api/alexa", Directive("Alexa.Discovery", "Discover", group: "Nowhere"));
+
+                Assert.Equal(JTokenType.Null, answer.Type);
+            }
+        }
+
+        [Fact]
+        public async Task MalformedRequest_IsRefused_AndWrongCredentialsAreUnauthorized()
+        {
+            using (var server = new BridgeServer())
+            {
+                Assert.Equal(HttpStatusCode.BadRequest, (await server.PostAsync("api/alexa", "{ \"directive\": ")).StatusCode);
+                Assert.Equal(HttpStatusCode.BadRequest, (await server.PostAsync("api/alexa", "{ \"something\": 1 }")).StatusCode);
+
+                string turnOn = Directive("Alexa.PowerController", "TurnOn", server.AlexaLamp.Guid.ToString()).ToString();
+                Assert.Equal(HttpStatusCode.Unauthorized, (await server.PostAsync("api/alexa", turnOn, password: "wrong")).StatusCode);
+                Assert.False((bool)server.Light.GetValue("Value"));
+            }
+        }
+    }
+}

@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using BOSCloudStub;
+using BOSCommon.Node.Common;
+using BOSCommon.References;
+using BOSServer;
+using BOSServer.Tests;
+using DorroFen;
+using Newtonsoft.Json.Linq;
+using ObdaLio;
+using ObdaLio.Common.Interfaces;
+using ObdaLio.Common.Properties;
+using SollaRex;
+using SollaRex.Common.References;
+using SollaRex.Common.Traits;
+
+namespace Bridges.Tests
+{
+    /// <summary>
+    /// The started server (BOSServerMain on a temporary data folder, loopback ports) with the cloud
+    /// stand-in on 127.0.0.1 (BOS_CLOUD_URL) and the bridge nodes a configurator would add:
+    /// General\RPC (enabled, "RPC"/"secret"), a variable "Light", the Alexa node with the endpoint
+    /// group "Home" holding endpoint "Lamp" (power = Light.Value), and the Google Smart Home node
+    /// with the device group "Home" holding device "Lamp" (OnOff = Light.Value). The administrator
+    /// has an e-mail and Google Home access to the device group.
+    /// </summary>
+    public sealed class BridgeServer : IDisposable
+    {
+        public const string RpcPassword = "secret";
+        public const string Email = "owner@example.com";
+
+        private readonly TestDataFolder mData;
+        private readonly CloudStubServer mCloud;
+        private readonly BOSServerMain mMain;
+        private readonly HttpClient mClient;
+
+        public BridgeServer()
+        {
+            mData = new TestDataFolder();
+            // The nodes' own requests (reports to the cloud) reach the stand-in directly.
+            Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1,localhost");
+            OutboxPath = Path.Combine(mData.Folder, "cloud-outbox.jsonl");
+            mCloud = new CloudStubServer("http://127.0.0.1:" + FreePort() + "/", OutboxPath);
+            mCloud.Start();
+            Environment.SetEnvironmentVariable("BOS_CLOUD_URL", mCloud.Prefix);
+
+            BOSServerMain first = mData.Start();
+            BuildTree(first.Server.Root);
+            first.Close();
+
+            mMain = mData.Start();
+            mClient = mData.CreateClient();
+            Root = mMain.Server.Root;
+
+            // A Google device's online state is not stored: it comes online when one of its values
+            // reports, as the variable does here.
+            Light.SetValue("Value", false);
+        }
+
+        public NodeHost Root { get; }
+
+        public string OutboxPath { get; }
+
+        public NodeHost Light => Root.GetNode("Light");
+
+        public NodeHost AlexaLamp => Root.GetNode(@"General\Alexa\Home\Lamp");
+
+        public NodeHost GoogleLamp => Root.GetNode(@"General\Google Smart Home\Home\Lamp");
+
+        /// <summary>Posts the body to the server's address with the RPC credentials (or the ones given).</summary>
+        public async Task<HttpResponseMessage> PostAsync(string path, string body, string password = RpcPassword)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, mData.BaseUrl + path.TrimStart('/'))
+            {
+                Content = new StringContent(body, Encoding.UTF8, "application/json")
+            };
+            request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("RPC:" + password)));
+            return await mClient.SendAsync(request);
+        }
+
+        /// <summary>Posts and reads the JSON answer (null for a "null" answer); the status must be 200.</summary>
+        public async Task<JToken> PostJsonAsync(string path, object body)
+        {
+            HttpResponseMessage response = await PostAsync(path, body is string text ? text : JToken.FromObject(body).ToString());
+            string answer = await response.Content.ReadAsStringAsync();
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                throw new InvalidOperationException(response.StatusCode + ": " + answer);
+            }
+            return JToken.Parse(answer);
+        }
+
+        /// <summary>The requests the cloud stand-in recorded for the path ("/api/Alexa/ChangeReport"), waiting up to the timeout for the first.</summary>
+        public async Task<List<JObject>> WaitForCloudAsync(string path, TimeSpan timeout)
+        {
+            DateTime end = DateTime.UtcNow + timeout;
+            while (true)
+            {
+                List<JObject> found = File.Exists(OutboxPath)
+                    ? File.ReadAllLines(OutboxPath).Where(l => l.Trim().Length > 0).Select(JObject.Parse).Where(j => (string)j["path"] == path).ToList()
+                    : new List<JObject>();
+                if (found.Count > 0 || DateTime.UtcNow > end)
+                {
+                    return found;
+                }
+                await Task.Delay(200);
+            }
+        }
+
+        public void Dispose()
+        {
+            mClient.Dispose();
+            mMain.Close();
+            mCloud.Dispose();
+            Environment.SetEnvironmentVariable("BOS_CLOUD_URL", null);
+            Environment.SetEnvironmentVariable("no_proxy", null);
+            mData.Dispose();
+        }
+
+        /// <summary>
+        /// Adds the nodes as the configurator does (add, then set settings), then restarts the
+        /// server so that they are loaded from the saved configuration like any stored node.
+        /// </summary>
+        private static void BuildTree(NodeHost root)
+        {
+            NodeHost general = root.GeneralHost;
+            NodeHost rpc = general.AddSubnode("RPC", new RPC());
+            rpc.SetSetting("Enabled", true);
+            rpc.SetSetting("Password", RpcPassword);
+
+            root.AddSubnode("Light", new BridgeVariable());
+
+            NodeHost alexaLamp = general.AddSubnode("Alexa", new Alexa())
+                .AddSubnode("Home", new Endpoints())
+                .AddSubnode("Lamp", new Endpoint());
+            alexaLamp.SetSetting("DisplayName", "Lamp");
+            alexaLamp.SetSetting("PowerController", new AlexaPowerController
+            {
+                PowerReference = new AlexaPowerStateProperty { ObjectName = "Light", PropertyName = "Value" },
+                ProactivelyReported = true
+            });
+
+            NodeHost googleLamp = general.AddSubnode("Google Smart Home", new GoogleSmartHome())
+                .AddSubnode("Home", new SollaRex.Devices())
+                .AddSubnode("Lamp", new Device());
+            googleLamp.SetSetting("DisplayName", "Lamp");
+            googleLamp.SetSetting("OnOffTrait", new OnOffTrait
+            {
+                OnOffReference = new GoogleValueBoolean { ObjectName = "Light", PropertyName = "Value" }
+            });
+
+            NodeHost admin = root.UsersHost.GetChildren().First();
+            admin.SetSetting("EmailAddress", Email);
+            admin.SetSetting("AccessGoogleHome", new NodeReference { ObjectName = @"General\Google Smart Home\Home" });
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
