@@ -14,6 +14,7 @@ using BOSCommon.References;
 using BOSServer;
 using BOSServer.Tests;
 using DorroFen;
+using HomeKit.Tests;
 using Newtonsoft.Json.Linq;
 using ObdaLio;
 using ObdaLio.Common.Interfaces;
@@ -136,7 +137,7 @@ namespace Bridges.Tests
             rpc.SetSetting("Enabled", true);
             rpc.SetSetting("Password", RpcPassword);
 
-            root.AddSubnode("Light", new BridgeVariable());
+            root.AddSubnode("Light", new BooleanVariable());
 
             NodeHost alexaLamp = general.AddSubnode("Alexa", new Alexa())
                 .AddSubnode("Home", new Endpoints())
