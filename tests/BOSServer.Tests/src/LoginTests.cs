@@ -77,6 +77,21 @@ namespace BOSServer.Tests
 
                 (LoginResult unknown, _) = await LoginAsync(data, "nobody", "Pass");
                 Assert.Equal(LoginResult.StatusLoginError, unknown.Status);
+
+                (LoginResult noPassword, _) = await LoginAsync(data, DefaultTree.AdminUserName, null);
+                Assert.Equal(LoginResult.StatusLoginError, noPassword.Status);
+            });
+        }
+
+        [Fact]
+        public async Task Login_WhileConfigurationLoads_AnswersConfigurationLoading()
+        {
+            await WithServerAsync(async (data, main) =>
+            {
+                main.Server.ConfigurationLoading = true;
+                (LoginResult busy, HttpResponseMessage response) = await LoginAsync(data, DefaultTree.AdminUserName, "Pass");
+                Assert.Equal(LoginResult.StatusConfigurationLoading, busy.Status);
+                Assert.False(response.Headers.Contains("Set-Cookie"));
             });
         }
 
