@@ -27,11 +27,11 @@ namespace Bridges.Tests
 {
     /// <summary>
     /// The started server (BOSServerMain on a temporary data folder, loopback ports) with the cloud
-    /// stand-in on 127.0.0.1 (BOS_CLOUD_URL) and the bridge nodes a configurator would add:
-    /// General\RPC (enabled, "RPC"/"secret"), a variable "Light", the Alexa node with the endpoint
-    /// group "Home" holding endpoint "Lamp" (power = Light.Value), and the Google Smart Home node
-    /// with the device group "Home" holding device "Lamp" (OnOff = Light.Value). The administrator
-    /// has an e-mail and Google Home access to the device group.
+    /// stand-in on 127.0.0.1 (BOS_CLOUD_URL). The server's API node (General\API) made RPC, Alexa
+    /// and Google Smart Home; the test sets what a configurator would: RPC enabled ("RPC"/"secret"),
+    /// a variable "Light", under Alexa the endpoint group "Home" holding endpoint "Lamp" (power =
+    /// Light.Value), under Google Smart Home the device group "Home" holding device "Lamp" (OnOff =
+    /// Light.Value). The administrator has an e-mail and Google Home access to the device group.
     /// </summary>
     public sealed class BridgeServer : IDisposable
     {
@@ -46,6 +46,10 @@ namespace Bridges.Tests
         public BridgeServer()
         {
             mData = new TestDataFolder();
+            // On Win/Linux hardware General first adds the Jigsaw node (015, not in the build yet)
+            // and its OnInit stops there, before it adds the API node; a controller type without
+            // Jigsaw lets General add API (RPC, Alexa, Google Smart Home, HomeKit).
+            Environment.SetEnvironmentVariable("BOS_HARDWARE", "BaOSServer");
             // The nodes' own requests (reports to the cloud) reach the stand-in directly.
             Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1,localhost");
             OutboxPath = Path.Combine(mData.Folder, "cloud-outbox.jsonl");
@@ -72,9 +76,9 @@ namespace Bridges.Tests
 
         public NodeHost Light => Root.GetNode("Light");
 
-        public NodeHost AlexaLamp => Root.GetNode(@"General\Alexa\Home\Lamp");
+        public NodeHost AlexaLamp => Root.GetNode(@"General\API\Alexa\Home\Lamp");
 
-        public NodeHost GoogleLamp => Root.GetNode(@"General\Google Smart Home\Home\Lamp");
+        public NodeHost GoogleLamp => Root.GetNode(@"General\API\Google Smart Home\Home\Lamp");
 
         /// <summary>Posts the body to the server's address with the RPC credentials (or the ones given).</summary>
         public async Task<HttpResponseMessage> PostAsync(string path, string body, string password = RpcPassword)
@@ -123,6 +127,7 @@ namespace Bridges.Tests
             mCloud.Dispose();
             Environment.SetEnvironmentVariable("BOS_CLOUD_URL", null);
             Environment.SetEnvironmentVariable("no_proxy", null);
+            Environment.SetEnvironmentVariable("BOS_HARDWARE", null);
             mData.Dispose();
         }
 
@@ -132,14 +137,14 @@ namespace Bridges.Tests
         /// </summary>
         private static void BuildTree(NodeHost root)
         {
-            NodeHost general = root.GeneralHost;
-            NodeHost rpc = general.AddSubnode("RPC", new RPC());
+            NodeHost api = root.GetNode(@"General\API");
+            NodeHost rpc = api.GetNode("RPC", true);
             rpc.SetSetting("Enabled", true);
             rpc.SetSetting("Password", RpcPassword);
 
             root.AddSubnode("Light", new BooleanVariable());
 
-            NodeHost alexaLamp = general.AddSubnode("Alexa", new Alexa())
+            NodeHost alexaLamp = api.GetNode("Alexa", true)
                 .AddSubnode("Home", new Endpoints())
                 .AddSubnode("Lamp", new Endpoint());
             alexaLamp.SetSetting("DisplayName", "Lamp");
@@ -149,7 +154,7 @@ namespace Bridges.Tests
                 ProactivelyReported = true
             });
 
-            NodeHost googleLamp = general.AddSubnode("Google Smart Home", new GoogleSmartHome())
+            NodeHost googleLamp = api.GetNode("Google Smart Home", true)
                 .AddSubnode("Home", new SollaRex.Devices())
                 .AddSubnode("Lamp", new Device());
             googleLamp.SetSetting("DisplayName", "Lamp");
@@ -160,7 +165,7 @@ namespace Bridges.Tests
 
             NodeHost admin = root.UsersHost.GetChildren().First();
             admin.SetSetting("EmailAddress", Email);
-            admin.SetSetting("AccessGoogleHome", new NodeReference { ObjectName = @"General\Google Smart Home\Home" });
+            admin.SetSetting("AccessGoogleHome", new NodeReference { ObjectName = @"General\API\Google Smart Home\Home" });
         }
 
         private static int FreePort()
