@@ -14,7 +14,6 @@ using BOSCommon.References;
 using BOSServer;
 using BOSServer.Tests;
 using DorroFen;
-using HomeKit.Tests;
 using Newtonsoft.Json.Linq;
 using ObdaLio;
 using ObdaLio.Common.Interfaces;
@@ -29,9 +28,10 @@ namespace Bridges.Tests
     /// The started server (BOSServerMain on a temporary data folder, loopback ports) with the cloud
     /// stand-in on 127.0.0.1 (BOS_CLOUD_URL). The server's API node (General\API) made RPC, Alexa
     /// and Google Smart Home; the test sets what a configurator would: RPC enabled ("RPC"/"secret"),
-    /// a variable "Light", under Alexa the endpoint group "Home" holding endpoint "Lamp" (power =
-    /// Light.Value), under Google Smart Home the device group "Home" holding device "Lamp" (OnOff =
-    /// Light.Value). The administrator has an e-mail and Google Home access to the device group.
+    /// a Boolean variable Tasks\Light (RenriLia.Tasks), under Alexa the endpoint group "Home"
+    /// holding endpoint "Lamp" (power = Light.Value), under Google Smart Home the device group
+    /// "Home" holding device "Lamp" (OnOff = Light.Value). The administrator has an e-mail and
+    /// Google Home access to the device group.
     /// </summary>
     public sealed class BridgeServer : IDisposable
     {
@@ -74,7 +74,7 @@ namespace Bridges.Tests
 
         public string OutboxPath { get; }
 
-        public NodeHost Light => Root.GetNode("Light");
+        public NodeHost Light => Root.GetNode(@"Tasks\Light");
 
         public NodeHost AlexaLamp => Root.GetNode(@"General\API\Alexa\Home\Lamp");
 
@@ -142,7 +142,7 @@ namespace Bridges.Tests
             rpc.SetSetting("Enabled", true);
             rpc.SetSetting("Password", RpcPassword);
 
-            root.AddSubnode("Light", new BooleanVariable());
+            root.GetNode("Tasks").AddSubnode("Light", new RenriLia.Tasks.Variable.Boolean());
 
             NodeHost alexaLamp = api.GetNode("Alexa", true)
                 .AddSubnode("Home", new Endpoints())
@@ -150,7 +150,7 @@ namespace Bridges.Tests
             alexaLamp.SetSetting("DisplayName", "Lamp");
             alexaLamp.SetSetting("PowerController", new AlexaPowerController
             {
-                PowerReference = new AlexaPowerStateProperty { ObjectName = "Light", PropertyName = "Value" },
+                PowerReference = new AlexaPowerStateProperty { ObjectName = @"Tasks\Light", PropertyName = "Value" },
                 ProactivelyReported = true
             });
 
@@ -160,7 +160,7 @@ namespace Bridges.Tests
             googleLamp.SetSetting("DisplayName", "Lamp");
             googleLamp.SetSetting("OnOffTrait", new OnOffTrait
             {
-                OnOffReference = new GoogleValueBoolean { ObjectName = "Light", PropertyName = "Value" }
+                OnOffReference = new GoogleValueBoolean { ObjectName = @"Tasks\Light", PropertyName = "Value" }
             });
 
             NodeHost admin = root.UsersHost.GetChildren().First();
