@@ -78,12 +78,15 @@ namespace Bridges.Tests
 
                 // The endpoint's power is proactively reported: the change goes to the cloud as a
                 // ChangeReport (after the 2 s that gather changes into one report).
-                JObject report = (await server.WaitForCloudAsync("/api/Alexa/ChangeReport", TimeSpan.FromSeconds(15))).FirstOrDefault();
+                JObject report = (await server.WaitForCloudAsync("/api/Alexa/ChangeReport", TimeSpan.FromSeconds(15),
+                    r => (string)r["body"]["report"]["event"]["payload"]["change"]["properties"][0]["value"] == "ON")).FirstOrDefault();
                 Assert.NotNull(report);
                 JToken change = report["body"]["report"]["event"];
                 Assert.Equal("ChangeReport", (string)change["header"]["name"]);
                 Assert.Equal(id, (string)change["endpoint"]["endpointId"]);
-                Assert.Equal("ON", (string)change["payload"]["change"]["properties"].Single()["value"]);
+                JToken changed = change["payload"]["change"]["properties"].Single();
+                Assert.Equal("Alexa.PowerController", (string)changed["namespace"]);
+                Assert.Equal("powerState", (string)changed["name"]);
 
                 await server.PostJsonAsync("api/alexa", Directive("Alexa.PowerController", "TurnOff", id));
                 Assert.False((bool)server.Light.GetValue("Value"));

@@ -103,14 +103,17 @@ namespace Bridges.Tests
             return JToken.Parse(answer);
         }
 
-        /// <summary>The requests the cloud stand-in recorded for the path ("/api/Alexa/ChangeReport"), waiting up to the timeout for the first.</summary>
-        public async Task<List<JObject>> WaitForCloudAsync(string path, TimeSpan timeout)
+        /// <summary>
+        /// The requests the cloud stand-in recorded for the path ("/api/Alexa/ChangeReport") that
+        /// match, waiting up to the timeout for the first.
+        /// </summary>
+        public async Task<List<JObject>> WaitForCloudAsync(string path, TimeSpan timeout, Func<JObject, bool> match = null)
         {
             DateTime end = DateTime.UtcNow + timeout;
             while (true)
             {
                 List<JObject> found = File.Exists(OutboxPath)
-                    ? File.ReadAllLines(OutboxPath).Where(l => l.Trim().Length > 0).Select(JObject.Parse).Where(j => (string)j["path"] == path).ToList()
+                    ? File.ReadAllLines(OutboxPath).Where(l => l.Trim().Length > 0).Select(JObject.Parse).Where(j => (string)j["path"] == path && (match == null || match(j))).ToList()
                     : new List<JObject>();
                 if (found.Count > 0 || DateTime.UtcNow > end)
                 {

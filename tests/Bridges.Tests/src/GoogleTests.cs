@@ -97,10 +97,12 @@ namespace Bridges.Tests
                 Assert.False((bool)queried["payload"]["devices"][id]["on"]);
 
                 // Each change is reported to the cloud (Report State) for the linked account.
-                JObject report = (await server.WaitForCloudAsync("/api/GoogleSmartHome/ReportState", TimeSpan.FromSeconds(15))).FirstOrDefault();
+                JObject report = (await server.WaitForCloudAsync("/api/GoogleSmartHome/ReportState", TimeSpan.FromSeconds(15),
+                    r => r["body"]["payload"]["devices"]["states"]?[id] != null)).FirstOrDefault();
                 Assert.NotNull(report);
                 Assert.Equal(BridgeServer.Email, (string)report["body"]["agentUserId"]);
                 Assert.NotNull(report["body"]["payload"]["devices"]["states"][id]["on"]);
+                Assert.True((bool)report["body"]["payload"]["devices"]["states"][id]["online"]);
             }
         }
 
