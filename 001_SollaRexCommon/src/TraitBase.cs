@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using NORSAVANCommon.Helpers;
-using NORSAVANCommon.Node.Object;
-using NORSAVANCommon.Object.Attributes;
+using BOSCommon.Helpers;
+using BOSCommon.Node.Object;
+using BOSCommon.Object.Attributes;
 using SollaRex.Common.Data;
 using SollaRex.Common.Enums;
 using Newtonsoft.Json.Linq;
@@ -89,7 +89,7 @@ namespace SollaRex.Common
                 return ExecuteStateEnum.WrongTrait;
             }
 
-            if (TwoFactorAuth != TwoFactorAuthEnum.NoNeeded)
+            if (TwoFactorAuth != TwoFactorAuthEnum.None)
             {
                 if (command.Challenge == null)
                 {
