@@ -18,9 +18,6 @@ namespace BOSCommon.Node.Attributes
         /// <summary>When the data was read from the node.</summary>
         public DateTime LastChange { get; private set; } = DateTime.Now;
 
-        /// <summary>Type of the setting's values.</summary>
-        public System.Type ValueType => Property?.PropertyType ?? Value?.GetType();
-
         /// <summary>The value type's name ("Namespace.Type, Assembly").</summary>
         public string Type => ValueType == null ? null : BosSerializer.GetTypeName(ValueType);
 

@@ -27,6 +27,7 @@ namespace BOSCommon.Node.Attributes
         {
             Property = info;
             NodeObject = node;
+            ValueType = info.PropertyType;
         }
 
         public NodeSettingData(SerializationInfo info, StreamingContext context) : base(info, context)

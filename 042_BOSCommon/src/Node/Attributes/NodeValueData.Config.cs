@@ -17,6 +17,9 @@ namespace BOSCommon.Node.Attributes
         /// <summary>Text shown for false.</summary>
         public string TextFalse { get; set; }
 
+        /// <summary>The value's template as the template list names it (its path below General\Templates).</summary>
+        public string TemplatePath => Template;
+
         public string DisplayName => Attribute?.GetDisplayName(Name) ?? Name;
 
         /// <summary>The type name of the value ("Namespace.Type, Assembly").</summary>

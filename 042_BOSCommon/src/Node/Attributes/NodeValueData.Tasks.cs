@@ -12,6 +12,15 @@ namespace BOSCommon.Node.Attributes
         [NonSerialized]
         private NodeHost mHost;
 
+        // Display settings given to this copy (the configurator's grid); unset, they come from the
+        // node's value settings, then from the attribute.
+        private string mTemplate;
+        private string mImage;
+        private string mUnit;
+        private int? mDecimalPlaces;
+        private double? mMinValue;
+        private double? mMaxValue;
+
         /// <summary>
         /// The node the value belongs to; set when the data is read from a live node.
         /// </summary>
@@ -34,11 +43,23 @@ namespace BOSCommon.Node.Attributes
         /// <summary>
         /// Name of the control template the value is shown with.
         /// </summary>
-        public string Template => (string)Setting(nameof(TemplateBase.Template)) ?? Attribute?.Template;
+        public string Template
+        {
+            get { return mTemplate ?? (string)Setting(nameof(TemplateBase.Template)) ?? Attribute?.Template; }
+            set { mTemplate = value; }
+        }
 
-        public string Image => (string)Setting(nameof(TemplateBase.Image)) ?? Attribute?.Image;
+        public string Image
+        {
+            get { return mImage ?? (string)Setting(nameof(TemplateBase.Image)) ?? Attribute?.Image; }
+            set { mImage = value; }
+        }
 
-        public string Unit => (string)Setting(nameof(TemplateBase.Unit)) ?? Attribute?.Unit;
+        public string Unit
+        {
+            get { return mUnit ?? (string)Setting(nameof(TemplateBase.Unit)) ?? Attribute?.Unit; }
+            set { mUnit = value; }
+        }
 
         /// <summary>
         /// The unit as a client shows it next to the value.
@@ -48,17 +69,29 @@ namespace BOSCommon.Node.Attributes
         /// <summary>
         /// Decimal places a client shows the value with; 0 unless set.
         /// </summary>
-        public int DecimalPlaces => Setting(nameof(TemplateBase.DecimalPlaces)) is int places ? places : 0;
+        public int DecimalPlaces
+        {
+            get { return mDecimalPlaces ?? (Setting(nameof(TemplateBase.DecimalPlaces)) is int places ? places : 0); }
+            set { mDecimalPlaces = value; }
+        }
 
         /// <summary>
         /// Lowest value allowed; double.MinValue when none is set.
         /// </summary>
-        public double MinValue => ToDouble(Setting(nameof(TemplateBase.MinValue)) ?? Attribute?.MinValue, double.MinValue);
+        public double MinValue
+        {
+            get { return mMinValue ?? ToDouble(Setting(nameof(TemplateBase.MinValue)) ?? Attribute?.MinValue, double.MinValue); }
+            set { mMinValue = value; }
+        }
 
         /// <summary>
         /// Highest value allowed; double.MaxValue when none is set.
         /// </summary>
-        public double MaxValue => ToDouble(Setting(nameof(TemplateBase.MaxValue)) ?? Attribute?.MaxValue, double.MaxValue);
+        public double MaxValue
+        {
+            get { return mMaxValue ?? ToDouble(Setting(nameof(TemplateBase.MaxValue)) ?? Attribute?.MaxValue, double.MaxValue); }
+            set { mMaxValue = value; }
+        }
 
         /// <summary>
         /// The value has both limits set.

@@ -144,12 +144,6 @@ namespace BOSCommon.Node.Common
         /// <summary>The root of the tree the node is in.</summary>
         public NodeHost TopMostNode => MainNode;
 
-        /// <summary>The node and its descendants whose type is the given type name ("Namespace.Type, Assembly").</summary>
-        public IEnumerable<NodeHost> GetDescendantsOfType(string typeString)
-        {
-            return this.Where(h => h.NodeObject?.TypeString == typeString);
-        }
-
         /// <summary>Position of the node among its siblings.</summary>
         public int Index => mParent == null ? 0 : System.Array.IndexOf(mParent.GetChildren(), this);
 
