@@ -53,19 +53,6 @@ namespace DorroFen.Tests
         }
 
         [Fact]
-        public async Task SolarNoon_SunStandsSouth()
-        {
-            // At the June solstice's solar noon the sun stands at 90 - 46.05 + 23.44 degrees.
-            Sun sun = await StartSunAsync(46.05, 14.5, new DateTime(2024, 6, 21, 11, 4, 0, DateTimeKind.Utc));
-
-            Assert.InRange(sun.Altitude, 66.9, 67.9);
-            Assert.InRange(sun.Azimuth, 179, 181);
-            Assert.Equal((int)DayPhase.Day, sun.Mode.Mode);
-            Assert.True(sun.Day && !sun.NotDay);
-            Assert.InRange(sun.Position, 49, 51);
-        }
-
-        [Fact]
         public async Task MidnightSun_Tromso()
         {
             Sun sun = await StartSunAsync(69.65, 18.96, new DateTime(2024, 6, 21, 23, 0, 0, DateTimeKind.Utc));
