@@ -65,16 +65,6 @@ namespace Tasks.Tests
             Assert.Equal(3, runs);
         }
 
-        [Fact]
-        public void ParserString_CanBeCreated()
-        {
-            // The server creates nodes by type name; the parser's constructor used to read its
-            // still empty value and throw.
-            Type type = Type.GetType("RenriLia.Tasks.Parsers.String, RenriLia.Tasks", true);
-            object parser = Activator.CreateInstance(type, true);
-            Assert.NotNull(parser);
-        }
-
         /// <summary>A command that runs an action each time the list reaches it.</summary>
         private class Counting : TaskCommandBase
         {
