@@ -3,11 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using NORSAVANCommon;
-using NORSAVANCommon.Config;
-using NORSAVANCommon.Config.Controls;
-using NORSAVANCommon.Node.Common;
-using NORSAVANCommon.References;
+using BOSCommon;
+using BOSCommon.Config;
+using UICommon.Editors;
+using BOSCommon.Node.Common;
+using BOSCommon.References;
 
 namespace DorroFen.Config
 {

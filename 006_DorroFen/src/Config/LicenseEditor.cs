@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-using NORSAVANCommon.Config.Editors;
+using BOSConfig.Editors.Common.Config.Editors;
 
 namespace DorroFen.Config {
     public class LicenseEditor : EditorBaseForm {

@@ -27,12 +27,12 @@ namespace DorroFen.Config
         private void InitializeComponent() {
             propertyGrid1 = new System.Windows.Forms.PropertyGrid();
             toolStrip4 = new System.Windows.Forms.ToolStrip();
-            toolStripButtonReport = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
-            toolStripButtonRegister = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
-            toolStripButtonUpgrade = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
-            toolStripButtonUpdate = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
+            toolStripButtonReport = new UICommon.Editors.ToolStripButtonSvg();
+            toolStripButtonRegister = new UICommon.Editors.ToolStripButtonSvg();
+            toolStripButtonUpgrade = new UICommon.Editors.ToolStripButtonSvg();
+            toolStripButtonUpdate = new UICommon.Editors.ToolStripButtonSvg();
             toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            toolStripButtonRefresh = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
+            toolStripButtonRefresh = new UICommon.Editors.ToolStripButtonSvg();
             toolStrip4.SuspendLayout();
             SuspendLayout();
             // 
@@ -139,11 +139,11 @@ namespace DorroFen.Config
         #endregion
         private System.Windows.Forms.PropertyGrid propertyGrid1;
         private System.Windows.Forms.ToolStrip toolStrip4;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonUpgrade;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonRefresh;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonUpgrade;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonRefresh;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonUpdate;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonRegister;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonReport;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonUpdate;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonRegister;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonReport;
     }
 }

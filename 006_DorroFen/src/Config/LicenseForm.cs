@@ -2,10 +2,12 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 
-using NORSAVANCommon.Config;
-using NORSAVANCommon.Config.Editors;
-using NORSAVANCommon.Node.Common;
-using NORSAVANCommon.Data;
+using BOSCommon.Config;
+using BOSConfig.Editors.Common.Config.Editors;
+using BOSCommon.Node.Common;
+using BOSCommon.Data;
+using BOSCloud.Data;
+using BOSCloud.Enums;
 
 namespace DorroFen.Config {
     public partial class LicenseForm : Form {

@@ -25,8 +25,8 @@ namespace DorroFen.Config {
         private void InitializeComponent() {
             panelMain = new System.Windows.Forms.Panel();
             toolStrip2 = new System.Windows.Forms.ToolStrip();
-            toolStripButtonMergeDefault = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
-            toolStripButtonLoadDefault = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
+            toolStripButtonMergeDefault = new UICommon.Editors.ToolStripButtonSvg();
+            toolStripButtonLoadDefault = new UICommon.Editors.ToolStripButtonSvg();
             panelMain.SuspendLayout();
             toolStrip2.SuspendLayout();
             SuspendLayout();
@@ -91,7 +91,7 @@ namespace DorroFen.Config {
 
         private System.Windows.Forms.Panel panelMain;
         private System.Windows.Forms.ToolStrip toolStrip2;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonMergeDefault;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonLoadDefault;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonMergeDefault;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonLoadDefault;
     }
 }

@@ -1,11 +1,11 @@
 using System;
 using System.Windows.Forms;
 
-using NORSAVANCommon;
-using NORSAVANCommon.Config;
-using NORSAVANCommon.Config.Controls;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Node.Common;
+using BOSCommon;
+using BOSCommon.Config;
+using UICommon.Editors;
+using BOSCommon.Interfaces;
+using BOSCommon.Node.Common;
 
 namespace DorroFen.Config {
     public partial class MediaPanel : UserControl, IConfigPanel {

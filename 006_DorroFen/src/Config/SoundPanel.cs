@@ -3,11 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using NORSAVANCommon;
-using NORSAVANCommon.Config;
-using NORSAVANCommon.Config.Controls;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Node.Common;
+using BOSCommon;
+using BOSCommon.Config;
+using UICommon.Editors;
+using BOSCommon.Interfaces;
+using BOSCommon.Node.Common;
 
 namespace DorroFen.Config
 {

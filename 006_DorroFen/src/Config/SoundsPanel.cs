@@ -6,7 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BOSCommon.Config;
-using BOSCommon.Config.Controls;
+using UICommon.Editors;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 using DorroFen.MediaFile;

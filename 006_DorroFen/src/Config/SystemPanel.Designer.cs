@@ -24,8 +24,8 @@ namespace DorroFen.Config {
         /// </summary>
         private void InitializeComponent() {
             toolStrip1 = new System.Windows.Forms.ToolStrip();
-            toolStripButtonReboot = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
-            toolStripButtonShutdown = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
+            toolStripButtonReboot = new UICommon.Editors.ToolStripButtonSvg();
+            toolStripButtonShutdown = new UICommon.Editors.ToolStripButtonSvg();
             toolStrip1.SuspendLayout();
             SuspendLayout();
             // 
@@ -75,7 +75,7 @@ namespace DorroFen.Config {
 
         #endregion
         private System.Windows.Forms.ToolStrip toolStrip1;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonReboot;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonShutdown;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonReboot;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonShutdown;
     }
 }

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 
-using NORSAVANCommon.Config;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Config;
+using BOSCommon.Node.Common;
 
 namespace DorroFen.Config {
     public partial class SystemPanel : UserControl, IConfigPanel {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using BOSCommon.Config;
-using BOSCommon.Config.Controls;
+using UICommon.Editors;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 

@@ -9,7 +9,7 @@ using System.Net;
 using System.Windows.Forms;
 using System.Xml;
 using BOSCommon.Config;
-using BOSCommon.Config.Controls;
+using UICommon.Editors;
 using BOSCommon.Node.Common;
 using DorroFen.Config.Translations;
 

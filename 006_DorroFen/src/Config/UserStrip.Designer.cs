@@ -24,7 +24,7 @@ namespace DorroFen.Config {
         /// </summary>
         private void InitializeComponent() {
             toolStrip1 = new System.Windows.Forms.ToolStrip();
-            toolStripButtonPassword = new NORSAVANCommon.Config.Controls.ToolStripButtonSvg();
+            toolStripButtonPassword = new UICommon.Editors.ToolStripButtonSvg();
             toolStrip1.SuspendLayout();
             SuspendLayout();
             // 
@@ -68,6 +68,6 @@ namespace DorroFen.Config {
 
         #endregion
         private System.Windows.Forms.ToolStrip toolStrip1;
-        private NORSAVANCommon.Config.Controls.ToolStripButtonSvg toolStripButtonPassword;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonPassword;
     }
 }

@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
 
-using NORSAVANCommon.Config;
-using NORSAVANCommon.Node.Common;
+using BOSCommon.Config;
+using BOSCommon.Node.Common;
 
 namespace DorroFen.Config {
     public partial class UserStrip : UserControl, IConfigStrip {

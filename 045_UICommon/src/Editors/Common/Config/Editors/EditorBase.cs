@@ -1,5 +1,4 @@
 using BOSCommon.Node.Common;
-using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using System.ComponentModel;
 using System.Drawing.Design;
 

@@ -1,5 +1,5 @@
-using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using System;
+using BOSCommon.Node.Common;
 using System.ComponentModel;
 using System.Drawing.Design;
 
@@ -33,7 +33,9 @@ namespace BOSConfig.Editors.Common.Config.Editors
             // they are never cleared.
             if (context != null)
             {
-                Host = context.GetHostFromContext();
+                // The grid's context serves its node (a NodeHost service); without it Host keeps
+                // the node the caller stored before the edit.
+                Host = context.GetService(typeof(NodeHost)) as NodeHost ?? Host;
                 Property = context.PropertyDescriptor;
             }
 
