@@ -345,8 +345,10 @@ namespace BOSConfig
             }, token);
         }
 
+        /// <summary>Takes the node's subtree again from the server (a server function may have changed it) and shows it.</summary>
         public void RefreshTreeNode(NodeHost host)
         {
+            host.ReloadFromServer();
             TreeView.RecreateSubTree(host);
         }
 
@@ -444,6 +446,25 @@ namespace BOSConfig
                     player.Play();
                 }
             }
+        }
+
+        public Stream GetMediaFile(string path)
+        {
+            byte[] file = WebClient.GetMedia(path);
+            if (file == null)
+            {
+                throw new FileNotFoundException(path + " has no file.");
+            }
+
+            return new MemoryStream(file, false);
+        }
+
+        /// <summary>True when the licence panel found the server's licence not valid (it never is here: the licence stand-in refuses).</summary>
+        public bool LicenseNotValid { get; private set; }
+
+        public void UpdateLicenseStatus(bool notValid)
+        {
+            LicenseNotValid = notValid;
         }
 
         public Task ToggleMessagingAsync()

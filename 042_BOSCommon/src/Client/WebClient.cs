@@ -123,7 +123,25 @@ namespace BOSCommon.Client
             Change("valuesettings", new ConfigNodeParams { Path = path, Name = valueName, Data = BosSerializer.Serialize(new ConfigValue { Value = settings }) });
         }
 
+        /// <summary>Calls a [NodeFunction] of the node at path on the server (NodeHost.CallFunction there) and returns its result.</summary>
+        public object CallFunction(string path, string name, object[] args)
+        {
+            ConfigNodeResult result = ChangeResult("function", new ConfigNodeParams { Path = path, Name = name, Data = BosSerializer.Serialize(new ConfigValue { Value = args }) });
+            return result?.Data == null ? null : BosSerializer.Deserialize<ConfigValue>(result.Data)?.Value;
+        }
+
+        /// <summary>Stores the file of the media node (image, sound) at path on the server.</summary>
+        public void SetMedia(string path, byte[] file)
+        {
+            Change("mediafile", new ConfigNodeParams { Path = path, Data = Convert.ToBase64String(file) });
+        }
+
         private string Change(string action, ConfigNodeParams par)
+        {
+            return ChangeResult(action, par)?.Path;
+        }
+
+        private ConfigNodeResult ChangeResult(string action, ConfigNodeParams par)
         {
             ConfigNodeResult result = JsonConvert.DeserializeObject<ConfigNodeResult>(Send(HttpMethod.Post, "api/config/node/" + action, JsonConvert.SerializeObject(par)));
             if (result?.Error != null)
@@ -131,7 +149,7 @@ namespace BOSCommon.Client
                 throw new InvalidOperationException(result.Error);
             }
 
-            return result?.Path;
+            return result;
         }
 
         private string Send(HttpMethod method, string address, string json)

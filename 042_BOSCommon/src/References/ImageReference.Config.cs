@@ -13,6 +13,12 @@ namespace BOSCommon.References
             return WebPath != null && mMediaBuffers.TryGetValue((WebPath, size), out byte[] buffer) ? buffer : null;
         }
 
+        /// <summary>Forgets every image loaded (the server's images changed).</summary>
+        public static void ClearMediaBuffers()
+        {
+            mMediaBuffers.Clear();
+        }
+
         /// <summary>Keeps the downloaded bytes of the image for the size.</summary>
         public void SetMediaBuffer(int size, byte[] buffer)
         {

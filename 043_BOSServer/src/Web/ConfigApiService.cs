@@ -24,6 +24,8 @@ namespace BOSServer.Web
     /// GET /api/config/node/values?path= (current values by name, each a ConfigValue),
     /// GET /api/config/node/media?path= (the file of a media node),
     /// POST /api/config/node/{add|remove|rename|move|setting|value|valuesettings} with a ConfigNodeParams body,
+    /// POST /api/config/node/function (a [NodeFunction] of the node, its result in Data) and
+    /// POST /api/config/node/mediafile (the file of a media node, base64 in Data),
     /// answered by a ConfigNodeResult (Error set when the change was refused). Every change is
     /// saved at once.
     /// </summary>
@@ -187,6 +189,20 @@ namespace BOSServer.Web
                         host.SetValueSetting(par.Name, setting.Key, setting.Value);
                     }
 
+                    return new ConfigNodeResult { Path = host.Path };
+                case "function":
+                    object[] args = (BosSerializer.Deserialize<ConfigValue>(par.Data)?.Value as System.Collections.IEnumerable)?.Cast<object>().ToArray();
+                    object value = host.CallFunctionAsync(par.Name, args).GetAwaiter().GetResult();
+                    return new ConfigNodeResult { Path = host.Path, Data = BosSerializer.Serialize(new ConfigValue { Value = value }) };
+                case "mediafile":
+                    string file = (host.NodeObject as IMediaFile)?.Path;
+                    if (file == null)
+                    {
+                        return new ConfigNodeResult { Error = $"Node '{host.Path}' has no media file." };
+                    }
+
+                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+                    File.WriteAllBytes(file, Convert.FromBase64String(par.Data ?? ""));
                     return new ConfigNodeResult { Path = host.Path };
                 default:
                     return null;

@@ -45,7 +45,7 @@ namespace BOSCommon.Node.Common
             }
         }
 
-        /// <summary>Sends a node just added under this one to the server; when the server refuses it, it is taken out again.</summary>
+        /// <summary>Sends a node just added under this one to the server (with the media files of its subtree); when the server refuses it, it is taken out again.</summary>
         private void SendAdded(NodeHost host)
         {
             host.InitConfig(this);
@@ -66,12 +66,16 @@ namespace BOSCommon.Node.Common
             }
 
             host.MarkOnServer();
+            foreach (NodeHost media in host.Where(h => h.MediaFile != null))
+            {
+                client.SetMedia(media.Path, media.MediaFile);
+            }
         }
 
         /// <summary>The bytes of a media node's file (image, sound) as the configurator has them; null until loaded.</summary>
         public byte[] MediaFile { get; set; }
 
-        /// <summary>Takes the file of a media node from the stream (a file chosen when the node is added).</summary>
+        /// <summary>Takes the file of a media node from the stream (a file chosen when the node is added); a node the server has gets it at once.</summary>
         public void SetMediaFile(Stream stream)
         {
             using (var memory = new MemoryStream())
@@ -79,6 +83,8 @@ namespace BOSCommon.Node.Common
                 stream.CopyTo(memory);
                 MediaFile = memory.ToArray();
             }
+
+            ServerClient?.SetMedia(Path, MediaFile);
         }
 
         /// <summary>Loads the media file of the node at path from the server into MediaFile (once).</summary>

@@ -373,6 +373,7 @@ namespace BOSCommon.Node.Common
                     import.Detach(child);
                     child.ClearIds();
                     Attach(child, -1);
+                    SendAdded(child);
                     Activate(child);
                 }
                 else
@@ -887,6 +888,12 @@ namespace BOSCommon.Node.Common
         public object CallFunction(string name, params object[] args)
         {
             args = args ?? new object[0];
+            if (ServerClient != null)
+            {
+                // In the configurator the function runs on the server's node.
+                return ServerClient.CallFunction(Path, name, args);
+            }
+
             MethodInfo method = mNodeObject?.GetFunctionMethods()
                 .Where(m => m.Name == name)
                 .FirstOrDefault(m => m.GetParameters().Length >= args.Length && m.GetParameters().Skip(args.Length).All(p => p.IsOptional));

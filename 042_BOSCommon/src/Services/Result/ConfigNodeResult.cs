@@ -8,5 +8,8 @@ namespace BOSCommon.Services.Result
 
         /// <summary>Why the change was refused; null when it was made.</summary>
         public string Error { get; set; }
+
+        /// <summary>The result of a function call (a serialized ConfigValue); null for other calls.</summary>
+        public string Data { get; set; }
     }
 }
