@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using BOSCommon.Client;
 using BOSCommon.Client.Data;
 using BOSCommon.Client.Panels;
+using BOSCommon.Config;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Interfaces;
@@ -207,6 +208,8 @@ namespace BOSConfig
                 return;
             }
 
+            ShowNodePanel(host);
+
             if (mTabs.SelectedTab == mValuesPage)
             {
                 ValuePanel.ShowNodeValues(host, false);
@@ -214,6 +217,45 @@ namespace BOSConfig
             else
             {
                 SettingPanel.ShowNodeSettings(host, null);
+            }
+        }
+
+        /// <summary>The part's own panel of the node shown ([NodeInfo] ConfigPanel, an IConfigPanel), in the Panel tab; null when it has none.</summary>
+        public Control NodePanel { get; private set; }
+
+        private TabPage mPanelPage;
+        private NodeHost mPanelHost;
+
+        /// <summary>Shows the node's own panel in the Panel tab, or takes the tab away when the node's type has none.</summary>
+        private void ShowNodePanel(NodeHost host)
+        {
+            if (host == mPanelHost)
+            {
+                return;
+            }
+
+            mPanelHost = host;
+            NodePanel?.Dispose();
+            NodePanel = null;
+            Type type = ConfigEditorTypes.Find(host.NodeTypeInfo?.Attribute.ConfigPanel);
+            if (type == null || !typeof(IConfigPanel).IsAssignableFrom(type) || !typeof(Control).IsAssignableFrom(type))
+            {
+                if (mPanelPage != null && mTabs.TabPages.Contains(mPanelPage))
+                {
+                    mTabs.TabPages.Remove(mPanelPage);
+                }
+
+                return;
+            }
+
+            NodePanel = (Control)Activator.CreateInstance(type);
+            NodePanel.Dock = DockStyle.Fill;
+            ((IConfigPanel)NodePanel).LoadPanel(host);
+            mPanelPage ??= new TabPage("Panel") { Name = "tabPanel" };
+            mPanelPage.Controls.Add(NodePanel);
+            if (!mTabs.TabPages.Contains(mPanelPage))
+            {
+                mTabs.TabPages.Add(mPanelPage);
             }
         }
 

@@ -1,6 +1,6 @@
 using System;
-using System.Linq;
 using System.Reflection;
+using BOSCommon.Config;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Node.Common;
 
@@ -32,32 +32,13 @@ namespace BOSCommon.Node.Attributes
 
         /// <summary>
         /// An instance of the setting's own editor ([NodeSetting] Editor, a type name below the
-        /// editors' namespace such as "General.TypeEditors.COMPortSelector"), or null when it has
-        /// none or the editor's part is not loaded.
+        /// editors' namespace such as "General.TypeEditors.COMPortSelector", see ConfigEditorTypes),
+        /// or null when it has none or the editor's part is not loaded.
         /// </summary>
         public object GetEditor()
         {
-            string editor = Attribute?.Editor;
-            if (string.IsNullOrEmpty(editor))
-            {
-                return null;
-            }
-
-            System.Type type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(GetTypes)
-                .FirstOrDefault(t => t.FullName != null && t.FullName.EndsWith("." + editor, StringComparison.Ordinal) && t.GetConstructor(System.Type.EmptyTypes) != null);
+            System.Type type = ConfigEditorTypes.Find(Attribute?.Editor);
             return type == null ? null : Activator.CreateInstance(type);
-        }
-
-        private static System.Type[] GetTypes(Assembly assembly)
-        {
-            try
-            {
-                return assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                return ex.Types.Where(t => t != null).ToArray();
-            }
         }
     }
 }

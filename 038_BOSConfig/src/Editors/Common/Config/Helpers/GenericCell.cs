@@ -67,6 +67,9 @@ namespace BOSConfig.Editors.Common.Config.Helpers
                 if (this.DataGridView.Rows[rowIndex].Tag is NodeSettingData data) {
                     if (data.GetEditor() is System.Drawing.Design.UITypeEditor editor)
                         ctl.Editor = editor;
+                    // An editor of the configurator works on the edited node (it gets no grid context here).
+                    if (ctl.Editor is BOSConfig.Editors.Common.Config.Editors.EditorBase editorBase)
+                        editorBase.Host = mHostOfEditingObject;
                 }
                 if (this.DataGridView.Rows[rowIndex].Tag is NodeValueData value)
                 {
