@@ -244,5 +244,32 @@ namespace Config.Tests
         {
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
         }
+
+        [Fact]
+        public void DorroFenPanels_MediaPanelShownAndLicenceReadFromTheServerIsNotValid()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() => panel.TreeView.SelectPath(@"General\Files"));
+                ui.WaitUntil(() => panel.NodePanel is DorroFen.Config.MediaPanel, "DorroFen's media panel");
+
+                // The licence editor the Building's License setting names; its form reads the licence on the server.
+                Assert.Equal(typeof(DorroFen.Config.LicenseEditor), BOSCommon.Config.ConfigEditorTypes.Find("General.Config.LicenseEditor"));
+                object shown = ui.Invoke(() =>
+                {
+                    using (var form = new DorroFen.Config.LicenseForm())
+                    {
+                        form.LoadPanel(panel.Configuration);
+                        form.Show();
+                        return form.Controls.OfType<PropertyGrid>().Single().SelectedObject;
+                    }
+                });
+
+                Assert.Equal(BOSCloud.Enums.License2Status.Invalid, Assert.IsType<BOSCloud.Data.License2>(shown).LicenseStatus);
+                Assert.True(panel.LicenseNotValid);
+            }
+        }
     }
 }
