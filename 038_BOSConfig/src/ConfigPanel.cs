@@ -223,10 +223,16 @@ namespace BOSConfig
         /// <summary>The part's own panel of the node shown ([NodeInfo] ConfigPanel, an IConfigPanel), in the Panel tab; null when it has none.</summary>
         public Control NodePanel { get; private set; }
 
+        /// <summary>The part's own tool strip of the node shown ([NodeInfo] ConfigStrip, an IConfigStrip), above its settings; null when it has none.</summary>
+        public Control NodeStrip { get; private set; }
+
         private TabPage mPanelPage;
         private NodeHost mPanelHost;
 
-        /// <summary>Shows the node's own panel in the Panel tab, or takes the tab away when the node's type has none.</summary>
+        /// <summary>
+        /// Shows the node's own panel in the Panel tab (the tab is taken away when the node's type
+        /// has none) and its own strip above its settings.
+        /// </summary>
         private void ShowNodePanel(NodeHost host)
         {
             if (host == mPanelHost)
@@ -235,10 +241,18 @@ namespace BOSConfig
             }
 
             mPanelHost = host;
+            NodeStrip?.Dispose();
+            NodeStrip = CreateNodeControl<IConfigStrip>(host.NodeTypeInfo?.Attribute.ConfigStrip);
+            if (NodeStrip != null)
+            {
+                NodeStrip.Dock = DockStyle.Top;
+                ((IConfigStrip)NodeStrip).LoadPanel(host);
+                mSettingsPage.Controls.Add(NodeStrip);
+            }
+
             NodePanel?.Dispose();
-            NodePanel = null;
-            Type type = ConfigEditorTypes.Find(host.NodeTypeInfo?.Attribute.ConfigPanel);
-            if (type == null || !typeof(IConfigPanel).IsAssignableFrom(type) || !typeof(Control).IsAssignableFrom(type))
+            NodePanel = CreateNodeControl<IConfigPanel>(host.NodeTypeInfo?.Attribute.ConfigPanel);
+            if (NodePanel == null)
             {
                 if (mPanelPage != null && mTabs.TabPages.Contains(mPanelPage))
                 {
@@ -248,7 +262,6 @@ namespace BOSConfig
                 return;
             }
 
-            NodePanel = (Control)Activator.CreateInstance(type);
             NodePanel.Dock = DockStyle.Fill;
             ((IConfigPanel)NodePanel).LoadPanel(host);
             mPanelPage ??= new TabPage("Panel") { Name = "tabPanel" };
@@ -257,6 +270,13 @@ namespace BOSConfig
             {
                 mTabs.TabPages.Add(mPanelPage);
             }
+        }
+
+        /// <summary>A new control of the type the string names (see ConfigEditorTypes) when it is a T; else null.</summary>
+        private static Control CreateNodeControl<T>(string name)
+        {
+            Type type = ConfigEditorTypes.Find(name);
+            return type != null && typeof(T).IsAssignableFrom(type) && typeof(Control).IsAssignableFrom(type) ? (Control)Activator.CreateInstance(type) : null;
         }
 
         /// <summary>Reads the shown node's values from the server and shows the changed ones.</summary>

@@ -246,7 +246,7 @@ namespace Config.Tests
         }
 
         [Fact]
-        public void DorroFenPanels_MediaPanelShownAndLicenceReadFromTheServerIsNotValid()
+        public void DorroFenPanels_MediaPanelAndUserStripShownAndLicenceReadFromTheServerIsNotValid()
         {
             using (var server = new TestServer())
             using (var ui = new ConfiguratorUi())
@@ -254,6 +254,8 @@ namespace Config.Tests
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
                 ui.Invoke(() => panel.TreeView.SelectPath(@"General\Files"));
                 ui.WaitUntil(() => panel.NodePanel is DorroFen.Config.MediaPanel, "DorroFen's media panel");
+                ui.Invoke(() => panel.TreeView.SelectPath(@"General\Users\Admin"));
+                ui.WaitUntil(() => panel.NodeStrip is DorroFen.Config.UserStrip, "DorroFen's user strip");
 
                 // The licence editor the Building's License setting names; its form reads the licence on the server.
                 Assert.Equal(typeof(DorroFen.Config.LicenseEditor), BOSCommon.Config.ConfigEditorTypes.Find("General.Config.LicenseEditor"));
