@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using BOSCommon.Client;
 using BOSCommon.Client.Data;
 using BOSCommon.Client.Panels;
+using BOSCommon.Config;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Interfaces;
@@ -207,6 +208,8 @@ namespace BOSConfig
                 return;
             }
 
+            ShowNodePanel(host);
+
             if (mTabs.SelectedTab == mValuesPage)
             {
                 ValuePanel.ShowNodeValues(host, false);
@@ -215,6 +218,65 @@ namespace BOSConfig
             {
                 SettingPanel.ShowNodeSettings(host, null);
             }
+        }
+
+        /// <summary>The part's own panel of the node shown ([NodeInfo] ConfigPanel, an IConfigPanel), in the Panel tab; null when it has none.</summary>
+        public Control NodePanel { get; private set; }
+
+        /// <summary>The part's own tool strip of the node shown ([NodeInfo] ConfigStrip, an IConfigStrip), above its settings; null when it has none.</summary>
+        public Control NodeStrip { get; private set; }
+
+        private TabPage mPanelPage;
+        private NodeHost mPanelHost;
+
+        /// <summary>
+        /// Shows the node's own panel in the Panel tab (the tab is taken away when the node's type
+        /// has none) and its own strip above its settings.
+        /// </summary>
+        private void ShowNodePanel(NodeHost host)
+        {
+            if (host == mPanelHost)
+            {
+                return;
+            }
+
+            mPanelHost = host;
+            NodeStrip?.Dispose();
+            NodeStrip = CreateNodeControl<IConfigStrip>(host.NodeTypeInfo?.Attribute.ConfigStrip);
+            if (NodeStrip != null)
+            {
+                NodeStrip.Dock = DockStyle.Top;
+                ((IConfigStrip)NodeStrip).LoadPanel(host);
+                mSettingsPage.Controls.Add(NodeStrip);
+            }
+
+            NodePanel?.Dispose();
+            NodePanel = CreateNodeControl<IConfigPanel>(host.NodeTypeInfo?.Attribute.ConfigPanel);
+            if (NodePanel == null)
+            {
+                if (mPanelPage != null && mTabs.TabPages.Contains(mPanelPage))
+                {
+                    mTabs.TabPages.Remove(mPanelPage);
+                }
+
+                return;
+            }
+
+            NodePanel.Dock = DockStyle.Fill;
+            ((IConfigPanel)NodePanel).LoadPanel(host);
+            mPanelPage ??= new TabPage("Panel") { Name = "tabPanel" };
+            mPanelPage.Controls.Add(NodePanel);
+            if (!mTabs.TabPages.Contains(mPanelPage))
+            {
+                mTabs.TabPages.Add(mPanelPage);
+            }
+        }
+
+        /// <summary>A new control of the type the string names (see ConfigEditorTypes) when it is a T; else null.</summary>
+        private static Control CreateNodeControl<T>(string name)
+        {
+            Type type = ConfigEditorTypes.Find(name);
+            return type != null && typeof(T).IsAssignableFrom(type) && typeof(Control).IsAssignableFrom(type) ? (Control)Activator.CreateInstance(type) : null;
         }
 
         /// <summary>Reads the shown node's values from the server and shows the changed ones.</summary>
@@ -345,8 +407,10 @@ namespace BOSConfig
             }, token);
         }
 
+        /// <summary>Takes the node's subtree again from the server (a server function may have changed it) and shows it.</summary>
         public void RefreshTreeNode(NodeHost host)
         {
+            host.ReloadFromServer();
             TreeView.RecreateSubTree(host);
         }
 
@@ -444,6 +508,25 @@ namespace BOSConfig
                     player.Play();
                 }
             }
+        }
+
+        public Stream GetMediaFile(string path)
+        {
+            byte[] file = WebClient.GetMedia(path);
+            if (file == null)
+            {
+                throw new FileNotFoundException(path + " has no file.");
+            }
+
+            return new MemoryStream(file, false);
+        }
+
+        /// <summary>True when the licence panel found the server's licence not valid (it never is here: the licence stand-in refuses).</summary>
+        public bool LicenseNotValid { get; private set; }
+
+        public void UpdateLicenseStatus(bool notValid)
+        {
+            LicenseNotValid = notValid;
         }
 
         public Task ToggleMessagingAsync()
