@@ -56,6 +56,15 @@ namespace BOSCommon.Drivers
             }
         }
 
+        /// <summary>
+        /// True when the port is one of GetPortNames or, on Linux, a device file that exists (a
+        /// pseudo-terminal such as /dev/pts/3 is not listed).
+        /// </summary>
+        public static bool SerialPortExists(string portName)
+        {
+            return !string.IsNullOrWhiteSpace(portName) && (GetPortNames().Contains(portName, StringComparer.OrdinalIgnoreCase) || (portName.StartsWith("/dev/", StringComparison.Ordinal) && File.Exists(portName)));
+        }
+
         protected override Task OpenAsync(CancellationToken ct)
         {
             if (string.IsNullOrWhiteSpace(mPortName))

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
+using BOSCommon.Obsolete;
 
 namespace BOSCommon.References
 {
@@ -55,6 +56,11 @@ namespace BOSCommon.References
         protected override void OnInit()
         {
             base.OnInit();
+            if (ReferencedHost?.NodeObject is IConvertValueName convert && mPropertyName != null)
+            {
+                mPropertyName = convert.ConvertValueName(mPropertyName);
+            }
+
             if (mValueChanged != null)
             {
                 WatchReferencedNode();

@@ -42,6 +42,12 @@ namespace BOSCommon.ValueTypes
             StatusValues = statusValues.Select((text, index) => new EnumItem(index, text)).ToList();
         }
 
+        /// <summary>Text of the selected state; null when no state has its number.</summary>
+        public string GetName()
+        {
+            return StatusValues?.FirstOrDefault(x => x.Value == Mode)?.Text;
+        }
+
         /// <summary>Text of the selected state, or its number when no state has it.</summary>
         public override string ToString()
         {

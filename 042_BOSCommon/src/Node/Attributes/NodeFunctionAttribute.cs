@@ -9,6 +9,21 @@ namespace BOSCommon.Node.Attributes
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
     public class NodeFunctionAttribute : ObjectMemberAttribute
     {
+        public NodeFunctionAttribute()
+        {
+        }
+
+        /// <summary>A function shown under the name, its description and flags as further arguments ([NodeFunction("Read value")]).</summary>
+        public NodeFunctionAttribute(string displayName, string description = null, bool hidden = false,
+            string filterPropertyName = null, object filterPropertyValue = null)
+        {
+            DisplayName = displayName;
+            Description = description;
+            Hidden = hidden;
+            FilterPropertyName = filterPropertyName;
+            FilterPropertyValue = filterPropertyValue;
+        }
+
         /// <summary>Icon shown for it, a path under the icon folder (e.g. "Weather\Sun.svg").</summary>
         public string Image { get; set; }
 

@@ -74,6 +74,12 @@ namespace BOSCommon.Node.Attributes
         /// <summary>Not finished: the configurator offers it only in development builds.</summary>
         public bool InDevelopment { get; set; }
 
+        /// <summary>At most one node of the type in a configuration: the configurator offers no second one.</summary>
+        public bool AllowOnlySingle { get; set; }
+
+        /// <summary>The node runs in a Docker container: offered only when the server supports Docker.</summary>
+        public bool RequiresDocker { get; set; }
+
         /// <summary>The parent types as a list.</summary>
         public string[] GetParents()
         {

@@ -10,6 +10,23 @@ namespace BOSCommon.Node.Attributes
     [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
     public class NodeValueAttribute : ObjectMemberAttribute
     {
+        public NodeValueAttribute()
+        {
+        }
+
+        /// <summary>A value shown under the name, its description and flags as further arguments ([NodeValue("Value", "Description")]).</summary>
+        public NodeValueAttribute(string displayName, string description = null, bool readOnly = false, bool hidden = false,
+            string filterPropertyName = null, object filterPropertyValue = null, string template = null)
+        {
+            DisplayName = displayName;
+            Description = description;
+            ReadOnly = readOnly;
+            Hidden = hidden;
+            FilterPropertyName = filterPropertyName;
+            FilterPropertyValue = filterPropertyValue;
+            Template = template;
+        }
+
         /// <summary>Icon shown for it, a path under the icon folder (e.g. "Weather\Sun.svg").</summary>
         public string Image { get; set; }
 

@@ -29,6 +29,9 @@ namespace BOSCommon.Node.Common
         [NonSerialized]
         private Task mConnecting;
 
+        /// <summary>A driver's report that it connected to the device.</summary>
+        public delegate void ConnectedDelegate();
+
         protected NodeBaseDevice()
         {
         }

@@ -24,11 +24,11 @@ namespace BOSCommon.Node.Common
         /// <summary>Offered only when the configurator shows types in development; no [NodeInfo] marks one.</summary>
         public bool InDevelopment => false;
 
-        /// <summary>Needs a Docker engine on the server; no [NodeInfo] asks for one.</summary>
-        public bool RequiresDocker => false;
+        /// <summary>Needs a Docker engine on the server ([NodeInfo] RequiresDocker).</summary>
+        public bool RequiresDocker => Attribute.RequiresDocker;
 
-        /// <summary>At most one node of the type in a configuration; no [NodeInfo] limits one.</summary>
-        public bool AllowOnlySingle => false;
+        /// <summary>At most one node of the type in a configuration ([NodeInfo] AllowOnlySingle).</summary>
+        public bool AllowOnlySingle => Attribute.AllowOnlySingle;
 
         /// <summary>The [NodeFunction] methods a program can call.</summary>
         public List<MethodInfo> GetTaskFunctions()

@@ -70,6 +70,12 @@ namespace BOSCommon.Node.Object
             }
         }
 
+        /// <summary>Attaches a top-level object (a setting of the node, no holder) to the node; see Init(host, parent).</summary>
+        public void Init(NodeHost host)
+        {
+            Init(host, null);
+        }
+
         /// <summary>
         /// Attaches the object to its node and holder, initialises the HostObjects held in its
         /// settings, then runs HostInit.
