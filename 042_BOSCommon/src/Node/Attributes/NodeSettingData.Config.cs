@@ -32,12 +32,15 @@ namespace BOSCommon.Node.Attributes
 
         /// <summary>
         /// An instance of the setting's own editor ([NodeSetting] Editor, a type name below the
-        /// editors' namespace such as "General.TypeEditors.COMPortSelector", see ConfigEditorTypes),
-        /// or null when it has none or the editor's part is not loaded.
+        /// editors' namespace such as "General.TypeEditors.COMPortSelector", see ConfigEditorTypes;
+        /// else the value type's [Editor]; else its panel, [NodeSetting] ConfigControl), or null
+        /// when it has none or the editor's part is not loaded.
         /// </summary>
         public object GetEditor()
         {
-            System.Type type = ConfigEditorTypes.Find(Attribute?.Editor);
+            System.Type type = ConfigEditorTypes.Find(Attribute?.Editor)
+                ?? ConfigEditorTypes.Find(ValueType?.GetCustomAttribute<BOSCommon.Object.Attributes.EditorAttribute>(true)?.Editor)
+                ?? ConfigEditorTypes.Find(Attribute?.ConfigControl);
             return type == null ? null : Activator.CreateInstance(type);
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using BOSCommon.Helpers.Serialization;
 
 namespace BOSCommon.Node.Common
 {
@@ -15,6 +16,12 @@ namespace BOSCommon.Node.Common
             }
 
             return host;
+        }
+
+        /// <summary>The node's [NodeSetting] of this name, converted to T.</summary>
+        public T GetSetting<T>(string name)
+        {
+            return (T)BosSerializer.ConvertValue(GetSetting(name), typeof(T));
         }
 
         /// <summary>Restarts the node in the background (see RestartAsync) and returns at once.</summary>
