@@ -6,14 +6,12 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 
-using BOSConfig.Editors.Common.ProjectConfigurations;
 using BOSConfig.Editors.Common.Config.Interfaces;
 using BOSConfig.Editors.Devices.IRTrans.Forms;
 
 
 using RenriLia.IRTrans.Commands;
 
-using BOSCommon.BACnetClasses;
 using BOSConfig.Editors.Common.Config.Controls;
 using UICommon.Editors;
 

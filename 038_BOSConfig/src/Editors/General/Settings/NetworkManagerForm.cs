@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using BOSCommon.Helpers.Network;
 using BOSCommon.Node.Common;
 using BOSCommon.Services.Network;
+using Timer = System.Windows.Forms.Timer;
 
 namespace BOSConfig.Editors.General.Settings;
 

@@ -67,6 +67,10 @@ namespace BOSConfig.Editors.Common.Config.Controls
             }
         }
 
+        /// <summary>The context the editor gets (the grid's setting: its node); null: none.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public ITypeDescriptorContext Context { get; set; }
+
         /// <summary>The value can be looked at only.</summary>
         public bool ReadOnly { get; set; }
 
@@ -174,8 +178,16 @@ namespace BOSConfig.Editors.Common.Config.Controls
 
         private void RunEditor()
         {
-            object value = mEditor.EditValue(null, this, mValue);
-            SetFromEditor(value);
+            object value = mEditor.EditValue(Context, this, mValue);
+            if (!mShowing && value != null && ReferenceEquals(value, mValue) && !(value is string))
+            {
+                // An editor that changed the object in place hands the same one back.
+                OnValueChanged(EventArgs.Empty);
+            }
+            else
+            {
+                SetFromEditor(value);
+            }
             ShowValue();
         }
 

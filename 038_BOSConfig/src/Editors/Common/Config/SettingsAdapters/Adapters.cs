@@ -582,7 +582,8 @@ namespace BOSConfig.Editors.Common.Config.SettingsAdapters
                         // The host may adjust the value it stores, so its return value, not the
                         // edited one, is kept as the setting value. Without a host the edit is
                         // dropped here but refreshes below still run.
-                        object returnValue = mParent.Host.SetSetting(mSettingInfo.Name, value, false);
+                        mParent.Host.SetSetting(mSettingInfo.Name, value, false);
+                        object returnValue = mParent.Host.GetSetting(mSettingInfo.Name);
 
                         mSettingInfo.Value = returnValue;
                     }
