@@ -28,7 +28,7 @@ namespace BOSConfig
     /// the server). The tree shown is a copy of the server's: every change made on it goes to
     /// the server first (NodeHost.Config.WebClient) and is kept there.
     /// </summary>
-    public class ConfigPanel : UserControl, IConfig
+    public partial class ConfigPanel : UserControl, IConfig
     {
         /// <summary>The client of the server the configurator is logged in to (null when not connected).</summary>
         public static WebClient AspClient { get; private set; }
@@ -325,6 +325,7 @@ namespace BOSConfig
                     {
                         host.SetValue(value.Key, value.Value);
                         ValuePanel.RefreshValues(value.Key, value.Value);
+                        TellSubnodeManagers(host.Path, value.Key, value.Value);
                     }
                 }
                 catch (Exception)
