@@ -462,12 +462,13 @@ namespace RenriLia.Tasks
             base.OnInit();
             // Load stored values
             _enabled = (bool)Host.GetSavedValue("Enabled", _enabled);
+            _presetTime = (TimeSpan)Host.GetSavedValue("PresetTime", _presetTime);
             int days = (int)Host.GetSavedValue("Days", PresetTime.Days);
             int h = (int)Host.GetSavedValue("Hours", PresetTime.Hours);
             int m = (int)Host.GetSavedValue("Minutes", PresetTime.Minutes);
             int s = (int)Host.GetSavedValue("Seconds", PresetTime.Seconds);
-            // The preset is rebuilt from the separately saved parts, because Days, Hours, Minutes
-            // and Seconds are the values that get persisted.
+            // The preset is saved as PresetTime; parts saved separately (Days, Hours, Minutes,
+            // Seconds) still override it.
             PresetTime = new TimeSpan(days, h, m, s);
 
 

@@ -192,6 +192,8 @@ namespace BOSConfig
             TreeView.EnableEditMode();
             TreeView.ShowConfiguration(this, root, true);
             TreeView.AfterSelect += (s, e) => ShowSelected();
+            // A renamed node's grids show its new path.
+            TreeView.AfterLabelEdit += (s, e) => { if (!e.CancelEdit) ShowSelected(); };
             TreeView.SelectPath(root.Path);
             OnConnectionStatus(ConnectionStatusFormState.Connected, "Connected");
             mValuesTimer.Start();

@@ -130,7 +130,7 @@ namespace RenriLia.SBus.Driver
             ResetPingTimer();
 
             // Bytes are fed into a state machine keyed on mBufferIndex: two 0xAA sync bytes, one
-            // length byte, then that many data bytes.
+            // length byte, then the rest of the packet (length - 1 bytes).
             foreach (var b in response)
             {
                 // A packet only begins on 0xAA at index 0; other bytes here fall through to the
@@ -147,9 +147,9 @@ namespace RenriLia.SBus.Driver
                 }
                 else if (mBufferIndex == 2)
                 {
-                    // Example: a length byte of 13 expects 13 more bytes, and the stored packet is
-                    // 13 + 2 = 15 bytes long.
-                    mRemainingDataLength = b;
+                    // The length counts itself (SBusMessage.Length()): a length byte of 13 expects
+                    // 12 more bytes, and the stored packet is 13 + 2 = 15 bytes long.
+                    mRemainingDataLength = b - 1;
                     mTotalDataLength = b + 2;
 
                     mBuffer[mBufferIndex] = b;

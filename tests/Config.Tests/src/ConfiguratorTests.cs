@@ -114,20 +114,61 @@ namespace Config.Tests
         }
 
         [Fact]
-        public void ChangeSetting_InTheSettingsGrid_ReachesTheServer_AndSurvivesARestart()
+        public void ChangeSetting_InTheSettingsGrid_ABooleanWithItsCheckBox_ReachesTheServer_AndSurvivesARestart()
         {
             using (var server = new TestServer())
             using (var ui = new ConfiguratorUi())
             {
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
-                int before = (int)server.Root.GetSetting("BackupsToKeep");
+                bool before = (bool)server.Root.GetSetting("KeepBackupsOnServer");
+                ui.Invoke(() => panel.ShowSettings(panel.Configuration));
 
-                ui.Invoke(() => EditSetting(panel, "Building", "BackupsToKeep", before + 1));
+                EditInTheGrid(ui, panel, "KeepBackupsOnServer", control =>
+                {
+                    CheckBox check = control.Controls.OfType<CheckBox>().Single();
+                    Assert.True(check.Visible);
+                    check.Checked = !before;
+                });
 
-                Assert.Equal(before + 1, (int)server.Root.GetSetting("BackupsToKeep"));
+                Assert.Equal(!before, (bool)server.Root.GetSetting("KeepBackupsOnServer"));
                 server.Restart();
-                Assert.Equal(before + 1, (int)server.Root.GetSetting("BackupsToKeep"));
+                Assert.Equal(!before, (bool)server.Root.GetSetting("KeepBackupsOnServer"));
             }
+        }
+
+        [Fact]
+        public void EditingTextInTheGrid_ReachesTheServerWhenTheCellIsLeft()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                int backups = (int)server.Root.GetSetting("BackupsToKeep");
+                ui.Invoke(() => panel.ShowSettings(panel.Configuration));
+
+                // The grid edits on entering the cell; leaving it (as Tab or Enter does) ends the edit.
+                EditInTheGrid(ui, panel, "BackupsToKeep", control =>
+                {
+                    TextBox text = control.Controls.OfType<TextBox>().Single();
+                    text.Focus();
+                    text.Text = (backups + 1).ToString();
+                });
+
+                Assert.Equal(backups + 1, (int)server.Root.GetSetting("BackupsToKeep"));
+            }
+        }
+
+        /// <summary>Enters the value cell of the shown setting, edits it in the grid's editing control, and leaves the cell.</summary>
+        private static void EditInTheGrid(ConfiguratorUi ui, ConfigPanel panel, string setting, Action<Control> edit)
+        {
+            ui.Invoke(() =>
+            {
+                DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
+                DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((NodeSettingData)r.Tag).Name == setting);
+                grid.CurrentCell = row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "Value"))];
+                edit(grid.EditingControl);
+                grid.CurrentCell = row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "NameValue"))];
+            });
         }
 
         [Fact]
@@ -153,28 +194,33 @@ namespace Config.Tests
         {
             using (var server = new TestServer())
             {
-                server.Root.GetNode("Areas").AddSubnode("Hall", new DorroFen.Area());
+                // A user: a node with settings, so the settings grid shows its path.
+                server.Root.UsersHost.AddSubnode("Hall", new DorroFen.User());
                 using (var ui = new ConfiguratorUi())
                 {
                     ConfigPanel panel = ui.ConnectAsAdmin(server);
                     ui.Invoke(() =>
                     {
-                        panel.TreeView.SelectPath(@"Areas\Hall");
+                        panel.TreeView.SelectPath(@"General\Users\Hall");
                         // The tree's own label edit: the edit box takes the new name, ending the edit renames.
                         panel.TreeView.RenameNode();
                         TextBox box = panel.TreeView.Controls.OfType<TextBox>().Single();
                         box.Text = "Lobby";
                         panel.TreeView.SelectedNode.EndEdit(false);
                         Assert.Equal("Lobby", panel.TreeView.SelectedNode.Text);
+                        // The settings grid shows the new path.
+                        DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
+                        Assert.NotEmpty(grid.Rows);
+                        Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.StartsWith(@"General\Users\Lobby", (string)r.Cells[0].Value));
                     });
 
-                    Assert.Null(server.Root.GetNode(@"Areas\Hall"));
-                    Assert.NotNull(server.Root.GetNode(@"Areas\Lobby"));
+                    Assert.Null(server.Root.GetNode(@"General\Users\Hall"));
+                    Assert.NotNull(server.Root.GetNode(@"General\Users\Lobby"));
                 }
 
                 server.Restart();
-                Assert.NotNull(server.Root.GetNode(@"Areas\Lobby"));
-                Assert.Null(server.Root.GetNode(@"Areas\Hall"));
+                Assert.NotNull(server.Root.GetNode(@"General\Users\Lobby"));
+                Assert.Null(server.Root.GetNode(@"General\Users\Hall"));
             }
         }
 

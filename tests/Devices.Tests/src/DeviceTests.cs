@@ -8,8 +8,9 @@ using Xunit;
 namespace Devices.Tests
 {
     /// <summary>
-    /// As the configurator does: the nodes are added and set in the running server, which saves the
-    /// tree, and the server started again runs them against the stand-ins.
+    /// As the configurator does: the nodes are added and set in the running server, which runs them
+    /// against the stand-ins at once (a setting takes effect on the running node), or saves the
+    /// tree and runs them after a restart.
     /// </summary>
     public class DeviceTests
     {
@@ -18,8 +19,8 @@ namespace Devices.Tests
         {
             using var device = IRTransScenario.StartDevice("127.0.0.1");
             using var server = new ServerFixture();
+            // The address is set after the node was added and started, as the configurator does.
             IRTransScenario.AddNodes(server.Devices, "127.0.0.1");
-            server.Restart();
             await IRTransScenario.RunAsync(server.Devices, device);
         }
 
@@ -29,7 +30,6 @@ namespace Devices.Tests
             using var gateway = SBusScenario.StartGateway();
             using var server = new ServerFixture();
             SBusScenario.AddNodes(server.Devices, gateway);
-            server.Restart();
             await SBusScenario.RunAsync(server.Devices, gateway);
         }
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using BOSCommon.Node.Common;
 using RenriLia.Tasks;
+using RenriLia.Tasks.Common;
 using RenriLia.Tasks.TaskCommands;
 using RenriLia.Tasks.TaskTriggers;
 using Xunit;
@@ -64,6 +65,49 @@ namespace Tasks.Tests
                 Assert.True(RunningServer.WaitFor(() => !((Program)server.Tasks.GetNode("Program", true).NodeObject).Running));
                 input.SetValue("Value", 3);
                 Assert.True(RunningServer.WaitFor(() => (bool)small.GetValue("Value")));
+            }
+        }
+
+        [Fact]
+        public void AddedThroughTheConfigurator_KeepsTheValuesItWasSent()
+        {
+            using (var server = new RunningServer())
+            {
+                var variable = new BooleanVariable();
+                variable.Value = true;
+                NodeHost flag = RunningServer.AddAsConfigurator(server.Tasks, "Flag", variable);
+                NodeHost timer = RunningServer.AddAsConfigurator(server.Tasks, "Timer", new Timer());
+                NodeHost program = RunningServer.AddAsConfigurator(server.Tasks, "Program", new Program());
+
+                Assert.True((bool)flag.GetValue("Value"));
+                Assert.True((bool)timer.GetValue("Enabled"));
+                Assert.Equal(System.TimeSpan.FromMinutes(1), (System.TimeSpan)timer.GetValue("PresetTime"));
+                Assert.True((bool)program.GetValue("Enabled"));
+            }
+        }
+
+        [Fact]
+        public void TriggersAndCommandsSetOnTheRunningServer_TakeEffectAtOnce()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost input = server.Tasks.AddSubnode("Input", new IntegerVariable());
+                NodeHost output = server.Tasks.AddSubnode("Output", new IntegerVariable());
+                NodeHost program = server.Tasks.AddSubnode("Program", new Program());
+
+                var triggers = new Triggers();
+                triggers.TriggerList.Add(new IfTrigger { Reference = RunningServer.ValueOf(input), Condition = IfTrigger.ConditionTypes.ValueChanged });
+                var commands = new If();
+                commands.CommandList.Add(new SetValue { Reference = RunningServer.ValueOf(output), Value = 42 });
+                RunningServer.SetAsConfigurator(program, "Triggers", triggers);
+                RunningServer.SetAsConfigurator(program, "Commands", commands);
+
+                // The restart after the change runs in the background; the program reacts once it is done.
+                Assert.True(RunningServer.WaitFor(() =>
+                {
+                    input.SetValue("Value", (int)input.GetValue("Value") + 1);
+                    return RunningServer.WaitFor(() => (int)output.GetValue("Value") == 42, 500);
+                }));
             }
         }
 

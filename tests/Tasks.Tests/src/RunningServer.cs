@@ -1,7 +1,9 @@
 using System;
 using System.Threading;
+using BOSCommon.Helpers.Serialization;
 using BOSCommon.Node.Common;
 using BOSCommon.References;
+using BOSCommon.Services.Params;
 using BOSServer;
 using BOSServer.Tests;
 
@@ -32,6 +34,23 @@ namespace Tasks.Tests
         {
             Main.Close();
             Main = mData.Start();
+        }
+
+        /// <summary>
+        /// Adds the node under parent as the configurator does: it runs OnCreate in the configurator's
+        /// copy of the tree, goes to the server serialized, and the server adds a copy of what it read
+        /// (the API's node/add).
+        /// </summary>
+        public static NodeHost AddAsConfigurator(NodeHost parent, string name, NodeBase node)
+        {
+            NodeHost sent = new NodeHost(parent.Name, new NodeBase()).AddSubnode(name, node);
+            return parent.AddSubnodeCopy(BosSerializer.Deserialize<NodeHost>(BosSerializer.Serialize(sent)));
+        }
+
+        /// <summary>Sets a setting as the configurator does: the value goes to the server serialized (the API's node/setting).</summary>
+        public static void SetAsConfigurator(NodeHost host, string name, object value)
+        {
+            host.SetSetting(name, BosSerializer.Deserialize<ConfigValue>(BosSerializer.Serialize(new ConfigValue { Value = value })).Value);
         }
 
         /// <summary>A reference to a node's value by the node's path.</summary>

@@ -6,8 +6,7 @@ using RenriLia.IRTrans.Common;
 namespace RenriLia.IRTrans.Driver.Commands;
 
 /// <summary>
-/// Sends one IR code; the acknowledgement is meant to hand StateAfterComplete back to
-/// CallingObject.
+/// Sends one IR code; the acknowledgement hands StateAfterComplete back to CallingObject.
 /// </summary>
 [Serializable]
 public class Asnd : IRTransQueueItem
@@ -29,6 +28,12 @@ public class Asnd : IRTransQueueItem
         // Data is built once here, so later changes to ConnectorAddress do not change the bytes
         // sent.
         Data = GetBytes();
+    }
+
+    public override System.Threading.Tasks.Task OnAckAsync()
+    {
+        CallingObject?.AckReceived(StateAfterComplete);
+        return base.OnAckAsync();
     }
 
     public byte[] GetBytes()

@@ -178,16 +178,20 @@ namespace BOSCommon.Node.Common
             get { return mLoadErrors; }
         }
 
-        /// <summary>Stores the settings and the persisted values as lists of NodeSettingData and NodeValueData.</summary>
+        /// <summary>
+        /// Stores the settings and the persisted values as lists of NodeSettingData and NodeValueData.
+        /// A loaded node not yet initialised stores the values it was loaded with (its OnInit takes them).
+        /// </summary>
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             List<NodeSettingData> settings = GetSettingProperties()
                 .Where(p => p.CanRead && p.CanWrite)
                 .Select(p => new NodeSettingData(p.Name, p.GetValue(this, null)))
                 .ToList();
+            bool pending = mLoaded && Host?.Initialized != true;
             List<NodeValueData> values = GetValueProperties()
                 .Where(p => p.CanRead && p.GetCustomAttribute<NodeValueAttribute>(true).PersistToDatabase)
-                .Select(p => new NodeValueData(p.Name, p.GetValue(this, null)))
+                .Select(p => new NodeValueData(p.Name, pending && mSavedValues.TryGetValue(p.Name, out object saved) ? saved : p.GetValue(this, null)))
                 .ToList();
 
             info.AddValue(SettingsEntry, settings);

@@ -697,9 +697,11 @@ namespace BOSCommon.Node.Common
         /// <summary>
         /// Starts (start) or stops the node when it is not yet in that state; with restart, a
         /// started node is stopped and started again. One change runs at a time per node, so a
-        /// restart and a stop of the tree can't overlap. Errors are reported.
+        /// restart and a stop of the tree can't overlap. With init, a restarted node is initialised
+        /// again between stop and start, its OnInit taking its current values (not the loaded ones).
+        /// Errors are reported.
         /// </summary>
-        private async Task ChangeStateAsync(bool start, bool restart)
+        private async Task ChangeStateAsync(bool start, bool restart, bool init = false)
         {
             await mLifecycleLock.WaitAsync().ConfigureAwait(false);
             try
@@ -713,6 +715,11 @@ namespace BOSCommon.Node.Common
                 {
                     mStarted = false;
                     await RunAsync(() => mNodeObject?.StopAsync(), "Error stopping node.");
+                    if (init && mNodeObject != null)
+                    {
+                        mNodeObject.SavedValues.Clear();
+                        await RunAsync(() => { mNodeObject.Init(this, null); return null; }, "Error initialising node.");
+                    }
                 }
 
                 if (start || restart)
@@ -838,7 +845,8 @@ namespace BOSCommon.Node.Common
         /// <summary>
         /// Sets the node's [NodeSetting] property of this name (the value is converted to its
         /// type). With restart, a started node whose setting has NodeSetting.Restart is then
-        /// stopped and started again (in the background; errors are reported).
+        /// stopped, initialised again (the objects in its settings and OnInit, which builds e.g. a
+        /// device's driver from the new setting) and started (in the background; errors are reported).
         /// </summary>
         public void SetSetting(string name, object value, bool restart = true)
         {
@@ -847,7 +855,7 @@ namespace BOSCommon.Node.Common
             SetProperty(property, value);
             if (restart && mStarted && property.GetCustomAttribute<NodeSettingAttribute>(true).Restart)
             {
-                Task.Run(RestartAsync);
+                Task.Run(() => ChangeStateAsync(false, true, true));
             }
         }
 

@@ -43,17 +43,17 @@ namespace Devices.Scenarios
             await Wait.UntilAsync(() => device.SentCodes.Length == 1, 10000, "the IR code to be sent");
             Assert.Equal("tv,power", device.SentCodes[0]);
 
-            // Setting the boolean state sends its toggle code.
+            // Setting the boolean state sends its toggle code; the acknowledgement sets the state.
             var mute = irTrans.GetNode(@"tv\mute", true);
+            var state = (IRDeviceBooleanState)mute.NodeObject;
             mute.SetValue("State", true);
             await Wait.UntilAsync(() => device.SentCodes.Length == 2, 10000, "the toggle code to be sent");
             Assert.Equal("tv,mute", device.SentCodes[1]);
+            await Wait.UntilAsync(() => state.CurrentState, 10000, "the acknowledged state");
 
             // A code from a remote control in front of the device toggles the tracked state.
-            var state = (IRDeviceBooleanState)mute.NodeObject;
-            var before = state.CurrentState;
             device.Receive("tv", "mute");
-            await Wait.UntilAsync(() => state.CurrentState != before, 10000, "the received code to show");
+            await Wait.UntilAsync(() => !state.CurrentState, 10000, "the received code to show");
 
             // The connection comes back after the device drops it.
             var sessions = device.Connections;

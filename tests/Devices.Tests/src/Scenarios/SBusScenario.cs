@@ -44,12 +44,13 @@ namespace Devices.Scenarios
         {
             var sbus = parent.GetNode("SBus", true);
             var node = (RenriLia.SBus.SBus)sbus.NodeObject;
-            await Wait.UntilAsync(() => node.Connected, 30000, "the SBus node to connect");
+            // Each reply is taken as it arrives (not when the next datagram comes, after the ack timeout).
+            await Wait.UntilAsync(() => node.Connected, 3000, "the SBus node to connect");
 
             var channel = sbus.GetNode(@"Relay\Rel3", true);
             channel.SetValue("Value", true);
             await Wait.UntilAsync(() => gateway.GetRelay(1, 2, 3), 10000, "the relay to switch on");
-            await Wait.UntilAsync(() => (bool)channel.GetValue("Value"), 10000, "the node to read the state back");
+            await Wait.UntilAsync(() => (bool)channel.GetValue("Value"), 3000, "the node to read the state back");
 
             channel.SetValue("Value", false);
             await Wait.UntilAsync(() => !gateway.GetRelay(1, 2, 3), 10000, "the relay to switch off");

@@ -138,7 +138,8 @@ namespace BOSConfig.Editors.Common.Config.Controls
             }
         }
 
-        private void TakeText()
+        /// <summary>Takes the typed text as the value (when it reads as the edited type).</summary>
+        protected void TakeText()
         {
             if (ReadOnly || mText.ReadOnly || !mText.Visible)
             {

@@ -55,7 +55,10 @@ namespace BOSConfig.Editors.Common.Config.Helpers
         /// </summary>
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // Mono's text-box cell puts its own text box in place of the editing control the grid
+            // made from EditType (its DataGridViewCell base only checks there is one), so it is skipped there.
+            if (Type.GetType("Mono.Runtime") == null)
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             ctl = this.DataGridView.EditingControl as GenericEditingControl;
             if (ctl != null)
             {

@@ -22,7 +22,8 @@ namespace BOSConfig.Editors.Common.Config.Helpers
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public object EditingControlFormattedValue
         {
-            get { return this.Value; }
+            // The grid reads the value when it ends the edit (Enter, Tab): the typed text is taken first.
+            get { TakeText(); return this.Value; }
             set { this.Value = value; }
         }
 
