@@ -26,6 +26,11 @@ namespace Devices.Tests
             NodeHost temper = Add("TEMPer", "RenriLia.TEMPer.TEMPer, RenriLia.TEMPer");
             temper.SetSetting("COMPort", MissingPort);
             temper.SetSetting("Enabled", true);
+            NodeHost upsGeneric = Add("UPS generic", "RenriLia.UPSGeneric.UPSGeneric, RenriLia.UPSGeneric");
+            upsGeneric.SetSetting("COMPort", MissingPort);
+            upsGeneric.SetSetting("FilterPowerFailures", true);
+            upsGeneric.SetSetting("PowerFailureInterval", 1);
+            upsGeneric.SetSetting("Enabled", true);
             Server.Restart();
         }
 
@@ -37,11 +42,17 @@ namespace Devices.Tests
             return Server.Devices.AddSubnode(name, (NodeBase)Activator.CreateInstance(Type.GetType(type, true)));
         }
 
-        /// <summary>Waits until the devices log holds the message for the node.</summary>
-        public Task LoggedAsync(string node, string message)
+        /// <summary>How often the devices log holds the message for the node.</summary>
+        public int Logged(string node, string message)
         {
-            return Wait.UntilAsync(() => Server.Main.Server.GetDeviceLogMessages(new LogFilter { Limit = 1000 })
-                .Any(x => x.Device == @"Devices\" + node && x.Message == message), 10000, node + " to log " + message);
+            return Server.Main.Server.GetDeviceLogMessages(new LogFilter { Limit = 1000 })
+                .Count(x => x.Device == @"Devices\" + node && x.Message == message);
+        }
+
+        /// <summary>Waits until the devices log holds the message for the node (count times).</summary>
+        public Task LoggedAsync(string node, string message, int count = 1)
+        {
+            return Wait.UntilAsync(() => Logged(node, message) >= count, 10000, node + " to log " + message);
         }
 
         public void Dispose()
@@ -70,6 +81,40 @@ namespace Devices.Tests
         {
             await mFixture.LoggedAsync("TEMPer", "[ErrorConnecting]");
             Assert.False((bool)mFixture.Server.Devices.GetNode("TEMPer", true).GetValue("Connected"));
+        }
+
+        [Fact]
+        public Task UPSGeneric_on_a_missing_port_says_so()
+        {
+            return mFixture.LoggedAsync("UPS generic", "Port '" + HostDevicesFixture.MissingPort + "' does not exist.");
+        }
+
+        /// <summary>
+        /// The CTS levels UPSDriver hands the node on a pin change (a pseudo-terminal has no modem
+        /// lines); with CTSLow a low CTS is a power failure. Filtered (1 s), a shorter outage stays
+        /// silent and a longer one is reported once the interval has passed; unfiltered at once.
+        /// </summary>
+        [Fact]
+        public async Task UPSGeneric_reports_only_power_failures_longer_than_the_filter_interval()
+        {
+            NodeHost ups = mFixture.Server.Devices.GetNode("UPS generic", true);
+            void Cts(bool level) => ups.NodeObject.GetType().GetMethod("OnCtsChanged").Invoke(ups.NodeObject, new object[] { level });
+
+            Cts(false);
+            Assert.True((bool)ups.GetValue("PowerFail"));
+            Cts(true);
+            await Task.Delay(1500);
+            Assert.Equal(0, mFixture.Logged("UPS generic", "[ACPowerLoss]") + mFixture.Logged("UPS generic", "[ACPowerRestored]"));
+
+            Cts(false);
+            Assert.Equal(0, mFixture.Logged("UPS generic", "[ACPowerLoss]"));
+            await mFixture.LoggedAsync("UPS generic", "[ACPowerLoss]");
+            Cts(true);
+            await mFixture.LoggedAsync("UPS generic", "[ACPowerRestored]");
+
+            ups.SetSetting("FilterPowerFailures", false, false);
+            Cts(false);
+            Assert.Equal(2, mFixture.Logged("UPS generic", "[ACPowerLoss]"));
         }
     }
 
