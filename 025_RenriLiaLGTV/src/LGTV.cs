@@ -1,12 +1,7 @@
 using BOSCommon;
-using BOSCommon.Drivers.Base;
 using BOSCommon.Drivers.Common;
 using BOSCommon.Drivers.Discovery;
 using BOSCommon.Drivers.Helpers;
-using BOSCommon.Drivers.Property;
-using BOSCommon.Extensions;
-using BOSCommon.Extensions.Node;
-using BOSCommon.Helpers.Network;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.ValueTypes;

@@ -13,7 +13,7 @@ namespace RenriLia.LGTV.Driver.Json.JsonAuthentication
         public string Id { get; set; }
 
         /// <summary>
-        /// The payload type comes from the JsonHello namespace, not from JsonChannel's Payload.
+        /// The payload type comes from the JsonHello namespace, not from JsonChannel's Channel.
         /// </summary>
         [JsonProperty(PropertyName = "payload")]
         public JsonHello.Payload Payload { get; set; }

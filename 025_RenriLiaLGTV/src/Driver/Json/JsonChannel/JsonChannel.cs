@@ -18,7 +18,7 @@ namespace RenriLia.LGTV.Driver.Json.JsonChannel
         public string Type { get; set; }
 
         [JsonProperty(PropertyName = "payload")]
-        public Payload Payload { get; set; }
+        public Channel Payload { get; set; }
     }
 
     [Serializable]
@@ -46,7 +46,7 @@ namespace RenriLia.LGTV.Driver.Json.JsonChannel
     /// strings and objects.
     /// </summary>
     [Serializable]
-    public class Payload
+    public class Channel
     {
         [JsonProperty(PropertyName = "returnValue")]
         public bool ReturnValue { get; set; }
