@@ -15,7 +15,7 @@ namespace Devices.Tests
     /// <summary>
     /// Two LG TV nodes in one server: "TV" against a stand-in on 127.0.0.25 whose pairing prompt is
     /// accepted, "Refusing" against one on 127.0.0.26 that refuses it. Both on ws port 3000 (Secure off);
-    /// Wake-on-LAN goes to the first stand-in's UDP port (BOS_WOL_ADDRESS).
+    /// Wake-on-LAN goes to the first stand-in's UDP port (BOS_WOL_ADDRESS), SSDP searches to the second's.
     /// </summary>
     public sealed class LGTVFixture : IDisposable
     {
@@ -25,6 +25,7 @@ namespace Devices.Tests
             Tv = Start("127.0.0.25", true);
             Refusing = Start("127.0.0.26", false);
             Environment.SetEnvironmentVariable("BOS_WOL_ADDRESS", "127.0.0.25:" + Tv.WakeOnLanPort);
+            Environment.SetEnvironmentVariable("BOS_SSDP_ADDRESS", "127.0.0.26:" + Refusing.SsdpPort);
             Server = new ServerFixture();
             Add("TV", "127.0.0.25");
             Add("Refusing", "127.0.0.26");
@@ -58,6 +59,7 @@ namespace Devices.Tests
             Tv.Dispose();
             Refusing.Dispose();
             Environment.SetEnvironmentVariable("BOS_WOL_ADDRESS", null);
+            Environment.SetEnvironmentVariable("BOS_SSDP_ADDRESS", null);
             DebugLog.DebugEnabled = false;
         }
     }
@@ -111,6 +113,12 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => tv.MagicPackets == 1 && tv.Power, 10000, "the magic packet");
             await Wait.UntilAsync(() => (bool)node.GetValue("Power") && lgtv.Connected, 20000, "the TV to reconnect");
             Assert.Equal(1, tv.Prompts);
+
+            // The key was saved with the tree: the server started again registers with it.
+            mFixture.Server.Restart();
+            lgtv = (RenriLia.LGTV.LGTV)mFixture.Server.Devices.GetNode("TV", true).NodeObject;
+            await Wait.UntilAsync(() => lgtv.Connected, 20000, "the TV to register again");
+            Assert.Equal(1, tv.Prompts);
         }
 
         [Fact]
@@ -118,11 +126,19 @@ namespace Devices.Tests
         {
             var node = mFixture.Server.Devices.GetNode("Refusing", true);
             var lgtv = (RenriLia.LGTV.LGTV)node.NodeObject;
-            await Wait.UntilAsync(() => mFixture.Refusing.Prompts == 1, 20000, "the pairing prompt");
+            await Wait.UntilAsync(() => mFixture.Refusing.Prompts >= 1, 20000, "the pairing prompt");
             await Wait.UntilAsync(() => mFixture.Server.Main.Server.GetDebugLogMessages(new LogFilter { Limit = 10000 }).Any(x => x.Message.Contains("Refusing") && x.Message.Contains("403 User denied access")), 10000, "the error in the debug log");
             Assert.False(lgtv.Connected);
             Assert.True(string.IsNullOrEmpty(lgtv.ClientKey));
             Assert.False((bool)node.GetValue("Power"));
+        }
+
+        [Fact]
+        public async Task Discovery_finds_the_TV_by_SSDP()
+        {
+            var lgtv = (RenriLia.LGTV.LGTV)mFixture.Server.Devices.GetNode("Refusing", true).NodeObject;
+            var found = await lgtv.DiscoverAsync();
+            Assert.Equal("127.0.0.26", Assert.Single(found).Address);
         }
     }
 }
