@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using BOSCommon.Drivers.Helpers;
-using BOSCommon.Helpers.Network;
 using BOSCommon.Drivers.Common;
 using RenriLia.SamsungTV.Common;
 using RenriLia.SamsungTV.Driver;
@@ -165,14 +164,13 @@ namespace RenriLia.SamsungTV
         #region Helpers
 
         /// <summary>
-        /// The MAC address is resolved right after the address is set, because Url depends on
-        /// Address. Enabling the node and restarting it then builds the driver against the new
+        /// The MAC address is looked up from the found address (in the ARP table). Enabling the node and restarting it then builds the driver against the new
         /// address.
         /// </summary>
         public override void DiscoveryComplete(DiscoveryData data)
         {
 	        Address = data.Address;
-            MACAddress = ArpHelper.GetMacAddress(Url);
+            MACAddress = ArpHelper.GetMacAddress(Address);
 	        Enabled = true;
 	        Host.BeginRestart();
         }
