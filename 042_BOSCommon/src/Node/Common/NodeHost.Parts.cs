@@ -17,10 +17,14 @@ namespace BOSCommon.Node.Common
             return host;
         }
 
-        /// <summary>Restarts the node in the background (see RestartAsync) and returns at once.</summary>
+        /// <summary>
+        /// Restarts the node in the background, initialised again between stop and start (its callers
+        /// changed settings that OnInit reads, e.g. a found address the driver is built from), and
+        /// returns at once.
+        /// </summary>
         public void BeginRestart()
         {
-            Task.Run(RestartAsync);
+            Task.Run(() => ChangeStateAsync(false, true, true));
         }
 
         /// <summary>Removes the child (and its subtree) from this node; false when it is not a child of this node.</summary>
