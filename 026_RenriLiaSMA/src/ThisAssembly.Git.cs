@@ -5,8 +5,6 @@ using System.CodeDom.Compiler;
 /// <summary>
 /// Exposes assembly information that MSBuild gathered into constants for source generation.
 /// </summary>
-[GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.6.146.9529")]
-[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>

@@ -9,7 +9,6 @@ using System.Text;
 using BOSCommon.Drivers;
 using BOSCommon.Log.Data;
 using System.Runtime.CompilerServices;
-using BOSCommon.Extensions;
 #endregion
 
 namespace RenriLia.SMA.Common;

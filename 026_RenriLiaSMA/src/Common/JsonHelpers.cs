@@ -9,12 +9,12 @@ namespace RenriLia.SMA.Common
         /// Shorthand for the overload below, falling back to the default of TType when the field is
         /// missing or unconvertible.
         /// </summary>
-        public static TType GetField<TType>(JObject obj, string field)
+        public static TType GetField<TType>(this JObject obj, string field)
         {
             return GetField<TType>(obj, field, default(TType));
         }
 
-        public static TType GetField<TType>(JObject obj, string field, TType defaultValue)
+        public static TType GetField<TType>(this JObject obj, string field, TType defaultValue)
         {
             if (obj == null)
             {
