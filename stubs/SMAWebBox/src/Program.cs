@@ -1,7 +1,7 @@
 // Stand-in for: an SMA Sunny WebBox; console host for manual runs.
 using System;
 
-namespace SMAWebBox.StandIn
+namespace SMA.StandIn
 {
     /// <summary>
     /// Runs the stand-in on 127.0.0.1 (port and password from the arguments, default 8080 and none).

@@ -17,7 +17,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
-namespace SMAWebBox.StandIn
+namespace SMA.StandIn
 {
     /// <summary>The WebBox stand-in: an HTTP listener on 127.0.0.1 and the channels of its devices.</summary>
     public sealed class WebBox : IDisposable
