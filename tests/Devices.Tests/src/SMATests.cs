@@ -1,13 +1,77 @@
 using System.Globalization;
+using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
+using BOSConfig;
+using BOSConfig.Editors.Devices.SMA;
+using Config.Tests;
+using Devices.Scenarios;
 using Newtonsoft.Json.Linq;
 using RenriLia.SMA;
 using RenriLia.SMA.Common;
 using RenriLia.SMA.Driver;
+using RenriLia.SMA.Subdevices;
+using SMA.StandIn;
 using Xunit;
 
 namespace Devices.Tests
 {
+    /// <summary>
+    /// An SMA WebBox node under Devices against the stand-in (the IP setting names its loopback port): the
+    /// configurator's import makes a Sunny Boy node from the box's device list, and the running nodes read
+    /// the plant's power and yields and the Sunny Boy's power and total energy.
+    /// </summary>
+    public class SMATests
+    {
+        private const string Key = "WR21TL06:2000101000";
+
+        [Fact]
+        public async Task SMA_imports_a_Sunny_Boy_and_reads_its_power_and_yield()
+        {
+            using var box = new WebBox(0, "sunny");
+            box.AddDevice(Key, Key);
+            box.SetChannel(Key, "E-Total", "5670");
+            box.SetChannel(Key, "E-Total", "5678.9");
+            box.SetChannel(Key, "Pac", "1234");
+            box.SetChannel(Key, "Status", "Mpp");
+            box.Start();
+            using var server = new TestServer();
+            var sma = server.Root.GetNode("Devices").AddSubnode("SMA", new SMAWebBox());
+            sma.SetSetting("IP", "127.0.0.1:" + box.Port);
+            sma.SetSetting("Password", "wrong");
+            sma.SetSetting("RefreshTime", 1500);
+            server.Restart();
+
+            // The plant overview asks for no password; the day's yield is counted from its first reading.
+            var webBox = server.Root.GetNode(@"Devices\SMA");
+            await Wait.UntilAsync(() => (double)webBox.GetValue("TotalYield") == 5678.9, 15000, "the plant overview");
+            Assert.Equal(1234.0, webBox.GetValue("Power"));
+            Assert.Equal(8.9, webBox.GetValue("DailyYield"));
+
+            // The import (the Devices setting's editor) adds a node for each device of the box.
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() => new SMAWebBoxImport().LoadForm(panel.Configuration.GetNode(@"Devices\SMA")));
+            }
+
+            var sunnyBoy = server.Root.GetNode(@"Devices\SMA\WR21TL06 2000101000");
+            Assert.Equal(Key, ((SMASunnyBoy)sunnyBoy.NodeObject).DeviceKey);
+
+            // The box refuses GetParameter with the wrong password's hash; the driver takes that reply as no data.
+            string wrong = WebBox.Md5("wrong");
+            await Wait.UntilAsync(() => box.Requests.Count(r => (string)r["passwd"] == wrong) >= 2, 10000, "two polls with the wrong password");
+            Assert.Equal(0.0, sunnyBoy.GetValue("Power"));
+
+            server.Root.GetNode(@"Devices\SMA").SetSetting("Password", "sunny");
+            server.Restart();
+            sunnyBoy = server.Root.GetNode(@"Devices\SMA\WR21TL06 2000101000");
+            await Wait.UntilAsync(() => (double)sunnyBoy.GetValue("Power") == 1234, 10000, "the Sunny Boy's power");
+            Assert.Equal(5678.9, sunnyBoy.GetValue("EnergyTotal"));
+            Assert.Equal("Mpp", sunnyBoy.GetValue("OperatingMode"));
+        }
+    }
+
     /// <summary>The rules of the WebBox's RPC that the SMA driver rests on.</summary>
     public class SMAProtocolTests
     {

@@ -4,11 +4,11 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.ComponentModel;
 using BOSCommon.Config;
-using BOSCommon.Config.Forms;
+using UICommon.Controls;
 using BOSCommon.Node.Common;
 using BOSCommon.Object.Namespace;
 
-namespace RenriLia.SMA.Config
+namespace BOSConfig.Editors.Devices.SMA
 {
     /// <summary>
     /// Editor used for the webbox import (discovery feature)
@@ -85,7 +85,7 @@ namespace RenriLia.SMA.Config
                     // to give the class name, so every reported type needs a class of exactly that
                     // name in that namespace. Type.GetType returns null for a name it cannot
                     // resolve.
-                    Common.SMASubdevice sd = (Common.SMASubdevice)Reflector.CreateInstance(Type.GetType("RenriLia.SMA.Subdevices." + Subdevice.DeviceType));
+                    RenriLia.SMA.Common.SMASubdevice sd = (RenriLia.SMA.Common.SMASubdevice)Reflector.CreateInstance(Type.GetType("RenriLia.SMA.Subdevices." + Subdevice.DeviceType + ", RenriLia.SMA"));
                     sd.DeviceKey = Subdevice.DeviceKey;
                     NodeHost nd = new NodeHost(Subdevice.DeviceName, sd);
                     // Each discovered device becomes a new child node, so running the import again

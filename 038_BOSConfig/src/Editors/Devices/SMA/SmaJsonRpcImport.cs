@@ -3,7 +3,7 @@ using RenriLia.SMA.Common;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
-namespace RenriLia.SMA.Config;
+namespace BOSConfig.Editors.Devices.SMA;
 
     /// <summary>
     /// Reads the gateway's device list through the node's hidden Call function and proposes a
