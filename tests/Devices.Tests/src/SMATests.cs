@@ -2,7 +2,10 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 using BOSConfig;
+using BOSConfig.Editors.Common.Config.Helpers;
 using BOSConfig.Editors.Devices.SMA;
 using Config.Tests;
 using Devices.Scenarios;
@@ -48,11 +51,17 @@ namespace Devices.Tests
             Assert.Equal(1234.0, webBox.GetValue("Power"));
             Assert.Equal(8.9, webBox.GetValue("DailyYield"));
 
-            // The import (the Devices setting's editor) adds a node for each device of the box.
+            // The import, the editor the grid opens for the Devices setting, adds a node for each device of the box.
             using (var ui = new ConfiguratorUi())
             {
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
-                ui.Invoke(() => new SMAWebBoxImport().LoadForm(panel.Configuration.GetNode(@"Devices\SMA")));
+                ui.Invoke(() =>
+                {
+                    NodeHost host = panel.Configuration.GetNode(@"Devices\SMA");
+                    NodeSettingData devices = host.NodeObject.NodeSettings.First(d => d.Name == "Devices");
+                    var editor = Assert.IsType<SMAWebBoxImport>(devices.GetEditor());
+                    editor.EditValue(new SettingEditorContext(host, devices), null, devices.Value);
+                });
             }
 
             var sunnyBoy = server.Root.GetNode(@"Devices\SMA\WR21TL06 2000101000");

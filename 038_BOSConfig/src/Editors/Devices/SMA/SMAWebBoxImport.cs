@@ -55,7 +55,7 @@ namespace BOSConfig.Editors.Devices.SMA
         {
             // context.Instance has to be a SettingsInfoGridAdapter; any other instance makes this
             // cast throw.
-            NodeHost host = ((BOSCommon.Config.SettingsAdapters.SettingsInfoGridAdapter)(context.Instance)).Host;
+            NodeHost host = ((BOSConfig.Editors.Common.Config.SettingsAdapters.SettingsInfoGridAdapter)(context.Instance)).Host;
             LoadForm(host);
             // The edited value is returned unchanged, because the import only adds nodes to the
             // tree.
