@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using BOSCommon.Log.Data;
 using BOSCommon.Node.Common;
+using RenriLia.IPCamera.Driver.Helper;
 using Timer = System.Timers.Timer;
 
 namespace RenriLia.IPCamera.Driver
@@ -79,7 +80,9 @@ namespace RenriLia.IPCamera.Driver
         {
             var handler = new HttpClientHandler()
             {
-                Credentials = new NetworkCredential(_username, _password),
+                // With digest the handler holds no credentials: FetchSnapshotFromUrlAsync answers the
+                // challenge (DigestResponseHelper), as the handler's own digest fails under Mono.
+                Credentials = _camera.UseDigest ? null : new NetworkCredential(_username, _password),
                 PreAuthenticate = true
             };
             handler.ServerCertificateCustomValidationCallback 
@@ -232,7 +235,7 @@ namespace RenriLia.IPCamera.Driver
             }
         }
 
-        private async Task FetchSnapshotFromUrlAsync(string url)
+        private async Task FetchSnapshotFromUrlAsync(string url, string authorization = null)
         {
             var reqMessage = new HttpRequestMessage(HttpMethod.Get, url);
             foreach (var header in _headers)
@@ -246,8 +249,18 @@ namespace RenriLia.IPCamera.Driver
                 }
             }
 
+            if (authorization != null)
+                reqMessage.Headers.TryAddWithoutValidation("Authorization", authorization);
+
             using (var response = await _httpClient.SendAsync(reqMessage))
             {
+                var challenge = response.Headers.WwwAuthenticate.FirstOrDefault(x => x.Scheme == "Digest");
+                if (response.StatusCode == HttpStatusCode.Unauthorized && challenge != null && authorization == null && _camera.UseDigest)
+                {
+                    await FetchSnapshotFromUrlAsync(url, DigestResponseHelper.GetDigestAuthorizationHeader(challenge.Parameter, _username, _password, "GET", new Uri(url).PathAndQuery));
+                    return;
+                }
+
                 response.EnsureSuccessStatusCode();
 
                 using (var stream = await response.Content.ReadAsStreamAsync())

@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml;
+using RenriLia.IPCamera.Driver.Helper;
+using RenriLia.IPCamera.Driver.ONVIF.Helpers;
+using Xunit;
+
+namespace Devices.Tests
+{
+    /// <summary>The camera's authentication rules: HTTP digest (RFC 2617) and the WS-Security UsernameToken digest.</summary>
+    public class IPCameraProtocolTests
+    {
+        [Fact]
+        public void Digest_response_is_MD5_of_HA1_nonce_nc_cnonce_qop_and_HA2()
+        {
+            // RFC 2617 section 3.5's challenge; the cnonce is the helper's own.
+            string header = DigestResponseHelper.GetDigestAuthorizationHeader(
+                "realm=\"testrealm@host.com\", qop=\"auth,auth-int\", nonce=\"dcd98b7102dd2f0e8b11d0f600bfb0c093\"",
+                "Mufasa", "Circle Of Life", "GET", "/dir/index.html");
+            var p = Regex.Matches(header, "(\\w+)=\"?([^\",]*)\"?").Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
+
+            Assert.Equal("auth", p["qop"]);
+            Assert.Equal("dcd98b7102dd2f0e8b11d0f600bfb0c093", p["nonce"]);
+            string ha1 = Md5("Mufasa:testrealm@host.com:Circle Of Life");
+            string ha2 = Md5("GET:/dir/index.html");
+            Assert.Equal(Md5(ha1 + ":dcd98b7102dd2f0e8b11d0f600bfb0c093:" + p["nc"] + ":" + p["cnonce"] + ":auth:" + ha2), p["response"]);
+        }
+
+        [Fact]
+        public void UsernameToken_password_is_Base64_SHA1_of_nonce_bytes_created_and_password()
+        {
+            SOAPEnvelopeHelper.SetSoapSettings("admin", "secret", true);
+            // Random nonces: each byte value turns up, also those code page 1252 leaves unassigned.
+            for (int i = 0; i < 50; i++)
+            {
+                var document = new XmlDocument();
+                document.LoadXml(SOAPEnvelopeHelper.GetCapabilities(new Uri("http://127.0.0.1/onvif/device_service")).EnvelopeString);
+                string Token(string name) => document.SelectSingleNode("//*[local-name()='UsernameToken']/*[local-name()='" + name + "']").InnerText;
+
+                Assert.Equal("admin", Token("Username"));
+                byte[] nonce = Convert.FromBase64String(Token("Nonce"));
+                using var sha1 = SHA1.Create();
+                string expected = Convert.ToBase64String(sha1.ComputeHash(nonce.Concat(Encoding.UTF8.GetBytes(Token("Created") + "secret")).ToArray()));
+                Assert.Equal(expected, Token("Password"));
+            }
+        }
+
+        private static string Md5(string text)
+        {
+            using var md5 = MD5.Create();
+            return string.Concat(md5.ComputeHash(Encoding.ASCII.GetBytes(text)).Select(b => b.ToString("x2")));
+        }
+    }
+}
