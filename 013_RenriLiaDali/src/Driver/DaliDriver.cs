@@ -118,6 +118,10 @@ namespace RenriLia.Dali.Driver
                     // Snapshot each pass so lamps added or removed mid-pass do not break the
                     // enumeration.
                     var lampsList = mDali.Lamps.Where(x => x.CyclicalRead).ToList();
+                    // With no lamps to read the pass still waits, so the loop never spins (nor
+                    // holds StartAsync, which runs it up to its first wait).
+                    if (lampsList.Count == 0)
+                        await Task.Delay(mDali.ReadInterval);
                     foreach (var lamp in lampsList)
                     {
                         lamp.GetStatus();

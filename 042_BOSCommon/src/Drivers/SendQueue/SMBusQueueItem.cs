@@ -13,8 +13,8 @@ namespace BOSCommon.Drivers.SendQueue
 
         public bool RequireResponse { get; }
 
-        /// <summary>The byte read back, or -1 when none came.</summary>
-        public int Response { get; set; } = -1;
+        /// <summary>The byte read back, or 0 when none came.</summary>
+        public byte Response { get; set; }
 
         /// <summary>Set by callers for items sent while discovering devices.</summary>
         public bool Discovery { get; set; }
