@@ -43,6 +43,7 @@ namespace BOSCommon.Drivers
         protected override Task OpenAsync(CancellationToken ct)
         {
             var file = open(mBusFileName, OpenReadWrite);
+            // open() refuses a Unix socket with ENXIO: the stand-in bus, which needs no slave address.
             if (file < 0 && Marshal.GetLastWin32Error() == NoDeviceOrAddress && (file = ConnectSocket(mBusFileName)) >= 0)
             {
                 mFile = file;
