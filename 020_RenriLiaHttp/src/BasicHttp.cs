@@ -4,20 +4,15 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using BOSCommon.CustomConvertors;
 using BOSCommon.Drivers;
 using BOSCommon.Drivers.Common;
 using BOSCommon.Helpers;
-using BOSCommon.Helpers.Timer;
-using BOSCommon.LoggerHelper;
 using BOSCommon.Log.Data;
 using BOSCommon.Node.Attributes;
 using RenriLia.Http.Commands;
 using RenriLia.Http.Common;
 using RenriLia.Http.Driver;
-using BOSCommon.Localize;
 using BOSCommon.Node.Common;
-using BOSCommon.Models;
 
 namespace RenriLia.Http
 {

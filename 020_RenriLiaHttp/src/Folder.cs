@@ -1,9 +1,7 @@
 using System;
-using BOSCommon.CustomConvertors;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using System.ComponentModel;
-using BOSCommon.Models;
 
 namespace RenriLia.Http
 {

@@ -1,10 +1,8 @@
 using System;
-using BOSCommon.CustomConvertors;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using System.ComponentModel;
-using BOSCommon.Models;
 
 namespace RenriLia.Http
 {

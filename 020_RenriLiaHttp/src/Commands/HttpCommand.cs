@@ -18,6 +18,7 @@ using RenriLia.Http.Common;
 using RenriLia.Tasks.Common;
 using Newtonsoft.Json;
 using Timer = System.Timers.Timer;
+using TextEncodingEnum = RenriLia.Http.Common.TextEncodingEnum;
 
 namespace RenriLia.Http.Commands
 {

@@ -7,8 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using BOSCommon.Drivers;
-using BOSCommon.Extensions;
-using BOSCommon.LoggerHelper;
 using BOSCommon.Log.Data;
 using BOSCommon.Node.Common;
 using RenriLia.Http.Commands;
@@ -23,6 +21,12 @@ namespace RenriLia.Http.Driver
 public class HttpDriver : BOSHttpClient
 {
 	private BasicHttp mDevice;
+
+	public HttpDriver(BasicHttp device)
+		: base(device)
+	{
+		mDevice = device;
+	}
 
 	public override string BaseUri
 	{
