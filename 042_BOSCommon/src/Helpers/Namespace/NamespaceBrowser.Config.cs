@@ -17,24 +17,7 @@ namespace BOSCommon.Helpers.Namespace
         public static List<NodeTypeInfo> GetAvailableSubObjects(NodeHost host)
         {
             string type = Normalize(host?.NodeObject?.TypeString);
-            bool inDevices = IsInDevices(host);
-            return Nodes.Where(n => n.Parents.Any(p => Normalize(p) == type || (inDevices && Normalize(p) == DeviceTasks))).ToList();
-        }
-
-        /// <summary>The parent name types use for "any node inside Devices" (a device and its subnodes).</summary>
-        private const string DeviceTasks = "DorroFen.DeviceTasks,DorroFen";
-
-        private static bool IsInDevices(NodeHost host)
-        {
-            for (NodeHost parent = host?.Parent; parent != null; parent = parent.Parent)
-            {
-                if (Normalize(parent.NodeObject?.TypeString) == "DorroFen.Devices,DorroFen")
-                {
-                    return true;
-                }
-            }
-
-            return false;
+            return Nodes.Where(n => n.Parents.Any(p => Normalize(p) == type)).ToList();
         }
 
         /// <summary>True when some node type may be added under the host.</summary>
