@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Node.Common;
 using BOSCommon.ValueTypes;
+using BOSServer.Tests;
 using Devices.Scenarios;
 using HttpServer.StandIn;
 using RenriLia.Http;
@@ -29,40 +28,44 @@ namespace Devices.Tests
         [Fact]
         public async Task Http_command_posts_with_basic_auth_and_its_json_reply_fills_a_parser_value()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            using var device = new HttpDevice(port, "user", "secret");
-            device.Start();
-            using var server = new ServerFixture();
             // The test data folder points http_proxy at a closed port; the stand-in is reached directly.
             Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
-            AddNodes(server.Devices, "Http", port, "secret");
-            AddNodes(server.Devices, "Wrong", port, "wrong");
-            server.Restart();
+            int port = TestDataFolder.FreePort();
+            using var device = new HttpDevice(port, "user", "secret");
+            device.Start();
+            try
+            {
+                using var server = new ServerFixture();
+                AddNodes(server.Devices, "Http", port, "secret");
+                AddNodes(server.Devices, "Wrong", port, "wrong");
+                server.Restart();
 
-            // The configurator offers 008's parsers under the command.
-            var command = server.Devices.GetNode(@"Http\thermostat", true);
-            Assert.Contains(NamespaceBrowser.GetAvailableSubObjects(command), t => t.Type == ParserType);
+                // The configurator offers 008's parsers under the command.
+                var command = server.Devices.GetNode(@"Http\thermostat", true);
+                Assert.Contains(NamespaceBrowser.GetAvailableSubObjects(command), t => t.Type == ParserType);
 
-            command.CallFunction("Send");
-            await Wait.UntilAsync(() => (string)command.GetValue("StatusCode") == "OK", 15000, "the command's reply");
-            var posted = device.Requests.Single(r => r.Headers.ContainsKey("Authorization"));
-            Assert.Equal(("POST", "/api/thermostat", "{\"setpoint\":21.5}"), (posted.Method, posted.Path, posted.Body));
-            Assert.Equal("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("user:secret")), posted.Headers["Authorization"]);
-            Assert.Equal("bos", posted.Headers["X-Client"]);
-            Assert.StartsWith("application/json", posted.Headers["Content-Type"]);
-            Assert.Equal(21.5, (double)device.GetState("/api/thermostat")["setpoint"]);
-            await Wait.UntilAsync(() => (double)command.GetNode("setpoint", true).GetValue("Value") == 21.5, 10000, "the parser value");
+                command.CallFunction("Send");
+                await Wait.UntilAsync(() => (string)command.GetValue("StatusCode") == "OK", 15000, "the command's reply");
+                var posted = device.Requests.Single(r => r.Headers.ContainsKey("Authorization"));
+                Assert.Equal(("POST", "/api/thermostat", "{\"setpoint\":21.5}"), (posted.Method, posted.Path, posted.Body));
+                Assert.Equal("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("user:secret")), posted.Headers["Authorization"]);
+                Assert.Equal("bos", posted.Headers["X-Client"]);
+                Assert.StartsWith("application/json", posted.Headers["Content-Type"]);
+                Assert.Equal(21.5, (double)device.GetState("/api/thermostat")["setpoint"]);
+                await Wait.UntilAsync(() => (double)command.GetNode("setpoint", true).GetValue("Value") == 21.5, 10000, "the parser value");
 
-            // A wrong password: the device refuses, the command shows the status and parses nothing.
-            var wrong = server.Devices.GetNode(@"Wrong\thermostat", true);
-            wrong.CallFunction("Send");
-            await Wait.UntilAsync(() => (string)wrong.GetValue("StatusCode") == "Unauthorized", 15000, "the refused reply");
-            Assert.Equal("", wrong.GetValue("ResponseData"));
-            Assert.Equal(0.0, (double)wrong.GetNode("setpoint", true).GetValue("Value"));
-            Assert.False((bool)server.Devices.GetNode("Wrong", true).GetValue("Connected"));
+                // A wrong password: the device refuses, the command shows the status and parses nothing.
+                var wrong = server.Devices.GetNode(@"Wrong\thermostat", true);
+                wrong.CallFunction("Send");
+                await Wait.UntilAsync(() => (string)wrong.GetValue("StatusCode") == "Unauthorized", 15000, "the refused reply");
+                Assert.Equal("", wrong.GetValue("ResponseData"));
+                Assert.Equal(0.0, (double)wrong.GetNode("setpoint", true).GetValue("Value"));
+                Assert.False((bool)server.Devices.GetNode("Wrong", true).GetValue("Connected"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("no_proxy", null);
+            }
         }
 
         private static void AddNodes(NodeHost devices, string name, int port, string password)
