@@ -534,16 +534,16 @@ namespace RenriLia.XBMC
         /// <summary>
         /// Starts playback only when no player is active (PlayerState 0), so adding items while
         /// something plays never interrupts it. The playlist id selects which of the three
-        /// playlists is opened; ids outside 0 to 2 do nothing.
+        /// playlists is opened at the first item added (positions count from 0); ids outside 0 to 2 do nothing.
         /// </summary>
         private void StartPlay(int playlistid, int prevCount)
         {
             if (playlistid == 0 && PlayerState == 0)
-                OpenPlaylist(0, prevCount + 1);
+                OpenPlaylist(0, prevCount);
             if (playlistid == 1 && PlayerState == 0)
-                OpenPlaylist(1, prevCount + 1);
+                OpenPlaylist(1, prevCount);
             if (playlistid == 2 && PlayerState == 0)
-                OpenPlaylist(2, prevCount + 1);
+                OpenPlaylist(2, prevCount);
         }
 
         [NodeFunction(Hidden = true)]

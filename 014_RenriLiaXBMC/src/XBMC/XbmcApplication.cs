@@ -115,7 +115,7 @@ namespace RenriLia.XBMC.XBMC
             mVolume = (int)obj["volume"];
             mDevice.Host.ForcePropertyChange("Volume");
             mMuted = (bool)obj["muted"];
-            mDevice.Host.ForcePropertyChange("Muted");
+            mDevice.Host.ForcePropertyChange("Mute");
         }
 
         #endregion Event handlers

@@ -15,6 +15,8 @@ namespace Devices.Tests
 
         public ServerFixture()
         {
+            // HTTP stand-ins (Kodi on 127.0.0.14) are reached directly; anything else goes to TestDataFolder's closed proxy.
+            Environment.SetEnvironmentVariable("no_proxy", "127.0.0.14");
             Main = mData.Start();
         }
 

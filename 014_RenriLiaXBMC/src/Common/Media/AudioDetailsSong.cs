@@ -54,33 +54,18 @@ public class AudioDetailsSong : AudioDetailsMedia
     /// <summary>
     /// Parses details JObject into a song object; null when it can't be read.
     /// </summary>
-    public static AudioDetailsSong FromJson(JObject obj)
-    {
-        if (obj == null)
-        {
-            return null;
-        }
-
-        try
-        {
-            return new AudioDetailsSong(
-                JsonHelpers.GetField<string>(obj, "label"),
-                JsonHelpers.GetField<string>(obj, "thumbnail"),
-                JsonHelpers.GetField<string>(obj, "fanart"),
-                FirstOf(obj, "genre"),
-                JsonHelpers.GetField<string>(obj, "title"),
-                JsonHelpers.GetField<int>(obj, "year"),
-                JsonHelpers.GetField<int>(obj, "rating"),
-                FirstOf(obj, "artist"),
-                JsonHelpers.GetField<int>(obj, "songid"),
-                JsonHelpers.GetField<string>(obj, "album", string.Empty),
-                JsonHelpers.GetField<int>(obj, "track"),
-                JsonHelpers.GetField<string>(obj, "file", string.Empty),
-                JsonHelpers.GetField<int>(obj, "duration"));
-        }
-        catch (Exception)
-        {
-            return null;
-        }
-    }
+    public static AudioDetailsSong FromJson(JObject obj) => Read(obj, o => new AudioDetailsSong(
+        JsonHelpers.GetField<string>(o, "label"),
+        JsonHelpers.GetField<string>(o, "thumbnail"),
+        JsonHelpers.GetField<string>(o, "fanart"),
+        FirstOf(o, "genre"),
+        JsonHelpers.GetField<string>(o, "title"),
+        JsonHelpers.GetField<int>(o, "year"),
+        JsonHelpers.GetField<int>(o, "rating"),
+        FirstOf(o, "artist"),
+        JsonHelpers.GetField<int>(o, "songid"),
+        JsonHelpers.GetField<string>(o, "album", string.Empty),
+        JsonHelpers.GetField<int>(o, "track"),
+        JsonHelpers.GetField<string>(o, "file", string.Empty),
+        JsonHelpers.GetField<int>(o, "duration")));
 }

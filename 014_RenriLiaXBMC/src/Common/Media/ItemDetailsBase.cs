@@ -40,6 +40,21 @@ public class ItemDetailsBase
     }
 
     /// <summary>
+    /// Parses an item with <paramref name="read"/>: null for no object or one that can't be read.
+    /// </summary>
+    protected static T Read<T>(JObject obj, Func<JObject, T> read) where T : class
+    {
+        try
+        {
+            return obj == null ? null : read(obj);
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>
     /// Returns the label
     /// </summary>
     public override string ToString()

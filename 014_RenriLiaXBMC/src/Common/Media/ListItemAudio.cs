@@ -42,30 +42,15 @@ public class ListItemAudio : AudioDetailsMedia
     /// <summary>
     /// Parses a playlist item into an audio list item; null when it can't be read.
     /// </summary>
-    public static ListItemAudio FromJson(JObject obj)
-    {
-        if (obj == null)
-        {
-            return null;
-        }
-
-        try
-        {
-            return new ListItemAudio(
-                JsonHelpers.GetField<string>(obj, "label"),
-                JsonHelpers.GetField<string>(obj, "thumbnail"),
-                JsonHelpers.GetField<string>(obj, "fanart"),
-                FirstOf(obj, "genre"),
-                JsonHelpers.GetField<string>(obj, "title"),
-                JsonHelpers.GetField<int>(obj, "year"),
-                JsonHelpers.GetField<int>(obj, "rating"),
-                FirstOf(obj, "artist"),
-                JsonHelpers.GetField<int>(obj, "id"),
-                JsonHelpers.GetField<string>(obj, "type", string.Empty));
-        }
-        catch (Exception)
-        {
-            return null;
-        }
-    }
+    public static ListItemAudio FromJson(JObject obj) => Read(obj, o => new ListItemAudio(
+        JsonHelpers.GetField<string>(o, "label"),
+        JsonHelpers.GetField<string>(o, "thumbnail"),
+        JsonHelpers.GetField<string>(o, "fanart"),
+        FirstOf(o, "genre"),
+        JsonHelpers.GetField<string>(o, "title"),
+        JsonHelpers.GetField<int>(o, "year"),
+        JsonHelpers.GetField<int>(o, "rating"),
+        FirstOf(o, "artist"),
+        JsonHelpers.GetField<int>(o, "id"),
+        JsonHelpers.GetField<string>(o, "type", string.Empty)));
 }

@@ -4,7 +4,7 @@ using System;
 namespace RenriLia.XBMC.Common.Media;
 
 /// <summary>
-/// An entry of the video playlist (Playlist.GetItems of playlist 1).
+/// Represents an entry of the video playlist (Playlist.GetItems of playlist 1)
 /// </summary>
 [Serializable]
 public class ListItemVideo : MediaDetailsBase
@@ -29,34 +29,16 @@ public class ListItemVideo : MediaDetailsBase
     public string Title { get; set; }
     public int PlayCount { get; set; }
 
-    public ListItemVideo(string label, string thumbnail, string fanart) : base(label, thumbnail, fanart) { }
+    protected ListItemVideo(JObject obj) : base(obj)
+    {
+        Id = JsonHelpers.GetField<int>(obj, "id");
+        Type = JsonHelpers.GetField<string>(obj, "type", string.Empty);
+        Title = JsonHelpers.GetField<string>(obj, "title", string.Empty);
+        PlayCount = JsonHelpers.GetField<int>(obj, "playcount");
+    }
 
     /// <summary>
-    /// Parses a playlist item into a video list item; null when it can't be read.
+    /// Parses details JObject into an entry of the video playlist (Playlist.GetItems of playlist 1); null when it can't be read.
     /// </summary>
-    public static ListItemVideo FromJson(JObject obj)
-    {
-        if (obj == null)
-        {
-            return null;
-        }
-
-        try
-        {
-            return new ListItemVideo(
-                JsonHelpers.GetField<string>(obj, "label"),
-                JsonHelpers.GetField<string>(obj, "thumbnail"),
-                JsonHelpers.GetField<string>(obj, "fanart"))
-            {
-                Id = JsonHelpers.GetField<int>(obj, "id"),
-                Type = JsonHelpers.GetField<string>(obj, "type", string.Empty),
-                Title = JsonHelpers.GetField<string>(obj, "title", string.Empty),
-                PlayCount = JsonHelpers.GetField<int>(obj, "playcount")
-            };
-        }
-        catch (Exception)
-        {
-            return null;
-        }
-    }
+    public static ListItemVideo FromJson(JObject obj) => Read(obj, o => new ListItemVideo(o));
 }

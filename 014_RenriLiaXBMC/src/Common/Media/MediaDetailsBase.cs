@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using System;
 using System.Text.Json.Serialization;
 
@@ -33,5 +34,13 @@ public class MediaDetailsBase : ItemDetailsBase
     {
         this.thumbnail = thumbnail;
         this.fanart = fanart;
+    }
+
+    /// <summary>
+    /// Reads label, thumbnail and fanart of a library item.
+    /// </summary>
+    protected MediaDetailsBase(JObject obj)
+        : this(JsonHelpers.GetField<string>(obj, "label"), JsonHelpers.GetField<string>(obj, "thumbnail"), JsonHelpers.GetField<string>(obj, "fanart"))
+    {
     }
 }

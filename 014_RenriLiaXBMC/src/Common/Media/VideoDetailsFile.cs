@@ -25,12 +25,7 @@ public class VideoDetailsFile : MediaDetailsBase
     public int Runtime { get; set; }
     public string Director { get; set; }
 
-    public VideoDetailsFile(string label, string thumbnail, string fanart) : base(label, thumbnail, fanart) { }
-
-    /// <summary>
-    /// Reads the fields every video file item has from <paramref name="obj"/>.
-    /// </summary>
-    protected void ReadFile(JObject obj)
+    protected VideoDetailsFile(JObject obj) : base(obj)
     {
         Title = JsonHelpers.GetField<string>(obj, "title", string.Empty);
         PlayCount = JsonHelpers.GetField<int>(obj, "playcount");

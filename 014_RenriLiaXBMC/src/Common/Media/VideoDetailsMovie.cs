@@ -19,31 +19,13 @@ public class VideoDetailsMovie : VideoDetailsFile
 
     public int MovieID { get; set; }
 
-    public VideoDetailsMovie(string label, string thumbnail, string fanart) : base(label, thumbnail, fanart) { }
+    protected VideoDetailsMovie(JObject obj) : base(obj)
+    {
+        MovieID = JsonHelpers.GetField<int>(obj, "movieid");
+    }
 
     /// <summary>
-    /// Parses details JObject into a movie; null when it can't be read.
+    /// Parses details JObject into a movie of the video library; null when it can't be read.
     /// </summary>
-    public static VideoDetailsMovie FromJson(JObject obj)
-    {
-        if (obj == null)
-        {
-            return null;
-        }
-
-        try
-        {
-            var item = new VideoDetailsMovie(
-                JsonHelpers.GetField<string>(obj, "label"),
-                JsonHelpers.GetField<string>(obj, "thumbnail"),
-                JsonHelpers.GetField<string>(obj, "fanart"));
-            item.ReadFile(obj);
-            item.MovieID = JsonHelpers.GetField<int>(obj, "movieid");
-            return item;
-        }
-        catch (Exception)
-        {
-            return null;
-        }
-    }
+    public static VideoDetailsMovie FromJson(JObject obj) => Read(obj, o => new VideoDetailsMovie(o));
 }

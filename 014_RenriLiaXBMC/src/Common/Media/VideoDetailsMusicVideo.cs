@@ -21,33 +21,15 @@ public class VideoDetailsMusicVideo : VideoDetailsFile
     public string Artist { get; set; }
     public string Album { get; set; }
 
-    public VideoDetailsMusicVideo(string label, string thumbnail, string fanart) : base(label, thumbnail, fanart) { }
+    protected VideoDetailsMusicVideo(JObject obj) : base(obj)
+    {
+        MusicVideoID = JsonHelpers.GetField<int>(obj, "musicvideoid");
+        Artist = FirstOf(obj, "artist");
+        Album = JsonHelpers.GetField<string>(obj, "album", string.Empty);
+    }
 
     /// <summary>
-    /// Parses details JObject into a music video; null when it can't be read.
+    /// Parses details JObject into a music video of the video library; null when it can't be read.
     /// </summary>
-    public static VideoDetailsMusicVideo FromJson(JObject obj)
-    {
-        if (obj == null)
-        {
-            return null;
-        }
-
-        try
-        {
-            var item = new VideoDetailsMusicVideo(
-                JsonHelpers.GetField<string>(obj, "label"),
-                JsonHelpers.GetField<string>(obj, "thumbnail"),
-                JsonHelpers.GetField<string>(obj, "fanart"));
-            item.ReadFile(obj);
-            item.MusicVideoID = JsonHelpers.GetField<int>(obj, "musicvideoid");
-            item.Artist = FirstOf(obj, "artist");
-            item.Album = JsonHelpers.GetField<string>(obj, "album", string.Empty);
-            return item;
-        }
-        catch (Exception)
-        {
-            return null;
-        }
-    }
+    public static VideoDetailsMusicVideo FromJson(JObject obj) => Read(obj, o => new VideoDetailsMusicVideo(o));
 }

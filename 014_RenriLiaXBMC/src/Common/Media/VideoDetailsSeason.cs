@@ -4,7 +4,7 @@ using System;
 namespace RenriLia.XBMC.Common.Media;
 
 /// <summary>
-/// Represents a season of a TV show of the video library
+/// Represents a season of a TV show
 /// </summary>
 [Serializable]
 public class VideoDetailsSeason : MediaDetailsBase
@@ -21,32 +21,15 @@ public class VideoDetailsSeason : MediaDetailsBase
     public int Season { get; set; }
     public int PlayCount { get; set; }
 
-    public VideoDetailsSeason(string label, string thumbnail, string fanart) : base(label, thumbnail, fanart) { }
+    protected VideoDetailsSeason(JObject obj) : base(obj)
+    {
+        TvShowID = JsonHelpers.GetField<int>(obj, "tvshowid");
+        Season = JsonHelpers.GetField<int>(obj, "season");
+        PlayCount = JsonHelpers.GetField<int>(obj, "playcount");
+    }
 
     /// <summary>
     /// Parses details JObject into a season of a TV show; null when it can't be read.
     /// </summary>
-    public static VideoDetailsSeason FromJson(JObject obj)
-    {
-        if (obj == null)
-        {
-            return null;
-        }
-
-        try
-        {
-            var item = new VideoDetailsSeason(
-                JsonHelpers.GetField<string>(obj, "label"),
-                JsonHelpers.GetField<string>(obj, "thumbnail"),
-                JsonHelpers.GetField<string>(obj, "fanart"));
-            item.TvShowID = JsonHelpers.GetField<int>(obj, "tvshowid");
-            item.Season = JsonHelpers.GetField<int>(obj, "season");
-            item.PlayCount = JsonHelpers.GetField<int>(obj, "playcount");
-            return item;
-        }
-        catch (Exception)
-        {
-            return null;
-        }
-    }
+    public static VideoDetailsSeason FromJson(JObject obj) => Read(obj, o => new VideoDetailsSeason(o));
 }

@@ -24,35 +24,18 @@ public class VideoDetailsTvShow : MediaDetailsBase
     public string LastPlayed { get; set; }
     public string File { get; set; }
 
-    public VideoDetailsTvShow(string label, string thumbnail, string fanart) : base(label, thumbnail, fanart) { }
+    protected VideoDetailsTvShow(JObject obj) : base(obj)
+    {
+        TvShowID = JsonHelpers.GetField<int>(obj, "tvshowid");
+        Title = JsonHelpers.GetField<string>(obj, "title", string.Empty);
+        PlayCount = JsonHelpers.GetField<int>(obj, "playcount");
+        Plot = JsonHelpers.GetField<string>(obj, "plot", string.Empty);
+        LastPlayed = JsonHelpers.GetField<string>(obj, "lastplayed", string.Empty);
+        File = JsonHelpers.GetField<string>(obj, "file", string.Empty);
+    }
 
     /// <summary>
-    /// Parses details JObject into a TV show; null when it can't be read.
+    /// Parses details JObject into a TV show of the video library; null when it can't be read.
     /// </summary>
-    public static VideoDetailsTvShow FromJson(JObject obj)
-    {
-        if (obj == null)
-        {
-            return null;
-        }
-
-        try
-        {
-            var item = new VideoDetailsTvShow(
-                JsonHelpers.GetField<string>(obj, "label"),
-                JsonHelpers.GetField<string>(obj, "thumbnail"),
-                JsonHelpers.GetField<string>(obj, "fanart"));
-            item.TvShowID = JsonHelpers.GetField<int>(obj, "tvshowid");
-            item.Title = JsonHelpers.GetField<string>(obj, "title", string.Empty);
-            item.PlayCount = JsonHelpers.GetField<int>(obj, "playcount");
-            item.Plot = JsonHelpers.GetField<string>(obj, "plot", string.Empty);
-            item.LastPlayed = JsonHelpers.GetField<string>(obj, "lastplayed", string.Empty);
-            item.File = JsonHelpers.GetField<string>(obj, "file", string.Empty);
-            return item;
-        }
-        catch (Exception)
-        {
-            return null;
-        }
-    }
+    public static VideoDetailsTvShow FromJson(JObject obj) => Read(obj, o => new VideoDetailsTvShow(o));
 }
