@@ -28,7 +28,7 @@ namespace BOSConfig
     /// the server). The tree shown is a copy of the server's: every change made on it goes to
     /// the server first (NodeHost.Config.WebClient) and is kept there.
     /// </summary>
-    public class ConfigPanel : UserControl, IConfig
+    public partial class ConfigPanel : UserControl, IConfig
     {
         /// <summary>The client of the server the configurator is logged in to (null when not connected).</summary>
         public static WebClient AspClient { get; private set; }
@@ -192,6 +192,8 @@ namespace BOSConfig
             TreeView.EnableEditMode();
             TreeView.ShowConfiguration(this, root, true);
             TreeView.AfterSelect += (s, e) => ShowSelected();
+            // A renamed node's grids show its new path.
+            TreeView.AfterLabelEdit += (s, e) => { if (!e.CancelEdit) ShowSelected(); };
             TreeView.SelectPath(root.Path);
             OnConnectionStatus(ConnectionStatusFormState.Connected, "Connected");
             mValuesTimer.Start();
@@ -325,6 +327,7 @@ namespace BOSConfig
                     {
                         host.SetValue(value.Key, value.Value);
                         ValuePanel.RefreshValues(value.Key, value.Value);
+                        TellSubnodeManagers(host.Path, value.Key, value.Value);
                     }
                 }
                 catch (Exception)
