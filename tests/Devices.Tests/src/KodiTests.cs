@@ -68,6 +68,11 @@ namespace Devices.Tests
             Assert.Equal(0, kodi.Kodi.Speed);
             await Wait.UntilAsync(() => (int)host.GetValue("PlayerState") == 2, 10000, "Player.OnPause");
 
+            // Power (sleep, which Kodi said it can do when the node connected) and a library scan.
+            host.CallFunction("PowerFunction", 1);
+            host.CallFunction("LibraryFunction", 1);
+            Assert.Equal(new[] { "System.Suspend", "AudioLibrary.Scan" }, kodi.Kodi.Calls.Where(c => c == "System.Suspend" || c.EndsWith(".Scan")));
+
             // The node with the wrong password hears the notifications (the TCP socket has no password) but
             // its requests are refused: it can't read the playing item, and its error is in the debug log.
             await Wait.UntilAsync(() => server.Main.Server.GetDebugLogMessages(new LogFilter { Limit = 100000 })
