@@ -29,7 +29,6 @@ namespace Devices.Tests
             Server = new ServerFixture();
             Add("TV", "127.0.0.25");
             Add("Refusing", "127.0.0.26");
-            Server.Restart();
         }
 
         public LGTVDevice Tv { get; }
@@ -48,9 +47,10 @@ namespace Devices.Tests
         private void Add(string name, string address)
         {
             var tv = Server.Devices.AddSubnode(name, new RenriLia.LGTV.LGTV());
-            tv.SetSetting("Address", address);
+            // A setting change restarts the running node: the address goes last, so it pairs once.
             tv.SetSetting("Secure", false);
             tv.SetSetting("MACAddress", "00:11:22:33:44:55");
+            tv.SetSetting("Address", address);
         }
 
         public void Dispose()
