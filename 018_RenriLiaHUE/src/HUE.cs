@@ -8,7 +8,6 @@ using BOSCommon.Node.Settings;
 using RenriLia.HUE.Common;
 using RenriLia.HUE.Driver;
 using RenriLia.HUE.Lights;
-using Makaretu.Dns.Multicast.New;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

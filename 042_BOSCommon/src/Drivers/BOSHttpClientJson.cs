@@ -40,5 +40,11 @@ namespace BOSCommon.Drivers
         {
             return PostJsonAsync(path, JsonConvert.SerializeObject(data));
         }
+
+        /// <summary>PUTs a JSON text to <paramref name="path"/>; null on failure.</summary>
+        public Task<string> PutJsonStringAsync(string path, string json)
+        {
+            return SendRequestAsync(HttpMethod.Put, path, new StringContent(json ?? "", Encoding.UTF8, "application/json"));
+        }
     }
 }

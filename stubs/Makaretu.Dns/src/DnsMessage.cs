@@ -43,6 +43,8 @@ namespace Makaretu.Dns
             public uint Ttl;
             /// <summary>The record's data already encoded (names written without compression).</summary>
             public byte[] Data;
+            /// <summary>Where the data starts in the message read (its names may point back into it).</summary>
+            public int DataOffset;
         }
 
         /// <summary>Reads a message; throws InvalidDataException when it is malformed.</summary>
@@ -81,6 +83,7 @@ namespace Makaretu.Dns
                     throw new InvalidDataException("Record data runs past the end of the message.");
                 }
                 record.Data = new byte[dataLength];
+                record.DataOffset = offset;
                 Buffer.BlockCopy(buffer, offset, record.Data, 0, dataLength);
                 offset += dataLength;
                 (i < answers ? message.Answers : message.Additional).Add(record);

@@ -1,5 +1,6 @@
 // Stands in for Makaretu.Dns's ServiceDiscovery (Makaretu.Dns.Multicast needs netstandard2.1):
-// DNS-SD over mDNS (RFC 6762/6763) on UDP 224.0.0.251:5353. Only the members 024's Bonjour calls.
+// DNS-SD over mDNS (RFC 6762/6763) on UDP 224.0.0.251:5353. Only the members 024's Bonjour and
+// 018's HueMdnsDiscovery (ServiceDiscovery.Browse.cs) call.
 // The environment variable BOS_MDNS_ADDRESS=off keeps it silent; an IPv4 address (127.0.0.1 in
 // tests) keeps it to that interface.
 using System;
@@ -16,7 +17,7 @@ namespace Makaretu.Dns
     /// Advertises service profiles: announces them when added, answers queries for them, and says
     /// goodbye (TTL 0) when they are withdrawn.
     /// </summary>
-    public class ServiceDiscovery : IDisposable
+    public partial class ServiceDiscovery : IDisposable
     {
         private const int MdnsPort = 5353;
         private const uint HostTtl = 120;
@@ -129,6 +130,10 @@ namespace Makaretu.Dns
                     if (!query.IsResponse)
                     {
                         Answer(query, sender);
+                    }
+                    else
+                    {
+                        OnResponse(query, data);
                     }
                 }
                 catch (Exception)
