@@ -17,10 +17,13 @@ namespace BOSCommon.Node.Common
             return host;
         }
 
-        /// <summary>Restarts the node in the background (see RestartAsync) and returns at once.</summary>
+        /// <summary>
+        /// Restarts the node in the background and returns at once; it is initialised again between
+        /// stop and start, so its OnInit builds e.g. a device's driver from the settings just stored.
+        /// </summary>
         public void BeginRestart()
         {
-            Task.Run(RestartAsync);
+            Task.Run(() => ChangeStateAsync(false, true, true));
         }
 
         /// <summary>Removes the child (and its subtree) from this node; false when it is not a child of this node.</summary>

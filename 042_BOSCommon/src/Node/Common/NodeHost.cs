@@ -697,9 +697,11 @@ namespace BOSCommon.Node.Common
         /// <summary>
         /// Starts (start) or stops the node when it is not yet in that state; with restart, a
         /// started node is stopped and started again. One change runs at a time per node, so a
-        /// restart and a stop of the tree can't overlap. Errors are reported.
+        /// restart and a stop of the tree can't overlap. With init, a restarted node is initialised
+        /// again between stop and start, its OnInit taking its current values (not the loaded ones).
+        /// Errors are reported.
         /// </summary>
-        private async Task ChangeStateAsync(bool start, bool restart)
+        private async Task ChangeStateAsync(bool start, bool restart, bool init = false)
         {
             await mLifecycleLock.WaitAsync().ConfigureAwait(false);
             try
@@ -713,6 +715,11 @@ namespace BOSCommon.Node.Common
                 {
                     mStarted = false;
                     await RunAsync(() => mNodeObject?.StopAsync(), "Error stopping node.");
+                    if (init && mNodeObject != null)
+                    {
+                        mNodeObject.SavedValues.Clear();
+                        await RunAsync(() => { mNodeObject.Init(this, null); return null; }, "Error initialising node.");
+                    }
                 }
 
                 if (start || restart)
