@@ -5,7 +5,9 @@ using System.Threading.Tasks;
 using BOSCommon.Drawing;
 using BOSCommon.Node.Common;
 using Devices.Scenarios;
+using Makaretu.Dns;
 using RenriLia.HUE;
+using RenriLia.HUE.Common;
 using Xunit;
 
 namespace Devices.Tests
@@ -60,6 +62,27 @@ namespace Devices.Tests
             bridge.Handle("PUT", "/api/" + bridge.Users[0] + "/lights/2/state", "{\"on\":true,\"bri\":254}");
             var white = hue.GetNode(@"Lamps\Hue white lamp 1", true);
             await Wait.UntilAsync(() => (bool)white.GetValue("Power") && (int)white.GetValue("Brightness") == 100, 25000, "the lamp switched at the bridge");
+        }
+
+        /// <summary>The bridge's mDNS answer (kept on loopback) gives its address; an SRV port of 443 means https.</summary>
+        [Fact]
+        public async Task Hue_discovery_finds_the_bridge_by_mdns()
+        {
+            System.Environment.SetEnvironmentVariable("BOS_MDNS_ADDRESS", "127.0.0.1");
+            try
+            {
+                using var responder = new ServiceDiscovery();
+                responder.Advertise(new ServiceProfile("Hue Bridge", "_hue._tcp", 443, new[] { IPAddress.Loopback }));
+                using var server = new ServerFixture();
+                var hue = (HUE)server.Devices.AddSubnode("Hue", new HUE()).NodeObject;
+                var found = Assert.IsType<HueBridgeDiscoveryData>(Assert.Single(await hue.DiscoverAsync()));
+                Assert.Equal("127.0.0.1", found.Address);
+                Assert.Equal("https", found.Scheme);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("BOS_MDNS_ADDRESS", null);
+            }
         }
 
         /// <summary>RGB goes to the bridge as hue 0..65535 with sat and bri 0..255, and comes back the same.</summary>
