@@ -1,12 +1,13 @@
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
+using RenriLia.HUE.Common;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 
-namespace RenriLia.HUE.Common
+namespace BOSConfig.Editors.Devices.HUE
 {
     /// <summary>
     /// Dialog for the bridge's network settings. Edit asks the device for its settings, the reply
@@ -295,7 +296,7 @@ namespace RenriLia.HUE.Common
                 return value;
             }
 
-            Host = BOSCommon.Config.SettingsAdapters.SettingsInfoGridAdapterHelpers.GetHostFromContext(context);
+            Host = BOSConfig.Editors.Common.Config.SettingsAdapters.SettingsInfoGridAdapterHelpers.GetHostFromContext(context);
 
             LoadForm(value);
 
