@@ -146,7 +146,7 @@ public class HUEDriver : BOSHttpClientJson
         if (string.IsNullOrEmpty(mUsername))
             return;
 
-        PostObjectAsync("config", ns);
+        PostJsonAsync("config", ns.GetSendData());
     }
 
     public void RunDiscovery()
