@@ -845,7 +845,8 @@ namespace BOSCommon.Node.Common
         /// <summary>
         /// Sets the node's [NodeSetting] property of this name (the value is converted to its
         /// type). With restart, a started node whose setting has NodeSetting.Restart is then
-        /// stopped and started again (in the background; errors are reported).
+        /// stopped, initialised again (the objects in its settings and OnInit, which builds e.g. a
+        /// device's driver from the new setting) and started (in the background; errors are reported).
         /// </summary>
         public void SetSetting(string name, object value, bool restart = true)
         {
@@ -854,7 +855,7 @@ namespace BOSCommon.Node.Common
             SetProperty(property, value);
             if (restart && mStarted && property.GetCustomAttribute<NodeSettingAttribute>(true).Restart)
             {
-                Task.Run(RestartAsync);
+                Task.Run(() => ChangeStateAsync(false, true, true));
             }
         }
 
