@@ -5,10 +5,10 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using BOSCommon.Helpers;
+using BOSCommon.Client.Helpers;
 using RenriLia.EnOcean.Common;
 
-namespace BOSConfig.Editors.Devices.EnOcean
+namespace BOSConfig.Editors.Devices.EnOcean.TypeEditors
 {
     /// <summary>
     /// Property editor for EnOcean switches in EnOceanDevice
