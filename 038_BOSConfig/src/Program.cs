@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using BOSServer.Helpers;
 
 namespace BOSConfig;
 
@@ -10,6 +11,8 @@ internal class Program
     {
         Application.EnableVisualStyles();
         Application.DoEvents();
+        // The parts' node types, for the add form and the tree, from the dlls installed beside the configurator.
+        PluginLoader.LoadFolder(AppDomain.CurrentDomain.BaseDirectory, ex => Console.Error.WriteLine(ex.Message));
         Application.Run(new MainForm(args));
     }
 }

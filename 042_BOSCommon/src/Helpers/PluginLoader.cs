@@ -7,7 +7,9 @@ namespace BOSServer.Helpers
 {
     /// <summary>
     /// Loads the plug-in assemblies (the parts whose node types the configuration names, such as
-    /// "DorroFen.Building, DorroFen") from the server's own folder, so their types resolve by name.
+    /// "DorroFen.Building, DorroFen") from the program's own folder, so their types resolve by name
+    /// and the node types they add are offered (NamespaceBrowser) before any node of them exists.
+    /// Used by the server and the configurator; namespace unchanged from the server it came from.
     /// </summary>
     public static class PluginLoader
     {
@@ -57,7 +59,7 @@ namespace BOSServer.Helpers
         }
 
         /// <summary>
-        /// Finds an assembly asked for by name in the server's folder when the normal probing does not.
+        /// Finds an assembly asked for by name in the program's folder when the normal probing does not.
         /// </summary>
         private static Assembly ResolveFromFolder(object sender, ResolveEventArgs args)
         {
