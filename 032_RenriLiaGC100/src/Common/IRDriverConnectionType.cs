@@ -7,6 +7,6 @@ namespace RenriLia.GC100.Common
     /// </summary>
     public enum IRDriverConnectionType
     {
-        IRLSerial, IRLSerialOverIP, iTachFlex
+        SerialOnServer, SerialOnDevice, ITachFlex
     }
 }

@@ -12,7 +12,7 @@ namespace RenriLia.GC100.Common
 	{
 		private void Initialize()
 		{
-			Connection = IRDriverConnectionType.IRLSerial;
+			Connection = IRDriverConnectionType.SerialOnServer;
 			COMPort = "COM1";
 			IPAddress = "";
 			IPAddressFlex = "";

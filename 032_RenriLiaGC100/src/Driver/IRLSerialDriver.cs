@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using BOSCommon.Drivers.Common;
 using BOSCommon.Drivers.Parsers;
 using BOSCommon.Drivers.SendQueue;
-using BOSCommon.Extensions;
 using BOSCommon.Log.Data;
 
 namespace RenriLia.GC100.Driver

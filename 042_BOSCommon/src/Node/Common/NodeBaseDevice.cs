@@ -32,6 +32,10 @@ namespace BOSCommon.Node.Common
         /// <summary>A driver's report that it connected to the device.</summary>
         public delegate void ConnectedDelegate();
 
+        /// <summary>Raised each time the device connects (children re-read their state then).</summary>
+        [field: NonSerialized]
+        public event ConnectedDelegate ConnectEvent;
+
         protected NodeBaseDevice()
         {
         }
@@ -151,6 +155,7 @@ namespace BOSCommon.Node.Common
             // Device errors are reported again once per connection.
             LogDeviceExceptions(true);
             WriteDebug(DebugLogSourceType.Device, "[DeviceConnected]");
+            ConnectEvent?.Invoke();
         }
 
         /// <summary>Called by the driver when the connection is gone.</summary>
