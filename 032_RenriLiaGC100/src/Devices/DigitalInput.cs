@@ -90,7 +90,12 @@ namespace RenriLia.GC100.Devices
 			
                 mUDPClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 mUDPClient.Client.Bind(localEp);
-                mUDPClient.JoinMulticastGroup(IPAddress.Parse(McastGroup));
+                // BOS_MULTICAST_ADDRESS (e.g. 127.0.0.1) picks the interface that joins, as the tests aim it at loopback.
+                string local = Environment.GetEnvironmentVariable("BOS_MULTICAST_ADDRESS");
+                if (string.IsNullOrEmpty(local))
+                    mUDPClient.JoinMulticastGroup(IPAddress.Parse(McastGroup));
+                else
+                    mUDPClient.JoinMulticastGroup(IPAddress.Parse(McastGroup), IPAddress.Parse(local));
 
 				mUDPClient.BeginReceive(ReceiveCallback, null);
 			}

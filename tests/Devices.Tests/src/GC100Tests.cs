@@ -1,0 +1,85 @@
+using System;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using BOSCommon.Node.Common;
+using Devices.Scenarios;
+using GC100.StandIn;
+using RenriLia.GC100.Commands;
+using RenriLia.GC100.Common;
+using RenriLia.GC100.Driver.Commands;
+using RenriLia.GC100.Driver.Common;
+using Xunit;
+
+namespace Devices.Tests
+{
+    /// <summary>
+    /// A GC100 node under Devices against the stand-in on 127.0.0.32 (the driver's port 4998 is
+    /// fixed, so the address is this test's own): its modules are added from getdevices, an IR
+    /// command goes out and completes, a relay switches and reads back, an input's statechange and
+    /// a learned code show on the nodes.
+    /// </summary>
+    public class GC100Tests
+    {
+        private const string Address = "127.0.0.32";
+
+        [Fact]
+        public async Task GC100_adds_its_modules_sends_IR_switches_a_relay_and_shows_input_changes()
+        {
+            Environment.SetEnvironmentVariable("BOS_MULTICAST_ADDRESS", "127.0.0.1");
+            using var device = new GC100Device(IPAddress.Parse(Address));
+            device.Start();
+            using var server = new ServerFixture();
+            server.Devices.AddSubnode("GC", new RenriLia.GC100.GC100()).SetSetting("IP", Address);
+            server.Restart();
+
+            var gc = server.Devices.GetNode("GC", true);
+            var node = (RenriLia.GC100.GC100)gc.NodeObject;
+            await Wait.UntilAsync(() => node.Connected, 15000, "the GC100 node to connect");
+
+            // getdevices: three relays, three IR outputs and three inputs become nodes.
+            gc.CallFunction("GetDevices");
+            await Wait.UntilAsync(() => gc.GetChildrenCount() == 9, 10000, "the modules to be added");
+
+            // Run sends the code in the gateway's own form; completeir marks the command sent.
+            var acked = false;
+            server.Devices.MainNode.NodePropertyChanged += (sender, e) => acked |= e.PropertyName == "CommandSent";
+            var power = gc.GetNode("IRDevice 4-1", true).AddSubnode("power", new IRDeviceCommand());
+            power.SetSetting("Code", "38000,1,1,342,171,21,21,21,64,21,1000");
+            power.CallFunction("Run");
+            await Wait.UntilAsync(() => acked, 10000, "completeir for the IR code");
+            Assert.Equal(new[] { "sendir,4:1,1,38000,1,1,342,171,21,21,21,64,21,1000" }, device.SentCodes);
+
+            // The relay's value follows the gateway's state reply.
+            var relay = gc.GetNode("RelayOutput 3-2", true);
+            relay.SetValue("Value", true);
+            await Wait.UntilAsync(() => (bool)relay.GetValue("Value"), 10000, "the relay to read back on");
+            Assert.True(device.GetState(3, 2));
+
+            // A statechange shows on the input (inverted by default: the contact opens, the value turns on).
+            var input = gc.GetNode("DigitalInput 5-1", true);
+            device.SetInput(5, 1, false);
+            await Wait.UntilAsync(() => (bool)input.GetValue("Value"), 10000, "the input's statechange");
+
+            // A compressed line from the learner on the gateway's serial port comes out in full.
+            var learner = new IRLDriverSettings { Connection = IRDriverConnectionType.SerialOnDevice, IPAddress = Address, Port = 4999 };
+            await gc.CallFunctionAsync("ConnectLearner", learner);
+            await Wait.UntilAsync(() => node.LearnerConnected, 10000, "the learner to connect");
+            device.Learn("GC-IRL,38000,342,171,21,21,21,64BC");
+            await Wait.UntilAsync(() => node.LearnedCommand != "", 10000, "the learned code");
+            Assert.Equal("38000,1,1,342,171,21,21,21,64,21,21,21,64", node.LearnedCommand);
+        }
+
+        [Fact]
+        public void Commands_are_framed_as_the_gateway_reads_them()
+        {
+            var address = new ConnectorAddress(4, 12);
+            // A Pronto (CCF) code: carrier 0x006D gives 38 kHz, the pulse pairs follow in carrier cycles.
+            var ccf = new SendCode(address, "0000 006D 0000 0002 0156 00AB 0015 0040", null, null);
+            Assert.Equal("sendir,4:12,0,38000,1,1,342,171,21,64\r", Encoding.ASCII.GetString(ccf.Data));
+            Assert.Equal("sendir,4:12,1,40000,1,1,96,24\r", Encoding.ASCII.GetString(new SendCode(address, "40000,1,1,96,24", null, null).Data));
+            Assert.Equal("setstate,4:12,1\r", Encoding.ASCII.GetString(new SetState(address, true, null).Data));
+            Assert.Equal("getstate,4:12\r", Encoding.ASCII.GetString(new GetState(address, null).Data));
+        }
+    }
+}
