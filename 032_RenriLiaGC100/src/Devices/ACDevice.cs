@@ -290,9 +290,11 @@ namespace RenriLia.GC100.Devices
 
         public List<NodeSettingData> ConvertSettings(List<NodeSettingData> input)
         {
-            // Single throws unless exactly one RemoteData setting exists; the old ArrayList is
-            // copied into a typed list and then emptied.
+            // Single throws unless exactly one RemoteData setting exists; an old ArrayList is
+            // copied into a typed list and then emptied, a typed list is kept as stored.
             ArrayList convertedRemoteData = input.Single(x => x.Name == "RemoteData").Value as ArrayList;
+            if (convertedRemoteData == null)
+                return input;
             List<Common.ACIRCommand> newRemoteData = new List<Common.ACIRCommand>();
             newRemoteData.AddRange(convertedRemoteData.Cast<Common.ACIRCommand>());
             RemoteData = newRemoteData;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -7,6 +8,7 @@ using Devices.Scenarios;
 using GC100.StandIn;
 using RenriLia.GC100.Commands;
 using RenriLia.GC100.Common;
+using RenriLia.GC100.Devices;
 using RenriLia.GC100.Driver.Commands;
 using RenriLia.GC100.Driver.Common;
 using Xunit;
@@ -16,7 +18,7 @@ namespace Devices.Tests
     /// <summary>
     /// A GC100 node under Devices against the stand-in on 127.0.0.32 (the driver's port 4998 is
     /// fixed, so the address is this test's own): its modules are added from getdevices, an IR
-    /// command goes out and completes, a relay switches and reads back, an input's statechange and
+    /// command goes out and completes, an AC device sends its setpoint's code, a relay switches and reads back, an input's statechange and
     /// a learned code show on the nodes.
     /// </summary>
     public class GC100Tests
@@ -30,7 +32,11 @@ namespace Devices.Tests
             using var device = new GC100Device(IPAddress.Parse(Address));
             device.Start();
             using var server = new ServerFixture();
-            server.Devices.AddSubnode("GC", new RenriLia.GC100.GC100()).SetSetting("IP", Address);
+            var added = server.Devices.AddSubnode("GC", new RenriLia.GC100.GC100());
+            added.SetSetting("IP", Address);
+            var ac = added.AddSubnode("AC", new ACDevice());
+            ac.SetSetting("Relay", 2);
+            ac.SetSetting("RemoteData", new List<ACIRCommand> { new ACIRCommand(22, ACMode.HEATING, "38000,1,1,96,24") });
             server.Restart();
 
             var gc = server.Devices.GetNode("GC", true);
@@ -39,7 +45,7 @@ namespace Devices.Tests
 
             // getdevices: three relays, three IR outputs and three inputs become nodes.
             gc.CallFunction("GetDevices");
-            await Wait.UntilAsync(() => gc.GetChildrenCount() == 9, 10000, "the modules to be added");
+            await Wait.UntilAsync(() => gc.GetChildrenCount() == 10, 10000, "the modules to be added");
 
             // Run sends the code in the gateway's own form; completeir marks the command sent.
             var acked = false;
@@ -48,7 +54,14 @@ namespace Devices.Tests
             power.SetSetting("Code", "38000,1,1,342,171,21,21,21,64,21,1000");
             power.CallFunction("Run");
             await Wait.UntilAsync(() => acked, 10000, "completeir for the IR code");
-            Assert.Equal(new[] { "sendir,4:1,1,38000,1,1,342,171,21,21,21,64,21,1000" }, device.SentCodes);
+            Assert.Equal("sendir,4:1,1,38000,1,1,342,171,21,21,21,64,21,1000", device.SentCodes[0]);
+
+            // The AC device sends the code of its mode and setpoint, and shows them once it completes.
+            var airCon = gc.GetNode("AC", true);
+            airCon.SetValue("Temperature", 22);
+            await Wait.UntilAsync(() => (bool)airCon.GetValue("Power"), 10000, "the AC device's code to complete");
+            Assert.Equal("sendir,4:2,1,38000,1,1,96,24", device.SentCodes[1]);
+            Assert.Equal(22, airCon.GetValue("Temperature"));
 
             // The relay's value follows the gateway's state reply.
             var relay = gc.GetNode("RelayOutput 3-2", true);

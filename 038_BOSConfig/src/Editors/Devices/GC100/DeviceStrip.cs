@@ -1,5 +1,5 @@
 using BOSCommon.Node.Common;
-using BOSConfig.Editors.Common.Config;
+using BOSCommon.Config;
 using BOSConfig.Editors.Devices.GC100.Forms;
 using System;
 using System.Windows.Forms;

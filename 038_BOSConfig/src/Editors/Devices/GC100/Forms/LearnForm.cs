@@ -2,6 +2,7 @@ using BOSCommon.Node.Common;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 
 namespace BOSConfig.Editors.Devices.GC100.Forms
 {

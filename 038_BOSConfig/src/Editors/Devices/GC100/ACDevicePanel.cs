@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using RenriLia.GC100.Common;
 
-namespace RenriLia.GC100.Config
+namespace BOSConfig.Editors.Devices.GC100
 {
     /// <summary>
     /// Used to configure an AC device controlled over the GC-100
@@ -22,7 +22,7 @@ namespace RenriLia.GC100.Config
         /// Reloaded from the "RemoteData" setting on every RefreshList, so each change must be
         /// written back with SetSetting before the list is refreshed.
         /// </summary>
-        private ArrayList mData;
+        private List<ACIRCommand> mData;
 
         #endregion
 
@@ -94,9 +94,8 @@ namespace RenriLia.GC100.Config
         private void RefreshList(object selectedItem)
         {
             listBoxCommands.Items.Clear();
-            // The setting must hold an ArrayList whose elements are all ACIRCommand, or the cast
-            // in the loop throws.
-            mData = (ArrayList)mACDevice.GetSetting("RemoteData");
+            // The setting holds the ACDevice's List<ACIRCommand> (older ArrayLists are converted by the node).
+            mData = (List<ACIRCommand>)mACDevice.GetSetting("RemoteData");
 
             foreach (ACIRCommand command in mData)
             {
@@ -124,7 +123,7 @@ namespace RenriLia.GC100.Config
             if (this.listBoxCommands.SelectedItems != null)
             {
                 // Only mData is changed inside the loop, so the SelectedItems collection being
-                // enumerated stays intact. ArrayList.Remove drops only the first matching element.
+                // enumerated stays intact. List.Remove drops only the first matching element.
                 foreach (var item in this.listBoxCommands.SelectedItems)
                 {
                     this.mData.Remove((ACIRCommand)item);

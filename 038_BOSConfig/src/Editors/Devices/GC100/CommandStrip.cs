@@ -2,11 +2,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using BOSCommon.Config;
-using BOSCommon.Config.Controls;
 using BOSCommon.Node.Common;
-using RenriLia.GC100.Config.Forms;
+using BOSConfig.Editors.Devices.GC100.Forms;
+using UICommon.Editors;
 
-namespace RenriLia.GC100.Config
+namespace BOSConfig.Editors.Devices.GC100
 {
     /// <summary>
     /// Toolbar for the GC-100 commands
