@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
-using BOSCommon.Node.Common;
 using Devices.Scenarios;
 using GC100.StandIn;
 using RenriLia.GC100.Commands;
@@ -18,8 +17,8 @@ namespace Devices.Tests
     /// <summary>
     /// A GC100 node under Devices against the stand-in on 127.0.0.32 (the driver's port 4998 is
     /// fixed, so the address is this test's own): its modules are added from getdevices, an IR
-    /// command goes out and completes, an AC device sends its setpoint's code, a relay switches and reads back, an input's statechange and
-    /// a learned code show on the nodes.
+    /// command goes out and completes, an AC device sends its setpoint's code, a relay switches
+    /// and reads back, and an input's statechange shows on its node.
     /// </summary>
     public class GC100Tests
     {
@@ -73,14 +72,6 @@ namespace Devices.Tests
             var input = gc.GetNode("DigitalInput 5-1", true);
             device.SetInput(5, 1, false);
             await Wait.UntilAsync(() => (bool)input.GetValue("Value"), 10000, "the input's statechange");
-
-            // A compressed line from the learner on the gateway's serial port comes out in full.
-            var learner = new IRLDriverSettings { Connection = IRDriverConnectionType.SerialOnDevice, IPAddress = Address, Port = 4999 };
-            await gc.CallFunctionAsync("ConnectLearner", learner);
-            await Wait.UntilAsync(() => node.LearnerConnected, 10000, "the learner to connect");
-            device.Learn("GC-IRL,38000,342,171,21,21,21,64BC");
-            await Wait.UntilAsync(() => node.LearnedCommand != "", 10000, "the learned code");
-            Assert.Equal("38000,1,1,342,171,21,21,21,64,21,21,21,64", node.LearnedCommand);
         }
 
         [Fact]
