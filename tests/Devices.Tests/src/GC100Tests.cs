@@ -55,11 +55,19 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => acked, 10000, "completeir for the IR code");
             Assert.Equal("sendir,4:1,1,38000,1,1,342,171,21,21,21,64,21,1000", device.SentCodes[0]);
 
+            // An error reply (IR to a sensor module: unknowncommand 21) frees the queue: the next code
+            // follows at once, not after the acknowledgement's timeout and reconnect.
+            var wrong = gc.AddSubnode("Wrong", new IRDevice { Module = 5 }).AddSubnode("power", new IRDeviceCommand());
+            wrong.SetSetting("Code", "38000,1,1,96,24");
+            wrong.CallFunction("Run");
+            power.CallFunction("Run");
+            await Wait.UntilAsync(() => device.SentCodes.Length == 2, 4000, "the next code right after the error reply");
+
             // The AC device sends the code of its mode and setpoint, and shows them once it completes.
             var airCon = gc.GetNode("AC", true);
             airCon.SetValue("Temperature", 22);
             await Wait.UntilAsync(() => (bool)airCon.GetValue("Power"), 10000, "the AC device's code to complete");
-            Assert.Equal("sendir,4:2,1,38000,1,1,96,24", device.SentCodes[1]);
+            Assert.Equal("sendir,4:2,1,38000,1,1,96,24", device.SentCodes[2]);
             Assert.Equal(22, airCon.GetValue("Temperature"));
 
             // The relay's value follows the gateway's state reply.
