@@ -1,9 +1,6 @@
-using BOSCommon.Attributes;
-using BOSCommon.Constants;
 using BOSCommon.Drivers;
 using BOSCommon.Drivers.Common;
 using BOSCommon.Helpers;
-using BOSCommon.Instance;
 using BOSCommon.Node;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
@@ -15,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using BOSCommon.Node.Enumerators;
 using RenriLia.Fibaro.Common;
 using Exception = System.Exception;
 

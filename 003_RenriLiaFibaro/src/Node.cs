@@ -1,4 +1,3 @@
-using BOSCommon.Constants;
 using BOSCommon.Node;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;

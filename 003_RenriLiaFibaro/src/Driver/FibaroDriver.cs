@@ -1,6 +1,5 @@
 using BOSCommon.Drivers;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Common.NodeSettings;
 using RenriLia.Fibaro.Common;
 using RenriLia.Fibaro.Helpers;
 using RenriLia.Fibaro.Properties;
