@@ -12,7 +12,8 @@ namespace Devices.Tests
 {
     /// <summary>
     /// A Fibaro node "HC" against the Home Center stand-in, which holds a wall plug (Z-Wave node 2 with
-    /// its switch 3) and a dimmer (node 4 with its level 5).
+    /// its switch 3), a dimmer (node 4 with its level 5) and a remote (node 6 with two keys of scene
+    /// controller 7).
     /// </summary>
     public class FibaroTests
     {
@@ -25,6 +26,9 @@ namespace Devices.Tests
             hc.AddDevice(3, "Plug", "com.fibaro.binarySwitch", "com.fibaro.actor", 2, new JObject { ["value"] = false });
             hc.AddDevice(4, "Dimmer", "com.fibaro.zwaveDevice", "", 1, new JObject { ["zwaveCompany"] = "com.Fibargroup", ["batteryLevel"] = 80 });
             hc.AddDevice(5, "Light", "com.fibaro.FGD212", "com.fibaro.multilevelSwitch", 4, new JObject { ["value"] = 0 });
+            var keys = JArray.Parse("[{\"keyId\":1,\"keyAttributes\":[\"Pressed\"]},{\"keyId\":2,\"keyAttributes\":[\"Pressed\",\"Pressed2\"]}]");
+            hc.AddDevice(6, "Remote", "com.fibaro.zwaveDevice", "", 1, new JObject { ["zwaveCompany"] = "com.Fibargroup" });
+            hc.AddDevice(7, "Keys", "com.fibaro.remoteController", "com.fibaro.remoteSceneController", 6, new JObject { ["centralSceneSupport"] = keys });
             hc.Start();
 
             // The test servers send web requests to a closed proxy; the stand-in is reached directly.
@@ -44,7 +48,7 @@ namespace Devices.Tests
             Assert.Equal("Fibargroup", node.GetNode("Wall plug", true).GetSetting("ZwaveCompany"));
             Assert.Equal(80, node.GetNode(@"Dimmer\Battery", true).GetValue("Value"));
             var nodes = (List<BasicNodeInfo>)node.CallFunction("GetNodeInfo");
-            Assert.Equal(new[] { 2, 4 }, nodes.ConvertAll(x => x.Id).ToArray());
+            Assert.Equal(new[] { 2, 4, 6 }, nodes.ConvertAll(x => x.Id).ToArray());
 
             // Switching sends the action; the switch follows the change the Home Center reports.
             plug.SetValue("Value", true);
@@ -57,6 +61,11 @@ namespace Devices.Tests
             var light = node.GetNode(@"Dimmer\Light", true);
             await Wait.UntilAsync(() => (int)light.GetValue("Value") == 40, 10000, "the dimmer level to follow");
             Assert.True((bool)light.GetValue("TogglePower"));
+
+            // A scene controller's button comes as an event: each key has its value node.
+            hc.PressKey(7, 2, "Pressed2");
+            var key = node.GetNode(@"Remote\Keys.2", true);
+            await Wait.UntilAsync(() => (CentralController.CentralControllerEnum)key.GetValue("ButtonClicked") == CentralController.CentralControllerEnum.Pressed2, 10000, "the key press to show");
         }
     }
 }
