@@ -8,7 +8,9 @@ using BOSCommon.Node.Common;
 using BOSConfig;
 using BOSConfig.Editors.Common.Config.Helpers;
 using BOSConfig.Editors.Common.Config.Interfaces;
+using BOSConfig.Editors.Devices.Fibaro;
 using BOSConfig.Editors.Devices.IRTrans;
+using RenriLia.Fibaro.Common;
 using RenriLia.IRTrans.Commands;
 using Xunit;
 
@@ -28,21 +30,13 @@ namespace Config.Tests
                 list.SetSetting("DiscreteCodes", new List<StateWithDiscreteCode> { new StateWithDiscreteCode { State = "HDMI1" }, new StateWithDiscreteCode { State = "HDMI2" } });
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                // The editor the grid's cell gives the setting (GenericCell): its panel, in a window, with the setting's context.
-                ui.Form.BeginInvoke((Action)(() =>
-                {
-                    panel.ShowSettings(panel.Configuration.GetNode(list.Path));
-                    DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
-                    var data = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Tag).OfType<NodeSettingData>().First(d => d.Name == "DiscreteCodes");
-                    var editor = new ConfigControlEditor((ConfigControlBase)data.GetEditor(), data) { Host = data.NodeObject.Host };
-                    editor.EditValue(new SettingEditorContext(data.NodeObject.Host, data), null, data.Value);
-                }));
-                ui.WaitUntil(() => OpenPanel() != null, "the states panel");
+                OpenEditor(ui, panel, list.Path, "DiscreteCodes");
+                ui.WaitUntil(() => OpenPanel<IRDeviceListStatePanel>() != null, "the states panel");
 
                 // Moves the second state up.
                 ui.Invoke(() =>
                 {
-                    IRDeviceListStatePanel states = OpenPanel();
+                    IRDeviceListStatePanel states = OpenPanel<IRDeviceListStatePanel>();
                     Field<ListBox>(states, "listBox1").SelectedIndex = 1;
                     states.GetType().GetMethod("buttonUp_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(states, new object[] { null, EventArgs.Empty });
                     states.FindForm().Close();
@@ -53,14 +47,52 @@ namespace Config.Tests
             }
         }
 
+        [Fact]
+        public void FibaroDevicesPanel_ListsTheNodesOfTheServer()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                // Two Z-Wave nodes as discovery leaves them; the device stays disconnected.
+                NodeHost fibaro = server.Root.GetNode("Devices").AddSubnode("HC", new RenriLia.Fibaro.Fibaro());
+                fibaro.SetSetting("Enabled", false);
+                var hc = (RenriLia.Fibaro.Fibaro)fibaro.NodeObject;
+                hc.AddNode(new RenriLia.Fibaro.Node { NodeId = 4, Name = "Dimmer", DeviceType = "multilevelSwitch" });
+                hc.AddNode(new RenriLia.Fibaro.Node { NodeId = 2, Name = "Wall plug", DeviceType = "binarySwitch" });
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                OpenEditor(ui, panel, fibaro.Path, "Devices");
+                ui.WaitUntil(() => OpenPanel<DevicesPanel>() != null, "the devices panel");
+
+                // The rows come from the server's GetNodeInfo, in network order.
+                List<BasicNodeInfo> rows = ui.Invoke(() => Descendants(OpenPanel<DevicesPanel>()).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => (BasicNodeInfo)r.DataBoundItem).ToList());
+                Assert.Equal(new[] { 2, 4 }, rows.Select(r => r.Id));
+                Assert.Equal(new[] { @"Devices\HC\Wall plug", @"Devices\HC\Dimmer" }, rows.Select(r => r.Path));
+                ui.Invoke(() => OpenPanel<DevicesPanel>().FindForm().Close());
+            }
+        }
+
+        /// <summary>The editor the grid's cell gives the setting (GenericCell): its panel, in a window, with the setting's context.</summary>
+        private static void OpenEditor(ConfiguratorUi ui, ConfigPanel panel, string path, string setting)
+        {
+            ui.Form.BeginInvoke((Action)(() =>
+            {
+                panel.ShowSettings(panel.Configuration.GetNode(path));
+                DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
+                var data = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Tag).OfType<NodeSettingData>().First(d => d.Name == setting);
+                var editor = new ConfigControlEditor((ConfigControlBase)data.GetEditor(), data) { Host = data.NodeObject.Host };
+                editor.EditValue(new SettingEditorContext(data.NodeObject.Host, data), null, data.Value);
+            }));
+        }
+
         private static IEnumerable<Control> Descendants(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
 
-        private static IRDeviceListStatePanel OpenPanel()
+        private static T OpenPanel<T>()
         {
-            return Application.OpenForms.Cast<Form>().SelectMany(Descendants).OfType<IRDeviceListStatePanel>().FirstOrDefault();
+            return Application.OpenForms.Cast<Form>().SelectMany(Descendants).OfType<T>().FirstOrDefault();
         }
 
         private static T Field<T>(object owner, string name)

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace BOSConfig.Editors.Common.Config.Helpers;
 
-public class ScrollParent {
+public static class ScrollParent {
     
     
     public static ScrollableControl? FindFirstScrollableParent(Control control) 
@@ -24,7 +24,7 @@ public class ScrollParent {
     /// When grid scrolling is off, the wheel is marked handled and scrolls the first auto-scrolling
     /// parent instead.
     /// </summary>
-    public static void ScrollParentIfNeeded(Control control, bool allowGridScroll, MouseEventArgs e) 
+    public static void ScrollParentIfNeeded(this Control control, bool allowGridScroll, MouseEventArgs e) 
     {
         if (allowGridScroll) return;
         if (e is HandledMouseEventArgs handled)
