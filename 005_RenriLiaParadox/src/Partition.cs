@@ -1,11 +1,8 @@
 using System;
 using System.Runtime.Serialization;
 using BOSCommon;
-using BOSCommon.Base;
-using BOSCommon.Log.Base;
 using BOSCommon.Log.Common;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Base;
 using BOSCommon.Node.Common;
 using RenriLia.Paradox.Common;
 using RenriLia.Paradox.Driver.Data;

@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using BOSCommon;
-using BOSCommon.Base;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Base;
 using BOSCommon.Node.Common;
 using RenriLia.Paradox.Common;
 

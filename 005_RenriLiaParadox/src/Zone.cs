@@ -4,8 +4,6 @@ using BOSCommon.Log.Data;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Templates;
-using BOSCommon.Node.Templates.Input;
-using BOSCommon.Tools;
 using RenriLia.Paradox.Driver.Data;
 
 namespace RenriLia.Paradox

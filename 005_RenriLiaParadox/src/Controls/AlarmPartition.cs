@@ -1,10 +1,9 @@
+using System;
 using BOSCommon.Drawing;
-using BOSCommon.Exceptions.DriverExceptions;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.References;
 using RenriLia.Paradox;
 using System.Runtime.Serialization;
-using BOSCommon.Extensions;
 using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
 using System.Drawing;

@@ -1,15 +1,12 @@
+using System;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers.Namespace;
 using System.Runtime.Serialization;
-using BOSCommon.Extensions;
 using BOSCommon.Node.Common;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
-using BOSCommon.Serializer;
-using BOSCommon.Server.Json;
 using TelvaZo;
 using TelvaZo.Common;
-using TelvaZo.HTML.Framework.Drawer;
 using TelvaZo.References;
 using System.Drawing;
 using Font = BOSCommon.Drawing.Font;

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.IO.Ports;
 using BOSCommon.Drivers;
 using BOSCommon.Drivers.Common;

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using BOSCommon.Drivers.Common;
 
 namespace RenriLia.Paradox.Driver.Common;
