@@ -7,25 +7,21 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using StandIns;
 
 namespace ParadoxPRT3.StandIn
 {
     /// <summary>The panel on a pseudo-terminal; usable in-process by tests or from <see cref="Program"/>.</summary>
     public sealed class PRT3StandIn : IDisposable
     {
-        private const int ORdWr = 2;
-        private const int ONoCtty = 0x100;
-
         private readonly Dictionary<int, char> mArm = new Dictionary<int, char>();
         private readonly HashSet<int> mAlarm = new HashSet<int>();
         private readonly HashSet<int> mZoneAlarm = new HashSet<int>();
         private readonly Dictionary<int, (char State, int Area)> mZones = new Dictionary<int, (char, int)>();
         private readonly object mLock = new object();
-        private readonly int mMaster;
-        private readonly int mSlave;
+        private readonly PseudoTerminal mPty = new PseudoTerminal();
         private readonly StringBuilder mLine = new StringBuilder();
         private volatile bool mDisposed;
 
@@ -33,26 +29,11 @@ namespace ParadoxPRT3.StandIn
         public PRT3StandIn(string userCode = "1234")
         {
             UserCode = userCode;
-            mMaster = posix_openpt(ORdWr | ONoCtty);
-            if (mMaster < 0 || grantpt(mMaster) != 0 || unlockpt(mMaster) != 0)
-            {
-                throw new InvalidOperationException("No pseudo-terminal.");
-            }
-
-            SlavePath = Marshal.PtrToStringAnsi(ptsname(mMaster));
-
-            // Held open raw (no echo) by the stand-in, so the master stays readable while the driver reconnects.
-            mSlave = open(SlavePath, ORdWr | ONoCtty);
-            byte[] termios = new byte[256];
-            tcgetattr(mSlave, termios);
-            cfmakeraw(termios);
-            tcsetattr(mSlave, 0, termios);
-
             new Thread(ReadLoop) { IsBackground = true, Name = "PRT3 stand-in" }.Start();
         }
 
         /// <summary>The serial port the driver opens (e.g. /dev/pts/3).</summary>
-        public string SlavePath { get; }
+        public string SlavePath => mPty.SlavePath;
 
         public string UserCode { get; }
 
@@ -94,8 +75,7 @@ namespace ParadoxPRT3.StandIn
         public void Dispose()
         {
             mDisposed = true;
-            close(mSlave);
-            close(mMaster);
+            mPty.Dispose();
         }
 
         private void ReadLoop()
@@ -103,7 +83,7 @@ namespace ParadoxPRT3.StandIn
             byte[] buffer = new byte[1024];
             while (!mDisposed)
             {
-                int read = read_fd(mMaster, buffer, (IntPtr)buffer.Length).ToInt32();
+                int read = mPty.Read(buffer);
                 if (read <= 0)
                 {
                     if (mDisposed)
@@ -197,46 +177,13 @@ namespace ParadoxPRT3.StandIn
         private void Write(string line)
         {
             byte[] data = Encoding.ASCII.GetBytes(line + "\r");
-            lock (mLine)
+            lock (mPty)
             {
                 if (!mDisposed)
                 {
-                    write_fd(mMaster, data, (IntPtr)data.Length);
+                    mPty.Write(data);
                 }
             }
         }
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int posix_openpt(int flags);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int grantpt(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int unlockpt(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern IntPtr ptsname(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int open(string path, int flags);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int close(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int tcgetattr(int fd, byte[] termios);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int tcsetattr(int fd, int actions, byte[] termios);
-
-        [DllImport("libc")]
-        private static extern void cfmakeraw(byte[] termios);
-
-        [DllImport("libc", EntryPoint = "read", SetLastError = true)]
-        private static extern IntPtr read_fd(int fd, byte[] buffer, IntPtr count);
-
-        [DllImport("libc", EntryPoint = "write", SetLastError = true)]
-        private static extern IntPtr write_fd(int fd, byte[] buffer, IntPtr count);
     }
 }
