@@ -1,5 +1,10 @@
+using System;
+using System.Drawing.Design;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using BOSConfig.Editors.Common.Config.Helpers;
 using Devices.Scenarios;
 using ParadoxPRT3.StandIn;
 using RenriLia.Paradox;
@@ -49,6 +54,12 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => (bool)zone.GetValue("Open"), 10000, "the zone open event");
             panel.Alarm(5, 1);
             await Wait.UntilAsync(() => (bool)zone.GetValue("InAlarm") && (bool)area.GetValue("Alarm"), 10000, "the alarm");
+
+            // The baud-rate editor the setting names (038's Devices.Paradox.Editors.BaudRateSelector) lists the PRT3's rates.
+            var baud = paradox.NodeObject.NodeSettings.First(d => d.Name == "BaudRate");
+            var list = new RatePicker();
+            Assert.Equal(57600, ((UITypeEditor)baud.GetEditor()).EditValue(new SettingEditorContext(paradox, baud), list, 9600));
+            Assert.Equal(new[] { 1200, 2400, 4800, 9600, 19200, 57600 }, list.Rates);
         }
 
         [Fact]
@@ -67,6 +78,27 @@ namespace Devices.Tests
             area.OnStatusRequest(1, "DOOOOOO");
             Assert.Equal(PartitionState.Disarmed, area.Status);
             Assert.False(area.Armed || area.StayArmed || area.Alarm);
+        }
+
+        /// <summary>The settings grid's drop-down: picks the highest rate of the list it is shown.</summary>
+        private sealed class RatePicker : IServiceProvider, IWindowsFormsEditorService
+        {
+            public int[] Rates { get; private set; }
+
+            public object GetService(Type serviceType) => this;
+
+            public void DropDownControl(Control control)
+            {
+                var list = (ListBox)control;
+                Rates = list.Items.Cast<int>().ToArray();
+                list.SelectedItem = Rates.Max();
+            }
+
+            public void CloseDropDown()
+            {
+            }
+
+            public DialogResult ShowDialog(Form dialog) => DialogResult.None;
         }
     }
 }
