@@ -12,7 +12,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Threading.Tasks;
 using System.Timers;
-using BOSCommon.Node.Delegates;
+using TextEncodingEnum = RenriLia.Basic.Common.TextEncodingEnum;
 
 namespace RenriLia.Basic.Commands
 {

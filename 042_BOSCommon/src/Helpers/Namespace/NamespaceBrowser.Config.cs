@@ -13,11 +13,15 @@ namespace BOSCommon.Helpers.Namespace
             Refresh();
         }
 
-        /// <summary>The node types that may be added under the host: those that name its type among their parents.</summary>
+        /// <summary>
+        /// The node types that may be added under the host: those that name its type among their parents,
+        /// and the parsers (category "Parsers") under a node that takes them (IParserNodeTag).
+        /// </summary>
         public static List<NodeTypeInfo> GetAvailableSubObjects(NodeHost host)
         {
             string type = Normalize(host?.NodeObject?.TypeString);
-            return Nodes.Where(n => n.Parents.Any(p => Normalize(p) == type)).ToList();
+            bool parsers = host?.NodeObject is BOSCommon.Interfaces.IParserNodeTag;
+            return Nodes.Where(n => n.Parents.Any(p => Normalize(p) == type) || (parsers && n.Category == "Parsers")).ToList();
         }
 
         /// <summary>True when some node type may be added under the host.</summary>
