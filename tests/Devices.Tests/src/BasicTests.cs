@@ -45,6 +45,7 @@ namespace Devices.Tests
             hex.SetSetting("CRCInitialValue", 0xFFFFUL);
             // 008's Boolean parser under the device, as the configurator's Add form offers it.
             var parserType = Type.GetType("RenriLia.Tasks.Parsers.Boolean, RenriLia.Tasks", true);
+            Assert.Contains(BOSCommon.Helpers.Namespace.NamespaceBrowser.GetAvailableSubObjects(tcp), x => x.NodeType == parserType);
             var power = tcp.AddSubnode("Power", (NodeBase)Activator.CreateInstance(parserType, true));
             power.SetSetting("Regex", new CMString("POWER (ON|OFF)"));
             power.SetSetting("TrueText", "POWER ON");
