@@ -15,7 +15,7 @@ using Xunit;
 namespace Config.Tests
 {
     /// <summary>A setting's own panel ([NodeSetting] ConfigControl), opened as the settings grid opens it, against a started server.</summary>
-    public class SettingEditorTests
+    public partial class SettingEditorTests
     {
         [Fact]
         public void IRTransStatesPanel_OpensFromTheGrid_AndItsChangeReachesTheServer()

@@ -16,8 +16,8 @@ using Xunit;
 
 namespace Config.Tests
 {
-    /// <summary>016's list state panel (ConfigControl "Devices.Basic.ListStatePanel"), opened as the settings grid opens it.</summary>
-    public class BasicPanelTests
+    // 016's list state panel (ConfigControl "Devices.Basic.ListStatePanel"), opened as the settings grid opens it.
+    public partial class SettingEditorTests
     {
         [Fact]
         public void BasicListStatePanel_AddsAStateWithItsCommand_OnTheServer()
@@ -34,16 +34,15 @@ namespace Config.Tests
                 ui.Form.BeginInvoke((Action)(() =>
                 {
                     panel.ShowSettings(panel.Configuration.GetNode(list.Path));
-                    var grid = (DataGridView)panel.SettingPanel.GetType().GetField("dgvObjects", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel.SettingPanel);
-                    var data = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Tag).OfType<NodeSettingData>().First(d => d.Name == "DiscreteCodes");
+                    var data = Field<DataGridView>(panel.SettingPanel, "dgvObjects").Rows.Cast<DataGridViewRow>().Select(r => r.Tag).OfType<NodeSettingData>().First(d => d.Name == "DiscreteCodes");
                     var editor = new ConfigControlEditor((ConfigControlBase)data.GetEditor(), data) { Host = data.NodeObject.Host };
                     editor.EditValue(new SettingEditorContext(data.NodeObject.Host, data), null, data.Value);
                 }));
-                ui.WaitUntil(() => Open<ListStatePanel>() != null, "the states panel");
+                ui.WaitUntil(() => BasicPanel() != null, "the states panel");
 
                 // Add opens the state's form (modal); it names the state and picks the device's command.
                 ui.Form.BeginInvoke((Action)(() => typeof(BOSConfig.Editors.General.Config.Variables.ModePanel)
-                    .GetMethod("AddItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Open<ListStatePanel>(), null)));
+                    .GetMethod("AddItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(BasicPanel(), null)));
                 ui.WaitUntil(() => Application.OpenForms.OfType<ListStateForm>().Any(), "the state form");
                 ui.Invoke(() =>
                 {
@@ -60,14 +59,9 @@ namespace Config.Tests
             }
         }
 
-        private static T Open<T>() where T : Control
+        private static ListStatePanel BasicPanel()
         {
-            return Application.OpenForms.Cast<Form>().SelectMany(Descendants).OfType<T>().FirstOrDefault();
-        }
-
-        private static IEnumerable<Control> Descendants(Control control)
-        {
-            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+            return Application.OpenForms.Cast<Form>().SelectMany(Descendants).OfType<ListStatePanel>().FirstOrDefault();
         }
     }
 }
