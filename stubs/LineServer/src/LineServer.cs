@@ -1,25 +1,30 @@
 // Stand-in for: a generic serial-over-IP / text-protocol device, reached by 016 RenriLia.Basic (Basic node over
-// TCP or UDP). What it does: listens on 127.0.0.1 (TCP and UDP on the given ports), records every byte it receives
-// and every line (ended by CR and/or LF), answers a received line that matches one of its echo rules with that
-// rule's reply, and sends a line to every TCP client and to the last UDP peer when told to (Send).
+// TCP, UDP, TCP server, WebSocket or serial). What it does: listens on 127.0.0.1 (TCP and UDP on the given ports;
+// a TCP client that opens with a WebSocket handshake is served WebSocket frames), can connect out to a TCP server
+// (Connect) and open a pseudo-terminal whose slave path is the "serial port" (OpenPty). It records every byte it
+// receives and every line (ended by CR and/or LF, kept apart per peer), answers a received line that matches one of
+// its echo rules with that rule's reply, and sends a line to every peer when told to (Send).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 
 namespace LineServer.StandIn
 {
     /// <summary>
-    /// The line server: one TCP listener and one UDP socket on the same address.
+    /// The line server: one TCP listener and one UDP socket on the same address, plus the peers it
+    /// connected to itself.
     /// </summary>
-    public sealed class LineServer : IDisposable
+    public sealed partial class LineServer : IDisposable
     {
         private readonly TcpListener mListener;
         private readonly UdpClient mUdp;
-        private readonly List<TcpClient> mClients = new List<TcpClient>();
+        private readonly List<Peer> mPeers = new List<Peer>();
         private readonly List<byte> mReceived = new List<byte>();
         private readonly List<string> mLines = new List<string>();
         private readonly Dictionary<string, string> mRules = new Dictionary<string, string>();
@@ -27,6 +32,14 @@ namespace LineServer.StandIn
         private readonly object mLock = new object();
         private IPEndPoint mUdpPeer;
         private volatile bool mRunning;
+
+        /// <summary>One connected stream: a TCP client (raw or WebSocket), an outgoing connection or the pty.</summary>
+        private sealed class Peer
+        {
+            public Stream Stream;
+            public bool WebSocket;
+            public readonly StringBuilder Line = new StringBuilder();
+        }
 
         /// <summary>Port 0 takes a free port (see TcpPort/UdpPort).</summary>
         public LineServer(IPAddress address, int tcpPort = 0, int udpPort = 0)
@@ -39,7 +52,7 @@ namespace LineServer.StandIn
 
         public int UdpPort => ((IPEndPoint)mUdp.Client.LocalEndPoint).Port;
 
-        /// <summary>Every byte received so far (TCP and UDP), in order.</summary>
+        /// <summary>Every byte received so far, in order.</summary>
         public byte[] Received
         {
             get { lock (mLock) return mReceived.ToArray(); }
@@ -51,9 +64,10 @@ namespace LineServer.StandIn
             get { lock (mLock) return mLines.ToArray(); }
         }
 
+        /// <summary>Connected peers (TCP clients, outgoing connections, the pty).</summary>
         public int Clients
         {
-            get { lock (mLock) return mClients.Count; }
+            get { lock (mLock) return mPeers.Count; }
         }
 
         public void Start()
@@ -70,21 +84,36 @@ namespace LineServer.StandIn
             lock (mLock) mRules[line] = reply;
         }
 
-        /// <summary>Sends the line, ended by CR LF, to every TCP client and to the last UDP peer.</summary>
+        /// <summary>Connects to a TCP server (a device that dials out) and serves it as a peer.</summary>
+        public void Connect(int port)
+        {
+            var client = new TcpClient();
+            client.Connect(IPAddress.Loopback, port);
+            Serve(new Peer { Stream = client.GetStream() });
+        }
+
+        /// <summary>
+        /// Sends the line to every peer and to the last UDP peer: ended by CR LF, or as one text
+        /// message to a WebSocket peer.
+        /// </summary>
         public void Send(string line)
         {
             var bytes = Encoding.ASCII.GetBytes(line + "\r\n");
             lock (mLock)
             {
-                foreach (var client in mClients.ToArray())
+                foreach (var peer in mPeers.ToArray())
                 {
                     try
                     {
-                        client.GetStream().Write(bytes, 0, bytes.Length);
+                        if (peer.WebSocket)
+                            WriteFrame(peer.Stream, Encoding.ASCII.GetBytes(line));
+                        else
+                            peer.Stream.Write(bytes, 0, bytes.Length);
+                        peer.Stream.Flush();
                     }
                     catch (Exception)
                     {
-                        mClients.Remove(client);
+                        mPeers.Remove(peer);
                     }
                 }
 
@@ -99,9 +128,7 @@ namespace LineServer.StandIn
             {
                 try
                 {
-                    var client = mListener.AcceptTcpClient();
-                    lock (mLock) mClients.Add(client);
-                    new Thread(() => ReadLoop(client)) { IsBackground = true, Name = "LineServer client" }.Start();
+                    Serve(new Peer { Stream = mListener.AcceptTcpClient().GetStream() });
                 }
                 catch (Exception)
                 {
@@ -110,23 +137,40 @@ namespace LineServer.StandIn
             }
         }
 
-        private void ReadLoop(TcpClient client)
+        private void Serve(Peer peer)
+        {
+            lock (mLock) mPeers.Add(peer);
+            new Thread(() => ReadLoop(peer)) { IsBackground = true, Name = "LineServer peer" }.Start();
+        }
+
+        private void ReadLoop(Peer peer)
         {
             var buffer = new byte[4096];
-            var line = new StringBuilder();
             try
             {
-                var stream = client.GetStream();
                 int read;
-                while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
-                    OnReceived(buffer.Take(read).ToArray(), line);
+                var first = peer.Stream is NetworkStream;
+                while ((read = peer.Stream.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    var data = buffer.Take(read).ToArray();
+                    if (first && Encoding.ASCII.GetString(data).StartsWith("GET ", StringComparison.Ordinal))
+                    {
+                        AcceptWebSocket(peer, Encoding.ASCII.GetString(data));
+                        while ((data = ReadFrame(peer.Stream)) != null)
+                            OnReceived(data, peer.Line);
+                        break;
+                    }
+
+                    OnReceived(data, peer.Line);
+                    first = false;
+                }
             }
             catch (Exception)
             {
             }
 
-            lock (mLock) mClients.Remove(client);
-            client.Close();
+            lock (mLock) mPeers.Remove(peer);
+            peer.Stream.Dispose();
         }
 
         private void UdpLoop()
@@ -177,16 +221,72 @@ namespace LineServer.StandIn
                 Send(reply);
         }
 
+        /// <summary>Answers the opening handshake (RFC 6455): the key with the protocol's GUID, hashed by SHA-1.</summary>
+        private static void AcceptWebSocket(Peer peer, string request)
+        {
+            var key = request.Split(new[] { "\r\n" }, StringSplitOptions.None)
+                .First(x => x.StartsWith("Sec-WebSocket-Key:", StringComparison.OrdinalIgnoreCase)).Substring(18).Trim();
+            string accept;
+            using (var sha1 = SHA1.Create())
+                accept = Convert.ToBase64String(sha1.ComputeHash(Encoding.ASCII.GetBytes(key + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+            var response = Encoding.ASCII.GetBytes("HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n\r\n");
+            peer.Stream.Write(response, 0, response.Length);
+            peer.WebSocket = true;
+        }
+
+        /// <summary>The payload of the next client frame (clients mask their frames); null for a close frame.</summary>
+        private static byte[] ReadFrame(Stream stream)
+        {
+            var head = ReadExactly(stream, 2);
+            if ((head[0] & 0x0F) == 8)
+                return null;
+            var length = head[1] & 0x7F;
+            if (length == 126)
+            {
+                var ext = ReadExactly(stream, 2);
+                length = (ext[0] << 8) | ext[1];
+            }
+
+            var mask = ReadExactly(stream, 4);
+            var payload = ReadExactly(stream, length);
+            for (var i = 0; i < length; i++)
+                payload[i] ^= mask[i % 4];
+            return payload;
+        }
+
+        private static byte[] ReadExactly(Stream stream, int count)
+        {
+            var bytes = new byte[count];
+            for (var done = 0; done < count;)
+            {
+                var read = stream.Read(bytes, done, count - done);
+                if (read <= 0)
+                    throw new EndOfStreamException();
+                done += read;
+            }
+
+            return bytes;
+        }
+
+        /// <summary>Writes one unmasked text frame.</summary>
+        private static void WriteFrame(Stream stream, byte[] payload)
+        {
+            var head = payload.Length < 126 ? new byte[] { 0x81, (byte)payload.Length } : new byte[] { 0x81, 126, (byte)(payload.Length >> 8), (byte)payload.Length };
+            stream.Write(head, 0, head.Length);
+            stream.Write(payload, 0, payload.Length);
+        }
+
         public void Dispose()
         {
             mRunning = false;
             mListener.Stop();
             mUdp.Close();
+            ClosePty();
             lock (mLock)
             {
-                foreach (var client in mClients)
-                    client.Close();
-                mClients.Clear();
+                foreach (var peer in mPeers)
+                    peer.Stream.Dispose();
+                mPeers.Clear();
             }
         }
     }

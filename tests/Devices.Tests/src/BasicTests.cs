@@ -3,14 +3,15 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using BOSCommon.Helpers.Namespace;
 using BOSCommon.Node.Common;
-using BOSCommon.References;
 using BOSCommon.ValueTypes;
 using Devices.Scenarios;
 using RenriLia.Basic;
 using RenriLia.Basic.Commands;
 using RenriLia.Basic.Common;
 using Xunit;
+using Connection = RenriLia.Basic.BasicDevice.IpComConnectionType;
 
 namespace Devices.Tests
 {
@@ -20,6 +21,8 @@ namespace Devices.Tests
     public class BasicTests
     {
         private static readonly byte[] Digits = System.Text.Encoding.ASCII.GetBytes("123456789");
+        private static readonly Type BooleanParser = Type.GetType("RenriLia.Tasks.Parsers.Boolean, RenriLia.Tasks", true);
+        private static readonly string[] Names = { "Projector", "Amplifier", "Panel", "Screen", "Serial" };
 
         [Fact]
         public async Task Basic_sends_text_and_hex_with_crc_and_a_received_line_sets_a_boolean()
@@ -28,14 +31,10 @@ namespace Devices.Tests
             device.Start();
             device.AddRule("PWR ON", "POWER ON");
             using var server = new ServerFixture();
+            var serverPort = FreePort(SocketType.Stream, ProtocolType.Tcp);
 
-            var tcp = server.Devices.AddSubnode("Projector", new BasicDevice());
-            tcp.SetSetting("ConnectionType", BasicDevice.IpComConnectionType.Tcp);
-            tcp.SetSetting("IPAddress", "127.0.0.1");
-            tcp.SetSetting("Port", device.TcpPort);
-            tcp.SetSetting("EndLine", "0D0A");
-            var on = tcp.AddSubnode("on", new Command());
-            on.SetSetting("TextData", new CMString("PWR ON"));
+            var tcp = AddDevice(server.Devices, "Projector", Connection.Tcp, ("IPAddress", "127.0.0.1"), ("Port", device.TcpPort), ("EndLine", "0D0A"));
+            tcp.AddSubnode("on", new Command()).SetSetting("TextData", new CMString("PWR ON"));
             var hex = tcp.AddSubnode("hex", new Command());
             hex.SetSetting("DataType", DataTypeEnum.HEX);
             hex.SetSetting("HexData", new CMString("31 32 33 34 35 36 37 38 39"));
@@ -43,44 +42,43 @@ namespace Devices.Tests
             hex.SetSetting("CRCHashSizeInBits", 16);
             hex.SetSetting("CRCPolynomial", 0x1021UL);
             hex.SetSetting("CRCInitialValue", 0xFFFFUL);
-            // 008's Boolean parser under the device, as the configurator's Add form offers it.
-            var parserType = Type.GetType("RenriLia.Tasks.Parsers.Boolean, RenriLia.Tasks", true);
-            Assert.Contains(BOSCommon.Helpers.Namespace.NamespaceBrowser.GetAvailableSubObjects(tcp), x => x.NodeType == parserType);
-            var power = tcp.AddSubnode("Power", (NodeBase)Activator.CreateInstance(parserType, true));
-            power.SetSetting("Regex", new CMString("POWER (ON|OFF)"));
-            power.SetSetting("TrueText", "POWER ON");
-            power.SetSetting("FalseText", "POWER OFF");
-
-            var udp = server.Devices.AddSubnode("Amplifier", new BasicDevice());
-            udp.SetSetting("ConnectionType", BasicDevice.IpComConnectionType.Udp);
-            udp.SetSetting("RemoteIP", "127.0.0.1");
-            udp.SetSetting("RemotePort", device.UdpPort);
-            udp.SetSetting("LocalPort", FreeUdpPort());
-            udp.AddSubnode("mute", new Command()).SetSetting("TextData", new CMString("MUTE"));
+            // 008's Boolean parser is offered under the device (the configurator's Add form).
+            Assert.Contains(NamespaceBrowser.GetAvailableSubObjects(tcp), x => x.NodeType == BooleanParser);
+            AddDevice(server.Devices, "Amplifier", Connection.Udp, ("RemoteIP", "127.0.0.1"), ("RemotePort", device.UdpPort), ("LocalPort", FreePort(SocketType.Dgram, ProtocolType.Udp)))
+                .AddSubnode("mute", new Command()).SetSetting("TextData", new CMString("MUTE"));
+            AddDevice(server.Devices, "Panel", Connection.TcpServer, ("TCPServerPort", serverPort));
+            AddDevice(server.Devices, "Screen", Connection.Websocket, ("WebsocketAddress", "ws://127.0.0.1:" + device.TcpPort + "/"))
+                .AddSubnode("down", new Command()).SetSetting("TextData", new CMString("DOWN"));
+            // Serial on the stand-in's pseudo-terminal (Mono's SerialPort refuses a pty: the driver opens it as a file).
+            AddDevice(server.Devices, "Serial", Connection.Serial, ("SerialPort", device.OpenPty()), ("EndLine", "0D0A"))
+                .AddSubnode("up", new Command()).SetSetting("TextData", new CMString("UP"));
             server.Restart();
 
-            tcp = server.Devices.GetNode("Projector", true);
-            await Wait.UntilAsync(() => device.Clients == 1 && ((BasicDevice)tcp.NodeObject).Connected, 15000, "the Basic node to connect");
+            var nodes = Names.Select(x => server.Devices.GetNode(x, true)).ToArray();
+            await Wait.UntilAsync(() => nodes.All(x => ((BasicDevice)x.NodeObject).Connected), 15000, "the Basic nodes to connect");
+            device.Connect(serverPort);
+            // The TCP client, the WebSocket, the pty and the connection to the TCP server.
+            await Wait.UntilAsync(() => device.Clients == 4, 15000, "the stand-in's peers");
 
-            // Text: the data and the command's new line (0D); the stand-in answers POWER ON, which the parser reads.
-            tcp.GetNode("on", true).CallFunction("Send");
-            await Wait.UntilAsync(() => (bool)tcp.GetNode("Power", true).GetValue("Value"), 10000, "the reply to set the Boolean");
+            // Text: the data and the command's new line (0D); the stand-in answers POWER ON to every peer, which each parser reads.
+            nodes[0].GetNode("on", true).CallFunction("Send");
+            await Wait.UntilAsync(() => nodes.Where(x => x.Name != "Amplifier").All(x => (bool)x.GetNode("Power", true).GetValue("Value")), 10000, "the reply to set the Booleans");
             Assert.Equal("PWR ON", device.Lines[0]);
-            Assert.Equal("POWER ON", tcp.GetValue("ReceivedString"));
+            Assert.Equal("POWER ON", nodes[0].GetValue("ReceivedString"));
 
             // Hex with CRC-16/CCITT-FALSE appended (check value 0x29B1, low byte first).
             var sent = device.Received.Length;
-            tcp.GetNode("hex", true).CallFunction("Send");
+            nodes[0].GetNode("hex", true).CallFunction("Send");
             await Wait.UntilAsync(() => device.Received.Length == sent + 11, 10000, "the hex command");
             Assert.Equal(Digits.Concat(new byte[] { 0xB1, 0x29 }), device.Received.Skip(sent));
 
             device.Send("POWER OFF");
-            await Wait.UntilAsync(() => !(bool)tcp.GetNode("Power", true).GetValue("Value"), 10000, "the received line to clear the Boolean");
+            await Wait.UntilAsync(() => nodes.All(x => !(bool)x.GetNode("Power", true).GetValue("Value")), 10000, "the received line to clear the Booleans");
 
-            udp = server.Devices.GetNode("Amplifier", true);
-            await Wait.UntilAsync(() => ((BasicDevice)udp.NodeObject).Connected, 10000, "the UDP node to start");
-            udp.GetNode("mute", true).CallFunction("Send");
-            await Wait.UntilAsync(() => device.Lines.Contains("MUTE"), 10000, "the UDP command");
+            nodes[1].GetNode("mute", true).CallFunction("Send");
+            nodes[3].GetNode("down", true).CallFunction("Send");
+            nodes[4].GetNode("up", true).CallFunction("Send");
+            await Wait.UntilAsync(() => new[] { "MUTE", "DOWN", "UP" }.All(device.Lines.Contains), 10000, "the UDP, WebSocket and serial commands");
         }
 
         /// <summary>Catalogued CRCs over "123456789" (no reflection, no final XOR), appended low byte first.</summary>
@@ -103,6 +101,7 @@ namespace Devices.Tests
             Assert.Equal(Digits.Concat(crc), command.GetByteArray());
         }
 
+        /// <summary>Over "AB" and the new line 0D: sum 0x90, XOR 0x0E.</summary>
         [Theory]
         [InlineData(ChecksumEnum.Checksum8Xor, 0x0E)]
         [InlineData(ChecksumEnum.Checksum8Modulo256, 0x90)]
@@ -117,14 +116,28 @@ namespace Devices.Tests
                 IntegrityCheck = IntegrityCheckEnum.Checksum,
                 ChecksumType = type,
             };
-            // 0x41 + 0x42 + 0x0D = 0x90; 0x41 ^ 0x42 ^ 0x0D = 0x0E.
             Assert.Equal(new byte[] { 0x41, 0x42, 0x0D, checksum }, command.GetByteArray());
         }
 
-        private static int FreeUdpPort()
+        /// <summary>A Basic node with its connection settings and a Boolean parser "Power" reading POWER ON/OFF.</summary>
+        private static NodeHost AddDevice(NodeHost devices, string name, Connection connection, params (string Name, object Value)[] settings)
         {
-            using var socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-            return ((IPEndPoint)socket.Client.LocalEndPoint).Port;
+            var host = devices.AddSubnode(name, new BasicDevice());
+            host.SetSetting("ConnectionType", connection);
+            foreach (var setting in settings)
+                host.SetSetting(setting.Name, setting.Value);
+            var power = host.AddSubnode("Power", (NodeBase)Activator.CreateInstance(BooleanParser, true));
+            power.SetSetting("Regex", new CMString("POWER (ON|OFF)"));
+            power.SetSetting("TrueText", "POWER ON");
+            power.SetSetting("FalseText", "POWER OFF");
+            return host;
+        }
+
+        private static int FreePort(SocketType type, ProtocolType protocol)
+        {
+            using var socket = new Socket(AddressFamily.InterNetwork, type, protocol);
+            socket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+            return ((IPEndPoint)socket.LocalEndPoint).Port;
         }
     }
 }
