@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Node.Common;
+using BOSCommon.References;
 using BOSCommon.ValueTypes;
 using Devices.Scenarios;
 using RenriLia.Basic;
@@ -34,7 +35,12 @@ namespace Devices.Tests
             var serverPort = FreePort(SocketType.Stream, ProtocolType.Tcp);
 
             var tcp = AddDevice(server.Devices, "Projector", Connection.Tcp, ("IPAddress", "127.0.0.1"), ("Port", device.TcpPort), ("EndLine", "0D0A"));
-            tcp.AddSubnode("on", new Command()).SetSetting("TextData", new CMString("PWR ON"));
+            var on = tcp.AddSubnode("on", new Command());
+            on.SetSetting("TextData", new CMString("PWR ON"));
+            // Basic's Boolean ("Toggle") state, switched on by the "on" command.
+            var toggle = tcp.AddSubnode("Toggle", (NodeBase)Activator.CreateInstance(Type.GetType("RenriLia.Basic.Commands.Boolean, RenriLia.Basic", true), true));
+            toggle.SetSetting("DescreteCommands", true);
+            toggle.SetSetting("OnCommand", new NodeReference { ObjectName = on.Path });
             var hex = tcp.AddSubnode("hex", new Command());
             hex.SetSetting("DataType", DataTypeEnum.HEX);
             hex.SetSetting("HexData", new CMString("31 32 33 34 35 36 37 38 39"));
@@ -65,6 +71,11 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => nodes.Where(x => x.Name != "Amplifier").All(x => (bool)x.GetNode("Power", true).GetValue("Value")), 10000, "the reply to set the Booleans");
             Assert.Equal("PWR ON", device.Lines[0]);
             Assert.Equal("POWER ON", nodes[0].GetValue("ReceivedString"));
+
+            // The toggle state sends its on command and shows the state once it is sent.
+            var state = nodes[0].GetNode("Toggle", true);
+            state.SetValue("State", true);
+            await Wait.UntilAsync(() => (bool)state.GetValue("State") && device.Lines.Count(x => x == "PWR ON") == 2, 10000, "the toggle's on command");
 
             // Hex with CRC-16/CCITT-FALSE appended (check value 0x29B1, low byte first).
             var sent = device.Received.Length;
