@@ -181,7 +181,7 @@ namespace RenriLia.Basic.Commands
             mBasicDevice = (AbstractBasic)Host.GetParentObject(typeof(AbstractBasic));
             // Restores the last saved state so that relative Up/Down moves start from the right
             // entry after a restart.
-            mCurrentState = (BOSEnum)Host.GetSavedValue("CurrentState", mCurrentState);
+            mCurrentState = (BOSEnum)Host.GetSavedValue(nameof(State), mCurrentState);
             mCurrentState.CreateFromList(States);
         }
 

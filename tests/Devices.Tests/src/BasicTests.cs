@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -56,8 +57,18 @@ namespace Devices.Tests
             AddDevice(server.Devices, "Screen", Connection.Websocket, ("WebsocketAddress", "ws://127.0.0.1:" + device.TcpPort + "/"))
                 .AddSubnode("down", new Command()).SetSetting("TextData", new CMString("DOWN"));
             // Serial on the stand-in's pseudo-terminal (Mono's SerialPort refuses a pty: the driver opens it as a file).
-            AddDevice(server.Devices, "Serial", Connection.Serial, ("SerialPort", device.OpenPty()), ("EndLine", "0D0A"))
-                .AddSubnode("up", new Command()).SetSetting("TextData", new CMString("UP"));
+            var serial = AddDevice(server.Devices, "Serial", Connection.Serial, ("SerialPort", device.OpenPty()), ("EndLine", "0D0A"));
+            serial.AddSubnode("up", new Command()).SetSetting("TextData", new CMString("UP"));
+            // A menu of three entries: opened, stepped up or down to the wanted one, closed.
+            var menu = serial.AddSubnode("Input", new MenuState());
+            menu.SetSetting("States", new List<string> { "A", "B", "C" });
+            menu.SetSetting("Delay", 10);
+            foreach (var step in new[] { "Start", "Up", "Down", "End" })
+            {
+                var command = serial.AddSubnode(step, new Command());
+                command.SetSetting("TextData", new CMString("M-" + step));
+                menu.SetSetting(step + "Command", new NodeReference { ObjectName = command.Path });
+            }
             server.Restart();
 
             var nodes = Names.Select(x => server.Devices.GetNode(x, true)).ToArray();
@@ -90,6 +101,16 @@ namespace Devices.Tests
             nodes[3].GetNode("down", true).CallFunction("Send");
             nodes[4].GetNode("up", true).CallFunction("Send");
             await Wait.UntilAsync(() => new[] { "MUTE", "DOWN", "UP" }.All(device.Lines.Contains), 10000, "the UDP, WebSocket and serial commands");
+
+            nodes[4].GetNode("Input", true).SetValue("State", new BOSEnum { Mode = 2 });
+            await WaitForMenuAsync(device, "M-Start", "M-Down", "M-Down", "M-End");
+            // After a restart the menu goes on from the state it saved.
+            server.Restart();
+            var input = server.Devices.GetNode(@"Serial\Input", true);
+            await Wait.UntilAsync(() => ((BasicDevice)server.Devices.GetNode("Serial", true).NodeObject).Connected, 15000, "the serial node to connect again");
+            Assert.Equal(2, ((BOSEnum)input.GetValue("State")).Mode);
+            input.SetValue("State", new BOSEnum { Mode = 1 });
+            await WaitForMenuAsync(device, "M-Start", "M-Down", "M-Down", "M-End", "M-Start", "M-Up", "M-End");
         }
 
         /// <summary>Catalogued CRCs over "123456789" (no reflection, no final XOR), appended low byte first.</summary>
@@ -142,6 +163,13 @@ namespace Devices.Tests
             power.SetSetting("TrueText", "POWER ON");
             power.SetSetting("FalseText", "POWER OFF");
             return host;
+        }
+
+        private static async Task WaitForMenuAsync(LineServer.StandIn.LineServer device, params string[] lines)
+        {
+            Func<string[]> sent = () => device.Lines.Where(x => x.StartsWith("M-")).ToArray();
+            await Wait.UntilAsync(() => sent().Length >= lines.Length, 10000, "the menu's commands");
+            Assert.Equal(lines, sent());
         }
 
         private static int FreePort(SocketType type, ProtocolType protocol)
