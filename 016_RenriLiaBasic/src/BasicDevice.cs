@@ -510,6 +510,16 @@ namespace RenriLia.Basic
         }
 
         /// <summary>
+        /// The On Connected command goes out each time the driver reports the device connected.
+        /// </summary>
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == nameof(Connected) && Connected)
+                SendOnConnected();
+        }
+
+        /// <summary>
         /// Does nothing when no command is assigned or its host is gone. A referenced node that is
         /// not a Command throws on the cast.
         /// </summary>

@@ -59,6 +59,9 @@ namespace Devices.Tests
             // Serial on the stand-in's pseudo-terminal (Mono's SerialPort refuses a pty: the driver opens it as a file).
             var serial = AddDevice(server.Devices, "Serial", Connection.Serial, ("SerialPort", device.OpenPty()), ("EndLine", "0D0A"));
             serial.AddSubnode("up", new Command()).SetSetting("TextData", new CMString("UP"));
+            var hello = serial.AddSubnode("hello", new Command());
+            hello.SetSetting("TextData", new CMString("HELLO"));
+            serial.SetSetting("OnConnected", new NodeReference { ObjectName = hello.Path });
             // A menu of three entries: opened, stepped up or down to the wanted one, closed.
             var menu = serial.AddSubnode("Input", new MenuState());
             menu.SetSetting("States", new List<string> { "A", "B", "C" });
@@ -76,11 +79,13 @@ namespace Devices.Tests
             device.Connect(serverPort);
             // The TCP client, the WebSocket, the pty and the connection to the TCP server.
             await Wait.UntilAsync(() => device.Clients == 4, 15000, "the stand-in's peers");
+            // The serial node's On Connected command.
+            await Wait.UntilAsync(() => device.Lines.Contains("HELLO"), 10000, "the On Connected command");
 
             // Text: the data and the command's new line (0D); the stand-in answers POWER ON to every peer, which each parser reads.
             nodes[0].GetNode("on", true).CallFunction("Send");
             await Wait.UntilAsync(() => nodes.Where(x => x.Name != "Amplifier").All(x => (bool)x.GetNode("Power", true).GetValue("Value")), 10000, "the reply to set the Booleans");
-            Assert.Equal("PWR ON", device.Lines[0]);
+            Assert.Contains("PWR ON", device.Lines);
             Assert.Equal("POWER ON", nodes[0].GetValue("ReceivedString"));
 
             // The toggle state sends its on command and shows the state once it is sent.
