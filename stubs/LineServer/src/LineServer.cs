@@ -192,10 +192,12 @@ namespace LineServer.StandIn
             }
         }
 
-        /// <summary>Records the bytes and the lines they complete in the sender's own line buffer.</summary>
+        /// <summary>
+        /// Records the bytes and the lines they complete in the sender's own line buffer; a rule's reply
+        /// goes out before the line shows in Lines to another thread.
+        /// </summary>
         private void OnReceived(byte[] data, StringBuilder pending)
         {
-            var replies = new List<string>();
             lock (mLock)
             {
                 mReceived.AddRange(data);
@@ -210,15 +212,12 @@ namespace LineServer.StandIn
                         mLines.Add(line);
                         Console.WriteLine("< " + line);
                         if (mRules.TryGetValue(line, out var reply))
-                            replies.Add(reply);
+                            Send(reply);
                     }
                     else
                         pending.Append((char)b);
                 }
             }
-
-            foreach (var reply in replies)
-                Send(reply);
         }
 
         /// <summary>Answers the opening handshake (RFC 6455): the key with the protocol's GUID, hashed by SHA-1.</summary>

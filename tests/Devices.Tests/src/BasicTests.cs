@@ -27,7 +27,7 @@ namespace Devices.Tests
         private static readonly string[] Names = { "Projector", "Amplifier", "Panel", "Screen", "Serial" };
 
         [Fact]
-        public async Task Basic_sends_text_and_hex_with_crc_and_a_received_line_sets_a_boolean()
+        public async Task Basic_sends_text_and_hex_with_crc_and_received_lines_set_booleans_over_each_connection()
         {
             using var device = new LineServer.StandIn.LineServer(IPAddress.Loopback);
             device.Start();
@@ -82,7 +82,8 @@ namespace Devices.Tests
             // The serial node's On Connected command.
             await Wait.UntilAsync(() => device.Lines.Contains("HELLO"), 10000, "the On Connected command");
 
-            // Text: the data and the command's new line (0D); the stand-in answers POWER ON to every peer, which each parser reads.
+            // Text: the data and the command's new line (0D); the stand-in answers POWER ON to every peer, which each
+            // parser reads (not the UDP node's: it has sent nothing yet, so the stand-in doesn't know its address).
             nodes[0].GetNode("on", true).CallFunction("Send");
             await Wait.UntilAsync(() => nodes.Where(x => x.Name != "Amplifier").All(x => (bool)x.GetNode("Power", true).GetValue("Value")), 10000, "the reply to set the Booleans");
             Assert.Contains("PWR ON", device.Lines);
