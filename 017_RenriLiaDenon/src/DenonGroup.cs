@@ -1,7 +1,6 @@
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
-using BOSCommon.Properties;
 using BOSCommon.References;
 using BOSCommon.ValueTypes;
 using RenriLia.Denon.Common;

@@ -1,7 +1,5 @@
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Enum;
-using BOSCommon.Properties;
 using System;
 using System.Runtime.Serialization;
 

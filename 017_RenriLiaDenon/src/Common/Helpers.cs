@@ -15,7 +15,7 @@ public class Helpers
     /// Returns null if the text or start is missing, or if the end is not found (negative length
     /// makes Substring throw). Example: ("a=5;b", "a=", ";") gives "5".
     /// </summary>
-    public static string StringExtract(string text, string startString, string endString)
+    public static string StringExtract(string text, string startString, string endString = null)
     {
         if (text == null)
             return null;

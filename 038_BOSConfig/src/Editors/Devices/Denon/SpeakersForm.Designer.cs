@@ -16,10 +16,10 @@ namespace RenriLia.Denon.TypeEditors
 		private void InitializeComponent()
 		{
 			this.checkedListBoxAddressBook = new System.Windows.Forms.CheckedListBox();
-			this.editToolStripMenuItemSvg = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-			this.addToolStripMenuItemSvg = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-			this.deleteToolStripMenuItemSvg = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-			this.copyToolStripMenuItemSvg = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
+			this.editToolStripMenuItemSvg = new UICommon.Controls.ToolStripMenuItemSvg();
+			this.addToolStripMenuItemSvg = new UICommon.Controls.ToolStripMenuItemSvg();
+			this.deleteToolStripMenuItemSvg = new UICommon.Controls.ToolStripMenuItemSvg();
+			this.copyToolStripMenuItemSvg = new UICommon.Controls.ToolStripMenuItemSvg();
 			this.checkBox1 = new System.Windows.Forms.CheckBox();
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.buttonSetAsCoordinator = new System.Windows.Forms.Button();
@@ -123,10 +123,10 @@ namespace RenriLia.Denon.TypeEditors
 			this.ResumeLayout(false);
 		}
 
-		private BOSCommon.Config.Controls.ToolStripMenuItemSvg addToolStripMenuItemSvg;
-		private BOSCommon.Config.Controls.ToolStripMenuItemSvg editToolStripMenuItemSvg;
-		private BOSCommon.Config.Controls.ToolStripMenuItemSvg deleteToolStripMenuItemSvg;
-		private BOSCommon.Config.Controls.ToolStripMenuItemSvg copyToolStripMenuItemSvg;
+		private UICommon.Controls.ToolStripMenuItemSvg addToolStripMenuItemSvg;
+		private UICommon.Controls.ToolStripMenuItemSvg editToolStripMenuItemSvg;
+		private UICommon.Controls.ToolStripMenuItemSvg deleteToolStripMenuItemSvg;
+		private UICommon.Controls.ToolStripMenuItemSvg copyToolStripMenuItemSvg;
 		private System.Windows.Forms.CheckedListBox checkedListBoxAddressBook;
 		private System.Windows.Forms.CheckBox checkBox1;
 		private System.Windows.Forms.Panel panel1;

@@ -1,4 +1,4 @@
-using BOSCommon.Config.Controls;
+using UICommon.Controls;
 using BOSCommon.References;
 using RenriLia.Denon.Common;
 using System;
