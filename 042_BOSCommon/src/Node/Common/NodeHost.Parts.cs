@@ -24,11 +24,9 @@ namespace BOSCommon.Node.Common
             return (T)BosSerializer.ConvertValue(GetSetting(name), typeof(T));
         }
 
-        /// <summary>Restarts the node in the background (see RestartAsync) and returns at once.</summary>
         /// <summary>
-        /// Restarts the node in the background, initialised again between stop and start (its callers
-        /// changed settings that OnInit reads, e.g. a found address the driver is built from), and
-        /// returns at once.
+        /// Restarts the node in the background and returns at once; it is initialised again between
+        /// stop and start, so its OnInit builds e.g. a device's driver from the settings just stored.
         /// </summary>
         public void BeginRestart()
         {
