@@ -1,7 +1,7 @@
 // Stand-in for: a Denon HEOS speaker (one player). The HEOS CLI on TCP port 1255 of its address:
 // "heos://group/command?key=value&..." lines answered with {"heos":{command,result,message},payload}
-// from the state the commands set (play state, volume, mute, queue position), change events to the
-// connections that registered for them, and an answer to an SSDP search for the Denon device type.
+// from the state the commands set (play state, volume, mute, queue position, group), change events to
+// the connections that registered for them, and an answer to an SSDP search for the Denon device type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -243,6 +243,21 @@ namespace HEOS.StandIn
                         QueuePosition = (QueuePosition + (command.EndsWith("next") ? 1 : Songs.Length - 1)) % Songs.Length;
                         message = "pid=" + Pid;
                         events.Add(() => SendEvent("player_now_playing_changed", "pid=" + Pid));
+                        break;
+                    case "group/get_groups":
+                        // One player makes no group: set_group with its pid alone leaves it ungrouped.
+                        message = "";
+                        payload = new JArray();
+                        break;
+                    case "group/set_group":
+                        if (!args.TryGetValue("pid", out var pids) || pids.Split(',').Any(x => x != Pid.ToString()))
+                        {
+                            Reply(writer, command, "fail", "eid=2&text=ID Not Valid", null);
+                            return;
+                        }
+
+                        message = "pid=" + pids;
+                        events.Add(() => SendEvent("groups_changed", ""));
                         break;
                     default:
                         Reply(writer, command, "fail", "eid=1&text=Unrecognized Command", null);

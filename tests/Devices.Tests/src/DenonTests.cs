@@ -90,6 +90,15 @@ namespace Devices.Tests
                     return (SpeakersGroup)editor.EditValue(new SettingEditorContext(group, speakers), null, speakers.Value);
                 });
                 Assert.Equal(@"Devices\Denon\Speakers\Living Room", chosen.Speakers.Single().ObjectName);
+
+                // The group with that speaker: it is grouped on the speaker, then paused and its volume set.
+                var group = master.GetNode(@"Groups\Group", true);
+                group.SetSetting("Speakers", chosen);
+                await Wait.UntilAsync(() => (string)group.GetValue("Title") == "Blue in Green", 10000, "the group to follow its speaker");
+                group.CallFunction("Pause");
+                group.SetValue("Volume", 15);
+                await Wait.UntilAsync(() => speaker.PlayState == "pause" && speaker.Volume == 15, 10000, "the group's pause and volume");
+                Assert.Contains("heos://group/set_group?pid=" + speaker.Pid, speaker.Received);
             }
             finally
             {
