@@ -1038,6 +1038,8 @@ namespace RenriLia.Denon
             base.OnInit();
 
             AvTransportData = new AvTransportData();
+            // The account settings are not saved with the node: a loaded node gets them here.
+            AccountSettings ??= new Common.AccountSettings();
             // One-second tick used to advance the shown playback position between reports from the
             // speaker.
             _trackPositionTimer = new Timer(1000);

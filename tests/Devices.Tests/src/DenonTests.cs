@@ -6,6 +6,8 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using BOSCommon.Log.Data;
+using BOSCommon.Log.Filters;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSConfig;
@@ -34,6 +36,7 @@ namespace Devices.Tests
             using var speaker = new HeosSpeaker(IPAddress.Parse("127.0.0.17"));
             speaker.Start();
             Environment.SetEnvironmentVariable("BOS_SSDP_ADDRESS", "127.0.0.17:" + speaker.SsdpPort);
+            DebugLog.DebugEnabled = true;
             try
             {
                 using var server = new TestServer();
@@ -99,10 +102,17 @@ namespace Devices.Tests
                 group.SetValue("Volume", 15);
                 await Wait.UntilAsync(() => speaker.PlayState == "pause" && speaker.Volume == 15, 10000, "the group's pause and volume");
                 Assert.Contains("heos://group/set_group?pid=" + speaker.Pid, speaker.Received);
+
+                // Saved with the tree: the server started again connects to the speaker and reads its state.
+                server.Restart();
+                denon = (Denon)server.Root.GetNode(@"Devices\Denon\Speakers\Living Room").NodeObject;
+                await Wait.UntilAsync(() => denon.Connected && denon.Volume == 15 && denon.PlayingStatus == "pause" && denon.User == "", 15000, "the speaker after a restart");
+                Assert.DoesNotContain(server.Main.Server.GetDebugLogMessages(new LogFilter { Limit = 10000 }), x => x.Message.StartsWith(@"[Error] Devices\Denon"));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("BOS_SSDP_ADDRESS", null);
+                DebugLog.DebugEnabled = false;
             }
         }
     }
