@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using BOSCommon.Common;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Connection.Common;
 using RenriLia.Satel.Driver.Data;
 using BOSCommon.Drivers.Exceptions;
 

@@ -104,6 +104,11 @@ namespace RenriLia.Satel
         TamperingStatus = 0x75,
         KeyfobBatteryLow = 0x76,
         WirelessSystemJamming = 0x77,
-        Thermostat = 0x78
+        Thermostat = 0x78,
+        /// <summary>
+        /// Names the output node checks for a switchable output.
+        /// </summary>
+        OUT_TYPE_MONO_SWITCH = MonoSwitch,
+        OUT_TYPE_BI_SWITCH = BiSwitch
     }
 }

@@ -8,7 +8,6 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using RenriLia.Satel.Common;
 using RenriLia.Satel.Driver.Data;
-using BOSCommon.Connection.Common;
 
 #endregion
 

@@ -3,7 +3,6 @@ using BOSCommon.Helpers.Namespace;
 using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
 using TelvaZo.References;
-using PropertyChanged;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

@@ -5,7 +5,6 @@ using BOSCommon.Object.Attributes;
 using BOSCommon.References;
 using TelvaZo.Common;
 using TelvaZo.References;
-using PropertyChanged;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

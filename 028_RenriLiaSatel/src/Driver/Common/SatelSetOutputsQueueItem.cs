@@ -1,5 +1,3 @@
-using BOSCommon.Loggers;
-using BOSCommon.Loggers.Enums;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
