@@ -43,6 +43,7 @@ public class SatelDriver : BOSTcpClient
         return [new SatelQueueItem("NewData", [(byte)Reading.ListOfNewDataInAboveCmds])];
     }
 
+    /// <summary>Reads every zone, partition, trouble and output state of the panel again.</summary>
     public void GetEvents()
     {
         foreach (var command in ZoneReadings.Concat(PartitionReadings).Concat(TroubleReadings).Append((byte)Reading.OutputsState))
