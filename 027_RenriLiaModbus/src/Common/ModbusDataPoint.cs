@@ -1,5 +1,4 @@
 using BOSCommon.Drivers.Common;
-using BOSCommon.Exceptions;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Obsolete;

@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using BOSCommon.Node.Attributes;
 using RenriLia.Modbus.Common;
 using BOSImport = BOSCommon.Obsolete.IConvertSettings;
+using static BOSCommon.XNa.NetFrameworkCompatibility;
 
 namespace RenriLia.Modbus.DPT;
 

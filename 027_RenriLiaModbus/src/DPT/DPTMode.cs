@@ -6,6 +6,7 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.ValueTypes;
 using RenriLia.Modbus.Common;
 using BOSImport = BOSCommon.Obsolete.IConvertSettings;
+using static BOSCommon.XNa.NetFrameworkCompatibility;
 
 namespace RenriLia.Modbus.DPT;
 

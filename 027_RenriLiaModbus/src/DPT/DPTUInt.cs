@@ -3,12 +3,12 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Obsolete;
 using RenriLia.Modbus.Common;
-using RenriLia.Modbus.DPT.Legacy;
 using System.Runtime.Serialization;
 using RenriLia.Modbus.Driver.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static BOSCommon.XNa.NetFrameworkCompatibility;
 
 namespace RenriLia.Modbus.DPT
 {

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using BOSCommon;
 using BOSCommon.Drivers.Common;
-using BOSCommon.Drivers.Event;
 using BOSCommon.Log.Data;
 using RenriLia.Modbus.Common;
 using RenriLia.Modbus.Driver.Common;
@@ -35,7 +34,7 @@ namespace RenriLia.Modbus.Driver
             {
                 mDriver = new ModbusTCP(device, this);
             }
-            else if (device.ConnectionType is ModbusConnectionType.RS232 or ModbusConnectionType.RS485)
+            else if (device.ConnectionType is ModbusConnectionType.Serial or ModbusConnectionType.Jigsaw)
             {
                 if (device.SerialTransmissionMode == SerialTransmissionModes.ASCII)
                 {

@@ -1,6 +1,4 @@
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Data;
-using BOSCommon.Utility;
 
 namespace RenriLia.Modbus.Driver.Common
 {

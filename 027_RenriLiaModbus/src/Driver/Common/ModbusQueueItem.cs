@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using RenriLia.Modbus.Common;
 using BOSCommon.Drivers.Common;
+using ErrorHandlingTypes = RenriLia.Modbus.Modbus.ErrorHandlingTypes;
 
 namespace RenriLia.Modbus.Driver.Common
 {
