@@ -1,7 +1,12 @@
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using BOSCommon.Log.Filters;
+using BOSCommon.Parsing;
+using BOSConfig;
+using BOSConfig.Editors.Devices.Modbus;
+using Config.Tests;
 using Devices.Scenarios;
 using Modbus.StandIn;
 using RenriLia.Modbus;
@@ -14,13 +19,13 @@ using Xunit;
 namespace Devices.Tests
 {
     /// <summary>
-    /// A Modbus node (TCP) with slaves and data points against the Modbus TCP stand-in on 127.0.0.1
+    /// A Modbus node (TCP) with slaves and data points imported from a CSV file, against the Modbus TCP stand-in on 127.0.0.1
     /// (its port is the node's Port setting); then the packet rules the driver rests on.
     /// </summary>
     public class ModbusTests
     {
         [Fact]
-        public async Task Modbus_points_read_and_write_a_register_and_a_coil_and_an_exception_is_logged()
+        public async Task Modbus_points_imported_from_CSV_read_and_write_a_register_and_a_coil_and_an_exception_is_logged()
         {
             using var device = new ModbusServer(IPAddress.Loopback, 0, 1, 2);
             device.Start();
@@ -30,25 +35,45 @@ namespace Devices.Tests
                 device[2].Coils[3] = true;
             }
 
-            using var server = new ServerFixture();
-            var node = server.Devices.AddSubnode("Modbus", new RenriLia.Modbus.Modbus());
+            using var server = new TestServer();
+            var node = server.Root.GetNode("Devices").AddSubnode("Modbus", new RenriLia.Modbus.Modbus());
             node.SetSetting("IP", "127.0.0.1");
             node.SetSetting("Port", device.Port);
             node.SetSetting("ReadType", ModbusReadType.ReadSingle);
-            var slave = node.AddSubnode("Slave 2", new ModbusSlave());
-            slave.SetSetting("SlaveAddress", (byte)2);
-            var register = slave.AddSubnode("Register", new DPTInteger());
-            register.SetSetting("Address", (ushort)5);
-            register.SetSetting("ModbusTable", IntegerTableEnum.HoldingRegisters);
-            slave.AddSubnode("Coil", new DPTBoolean()).SetSetting("Address", (ushort)3);
-            // Unit 1 has no register 150: the stand-in answers illegal data address.
-            node.AddSubnode("Slave 1", new ModbusSlave()).AddSubnode("Missing", new DPTInteger()).SetSetting("Address", (ushort)150);
-            server.Restart();
 
-            node = server.Devices.GetNode("Modbus", true);
+            // The CSV import (the editor of the CSV Import setting) makes slaves, folders and points from the file's rows;
+            // unit 1 has no register 150, so the stand-in answers illegal data address.
+            string csv = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+            File.WriteAllLines(csv, new[]
+            {
+                "SlaveId,Path,NodeName,BosNodeType,Address,ModbusTable,DataFormat,StatusAddress",
+                "2,,Register,Integer,5,Holding Registers,Int16,",
+                "2,Pumps,Coil,Boolean,3,Coils,Boolean,",
+                "1,,Missing,Integer,150,Holding Registers,,",
+            });
+            try
+            {
+                using var ui = new ConfiguratorUi();
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() =>
+                {
+                    var rows = new CsvParser<ImportObject> { Delimiter = ',' }.Parse(csv);
+                    using var form = new CsvImportForm(panel.Configuration.GetNode(@"Devices\Modbus"), rows);
+                    form.ImportNodes();
+                });
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
+
+            server.Restart();
+            node = server.Root.GetNode(@"Devices\Modbus");
+            var register = node.GetNode(@"Slave 2\Register", true);
+            var coil = node.GetNode(@"Slave 2\Pumps\Coil", true);
+            Assert.Equal(IntegerTableEnum.HoldingRegisters, ((DPTInteger)register.NodeObject).ModbusTable);
+            Assert.Equal((byte)1, ((ModbusSlave)node.GetNode("Slave 1", true).NodeObject).SlaveAddress);
             await Wait.UntilAsync(() => (bool)node.GetValue("Connected"), 15000, "the Modbus node to connect");
-            register = node.GetNode("Slave 2\\Register", true);
-            var coil = node.GetNode("Slave 2\\Coil", true);
             await Wait.UntilAsync(() => (int)register.GetValue("Value") == 1234, 10000, "the holding register's value");
             await Wait.UntilAsync(() => (bool)coil.GetValue("Value"), 10000, "the coil's value");
 

@@ -268,29 +268,9 @@ namespace BOSConfig.Editors.Devices.Modbus
                             row.Cells["Import"].ReadOnly = false;
                             csvObject.Import = true;
 
-                            // Choosing a type also sets the data format that goes with it:
-                            // Holding→Int32Copy, Input→BooleanFromInt32,
-                            // Discrete/Coil→BooleanFromBoolean, Number→Formula, Text→Utf8.
-                            if (value == ModbusDataPointTypes.Holding)
-                            {
-                                csvObject.DataFormat = ModbusDataFormatEnum.Int32Copy;
-                            }
-                            else if (value == ModbusDataPointTypes.Input)
-                            {
-                                csvObject.DataFormat = ModbusDataFormatEnum.BooleanFromInt32;
-                            }
-                            else if (value == ModbusDataPointTypes.Discrete || value == ModbusDataPointTypes.Coil)
-                            {
-                                csvObject.DataFormat = ModbusDataFormatEnum.BooleanFromBoolean;
-                            }
-                            else if (value == ModbusDataPointTypes.Number)
-                            {
-                                csvObject.DataFormat = ModbusDataFormatEnum.Formula;
-                            }
-                            else if (value == ModbusDataPointTypes.Text)
-                            {
-                                csvObject.DataFormat = ModbusDataFormatEnum.Utf8;
-                            }
+                            // Choosing a type leaves the format to the type: each data point's
+                            // ApplyImportSettings takes its own default for an Undefined format.
+                            csvObject.DataFormat = ModbusDataFormatEnum.Undefined;
                         }
                         else
                         {
@@ -304,7 +284,7 @@ namespace BOSConfig.Editors.Devices.Modbus
                             row.Cells["Import"].Value = false;
                             row.Cells["Import"].ReadOnly = true;
                             csvObject.Import = false;
-                            csvObject.DataFormat = ModbusDataFormatEnum.Unknown;
+                            csvObject.DataFormat = ModbusDataFormatEnum.Undefined;
                         }
                         break;
                     }
@@ -492,16 +472,7 @@ namespace BOSConfig.Editors.Devices.Modbus
                     if (slaveHost != null)
                     {
                         var objectNode = deviceNodeHost.GetNode(csvObject.FullPath, true);
-                        // Coil points carry their template on the "Number" setting. All other
-                        // types use "Value".
-                        if (csvObject.BosNodeType == ModbusDataPointTypes.Coil)
-                        { 
-                            objectNode?.SetValueSetting("Number", "Template", csvObject.ValueTemplate);
-                        }
-                        else
-                        {
-                            objectNode?.SetValueSetting("Value", "Template", csvObject.ValueTemplate);
-                        }
+                        objectNode?.SetValueSetting("Value", "Template", csvObject.ValueTemplate);
                     }
                 }
             }
