@@ -677,14 +677,15 @@ namespace RenriLia.DSC
 		/// </summary>
 		internal void OnAddZone( int zoneId, string name )
 		{
+			// AddSubnode runs the new node's OnCreate (number 1), so the number is set after it.
 			if (Zones.FirstOrDefault(x => x.ZoneNumber == zoneId) is not { } zone)
-				Host.GetNode( "Zones", true ).AddSubnode(name, new Zone { ZoneNumber = zoneId });
+				((Zone)Host.GetNode( "Zones", true ).AddSubnode(name, new Zone()).NodeObject).ZoneNumber = zoneId;
 		}
 
 		internal void OnAddPartition( int zoneId, string name )
 		{
-			if (Zones.FirstOrDefault(x => x.ZoneNumber == zoneId) is not { } partition)
-				Host.GetNode( "Partitions", true ).AddSubnode(name, new Zone { ZoneNumber = zoneId });
+			if (Partitions.FirstOrDefault(x => x.PartitionNumber == zoneId) is not { } partition)
+				((Partition)Host.GetNode( "Partitions", true ).AddSubnode(name, new Partition()).NodeObject).PartitionNumber = zoneId;
 		}
 
 		/// <summary>

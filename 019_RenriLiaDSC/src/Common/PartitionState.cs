@@ -13,8 +13,8 @@ namespace RenriLia.DSC.Common
         ExitDelayInProgress,
         InAlarm,
         InvalidAccessCode,
-        PartitionNotReady = 9,
-        PartitionReady = 10,
+        NotReady = 9,
+        Ready = 10,
         Stay = 11,
         Unknown = 18
     }

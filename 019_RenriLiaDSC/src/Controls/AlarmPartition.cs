@@ -3,10 +3,7 @@ using System.Runtime.Serialization;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Object.Attributes;
-using BOSCommon.Themes;
 using TelvaZo.Common;
-using TelvaZo.Extensions;
-using TelvaZo.Node;
 using TelvaZo.Nodes;
 using TelvaZo.References;
 

@@ -5,7 +5,6 @@ using BOSCommon.Helpers.Namespace;
 using BOSCommon.Node.Common;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
-using BOSCommon.Themes;
 using TelvaZo.Common;
 using TelvaZo.References;
 

@@ -1,14 +1,10 @@
 using System;
 using System.Runtime.Serialization;
-using BOSCommon.VirtualInterfaces;
 using RenriLia.DSC.Common;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Object.Attributes;
-using BOSCommon.Themes;
 using TelvaZo.Common;
-using TelvaZo.Extensions;
-using TelvaZo.Node;
 using TelvaZo.Nodes;
 using TelvaZo.References;
 

@@ -23,6 +23,16 @@ namespace RenriLia.DSC.Driver
     /// </summary>
     public sealed class DSCDriver : BOSSerialClient
     {
+        /// <summary>
+        /// The panic key numbers command 060 takes: 1 fire, 2 auxiliary (ambulance), 3 police.
+        /// </summary>
+        public static class PanicKeys
+        {
+            public const int Fire = 1;
+            public const int Auxilary = 2;
+            public const int Police = 3;
+        }
+
         #region Variables
         private readonly DSC        mDevice;
         private Timer               mPingTimer;
@@ -70,6 +80,8 @@ namespace RenriLia.DSC.Driver
             // queued after it, so it goes out after that setup command.
             if (mDevice.HardwareInterfaceType == InterfaceTypes.PC5401) { DescriptiveArmingControl(true); }
             if (mDevice.HardwareInterfaceType == InterfaceTypes.IT100) { VirtualKeypadControl(mDevice.VirtualKeypad); }
+            // The labels (570) add the panel's zones and partitions before the status report sets their states.
+            LabelsRequest();
             StatusReport();
             
             // Partitions are marked connected as soon as the commands are queued, before the panel
@@ -315,10 +327,9 @@ namespace RenriLia.DSC.Driver
         {
             
             string message = Encoding.ASCII.GetString(received);
-            // This drops the trailing CR and one more character. With the LF already removed by
-            // the parser, what is left is code + data + two-character checksum. A frame shorter
-            // than two characters throws here.
-            string withoutCrc = message.Substring(0, message.Length  - 2);
+            // This drops the trailing CR. With the LF already removed by the parser, what is left is
+            // code + data + two-character checksum. An empty frame throws here.
+            string withoutCrc = message.Substring(0, message.Length  - 1);
 
             // Three command digits plus two checksum characters make five, the shortest valid
             // frame.
@@ -372,7 +383,7 @@ namespace RenriLia.DSC.Driver
             {
                 // Parse errors such as int.Parse on bad data are logged and the line is dropped,
                 // so one bad frame does not stop the receive loop.
-                await ParseCommandAsync(command, parameter, withoutCrc);
+                await ParseCommandAsync(command, parameter, command + parameter);
             }
             catch (Exception e)
             {

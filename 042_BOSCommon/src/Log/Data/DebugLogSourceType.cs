@@ -54,5 +54,6 @@ namespace BOSCommon.Log.Data
         Trace,
         Transmit,
         WarningError,
+        RS232,
     }
 }

@@ -1,0 +1,60 @@
+using System.Text;
+using System.Threading.Tasks;
+using BOSCommon.Node.Common;
+using Devices.Scenarios;
+using DSC.StandIn;
+using RenriLia.DSC.Common;
+using RenriLia.DSC.Driver.Common;
+using Xunit;
+
+namespace Devices.Tests
+{
+    /// <summary>
+    /// A DSC node under Devices against the IT100 stand-in on a pseudo-terminal (its COM Port): the panel's
+    /// labels add the partition and zones, a partition is armed and disarmed (a wrong code refused), an
+    /// opened zone shows, and a line with a bad checksum is dropped.
+    /// </summary>
+    public class DSCTests
+    {
+        [Fact]
+        public async Task DSC_lists_partitions_and_zones_arms_disarms_and_shows_an_open_zone()
+        {
+            using var panel = new IT100("1234");
+            using var server = new ServerFixture();
+            NodeHost dsc = server.Devices.AddSubnode("Panel", new RenriLia.DSC.DSC());
+            dsc.SetSetting("COMPort", panel.SlavePath);
+
+            await Wait.UntilAsync(() => dsc.GetNode(@"Zones\Kitchen Window", true) != null, 20000, "the panel's labels");
+            NodeHost house = dsc.GetNode(@"Partitions\House", true);
+            Assert.True((bool)dsc.GetValue("Connected"));
+            Assert.Equal(1, house.GetSetting("PartitionNumber"));
+            Assert.Equal(3, dsc.GetNode(@"Zones\Kitchen Window", true).GetSetting("ZoneNumber"));
+
+            house.CallFunction("Away");
+            await Wait.UntilAsync(() => (bool)house.GetValue("ArmedAway"), 10000, "armed away");
+            Assert.Equal(0, panel.Armed[1]);
+
+            house.CallFunction("DisarmWithPIN", "9999");
+            await Wait.UntilAsync(() => (PartitionState)house.GetValue("Status") == PartitionState.InvalidAccessCode, 10000, "the wrong code refused");
+            Assert.True(panel.Armed.ContainsKey(1));
+            house.CallFunction("DisarmWithPIN", "1234");
+            await Wait.UntilAsync(() => (PartitionState)house.GetValue("Status") == PartitionState.Disarmed, 10000, "disarmed");
+            Assert.False(panel.Armed.ContainsKey(1));
+
+            // A zone-open line with a wrong checksum is dropped; the good one after it is taken.
+            panel.SendRaw("6090030A");
+            panel.SetZone(2, true);
+            NodeHost hall = dsc.GetNode(@"Zones\Hall Motion", true);
+            await Wait.UntilAsync(() => (bool)hall.GetValue("Value"), 10000, "the hall zone open");
+            Assert.False((bool)dsc.GetNode(@"Zones\Kitchen Window", true).GetValue("Value"));
+        }
+
+        [Fact]
+        public void Command_is_framed_with_the_byte_sum_checksum_and_CRLF()
+        {
+            Assert.Equal("00090\r\n", Encoding.ASCII.GetString(new DSCQueueItem("Ping", "000").Data));
+            // The sum wraps at 256: 495 is 0xEF.
+            Assert.Equal("0401123400EF\r\n", Encoding.ASCII.GetString(new DSCQueueItem("PartitionDisarm", "0401123400").Data));
+        }
+    }
+}
