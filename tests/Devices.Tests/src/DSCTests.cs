@@ -1,6 +1,12 @@
+using System;
+using System.Drawing.Design;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using BOSCommon.Node.Common;
+using BOSConfig.Editors.Common.Config.Helpers;
 using Devices.Scenarios;
 using DSC.StandIn;
 using RenriLia.DSC.Common;
@@ -47,6 +53,12 @@ namespace Devices.Tests
             NodeHost hall = dsc.GetNode(@"Zones\Hall Motion", true);
             await Wait.UntilAsync(() => (bool)hall.GetValue("Value"), 10000, "the hall zone open");
             Assert.False((bool)dsc.GetNode(@"Zones\Kitchen Window", true).GetValue("Value"));
+
+            // The baud-rate editor the setting names (038's Devices.DSC.BaudRateSelector) opens on the panel's rates.
+            var baud = dsc.NodeObject.NodeSettings.First(d => d.Name == "BaudRate");
+            var dropDown = new DropDown();
+            ((UITypeEditor)baud.GetEditor()).EditValue(new SettingEditorContext(dsc, baud), dropDown, 9600);
+            Assert.Equal(new[] { 9600, 19200, 38400, 57600, 115200 }, dropDown.Items);
         }
 
         [Fact]
@@ -55,6 +67,21 @@ namespace Devices.Tests
             Assert.Equal("00090\r\n", Encoding.ASCII.GetString(new DSCQueueItem("Ping", "000").Data));
             // The sum wraps at 256: 495 is 0xEF.
             Assert.Equal("0401123400EF\r\n", Encoding.ASCII.GetString(new DSCQueueItem("PartitionDisarm", "0401123400").Data));
+        }
+
+        private sealed class DropDown : IServiceProvider, IWindowsFormsEditorService
+        {
+            public int[] Items { get; private set; }
+
+            public object GetService(Type serviceType) => this;
+
+            public void DropDownControl(Control control) => Items = ((ListBox)control).Items.Cast<int>().ToArray();
+
+            public void CloseDropDown()
+            {
+            }
+
+            public DialogResult ShowDialog(Form dialog) => DialogResult.None;
         }
     }
 }

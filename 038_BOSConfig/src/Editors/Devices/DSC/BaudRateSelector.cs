@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using BOSCommon.Config.SettingsAdapters;
+using BOSConfig.Editors.Common.Config.SettingsAdapters;
 
-namespace RenriLia.DSC.Common
+namespace BOSConfig.Editors.Devices.DSC
 {
     /// <summary>
     /// Represents the baud rate selector.
