@@ -8,9 +8,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using StandIns;
 
 namespace DSC.StandIn
 {
@@ -18,8 +18,7 @@ namespace DSC.StandIn
     public sealed class IT100 : IDisposable
     {
         private readonly object mWriteLock = new object();
-        private readonly int mMaster;
-        private readonly int mSlave;
+        private readonly PseudoTerminal mPty = new PseudoTerminal();
         private readonly StringBuilder mLine = new StringBuilder();
         private volatile bool mDisposed;
 
@@ -27,23 +26,10 @@ namespace DSC.StandIn
         public IT100(string userCode)
         {
             UserCode = userCode;
-            mMaster = posix_openpt(2 | 0x100); // O_RDWR | O_NOCTTY
-            if (mMaster < 0 || grantpt(mMaster) != 0 || unlockpt(mMaster) != 0)
-            {
-                throw new InvalidOperationException("No pseudo-terminal.");
-            }
-
-            SlavePath = Marshal.PtrToStringAnsi(ptsname(mMaster));
-            // Held open raw, so the master stays readable while the driver reconnects.
-            mSlave = open(SlavePath, 2 | 0x100);
-            byte[] termios = new byte[256];
-            tcgetattr(mSlave, termios);
-            cfmakeraw(termios);
-            tcsetattr(mSlave, 0, termios);
             new Thread(ReadLoop) { IsBackground = true, Name = "IT100 stand-in" }.Start();
         }
 
-        public string SlavePath { get; }
+        public string SlavePath => mPty.SlavePath;
 
         public string UserCode { get; }
 
@@ -92,8 +78,7 @@ namespace DSC.StandIn
         public void Dispose()
         {
             mDisposed = true;
-            close(mSlave);
-            close(mMaster);
+            mPty.Dispose();
         }
 
         private void ReadLoop()
@@ -101,7 +86,7 @@ namespace DSC.StandIn
             byte[] buffer = new byte[1024];
             while (!mDisposed)
             {
-                int read = read_fd(mMaster, buffer, (IntPtr)buffer.Length).ToInt32();
+                int read = mPty.Read(buffer);
                 if (read <= 0)
                 {
                     Thread.Sleep(50);
@@ -247,42 +232,9 @@ namespace DSC.StandIn
             {
                 if (!mDisposed)
                 {
-                    write_fd(mMaster, data, (IntPtr)data.Length);
+                    mPty.Write(data);
                 }
             }
         }
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int posix_openpt(int flags);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int grantpt(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int unlockpt(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern IntPtr ptsname(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int open(string path, int flags);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int close(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int tcgetattr(int fd, byte[] termios);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int tcsetattr(int fd, int actions, byte[] termios);
-
-        [DllImport("libc")]
-        private static extern void cfmakeraw(byte[] termios);
-
-        [DllImport("libc", EntryPoint = "read", SetLastError = true)]
-        private static extern IntPtr read_fd(int fd, byte[] buffer, IntPtr count);
-
-        [DllImport("libc", EntryPoint = "write", SetLastError = true)]
-        private static extern IntPtr write_fd(int fd, byte[] buffer, IntPtr count);
     }
 }

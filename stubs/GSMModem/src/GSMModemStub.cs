@@ -6,22 +6,18 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using StandIns;
 
 namespace GSMModemStub
 {
     /// <summary>The modem on a pseudo-terminal; usable in-process by tests or from <see cref="Program"/>.</summary>
     public sealed class GSMModemStubServer : IDisposable
     {
-        private const int ORdWr = 2;
-        private const int ONoCtty = 0x100;
-
         private readonly Dictionary<int, (string Number, string Text)> mStored = new Dictionary<int, (string, string)>();
         private readonly object mWriteLock = new object();
-        private readonly int mMaster;
-        private readonly int mSlave;
+        private readonly PseudoTerminal mPty = new PseudoTerminal();
         private readonly StringBuilder mLine = new StringBuilder();
         private string mSmsNumber;
         private int mNextIndex = 1;
@@ -29,27 +25,11 @@ namespace GSMModemStub
 
         public GSMModemStubServer()
         {
-            mMaster = posix_openpt(ORdWr | ONoCtty);
-            if (mMaster < 0 || grantpt(mMaster) != 0 || unlockpt(mMaster) != 0)
-            {
-                throw new InvalidOperationException("No pseudo-terminal.");
-            }
-
-            SlavePath = Marshal.PtrToStringAnsi(ptsname(mMaster));
-
-            // The stand-in holds the slave open itself (raw, no echo), so the master stays readable
-            // while the driver reconnects.
-            mSlave = open(SlavePath, ORdWr | ONoCtty);
-            byte[] termios = new byte[256];
-            tcgetattr(mSlave, termios);
-            cfmakeraw(termios);
-            tcsetattr(mSlave, 0, termios);
-
             new Thread(ReadLoop) { IsBackground = true, Name = "GSM modem stand-in" }.Start();
         }
 
         /// <summary>The serial port the driver opens (e.g. /dev/pts/3).</summary>
-        public string SlavePath { get; }
+        public string SlavePath => mPty.SlavePath;
 
         /// <summary>SMS the driver sent: number and text.</summary>
         public BlockingCollection<(string Number, string Text)> SentSms { get; } = new BlockingCollection<(string, string)>();
@@ -76,8 +56,7 @@ namespace GSMModemStub
         public void Dispose()
         {
             mDisposed = true;
-            close(mSlave);
-            close(mMaster);
+            mPty.Dispose();
         }
 
         private void ReadLoop()
@@ -85,7 +64,7 @@ namespace GSMModemStub
             byte[] buffer = new byte[1024];
             while (!mDisposed)
             {
-                int read = read_fd(mMaster, buffer, (IntPtr)buffer.Length).ToInt32();
+                int read = mPty.Read(buffer);
                 if (read <= 0)
                 {
                     if (mDisposed)
@@ -206,42 +185,9 @@ namespace GSMModemStub
             {
                 if (!mDisposed)
                 {
-                    write_fd(mMaster, data, (IntPtr)data.Length);
+                    mPty.Write(data);
                 }
             }
         }
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int posix_openpt(int flags);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int grantpt(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int unlockpt(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern IntPtr ptsname(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int open(string path, int flags);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int close(int fd);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int tcgetattr(int fd, byte[] termios);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int tcsetattr(int fd, int actions, byte[] termios);
-
-        [DllImport("libc")]
-        private static extern void cfmakeraw(byte[] termios);
-
-        [DllImport("libc", EntryPoint = "read", SetLastError = true)]
-        private static extern IntPtr read_fd(int fd, byte[] buffer, IntPtr count);
-
-        [DllImport("libc", EntryPoint = "write", SetLastError = true)]
-        private static extern IntPtr write_fd(int fd, byte[] buffer, IntPtr count);
     }
 }
