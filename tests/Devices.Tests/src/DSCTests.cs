@@ -17,8 +17,8 @@ namespace Devices.Tests
 {
     /// <summary>
     /// A DSC node under Devices against the IT100 stand-in on a pseudo-terminal (its COM Port): the panel's
-    /// labels add the partition and zones, a partition is armed and disarmed (a wrong code refused), an
-    /// opened zone shows, and a line with a bad checksum is dropped.
+    /// labels add the partition and zones, a partition is armed and disarmed (a wrong code refused), the
+    /// fire panic key raises the fire alarm, an opened zone shows, and a line with a bad checksum is dropped.
     /// </summary>
     public class DSCTests
     {
@@ -46,6 +46,10 @@ namespace Devices.Tests
             house.CallFunction("DisarmWithPIN", "1234");
             await Wait.UntilAsync(() => (PartitionState)house.GetValue("Status") == PartitionState.Disarmed, 10000, "disarmed");
             Assert.False(panel.Armed.ContainsKey(1));
+
+            // The fire panic key (060 1) raises the panel's fire key alarm (621).
+            dsc.CallFunction("FirePanicAlarm");
+            await Wait.UntilAsync(() => (bool)dsc.GetValue("FireKeyAlarm"), 10000, "the fire key alarm");
 
             // A zone-open line with a wrong checksum is dropped; the good one after it is taken.
             panel.SendRaw("6090030A");
