@@ -502,9 +502,9 @@ namespace RenriLia.MQTT
 
         #region Last Message
 
-        Client _clientMessageInfo;
+        Common.Client _clientMessageInfo;
         [NodeValue(Hidden = true)]
-        public Client LastMessageInfo
+        public Common.Client LastMessageInfo
         {
             get { return _clientMessageInfo; }
             set
@@ -543,10 +543,10 @@ namespace RenriLia.MQTT
         /// Live list of connected clients kept by the driver events below; it is changed in place,
         /// so callers of GetClientIds see the same list object.
         /// </summary>
-        public List<Client> Clients = new List<Client>();
+        public List<Common.Client> Clients = new List<Common.Client>();
 
         [NodeFunction(Hidden = true)]
-        public List<Client> GetClientIds()
+        public List<Common.Client> GetClientIds()
         {
             return Clients;
         }
@@ -676,7 +676,7 @@ namespace RenriLia.MQTT
             {
                 return;
             }
-            var newClient = new Client(clientId);
+            var newClient = new Common.Client(clientId);
             Clients.Add(newClient);
         }
 

@@ -9,7 +9,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using WebSocketSharp;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Security.Authentication;
@@ -97,7 +96,7 @@ namespace RenriLia.MQTT.Driver
                         if (!string.IsNullOrEmpty(_mqttDevice.MQTTParent.ClientCertificate) &&
                             !string.IsNullOrEmpty(_mqttDevice.MQTTParent.ClientKey))
                         {
-                            var cert = X509Certificate2.CreateFromPem(_mqttDevice.MQTTParent.ClientCertificate, _mqttDevice.MQTTParent.ClientKey);
+                            var cert = PemCertificate.CreateFromPem(_mqttDevice.MQTTParent.ClientCertificate, _mqttDevice.MQTTParent.ClientKey);
 
                             if (OperatingSystem.IsWindows())
                             {
@@ -109,23 +108,25 @@ namespace RenriLia.MQTT.Driver
 
                         if (!string.IsNullOrEmpty(_mqttDevice.MQTTParent.CaCertificate))
                         {
-                            var caCert = X509Certificate2.CreateFromPem(_mqttDevice.MQTTParent.CaCertificate);
+                            var caCert = PemCertificate.CreateFromPem(_mqttDevice.MQTTParent.CaCertificate);
 
                             o.WithCertificateValidationHandler(certContext =>
                             {
                                 var chain = new X509Chain();
                                 chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
                                 chain.ChainPolicy.RevocationFlag = X509RevocationFlag.ExcludeRoot;
-                                chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
+                                // net48 has no custom trust mode: the CA goes in the extra store and the
+                                // built chain must end at it.
+                                chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllowUnknownCertificateAuthority;
                                 chain.ChainPolicy.VerificationTime = DateTime.Now;
                                 chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 0, 0);
-                                chain.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
 
-                                chain.ChainPolicy.CustomTrustStore.Add(caCert);
+                                chain.ChainPolicy.ExtraStore.Add(caCert);
 
                                 var certificate2 = new X509Certificate2(certContext.Certificate);
 
-                                return chain.Build(certificate2);
+                                return chain.Build(certificate2) &&
+                                       chain.ChainElements[chain.ChainElements.Count - 1].Certificate.Thumbprint == caCert.Thumbprint;
                             });
                         }
 
@@ -285,7 +286,7 @@ namespace RenriLia.MQTT.Driver
         {
             foreach (var subscribeResponse in subscribeResult)
             {
-                if (subscribeResponse.ReasonString.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(subscribeResponse.ReasonString))
                 {
                     foreach (var resultItem in subscribeResponse.Items)
                     {
@@ -319,7 +320,7 @@ namespace RenriLia.MQTT.Driver
 
             if (completedResult != null)
             {
-                var exception = completedResult.ReasonString.IsNullOrEmpty()
+                var exception = string.IsNullOrEmpty(completedResult.ReasonString)
                     ? null
                     : new InvalidOperationException(completedResult.ReasonString);
                 await CompleteSubscriptionAsync(completedSubscription, exception);

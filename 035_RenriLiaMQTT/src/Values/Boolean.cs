@@ -8,6 +8,7 @@ using BOSCommon.Log.Data;
 using BOSCommon.Node.Attributes;
 
 using RenriLia.MQTT.Common;
+using RenriLia.Tasks.Common;
 
 namespace RenriLia.MQTT.Values
 {
