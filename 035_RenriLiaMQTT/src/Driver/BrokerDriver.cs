@@ -16,7 +16,7 @@ namespace RenriLia.MQTT.Driver
     public class BrokerDriver : IDriver
     {
         private readonly MqttFactory _factory;
-        private static MQTT _mqttDevice;
+        private MQTT _mqttDevice;
         private readonly MqttServer _mqttServer;
         /// <summary>
         /// These read the device on every access, so a change to its authentication settings
