@@ -10,6 +10,7 @@ using BOSConfig.Editors.Common.Config.Helpers;
 using BOSConfig.Editors.Common.Config.Interfaces;
 using BOSConfig.Editors.Devices.Fibaro;
 using BOSConfig.Editors.Devices.IRTrans;
+using BOSConfig.Editors.Devices.MQTT;
 using RenriLia.Fibaro.Common;
 using RenriLia.IRTrans.Commands;
 using Xunit;
@@ -69,6 +70,40 @@ namespace Config.Tests
                 Assert.Equal(new[] { 2, 4 }, rows.Select(r => r.Id));
                 Assert.Equal(new[] { @"Devices\HC\Wall plug", @"Devices\HC\Dimmer" }, rows.Select(r => r.Path));
                 ui.Invoke(() => OpenPanel<DevicesPanel>().FindForm().Close());
+            }
+        }
+
+        [Fact]
+        public void MQTTClientsPanel_ListsTheClientsConnectedToTheBroker()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                // The internal broker on a free port, and a Client node of a second MQTT node connected to it at 127.0.0.1.
+                var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                listener.Start();
+                int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                NodeHost broker = server.Root.GetNode("Devices").AddSubnode("Broker", new RenriLia.MQTT.MQTT());
+                broker.SetSetting("UseInternalBroker", true);
+                broker.SetSetting("BrokerEnabled", true);
+                broker.SetSetting("BrokerPort", port);
+                NodeHost external = server.Root.GetNode("Devices").AddSubnode("External", new RenriLia.MQTT.MQTT());
+                external.SetSetting("HostAddress", "127.0.0.1");
+                external.SetSetting("Port", port);
+                external.AddSubnode("Client", new RenriLia.MQTT.Client()).SetSetting("ClientId", "panel-client");
+                server.Restart();
+                var client = (RenriLia.MQTT.Client)server.Root.GetNode(@"Devices\External\Client").NodeObject;
+                ui.WaitUntil(() => client.Connected, "the client node to connect");
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                OpenEditor(ui, panel, @"Devices\Broker", "Devices");
+                ui.WaitUntil(() => OpenPanel<ClientsPanel>() != null, "the clients panel");
+
+                // The rows come from the broker node's GetClientIds.
+                List<string> rows = ui.Invoke(() => Descendants(OpenPanel<ClientsPanel>()).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => ((RenriLia.MQTT.Common.Client)r.DataBoundItem).ClientId).ToList());
+                Assert.Equal(new[] { "panel-client" }, rows);
+                ui.Invoke(() => OpenPanel<ClientsPanel>().FindForm().Close());
             }
         }
 
