@@ -94,7 +94,7 @@ namespace Config.Tests
                 external.AddSubnode("Client", new RenriLia.MQTT.Client()).SetSetting("ClientId", "panel-client");
                 server.Restart();
                 var client = (RenriLia.MQTT.Client)server.Root.GetNode(@"Devices\External\Client").NodeObject;
-                ui.WaitUntil(() => client.Connected, "the client node to connect");
+                ui.WaitUntil(() => client.Connected, "the client node to connect", 45);
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
                 OpenEditor(ui, panel, @"Devices\Broker", "Devices");

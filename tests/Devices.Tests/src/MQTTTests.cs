@@ -83,7 +83,7 @@ namespace Devices.Tests
             var sClient = server.Devices.GetNode("Clients/Sub", true);
             var pClient = server.Devices.GetNode("Clients/Pub", true);
             await Wait.UntilAsync(() => brokerNode.Connected, 10000, "the broker to start");
-            await Wait.UntilAsync(() => ((Client)sClient.NodeObject).Connected && ((Client)pClient.NodeObject).Connected, 15000, "the clients to connect");
+            await Wait.UntilAsync(() => ((Client)sClient.NodeObject).Connected && ((Client)pClient.NodeObject).Connected, 45000, "the clients to connect (a try before the broker started waits the 30 s reconnect delay)");
             var temp = server.Devices.GetNode("Clients/Sub/Subscriptions/Temp", true);
             await Wait.UntilAsync(() => (bool)temp.GetValue("Subscribed"), 10000, "the subscription's SUBACK");
 
