@@ -7,12 +7,9 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Settings;
 using BOSCommon.References;
-using BOSCommon.Resources.Icon;
 using BOSCommon.ValueTypes;
 using RenriLia.Sonos.Common;
 using RenriLia.Sonos.Driver;
-using RenriLia.Sonos.Settings;
-using RenriLia.Sonos.Enums;
 using System.Linq;
 
 namespace RenriLia.Sonos

@@ -7,10 +7,8 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Settings;
 using BOSCommon.References;
-using BOSCommon.Resources.Icon;
 using RenriLia.Sonos.Common;
 using RenriLia.Sonos.Driver;
-using RenriLia.Sonos.Settings;
 using System.Linq;
 
 namespace RenriLia.Sonos

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Resources.Icon;
 
 namespace RenriLia.Sonos
 {

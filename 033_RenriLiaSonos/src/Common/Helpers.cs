@@ -9,7 +9,7 @@ namespace RenriLia.Sonos.Common
 		/// null. Returns null for null text, a missing start, or a missing end, since Substring
 		/// then throws and is caught. E.g. ("a[b]c","[","]") gives "b".
 		/// </summary>
-		public static string StringExtract(string text, string startString, string endString)
+		public static string StringExtract(string text, string startString, string endString = null)
 		{
 			int offset;
 
