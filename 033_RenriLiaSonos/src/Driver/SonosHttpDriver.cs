@@ -58,15 +58,34 @@ namespace RenriLia.Sonos.Driver
         /// </summary>
         public override async Task StartAsync()
         {
+            using var request = NewRequest(HttpMethod.Get, "xml/device_description.xml");
+            using var response = await HttpClient.SendAsync(request);
+            response.EnsureSuccessStatusCode();
             // Read as bytes: the speaker names its charset quoted (charset="utf-8"), which ReadAsStringAsync refuses.
-            var description = await HttpClient.GetByteArrayAsync("xml/device_description.xml");
-            ReadDescription(Encoding.UTF8.GetString(description));
+            ReadDescription(Encoding.UTF8.GetString(await response.Content.ReadAsByteArrayAsync()));
             ConnectionEstablished();
 
             await SubscribeAsync(mSpeaker.AvTransportSubUrl);
             await SubscribeAsync(mSpeaker.RenderingControlSubUrl);
             mRenewTimer = new Timer(_ => RenewAsync(), null, SubscriptionSeconds * 500, SubscriptionSeconds * 500);
             await GetPositionInfoAsync();
+        }
+
+        /// <summary>
+        /// The client stays for the next session: a request sent while the node starts (its favourites)
+        /// is not cut off by a new one.
+        /// </summary>
+        protected override Task OpenAsync(CancellationToken ct)
+        {
+            return Task.CompletedTask;
+        }
+
+        /// <summary>One request a connection: a kept-alive connection the speaker has closed fails the next request.</summary>
+        private static HttpRequestMessage NewRequest(HttpMethod method, string uri)
+        {
+            var request = new HttpRequestMessage(method, uri);
+            request.Headers.ConnectionClose = true;
+            return request;
         }
 
         public override async Task StopAsync()
@@ -170,7 +189,7 @@ namespace RenriLia.Sonos.Driver
         {
             try
             {
-                using var request = new HttpRequestMessage(new HttpMethod(method), eventUrl);
+                using var request = NewRequest(new HttpMethod(method), eventUrl);
                 if (sid == null)
                 {
                     request.Headers.TryAddWithoutValidation("CALLBACK", "<http://" + mSpeaker.LocalAddress + ":" + mSpeaker.SonosMaster.TcpListenerPort + "/>");
@@ -218,7 +237,7 @@ namespace RenriLia.Sonos.Driver
                 return null;
             }
 
-            using var request = new HttpRequestMessage(HttpMethod.Post, mControlUrls[action.NamespaceURI]);
+            using var request = NewRequest(HttpMethod.Post, mControlUrls[action.NamespaceURI]);
             request.Content = new StringContent(envelope.OuterXml, Encoding.UTF8, "text/xml");
             request.Headers.TryAddWithoutValidation("SOAPACTION", "\"" + action.NamespaceURI + "#" + action.LocalName + "\"");
             try
@@ -245,8 +264,9 @@ namespace RenriLia.Sonos.Driver
             }
             catch (Exception ex)
             {
+                // The speaker is gone: connect again (description and subscriptions) once it answers.
                 WriteDebug(DebugLogSourceType.Error, action.LocalName, ex.Message);
-                ConnectionDropped();
+                Reconnect(action.LocalName + " failed", 5000);
                 return null;
             }
         }
@@ -397,7 +417,10 @@ namespace RenriLia.Sonos.Driver
         {
             try
             {
-                return Convert.ToBase64String(await HttpClient.GetByteArrayAsync(uri));
+                using var request = NewRequest(HttpMethod.Get, uri);
+                using var response = await HttpClient.SendAsync(request);
+                response.EnsureSuccessStatusCode();
+                return Convert.ToBase64String(await response.Content.ReadAsByteArrayAsync());
             }
             catch (Exception ex)
             {

@@ -86,6 +86,46 @@ namespace Devices.Tests
         }
     }
 
+    public class SonosGroupEditorTests
+    {
+        [Fact]
+        public void The_configurators_speakers_editor_lists_the_masters_speakers_and_the_choice_is_saved()
+        {
+            using var server = new Config.Tests.TestServer();
+            var master = server.Root.GetNode("Devices").AddSubnode("Sonos", new SonosMaster());
+            master.GetNode("Speakers", true).AddSubnode("Kitchen", new RenriLia.Sonos.Sonos { IPAddress = "127.0.0.34" }).SetSetting("Enabled", false);
+            master.GetNode("Groups", true).AddSubnode("Downstairs", new SonosGroup());
+            server.Restart();
+
+            using var ui = new Config.Tests.ConfiguratorUi();
+            var panel = ui.ConnectAsAdmin(server);
+            SpeakersGroup chosen = null;
+            ui.Invoke(() =>
+            {
+                var host = panel.Configuration.GetNode(@"Devices\Sonos\Groups\Downstairs");
+                var setting = host.NodeObject.NodeSettings.First(d => d.Name == "Speakers");
+                var editor = Assert.IsType<BOSConfig.Editors.Devices.Sonos.SpeakersTypeEditor>(setting.GetEditor());
+                // The form is modal: it runs after this call returns, and the test works it from outside.
+                ui.Form.BeginInvoke(new Action(() => chosen = (SpeakersGroup)editor.EditValue(new BOSConfig.Editors.Common.Config.Helpers.SettingEditorContext(host, setting), null, setting.Value)));
+            });
+            ui.WaitUntil(() => System.Windows.Forms.Application.OpenForms.OfType<BOSConfig.Editors.Devices.Sonos.SpeakersForm>().Any(), "the speakers editor");
+            ui.Invoke(() =>
+            {
+                var form = System.Windows.Forms.Application.OpenForms.OfType<BOSConfig.Editors.Devices.Sonos.SpeakersForm>().First();
+                var list = form.Controls.Cast<System.Windows.Forms.Control>().OfType<System.Windows.Forms.CheckedListBox>().Single();
+                Assert.Equal(new[] { @"Devices\Sonos\Speakers\Kitchen" }, list.Items.Cast<string>());
+                list.SelectedIndex = 0;
+                list.SetItemChecked(0, true);
+                form.Close();
+            });
+            ui.WaitUntil(() => chosen != null, "the editor to return");
+            ui.Invoke(() => panel.Configuration.GetNode(@"Devices\Sonos\Groups\Downstairs").SetSetting("Speakers", chosen));
+
+            var group = (SonosGroup)server.Root.GetNode(@"Devices\Sonos\Groups\Downstairs").NodeObject;
+            Assert.Equal(@"Devices\Sonos\Speakers\Kitchen", Assert.Single(group.Speakers.Speakers).ObjectName);
+        }
+    }
+
     public class SonosProtocolTests
     {
         private const string Notify = "<e:propertyset xmlns:e=\"urn:schemas-upnp-org:event-1-0\"><e:property><LastChange>{0}</LastChange></e:property></e:propertyset>";
