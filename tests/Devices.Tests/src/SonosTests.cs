@@ -11,16 +11,19 @@ using Xunit;
 
 namespace Devices.Tests
 {
-    /// <summary>A speaker stand-in on 127.0.0.33:1400 (SSDP searches go to its UDP port) and a server.</summary>
+    /// <summary>
+    /// A speaker stand-in on 127.0.0.1:1400 (SSDP searches go to its UDP port) and a server. 127.0.0.1, as the other HTTP
+    /// stand-ins: Mono keeps the proxy bypass list (no_proxy) it read first for the whole process.
+    /// </summary>
     public sealed class SonosFixture : IDisposable
     {
         public SonosFixture()
         {
-            Speaker = new SonosSpeaker(IPAddress.Parse("127.0.0.33"));
+            Speaker = new SonosSpeaker(IPAddress.Parse("127.0.0.1"));
             Speaker.Start();
-            Environment.SetEnvironmentVariable("BOS_SSDP_ADDRESS", "127.0.0.33:" + Speaker.SsdpPort);
+            Environment.SetEnvironmentVariable("BOS_SSDP_ADDRESS", "127.0.0.1:" + Speaker.SsdpPort);
             // The speaker's HTTP goes past the tests' closed proxy.
-            Environment.SetEnvironmentVariable("no_proxy", "127.0.0.33");
+            Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
             Server = new ServerFixture();
         }
 
@@ -55,7 +58,7 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => master.GetNode("Speakers", true)?.GetChildrenCount() == 1, 10000, "the speaker to be found");
             var node = master.GetNode("Speakers", true).GetNode("Speaker", true);
             var speaker = (RenriLia.Sonos.Sonos)node.NodeObject;
-            Assert.Equal("127.0.0.33", speaker.IPAddress);
+            Assert.Equal("127.0.0.1", speaker.IPAddress);
             await Wait.UntilAsync(() => speaker.Connected && device.Subscriptions == 2, 10000, "the speaker to connect and subscribe");
             Assert.Equal("Living Room", node.GetValue("RoomName"));
 
