@@ -86,6 +86,9 @@ namespace Sonos.StandIn
 
         public int Renewals { get; private set; }
 
+        /// <summary>When the last HTTP request came in (UTC).</summary>
+        public DateTime LastRequest { get; private set; }
+
         public void AddFavourite(string title, string uri) { lock (mLock) { mFavourites.Add(new[] { title, uri }); } }
 
         public void AddPlaylist(string title, string uri) { lock (mLock) { mPlaylists.Add(new[] { title, uri }); } }
@@ -188,6 +191,7 @@ namespace Sonos.StandIn
         private string Handle(string method, string path, Dictionary<string, string> headers, string body)
         {
             Log?.Invoke(method + " " + path);
+            LastRequest = DateTime.UtcNow;
             switch (method)
             {
                 case "GET" when path == "/xml/device_description.xml":

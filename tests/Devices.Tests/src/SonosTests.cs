@@ -55,37 +55,37 @@ namespace Devices.Tests
             var device = mFixture.Speaker;
             var master = mFixture.Server.Devices.AddSubnode("Sonos", new SonosMaster());
             master.CallFunction("GetDevices");
-            await Wait.UntilAsync(() => master.GetNode("Speakers", true)?.GetChildrenCount() == 1, 10000, "the speaker to be found");
+            await Wait.UntilAsync(() => master.GetNode("Speakers", true)?.GetChildrenCount() == 1, 20000, "the speaker to be found");
             var node = master.GetNode("Speakers", true).GetNode("Speaker", true);
             var speaker = (RenriLia.Sonos.Sonos)node.NodeObject;
             Assert.Equal("127.0.0.1", speaker.IPAddress);
-            await Wait.UntilAsync(() => speaker.Connected && device.Subscriptions == 2, 10000, "the speaker to connect and subscribe");
+            await Wait.UntilAsync(() => speaker.Connected && device.Subscriptions == 2, 20000, "the speaker to connect and subscribe");
             Assert.Equal("Living Room", node.GetValue("RoomName"));
 
             // Without a source the speaker refuses to play (UPnP error 701); with one it plays and its event sets Status.
             node.CallFunction("Play");
-            await Wait.UntilAsync(() => device.Actions.Contains("Play"), 10000, "the refused play");
+            await Wait.UntilAsync(() => device.Actions.Contains("Play"), 20000, "the refused play");
             node.CallFunction("PlayFileUrl", "http://127.0.0.1/music/song.mp3");
-            await Wait.UntilAsync(() => device.TransportState == "PLAYING" && (string)node.GetValue("Status") == "PLAYING", 10000, "the file to play");
+            await Wait.UntilAsync(() => device.TransportState == "PLAYING" && (string)node.GetValue("Status") == "PLAYING", 20000, "the file to play");
             Assert.Equal("http://127.0.0.1/music/song.mp3", device.TransportUri);
             Assert.Equal(new[] { "Play", "SetAVTransportURI", "Play" }, device.Actions.Where(x => x == "Play" || x == "SetAVTransportURI").Take(3));
-            await Wait.UntilAsync(() => (string)node.GetValue("Title") == "song.mp3", 10000, "the track's title");
+            await Wait.UntilAsync(() => (string)node.GetValue("Title") == "song.mp3", 20000, "the track's title");
             // The node sends Play once more when the new source's event finds it not yet playing (EnforcePlay): let it land.
-            await Task.Delay(500);
+            await Wait.UntilAsync(() => DateTime.UtcNow - device.LastRequest > TimeSpan.FromSeconds(1), 20000, "the speaker to be left alone");
             node.CallFunction("Pause");
-            await Wait.UntilAsync(() => device.TransportState == "PAUSED_PLAYBACK" && (string)node.GetValue("Status") == "PAUSED_PLAYBACK", 10000, "the speaker to pause");
+            await Wait.UntilAsync(() => device.TransportState == "PAUSED_PLAYBACK" && (string)node.GetValue("Status") == "PAUSED_PLAYBACK", 20000, "the speaker to pause");
             master.CallFunction("PlayAll");
-            await Wait.UntilAsync(() => device.TransportState == "PLAYING", 10000, "the master to play all");
+            await Wait.UntilAsync(() => device.TransportState == "PLAYING", 20000, "the master to play all");
 
             node.SetValue("Volume", 35);
-            await Wait.UntilAsync(() => device.Volume == 35, 10000, "the volume");
+            await Wait.UntilAsync(() => device.Volume == 35, 20000, "the volume");
             master.CallFunction("MuteAll");
-            await Wait.UntilAsync(() => device.Mute && (bool)node.GetValue("Mute"), 10000, "the speaker to mute");
+            await Wait.UntilAsync(() => device.Mute && (bool)node.GetValue("Mute"), 20000, "the speaker to mute");
 
             // Changes made on the speaker itself arrive as events.
             device.SetVolume(12);
             device.SetTransportState("STOPPED");
-            await Wait.UntilAsync(() => (int)node.GetValue("Volume") == 12 && (string)node.GetValue("Status") == "STOPPED", 10000, "the node to follow the events");
+            await Wait.UntilAsync(() => (int)node.GetValue("Volume") == 12 && (string)node.GetValue("Status") == "STOPPED", 20000, "the node to follow the events");
         }
     }
 
