@@ -129,7 +129,7 @@ namespace Sonos.StandIn
                 try
                 {
                     var client = mListener.AcceptTcpClient();
-                    Task.Run(() => Serve(client));
+                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
                 }
                 catch (Exception)
                 {
@@ -531,7 +531,7 @@ namespace Sonos.StandIn
 
             foreach (var subscriber in subscribers)
             {
-                Task.Run(() => Send(subscriber));
+                new Thread(() => Send(subscriber)) { IsBackground = true }.Start();
             }
         }
 
@@ -573,7 +573,7 @@ namespace Sonos.StandIn
                     var request = "NOTIFY " + subscriber.Callback.PathAndQuery + " HTTP/1.1\r\nHOST: " + subscriber.Callback.Authority +
                                   "\r\nCONTENT-TYPE: text/xml; charset=\"utf-8\"\r\nNT: upnp:event\r\nNTS: upnp:propchange\r\nSID: " + subscriber.Sid +
                                   "\r\nSEQ: " + subscriber.Seq++ + "\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body;
-                    using var client = new TcpClient();
+                    using var client = new TcpClient { ReceiveTimeout = 5000, SendTimeout = 5000 };
                     client.Connect(subscriber.Callback.Host, subscriber.Callback.Port);
                     var stream = client.GetStream();
                     var bytes = Encoding.UTF8.GetBytes(request);
