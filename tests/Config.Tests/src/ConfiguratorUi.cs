@@ -143,6 +143,9 @@ namespace Config.Tests
                     }
 
                     Form.Close();
+                    // Ends every message loop of the thread, a dialog's too: a loop left running takes the X events
+                    // that a later test's window waits for (Mono's ScrollWindow then never returns).
+                    Application.ExitThread();
                 }));
             }
             catch (Exception)
