@@ -62,7 +62,8 @@ namespace BOSCommon.Node.Common
             }
 
             System.Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-            return compatibleTypes.Any(t => t == type.Name || t == type.FullName || t == type.AssemblyQualifiedName || System.Type.GetType(t) == type);
+            // The nodes name the core library as .NET does ("System.Int32, System.Private.CoreLib"): the type's name decides.
+            return compatibleTypes.Any(t => t == type.Name || t.Split(',')[0].Trim() == type.FullName || t == type.AssemblyQualifiedName || System.Type.GetType(t) == type);
         }
     }
 }

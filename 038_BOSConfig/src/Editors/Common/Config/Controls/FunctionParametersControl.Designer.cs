@@ -1,4 +1,4 @@
-using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

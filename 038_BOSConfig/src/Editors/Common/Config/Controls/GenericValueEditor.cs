@@ -85,6 +85,20 @@ namespace BOSConfig.Editors.Common.Config.Controls
             }
         }
 
+        /// <summary>The converter of the text where the edited type has none of its own (one that reads no text).</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public TypeConverter Converter { get; set; }
+
+        /// <summary>Booleans in the user's words; they are a check box here, which shows no text.</summary>
+        public bool LocalizeBooleans { get; set; } = true;
+
+        /// <summary>Shows the value as one of the type (null: the value's own type).</summary>
+        public void ShowValue(object value, Type type)
+        {
+            mEditedType = type;
+            Value = value;
+        }
+
         /// <summary>The text can't be typed in (the value comes from the editor only).</summary>
         public void TextBoxReadOnly(bool readOnly)
         {
@@ -133,7 +147,7 @@ namespace BOSConfig.Editors.Common.Config.Controls
                 }
                 else
                 {
-                    mText.Text = mValue == null ? "" : TypeDescriptor.GetConverter(type).ConvertToString(mValue) ?? mValue.ToString();
+                    mText.Text = mValue == null ? "" : TextConverter(type).ConvertToString(mValue) ?? mValue.ToString();
                 }
             }
             finally
@@ -154,7 +168,7 @@ namespace BOSConfig.Editors.Common.Config.Controls
             object value;
             try
             {
-                value = type == typeof(string) || type == typeof(object) ? mText.Text : TypeDescriptor.GetConverter(type).ConvertFromString(mText.Text);
+                value = type == typeof(string) || type == typeof(object) ? mText.Text : TextConverter(type).ConvertFromString(mText.Text);
             }
             catch (Exception)
             {
@@ -164,6 +178,12 @@ namespace BOSConfig.Editors.Common.Config.Controls
             }
 
             SetFromEditor(value);
+        }
+
+        private TypeConverter TextConverter(Type type)
+        {
+            TypeConverter converter = TypeDescriptor.GetConverter(type);
+            return Converter != null && !converter.CanConvertFrom(typeof(string)) ? Converter : converter;
         }
 
         private void SetFromEditor(object value)

@@ -812,6 +812,12 @@ namespace BOSConfig.Editors.Common.Config.Controls
             DrawMode = TreeViewDrawMode.OwnerDrawText;
         }
 
+        /// <summary>The tree of the nodes with functions a program can call, the reference's node selected.</summary>
+        public void UpdateDevicesStyle(IConfig config, NodeHost host, ReferenceBase pRef)
+        {
+            UpdateDevicesStyle(config, host, pRef, ShowFilter.Function, null);
+        }
+
         public void UpdateDevicesStyle(IConfig config, NodeHost host, ReferenceBase pRef, ShowFilter showTaskInputProperties, List<string> compatibleTypes)
         {
             mConfiguration = config.Configuration;

@@ -6,24 +6,19 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BOSCommon;
-using BOSCommon.Common.Branding;
-using BOSCommon.Common.Controls.Icons;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Tasks.BOS;
 using BOSCommon.Object.Namespace;
 using BOSCommon.ValueTypes;
 using BOSConfig.Editors.Common.Config.Forms;
 using BOSConfig.Editors.Common.Config.Helpers;
 using BOSCommon.Log.Filters;
 using BOSCommon.Log.Common;
-using BOSConfig.Editors.Common.Config.Helpers.Extensions;
 using BOSConfig.Editors.Common.Config.Controls;
-using BOSCommon.ValueTypes.Numeric;
 using UICommon.Editors;
 
 

@@ -6,7 +6,6 @@ using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 using BOSCommon.References;
 
-using BOSConfig.Common.Extensions;
 using BOSConfig.Editors.Tasks.Config.TaskCommandEditors;
 
 using Color = System.Drawing.Color;

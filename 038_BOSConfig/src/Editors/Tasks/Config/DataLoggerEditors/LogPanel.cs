@@ -5,8 +5,8 @@ using System.Windows.Forms;
 using BOSCommon;
 using BOSCommon.Node.Common;
 using RenriLia.Tasks.Common.DataLogger;
-using BOSConfig.Editors.Common.Config.Log;
 using BOSCommon.Log.Common;
+using BOSConfig.Editors.Common.Config.Log;
 using UICommon.Editors;
 
 namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors

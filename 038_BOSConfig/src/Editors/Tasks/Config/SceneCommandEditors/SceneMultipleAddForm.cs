@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using BOSUI.Theme;
 using BOSCommon.Interfaces;
 using BOSCommon.References;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Common.Device;
 using BOSCommon.Node.Attributes;
 using BOSConfig.Editors.Tasks.Config.Common;
 using RenriLia.Tasks.Common.Scene;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using static BOSCommon.Helpers;
 
 namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 {

@@ -2,7 +2,6 @@ using BOSCommon.Helpers.Namespace;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Structures;
 using BOSCommon.References;
 using BOSConfig.Editors.Common.Config.Controls;
 using System;

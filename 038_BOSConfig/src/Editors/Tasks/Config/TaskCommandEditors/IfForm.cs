@@ -7,8 +7,6 @@ using BOSCommon.Object;
 using BOSCommon.References;
 using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.Tasks.Config.Common;
-using BOSConfig.Editors.Tasks.Config.TaskCommands.Common;
-using BOSConfig.Editors.Tasks.Node;
 using RenriLia.Tasks.Common;
 using RenriLia.Tasks.TaskCommands;
 using System;

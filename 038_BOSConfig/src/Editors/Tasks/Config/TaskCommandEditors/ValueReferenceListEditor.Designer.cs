@@ -271,7 +271,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
         private UICommon.Editors.ToolStripButtonSvg toolStripButtonDelete;
         private UICommon.Editors.ToolStripButtonSvg toolStripButtonUp;
         private UICommon.Editors.ToolStripButtonSvg toolStripButtonDown;
-        private Common.Config.Controls.IndexedListBox listBox;
+        private BOSConfig.Editors.Common.Config.Controls.IndexedListBox listBox;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
         private UICommon.Editors.ToolStripButtonSvg toolStripButtonCopy;
         private UICommon.Editors.ToolStripButtonSvg toolStripButtonPaste;

@@ -1,12 +1,10 @@
 using BOSCommon.Node.Common;
-using BOSCommon.Types.Settings;
 using RenriLia.Tasks.Common;
 using System.Windows.Forms;
 using System.ComponentModel;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Object;
-using BOSCommon.Attributes;
 using BOSCommon.Node.Settings;
 using BOSConfig.Editors.Common.Config.Controls;
 using BOSCommon;

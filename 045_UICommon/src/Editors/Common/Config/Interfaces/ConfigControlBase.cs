@@ -22,6 +22,9 @@ namespace BOSConfig.Editors.Common.Config.Interfaces
         /// <summary>The edited setting (its name and value).</summary>
         public NodeSettingData Setting { get; set; }
 
+        /// <summary>The edited setting as the panel changes it (the one LoadControl was given).</summary>
+        public NodeSettingData NewObjectState => Setting;
+
         /// <summary>The panel fills the space it is shown in.</summary>
         public virtual bool Docked => false;
 

@@ -1,18 +1,18 @@
 using BOSCommon;
-using BOSCommon.Config.Controls;
+using BOSConfig.Editors.Common.Config.Controls;
 using BOSCommon.Helpers;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 using BOSCommon.Object;
 using BOSCommon.References;
-using RenriLia.Tasks.Config.Common;
+using BOSConfig.Editors.Tasks.Config.Common;
 using RenriLia.Tasks.MathCommands;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace RenriLia.Tasks.Config.MathCommandEditors
+namespace BOSConfig.Editors.Tasks.Config.MathCommandEditors
 {
     public class MathOperationForm : Form
     {

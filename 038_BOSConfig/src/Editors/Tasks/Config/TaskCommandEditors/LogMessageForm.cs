@@ -1,19 +1,17 @@
 using System;
 using System.Windows.Forms;
-using BOSCommon.Config.Helpers;
+using BOSConfig.Editors.Common.Config.Helpers;
 using System.ComponentModel;
-using BOSCommon.Config.Controls;
-using BOSCommon.Core.Devices;
+using BOSConfig.Editors.Common.Config.Controls;
 using BOSCommon.Interfaces;
 using BOSCommon.Log;
 using BOSCommon.Node.Common;
 using RenriLia.Tasks.Common;
 using RenriLia.Tasks.TaskCommands;
-using DorroFen.Devices;
 using BOSCommon.Log.Common;
-using RenriLia.Tasks.Config.Common;
+using BOSConfig.Editors.Tasks.Config.Common;
 
-namespace RenriLia.Tasks.Config.TaskCommandEditors;
+namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors;
 
 public class LogMessageForm : Form, ICommandEditor
 {

@@ -1,4 +1,4 @@
-using BOSCommon.Config.Interfaces;
+using BOSConfig.Editors.Common.Config.Interfaces;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using BOSCommon.Node.Object;
 
 
-namespace RenriLia.Tasks.Config.ScheduleCommandEditors
+namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 {
     public partial class ScheduleCommandEditor : ConfigControlBase
     {        

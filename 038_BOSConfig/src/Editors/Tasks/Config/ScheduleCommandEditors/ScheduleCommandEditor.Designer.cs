@@ -1,7 +1,7 @@
-using BOSCommon.Config.Controls;
+using BOSConfig.Editors.Common.Config.Controls;
 using System.Windows.Forms;
 
-namespace RenriLia.Tasks.Config.ScheduleCommandEditors
+namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 {
     partial class ScheduleCommandEditor
     {
@@ -20,28 +20,28 @@ namespace RenriLia.Tasks.Config.ScheduleCommandEditors
         {
             this.components = new System.ComponentModel.Container();
             this.toolStripUp = new System.Windows.Forms.ToolStrip();
-            this.toolStripDropDownButton1 = new BOSCommon.Config.Controls.ToolStripDropDownButtonSvg();
-            this.ifTriggerToolStripMenuItemSvg = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.highLowTriggerToolStripMenuItemSvg = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.setCustomValueToolStripMenuItemSvg = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.toolStripButtonEdit = new BOSCommon.Config.Controls.ToolStripButtonSvg();
-            this.toolStripButtonDelete = new BOSCommon.Config.Controls.ToolStripButtonSvg();
+            this.toolStripDropDownButton1 = new BOSConfig.Editors.Common.Config.Controls.ToolStripDropDownButtonSvg();
+            this.ifTriggerToolStripMenuItemSvg = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.highLowTriggerToolStripMenuItemSvg = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.setCustomValueToolStripMenuItemSvg = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.toolStripButtonEdit = new UICommon.Editors.ToolStripButtonSvg();
+            this.toolStripButtonDelete = new UICommon.Editors.ToolStripButtonSvg();
             this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
-            this.toolStripButtonCopy = new BOSCommon.Config.Controls.ToolStripButtonSvg();
-            this.toolStripButtonPaste = new BOSCommon.Config.Controls.ToolStripButtonSvg();
-            this.toolStripButtonCut = new BOSCommon.Config.Controls.ToolStripButtonSvg();
+            this.toolStripButtonCopy = new UICommon.Editors.ToolStripButtonSvg();
+            this.toolStripButtonPaste = new UICommon.Editors.ToolStripButtonSvg();
+            this.toolStripButtonCut = new UICommon.Editors.ToolStripButtonSvg();
             this.listBox = new System.Windows.Forms.ListBox();
             this.contextMenuStripRightClick = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.ToolStripMenuItemSvgAdd = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.ifTriggerToolStripMenuItemSvg1 = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.highLowTriggerToolStripMenuItemSvg1 = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.setCustomValueToolStripMenuItemSvg1 = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.ToolStripMenuItemSvgEdit = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.ToolStripMenuItemSvgDelete = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
+            this.ToolStripMenuItemSvgAdd = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.ifTriggerToolStripMenuItemSvg1 = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.highLowTriggerToolStripMenuItemSvg1 = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.setCustomValueToolStripMenuItemSvg1 = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.ToolStripMenuItemSvgEdit = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.ToolStripMenuItemSvgDelete = new UICommon.Controls.ToolStripMenuItemSvg();
             this.ToolStripMenuItemSvg1 = new System.Windows.Forms.ToolStripSeparator();
-            this.ToolStripMenuItemSvgCopy = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.ToolStripMenuItemSvgPaste = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
-            this.ToolStripMenuItemSvgCut = new BOSCommon.Config.Controls.ToolStripMenuItemSvg();
+            this.ToolStripMenuItemSvgCopy = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.ToolStripMenuItemSvgPaste = new UICommon.Controls.ToolStripMenuItemSvg();
+            this.ToolStripMenuItemSvgCut = new UICommon.Controls.ToolStripMenuItemSvg();
             this.toolStripUp.SuspendLayout();
             this.contextMenuStripRightClick.SuspendLayout();
             this.SuspendLayout();
@@ -282,27 +282,27 @@ namespace RenriLia.Tasks.Config.ScheduleCommandEditors
         }
 
         private System.Windows.Forms.ToolStrip toolStripUp;
-        private BOSCommon.Config.Controls.ToolStripButtonSvg toolStripButtonEdit;
-        private BOSCommon.Config.Controls.ToolStripButtonSvg toolStripButtonDelete;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonEdit;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonDelete;
         private System.Windows.Forms.ListBox listBox;
         private System.Windows.Forms.ContextMenuStrip contextMenuStripRightClick;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgAdd;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgEdit;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgDelete;
+        private UICommon.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgAdd;
+        private UICommon.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgEdit;
+        private UICommon.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgDelete;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
-        private BOSCommon.Config.Controls.ToolStripButtonSvg toolStripButtonCopy;
-        private BOSCommon.Config.Controls.ToolStripButtonSvg toolStripButtonPaste;
-        private BOSCommon.Config.Controls.ToolStripButtonSvg toolStripButtonCut;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonCopy;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonPaste;
+        private UICommon.Editors.ToolStripButtonSvg toolStripButtonCut;
         private System.Windows.Forms.ToolStripSeparator ToolStripMenuItemSvg1;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgCopy;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgPaste;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgCut;
-        private BOSCommon.Config.Controls.ToolStripDropDownButtonSvg toolStripDropDownButton1;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg ifTriggerToolStripMenuItemSvg;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg highLowTriggerToolStripMenuItemSvg;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg ifTriggerToolStripMenuItemSvg1;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg highLowTriggerToolStripMenuItemSvg1;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg setCustomValueToolStripMenuItemSvg;
-        private BOSCommon.Config.Controls.ToolStripMenuItemSvg setCustomValueToolStripMenuItemSvg1;
+        private UICommon.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgCopy;
+        private UICommon.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgPaste;
+        private UICommon.Controls.ToolStripMenuItemSvg ToolStripMenuItemSvgCut;
+        private BOSConfig.Editors.Common.Config.Controls.ToolStripDropDownButtonSvg toolStripDropDownButton1;
+        private UICommon.Controls.ToolStripMenuItemSvg ifTriggerToolStripMenuItemSvg;
+        private UICommon.Controls.ToolStripMenuItemSvg highLowTriggerToolStripMenuItemSvg;
+        private UICommon.Controls.ToolStripMenuItemSvg ifTriggerToolStripMenuItemSvg1;
+        private UICommon.Controls.ToolStripMenuItemSvg highLowTriggerToolStripMenuItemSvg1;
+        private UICommon.Controls.ToolStripMenuItemSvg setCustomValueToolStripMenuItemSvg;
+        private UICommon.Controls.ToolStripMenuItemSvg setCustomValueToolStripMenuItemSvg1;
     }
 }

@@ -1,0 +1,10 @@
+using UICommon.Controls;
+
+namespace BOSConfig.Editors.Common.Config.Controls
+{
+    /// <summary>A tool bar drop-down button whose icon is named (ImageSvg, see SvgImages) instead of embedded.</summary>
+    public class ToolStripDropDownButtonSvg : ToolStripDropDownButton
+    {
+        public string ImageSvg { get; set { field = value; Image = SvgImages.Get(value); } }
+    }
+}
