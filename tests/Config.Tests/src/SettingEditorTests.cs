@@ -108,7 +108,7 @@ namespace Config.Tests
         }
 
         /// <summary>The editor the grid's cell gives the setting (GenericCell): its panel, in a window, with the setting's context.</summary>
-        private static void OpenEditor(ConfiguratorUi ui, ConfigPanel panel, string path, string setting)
+        internal static void OpenEditor(ConfiguratorUi ui, ConfigPanel panel, string path, string setting)
         {
             ui.Form.BeginInvoke((Action)(() =>
             {
@@ -120,17 +120,17 @@ namespace Config.Tests
             }));
         }
 
-        private static IEnumerable<Control> Descendants(Control control)
+        internal static IEnumerable<Control> Descendants(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
 
-        private static T OpenPanel<T>()
+        internal static T OpenPanel<T>()
         {
             return Application.OpenForms.Cast<Form>().SelectMany(Descendants).OfType<T>().FirstOrDefault();
         }
 
-        private static T Field<T>(object owner, string name)
+        internal static T Field<T>(object owner, string name)
         {
             for (Type type = owner.GetType(); type != null; type = type.BaseType)
             {

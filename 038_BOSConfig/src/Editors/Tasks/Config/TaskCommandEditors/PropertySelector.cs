@@ -83,7 +83,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
             }
 
             // The value the reference named stays picked where the node has it; else the first.
-            comboPropertyName.SelectedIndex = Math.Max(0, comboPropertyName.Items.IndexOf(propertyName));
+            comboPropertyName.SelectedIndex = propertyName == null ? 0 : Math.Max(0, comboPropertyName.Items.IndexOf(propertyName));
         }
 
         private void comboPropertyName_SelectedIndexChanged(object sender, EventArgs e)
