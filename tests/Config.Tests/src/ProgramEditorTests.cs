@@ -31,37 +31,21 @@ namespace Config.Tests
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
                 // A trigger: Input's Value = true.
-                OpenEditor(ui, panel, program.Path, "Triggers");
-                ui.WaitUntil(() => OpenPanel<TriggerListEditor>() != null, "the triggers editor");
-                Click(ui, OpenPanel<TriggerListEditor>, "ifTriggerToolStripMenuItemSvg_Click");
-                ui.WaitUntil(() => OpenForm<IfTriggerForm>() != null, "the trigger form");
-                ui.Invoke(() =>
+                MakeInEditor<TriggerListEditor, IfTriggerForm>(ui, panel, program.Path, "Triggers", "ifTriggerToolStripMenuItemSvg_Click", form =>
                 {
-                    IfTriggerForm form = OpenForm<IfTriggerForm>();
                     PickValue(form, input.Path, "Value");
                     Field<ComboBox>(form, "mCondition").SelectedItem = IfTrigger.ConditionTypes.Equals;
                     Field<GenericValueEditor>(form, "ValueEditor").Value = true;
-                    form.AcceptButton.PerformClick();
                 });
-                ui.WaitUntil(() => OpenForm<IfTriggerForm>() == null, "the trigger form to close");
-                ui.Invoke(() => OpenPanel<TriggerListEditor>().FindForm().Close());
                 ui.WaitUntil(() => ((Triggers)program.GetSetting("Triggers")).TriggerList.Count == 1, "the trigger on the server");
                 Assert.Equal(@"Tasks\Input.Value = True", ((Triggers)program.GetSetting("Triggers")).TriggerList[0].ToString());
 
                 // A command: Output's Value = 5.
-                OpenEditor(ui, panel, program.Path, "Commands");
-                ui.WaitUntil(() => OpenPanel<CommandTreeEditor>() != null, "the commands editor");
-                Click(ui, OpenPanel<CommandTreeEditor>, "setValueToolStripMenuItemSvg_Click");
-                ui.WaitUntil(() => OpenForm<SetValueForm>() != null, "the set value form");
-                ui.Invoke(() =>
+                MakeInEditor<CommandTreeEditor, SetValueForm>(ui, panel, program.Path, "Commands", "setValueToolStripMenuItemSvg_Click", form =>
                 {
-                    SetValueForm form = OpenForm<SetValueForm>();
                     PickValue(form, output.Path, "Value");
                     Field<GenericValueEditor>(form, "ValueEditor").Value = 5;
-                    form.AcceptButton.PerformClick();
                 });
-                ui.WaitUntil(() => OpenForm<SetValueForm>() == null, "the set value form to close");
-                ui.Invoke(() => OpenPanel<CommandTreeEditor>().FindForm().Close());
                 ui.WaitUntil(() => ((If)program.GetSetting("Commands")).CommandList.Count == 1, "the command on the server");
 
                 // The trigger fires on the server: the program sets Output.
@@ -73,6 +57,26 @@ namespace Config.Tests
         internal static T OpenForm<T>()
         {
             return Application.OpenForms.OfType<T>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Opens the setting's panel from the grid, runs its Add handler (which opens the form), fills the form,
+        /// confirms it and closes the panel.
+        /// </summary>
+        internal static void MakeInEditor<TPanel, TForm>(ConfiguratorUi ui, ConfigPanel panel, string path, string setting, string handler, Action<TForm> fill)
+            where TForm : Form
+        {
+            OpenEditor(ui, panel, path, setting);
+            ui.WaitUntil(() => OpenPanel<TPanel>() != null, "the editor of " + setting);
+            Click(ui, OpenPanel<TPanel>, handler);
+            ui.WaitUntil(() => OpenForm<TForm>() != null, "the " + typeof(TForm).Name);
+            ui.Invoke(() =>
+            {
+                fill(OpenForm<TForm>());
+                OpenForm<TForm>().AcceptButton.PerformClick();
+            });
+            ui.WaitUntil(() => OpenForm<TForm>() == null, "the " + typeof(TForm).Name + " to close");
+            ui.Invoke(() => OpenPanel<TPanel>().FindForm().Close());
         }
 
         /// <summary>Runs a handler of the open panel as its menu item does, on the window's thread (its dialog then runs there).</summary>
