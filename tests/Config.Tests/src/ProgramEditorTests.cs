@@ -64,6 +64,7 @@ namespace Config.Tests
         /// confirms it and closes the panel.
         /// </summary>
         internal static void MakeInEditor<TPanel, TForm>(ConfiguratorUi ui, ConfigPanel panel, string path, string setting, string handler, Action<TForm> fill)
+            where TPanel : Control
             where TForm : Form
         {
             OpenEditor(ui, panel, path, setting);

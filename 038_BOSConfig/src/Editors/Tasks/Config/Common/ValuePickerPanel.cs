@@ -135,7 +135,7 @@ namespace BOSConfig.Editors.Tasks.Config.Common
           if(nodeHost != null)
           { 
             NodeTypeInfo? info;
-            List<NodeValueInfo>? nodeValueInfo;
+            List<System.Reflection.PropertyInfo>? nodeValueInfo;
             info = NamespaceBrowser.GetNodeTypeInfo(nodeHost.NodeObject.TypeString);
             nodeValueInfo = info.NodeValues;
 
@@ -147,10 +147,10 @@ namespace BOSConfig.Editors.Tasks.Config.Common
                 bool typeMatches = Types == null || Types.Contains(valueData.ValueType);
                 bool nameMatches = valueData.Name == valueInfoInfo.Name;
 
-                if (typeMatches && nameMatches && !valueInfoInfo.Attribute.Hidden && !valueInfoInfo.Attribute.ReadOnly)
+                if (typeMatches && nameMatches && !valueData.Attribute.Hidden && !valueData.Attribute.ReadOnly)
                 {
                   // Ensure the value is visible based on filtering rules
-                  if (!MatchesFilter(nodeHost, valueInfoInfo.Attribute))
+                  if (!MatchesFilter(nodeHost, valueData.Attribute))
                     continue;
 
                   // The row's host comes from MainNode, not from Configuration. AddRows drops the
@@ -323,7 +323,7 @@ namespace BOSConfig.Editors.Tasks.Config.Common
     private void buttonEditValues_Click(object sender, EventArgs e)
     {
       ValueSettingForm valueSettingForm = new ValueSettingForm(mSelectedNode);
-      valueSettingForm.ShowNodeValues(mSelectedNode);
+      valueSettingForm.ShowNodeValues((string)null);
       valueSettingForm.ShowDialog();
       // The grid is rebuilt after the modal dialog closes so that edited values show up.
       dgvObjects.Rows.Clear();

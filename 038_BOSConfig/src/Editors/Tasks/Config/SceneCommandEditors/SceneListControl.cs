@@ -137,7 +137,6 @@ namespace BOSConfig.Editors.Tasks.Config.SceneCommandEditors
             // Runs first so that Host and Config are set before anything below uses them.
             base.LoadControl(configuration, selectedObject, value); 
 
-            NewObjectState.LockConfig = false;
             _host = selectedObject;
             Enabled = true;
             RefreshList();
@@ -816,7 +815,6 @@ namespace BOSConfig.Editors.Tasks.Config.SceneCommandEditors
                             // The chosen sync option becomes a flag for ListHelper.SyncByKey, with
                             // the other scene's list as source and this one as target.
                             var sync = form.SelectedSyncOption == SceneSyncEnum.SyncList;
-                            var nodeSettings = otherObject.Settings;
                             foreach (var nodeSettingData in otherObject.NodeSettings)
                             {
                                 // Only the first SceneParameters setting of the other node is
