@@ -109,6 +109,10 @@ namespace RenriLia.Tasks.Common.Schedule
                     TimeHoursMinutes hourMinutes = (TimeHoursMinutes)info.GetValue(nameof(Time), typeof(TimeHoursMinutes));
                     Time = new TimeOnly(hourMinutes.Hour, hourMinutes.Minute);
                 }
+                else if (SerCheck.HasValue(info, nameof(Time), typeof(TimeOnly)))
+                {
+                    Time = (TimeOnly)info.GetValue(nameof(Time), typeof(TimeOnly));
+                }
 
                 // The Date entry may hold either a TimeDate object or a DateOnly.
                 if (SerCheck.HasValue(info, nameof(Date), typeof(TimeDate)))

@@ -7,8 +7,7 @@ using BOSConfig.Editors.Common.Config.Interfaces;
 namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors {
 
     /// <summary>
-    /// Shows commands above time events. Both children share one EditedData and the same
-    /// ScheduleParameters value.
+    /// Shows commands above time events. Both children share the same ScheduleParameters value.
     /// </summary>
     public class ScheduleBothEditors : ConfigControlBase {
         private ScheduleParameters mSettings;
@@ -34,8 +33,6 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors {
             base.LoadControl(configuration, selectedObject, value);
             // value.Value must be a ScheduleParameters, or this cast throws.
             mSettings = (ScheduleParameters)value.Value;
-            scheduleCommandEditor1.EditedData = EditedData;
-            scheduleTimeEventsControl.EditedData = EditedData;
             scheduleCommandEditor1.LoadControl(configuration, selectedObject, value);
             scheduleTimeEventsControl.LoadControl(configuration, selectedObject, value);
             // Subscribed after both children load, so changes raised while loading trigger no

@@ -35,7 +35,7 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 
             // Exact match on the assembly-qualified type name. Any other node type is treated as a
             // schedule.
-            mIsTimer = (selectedObject.NodeObjectType == "RenriLia.Tasks.Timer, RenriLia.Tasks");
+            mIsTimer = (selectedObject.NodeObject.TypeString == "RenriLia.Tasks.Timer, RenriLia.Tasks");
 
             if (mIsTimer)
             {
@@ -103,7 +103,7 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
             }
 
             CustomValue sf = new CustomValue();
-            ScheduleCustomValueForm formv = new ScheduleCustomValueForm();
+            ScheduleCustomValueForm formv = new ScheduleCustomValueForm(mICMObject);
             formv.Edit(sf, mConfig, mICMObject, variableNames);
             formv.ShowDialog(this.ParentForm);
 
@@ -155,7 +155,7 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
             }
 
             SetValue sv = new SetValue();
-            ScheduleSetFixedValueForm formfv = new ScheduleSetFixedValueForm();
+            ScheduleSetFixedValueForm formfv = new ScheduleSetFixedValueForm(mICMObject);
             formfv.Edit(sv, mConfig, mICMObject, variableNames);
             formfv.ShowDialog(this.ParentForm);
 
@@ -255,7 +255,7 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
                 }
                 else if (command is SetValue)
                 {
-                    ScheduleSetFixedValueForm formfv = new ScheduleSetFixedValueForm();
+                    ScheduleSetFixedValueForm formfv = new ScheduleSetFixedValueForm(mICMObject);
                     formfv.Edit(command, mConfig, mICMObject, variableNames);
                     formfv.ShowDialog(this.ParentForm);
 
@@ -269,7 +269,7 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
                 }
                 else if (command is CustomValue)
                 {
-                    ScheduleCustomValueForm formv = new ScheduleCustomValueForm();
+                    ScheduleCustomValueForm formv = new ScheduleCustomValueForm(mICMObject);
                     formv.Edit((CustomValue)command, mConfig, mICMObject, variableNames);
                     formv.ShowDialog(this.ParentForm);
 
@@ -383,14 +383,14 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
                         }
                         else if (sc is SetValue)
                         {
-                            ScheduleSetFixedValueForm formfv = new ScheduleSetFixedValueForm();
+                            ScheduleSetFixedValueForm formfv = new ScheduleSetFixedValueForm(mICMObject);
                             editForm = formfv;
                             formfv.Edit(sc, mConfig, mICMObject, variableNames);
                             formfv.ShowDialog(this.ParentForm);
                         }
                         else if (sc is CustomValue)
                         {
-                            ScheduleCustomValueForm formv = new ScheduleCustomValueForm();
+                            ScheduleCustomValueForm formv = new ScheduleCustomValueForm(mICMObject);
                             editForm = formv;
                             formv.Edit((CustomValue)sc, mConfig, mICMObject, variableNames);
                             formv.ShowDialog(this.ParentForm);

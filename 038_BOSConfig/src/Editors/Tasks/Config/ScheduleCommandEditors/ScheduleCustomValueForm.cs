@@ -1,3 +1,4 @@
+using BOSCommon.Helpers;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 using BOSCommon.References;

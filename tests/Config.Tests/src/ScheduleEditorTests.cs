@@ -1,0 +1,58 @@
+using System;
+using System.Windows.Forms;
+using BOSCommon.Node.Common;
+using BOSConfig;
+using BOSConfig.Editors.Common.Config.Controls;
+using BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors;
+using RenriLia.Tasks.Common.Schedule;
+using Xunit;
+using static Config.Tests.ProgramEditorTests;
+using static Config.Tests.SettingEditorTests;
+
+namespace Config.Tests
+{
+    /// <summary>008's schedule editor (ScheduleBothEditors: its commands and time events) opened from the grid against a started server.</summary>
+    public class ScheduleEditorTests
+    {
+        [Fact]
+        public void Schedule_CommandAndTimeMadeInTheEditor_ReachTheServerAndRunThere()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                NodeHost tasks = server.Root.GetNode("Tasks");
+                NodeHost lamp = tasks.AddSubnode("Lamp", new RenriLia.Tasks.Variable.Boolean());
+                NodeHost schedule = tasks.AddSubnode("Schedule", new RenriLia.Tasks.Schedule());
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                // A command: Lamp's Value = true.
+                MakeInEditor<ScheduleCommandEditor, ScheduleSetFixedValueForm>(ui, panel, schedule.Path, "Settings", "setFixedValueToolStripMenuItemSvg_Click", form =>
+                {
+                    PickValue(form, lamp.Path, "Value");
+                    Field<GenericValueEditor>(form, "gvEditor").Value = true;
+                });
+
+                // A time, 7:30, for the command.
+                OpenEditor(ui, panel, schedule.Path, "Settings");
+                ui.WaitUntil(() => OpenPanel<ScheduleTimeEventsControl>() != null, "the schedule editor");
+                Click(ui, OpenPanel<ScheduleTimeEventsControl>, "buttonAdd_Click");
+                ui.WaitUntil(() => OpenPanel<ScheduleTimeControl>() != null, "the new time");
+                ui.Invoke(() =>
+                {
+                    Field<NumericUpDown>(OpenPanel<ScheduleTimeControl>(), "numericUpDownHour").Value = 7;
+                    Field<NumericUpDown>(OpenPanel<ScheduleTimeControl>(), "numericUpDownMinute").Value = 30;
+                    OpenPanel<ScheduleTimeControl>().FindForm().Close();
+                });
+
+                ui.WaitUntil(() => ((ScheduleParameters)schedule.GetSetting("Settings")).ScheduleTimeEvents.Exists(t => t.Time == new TimeOnly(7, 30)), "the time on the server");
+                ScheduleParameters settings = (ScheduleParameters)schedule.GetSetting("Settings");
+                Assert.Equal("Lamp", Assert.Single(settings.ScheduleCommands).DisplayName);
+                Assert.Equal("Lamp", Assert.Single(settings.ScheduleTimeEvents).TaskName);
+
+                // The schedule runs the time's command on the server.
+                ui.Invoke(() => panel.CallFunction(schedule.Path, "ExecuteLastCommand"));
+                Assert.Equal(true, lamp.GetValue("Value"));
+            }
+        }
+    }
+}
