@@ -70,6 +70,11 @@ namespace BOSServer
                 return;
             }
 
+            if (await new Web.DataFileService(this).TryHandleAsync(context).ConfigureAwait(false))
+            {
+                return;
+            }
+
             context.Response.StatusCode = 404;
             context.Response.Close();
         }

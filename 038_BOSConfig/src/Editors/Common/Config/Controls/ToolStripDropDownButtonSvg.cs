@@ -5,6 +5,12 @@ namespace BOSConfig.Editors.Common.Config.Controls
     /// <summary>A tool bar drop-down button whose icon is named (ImageSvg, see SvgImages) instead of embedded.</summary>
     public class ToolStripDropDownButtonSvg : ToolStripDropDownButton
     {
-        public string ImageSvg { get; set { field = value; Image = SvgImages.Get(value); } }
+        private string mImageSvg;
+
+        public string ImageSvg
+        {
+            get => mImageSvg;
+            set => Image = SvgImages.Get(mImageSvg = value);
+        }
     }
 }
