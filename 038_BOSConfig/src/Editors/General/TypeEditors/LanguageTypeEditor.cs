@@ -8,7 +8,6 @@ using System.Globalization;
 
 using BOSCommon.Helpers.Namespace;
 using BOSCommon;
-using BOSUI.Theme;
 
 namespace BOSConfig.Editors.General.TypeEditors
 {

@@ -200,9 +200,9 @@ namespace BOSConfig.Editors.Common.Config.Controls
         private void RunEditor()
         {
             object value = mEditor.EditValue(Context, this, mValue);
-            if (!mShowing && value != null && ReferenceEquals(value, mValue) && !(value is string))
+            if (!mShowing && value != null && ReferenceEquals(value, mValue) && !(value is string || value is ValueType))
             {
-                // An editor that changed the object in place hands the same one back.
+                // An editor that changed the object in place hands the same one back (a boxed value handed back is unchanged).
                 OnValueChanged(EventArgs.Empty);
             }
             else
