@@ -1,15 +1,9 @@
 using System;
+using System.Threading.Tasks;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using BOSCommon.Database.ConfigData;
-using BOSCommon.DeviceObjects.Ports;
 using BOSCommon.Drivers.Common;
 using BOSCommon.Helpers;
-using BOSCommon.Manager.Configuration;
-using BOSCommon.Tags;
-using BOSCommon.DeviceObjects.Common;
-using BOSCommon.DeviceObjects.GateWays;
-using BOSCommon.Manager;
 using RenriLia.Zwave;
 using RenriLia.Zwave.Common;
 using RenriLia.Colibri.Driver;
@@ -54,11 +48,11 @@ namespace RenriLia.Colibri
             }
         }
 
-        protected override void OnStop()
+        protected override async Task OnStopAsync()
         {
-            base.OnStop();
+            await base.OnStopAsync();
             // The driver may never have been created if the node was disabled at registration.
-            ZwaveDriver?.Disconnect();
+            if (ZwaveDriver != null) await ZwaveDriver.DisconnectAsync();
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Threading;
 using BOSCommon;
-using BOSCommon.Attributes;
 using BOSCommon.Drivers.Exceptions;
 using BOSCommon.Log.Common;
 using BOSCommon.Log.Data;

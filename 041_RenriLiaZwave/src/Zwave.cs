@@ -12,6 +12,7 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using RenriLia.Zwave.Properties;
 using BOSCommon.Helpers.Hardware;
+using ControllerChange = RenriLia.Zwave.Procedures.ControllerChange;
 
 namespace RenriLia.Zwave
 {

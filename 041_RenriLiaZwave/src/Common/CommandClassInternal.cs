@@ -1,12 +1,7 @@
 using System;
-using BOSCommon.Legacy;
-using BOSCommon.Node.Animation;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Controls;
 using BOSCommon.Node.Object;
-using BOSCommon.XmlData;
 using RenriLia.Zwave.Driver;
-using BOSCommon.Enums;
 using BOSCommon.Node.Attributes;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
@@ -25,6 +20,12 @@ namespace RenriLia.Zwave.Common
 
 		protected CommandClassInternal(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
 		{
+		}
+
+		/// <summary>Attaches the class, which lives in its node's settings, to the node's host.</summary>
+		public void InitHost(NodeHost host, HostObject parent)
+		{
+			Init(host, parent);
 		}
 	}
 }

@@ -1,12 +1,7 @@
 using System;
-using BOSCommon.Legacy;
-using BOSCommon.Node.Animation;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Controls;
 using BOSCommon.Node.Object;
-using BOSCommon.XmlData;
 using RenriLia.Zwave.Driver;
-using BOSCommon.Enums;
 using BOSCommon.Node.Attributes;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;

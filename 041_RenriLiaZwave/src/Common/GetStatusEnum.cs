@@ -14,5 +14,7 @@ public enum GetStatusEnum
     [Description("From Basic")]
     FromBasic,
     [Description("Request After Basic Change")]
-    RequestAfterBasicChange
+    RequestAfterBasicChange,
+    [Description("Ignore")]
+    Ignore
 }

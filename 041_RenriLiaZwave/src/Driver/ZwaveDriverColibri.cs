@@ -7,6 +7,7 @@ using RenriLia.Zwave.Procedures;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
+using Version = RenriLia.Zwave.Driver.Commands.Version;
 
 namespace RenriLia.Zwave.Driver
 {

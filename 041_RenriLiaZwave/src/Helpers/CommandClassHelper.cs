@@ -5,6 +5,7 @@ using RenriLia.Zwave.Common;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Version = RenriLia.Zwave.Commands.Management.Version;
 
 namespace RenriLia.Zwave.Helpers
 {

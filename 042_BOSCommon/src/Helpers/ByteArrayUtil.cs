@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -8,6 +9,12 @@ namespace BOSCommon.Helpers
     /// </summary>
     public static class ByteArrayUtil
     {
+        /// <summary>True when both arrays hold the same bytes (or both are null).</summary>
+        public static bool Compare(byte[] a, byte[] b)
+        {
+            return a == b || (a != null && b != null && a.SequenceEqual(b));
+        }
+
         /// <summary>
         /// Deep copy through binary serialization; the object graph must be [Serializable].
         /// </summary>

@@ -18,6 +18,12 @@ namespace BOSCommon.ValueTypes
             Text = text;
         }
 
+        /// <summary>A member of an enum: its number and name.</summary>
+        public EnumItem(Enum value)
+            : this(Convert.ToInt32(value), value.ToString())
+        {
+        }
+
         public int Value { get; set; }
         public string Text { get; set; }
 

@@ -7,7 +7,6 @@ using System.ComponentModel;
 
 using RenriLia.Zwave.Common;
 
-using static RenriLia.Zwave.Commands.CommandClass;
 
 namespace RenriLia.Zwave.Commands.Application
 {

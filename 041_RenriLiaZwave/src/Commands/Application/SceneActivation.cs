@@ -1,5 +1,4 @@
 using BOSCommon;
-using BOSCommon.DataTypes;
 using BOSCommon.Node.Attributes;
 using RenriLia.Zwave.Common;
 using Newtonsoft.Json;

@@ -69,7 +69,7 @@ public class WindowCovering : CommandClassValue
         var reportsToFollow = data[1];
         // Everything after the report count is the supported-parameter bitmask, which may span one
         // byte or more.
-        var supportParam = data[2..];
+        var supportParam = data.Skip(2).ToArray();
 
         var parameters = GetSupportedParameters(supportParam);
 

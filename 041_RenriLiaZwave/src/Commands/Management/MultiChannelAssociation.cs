@@ -89,7 +89,7 @@ namespace RenriLia.Zwave.Commands.Management
 			   MultiChanneleAssociationCmd.Get,
 			   MultiChanneleAssociationCmd.Report,
 			   OnReport,
-			   (byte)groupId);
+			   new[] { (byte)groupId });
 
 		}
 

@@ -176,7 +176,7 @@ namespace RenriLia.Zwave.Commands.Management
             _pendingByClass[classId] = tcs;
 
             // Cancellation completes the waiter with null, but only if it is still pending.
-            await using var reg = cancellationToken.Register(() =>
+            using var reg = cancellationToken.Register(() =>
             {
                 if (_pendingByClass.TryRemove(classId, out var pending))
                     pending.TrySetResult(null);

@@ -1,3 +1,4 @@
+using BOSCommon.Drivers.Common;
 using RenriLia.Zwave.Driver.Common;
 
 namespace RenriLia.Zwave.Driver.Commands

@@ -27,5 +27,19 @@ public enum MessageSerialType
     SetDefault = 0x42,
     RequestNetWorkUpdate = 0x53,
     SoftReset = 8,
-    GetSUCNodeID = 0x56
+    GetSUCNodeID = 0x56,
+
+    // The names older files use.
+    GetVersion = Version,
+    SerialApiGetInitData = NodeList,
+    GetSucNodeId = GetSUCNodeID,
+    ApplicationCommandSend = SendData,
+    ApplicationCommandHandler = StatusAeon,
+    SERIAL_APPLICATION_COMMAND_HANDLER = StatusAeon,
+    SERIAL_APPLICATION_CONTROLLER_UPDATE = ApplicationControllerUpdate,
+    // The bridge controller's command handler (its frames carry the destination node too).
+    TransmitStatus = StatusSigma,
+    RemoveFailedNodeId = RemoveFailedNode,
+    RequestNetworkUpdate = RequestNetWorkUpdate,
+    CreateNewPrimaryControllerMessage = ControllerChange,
 }

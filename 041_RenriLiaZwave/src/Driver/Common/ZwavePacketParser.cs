@@ -8,6 +8,11 @@ namespace RenriLia.Zwave.Driver.Common
     /// </summary>
     public class ZwavePacketParser : ParserBase
     {
+        public const byte SOF = 0x01;
+        public const byte ACK = 0x06;
+        public const byte NACK = 0x15;
+        public const byte CAN = 0x18;
+
         #region Variables
 
         private readonly byte[] mBuffer;

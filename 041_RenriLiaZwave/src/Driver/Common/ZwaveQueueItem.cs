@@ -33,6 +33,7 @@ namespace RenriLia.Zwave.Driver.Common
         public byte CallbackByte;
         public int RetryCountNoAck;
         public int RetryCountCan;
+        private System.Threading.CancellationTokenSource mStatusWait;
 
         #endregion Variables
 
@@ -116,6 +117,38 @@ namespace RenriLia.Zwave.Driver.Common
             await ResumeAsync();
         }
 
+        /// <summary>Writes the item again after <paramref name="delay"/> milliseconds.</summary>
+        public Task ResendAsync(int delay)
+        {
+            Task.Delay(delay).ContinueWith(_ => ResendAsync());
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Waits <paramref name="milliseconds"/> more for the report the item asked for; without it
+        /// the response times out and the queue goes on.
+        /// </summary>
+        public void WaitForStatus(int milliseconds)
+        {
+            StopTimer();
+            var wait = mStatusWait = new System.Threading.CancellationTokenSource();
+            Task.Delay(milliseconds, wait.Token).ContinueWith(async t =>
+            {
+                if (!t.IsCanceled)
+                {
+                    await OnResponseTimeoutAsync();
+                    await base.ResumeAsync();
+                }
+            });
+        }
+
+        /// <summary>The item is answered: the queue goes on (and a wait for its report ends).</summary>
+        public new Task ResumeAsync()
+        {
+            mStatusWait?.Cancel();
+            return base.ResumeAsync();
+        }
+
         public byte[] CreateRequestBytes(byte command, byte[] data = null, byte callback = 0)
         {
             // A callback of 0 means no callback, so 0 can never be used as a callback id.
@@ -194,6 +227,11 @@ namespace RenriLia.Zwave.Driver.Common
         }
 
         public virtual bool StatusResponse(ZwaveStatus status) { return false; }
+
+        /// <summary>Ends what the item started on the controller (a mode); nothing by default.</summary>
+        public virtual void Stop()
+        {
+        }
 
         #endregion Methods
     }

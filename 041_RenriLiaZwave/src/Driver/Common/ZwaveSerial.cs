@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
-using BOSCommon.Constants.NodeTypes;
 using BOSCommon.Drivers;
 using BOSCommon.Drivers.Common;
 using BOSCommon.Log.Data;

@@ -323,6 +323,12 @@ namespace BOSCommon.Node.Common
             WriteDebug(sourceType, string.IsNullOrEmpty(data) ? message : message + ": " + data);
         }
 
+        /// <summary>Writes a line with bytes, shown as a driver of the given debug type shows them (hex unless text).</summary>
+        public void WriteDebug(DebugLogSourceType sourceType, string message, byte[] data, Drivers.Common.DebugType type)
+        {
+            WriteDebug(sourceType, message, data == null ? "" : type == Drivers.Common.DebugType.Ascii || type == Drivers.Common.DebugType.Text ? System.Text.Encoding.UTF8.GetString(data) : BitConverter.ToString(data));
+        }
+
         #endregion
     }
 }

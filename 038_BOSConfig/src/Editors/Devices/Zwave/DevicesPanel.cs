@@ -2,7 +2,6 @@ using BOSCommon;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.UI;
 using BOSConfig.Editors.Common.Config.Interfaces;
 using RenriLia.Zwave.Common;
 using System;
