@@ -74,6 +74,9 @@ namespace ZwaveController.StandIn
         /// <summary>How many of the host's next frames are answered CAN (a frame of the controller's crossed it).</summary>
         public int CanNext { get; set; }
 
+        /// <summary>The next send data is first answered by a failed transmit status under another callback id.</summary>
+        public bool WrongCallbackFirst { get; set; }
+
         /// <summary>The controller's next frame goes out once with a wrong checksum.</summary>
         public bool CorruptNext { get; set; }
 
@@ -322,6 +325,12 @@ namespace ZwaveController.StandIn
             byte callback = payload[payload.Length - 1];
             byte[] command = payload.Skip(2).Take(payload[1]).ToArray();
             Respond(0x13, 0x01);
+            if (WrongCallbackFirst)
+            {
+                WrongCallbackFirst = false;
+                Request(0x13, (byte)(callback - 1), 0x01, 0x00, 0x00);
+            }
+
             if (device == null || !device.Reachable)
             {
                 Request(0x13, callback, 0x01, 0x00, 0x00);

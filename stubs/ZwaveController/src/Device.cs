@@ -1,6 +1,6 @@
 // A Z-Wave device of the controller stand-in (stubs/ZwaveController): no radio, only the command
 // classes it answers (Basic, Binary Switch, Multilevel Switch, Multilevel Sensor, Version,
-// Manufacturer Specific) and the state their Set commands leave, which their Get commands report.
+// Manufacturer Specific, Configuration) and the state their Set commands leave, which their Get commands report.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ namespace ZwaveController.StandIn
         }
 
         /// <summary>A binary switch (node 2 when included).</summary>
-        public static Device BinarySwitch(byte id) => new Device(id, 0x10, 0x01, 0x25, 1, 0x86, 2, 0x72, 1);
+        public static Device BinarySwitch(byte id) => new Device(id, 0x10, 0x01, 0x25, 1, 0x86, 2, 0x72, 1, 0x70, 1);
 
         /// <summary>A dimmer (multilevel switch, version 3).</summary>
         public static Device Dimmer(byte id) => new Device(id, 0x11, 0x01, 0x26, 3, 0x86, 2);
@@ -51,6 +51,9 @@ namespace ZwaveController.StandIn
 
         /// <summary>False: sent frames get no acknowledgement from it (transmit status "no ack").</summary>
         public bool Reachable { get; set; } = true;
+
+        /// <summary>Configuration parameters: number to size and value.</summary>
+        public ConcurrentDictionary<byte, (byte Size, int Value)> Parameters { get; } = new ConcurrentDictionary<byte, (byte, int)>();
 
         /// <summary>Commands received over the air (class, command, parameters).</summary>
         public ConcurrentQueue<byte[]> Received { get; } = new ConcurrentQueue<byte[]>();
@@ -93,6 +96,13 @@ namespace ZwaveController.StandIn
                     return new byte[] { 0x86, 0x12, 0x03, 0x04, 0x05, 0x01, 0x00 };
                 case 0x8613:
                     return new byte[] { 0x86, 0x14, value, mVersions.TryGetValue(value, out byte version) ? version : (byte)0 };
+                case 0x7004:
+                    // Parameter, size (1, 2 or 4), the value most significant byte first.
+                    Parameters[value] = ((byte)(command[3] & 0x07), command.Skip(4).Take(command[3] & 0x07).Aggregate(0, (v, b) => (v << 8) | b));
+                    return null;
+                case 0x7005:
+                    (byte size, int number) = Parameters.TryGetValue(value, out var parameter) ? parameter : ((byte)1, 0);
+                    return new byte[] { 0x70, 0x06, value, size }.Concat(Enumerable.Range(0, size).Select(i => (byte)(number >> (8 * (size - 1 - i))))).ToArray();
                 case 0x7204:
                     // Manufacturer 0x0102, product type 0x0001, product 0x0001.
                     return new byte[] { 0x72, 0x05, 0x01, 0x02, 0x00, 0x01, 0x00, 0x01 };

@@ -1,8 +1,15 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using BOSCommon.Drivers.Common;
 using BOSCommon.Node.Common;
 using Devices.Scenarios;
+using RenriLia.Colibri;
+using RenriLia.Colibri.Driver;
 using RenriLia.Zwave.Common;
+using RenriLia.Zwave.Driver.Common;
 using Xunit;
 using ZwaveController.StandIn;
 
@@ -70,6 +77,135 @@ namespace Devices.Tests
             Assert.NotNull(zwave.GetNode("Multilevel Switch 4", true));
         }
 
-        private static NodeStatus? Status(NodeHost node) => (NodeStatus?)node?.GetSetting("Status");
+        [Fact]
+        public async Task Colibri_board_shares_its_controller_with_a_Zwave_node_set_to_Colibri()
+        {
+            // On the board (hardware type RenriLia) General holds the Colibri node, whose driver is fixed to the board's
+            // serial port /dev/ttyAMA0; this machine has none, so the shared driver stays unconnected.
+            Environment.SetEnvironmentVariable("BOS_HARDWARE", "RenriLia");
+            try
+            {
+                using var server = new ServerFixture();
+                var colibri = Assert.IsType<ZwaveColibri>(server.Main.Server.Root.GetNode(@"General\Colibri").NodeObject);
+                var node = (RenriLia.Zwave.Zwave)server.Devices.AddSubnode("Z-Wave", new RenriLia.Zwave.Zwave { ColibriConnectionType = ZwaveConnectionTypes.Colibri }).NodeObject;
+                Assert.IsType<ZwaveDriverSerial>(node.ZwaveDriver);
+                Assert.Same(colibri.ZwaveDriver, node.ZwaveDriver);
+                Assert.False(node.Connected);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BOS_HARDWARE", null);
+            }
+        }
+
+        internal static NodeStatus? Status(NodeHost node) => (NodeStatus?)node?.GetSetting("Status");
+
+        /// <summary>A Z-Wave node on the controller with the given devices in its network, all found by discovery and configured.</summary>
+        internal static async Task<NodeHost> DiscoverAsync(NodeHost devices, Controller controller)
+        {
+            NodeHost zwave = devices.AddSubnode("Z-Wave", new RenriLia.Zwave.Zwave());
+            zwave.SetSetting("COMPort", controller.SlavePath);
+            await Wait.UntilAsync(() => (bool)zwave.GetValue("Connected"), 15000, "the controller");
+            zwave.CallFunction("StartProcedure", "Discovery");
+            await Wait.UntilAsync(() => (string)zwave.GetValue("Procedure") == "" && zwave.GetChildren().Length == controller.Nodes.Count + 1, 30000, "the discovery");
+            await Wait.UntilAsync(() => zwave.GetChildren().All(n => Status(n) == NodeStatus.Ready), 30000, "the nodes configured");
+            return zwave;
+        }
+    }
+
+    /// <summary>
+    /// The Serial API rules the driver rests on: the frame and its checksum, the parser's cutting of
+    /// the byte stream; through the stand-in, a frame with a bad checksum refused (NAK) and taken
+    /// when sent again, the driver's frame sent again after the controller's NAK or CAN, and a
+    /// transmit status taken only under the driver's own callback id.
+    /// </summary>
+    public class ZwaveProtocolTests
+    {
+        [Fact]
+        public void Request_frame_carries_length_type_function_payload_callback_and_the_XOR_checksum()
+        {
+            // The controller's version and init data requests as every Serial API host sends them.
+            Assert.Equal(new byte[] { 0x01, 0x03, 0x00, 0x15, 0xE9 }, ZwaveQueueItem.CreateBytes(null, 0x15));
+            Assert.Equal(new byte[] { 0x01, 0x03, 0x00, 0x02, 0xFE }, ZwaveQueueItem.CreateBytes(null, 0x02));
+            // Add node (any, high power, network wide) with callback id 1 after the payload.
+            Assert.Equal(new byte[] { 0x01, 0x05, 0x00, 0x4A, 0xC1, 0x01, 0x70 }, ZwaveQueueItem.CreateBytes(null, 0x4A, new byte[] { 0xC1 }, 1));
+            // A received send data response: the checksum covers length to payload.
+            Assert.Equal(0xE8, ZwaveQueueItem.GenerateChecksum(new byte[] { 0x01, 0x04, 0x01, 0x13, 0x01, 0xE8 }, 5));
+        }
+
+        [Fact]
+        public async Task Parser_cuts_frames_from_split_and_joined_chunks_and_takes_ACK_NAK_CAN_only_between_frames()
+        {
+            var driver = new Recorder();
+            var parser = new ZwavePacketParser();
+            byte[] first = { 0x06, 0x01, 0x04 };
+            byte[] second = { 0x01, 0x13, 0x01, 0xE8, 0x15, 0x01, 0x05, 0x00, 0x13, 0x06, 0x00, 0xEF, 0x18 };
+            await parser.ParseAsync(driver, first, first.Length);
+            await parser.ParseAsync(driver, second, second.Length);
+            Assert.Equal(new[] { "06", "01-04-01-13-01-E8", "15", "01-05-00-13-06-00-EF", "18" }, driver.Received.Select(f => BitConverter.ToString(f)));
+        }
+
+        [Fact]
+        public async Task Bad_checksum_is_refused_NAK_and_CAN_resend_and_callbacks_match_their_id()
+        {
+            using var controller = new Controller(new[] { Device.Thermometer(2), Device.BinarySwitch(3) }, new Device[0]);
+            using var server = new ServerFixture();
+            NodeHost zwave = await ZwaveTests.DiscoverAsync(server.Devices, controller);
+            NodeHost temperature = zwave.GetNode(@"Multilevel Sensor 2\Temperature", true);
+            NodeHost switchNode = zwave.GetNode("Binary Switch 3", true);
+            NodeHost binary = switchNode.GetNode("Switch", true);
+
+            // The report goes out first with a wrong checksum: the driver answers NAK and takes it when sent again.
+            int answers = controller.Answers.Count;
+            controller.CorruptNext = true;
+            controller.Nodes[2].Temperature = 300;
+            controller.Report(2, controller.Nodes[2].TemperatureReport());
+            await Wait.UntilAsync(() => (double)temperature.GetValue("Value") == 30.0, 10000, "the report sent again");
+            Assert.Equal(new[] { Controller.Nak, Controller.Ack }, controller.Answers.Skip(answers).Take(2));
+
+            // The controller refuses the driver's send data (NAK, then CAN): the driver sends the same frame again.
+            controller.NakNext = 1;
+            binary.SetValue("Value", true);
+            await Wait.UntilAsync(() => controller.Nodes[3].Level == 0xFF, 10000, "the switch on after the NAK");
+            AssertSentTwice(controller);
+            controller.CanNext = 1;
+            binary.SetValue("Value", false);
+            await Wait.UntilAsync(() => controller.Nodes[3].Level == 0, 10000, "the switch off after the CAN");
+            AssertSentTwice(controller);
+
+            // A failed transmit status under another callback id is not the driver's; its own one is.
+            controller.WrongCallbackFirst = true;
+            binary.SetValue("Value", true);
+            await Wait.UntilAsync(() => (bool)binary.GetValue("Value"), 10000, "the switch's value");
+            Assert.True((bool)switchNode.GetValue("Reachable"));
+            controller.Nodes[3].Reachable = false;
+            binary.SetValue("Value", false);
+            await Wait.UntilAsync(() => !(bool)switchNode.GetValue("Reachable"), 10000, "the switch unreachable");
+            Assert.True((bool)binary.GetValue("Value"));
+        }
+
+        private static void AssertSentTwice(Controller controller)
+        {
+            byte[][] sendData = controller.Received.Where(f => f[3] == 0x13).ToArray();
+            Assert.Equal(sendData[sendData.Length - 2], sendData[sendData.Length - 1]);
+        }
+
+        private sealed class Recorder : DriverBaseParser
+        {
+            public Recorder()
+                : base(null)
+            {
+            }
+
+            public List<byte[]> Received { get; } = new List<byte[]>();
+
+            public override Task OnReceiveAsync(byte[] data)
+            {
+                Received.Add(data);
+                return Task.CompletedTask;
+            }
+
+            protected override Task WriteBytesAsync(byte[] data, CancellationToken ct) => Task.CompletedTask;
+        }
     }
 }

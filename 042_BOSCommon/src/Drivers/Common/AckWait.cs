@@ -26,6 +26,7 @@ namespace BOSCommon.Drivers.Common
         private TaskCompletionSource<AckSignal> mSignal = NewSignal();
         private CancellationTokenSource mTimer = new CancellationTokenSource();
         private bool mTimerStopped;
+        private AckSignal? mLater;
 
         public AckWait(QueueItem item)
         {
@@ -38,7 +39,11 @@ namespace BOSCommon.Drivers.Common
         {
             lock (mLock)
             {
-                mSignal.TrySetResult(signal);
+                // An answer that comes before the waiter took the acknowledgement follows it.
+                if (!mSignal.TrySetResult(signal) && signal != AckSignal.Acked && mSignal.Task.Result == AckSignal.Acked)
+                {
+                    mLater = signal;
+                }
             }
         }
 
@@ -64,6 +69,12 @@ namespace BOSCommon.Drivers.Common
 
                 var signal = mSignal.Task.Result;
                 mSignal = NewSignal();
+                if (mLater != null)
+                {
+                    mSignal.TrySetResult(mLater.Value);
+                    mLater = null;
+                }
+
                 return signal;
             }
         }

@@ -17,10 +17,15 @@ namespace BOSConfig.Editors.Devices.Zwave
         public NodeHost Host { get; }
         public RenriLia.Zwave.Commands.Management.Settings.AssociationInfo AssociationInfo = null;
 
-        public MultiAssociationForm(NodeHost node, RenriLia.Zwave.Commands.Management.Settings.AssociationInfo associationInfo)
+        /// <summary>False: the node's plain associations (its Associations setting), without end points.</summary>
+        public bool MultiChannel { get; }
+
+        public MultiAssociationForm(NodeHost node, RenriLia.Zwave.Commands.Management.Settings.AssociationInfo associationInfo, bool multiChannel = true)
         {
             this.InitializeComponent();
             this.Host = node;
+            this.MultiChannel = multiChannel;
+            this.Text = multiChannel ? this.Text : "Associations";
             // Registration happens before the first refresh, so results from group requests made
             // on the tabs come back to PropertyChanged.
             this.Host.Config.RegisterSubnodeManager(this);
@@ -81,7 +86,7 @@ namespace BOSConfig.Editors.Devices.Zwave
 
         public void PropertyChanged(string objectName, string propertyName, object value)
         {
-            if (propertyName == "MultiAssocValue")
+            if (propertyName == (this.MultiChannel ? "MultiAssocValue" : "AssocValue"))
             {
                 this.AssociationRefresh((RenriLia.Zwave.Commands.Management.Settings.AssociationInfo)value);
             }

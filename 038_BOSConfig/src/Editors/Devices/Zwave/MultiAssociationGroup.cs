@@ -33,7 +33,7 @@ namespace BOSConfig.Editors.Devices.Zwave
         {
             // This only sends the request. The grid changes when the host later reports
             // "MultiAssocValue" to the form.
-            this.mForm.CallFunction("GetAssocGroupInfo", new object[] { (byte)this.mGroupId, /*silent=*/true});
+            this.mForm.CallFunction("GetAssocGroupInfo", new object[] { (byte)this.mGroupId, this.mForm.MultiChannel});
         }
 
         private void btnSet_Click(object sender, EventArgs e)
@@ -43,14 +43,14 @@ namespace BOSConfig.Editors.Devices.Zwave
                 // The setting must hold a boxed byte. Any other type throws InvalidCastException,
                 // which the catch below does not handle.
                 var nodeId = (byte)this.mNode.GetSetting("NodeId");
-                var selectForm = new SelectNodeForm(true);
+                var selectForm = new SelectNodeForm(this.mForm.MultiChannel);
                 selectForm.FillListBox(mNode.Parent, nodeId);
                 selectForm.ShowDialog();
                 if (selectForm.DialogResult == DialogResult.OK)
                 {
                     // Arguments are node, group, channel, silent, each narrowed to a byte. The
                     // grid is not updated here; it waits for the host's reply.
-                    this.mForm.CallFunction("SetAssociation", new object[] {(byte)selectForm.NodeId, (byte)this.mGroupId, (byte)selectForm.Channel, /*silent=*/true});
+                    this.mForm.CallFunction("SetAssociation", new object[] {(byte)selectForm.NodeId, (byte)this.mGroupId, (byte)selectForm.Channel, this.mForm.MultiChannel});
                 }
             }
             catch (NullReferenceException NullReferenceException)
@@ -67,7 +67,7 @@ namespace BOSConfig.Editors.Devices.Zwave
                 // does not change which value is read. Both cells hold ints from the tuple.
                 var nodeId = (int)this.dataGridView1.SelectedRows[0].Cells[0].Value;
                 var nodeChannel = (int)this.dataGridView1.SelectedRows[0].Cells[1].Value;
-                this.mForm.CallFunction("RemoveAssociation", new object[] { (byte)nodeId, (byte)this.mGroupId, (byte)nodeChannel, /*silent=*/ true });
+                this.mForm.CallFunction("RemoveAssociation", new object[] { (byte)nodeId, (byte)this.mGroupId, (byte)nodeChannel, this.mForm.MultiChannel });
             }
         }
 
