@@ -3,8 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Drawing.Design;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using BOSCommon.Drivers.Common;
+using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
+using BOSConfig;
+using BOSConfig.Editors.Common.Config.Helpers;
+using BOSConfig.Editors.Common.Config.Interfaces;
+using BOSConfig.Editors.Devices.Zwave;
+using Config.Tests;
 using Devices.Scenarios;
 using RenriLia.Colibri;
 using RenriLia.Colibri.Driver;
@@ -110,6 +119,86 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => (string)zwave.GetValue("Procedure") == "" && zwave.GetChildren().Length == controller.Nodes.Count + 1, 30000, "the discovery");
             await Wait.UntilAsync(() => zwave.GetChildren().All(n => Status(n) == NodeStatus.Ready), 30000, "the nodes configured");
             return zwave;
+        }
+    }
+
+    /// <summary>
+    /// 038's Z-Wave editors in the configurator, for the controller and its switch: the devices
+    /// panel, the parameters form filled from the products export, the associations form and the
+    /// wake-up interval drop-down. It opens configurator windows: run it alone.
+    /// </summary>
+    public class ZwaveEditorTests
+    {
+        [Fact]
+        public async Task Zwave_editors_open_for_the_controller_and_its_switch()
+        {
+            using var controller = new Controller(new[] { Device.BinarySwitch(3) }, new Device[0]);
+            using var server = new TestServer();
+            NodeHost zwave = await ZwaveTests.DiscoverAsync(server.Root.GetNode("Devices"), controller);
+            string switchPath = zwave.GetNode("Binary Switch 3", true).Path;
+            using var ui = new ConfiguratorUi();
+            ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+            // The Devices setting's panel lists the nodes the controller's GetNodeInfos gives.
+            ui.Form.BeginInvoke((Action)(() => Edit(panel, zwave.Path, "Devices")));
+            ui.WaitUntil(() => Open<DevicesPanel>() != null, "the devices panel");
+            Assert.Equal(new byte[] { 1, 3 }, ui.Invoke(() => Descendants(Open<DevicesPanel>()).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => ((BasicNodeInfo)r.DataBoundItem).Id).ToArray()));
+            ui.Invoke(() => Open<DevicesPanel>().FindForm().Close());
+
+            // The switch's manufacturer and product (its manufacturer specific report) pick its parameters in the export.
+            ui.Form.BeginInvoke((Action)(() => Edit(panel, switchPath, "Parameters")));
+            ui.WaitUntil(() => Open<ParametersForm>() != null, "the parameters form");
+            Assert.Equal(new[] { "State after power failure", "Auto off" }, ui.Invoke(() => Open<ParametersForm>().Parameters.Select(p => p.Name).ToArray()));
+            ui.Invoke(() => Open<ParametersForm>().Close());
+
+            ui.Form.BeginInvoke((Action)(() => Edit(panel, switchPath, "AssocValue")));
+            ui.WaitUntil(() => Open<MultiAssociationForm>() != null, "the associations form");
+            Assert.False(ui.Invoke(() => Open<MultiAssociationForm>().MultiChannel));
+            ui.Invoke(() => Open<MultiAssociationForm>().Close());
+
+            Assert.Equal(3600, ui.Invoke(() => Edit(panel, switchPath, "WakeUpInterval", new DropDown(3600))));
+        }
+
+        private static object Edit(ConfigPanel panel, string path, string setting, IServiceProvider provider = null)
+        {
+            NodeHost host = panel.Configuration.GetNode(path);
+            NodeSettingData data = host.NodeObject.NodeSettings.First(d => d.Name == setting);
+            var context = new SettingEditorContext(host, data);
+            object editor = data.GetEditor();
+            return editor is ConfigControlBase control
+                ? new ConfigControlEditor(control, data) { Host = host }.EditValue(context, null, data.Value)
+                : ((UITypeEditor)editor).EditValue(context, provider, data.Value);
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        private static T Open<T>()
+        {
+            return Application.OpenForms.Cast<Form>().SelectMany(f => new Control[] { f }.Concat(Descendants(f))).OfType<T>().FirstOrDefault();
+        }
+
+        /// <summary>The settings grid's drop-down: the editor's control gets a value typed in.</summary>
+        private sealed class DropDown : IServiceProvider, IWindowsFormsEditorService
+        {
+            private readonly int mValue;
+
+            public DropDown(int value)
+            {
+                mValue = value;
+            }
+
+            public object GetService(Type serviceType) => this;
+
+            public void DropDownControl(Control control) => ((NumericUpDown)control).Value = mValue;
+
+            public void CloseDropDown()
+            {
+            }
+
+            public DialogResult ShowDialog(Form dialog) => DialogResult.None;
         }
     }
 
