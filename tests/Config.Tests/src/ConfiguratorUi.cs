@@ -10,30 +10,59 @@ using BOSConfig;
 namespace Config.Tests
 {
     /// <summary>
-    /// The configurator's MainForm run on its own STA thread with a message loop, as `mono
+    /// The configurator's MainForm run on an STA thread with a message loop, as `mono
     /// BOSConfig.exe` runs it; the test reaches it through Invoke. Message boxes the code shows
     /// are closed by CloseDialogs, which returns their texts.
     /// </summary>
     public sealed class ConfiguratorUi : IDisposable
     {
-        private readonly Thread mThread;
+        private static Control sUiThread;
         private readonly ManualResetEventSlim mShown = new ManualResetEventSlim();
 
         public ConfiguratorUi(params string[] args)
         {
-            mThread = new Thread(() =>
+            UiThread.Invoke((Action)(() =>
             {
-                Application.EnableVisualStyles();
                 Form = new MainForm(args);
                 Form.Shown += (s, e) => mShown.Set();
-                Application.Run(Form);
-            });
-            mThread.SetApartmentState(ApartmentState.STA);
-            mThread.IsBackground = true;
-            mThread.Start();
+                Form.Show();
+            }));
             if (!mShown.Wait(TimeSpan.FromSeconds(60)))
             {
                 throw new TimeoutException("MainForm was not shown.");
+            }
+        }
+
+        /// <summary>
+        /// One STA thread with one message loop serves every test's window, as the one loop of `mono BOSConfig.exe`
+        /// does: under Mono a second thread's loop takes X events that a window of another thread waits for
+        /// (TreeView's ScrollWindow then never returns).
+        /// </summary>
+        private static Control UiThread
+        {
+            get
+            {
+                lock (typeof(ConfiguratorUi))
+                {
+                    if (sUiThread == null)
+                    {
+                        using var ready = new ManualResetEventSlim();
+                        var thread = new Thread(() =>
+                        {
+                            Application.EnableVisualStyles();
+                            sUiThread = new Control();
+                            sUiThread.CreateControl();
+                            ready.Set();
+                            Application.Run();
+                        });
+                        thread.SetApartmentState(ApartmentState.STA);
+                        thread.IsBackground = true;
+                        thread.Start();
+                        ready.Wait();
+                    }
+
+                    return sUiThread;
+                }
             }
         }
 
@@ -135,7 +164,7 @@ namespace Config.Tests
         {
             try
             {
-                Form.Invoke((Action)(() =>
+                UiThread.Invoke((Action)(() =>
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToArray())
                     {
@@ -143,17 +172,12 @@ namespace Config.Tests
                     }
 
                     Form.Close();
-                    // Ends every message loop of the thread, a dialog's too: a loop left running takes the X events
-                    // that a later test's window waits for (Mono's ScrollWindow then never returns).
-                    Application.ExitThread();
                 }));
             }
             catch (Exception)
             {
                 // Already closed.
             }
-
-            mThread.Join(TimeSpan.FromSeconds(10));
         }
     }
 }

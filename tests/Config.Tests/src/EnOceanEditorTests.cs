@@ -18,7 +18,7 @@ namespace Config.Tests
     /// <summary>The EnOcean dimmer's Switches setting edited through its type editor from the settings grid's cell.</summary>
     public class EnOceanEditorTests
     {
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void EnOceanSwitchesEditor_OpensForTheGridsSetting_AndItsChangeReachesTheServer()
         {
             using (var server = new TestServer())

@@ -17,7 +17,7 @@ namespace Config.Tests
     /// <summary>032's editors in the configurator: the strips and the AC panel its nodes name, the learn form against the stand-in's learner, the import form.</summary>
     public class GC100EditorTests
     {
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void GC100Editors_OpenForTheirNodes_AndLearnedAndImportedCodesReachTheServer()
         {
             using (var device = new GC100Device(IPAddress.Parse("127.0.0.33")))

@@ -17,7 +17,7 @@ namespace Config.Tests
     /// <summary>The Hue bridge's network settings editor, opened for the configurator's copy of the node, sends its settings to the bridge.</summary>
     public class HueEditorTests
     {
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void HueNetworkSettingsEditor_Opens_AndSetsTheBridgesAddress()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

@@ -19,7 +19,7 @@ namespace Config.Tests
     // 016's list state panel (ConfigControl "Devices.Basic.ListStatePanel"), opened as the settings grid opens it.
     public partial class SettingEditorTests
     {
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void BasicListStatePanel_AddsAStateWithItsCommand_OnTheServer()
         {
             using (var server = new TestServer())

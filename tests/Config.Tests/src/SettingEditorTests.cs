@@ -20,7 +20,7 @@ namespace Config.Tests
     /// <summary>A setting's own panel ([NodeSetting] ConfigControl), opened as the settings grid opens it, against a started server.</summary>
     public partial class SettingEditorTests
     {
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void IRTransStatesPanel_OpensFromTheGrid_AndItsChangeReachesTheServer()
         {
             using (var server = new TestServer())
@@ -48,7 +48,7 @@ namespace Config.Tests
             }
         }
 
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void FibaroDevicesPanel_ListsTheNodesOfTheServer()
         {
             using (var server = new TestServer())
@@ -73,7 +73,7 @@ namespace Config.Tests
             }
         }
 
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void MQTTClientsPanel_ListsTheClientsConnectedToTheBroker()
         {
             using (var server = new TestServer())
