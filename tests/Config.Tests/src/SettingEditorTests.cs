@@ -107,16 +107,16 @@ namespace Config.Tests
             }
         }
 
-        /// <summary>The editor the grid's cell gives the setting (GenericCell): its panel, in a window, with the setting's context.</summary>
+        /// <summary>Enters the setting's value cell in the settings grid and presses its editor button, as a user does.</summary>
         private static void OpenEditor(ConfiguratorUi ui, ConfigPanel panel, string path, string setting)
         {
             ui.Form.BeginInvoke((Action)(() =>
             {
                 panel.ShowSettings(panel.Configuration.GetNode(path));
                 DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
-                var data = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Tag).OfType<NodeSettingData>().First(d => d.Name == setting);
-                var editor = new ConfigControlEditor((ConfigControlBase)data.GetEditor(), data) { Host = data.NodeObject.Host };
-                editor.EditValue(new SettingEditorContext(data.NodeObject.Host, data), null, data.Value);
+                DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((NodeSettingData)r.Tag).Name == setting);
+                grid.CurrentCell = row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "Value"))];
+                Field<Button>(grid.EditingControl, "mButton").PerformClick();
             }));
         }
 
