@@ -3,7 +3,9 @@
 // Port, and speaks the IT100 protocol: ASCII lines of a three-digit command, its data, two hex digits
 // of the byte sum (mod 256) and CR LF. Each command is answered 500 (acknowledged) or 501 (bad
 // checksum); labels (570), status (609/610, 650/651/652), arming (656, 652), disarming (655) and a
-// wrong code (670) follow from the partition and zone state it keeps. Nothing leaves the machine.
+// wrong code (670) follow from the partition and zone state it keeps. A pushed zone alarm sends 601
+// and 654 (partition in alarm); the disarm that ends it sends 655 and 602 (zone alarm restored).
+// Nothing leaves the machine.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -20,6 +22,7 @@ namespace DSC.StandIn
         private readonly object mWriteLock = new object();
         private readonly PseudoTerminal mPty = new PseudoTerminal();
         private readonly StringBuilder mLine = new StringBuilder();
+        private readonly HashSet<int> mAlarmZones = new HashSet<int>();
         private volatile bool mDisposed;
 
         /// <param name="userCode">The four-digit code that arms and disarms (sent padded to six digits).</param>
@@ -67,6 +70,18 @@ namespace DSC.StandIn
             {
                 Send(ReadyState(partition));
             }
+        }
+
+        /// <summary>Puts a zone of partition 1 in alarm (601) and the partition with it (654).</summary>
+        public void Alarm(int zone)
+        {
+            lock (mAlarmZones)
+            {
+                mAlarmZones.Add(zone);
+            }
+
+            Send("6011" + zone.ToString("D3"));
+            Send("6541");
         }
 
         /// <summary>Sends a line as it is, followed by CR LF (e.g. one with a wrong checksum).</summary>
@@ -165,9 +180,18 @@ namespace DSC.StandIn
                     {
                         Send("670" + partition);
                     }
-                    else if (Armed.TryRemove(partition, out _))
+                    else if (Armed.TryRemove(partition, out _) | (partition == 1 && mAlarmZones.Count > 0))
                     {
                         Send("655" + partition);
+                        lock (mAlarmZones)
+                        {
+                            foreach (int zone in mAlarmZones)
+                            {
+                                Send("602" + partition + zone.ToString("D3"));
+                            }
+
+                            mAlarmZones.Clear();
+                        }
                     }
                     else
                     {

@@ -1,5 +1,6 @@
 // Runs the IT100 stand-in alone: prints the pseudo-terminal to set as the DSC node's COM Port, then
-// takes "open N" / "close N" (zone N opens or is restored) and "raw TEXT" (a line sent as it is).
+// takes "open N" / "close N" (zone N opens or is restored), "alarm N" (zone N of partition 1 in alarm,
+// ended by a disarm with the code) and "raw TEXT" (a line sent as it is).
 using System;
 
 namespace DSC.StandIn
@@ -18,6 +19,10 @@ namespace DSC.StandIn
                     if (words.Length == 2 && (words[0] == "open" || words[0] == "close") && int.TryParse(words[1], out int zone))
                     {
                         panel.SetZone(zone, words[0] == "open");
+                    }
+                    else if (words.Length == 2 && words[0] == "alarm" && int.TryParse(words[1], out zone))
+                    {
+                        panel.Alarm(zone);
                     }
                     else if (words.Length == 2 && words[0] == "raw")
                     {

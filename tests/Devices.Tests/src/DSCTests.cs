@@ -17,8 +17,9 @@ namespace Devices.Tests
 {
     /// <summary>
     /// A DSC node under Devices against the IT100 stand-in on a pseudo-terminal (its COM Port): the panel's
-    /// labels add the partition and zones, a partition is armed and disarmed (a wrong code refused), the
-    /// fire panic key raises the fire alarm, an opened zone shows, and a line with a bad checksum is dropped.
+    /// labels add the partition and zones, a partition is armed and disarmed (a wrong code refused, a
+    /// zone alarm pushed by the panel shown until the disarm ends it), the fire panic key raises the fire
+    /// alarm, an opened zone shows, and a line with a bad checksum is dropped.
     /// </summary>
     public class DSCTests
     {
@@ -30,7 +31,8 @@ namespace Devices.Tests
             NodeHost dsc = server.Devices.AddSubnode("Panel", new RenriLia.DSC.DSC());
             dsc.SetSetting("COMPort", panel.SlavePath);
 
-            await Wait.UntilAsync(() => dsc.GetNode(@"Zones\Kitchen Window", true) != null, 20000, "the panel's labels");
+            // The status report (650) follows the labels on the same thread: a ready partition has been added and initialized.
+            await Wait.UntilAsync(() => dsc.GetNode(@"Partitions\House", true)?.GetValue("Ready") is true, 20000, "the panel's labels and status");
             NodeHost house = dsc.GetNode(@"Partitions\House", true);
             Assert.True((bool)dsc.GetValue("Connected"));
             Assert.Equal(1, house.GetSetting("PartitionNumber"));
@@ -43,9 +45,14 @@ namespace Devices.Tests
             house.CallFunction("DisarmWithPIN", "9999");
             await Wait.UntilAsync(() => (PartitionState)house.GetValue("Status") == PartitionState.InvalidAccessCode, 10000, "the wrong code refused");
             Assert.True(panel.Armed.ContainsKey(1));
+            // A zone alarm (601, 654) shows on the zone and the partition until the disarm ends it (655, 602).
+            panel.Alarm(2);
+            NodeHost hall = dsc.GetNode(@"Zones\Hall Motion", true);
+            await Wait.UntilAsync(() => (bool)house.GetValue("InAlarm") && (bool)hall.GetValue("ZoneAlarm"), 10000, "the zone alarm");
             house.CallFunction("DisarmWithPIN", "1234");
             await Wait.UntilAsync(() => (PartitionState)house.GetValue("Status") == PartitionState.Disarmed, 10000, "disarmed");
             Assert.False(panel.Armed.ContainsKey(1));
+            Assert.False((bool)house.GetValue("InAlarm") || (bool)hall.GetValue("ZoneAlarm"));
 
             // The fire panic key (060 1) raises the panel's fire key alarm (621).
             dsc.CallFunction("FirePanicAlarm");
@@ -54,7 +61,6 @@ namespace Devices.Tests
             // A zone-open line with a wrong checksum is dropped; the good one after it is taken.
             panel.SendRaw("6090030A");
             panel.SetZone(2, true);
-            NodeHost hall = dsc.GetNode(@"Zones\Hall Motion", true);
             await Wait.UntilAsync(() => (bool)hall.GetValue("Value"), 10000, "the hall zone open");
             Assert.False((bool)dsc.GetNode(@"Zones\Kitchen Window", true).GetValue("Value"));
 
