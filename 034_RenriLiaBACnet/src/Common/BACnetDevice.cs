@@ -726,7 +726,7 @@ namespace RenriLia.BACnet.Common
 
                             if (!string.IsNullOrEmpty(nodeName))
                             {
-                                if (BACnet.GeneratedNodeNames == NameDisplayEnum.ObjectName)
+                                if (BACnet.GeneratedNodeNames == NameDisplayEnum.Name)
                                 {
                                     valueTag = nodeName;
                                 }

@@ -317,6 +317,8 @@ namespace RenriLia.BACnet.Common
 
         public BacnetAddress GetAddress() => BacnetDevice?.GetAddress();
 
+        public BacnetObjectId GetId() => new BacnetObjectId(ObjectType, (uint)ObjectInstance);
+
         protected BacnetValue GetBACnetValue(object value) => new BacnetValue(ValueTag, ConvertValue(value));
 
         /// <summary>

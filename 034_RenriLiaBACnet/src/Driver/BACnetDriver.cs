@@ -34,6 +34,13 @@ namespace RenriLia.BACnet.Driver
 
         internal TimeSpan Now => _clock.GetElapsedTime(0);
 
+        /// <summary>The driver of the node (015's Jigsaw makes one for its RS485 port); the clock defaults to the system's.</summary>
+        public BACnetDriver(BACnet bacnetNode, System.TimeProvider clock = null) : base(bacnetNode)
+        {
+            _bacnetNode = bacnetNode;
+            _clock = clock ?? System.TimeProvider.System;
+        }
+
         public override int ReadDelay => _bacnetNode.ReadDelay;
         public override bool CyclicalRead => true;
 
@@ -41,7 +48,7 @@ namespace RenriLia.BACnet.Driver
        {
             SetStartingValues();
 
-            if (_bacnetNode.ConnectionType == BACnetConnectionType.IP)
+            if (_bacnetNode.ConnectionType == BACnetConnectionType.IPUDP)
             {
               _bacnetClient = new BacnetClient(_bacnetNode.IPPort, 2000, 2);
             }
@@ -73,7 +80,7 @@ namespace RenriLia.BACnet.Driver
 
             if (_bacnetNode.DeviceId >= 0)
             {
-                _localDevice = new BACnetLocalDevice((uint)_bacnetNode.DeviceId, Helpers.Instance.GlobalVariables.GetBosBuildVersionString(), _bacnetClient, _clock);
+                _localDevice = new BACnetLocalDevice((uint)_bacnetNode.DeviceId, BOSCommon.Helpers.Instance.GlobalVariables.GetBosBuildVersionString(), _bacnetClient, _clock);
                 _bacnetClient.OnWhoIs += new BacnetClient.WhoIsHandler(BACnetClient_OnWhoIs);
             }
 
@@ -647,7 +654,8 @@ namespace RenriLia.BACnet.Driver
 
             var deviceBacnetAddress = bacnetDevice.DeviceBacnetAddress;
 
-            if (deviceBacnetAddress.AddressType == BACnetAddressType.IP)
+            // An address entered by hand ("Direct IP": IP Address and Port) has no type yet.
+            if (deviceBacnetAddress.AddressType == BacnetAddressTypes.None)
             {
                 if (string.IsNullOrWhiteSpace(deviceBacnetAddress.IPAddress))
                 {
