@@ -511,8 +511,6 @@ namespace RenriLia.BACnet.Driver
                 VendorId    = vendorId
             };
 
-            newDevice.SetAddress(adr);
-
             var deviceName = $"Device:{deviceId}";
 
             // When the Object Name read fails, the node keeps the fallback name holding only the
@@ -530,6 +528,8 @@ namespace RenriLia.BACnet.Driver
             }
 
             _bacnetNode.Host.AddSubnode(deviceName, newDevice);
+            // Set once added: the node's address object is made by its OnCreate, which runs as it is added.
+            newDevice.SetAddress(adr);
             Enqueue(new SupportedServices(newDevice, _bacnetClient));
         }
 

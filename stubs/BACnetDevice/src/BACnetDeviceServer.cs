@@ -8,7 +8,8 @@
 // present value and status flags when it subscribes and whenever the present value changes, by a write or as
 // its input changes (SetPresentValue, or `set <instance> <value>` on the console).
 // Objects: device 1234 "Stand-in Controller", analog input 1 "Room Temperature" (21.5 degrees Celsius),
-// analog value 2 "Setpoint" (commandable, 20), binary output 3 "Pump" (commandable, inactive).
+// analog value 2 "Setpoint" (commandable, 20), binary output 3 "Pump" (commandable, inactive). A read of device
+// instance 4194303 reads this device.
 using System;
 using System.Collections.Generic;
 using System.IO.BACnet;
@@ -64,7 +65,7 @@ namespace BACnetDevice.StandIn
 
         public int Port => ((BacnetIpUdpProtocolTransport)mClient.Transport).LocalPort;
 
-        /// <summary>Every confirmed request received, e.g. "WriteProperty OBJECT_BINARY_OUTPUT:3 PROP_PRESENT_VALUE 1 priority 8".</summary>
+        /// <summary>Every request received but I-Am, e.g. "WriteProperty OBJECT_BINARY_OUTPUT:3 PROP_PRESENT_VALUE 1 priority 8".</summary>
         public string[] Requests
         {
             get { lock (this) return mRequests.ToArray(); }
@@ -79,6 +80,7 @@ namespace BACnetDevice.StandIn
         {
             mClient.OnWhoIs += (sender, adr, low, high) =>
             {
+                Log($"WhoIs {low}-{high}");
                 if (low < 0 || (low <= DeviceId.instance && DeviceId.instance <= high))
                 {
                     mClient.Iam(DeviceId.instance, BacnetSegmentations.SEGMENTATION_NONE, adr);
@@ -99,7 +101,7 @@ namespace BACnetDevice.StandIn
         /// <summary>The priority array of a commandable object (slot 0 is priority 1; null: relinquished).</summary>
         public BacnetValue?[] GetPriorityArray(uint instance)
         {
-            lock (this) return (BacnetValue?[])mPriorities.First(x => x.Key.instance == instance).Value.Clone();
+            lock (this) return (BacnetValue?[])mPriorities[Id(instance)].Clone();
         }
 
         /// <summary>Changes a present value as the device's input does; subscribers are notified.</summary>
@@ -113,12 +115,17 @@ namespace BACnetDevice.StandIn
                 Object(instance)[BacnetPropertyIds.PROP_PRESENT_VALUE] = new List<BacnetValue> { present };
             }
 
-            Notify(mObjects.Keys.First(x => x.instance == instance));
+            Notify(Id(instance));
         }
 
         private Dictionary<BacnetPropertyIds, IList<BacnetValue>> Object(uint instance)
         {
-            return mObjects.First(x => x.Key.instance == instance && x.Key.type != BacnetObjectTypes.OBJECT_DEVICE).Value;
+            return mObjects[Id(instance)];
+        }
+
+        private BacnetObjectId Id(uint instance)
+        {
+            return mObjects.Keys.First(x => x.instance == instance && x.type != BacnetObjectTypes.OBJECT_DEVICE);
         }
 
         private Dictionary<BacnetPropertyIds, IList<BacnetValue>> Add(BacnetObjectId id, string name, BacnetValue? presentValue, uint? units, bool commandable = false)
@@ -174,6 +181,8 @@ namespace BACnetDevice.StandIn
         {
             lock (this)
             {
+                // Device instance 4194303 is "this device", for a reader that does not know its instance yet.
+                id = id.type == BacnetObjectTypes.OBJECT_DEVICE && id.instance == 4194303 ? DeviceId : id;
                 if (!mObjects.TryGetValue(id, out var properties))
                 {
                     return Error(BacnetErrorClasses.ERROR_CLASS_OBJECT, BacnetErrorCodes.ERROR_CODE_UNKNOWN_OBJECT);
@@ -227,7 +236,8 @@ namespace BACnetDevice.StandIn
         private void OnReadPropertyMultiple(BacnetClient sender, BacnetAddress adr, byte invokeId, IList<BacnetReadAccessSpecification> properties, BacnetMaxSegments maxSegments, BacnetMaxAdpu maxApdu)
         {
             Log("ReadPropertyMultiple " + string.Join(", ", properties));
-            var results = properties.Select(specification => new BacnetReadAccessResult(specification.objectIdentifier, specification.propertyReferences
+            List<BacnetReadAccessResult> results;
+            lock (this) results = properties.Select(specification => new BacnetReadAccessResult(specification.objectIdentifier, specification.propertyReferences
                 .SelectMany(reference => IsAll(reference) && mObjects.TryGetValue(specification.objectIdentifier, out var all)
                     ? all.Keys.Concat(mPriorities.ContainsKey(specification.objectIdentifier) ? new[] { BacnetPropertyIds.PROP_PRIORITY_ARRAY } : new BacnetPropertyIds[0])
                         .Select(x => new BacnetPropertyReference((uint)x, uint.MaxValue))
