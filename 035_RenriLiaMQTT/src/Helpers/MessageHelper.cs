@@ -22,8 +22,8 @@ namespace RenriLia.MQTT.Helpers
             int arrayDepth2Depth = arrayDepth2.Length;
 
             // A '#' is treated as standing in the last level of the filter. The levels before it
-            // must match exactly or be '+'.
-            if (arrayDepth1Depth >= arrayDepth2Depth && subscribedTopic.Contains('#'))
+            // must match exactly or be '+'. It also matches the parent level ("home/#" matches "home").
+            if (arrayDepth1Depth >= arrayDepth2Depth - 1 && subscribedTopic.Contains('#'))
             {
                 int manyLevelMonitoringPosition = arrayDepth2Depth - 1;
 

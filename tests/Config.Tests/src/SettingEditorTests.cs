@@ -74,12 +74,12 @@ namespace Config.Tests
         }
 
         [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
-        public void MQTTClientsPanel_ListsTheClientsConnectedToTheBroker()
+        public void MQTTClientsPanel_ListsAPlainClientConnectedToTheBroker()
         {
             using (var server = new TestServer())
             using (var ui = new ConfiguratorUi())
             {
-                // The internal broker on a free port, and a Client node of a second MQTT node connected to it at 127.0.0.1.
+                // The internal broker on a free port; an outside client connects on a plain socket.
                 var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
                 listener.Start();
                 int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
@@ -88,13 +88,12 @@ namespace Config.Tests
                 broker.SetSetting("UseInternalBroker", true);
                 broker.SetSetting("BrokerEnabled", true);
                 broker.SetSetting("BrokerPort", port);
-                NodeHost external = server.Root.GetNode("Devices").AddSubnode("External", new RenriLia.MQTT.MQTT());
-                external.SetSetting("HostAddress", "127.0.0.1");
-                external.SetSetting("Port", port);
-                external.AddSubnode("Client", new RenriLia.MQTT.Client()).SetSetting("ClientId", "panel-client");
                 server.Restart();
-                var client = (RenriLia.MQTT.Client)server.Root.GetNode(@"Devices\External\Client").NodeObject;
-                ui.WaitUntil(() => client.Connected, "the client node to connect", 45);
+                var node = (RenriLia.MQTT.MQTT)server.Root.GetNode(@"Devices\Broker").NodeObject;
+                ui.WaitUntil(() => node.Connected, "the broker to start");
+                using var plain = new Devices.Scenarios.PlainMqttClient(port);
+                Assert.Equal(0, plain.Connect("plain-client", "", ""));
+                ui.WaitUntil(() => node.Clients.Any(c => c.ClientId == "plain-client"), "the broker node to list the client");
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
                 OpenEditor(ui, panel, @"Devices\Broker", "Devices");
@@ -102,9 +101,43 @@ namespace Config.Tests
 
                 // The rows come from the broker node's GetClientIds.
                 List<string> rows = ui.Invoke(() => Descendants(OpenPanel<ClientsPanel>()).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => ((RenriLia.MQTT.Common.Client)r.DataBoundItem).ClientId).ToList());
-                Assert.Equal(new[] { "panel-client" }, rows);
+                Assert.Equal(new[] { "plain-client" }, rows);
                 ui.Invoke(() => OpenPanel<ClientsPanel>().FindForm().Close());
             }
+        }
+
+        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        public void MQTTFileImport_ReadsTheChosenCertificateIntoTheNodesSetting()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pem");
+            System.IO.File.WriteAllText(file, "-----BEGIN CERTIFICATE-----\nMIIB\n-----END CERTIFICATE-----\n");
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                NodeHost mqtt = server.Root.GetNode("Devices").AddSubnode("External", new RenriLia.MQTT.MQTT());
+                mqtt.SetSetting("SslTls", true);
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                // The editor as the grid's cell opens it (GenericCell); the grid lists no setting whose text holds "->" ("Import ->").
+                ui.Form.BeginInvoke((Action)(() =>
+                {
+                    NodeHost copy = panel.Configuration.GetNode(mqtt.Path);
+                    NodeSettingData data = copy.NodeObject.NodeSettings.First(d => d.Name == "CaCertificateEditor");
+                    ((System.Drawing.Design.UITypeEditor)data.GetEditor()).EditValue(new SettingEditorContext(copy, data), null, data.Value);
+                }));
+                Func<Form> dialog = () => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Open");
+                ui.WaitUntil(() => ui.Invoke(dialog) != null, "the file dialog");
+
+                // Mono's own file dialog: the file's path in its (editable) file name box, then Open.
+                ui.Invoke(() =>
+                {
+                    Descendants(dialog()).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                    Descendants(dialog()).OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                });
+                ui.WaitUntil(() => (string)mqtt.GetSetting("CaCertificate") == System.IO.File.ReadAllText(file), "the certificate on the server");
+                Assert.Equal("Change ->", mqtt.GetSetting("CaCertificateEditor"));
+            }
+            System.IO.File.Delete(file);
         }
 
         /// <summary>The editor the grid's cell gives the setting (GenericCell): its panel, in a window, with the setting's context.</summary>
