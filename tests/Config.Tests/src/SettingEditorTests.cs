@@ -20,7 +20,7 @@ namespace Config.Tests
     /// <summary>A setting's own panel ([NodeSetting] ConfigControl), opened as the settings grid opens it, against a started server.</summary>
     public partial class SettingEditorTests
     {
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void IRTransStatesPanel_OpensFromTheGrid_AndItsChangeReachesTheServer()
         {
             using (var server = new TestServer())
@@ -48,7 +48,7 @@ namespace Config.Tests
             }
         }
 
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void FibaroDevicesPanel_ListsTheNodesOfTheServer()
         {
             using (var server = new TestServer())
@@ -73,7 +73,7 @@ namespace Config.Tests
             }
         }
 
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void MQTTClientsPanel_ListsAPlainClientConnectedToTheBroker()
         {
             using (var server = new TestServer())
@@ -106,50 +106,61 @@ namespace Config.Tests
             }
         }
 
-        [Fact(Skip = "Hangs at times under Mono after another editor test: a leftover message loop takes the X events (see the closing note)")]
+        [Fact]
         public void MQTTFileImport_ReadsTheChosenCertificateIntoTheNodesSetting()
         {
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pem");
             System.IO.File.WriteAllText(file, "-----BEGIN CERTIFICATE-----\nMIIB\n-----END CERTIFICATE-----\n");
-            using (var server = new TestServer())
-            using (var ui = new ConfiguratorUi())
+            try
             {
-                NodeHost mqtt = server.Root.GetNode("Devices").AddSubnode("External", new RenriLia.MQTT.MQTT());
-                mqtt.SetSetting("SslTls", true);
-                ConfigPanel panel = ui.ConnectAsAdmin(server);
-
-                // The editor as the grid's cell opens it (GenericCell); the grid lists no setting whose text holds "->" ("Import ->").
-                ui.Form.BeginInvoke((Action)(() =>
+                using (var server = new TestServer())
+                using (var ui = new ConfiguratorUi())
                 {
-                    NodeHost copy = panel.Configuration.GetNode(mqtt.Path);
-                    NodeSettingData data = copy.NodeObject.NodeSettings.First(d => d.Name == "CaCertificateEditor");
-                    ((System.Drawing.Design.UITypeEditor)data.GetEditor()).EditValue(new SettingEditorContext(copy, data), null, data.Value);
-                }));
-                Func<Form> dialog = () => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Open");
-                ui.WaitUntil(() => ui.Invoke(dialog) != null, "the file dialog");
+                    NodeHost mqtt = server.Root.GetNode("Devices").AddSubnode("External", new RenriLia.MQTT.MQTT());
+                    mqtt.SetSetting("SslTls", true);
+                    ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                // Mono's own file dialog: the file's path in its (editable) file name box, then Open.
-                ui.Invoke(() =>
-                {
-                    Descendants(dialog()).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                    Descendants(dialog()).OfType<Button>().First(b => b.Text == "Open").PerformClick();
-                });
-                ui.WaitUntil(() => (string)mqtt.GetSetting("CaCertificate") == System.IO.File.ReadAllText(file), "the certificate on the server");
-                Assert.Equal("Change ->", mqtt.GetSetting("CaCertificateEditor"));
+                    // The editor as the grid's cell opens it (GenericCell); the grid lists no setting whose text holds "->" ("Import ->").
+                    ui.Form.BeginInvoke((Action)(() =>
+                    {
+                        NodeHost copy = panel.Configuration.GetNode(mqtt.Path);
+                        NodeSettingData data = copy.NodeObject.NodeSettings.First(d => d.Name == "CaCertificateEditor");
+                        ((System.Drawing.Design.UITypeEditor)data.GetEditor()).EditValue(new SettingEditorContext(copy, data), null, data.Value);
+                    }));
+                    Func<Form> dialog = () => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Open");
+                    ui.WaitUntil(() => dialog() != null, "the file dialog");
+
+                    // Mono's own file dialog: the file's folder in its (editable) file name box and Open (it opens the folder:
+                    // the dialog refuses a file while its own folder, kept from its last use, does not exist), then the file.
+                    ui.Form.BeginInvoke((Action)(() =>
+                    {
+                        ComboBox name = Descendants(dialog()).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+                        Button open = Descendants(dialog()).OfType<Button>().First(b => b.Text == "Open");
+                        name.Text = System.IO.Path.GetDirectoryName(file);
+                        open.PerformClick();
+                        name.Text = file;
+                        open.PerformClick();
+                    }));
+                    ui.WaitUntil(() => (string)mqtt.GetSetting("CaCertificate") == System.IO.File.ReadAllText(file), "the certificate on the server");
+                    Assert.Equal("Change ->", mqtt.GetSetting("CaCertificateEditor"));
+                }
             }
-            System.IO.File.Delete(file);
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
         }
 
-        /// <summary>The editor the grid's cell gives the setting (GenericCell): its panel, in a window, with the setting's context.</summary>
+        /// <summary>Enters the setting's value cell in the settings grid and presses its editor button, as a user does.</summary>
         private static void OpenEditor(ConfiguratorUi ui, ConfigPanel panel, string path, string setting)
         {
             ui.Form.BeginInvoke((Action)(() =>
             {
                 panel.ShowSettings(panel.Configuration.GetNode(path));
                 DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
-                var data = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Tag).OfType<NodeSettingData>().First(d => d.Name == setting);
-                var editor = new ConfigControlEditor((ConfigControlBase)data.GetEditor(), data) { Host = data.NodeObject.Host };
-                editor.EditValue(new SettingEditorContext(data.NodeObject.Host, data), null, data.Value);
+                DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((NodeSettingData)r.Tag).Name == setting);
+                grid.CurrentCell = row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "Value"))];
+                Field<Button>(grid.EditingControl, "mButton").PerformClick();
             }));
         }
 
