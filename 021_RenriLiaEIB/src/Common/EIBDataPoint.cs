@@ -1,6 +1,5 @@
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Interfaces;
-using BOSCommon.Node.PropertyControls;
 using RenriLia.EIB.Driver.Common;
 using Knx.Falcon;
 using System;

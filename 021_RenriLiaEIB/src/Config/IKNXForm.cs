@@ -1,6 +1,5 @@
 using BOSCommon.Log.Data;
 using BOSCommon.Node.Common;
-using System.Windows.Forms;
 
 namespace RenriLia.EIB.Config
 {

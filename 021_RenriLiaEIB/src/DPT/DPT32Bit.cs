@@ -1,6 +1,5 @@
 using RenriLia.EIB.Common;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Attributes;
 using BOSCommon.Interfaces;
 using System;
 

@@ -1,4 +1,3 @@
-using BOSCommon.Attributes;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using RenriLia.EIB.Common;

@@ -1,7 +1,4 @@
 using BOSCommon;
-using BOSCommon.Attributes;
-using BOSCommon.DataModel;
-using BOSCommon.Enums;
 using BOSCommon.Node;
 using BOSCommon.Node.Attributes;
 using RenriLia.EIB.Common;

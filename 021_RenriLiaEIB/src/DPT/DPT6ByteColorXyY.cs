@@ -1,4 +1,3 @@
-using BOSCommon.Attributes;
 using BOSCommon.Node;
 using BOSCommon.Node.Attributes;
 using RenriLia.EIB.Common;

@@ -4,7 +4,7 @@ namespace RenriLia.EIB.DPT
     using System.Runtime.Serialization;
     using BOSCommon.Node.Attributes;
     using RenriLia.EIB.Common;
-    using RenriLia.EIB.DPT.Enums.DPT245600;
+    using static RenriLia.EIB.DPT.Enums.DPT245600;
 
     /// <summary>
     /// <para> DPT 245.600 DALI convertors test result </para>

@@ -1,10 +1,8 @@
 using RenriLia.EIB.Common;
 using RenriLia.EIB.DPT.Enums;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.BaseTypes;
 using BOSCommon.Node.Common;
 using System.Runtime.Serialization;
-using BOSCommon.Enums;
 using BOSCommon.Obsolete;
 
 namespace RenriLia.EIB.DPT

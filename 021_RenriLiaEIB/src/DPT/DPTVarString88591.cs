@@ -1,7 +1,6 @@
 using RenriLia.EIB.Common;
 using RenriLia.EIB.DPT.Enums;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.BaseTypes;
 using BOSCommon.Node.Common;
 using System.Runtime.Serialization;
 using System.Text;

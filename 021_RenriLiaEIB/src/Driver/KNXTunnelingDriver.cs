@@ -336,7 +336,7 @@ namespace RenriLia.EIB.Driver
                 await queueitem.OnAckAsync();
             }
 
-            if (datagram.Status != ResponseStatus.None)
+            if (datagram.Status != ErrorCodes.E_NO_ERROR)
             {
                 // A refused connect waits 120 s before retrying. Failed secure authentication
                 // waits 60 s, and dropped links or heartbeats wait 3 s.

@@ -1,11 +1,6 @@
-using BOSCommon.Communication.Http;
-using BOSCommon.Helpers.Common;
-using BOSCommon.HostsCore;
 using BOSCommon.Object.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Services.WebRTC;
-using RenriLia.EIB.Reborn;
-using RenriLia.EIB.Setup;
 using System;
 using System.Text.Json.Serialization;
 using SIPSorcery.Net;

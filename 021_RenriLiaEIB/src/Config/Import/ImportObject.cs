@@ -1,5 +1,4 @@
 using RenriLia.EIB.Common;
-using RenriLia.EIB.Config.Class;
 using Knx.Falcon;
 using System;
 using System.IO;

@@ -1,8 +1,5 @@
 using RenriLia.EIB.Common;
-using RenriLia.EIB.Node;
-using RenriLia.EIB.Node.Data;
 using BOSCloud;
-using BOSCommon.BOSCloud.Node.Data;
 using BOSCommon.Log.Data;
 using BOSCommon.Node;
 using BOSCommon.Node.Common;

@@ -1,9 +1,6 @@
 using RenriLia.EIB.Common;
-using RenriLia.EIB.Node;
-using RenriLia.EIB.Node.Data;
 using RenriLia.EIB.Driver.Common;
 using BOSCloud;
-using BOSCommon.BOSCloud.Node.Data;
 using BOSCommon.Log.Data;
 using BOSCommon.Node;
 using BOSCommon.Node.Common;

@@ -1,7 +1,4 @@
 using RenriLia.EIB.Common;
-using BOSCommon.BOSCloud.Node.Data;
-using BOSCommon.Connectors.TCP;
-using BOSCommon.IO;
 using BOSCommon.Log.Data;
 using BOSCommon.Node;
 using BOSCommon.Node.Common;

@@ -1,4 +1,4 @@
-using RenriLia.EIB.Driver.KNXServer.Enums;
+using RenriLia.EIB.Driver.Tunneling.Enums;
 using RenriLia.EIB.Driver.KNXServer.TCP;
 
 using System.Net;

@@ -159,7 +159,10 @@ namespace RenriLia.EIB.Driver.Tunneling.Enums
         [Description("Version 1 - UDP")]
         v1,
         [Description("Version 2 - TCP")]
-        v2
+        v2,
+        // The names newer callers give version 2 (KNXnet/IP 3rd edition: TCP and tunnelling v2).
+        KNXnetIPServiceV2 = v2,
+        ThirdEdition = v2
     }
 
     // KNXNET/IP core service types (KNX 3_8_2 3.6.1 Table 9)
@@ -173,6 +176,14 @@ namespace RenriLia.EIB.Driver.Tunneling.Enums
         RemoteConfigurationAndDiagnosis = 0x0702,
         ObjectServer = 0x0800,
         Security = 0x0901,
+        // Family and version as the device information blocks of search and description responses name them.
+        CORE_V1 = 0x0201,
+        CORE_V2 = 0x0202,
+        DEVICE_MANAGEMENT_V1 = 0x0301,
+        DEVICE_MANAGEMENT_V2 = 0x0302,
+        TUNNELING_V1 = 0x0401,
+        TUNNELING_V2 = 0x0402,
+        SECURITY_V1 = 0x0901,
     }
 
     // The service identifiers
@@ -256,6 +267,7 @@ namespace RenriLia.EIB.Driver.Tunneling.Enums
         /// Tunneling Container(4) - Tunneling Feature Set (36)
         /// </summary>
         TUNNELLING_FEATURESET = 0x0424,
+        TUNNELLING_FEATURE_SET = TUNNELLING_FEATURESET,
         /// <summary>
         /// Security(9) - Secure Wrapper (80)
         /// </summary>
@@ -282,6 +294,7 @@ namespace RenriLia.EIB.Driver.Tunneling.Enums
     public enum SessionStatusCode : byte
     {
         SUCCESS = 0x00,
+        STATUS_AUTHENTICATION_SUCCESS = SUCCESS,
         STATUS_AUTHENTICATION_FAILED = 0x01,
         STATUS_UNAUTHENTICATED = 0x02,
         STATUS_TIMEOUT = 0x03,
