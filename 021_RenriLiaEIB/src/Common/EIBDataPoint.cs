@@ -357,7 +357,7 @@ namespace RenriLia.EIB.Common
         }
 
 
-        public void OnDataSend(object value, bool readResponse)
+        public void OnDataSend(object value, bool readResponse = false)
         {
             if (KNX == null)
             {

@@ -256,7 +256,7 @@ public sealed class DPT3ByteColorRGB : Common.EIBDataPoint
         // A frame shorter than three bytes becomes black instead of throwing; bytes after the
         // third are ignored.
         if (data.Length < 3)
-            return Color.Black;
+            return Color.FromArgb(0, 0, 0);
 
         return Color.FromArgb(data[0], data[1], data[2]);
     }

@@ -112,8 +112,8 @@ public sealed class DPT3OctetUnsignedValueWithEnum : Common.EIBDataPoint
         NodeValueData nodeValueData = NodeValues.FirstOrDefault(x => x.Name == nameof(Mode));
         if (nodeValueData != null)
         {
-            nodeValueData.Descriptions = newMode.StatusValues;
-            nodeValueData.ValueChanged(newMode);
+            nodeValueData.Descriptions = string.Join(";", newMode.StatusValues.Select(x => $"{x.Value}={x.Text}"));
+            nodeValueData.ObjectValueChanged(newMode);
         }
     }
 
@@ -149,8 +149,8 @@ public sealed class DPT3OctetUnsignedValueWithEnum : Common.EIBDataPoint
                 NodeValueData nodeValueData = NodeValues.FirstOrDefault(x => x.Name == nameof(Mode));
                 if (nodeValueData != null)
                 {
-                    nodeValueData.Descriptions = newMode.StatusValues;
-                    nodeValueData.ValueChanged(newMode);
+                    nodeValueData.Descriptions = string.Join(";", newMode.StatusValues.Select(x => $"{x.Value}={x.Text}"));
+                    nodeValueData.ObjectValueChanged(newMode);
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace RenriLia.EIB.DPT
 				return ValueObject switch
 				{
 					string value => value,
-					byte[] data when data.Length >= 16 => new IPAddress(data.AsSpan(0, 16)).ToString(),
+					byte[] data when data.Length >= 16 => new IPAddress(data.Take(16).ToArray()).ToString(),
 					_ => "",
 				};
 			}
@@ -79,7 +79,7 @@ namespace RenriLia.EIB.DPT
 		{
 			if (value is byte[] bytes && bytes.Length >= 16)
 			{
-				return new IPAddress(bytes.AsSpan(0, 16)).GetAddressBytes();
+				return new IPAddress(bytes.Take(16).ToArray()).GetAddressBytes();
 			}
 			// Only IPv6 text is accepted. IPv4 text or null throws instead of producing a
 			// four-byte telegram.

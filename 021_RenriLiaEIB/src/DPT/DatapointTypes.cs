@@ -159,6 +159,8 @@ namespace RenriLia.EIB.DPT {
         Garbage = 41            ,
         [Description("Radio Converter (meter side)")]
         RadioConverter = 55     ,
+        [Description("Reserved")]
+        Reserved = 0xFF         ,
     }
     #endregion
 
@@ -806,6 +808,7 @@ namespace RenriLia.EIB.DPT {
         Undefined       = 0     ,
         [Description("16.000 ASCII")]
         StringASCII     = 0     ,
+        Ascii           = StringASCII,
         [Description("16.001 8859 1")]
         String88591     = 1     ,
     }

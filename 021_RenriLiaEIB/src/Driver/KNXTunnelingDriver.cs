@@ -361,7 +361,7 @@ namespace RenriLia.EIB.Driver
 
             var InfoServiceEnable = new RawQueueItem("InfoServiceEnable",
                 new TunnelFeature(Services.TUNNELLING_FEATURE_SET, ChannelId, 0, TunnelingFeatureIdentifiers.InfoServiceEnable,
-                    1).GetBytes());
+                    new byte[] { 1 }).GetBytes());
             // On TCP the feature-set frame waits in the queue like any other item. On UDP it is
             // written directly, bypassing the queue.
             if (mHostProtocol == HostProtocol.TCP)

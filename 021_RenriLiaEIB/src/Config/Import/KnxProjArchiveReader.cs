@@ -56,7 +56,7 @@ namespace RenriLia.EIB.Config.Import
         /// </summary>
         public static bool IsPasswordProtected(ZipArchive outer)
         {
-            ArgumentNullException.ThrowIfNull(outer);
+            _ = outer ?? throw new ArgumentNullException(nameof(outer));
 
             var info = outer.Entries.FirstOrDefault(e => _projectInfoEntryRegex.IsMatch(e.FullName));
 
@@ -131,17 +131,17 @@ namespace RenriLia.EIB.Config.Import
         /// </summary>
         public static string GenerateEts6ZipPassword(string password)
         {
-            ArgumentNullException.ThrowIfNull(password);
+            _ = password ?? throw new ArgumentNullException(nameof(password));
 
             // The salt is UTF-8 but the password is UTF-16-LE; both encodings must stay as they
             // are to reproduce the expected key.
             var salt = Encoding.UTF8.GetBytes(_ets6PasswordSalt);
             var pwBytes = Encoding.Unicode.GetBytes(password);
 
-            byte[] hash = Rfc2898DeriveBytes.Pbkdf2(
+            byte[] hash = new Rfc2898DeriveBytes(
                 pwBytes, salt,
                 _ets6PasswordIterations,
-                HashAlgorithmName.SHA256,
+                HashAlgorithmName.SHA256).GetBytes(
                 _ets6PasswordKeyLength);
 
             // 32 bytes encode to a 44-character Base64 string, and that string is used as the zip
@@ -157,7 +157,7 @@ namespace RenriLia.EIB.Config.Import
         /// </summary>
         public static byte[] ReadEntry(Stream outerStream, string entryName, string password)
         {
-            ArgumentNullException.ThrowIfNull(outerStream);
+            _ = outerStream ?? throw new ArgumentNullException(nameof(outerStream));
             if (string.IsNullOrEmpty(entryName))
                 throw new ArgumentNullException(nameof(entryName));
 

@@ -130,6 +130,8 @@ namespace RenriLia.EIB.Driver.Tunneling.Enums
     {
         UDP = 0x01,
         TCP = 0x02,
+        IPV4_UDP = UDP,
+        IPV4_TCP = TCP,
     }
 
     // The KNX Media (See KNX 3_8_2 4.5.2.2.2.2 Table 2) <Table-Start name="Domain_Address_Types" ShortName="Addr_T" Cols="4"> <Name Old="Domain_Address_Parameters">KNX Medium Codes</Name> <Alias>Addr_T</Alias>

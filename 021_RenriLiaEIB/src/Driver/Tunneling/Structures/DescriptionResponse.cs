@@ -63,10 +63,10 @@ namespace RenriLia.EIB.Driver.Tunneling.Structures
                 if (structureLength == 0)
                     break;
 
-                if (descriptionTypeCode == (byte)DescriptionTypeCodes.DEVICE_INFO)
+                if (descriptionTypeCode == (byte)DescriptionTypes.DEVICE_INFO)
                     DeviceHardware =
                         new DIBDeviceInformation(bytes.Skip((int)offset).Take((int)structureLength).ToArray());
-                else if (descriptionTypeCode == (byte)DescriptionTypeCodes.SUPP_SVC_FAMILIES)
+                else if (descriptionTypeCode == (byte)DescriptionTypes.SUPP_SVC_FAMILIES)
                     SupportedServiceFamilies =
                         new DIBSupportedServiceFamilies(bytes.Skip(offset).Take(structureLength).ToArray());
 
