@@ -122,7 +122,7 @@ namespace Knx.Falcon.Sdk
             {
                 try
                 {
-                    udp.Send(Frame(DisconnectRequest, new byte[] { mChannel, 0 }, Hpai(new IPEndPoint(IPAddress.Any, 0))), 0);
+                    Send(udp, Frame(DisconnectRequest, new byte[] { mChannel, 0 }, Hpai(new IPEndPoint(IPAddress.Any, 0))));
                 }
                 catch (SocketException)
                 {
@@ -163,7 +163,8 @@ namespace Knx.Falcon.Sdk
             byte[] cemi = Cemi(mRouting ? (byte)0x29 : (byte)0x11, mRouting ? mIndividualAddress : (ushort)0, address.Address, apci, value, priority);
             if (mRouting)
             {
-                await mUdp.SendAsync(Frame(RoutingIndication, cemi), 0);
+                byte[] indication = Frame(RoutingIndication, cemi);
+                await mUdp.SendAsync(indication, indication.Length, mRemote);
                 return true;
             }
             await mSendLock.WaitAsync(ct);
@@ -252,7 +253,7 @@ namespace Knx.Falcon.Sdk
             byte[] cemi = null;
             if (service == TunnellingRequest && body.Length > 4 && body[1] == mChannel)
             {
-                udp.Send(Frame(TunnellingAck, new byte[] { 4, mChannel, body[2], 0 }), 0);
+                Send(udp, Frame(TunnellingAck, new byte[] { 4, mChannel, body[2], 0 }));
                 // A repeated request (same sequence number) is acknowledged again but not taken twice.
                 if (body[2] == mReceiveSequence)
                 {
@@ -267,7 +268,7 @@ namespace Knx.Falcon.Sdk
             }
             else if (service == DisconnectRequest && !mRouting && body.Length > 0 && body[0] == mChannel)
             {
-                udp.Send(Frame(DisconnectResponse, new byte[] { mChannel, 0 }), 0);
+                Send(udp, Frame(DisconnectResponse, new byte[] { mChannel, 0 }));
                 SetState(BusConnectionState.Closed);
             }
 
@@ -335,6 +336,8 @@ namespace Knx.Falcon.Sdk
             ct.ThrowIfCancellationRequested();
             return null;
         }
+
+        private static void Send(UdpClient udp, byte[] frame) => udp.Send(frame, frame.Length);
 
         /// <summary>A KNXnet/IP frame: header (length 6, version 1.0, service, total length) and the parts.</summary>
         internal static byte[] Frame(ushort service, params byte[][] parts)
