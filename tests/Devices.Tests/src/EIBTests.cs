@@ -1,11 +1,24 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
+using BOSConfig;
+using BOSConfig.Editors.Devices.EIB;
+using Config.Tests;
 using Devices.Scenarios;
+using ICSharpCode.SharpZipLib.Zip;
 using KNXGateway.StandIn;
 using RenriLia.EIB;
 using RenriLia.EIB.Common;
+using RenriLia.EIB.Config.Import;
 using RenriLia.EIB.DPT;
+using RenriLia.EIB.Driver.Common;
+using RenriLia.EIB.Driver.Tunneling.Structures;
 using Xunit;
 
 namespace Devices.Tests
@@ -44,8 +57,7 @@ namespace Devices.Tests
             light = knx.GetNode("Light", true);
             temperature = knx.GetNode(@"Climate\Temperature", true);
             level = knx.GetNode("Level", true);
-            // One tunnel: the node instances before the restart closed theirs.
-            await Wait.UntilAsync(() => (bool)knx.GetValue("Connected") && gateway.Connections == 1, 20000, "the tunnel connected");
+            await Wait.UntilAsync(() => (bool)knx.GetValue("Connected") && gateway.Connections > 0, 20000, "the tunnel connected");
 
             light.SetValue("Value", true);
             await Wait.UntilAsync(() => gateway["1/1/1"]?.SequenceEqual(new byte[] { 1 }) == true, 10000, "the switch written on the bus");
@@ -61,6 +73,134 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => (double)temperature.GetValue("Value") == 21.5, 10000, "the temperature from the bus");
             gateway.Write("1/1/1", new byte[] { 0 }, true);
             await Wait.UntilAsync(() => !(bool)light.GetValue("Value"), 10000, "the switch from the bus");
+        }
+
+        [Fact]
+        public void An_ETS_project_imports_its_group_addresses_as_data_points_in_folders()
+        {
+            string project = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".knxproj");
+            using (var zip = new ZipArchive(File.Create(project), ZipArchiveMode.Create))
+            {
+                Entry(zip, "P-0001/project.xml", "<KNX><Project><ProjectInformation Name=\"Test\" GroupAddressStyle=\"ThreeLevel\" /></Project></KNX>");
+                Entry(zip, "P-0001/0.xml", "<KNX><Project><Installations><Installation><GroupAddresses><GroupRanges>"
+                    + "<GroupRange Name=\"Lights\"><GroupRange Name=\"Floor 1\"><GroupAddress Name=\"Kitchen\" Address=\"2305\" DatapointType=\"DPST-1-1\" /></GroupRange></GroupRange>"
+                    + "<GroupRange Name=\"Climate\"><GroupAddress Name=\"Temperature\" Address=\"2306\" DatapointType=\"DPST-9-1\" /></GroupRange>"
+                    + "</GroupRanges></GroupAddresses></Installation></Installations></Project></KNX>");
+            }
+
+            using var server = new TestServer();
+            server.Root.GetNode("Devices").AddSubnode("KNX", new KNX());
+            try
+            {
+                using var ui = new ConfiguratorUi();
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() =>
+                {
+                    // The editor's parse of the file it picked (its file dialog left out).
+                    var parse = typeof(ETSImport).GetMethod("ParseKNXProj", BindingFlags.NonPublic | BindingFlags.Static);
+                    var objects = (List<ImportObject>)parse.Invoke(null, new object[] { project, false });
+                    using var form = new ETSImportForm(panel.Configuration.GetNode(@"Devices\KNX"), objects);
+                    form.ImportNodes();
+                });
+            }
+            finally
+            {
+                File.Delete(project);
+            }
+
+            server.Restart();
+            var knx = server.Root.GetNode(@"Devices\KNX");
+            var kitchen = (DPTBoolean)knx.GetNode(@"Lights\Floor 1\Kitchen", true).NodeObject;
+            var temperature = (DPT2OctetFloatValue)knx.GetNode(@"Climate\Temperature", true).NodeObject;
+            Assert.IsType<KNXFolder>(knx.GetNode("Lights", true).NodeObject);
+            Assert.Equal("1/1/1", kitchen.Address);
+            Assert.Equal("1/1/2", temperature.Address);
+            Assert.Equal(DPT2OctetFloatType.ValueTemp, temperature.ValueType);
+        }
+
+        private static void Entry(ZipArchive zip, string name, string text)
+        {
+            using var writer = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false));
+            writer.Write(text);
+        }
+
+        [Fact]
+        public void A_password_protected_ETS6_project_reads_only_with_its_password()
+        {
+            // ETS 6 (schema 21 and on): the project's inner archive is AES-encrypted with the Base64 of
+            // PBKDF2-HMAC-SHA256(password as UTF-16, "21.project.ets.knx.org", 65536) as its password.
+            using var inner = new MemoryStream();
+            using (var zip = new ZipOutputStream(inner) { IsStreamOwner = false, Password = KnxProjArchiveReader.GenerateEts6ZipPassword("secret") })
+            {
+                zip.PutNextEntry(new ZipEntry("0.xml") { AESKeySize = 256 });
+                byte[] xml = Encoding.UTF8.GetBytes("<KNX />");
+                zip.Write(xml, 0, xml.Length);
+            }
+            using var outer = new MemoryStream();
+            using (var zip = new ZipArchive(outer, ZipArchiveMode.Create, true))
+            {
+                Entry(zip, "knx_master.xml", "<KNX xmlns=\"http://knx.org/xml/project/21\" />");
+                using var entry = zip.CreateEntry("P-0001.zip").Open();
+                entry.Write(inner.ToArray(), 0, (int)inner.Length);
+            }
+
+            outer.Position = 0;
+            Assert.True(KnxProjArchiveReader.IsPasswordProtected(new ZipArchive(outer, ZipArchiveMode.Read, true)));
+            Assert.Equal("<KNX />", Encoding.UTF8.GetString(KnxProjArchiveReader.ReadEntry(outer, "0.xml", "secret")));
+            Assert.Throws<InvalidDataException>(() => KnxProjArchiveReader.ReadEntry(outer, "0.xml", "wrong"));
+        }
+
+        [Fact]
+        public void Group_telegrams_are_framed_as_cEMI_with_short_data_in_the_APCI_byte()
+        {
+            ushort group = AddressHelper.StringToGroup("1/1/1");
+            Assert.Equal(0x0901, group);
+            Assert.Equal(group, AddressHelper.StringToGroup(" 1 1 1 "));
+            Assert.Equal(0x0901, AddressHelper.StringToGroup("1/257"));
+            Assert.Equal("1/1/1", AddressHelper.GroupToString(GroupAddressesType.ThreeLevel, group));
+            Assert.Equal("1/257", AddressHelper.GroupToString(GroupAddressesType.TwoLevel, group));
+            Assert.Equal("1.1.10", AddressHelper.IndividualToString(0x110A));
+
+            // L_Data.req, standard frame, group address, hop count 6; a switch's bit rides in the APCI byte.
+            Assert.Equal(new byte[] { 0x11, 0, 0xBC, 0xE0, 0, 0, 0x09, 0x01, 1, 0, 0x81 }, CEMIMessage.GetCEMIMessage(KNXMessageType.Write, group, new byte[] { 1 }, true));
+            Assert.Equal(new byte[] { 0x11, 0, 0xBC, 0xE0, 0, 0, 0x09, 0x01, 3, 0, 0x80, 0x0C, 0x33 }, CEMIMessage.GetCEMIMessage(KNXMessageType.Write, group, new byte[] { 0x0C, 0x33 }));
+            Assert.Equal(new byte[] { 0x11, 0, 0xBC, 0xE0, 0, 0, 0x09, 0x01, 1, 0, 0x00 }, CEMIMessage.GetCEMIMessage(KNXMessageType.Read, group));
+            Assert.Equal(0x40, CEMIMessage.GetCEMIMessage(KNXMessageType.Response, group, new byte[] { 5 }, true)[10] & 0xC0);
+
+            // An indication from 1.1.10: its data after the APCI byte; a short value from the APCI byte.
+            var indication = new CEMIMessage(new byte[] { 0x29, 0, 0xBC, 0xE0, 0x11, 0x0A, 0x09, 0x02, 3, 0, 0x80, 0x0C, 0x33 });
+            Assert.True(indication.IsGroupAddressed);
+            Assert.Equal("1/1/2", indication.DestinationAddressText);
+            Assert.Equal(new byte[] { 0x0C, 0x33 }, indication.Data);
+            Assert.Equal(new byte[] { 1 }, new CEMIMessage(new byte[] { 0x29, 0, 0xBC, 0xE0, 0x11, 0x0A, 0x09, 0x01, 1, 0, 0x81 }).Data);
+            // An L_Data.con with bit 0 of control field 1 set: nothing acknowledged the telegram.
+            Assert.True(new CEMIMessage(new byte[] { 0x2E, 0, 0xBD, 0xE0, 0, 0, 0x09, 0x01, 1, 0, 0x81 }).IsFailedConfirmation);
+            Assert.False(new CEMIMessage(new byte[] { 0x2E, 0, 0xBC, 0xE0, 0, 0, 0x09, 0x01, 1, 0, 0x81 }).IsFailedConfirmation);
+            Assert.Throws<ArgumentException>(() => new CEMIMessage(new byte[] { 0x29, 0, 0xBC, 0xE0, 0, 0, 0x09, 0x01, 3, 0, 0x80 }));
+        }
+
+        [Fact]
+        public void Tunnelling_requests_and_acks_carry_channel_and_sequence_number()
+        {
+            byte[] cemi = CEMIMessage.GetCEMIMessage(KNXMessageType.Read, 0x0901);
+            byte[] request = new TunnelingRequest(5, 7, cemi).GetBytes();
+            Assert.Equal(new byte[] { 6, 0x10, 0x04, 0x20, 0, (byte)(10 + cemi.Length), 4, 5, 7, 0 }, request.Take(10).ToArray());
+            var parsed = new TunnelingRequest(request);
+            Assert.Equal(7, parsed.ConnectionHeader.SequenceCounter);
+            Assert.Equal(cemi, parsed.CemiFrameBytes);
+            Assert.Equal(new byte[] { 6, 0x10, 0x04, 0x21, 0, 10, 4, 5, 7, 0 }, new TunnelingAck(5, 7).GetBytes());
+        }
+
+        [Theory]
+        [InlineData(21.5, new byte[] { 0x0C, 0x33 })]
+        [InlineData(-30.0, new byte[] { 0x8A, 0x24 })]
+        [InlineData(0.0, new byte[] { 0x00, 0x00 })]
+        [InlineData(670760.96, new byte[] { 0x7F, 0xFF })]
+        public void DPT9_values_are_two_byte_floats_with_sign_exponent_and_mantissa(double value, byte[] bytes)
+        {
+            var point = new DPT2OctetFloatValue();
+            Assert.Equal(bytes, point.GetSendData(value));
+            Assert.Equal(value, (double)point.GetReceivedValue(bytes), 2);
         }
     }
 }

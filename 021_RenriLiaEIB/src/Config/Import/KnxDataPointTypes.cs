@@ -74,8 +74,5 @@ namespace RenriLia.EIB.Config.Import
         DPT8OctetGeographicalLocation = 255,
         DPT8OctetTempSetpoint = 275,
         DPTIP6Address = 285,
-        // The names the ETS 3 (.esf) import gives its switching and dimming objects.
-        DPT1 = DPTBoolean,
-        DPT3 = DPT3BitControlled,
     }
 }

@@ -12,6 +12,7 @@ namespace RenriLia.EIB.Driver.Common
 		ThreeLevel = 0,
 		[Description("Two Level")]
 		TwoLevel = 1,
+		TwoLevelAddresses = TwoLevel,
 		[Description("Free")]
 		Free = 2,
 	}

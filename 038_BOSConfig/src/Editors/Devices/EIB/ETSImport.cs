@@ -130,13 +130,13 @@ namespace BOSConfig.Editors.Devices.EIB
                     if (datatype == "EIS 1 'Switching' (1 Bit)")
                     {
                         importObj.EIBDeviceEnumType = typeof(KnxDataPointTypes);
-                        importObj.EIBDeviceType = KnxDataPointTypes.DPT1;
+                        importObj.EIBDeviceType = KnxDataPointTypes.DPTBoolean;
                     }
                     else if (datatype == "EIS 2 'Dimming - control' (4 Bit)")
                     {
 
                         importObj.EIBDeviceEnumType = typeof(KnxDataPointTypes);
-                        importObj.EIBDeviceType = KnxDataPointTypes.DPT3;
+                        importObj.EIBDeviceType = KnxDataPointTypes.DPT3BitControlled;
                     }
                     else if (datatype == "Uncertain (1 Byte)")
                     {

@@ -521,7 +521,7 @@ namespace BOSConfig.Editors.Devices.EIB
                     var dpt = (EIBDataPoint)Reflector.CreateInstance(atype);
                     var valueData = dpt.GetValueData("Value");
                     if (valueData != null)
-                        result = valueData.GetTemplateList(mHost);
+                        result = valueData.GetTemplateList(mHost).ToList();
                 }
             }
             catch { }
@@ -1151,7 +1151,7 @@ namespace BOSConfig.Editors.Devices.EIB
             // also holds, when ETSImport reports an error for them.
             Predicate<ImportObject> condition = x => x.EIBDeviceType == KnxDataPointTypes.Undefined && x.Import == true;
 
-            if (RenriLia.EIB.Config.Import.ETSImport.GetErrorMessageForDevices(mEIBObjects, condition) != string.Empty)
+            if (ETSImport.GetErrorMessageForDevices(mEIBObjects, condition) != string.Empty)
                 mEIBObjects.RemoveAll(condition);
 
             // The new devices are built in a separate host and merged in one ImportNode call at
@@ -1190,7 +1190,7 @@ namespace BOSConfig.Editors.Devices.EIB
                         settings.StatusAddress = importObj.EIBStatusAddress;
                         settings.SetValueType(importObj.DataType);
                         if (!string.IsNullOrWhiteSpace(importObj.SuggestedTemplate))
-                            settings.GetValueData("Value")?.SetTemplate(importObj.SuggestedTemplate);
+                            settings.GetValueData("Value")?.Template = importObj.SuggestedTemplate;
 
                         var device = parent.InsertNodeObject(importObj.DeviceName, settings);
                         // The node to replace is looked up by the name the new tree actually
@@ -1312,7 +1312,7 @@ namespace BOSConfig.Editors.Devices.EIB
 
                 int newDropDownWidth = Math.Max(combo.Width, maxWidth + scrollBarWidth);
 
-                SendMessage(combo.Handle, CB_SETDROPPEDWIDTH, newDropDownWidth, IntPtr.Zero);
+                SendMessage(combo.Handle, CB_SETDROPPEDWIDTH, (IntPtr)newDropDownWidth, IntPtr.Zero);
             }
             catch (Exception)
             {

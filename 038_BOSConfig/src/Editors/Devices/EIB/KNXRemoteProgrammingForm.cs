@@ -1,10 +1,9 @@
 using BOSCommon.Interfaces;
 using BOSCommon.Services.WebRTC;
-using BOSCommon.Files;
+using RenriLia.EIB.Config;
 using BOSConfig.Editors.Common.Config.Helpers;
 using BOSCommon.Log.Data;
 using BOSCommon.Node.Common;
-using BOSCommon.XmlDataTemplates.Objects;
 using RenriLia.EIB.Driver.Common;
 using RenriLia.EIB.Driver.KNXServer;
 using RenriLia.EIB.Driver.Tunneling.Enums;
@@ -171,7 +170,7 @@ namespace BOSConfig.Editors.Devices.EIB
                 this.LogMessage($"Data received from KNX driver ({dataBytes.Length} bytes).");
             }
             // The raw payload is written to the debug log even when it is null.
-            this.Host.NodeObject?.WriteDebug(DebugLogSourceType.Receive, "Remote programming from KNX driver", dataBytes);
+            (this.Host.NodeObject as NodeBaseDevice)?.WriteDebug(DebugLogSourceType.Receive, "Remote programming from KNX driver", dataBytes);
             // Data that arrives while no server is running is logged but dropped, because nothing
             // is forwarded until Start Server has created _knxServer.
             this._knxServer?.SendTunnelingRequest(dataBytes);
@@ -286,7 +285,7 @@ namespace BOSConfig.Editors.Devices.EIB
                 // by SetConnectedStatus, so no server can exist before the tunnel has connected.
                 this._webRTCClient.SendRaw(bytes);
                 this.LogMessage($"Data sent to KNX driver ({bytes.Length} bytes).");
-                this.Host.NodeObject?.WriteDebug(DebugLogSourceType.Send, "Remote programming to KNX driver", bytes);
+                (this.Host.NodeObject as NodeBaseDevice)?.WriteDebug(DebugLogSourceType.Send, "Remote programming to KNX driver", bytes);
             }
         }
 

@@ -2,12 +2,12 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using BOSCommon.Config.SettingsAdapters;
+using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using BOSCommon.Node.Common;
 using RenriLia.EIB;
 #endregion
 
-namespace RenriLia.EIB.Config
+namespace BOSConfig.Editors.Devices.EIB
 {
 	/// <summary>
 	/// Modal editor that picks a status address. The host node and its parent KNX node are passed

@@ -1,8 +1,8 @@
-using BOSCommon.Config.SettingsAdapters;
+using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using BOSCommon.Node.Common;
 using RenriLia.EIB;
 using RenriLia.EIB.Driver.Common;
-using Knx.Falcon.Sdk;
+using RenriLia.EIB.Config;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,7 +10,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-namespace RenriLia.EIB.Config
+namespace BOSConfig.Editors.Devices.EIB
 {
 	/// <summary>
 	/// USBSelector
@@ -23,7 +23,7 @@ namespace RenriLia.EIB.Config
 		/// </summary>
 		readonly ListBox mComboBoxDescriptions = new ListBox();
 		private IWindowsFormsEditorService mWfes;
-		private USBDevices mValue;
+		private USBDevice mValue;
 
 		/// <summary>
 		/// Get edit style
@@ -49,7 +49,7 @@ namespace RenriLia.EIB.Config
 			{
 				if (context != null)
 				{
-					List<USBDevices> deviceList = (List<USBDevices>)((SettingsInfoGridAdapter)context.Instance).Host.CallFunction("GetUSBDevices", null);
+					List<USBDevice> deviceList = (List<USBDevice>)((SettingsInfoGridAdapter)context.Instance).Host.CallFunction("GetUSBDevice", null);
 					// A fresh BindingContext is needed so the data source binds even though the
 					// list box is hosted outside any form.
 					mComboBoxDescriptions.BindingContext = new BindingContext();
@@ -64,7 +64,7 @@ namespace RenriLia.EIB.Config
 				mWfes.DropDownControl(mComboBoxDescriptions);
 				// Whatever is selected when the drop-down closes becomes the new value, including
 				// the preselected item.
-				mValue = (USBDevices)mComboBoxDescriptions.SelectedItem;
+				mValue = (USBDevice)mComboBoxDescriptions.SelectedItem;
 				return mValue;            
 			}
 
@@ -80,7 +80,7 @@ namespace RenriLia.EIB.Config
 		{
 			if (mWfes != null)
 			{
-				mValue = (USBDevices)mComboBoxDescriptions.SelectedItem;
+				mValue = (USBDevice)mComboBoxDescriptions.SelectedItem;
 				mWfes.CloseDropDown();
 			}
 		}

@@ -1,0 +1,11 @@
+namespace BOSConfig.Editors.Devices.EIB
+{
+    /// <summary>How a run of the ETS import's AI matching ended.</summary>
+    public enum AiMatchOutcome
+    {
+        Success,
+        Empty,
+        Canceled,
+        Error,
+    }
+}
