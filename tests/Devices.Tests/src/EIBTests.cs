@@ -18,6 +18,7 @@ using RenriLia.EIB.Common;
 using RenriLia.EIB.Config.Import;
 using RenriLia.EIB.DPT;
 using RenriLia.EIB.Driver.Common;
+using RenriLia.EIB.Driver.Discovery;
 using RenriLia.EIB.Driver.Tunneling.Structures;
 using Xunit;
 
@@ -73,6 +74,11 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => (double)temperature.GetValue("Value") == 21.5, 10000, "the temperature from the bus");
             gateway.Write("1/1/1", new byte[] { 0 }, true);
             await Wait.UntilAsync(() => !(bool)light.GetValue("Value"), 10000, "the switch from the bus");
+
+            // The connection type's discovery (a SEARCH_REQUEST, aimed at the stand-in) finds the gateway.
+            Environment.SetEnvironmentVariable("BOS_KNX_SEARCH_ADDRESS", "127.0.0.1:" + gateway.Port);
+            var found = (KNXDiscoveryData)(await ((KNX)knx.NodeObject).DiscoverAsync()).Single();
+            Assert.Equal(("KNX IP Stand-in", "127.0.0.1", gateway.Port), (found.Name, found.Address, found.Port));
         }
 
         [Fact]
