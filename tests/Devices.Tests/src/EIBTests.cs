@@ -19,6 +19,8 @@ using RenriLia.EIB.Config.Import;
 using RenriLia.EIB.DPT;
 using RenriLia.EIB.Driver.Common;
 using RenriLia.EIB.Driver.Discovery;
+using RenriLia.EIB.Driver.KNXServer;
+using KNXnetIPServiceTypeVersion = RenriLia.EIB.Driver.Tunneling.Enums.KNXnetIPServiceTypeVersion;
 using RenriLia.EIB.Driver.Tunneling.Structures;
 using Xunit;
 
@@ -79,6 +81,52 @@ namespace Devices.Tests
             Environment.SetEnvironmentVariable("BOS_KNX_SEARCH_ADDRESS", "127.0.0.1:" + gateway.Port);
             var found = (KNXDiscoveryData)(await ((KNX)knx.NodeObject).DiscoverAsync()).Single();
             Assert.Equal(("KNX IP Stand-in", "127.0.0.1", gateway.Port), (found.Name, found.Address, found.Port));
+        }
+
+        [Fact]
+        public async Task The_KNX_IP_server_tunnels_a_client_over_TCP_and_sends_it_the_bus_telegrams()
+        {
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // Version 2: the KNX IP driver sees tunnelling v2 in the description and moves to TCP.
+            var knxServer = new KNXServer(port, 0x11FA, "Test KNX IP Server", null, KNXnetIPServiceTypeVersion.v2, null, null, false);
+            var requests = new List<CEMIMessage>();
+            knxServer.TunnelingRequest += cemi =>
+            {
+                lock (requests) requests.Add(cemi);
+                // The bus confirms it, as a TP-UART interface behind the server would.
+                byte[] confirmation = cemi.GetBytes();
+                confirmation[0] = 0x2E;
+                knxServer.SendTunnelingRequest(confirmation);
+            };
+            knxServer.StartServer();
+            try
+            {
+                using var server = new ServerFixture();
+                var knx = server.Devices.AddSubnode("KNX", new KNX());
+                knx.SetSetting("ConnectionType", RenriLia.EIB.Common.ConnectionTypes.IP);
+                knx.SetSetting("IPAddress1", "127.0.0.1");
+                knx.SetSetting("Port1", port);
+                knx.AddSubnode("Light", new DPTBoolean()).SetSetting("Address", "1/1/1");
+                knx.AddSubnode("Temperature", new DPT2OctetFloatValue()).SetSetting("Address", "1/1/2");
+                server.Restart();
+                knx = server.Devices.GetNode("KNX", true);
+                await Wait.UntilAsync(() => (bool)knx.GetValue("Connected"), 20000, "the tunnel connected");
+                Assert.Equal("1.1.250", knx.CallFunction("GetKNXServerIndividualAddress"));
+
+                knx.GetNode("Light", true).SetValue("Value", true);
+                await Wait.UntilAsync(() => { lock (requests) return requests.Any(r => r.DestinationAddressText == "1/1/1" && r.APCI == 0x81); }, 10000, "the write at the server");
+                await Wait.UntilAsync(() => (bool)knx.GetNode("Light", true).GetValue("Value"), 10000, "the confirmed value");
+
+                knxServer.SendTunnelingRequest(new byte[] { 0x29, 0, 0xBC, 0xE0, 0x11, 0x0A, 0x09, 0x02, 3, 0, 0x80, 0x0C, 0x33 });
+                await Wait.UntilAsync(() => (double)knx.GetNode("Temperature", true).GetValue("Value") == 21.5, 10000, "the telegram from the server");
+            }
+            finally
+            {
+                knxServer.StopServer();
+            }
         }
 
         [Fact]
