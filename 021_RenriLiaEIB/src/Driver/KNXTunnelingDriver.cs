@@ -336,7 +336,7 @@ namespace RenriLia.EIB.Driver
                 await queueitem.OnAckAsync();
             }
 
-            if (datagram.Status != ResponseStatus.None)
+            if (datagram.Status != ErrorCodes.E_NO_ERROR)
             {
                 // A refused connect waits 120 s before retrying. Failed secure authentication
                 // waits 60 s, and dropped links or heartbeats wait 3 s.
@@ -361,7 +361,7 @@ namespace RenriLia.EIB.Driver
 
             var InfoServiceEnable = new RawQueueItem("InfoServiceEnable",
                 new TunnelFeature(Services.TUNNELLING_FEATURE_SET, ChannelId, 0, TunnelingFeatureIdentifiers.InfoServiceEnable,
-                    1).GetBytes());
+                    new byte[] { 1 }).GetBytes());
             // On TCP the feature-set frame waits in the queue like any other item. On UDP it is
             // written directly, bypassing the queue.
             if (mHostProtocol == HostProtocol.TCP)
