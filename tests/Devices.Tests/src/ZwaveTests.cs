@@ -44,6 +44,7 @@ namespace Devices.Tests
             // Discovery: the init data's node list, protocol info, node information, then the thermometer's configuration.
             Assert.True((bool)zwave.CallFunction("StartProcedure", "Discovery"));
             await Wait.UntilAsync(() => Status(zwave.GetNode("Multilevel Sensor 2", true)) == NodeStatus.Ready, 30000, "the thermometer configured");
+            await Wait.UntilAsync(() => (string)zwave.GetValue("Procedure") == "", 10000, "the discovery finished");
             Assert.NotNull(zwave.GetNode("Controller 1", true));
             NodeHost temperature = zwave.GetNode(@"Multilevel Sensor 2\Temperature", true);
             Assert.Equal(21.5, temperature.GetValue("Value"));
