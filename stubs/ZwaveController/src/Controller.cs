@@ -6,7 +6,8 @@
 // times) until the host ACKs them. It answers version, init data (its node list), capabilities,
 // SUC node id, node protocol info and node information, sends data to its devices (the response,
 // the transmit-status callback, then the device's report as an application command handler frame),
-// and plays the add-node and remove-node flows when a device's button is pressed. Nothing leaves
+// tells whether a node failed and removes a failed one, and plays the add-node and remove-node flows
+// when a device's button is pressed. Nothing leaves
 // the machine.
 using System;
 using System.Collections.Concurrent;
@@ -315,6 +316,12 @@ namespace ZwaveController.StandIn
                     break;
                 case 0x62:
                     Respond(function, device != null && device.Reachable ? (byte)0 : (byte)1);
+                    break;
+                case 0x61:
+                    // Remove failed node: only a node that does not answer leaves (callback status 1), else 0.
+                    Respond(function, 0x00);
+                    bool failed = device != null && !device.Reachable && Nodes.TryRemove(node, out _);
+                    Request(function, payload[payload.Length - 1], failed ? (byte)0x01 : (byte)0x00);
                     break;
             }
         }

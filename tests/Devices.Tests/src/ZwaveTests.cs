@@ -207,7 +207,8 @@ namespace Devices.Tests
     /// The Serial API rules the driver rests on: the frame and its checksum, the parser's cutting of
     /// the byte stream; through the stand-in, a frame with a bad checksum refused (NAK) and taken
     /// when sent again, the driver's frame sent again after the controller's NAK or CAN, and a
-    /// transmit status taken only under the driver's own callback id.
+    /// transmit status taken only under the driver's own callback id; a node that no longer answers is
+    /// removed as failed.
     /// </summary>
     public class ZwaveProtocolTests
     {
@@ -272,6 +273,10 @@ namespace Devices.Tests
             binary.SetValue("Value", false);
             await Wait.UntilAsync(() => !(bool)switchNode.GetValue("Reachable"), 10000, "the switch unreachable");
             Assert.True((bool)binary.GetValue("Value"));
+
+            // The controller removes a node that does not answer (the devices panel's Remove Failed).
+            zwave.CallFunction("RemoveFailed", (byte)3);
+            await Wait.UntilAsync(() => zwave.GetNode("Binary Switch 3", true) == null, 10000, "the failed switch removed");
         }
 
         private static void AssertSentTwice(Controller controller)
