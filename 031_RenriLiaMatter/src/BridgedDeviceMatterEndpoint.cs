@@ -4,7 +4,6 @@ using System.Linq;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Clusters.Common;
-using RenriLia.Matter.Clusters.Diagnostics;
 
 namespace RenriLia.Matter
 {

@@ -2,7 +2,6 @@ using BOSCommon.Log.Common;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
-using BOSCommon.Station.Common;
 using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Driver;

@@ -1,36 +1,21 @@
 using System.Net.WebSockets;
+using BOSCommon.Drivers.Common;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Log.Common;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Extensions;
 using BOSCommon.Node.Object;
-using BOSCommon.Resources;
-using RenriLia.Matter.Clusters.Basic;
 using RenriLia.Matter.Clusters.Common;
-using RenriLia.Matter.Clusters.Diagnostics.General;
-using RenriLia.Matter.Clusters.Diagnostics.Icd;
-using RenriLia.Matter.Clusters.Diagnostics.Software;
-using RenriLia.Matter.Clusters.Diagnostics.Thread;
-using RenriLia.Matter.Clusters.Transport.Requestor;
-using RenriLia.Matter.Clusters.Utility.AudioAndVideoMetadata;
-using RenriLia.Matter.Clusters.Utility.Messages;
-using RenriLia.Matter.Clusters.Utility.Networking;
 using RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;
 using RenriLia.Matter.Clusters.Utility.SystemModel;
-using RenriLia.Matter.Clusters.Utility.SystemParameters;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Docker;
 using RenriLia.Matter.Driver;
-using RenriLia.Matter.Driver.Server;
 using RenriLia.Matter.Exceptions;
 using RenriLia.Matter.Helpers;
-using RenriLia.Matter.HostObjects.GroupCommunication;
 using RenriLia.Matter.Models.MatterMessageModels;
 using RenriLia.Matter.Models.Structs.AccessControl;
 using RenriLia.Matter.Models.Structs.Binding;
-using RenriLia.Matter.Models.Structs.BridgedDevice;
-using RenriLia.Matter.Models.Structs.PushAvPrestreamManagement;
 
 namespace RenriLia.Matter;
 

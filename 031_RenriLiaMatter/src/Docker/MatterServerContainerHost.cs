@@ -1,4 +1,3 @@
-using BOSCommon.Constants;
 using BOSCommon.Docker;
 using BOSCommon.Helpers.Hardware;
 using RenriLia.Matter;

@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using BOSCommon.Log.Data;
-using RenriLia.Matter.Settings;
 
 namespace RenriLia.Matter.Docker
 {

@@ -29,6 +29,12 @@ namespace BOSCommon.Docker
         /// <summary>Address of the engine's API, null when none is set.</summary>
         public Uri EngineUrl { get; }
 
+        /// <summary>A container run through the docker command; its output lines go to writeLog.</summary>
+        public IDockerContainer GetContainer(DockerContainerConfig config, string logSource, Action<string> writeLog)
+        {
+            return new DockerCliContainer(config, logSource, writeLog);
+        }
+
         /// <summary>True when a Docker engine answered the first ping.</summary>
         public bool IsHardwareSupported => mSupported.Value;
 

@@ -164,6 +164,10 @@ namespace BOSServer.Web
                         return new ConfigNodeResult { Error = "The root can't be deleted." };
                     }
 
+                    foreach (NodeHost deleted in host)
+                    {
+                        deleted.NodeObject?.OnDeleted();
+                    }
                     host.Remove();
                     return new ConfigNodeResult { Path = host.Path };
                 case "rename":

@@ -2,9 +2,7 @@ using System.ComponentModel;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Log.Common;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Common.Interfaces;
 using BOSCommon.Node.Interfaces;
-using BOSCommon.Resources;
 using BOSCommon.ValueTypes;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Exceptions;
@@ -16,7 +14,6 @@ using RenriLia.Matter.Models.Structs.ModeBase;
 using Newtonsoft.Json.Linq;
 #if !AUTHORING
 using System.Linq;
-using BOSCommon.Components;
 #endif
 
 namespace RenriLia.Matter.Clusters.Common;

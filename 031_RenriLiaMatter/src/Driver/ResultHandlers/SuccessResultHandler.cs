@@ -1,5 +1,4 @@
 using BOSCommon.Drivers.Matter;
-using BOSCommon.Drivers.Matter.Guards;
 using BOSCommon.Log.Common;
 using BOSCommon.Log.Data;
 using RenriLia.Matter.Clusters.Common;

@@ -3,6 +3,7 @@ using BOSCommon.Log.Data;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
 using BOSCommon.Object.Attributes;
+using EditorAttribute = BOSCommon.Object.Attributes.EditorAttribute;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

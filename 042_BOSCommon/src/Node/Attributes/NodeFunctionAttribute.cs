@@ -24,6 +24,14 @@ namespace BOSCommon.Node.Attributes
             FilterPropertyValue = filterPropertyValue;
         }
 
+        /// <summary>A function shown under the name, in the group, with its description ([NodeFunction("Name", "", "Description")]).</summary>
+        public NodeFunctionAttribute(string displayName, string category, string description)
+        {
+            DisplayName = displayName;
+            Category = category;
+            Description = description;
+        }
+
         /// <summary>Icon shown for it, a path under the icon folder (e.g. "Weather\Sun.svg").</summary>
         public string Image { get; set; }
 

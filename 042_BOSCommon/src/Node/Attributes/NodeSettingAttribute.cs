@@ -25,7 +25,7 @@ namespace BOSCommon.Node.Attributes
         }
 
         /// <summary>A setting with its group and flags as named arguments ([NodeSetting("Type", "Info", readOnly: true)]).</summary>
-        public NodeSettingAttribute(string displayName, string category = null, string description = null, bool readOnly = false, bool hidden = false,
+        public NodeSettingAttribute(string displayName = null, string category = null, string description = null, bool readOnly = false, bool hidden = false,
             string filterPropertyName = null, object filterPropertyValue = null) : base(displayName, description)
         {
             Category = category;

@@ -1,5 +1,4 @@
 using BOSCommon.Drivers.Matter;
-using BOSCommon.Drivers.Matter.Models;
 using BOSCommon.Log.Common;
 using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Common;

@@ -3,7 +3,6 @@ using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Exceptions;
-using RenriLia.Matter.Extensions;
 using RenriLia.Matter.Helpers;
 using RenriLia.Matter.Models.Bitmaps.Groups;
 using RenriLia.Matter.Models.Commands.Groups.Request;

@@ -1,6 +1,5 @@
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Nodes;
 using BOSCommon.ValueTypes;
 using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Common;

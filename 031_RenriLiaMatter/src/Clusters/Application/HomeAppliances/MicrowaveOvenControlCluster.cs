@@ -6,7 +6,6 @@ using RenriLia.Matter.Common;
 using RenriLia.Matter.Exceptions;
 using RenriLia.Matter.Helpers;
 using RenriLia.Matter.Models.Commands.MicrowaveOvenControl;
-using RenriLia.Matter.Models.Enums.MicrowaveOvenControl;
 using RenriLia.Matter.Models.MatterMessageModels;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;

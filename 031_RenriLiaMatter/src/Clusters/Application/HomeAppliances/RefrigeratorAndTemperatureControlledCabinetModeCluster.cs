@@ -1,5 +1,4 @@
 using BOSCommon.Drivers.Matter;
-using BOSCommon.DriversConfigurations.Driver.Actions;
 using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Common;

@@ -8,7 +8,6 @@ using RenriLia.Matter.Models.Commands.TemperatureControl;
 using RenriLia.Matter.Models.MatterMessageModels;
 using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Clusters.Common;
-using RenriLia.Matter.Drivers;
 using RenriLia.Matter.Exceptions;
 using BOSCommon.ValueTypes;
 using Newtonsoft.Json.Linq;

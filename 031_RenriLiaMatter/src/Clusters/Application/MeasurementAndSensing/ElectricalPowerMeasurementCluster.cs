@@ -4,7 +4,6 @@ using BOSCommon;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Node;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.State;
 using BOSCommon.ValueTypes;
 using Newtonsoft.Json.Linq;
 using RenriLia.Matter.Common;

@@ -4,6 +4,7 @@ using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Exceptions;
 using RenriLia.Matter.Models.Enums;
+using IlluminanceMeasurement = RenriLia.Matter.Models.Enums.IlluminanceMeasurement;
 using RenriLia.Matter.Models.MatterMessageModels;
 using System;
 using System.Collections.Generic;

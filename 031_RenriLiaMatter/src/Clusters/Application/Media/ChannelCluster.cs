@@ -4,7 +4,6 @@ using BOSCommon.ValueTypes;
 using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Exceptions;
-using RenriLia.Matter.Extensions;
 using RenriLia.Matter.Helpers;
 using RenriLia.Matter.Models.Bitmaps.Channel;
 using RenriLia.Matter.Models.Commands.Channel.Response;

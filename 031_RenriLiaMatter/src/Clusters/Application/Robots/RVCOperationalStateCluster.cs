@@ -4,15 +4,12 @@ using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Clusters.Application.General;
 using RenriLia.Matter.Models.Commands.OperationalState.Response;
 using RenriLia.Matter.Models.Enums.RVCOperationalState;
-using RenriLia.Matter.Models.Mappings;
 using RenriLia.Matter.Models.MatterMessageModels;
 using RenriLia.Matter.Models.Structs.OperationalState;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 #if !AUTHORING
-using BOSCommon.Node.Common.Interfaces;
-using RenriLia.Matter.Models.MessageResultData;
 #endif
 
 namespace RenriLia.Matter.Clusters.Application.Robots;

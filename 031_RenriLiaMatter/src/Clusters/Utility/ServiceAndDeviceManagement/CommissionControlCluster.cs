@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BOSCommon.Attributes;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Node.Attributes;
 using Newtonsoft.Json.Linq;

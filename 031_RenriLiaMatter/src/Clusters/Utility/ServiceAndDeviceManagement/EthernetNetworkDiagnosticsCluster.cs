@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using BOSCommon.Attributes;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Clusters.Common;

@@ -15,7 +15,6 @@ using RenriLia.Matter.Models.Commands.NodeOperationalCredentials.Response;
 using RenriLia.Matter.Models.Enums.NodeOperationalCredentials;
 using RenriLia.Matter.Models.MatterMessageModels;
 using RenriLia.Matter.Models.Structs.NodeOperationalCredentials;
-using RenriLia.Matter.Utility;
 using Newtonsoft.Json.Linq;
 
 namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;

@@ -12,7 +12,6 @@ using RenriLia.Matter.Models.Commands.OTASoftwareUpdateProvider.Request;
 using RenriLia.Matter.Models.Commands.OTASoftwareUpdateProvider.Response;
 using RenriLia.Matter.Models.Enums.OTASoftwareUpdateProvider;
 using RenriLia.Matter.Models.MatterMessageModels;
-using RenriLia.Matter.Utility;
 
 namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;
 

@@ -14,7 +14,6 @@ using RenriLia.Matter.Models.Enums.OTASoftwareUpdateRequestor;
 using RenriLia.Matter.Models.Events.OTASoftwareUpdateRequestor;
 using RenriLia.Matter.Models.MatterMessageModels;
 using RenriLia.Matter.Models.Structs.OTASoftwareUpdateRequestor;
-using RenriLia.Matter.Utility;
 using Newtonsoft.Json.Linq;
 
 namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;

@@ -1,5 +1,4 @@
 using BOSCommon.Drivers.Matter;
-using BOSCommon.Logic.DependencyInjection;
 using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Common;

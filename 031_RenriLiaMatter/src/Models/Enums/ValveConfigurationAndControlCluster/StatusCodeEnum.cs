@@ -1,4 +1,3 @@
-using RenriLia.TelvaZo.Helpers;
 
 namespace RenriLia.Matter.Models.Enums.ValveConfigurationAndControlCluster
 {

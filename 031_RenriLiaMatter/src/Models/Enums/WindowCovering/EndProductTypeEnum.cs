@@ -1,4 +1,3 @@
-using RenriLia.TelvaZo.Helpers;
 using System.ComponentModel;
 
 namespace RenriLia.Matter.Models.Enums.WindowCovering

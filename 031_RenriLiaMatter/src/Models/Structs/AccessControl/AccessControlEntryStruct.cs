@@ -1,6 +1,4 @@
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Models;
-using RenriLia.Matter.Drivers;
 using RenriLia.Matter.Models.Enums.AccessControl;
 using RenriLia.Matter.Models.MatterMessageModels;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Models;
 using Newtonsoft.Json.Linq;
 using System.Runtime.Serialization;
 

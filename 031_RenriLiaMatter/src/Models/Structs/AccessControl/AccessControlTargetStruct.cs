@@ -1,7 +1,5 @@
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Models;
-using RenriLia.Matter.Drivers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Runtime.Serialization;

@@ -2,8 +2,6 @@ using RenriLia.Matter.Clusters;
 using RenriLia.Matter.Models.Enums.Actions;
 using RenriLia.Matter.Models.Bitmaps.Actions;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Models;
-using RenriLia.Matter.Drivers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;

@@ -1,7 +1,5 @@
 using RenriLia.Matter.Models.Enums.Actions;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Models;
-using RenriLia.Matter.Drivers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;

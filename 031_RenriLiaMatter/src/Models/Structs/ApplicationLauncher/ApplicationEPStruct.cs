@@ -1,6 +1,4 @@
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Models;
-using RenriLia.Matter.Drivers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;

@@ -1,6 +1,4 @@
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Models;
-using RenriLia.Matter.Drivers;
 using RenriLia.Matter.Models.Enums.AudioOutput;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

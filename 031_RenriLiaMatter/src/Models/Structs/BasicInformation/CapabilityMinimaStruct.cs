@@ -1,6 +1,5 @@
 using System;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Structs;
 using Newtonsoft.Json.Linq;
 
 namespace RenriLia.Matter.Models.Structs.BasicInformation

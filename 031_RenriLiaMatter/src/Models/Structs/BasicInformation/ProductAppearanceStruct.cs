@@ -1,7 +1,6 @@
 using System;
 using RenriLia.Matter.Models.Enums.BasicInformation;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Structs;
 using Newtonsoft.Json.Linq;
 
 namespace RenriLia.Matter.Models.Structs.BasicInformation

@@ -1,7 +1,6 @@
 using System;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Structs;
 using RenriLia.Matter.Models.MatterMessageModels;
 using Newtonsoft.Json.Linq;
 

@@ -1,6 +1,5 @@
 using RenriLia.Matter.Models.Enums.Channel;
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Node.Clusters;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Runtime.Serialization;

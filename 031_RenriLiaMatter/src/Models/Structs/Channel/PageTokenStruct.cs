@@ -1,5 +1,4 @@
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Node.Clusters;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Runtime.Serialization;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using BOSCommon.Converters;
 using BOSCommon.Node.Attributes;
-using BOSCommon.Node.Structs;
 using RenriLia.Matter.Helpers;
 using RenriLia.Matter.Models.Bitmaps.Channel;
 using RenriLia.Matter.Models.Structs.ContentLauncher;

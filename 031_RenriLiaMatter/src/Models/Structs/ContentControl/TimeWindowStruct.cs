@@ -1,7 +1,6 @@
 using RenriLia.Matter.Models.Bitmaps.ContentControl;
 using RenriLia.Matter.Models.Enums.ContentControl;
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Node.Clusters;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

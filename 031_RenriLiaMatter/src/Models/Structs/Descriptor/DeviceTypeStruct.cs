@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Models.Structs.WebSocket.Managed_Device;
 using Newtonsoft.Json.Linq;
 
 namespace RenriLia.Matter.Models.Structs.Descriptor;

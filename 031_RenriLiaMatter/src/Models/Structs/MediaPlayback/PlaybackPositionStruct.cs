@@ -1,12 +1,10 @@
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Communication;
 using RenriLia.Matter.Helpers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using static RenriLia.Matter.Communication.ResponseParser;
 
 namespace RenriLia.Matter.Models.Structs.MediaPlayback
 {

@@ -1,6 +1,4 @@
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Communication;
-using RenriLia.Matter.Extensions;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Runtime.Serialization;

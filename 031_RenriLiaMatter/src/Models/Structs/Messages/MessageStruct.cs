@@ -1,15 +1,12 @@
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Communication;
 using RenriLia.Matter.Helpers;
 using RenriLia.Matter.Models.Bitmaps.Messages;
 using RenriLia.Matter.Models.Enums.Messages;
-using RenriLia.Matter.Extensions;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using static RenriLia.Matter.Communication.ResponseParser;
 
 namespace RenriLia.Matter.Models.Structs.Messages
 {

@@ -1,12 +1,10 @@
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Communication;
 using RenriLia.Matter.Models.Bitmaps.NetworkCommissioning;
 using RenriLia.Matter.Models.Enums.NetworkCommissioning;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Runtime.Serialization;
-using static RenriLia.Matter.Communication.ResponseParser;
 
 namespace RenriLia.Matter.Models.Structs.NetworkCommissioning
 {

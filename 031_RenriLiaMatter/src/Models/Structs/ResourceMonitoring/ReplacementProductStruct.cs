@@ -1,5 +1,4 @@
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Extensions;
 using RenriLia.Matter.Models.Enums.ResourceMonitoring;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Validation.Attributes;
 using Newtonsoft.Json.Linq;
 
 #endregion

@@ -3,7 +3,6 @@
 using System;
 using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Models.SemanticTags;
-using RenriLia.Matter.Validation.Attributes;
 using Newtonsoft.Json.Linq;
 
 #endregion

@@ -2,7 +2,6 @@
 
 using System;
 using BOSCommon.Node.Attributes;
-using RenriLia.Matter.Validation.Attributes;
 using Newtonsoft.Json.Linq;
 
 #endregion

@@ -1,4 +1,3 @@
-using RenriLia.Matter.Models.Bitmaps.AdministratorCommissioning;
 using RenriLia.Matter.Models.Enums.AdministratorCommissioning;
 
 namespace RenriLia.Matter.Models.Commands.AdministratorCommissioning.Request

@@ -1,4 +1,3 @@
-using RenriLia.Matter.Models.Definitions;
 using RenriLia.Matter.Models.Enums.ContentControl;
 
 namespace RenriLia.Matter.Models.Commands.ContentControl.Request

@@ -1,5 +1,6 @@
 using RenriLia.Matter.Models.Enums.DoorLock;
 using RenriLia.Matter.Models.Enums.TimeSync;
+using StatusCodeEnum = RenriLia.Matter.Models.Enums.TimeSync.StatusCodeEnum;
 
 namespace RenriLia.Matter.Models.Commands.DoorLock.Response
 {

@@ -1,0 +1,9 @@
+namespace RenriLia.Matter.Common
+{
+    /// <summary>Names of the value templates (General\Templates) the cluster values use.</summary>
+    public enum NodePropertyTemplateEnum
+    {
+        Label,
+        Millisecond,
+    }
+}

@@ -1,0 +1,9 @@
+namespace BOSCommon.Docker
+{
+    /// <summary>Docker's --restart policies.</summary>
+    public enum DockerRestartPolicy
+    {
+        No,
+        UnlessStopped,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace BOSCommon.Drivers.Matter
+{
+    public class MatterObjectSerializationException : Exception
+    {
+        public MatterObjectSerializationException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+}
