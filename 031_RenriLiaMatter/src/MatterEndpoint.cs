@@ -134,7 +134,7 @@ namespace RenriLia.Matter
             .FirstOrDefault();
 
         [NodeSetting(Hidden = true)]
-        public bool SupportsIdentify => IdentifyCluster is not null && IdentifyCluster.IdentifyType.Mode != IdentifyTypeEnum.None;
+        public bool SupportsIdentify => IdentifyCluster is not null && IdentifyCluster.IdentifyType.Mode != (int)Models.Enums.Identify.IdentifyType.None;
 
         [NodeSetting(
             DisplayName = "Identify Type",

@@ -13,6 +13,7 @@ using RenriLia.Matter.Docker;
 using RenriLia.Matter.Driver;
 using RenriLia.Matter.Exceptions;
 using RenriLia.Matter.Helpers;
+using RenriLia.Matter.Models.Enums.AccessControl;
 using RenriLia.Matter.Models.MatterMessageModels;
 using RenriLia.Matter.Models.Structs.AccessControl;
 using RenriLia.Matter.Models.Structs.Binding;
@@ -443,7 +444,7 @@ public class MatterServer : NodeBaseDevice, IBOSMatterServer
             groupId: path.GroupId,
             endpointId: path.EndpointId,
             clusterId: path.ClusterId,
-            commandName: commandName,
+            innerCommandName: commandName,
             payload: payload,
             timedRequestTimeoutMs: timedRequestTimeoutMs
         );
@@ -727,8 +728,8 @@ public class MatterServer : NodeBaseDevice, IBOSMatterServer
         accessControlEntryInfos
             .Add(new()
             {
-                Privilege = AccessControlEntryStruct.AccessControlEntryPrivilegeEnum.Operate,
-                AuthMode = AccessControlEntryStruct.AccessControlEntryAuthModeEnum.CASE,
+                Privilege = (int)AccessControlEntryPrivilegeEnum.Operate,
+                AuthMode = (int)AccessControlEntryAuthModeEnum.CASE,
                 Subjects =
                 [
                     bindingNodeId
@@ -789,8 +790,8 @@ public class MatterServer : NodeBaseDevice, IBOSMatterServer
         accessControlEntryInfos
             .Add(new()
             {
-                Privilege = AccessControlEntryStruct.AccessControlEntryPrivilegeEnum.Administer,
-                AuthMode = AccessControlEntryStruct.AccessControlEntryAuthModeEnum.CASE,
+                Privilege = (int)AccessControlEntryPrivilegeEnum.Administer,
+                AuthMode = (int)AccessControlEntryAuthModeEnum.CASE,
                 Subjects =
                 [
                     targetNodeId

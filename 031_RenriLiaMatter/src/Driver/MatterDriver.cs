@@ -151,11 +151,11 @@ public class MatterDriver : BOSCommon.Drivers.Common.IDriver
     private async Task ReceiveLoopAsync(CancellationToken ct)
     {
         var buffer = new byte[8192];
-        await using var messageBuffer = new MemoryStream();
+        using var messageBuffer = new MemoryStream();
 
         while (!ct.IsCancellationRequested)
         {
-            var result = await _wsClient.ReceiveAsync(buffer.AsMemory(), ct);
+            var result = await _wsClient.ReceiveAsync(new ArraySegment<byte>(buffer), ct);
             // A close frame ends this loop normally; WebSocketLoopAsync then runs its cleanup and
             // reconnects.
             if (result.MessageType == WebSocketMessageType.Close) break;
@@ -1028,7 +1028,7 @@ public class MatterDriver : BOSCommon.Drivers.Common.IDriver
             // Each send gets its own 10 second limit; a timeout raises OperationCanceledException,
             // logged as a send timeout.
             using var sendCts = new CancellationTokenSource(TimeSpan.FromSeconds(10));
-            await _wsClient.SendAsync(data.AsMemory(), WebSocketMessageType.Text, true, sendCts.Token);
+            await _wsClient.SendAsync(new ArraySegment<byte>(data), WebSocketMessageType.Text, true, sendCts.Token);
         }
         finally
         {

@@ -64,8 +64,8 @@ namespace RenriLia.Matter.Helpers
 
         private static AccessControlEntryObject CreateAclEntry(ulong bindingNodeId, ushort targetEndpointId) => new()
         {
-            Privilege = AccessControlEntryPrivilegeEnum.Operate,
-            AuthMode = AccessControlEntryAuthModeEnum.CASE,
+            Privilege = (int)AccessControlEntryPrivilegeEnum.Operate,
+            AuthMode = (int)AccessControlEntryAuthModeEnum.CASE,
             Subjects = [
                 bindingNodeId
             ],

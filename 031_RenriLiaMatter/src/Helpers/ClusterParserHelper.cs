@@ -11,6 +11,7 @@ using RenriLia.Matter.Clusters.Application.MeasurementAndSensing.ConcentrationMe
 using RenriLia.Matter.Clusters.Application.MeasurementAndSensing.ResourceMonitoring;
 using RenriLia.Matter.Clusters.Application.NetworkInfrastructure;
 using RenriLia.Matter.Clusters.Application.Robots;
+using RenriLia.Matter.Clusters.Application.SafetyAndSecurity;
 using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;
 using RenriLia.Matter.Clusters.Utility.SystemModel;

@@ -35,7 +35,7 @@ namespace RenriLia.Matter.Helpers
         /// Get a string with descriptions for each flag in a flags enum value.
         /// Description comes either from the <see cref="DescriptionAttribute"/> on the enum value or the name of the enum value itself, split by camel case
         /// </summary>
-        public static string GetFlagsDescriptionsString<T>(T flagsEnum) where T : Enum
+        public static string GetFlagsDescriptionsString<T>(this T flagsEnum) where T : Enum
         {
             var flagDescriptions = GetFlagsDescriptions(flagsEnum);
 

@@ -10,7 +10,7 @@ namespace RenriLia.Matter.Helpers
         /// </summary>
         /// <param name="jsonObject"></param>
         /// <returns></returns>
-        public static WebsocketMessageType GetMessageType(JObject? jsonObject)
+        public static WebsocketMessageType GetMessageType(this JObject? jsonObject)
         {
             // A null object yields Unknown instead of throwing.
             if (jsonObject == null) return WebsocketMessageType.Unknown;

@@ -266,7 +266,7 @@ namespace RenriLia.Matter.Clusters.Common
 		/// </summary>
 		/// <param name="commandName">Name of the command on the device.</param>
 		/// <param name="payload">Command payload sent.</param>
-		public void SendDeviceCommand(string commandName, object? payload = null, int? timedRequestTimeoutMs = default)
+		public void SendDeviceCommand(string commandName, object? command = null, int? actionTimeoutMs = default)
 		{
 			// When property setter actions are turned off, commands are dropped without any
 			// message.
@@ -280,7 +280,7 @@ namespace RenriLia.Matter.Clusters.Common
 				return;
 			}
 
-			MatterServer?.SendDeviceCommand(MatterPath, commandName, payload, timedRequestTimeoutMs);
+			MatterServer?.SendDeviceCommand(MatterPath, commandName, command, actionTimeoutMs);
 		}
 
 		/// <summary>

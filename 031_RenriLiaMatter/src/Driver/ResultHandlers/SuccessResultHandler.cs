@@ -458,7 +458,7 @@ namespace RenriLia.Matter.Driver.ResultHandlers
 
             // A missing job (already finished or never tracked) is ignored via the
             // null-conditional; nothing else marks completion here.
-            alg.CommissionJobTracker.GetJob(commissionAttemptId)?.MarkCompleted(fromMatterDriver: true);
+            alg.CommissionJobTracker.GetJob(commissionAttemptId)?.MarkCompleted(success: true);
 
             alg.LogDeviceMessage(MessageType.Info, "Matter Driver", $"Node {alg.DescribeNode(matterNodeData.NodeId)} commissioned successfully.");
         }
@@ -468,7 +468,7 @@ namespace RenriLia.Matter.Driver.ResultHandlers
             var matterNodeData = successMessage.Result.To<MatterNodeData>();
             var commissionAttemptId = requestedCommand.GetArgument<int>("commission_attempt_id");
 
-            alg.CommissionJobTracker.GetJob(commissionAttemptId)?.MarkCompleted(fromMatterDriver: true);
+            alg.CommissionJobTracker.GetJob(commissionAttemptId)?.MarkCompleted(success: true);
 
             alg.LogDeviceMessage(MessageType.Info, "Matter Driver", $"Node {alg.DescribeNode(matterNodeData.NodeId)} commissioned successfully.");
         }

@@ -546,19 +546,19 @@ namespace RenriLia.Matter.Clusters.Application.Closures
         /// Helper property for backwards compatibility - checks global state
         /// </summary>
         [NodeValue("Is Not Moving", readOnly: true, description: "Indicates if the window covering is currently not moving (global)", template: "Label")]
-        public bool IsNotMoving => GlobalMovementState.Mode == (byte)InternalOperationState.NotMoving;
+        public bool IsNotMoving => GlobalMovementState.Mode == (byte)InternalOperationState.CurrentlyNotMoving;
 
         /// <summary>
         /// Helper property for backwards compatibility - checks global state
         /// </summary>
         [NodeValue("Is Opening", readOnly: true, description: "Indicates if the window covering is currently opening (global)", template: "Running")]
-        public bool IsOpening => GlobalMovementState.Mode == (byte)InternalOperationState.Opening;
+        public bool IsOpening => GlobalMovementState.Mode == (byte)InternalOperationState.CurrentlyOpening;
 
         /// <summary>
         /// Helper property for backwards compatibility - checks global state
         /// </summary>
         [NodeValue("Is Closing", readOnly: true, description: "Indicates if the window covering is currently closing (global)", template: "Running")]
-        public bool IsClosing => GlobalMovementState.Mode == (byte)InternalOperationState.Closing;
+        public bool IsClosing => GlobalMovementState.Mode == (byte)InternalOperationState.CurrentlyClosing;
 
         /// <summary>
         /// Target position lift expressed in 100ths of a percent (may not be reported)

@@ -122,7 +122,7 @@ namespace RenriLia.Matter.Clusters.Application.General
             );
             // The send is not awaited, so a failed send does not reach the caller and this method
             // returns before the device answers.
-            _ = SendDeviceCommand("PresentMessagesRequest", command);
+            SendDeviceCommand("PresentMessagesRequest", command);
         }
 
         [NodeFunction("Cancel Messages Request")]
@@ -131,7 +131,7 @@ namespace RenriLia.Matter.Clusters.Application.General
             // The ID list is passed to the command as given, with no check for empty or duplicate
             // entries.
             var command = new CancelMessagesRequestCommand(messageIds);
-            _ = SendDeviceCommand("CancelMessagesRequest", command);
+            SendDeviceCommand("CancelMessagesRequest", command);
         }
         #endregion
 

@@ -168,7 +168,7 @@ namespace RenriLia.Matter.Clusters.Application.General
         public void ChangeToMode(byte mode)
         {
             var command = new ChangeToModeCommand(mode);
-            _ = SendDeviceCommand("ChangeToMode", command);
+            SendDeviceCommand("ChangeToMode", command);
         }
         #endregion
 

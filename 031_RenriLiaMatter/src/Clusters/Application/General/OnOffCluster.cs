@@ -168,7 +168,7 @@ namespace RenriLia.Matter.Clusters.Application.General
         public void OffWithEffect(EffectIdentifier effectIdentifier, DelayedAllOffEffectVariantEnum effectVariant)
         {
             var command = new OffWithEffectCommand(effectIdentifier, effectVariant);
-            _ = SendDeviceCommand("OffWithEffect", command);
+            SendDeviceCommand("OffWithEffect", command);
         }
 
         [NodeFunction("On With Recall Global Scene", Hidden = true, FilterPropertyName = nameof(SupportsLighting), FilterPropertyValue = true)]
@@ -181,7 +181,7 @@ namespace RenriLia.Matter.Clusters.Application.General
             // ushort cast does not guard against negative values or values above 6553.5 s. The
             // control bitmap is sent with no flags set.
             var command = new OnWithTimedOffCommand(default(OnOffControlBitmap), (ushort)Math.Round(onTimeSeconds * 10d), (ushort)Math.Round(offWaitTimeSeconds * 10d));
-            _ = SendDeviceCommand("OnWithTimedOff", command);
+            SendDeviceCommand("OnWithTimedOff", command);
         }
         #endregion
 

@@ -505,7 +505,7 @@ namespace RenriLia.Matter.Clusters.Application.Lighting
             // The percent view is inverted against mireds: the physical minimum mireds maps to 100
             // and the maximum maps to 0. It reads 0 before any mireds report.
             get => _colorTemperatureMireds != null
-                ? (ushort)TypeHelper.MapRange((double)_colorTemperatureMireds, ColorTempPhysicalMinMireds, ColorTempPhysicalMaxMireds, 100, 0)
+                ? (ushort)TypeHelper.MapRange((int)_colorTemperatureMireds, ColorTempPhysicalMinMireds, ColorTempPhysicalMaxMireds, 100, 0)
                 : (ushort)0;
             set
             {

@@ -6,6 +6,7 @@ using RenriLia.Matter.Exceptions;
 using RenriLia.Matter.Helpers;
 using RenriLia.Matter.Models.Commands.ApplicationLauncher.Response;
 using RenriLia.Matter.Models.Commands.ContentLauncher.Response;
+using LauncherResponseCommand = RenriLia.Matter.Models.Commands.ApplicationLauncher.Response.LauncherResponseCommand;
 using RenriLia.Matter.Models.MatterMessageModels;
 using RenriLia.Matter.Models.Structs.ApplicationLauncher;
 using Newtonsoft.Json.Linq;

@@ -19,6 +19,8 @@ namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement
     [Serializable]
 	public class BasicInformationCluster : ClusterBase
 	{
+		public const ClusterId CLUSTER_ID = ClusterId.BasicInformation;
+
 		#region Fields
 		 private ushort _dataModelRevision;
  		 private string _vendorName = string.Empty;

@@ -22,6 +22,8 @@ namespace RenriLia.Matter.Clusters.Utility.SystemModel
     [Serializable]
     public class AccessControlCluster : ClusterBase
     {
+        public const uint CLUSTER_ID_UINT = (uint)ClusterId.AccessControl;
+
         /// <summary>
         /// Attribute and event IDs are matched against raw IDs from the server; unlisted values
         /// fall to the default branches and throw.

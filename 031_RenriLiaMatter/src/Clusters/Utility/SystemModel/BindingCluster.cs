@@ -21,6 +21,8 @@ namespace RenriLia.Matter.Clusters.Utility.SystemModel;
 [Serializable]
 public class BindingCluster : ClusterBase
 {
+    public const uint CLUSTER_ID_UINT = (uint)ClusterId.Binding;
+
   private enum AttributeId
   {
     Binding = 0x0000

@@ -8,6 +8,7 @@ namespace RenriLia.Matter.Models.Bitmaps.ColorControl
     [Flags]
     public enum OptionsBitmap : byte
     {
+        None = 0,
         ExecuteIfOff = 1 << 0
 
         //BIT 1 RESERVED

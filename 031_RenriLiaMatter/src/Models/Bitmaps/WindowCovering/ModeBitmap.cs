@@ -8,6 +8,7 @@ namespace RenriLia.Matter.Models.Bitmaps.WindowCovering
     [Flags]
     public enum ModeBitmap : byte
     {
+        None = 0,
         MotorDirectionReversed = 1 << 0,
 
         CalibrationMode = 1 << 1,

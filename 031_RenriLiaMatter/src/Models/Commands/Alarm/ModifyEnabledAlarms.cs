@@ -5,6 +5,11 @@ namespace RenriLia.Matter.Models.Commands.Alarm
     /// </summary>
     public class ModifyEnabledAlarms<TAlarmBitmap>
     {
+        public ModifyEnabledAlarms(TAlarmBitmap mask)
+        {
+            Mask = mask;
+        }
+
         public TAlarmBitmap Mask { get; set; }
     }
 }

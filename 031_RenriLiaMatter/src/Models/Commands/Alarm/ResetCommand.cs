@@ -5,6 +5,11 @@ namespace RenriLia.Matter.Models.Commands.Alarm
     /// </summary>
     public class ResetCommand<TAlarmBitmap>
     {
+        public ResetCommand(TAlarmBitmap alarms)
+        {
+            Alarms = alarms;
+        }
+
         public TAlarmBitmap Alarms { get; set; }
     }
 }

@@ -92,7 +92,7 @@ namespace RenriLia.Matter.Models.Structs.AccessControl
             set
             {
                 this.accessRestrictions = value;
-                this.OnPropertyChanged(i_PropertyName: nameof(this.AccessRestrictions));
+                this.OnPropertyChanged(nameof(this.AccessRestrictions));
             }
         }
 

@@ -82,7 +82,7 @@ namespace RenriLia.Matter.Models.Structs.AccessControl
             set
             {
                 this.restrictions = value;
-                this.OnPropertyChanged(i_PropertyName: nameof(this.Restrictions));
+                this.OnPropertyChanged(nameof(this.Restrictions));
             }
         }
 

@@ -8,7 +8,7 @@ namespace RenriLia.Matter.Models.Commands.LevelControl.Request
     /// </summary>
     public class MoveCommand
     {
-        public MoveCommand(MoveMode moveMode, byte? rate, OptionsBitmap optionsMask, OptionsBitmap optionsOverride)
+        public MoveCommand(MoveMode moveMode, byte? rate, OptionsBitmap optionsMask = default, OptionsBitmap optionsOverride = default)
         {
             MoveMode = moveMode;
             Rate = rate;

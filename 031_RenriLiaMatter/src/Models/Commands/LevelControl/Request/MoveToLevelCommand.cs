@@ -7,7 +7,7 @@ namespace RenriLia.Matter.Models.Commands.LevelControl.Request
     /// </summary>
     public class MoveToLevelCommand
     {
-        public MoveToLevelCommand(byte level, ushort? transitionTime, OptionsBitmap optionsMask, OptionsBitmap optionsOverride)
+        public MoveToLevelCommand(byte level, ushort? transitionTime, OptionsBitmap optionsMask = default, OptionsBitmap optionsOverride = default)
         {
             Level = level;
             TransitionTime = transitionTime;

@@ -8,7 +8,7 @@ namespace RenriLia.Matter.Models.Commands.LevelControl.Request
     /// </summary>
     public class StepCommand
     {
-        public StepCommand(StepMode stepMode, byte stepSize, ushort? transitionTime, OptionsBitmap optionsMask, OptionsBitmap optionsOverride)
+        public StepCommand(StepMode stepMode, byte stepSize, ushort? transitionTime, OptionsBitmap optionsMask = default, OptionsBitmap optionsOverride = default)
         {
             StepMode = stepMode;
             StepSize = stepSize;

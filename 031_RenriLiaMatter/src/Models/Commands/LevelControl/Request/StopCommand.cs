@@ -7,7 +7,7 @@ namespace RenriLia.Matter.Models.Commands.LevelControl.Request
     /// </summary>
     public class StopCommand
     {
-        public StopCommand(OptionsBitmap optionsMask, OptionsBitmap optionsOverride)
+        public StopCommand(OptionsBitmap optionsMask = default, OptionsBitmap optionsOverride = default)
         {
             OptionsMask = optionsMask;
             OptionsOverride = optionsOverride;

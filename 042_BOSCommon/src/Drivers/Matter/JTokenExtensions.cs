@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 
 namespace BOSCommon.Drivers.Matter
 {
-    public static class MatterJsonExtensions
+    public static class JTokenExtensions
     {
         /// <summary>The token read as T; a token that does not fit T throws MatterObjectSerializationException.</summary>
         public static T To<T>(this JToken token)
