@@ -329,7 +329,21 @@ namespace BOSCommon.Helpers.Serialization
                 if (typeof(ISerializable).IsAssignableFrom(objectType) && !objectType.IsAbstract && !objectType.IsInterface
                     && !typeof(Exception).IsAssignableFrom(objectType) && objectType.Namespace != null && !objectType.Namespace.StartsWith("System"))
                 {
-                    return CreateISerializableContract(objectType);
+                    JsonISerializableContract contract = CreateISerializableContract(objectType);
+                    ConstructorInfo parameterless = objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                    if (contract.ISerializableCreator == null && parameterless != null && typeof(BOSCommon.Object.GenericObject).IsAssignableFrom(objectType))
+                    {
+                        // A settings object without the (SerializationInfo, StreamingContext) constructor is made with its parameterless one, then its settings are restored.
+                        MethodInfo restore = typeof(BOSCommon.Object.GenericObject).GetMethod("RestoreSettings", BindingFlags.Instance | BindingFlags.NonPublic);
+                        contract.ISerializableCreator = args =>
+                        {
+                            object created = parameterless.Invoke(null);
+                            restore.Invoke(created, args);
+                            return created;
+                        };
+                    }
+
+                    return contract;
                 }
 
                 return base.CreateContract(objectType);

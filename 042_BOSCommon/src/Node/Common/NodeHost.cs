@@ -283,10 +283,16 @@ namespace BOSCommon.Node.Common
             return root.Find(path) ?? (root == this ? null : Find(path));
         }
 
+        /// <summary>A node's name may hold '/' (a Matter "On/Off" cluster): the path is split at '\' first, then at '/' as well.</summary>
         private NodeHost Find(string path)
         {
+            return Find(path, new[] { PathSeparator }) ?? Find(path, new[] { PathSeparator, '/' });
+        }
+
+        private NodeHost Find(string path, char[] separators)
+        {
             NodeHost host = this;
-            foreach (string name in path.Split(new[] { PathSeparator, '/' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string name in path.Split(separators, StringSplitOptions.RemoveEmptyEntries))
             {
                 host = host.GetChildren().FirstOrDefault(x => x.mName == name);
                 if (host == null)

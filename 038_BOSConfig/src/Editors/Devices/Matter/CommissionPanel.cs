@@ -1,4 +1,3 @@
-using BOSCommon.CCNode.Features;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
@@ -10,11 +9,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using BOSConfig.Editors.Project;
-using BOSConfig.Editors.Common.ProjectConfigurations;
+using Timer = System.Windows.Forms.Timer;
 using BOSConfig.Editors.Common.Config.Controls;
 using UICommon.Editors;
-using UICommon.Editors.Data;
 
 namespace BOSConfig.Editors.Devices.Matter
 {

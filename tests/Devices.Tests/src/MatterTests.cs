@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing.Design;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using BOSCommon.Drivers.Matter;
+using BOSCommon.Log.Filters;
+using BOSCommon.Node.Common;
+using BOSConfig.Editors.Common.Config.Helpers;
+using BOSConfig.Editors.Common.Config.Interfaces;
+using BOSConfig.Editors.Devices.Matter;
+using BOSConfig.Editors.General.Settings;
+using Config.Tests;
+using Devices.Scenarios;
+using MatterServer.StandIn;
+using Newtonsoft.Json.Linq;
+using RenriLia.Matter.Common;
+using RenriLia.Matter.Docker;
+using RenriLia.Matter.Helpers;
+using RenriLia.Matter.Models.Commands.LevelControl.Request;
+using RenriLia.Matter.Models.MatterMessageModels;
+using Xunit;
+
+namespace Devices.Tests
+{
+    /// <summary>
+    /// A Matter Server node (host type IP) against the Matter server stand-in on 127.0.0.1 (its port is the node's
+    /// Matter Server Port): the fabric's sensor, a light commissioned by its setup code and switched through the
+    /// server, a wrong code, the commission panel and multi-admin form; then the message rules the driver rests on.
+    /// </summary>
+    public class MatterTests
+    {
+        private const string LightCode = "34970112332";
+        private const string LightPath = @"[2] Test Vendor - On/Off Light";
+
+        [Fact]
+        public async Task A_light_commissioned_by_code_is_switched_through_the_server_the_sensor_follows_its_reports_and_a_wrong_code_fails()
+        {
+            using var matter = new MatterServerStandIn();
+            matter.Start();
+            using var server = new TestServer();
+            NodeHost node = await AddServerAsync(server, matter);
+
+            // start_listening brings the fabric's sensor into the tree; an attribute report moves its value.
+            NodeHost sensor = node.GetNode(@"[1] Test Vendor - Temperature Sensor\[1] TemperatureSensor\Temperature Measurement", true);
+            Assert.Equal(21.5f, (float?)sensor.GetValue("MeasuredValue"));
+            matter.SetAttribute(1, "1/1026/0", 2345);
+            await Wait.UntilAsync(() => (float?)sensor.GetValue("MeasuredValue") == 23.45f, 10000, "the reported temperature");
+
+            await CommissionLightAsync(node);
+
+            // The commissioned node is kept with the tree (a restart loads it again) and switched through the server.
+            server.Restart();
+            node = server.Root.GetNode(@"Devices\Matter Server");
+            NodeHost light = node.GetNode(LightPath + @"\[1] OnOffLight\On/Off", true);
+            Assert.IsType<RenriLia.Matter.Clusters.Application.General.OnOffCluster>(light.NodeObject);
+            await Wait.UntilAsync(() => (bool)node.GetValue("Connected"), 20000, "the server to connect again");
+            light.CallFunction("On");
+            await Wait.UntilAsync(() => (bool)light.GetValue("OnOff"), 10000, "the light's On/Off value on");
+            Assert.True((bool)matter.GetAttribute(2, "1/6/0"));
+            light.CallFunction("Off");
+            await Wait.UntilAsync(() => !(bool)light.GetValue("OnOff"), 10000, "the light's On/Off value off");
+            Assert.False((bool)matter.GetAttribute(2, "1/6/0"));
+
+            int wrong = (int)node.CallFunction("CodeCommission", "11111111111", false);
+            await Wait.UntilAsync(() => Job(node, wrong).Status == CommissionJobStatus.Failed, 10000, "the wrong code's job to fail");
+            Assert.Contains(server.Main.Server.GetDeviceLogMessages(new LogFilter()), x => x.Message ==
+                "Commissioning with code failed. Error: Commissioning failed: no device in commissioning mode answers code 11111111111.");
+            Assert.Equal(2, matter.Nodes.Count);
+        }
+
+        [Fact]
+        public async Task The_commission_panel_lists_the_servers_jobs_and_the_multi_admin_form_opens_a_window_on_the_node()
+        {
+            using var matter = new MatterServerStandIn();
+            matter.Start();
+            using var server = new TestServer();
+            NodeHost node = await AddServerAsync(server, matter);
+            await CommissionLightAsync(node);
+
+            using var ui = new ConfiguratorUi();
+            var panel = ui.ConnectAsAdmin(server);
+            ui.Form.BeginInvoke((Action)(() =>
+            {
+                NodeHost copy = panel.Configuration.GetNode(node.Path);
+                var data = copy.NodeObject.NodeSettings.First(d => d.Name == "CommissionJobs");
+                new ConfigControlEditor((ConfigControlBase)data.GetEditor(), data) { Host = copy }.EditValue(new SettingEditorContext(copy, data), null, data.Value);
+            }));
+            ui.WaitUntil(() => Open<CommissionPanel>() != null, "the commission panel");
+            var job = ui.Invoke(() => (CommissionJobInfo)Descendants(Open<CommissionPanel>()).OfType<DataGridView>().Single().Rows[0].DataBoundItem);
+            Assert.Equal(LightCode, job.Code);
+            Assert.Equal(CommissionJobStatus.Success, job.Status);
+            ui.Invoke(() => Open<CommissionPanel>().FindForm().Close());
+
+            // The node's Multi Admin setting opens the form; Start asks the server for a commissioning window.
+            ui.Form.BeginInvoke((Action)(() =>
+            {
+                NodeHost copy = panel.Configuration.GetNode(node.Path + @"\" + LightPath);
+                var data = copy.NodeObject.NodeSettings.First(d => d.Name == "MultiAdminManager");
+                ((UITypeEditor)data.GetEditor()).EditValue(new SettingEditorContext(copy, data), null, data.Value);
+            }));
+            ui.WaitUntil(() => Open<MultiAdminManagerForm>() != null, "the multi-admin form");
+            ui.Invoke(() => Descendants(Open<MultiAdminManagerForm>()).OfType<Button>().Single(b => b.Name == "StartButton").PerformClick());
+            ui.WaitUntil(() => ui.Invoke(() => Descendants(Open<MultiAdminManagerForm>()).Single(c => c.Name == "labelStatus").Text) == "Open", "the open window");
+            Assert.Contains("open_commissioning_window", matter.Commands);
+            ui.Invoke(() => Open<MultiAdminManagerForm>().Close());
+        }
+
+        [Fact]
+        public void Commands_carry_message_id_command_and_args_and_a_reply_finds_its_request_once()
+        {
+            var mapper = new RequestResponseMapper();
+            string id = mapper.GenerateRequestId();
+            Assert.NotEqual(id, mapper.GenerateRequestId());
+            var command = new CommandMessage(id, "device_command", new Dictionary<string, object>
+            {
+                ["node_id"] = 2UL,
+                ["endpoint_id"] = (ushort)1,
+                ["cluster_id"] = ClusterId.LevelControl,
+                ["command_name"] = "MoveToLevel",
+                ["payload"] = MatterJsonHelper.ObjectToDictionary(new MoveToLevelCommand(127, 5)),
+            });
+            mapper.AddRequest(id, command);
+
+            // The cluster goes out as its number, the payload's fields under their Matter (camelCase) names.
+            JObject json = JObject.Parse(MatterJsonHelper.AssembleJsonPackage(command));
+            Assert.Equal(id, (string)json["message_id"]);
+            Assert.Equal("device_command", (string)json["command"]);
+            Assert.Equal(8, (int)json["args"]["cluster_id"]);
+            Assert.Equal(127, (int)json["args"]["payload"]["level"]);
+            Assert.Equal(5, (int)json["args"]["payload"]["transitionTime"]);
+
+            // A reply's id finds its request once; an id never sent finds none.
+            Assert.Null(mapper.GetRequestFromResponse("999"));
+            Assert.Same(command, mapper.GetRequestFromResponse(id));
+            Assert.Null(mapper.GetRequestFromResponse(id));
+
+            // Arguments are read back in the type asked for; a missing one is the default, a wrong one throws.
+            Assert.Equal(ClusterId.LevelControl, command.GetArgument<ClusterId>("cluster_id"));
+            Assert.Equal(1UL, command.GetArgument<ulong>("endpoint_id"));
+            Assert.Null(command.GetArgument<string>("console_loglevel"));
+            Assert.Throws<CommandMessageArgumentReadException>(() => command.GetArgument<int>("command_name"));
+        }
+
+        [Fact]
+        public void Frames_are_told_apart_by_their_keys_and_attribute_paths_give_endpoints_and_clusters()
+        {
+            Assert.Equal(WebsocketMessageType.ServerInfo, JObject.Parse("{\"schema_version\":13,\"sdk_version\":\"1\"}").GetMessageType());
+            Assert.Equal(WebsocketMessageType.Event, JObject.Parse("{\"event\":\"node_removed\",\"data\":2}").GetMessageType());
+            Assert.Equal(WebsocketMessageType.SuccessResult, JObject.Parse("{\"message_id\":\"3\",\"result\":null}").GetMessageType());
+            var error = JObject.Parse("{\"message_id\":\"4\",\"error_code\":1,\"details\":\"failed\"}");
+            Assert.Equal(WebsocketMessageType.ErrorResult, error.GetMessageType());
+            Assert.Equal(WebsocketMessageType.Unknown, JObject.Parse("{\"message_id\":\"5\"}").GetMessageType());
+            var errorResult = error.To<ErrorResultMessage>();
+            Assert.Equal(("4", 1, "failed"), (errorResult.MessageId, errorResult.ErrorCode, errorResult.Details));
+            Assert.Throws<MatterObjectSerializationException>(() => JToken.Parse("[1]").To<ServerInfoMessage>());
+
+            // "endpoint/cluster/attribute": the attributes of a node give its endpoints, each with its clusters.
+            var attributes = new Dictionary<string, object>
+            {
+                ["0/40/3"] = "Light",
+                ["1/29/0"] = JArray.Parse("[{\"0\":256,\"1\":1}]"),
+                ["1/6/0"] = true,
+            };
+            var endpoints = ClusterParserHelper.ParseAttributesToEndpoints(attributes, 2);
+            Assert.Equal(new ushort[] { 0, 1 }, endpoints.Select(e => e.Id));
+            Assert.Equal("OnOffLight", endpoints[1].EndpointName);
+            Assert.Equal(new[] { "Descriptor", "OnOff" }, endpoints[1].InitialClusterSnapshots.Select(s => s.Id.ToString()));
+            Assert.Throws<IndexOutOfRangeException>(() => ClusterParserHelper.ParseAttributesToEndpoints(new Dictionary<string, object> { ["1/6"] = true }, 2));
+        }
+
+        /// <summary>A Matter Server node under Devices reaching the stand-in (host type IP), connected.</summary>
+        private static async Task<NodeHost> AddServerAsync(TestServer server, MatterServerStandIn matter)
+        {
+            var matterServer = new RenriLia.Matter.MatterServer { MatterServerHostType = MatterServerHostType.IP, MatterServerPort = matter.Port };
+            NodeHost node = server.Root.GetNode("Devices").AddSubnode("Matter Server", matterServer);
+            await Wait.UntilAsync(() => (bool)node.GetValue("Connected") && node.GetNode(@"[1] Test Vendor - Temperature Sensor", true) != null, 20000, "the connected server's fabric");
+            return node;
+        }
+
+        /// <summary>Commissions the stand-in's light by its setup code; its On/Off cluster.</summary>
+        private static async Task<NodeHost> CommissionLightAsync(NodeHost node)
+        {
+            int attempt = (int)node.CallFunction("CodeCommission", LightCode, false);
+            NodeHost light = null;
+            await Wait.UntilAsync(() => (light = node.GetNode(LightPath + @"\[1] OnOffLight\On/Off", true)) != null, 10000, "the commissioned light's On/Off cluster");
+            await Wait.UntilAsync(() => Job(node, attempt).Status == CommissionJobStatus.Success, 10000, "the commission job's success");
+            return light;
+        }
+
+        private static CommissionJobInfo Job(NodeHost node, int attempt)
+        {
+            return ((List<CommissionJobInfo>)node.CallFunction("GetCommissionJobInfos")).Single(j => j.CommissionAttemptId == attempt);
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        private static T Open<T>() where T : Control
+        {
+            return Application.OpenForms.Cast<Form>().SelectMany(f => new Control[] { f }.Concat(Descendants(f))).OfType<T>().FirstOrDefault();
+        }
+    }
+}
