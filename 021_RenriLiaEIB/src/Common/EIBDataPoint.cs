@@ -1,6 +1,5 @@
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Interfaces;
-using BOSCommon.Node.PropertyControls;
 using RenriLia.EIB.Driver.Common;
 using Knx.Falcon;
 using System;
@@ -358,7 +357,7 @@ namespace RenriLia.EIB.Common
         }
 
 
-        public void OnDataSend(object value, bool readResponse)
+        public void OnDataSend(object value, bool readResponse = false)
         {
             if (KNX == null)
             {
