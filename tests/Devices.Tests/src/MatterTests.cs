@@ -33,6 +33,7 @@ namespace Devices.Tests
     {
         private const string LightCode = "34970112332";
         private const string LightPath = @"[2] Test Vendor - On/Off Light";
+        private const string SensorPath = @"[1] Test Vendor - Temperature Sensor\[1] TemperatureSensor\Temperature Measurement";
 
         [Fact]
         public async Task A_light_commissioned_by_code_is_switched_through_the_server_the_sensor_follows_its_reports_and_a_wrong_code_fails()
@@ -43,8 +44,8 @@ namespace Devices.Tests
             NodeHost node = await AddServerAsync(server, matter);
 
             // start_listening brings the fabric's sensor into the tree; an attribute report moves its value.
-            NodeHost sensor = node.GetNode(@"[1] Test Vendor - Temperature Sensor\[1] TemperatureSensor\Temperature Measurement", true);
-            Assert.Equal(21.5f, (float?)sensor.GetValue("MeasuredValue"));
+            NodeHost sensor = node.GetNode(SensorPath, true);
+            await Wait.UntilAsync(() => (float?)sensor.GetValue("MeasuredValue") == 21.5f, 10000, "the sensor's temperature");
             matter.SetAttribute(1, "1/1026/0", 2345);
             await Wait.UntilAsync(() => (float?)sensor.GetValue("MeasuredValue") == 23.45f, 10000, "the reported temperature");
 
@@ -175,7 +176,7 @@ namespace Devices.Tests
         {
             var matterServer = new RenriLia.Matter.MatterServer { MatterServerHostType = MatterServerHostType.IP, MatterServerPort = matter.Port };
             NodeHost node = server.Root.GetNode("Devices").AddSubnode("Matter Server", matterServer);
-            await Wait.UntilAsync(() => (bool)node.GetValue("Connected") && node.GetNode(@"[1] Test Vendor - Temperature Sensor", true) != null, 20000, "the connected server's fabric");
+            await Wait.UntilAsync(() => (bool)node.GetValue("Connected") && node.GetNode(SensorPath, true) != null, 20000, "the connected server's fabric");
             return node;
         }
 
