@@ -1,36 +1,22 @@
 using System.Net.WebSockets;
+using BOSCommon.Drivers.Common;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Log.Common;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Extensions;
 using BOSCommon.Node.Object;
-using BOSCommon.Resources;
-using RenriLia.Matter.Clusters.Basic;
 using RenriLia.Matter.Clusters.Common;
-using RenriLia.Matter.Clusters.Diagnostics.General;
-using RenriLia.Matter.Clusters.Diagnostics.Icd;
-using RenriLia.Matter.Clusters.Diagnostics.Software;
-using RenriLia.Matter.Clusters.Diagnostics.Thread;
-using RenriLia.Matter.Clusters.Transport.Requestor;
-using RenriLia.Matter.Clusters.Utility.AudioAndVideoMetadata;
-using RenriLia.Matter.Clusters.Utility.Messages;
-using RenriLia.Matter.Clusters.Utility.Networking;
 using RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;
 using RenriLia.Matter.Clusters.Utility.SystemModel;
-using RenriLia.Matter.Clusters.Utility.SystemParameters;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Docker;
 using RenriLia.Matter.Driver;
-using RenriLia.Matter.Driver.Server;
 using RenriLia.Matter.Exceptions;
 using RenriLia.Matter.Helpers;
-using RenriLia.Matter.HostObjects.GroupCommunication;
+using RenriLia.Matter.Models.Enums.AccessControl;
 using RenriLia.Matter.Models.MatterMessageModels;
 using RenriLia.Matter.Models.Structs.AccessControl;
 using RenriLia.Matter.Models.Structs.Binding;
-using RenriLia.Matter.Models.Structs.BridgedDevice;
-using RenriLia.Matter.Models.Structs.PushAvPrestreamManagement;
 
 namespace RenriLia.Matter;
 
@@ -458,7 +444,7 @@ public class MatterServer : NodeBaseDevice, IBOSMatterServer
             groupId: path.GroupId,
             endpointId: path.EndpointId,
             clusterId: path.ClusterId,
-            commandName: commandName,
+            innerCommandName: commandName,
             payload: payload,
             timedRequestTimeoutMs: timedRequestTimeoutMs
         );
@@ -742,8 +728,8 @@ public class MatterServer : NodeBaseDevice, IBOSMatterServer
         accessControlEntryInfos
             .Add(new()
             {
-                Privilege = AccessControlEntryStruct.AccessControlEntryPrivilegeEnum.Operate,
-                AuthMode = AccessControlEntryStruct.AccessControlEntryAuthModeEnum.CASE,
+                Privilege = (int)AccessControlEntryPrivilegeEnum.Operate,
+                AuthMode = (int)AccessControlEntryAuthModeEnum.CASE,
                 Subjects =
                 [
                     bindingNodeId
@@ -804,8 +790,8 @@ public class MatterServer : NodeBaseDevice, IBOSMatterServer
         accessControlEntryInfos
             .Add(new()
             {
-                Privilege = AccessControlEntryStruct.AccessControlEntryPrivilegeEnum.Administer,
-                AuthMode = AccessControlEntryStruct.AccessControlEntryAuthModeEnum.CASE,
+                Privilege = (int)AccessControlEntryPrivilegeEnum.Administer,
+                AuthMode = (int)AccessControlEntryAuthModeEnum.CASE,
                 Subjects =
                 [
                     targetNodeId

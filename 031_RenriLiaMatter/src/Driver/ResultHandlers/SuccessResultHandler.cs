@@ -1,5 +1,4 @@
 using BOSCommon.Drivers.Matter;
-using BOSCommon.Drivers.Matter.Guards;
 using BOSCommon.Log.Common;
 using BOSCommon.Log.Data;
 using RenriLia.Matter.Clusters.Common;
@@ -459,7 +458,7 @@ namespace RenriLia.Matter.Driver.ResultHandlers
 
             // A missing job (already finished or never tracked) is ignored via the
             // null-conditional; nothing else marks completion here.
-            alg.CommissionJobTracker.GetJob(commissionAttemptId)?.MarkCompleted(fromMatterDriver: true);
+            alg.CommissionJobTracker.GetJob(commissionAttemptId)?.MarkCompleted(success: true);
 
             alg.LogDeviceMessage(MessageType.Info, "Matter Driver", $"Node {alg.DescribeNode(matterNodeData.NodeId)} commissioned successfully.");
         }
@@ -469,7 +468,7 @@ namespace RenriLia.Matter.Driver.ResultHandlers
             var matterNodeData = successMessage.Result.To<MatterNodeData>();
             var commissionAttemptId = requestedCommand.GetArgument<int>("commission_attempt_id");
 
-            alg.CommissionJobTracker.GetJob(commissionAttemptId)?.MarkCompleted(fromMatterDriver: true);
+            alg.CommissionJobTracker.GetJob(commissionAttemptId)?.MarkCompleted(success: true);
 
             alg.LogDeviceMessage(MessageType.Info, "Matter Driver", $"Node {alg.DescribeNode(matterNodeData.NodeId)} commissioned successfully.");
         }

@@ -4,15 +4,12 @@ using BOSCommon.Node.Attributes;
 using RenriLia.Matter.Clusters.Application.General;
 using RenriLia.Matter.Models.Commands.OperationalState.Response;
 using RenriLia.Matter.Models.Enums.RVCOperationalState;
-using RenriLia.Matter.Models.Mappings;
 using RenriLia.Matter.Models.MatterMessageModels;
 using RenriLia.Matter.Models.Structs.OperationalState;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 #if !AUTHORING
-using BOSCommon.Node.Common.Interfaces;
-using RenriLia.Matter.Models.MessageResultData;
 #endif
 
 namespace RenriLia.Matter.Clusters.Application.Robots;
@@ -34,7 +31,7 @@ public class RVCOperationalStateCluster
 
     /// <param name="attributeValueObjects">The attribute values to initialize with.</param>
     public RVCOperationalStateCluster(List<AttributeValueObject> attributeValueObjects)
-        : base((ClusterId)Catalog.CLUSTER_ID_RVC_OPERATIONAL_STATE, "RVC Operational State", attributeValueObjects)
+        : base((ClusterId)ClusterId.RvcOperationalState, "RVC Operational State", attributeValueObjects)
     {
     }
 
