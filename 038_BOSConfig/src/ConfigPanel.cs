@@ -197,6 +197,7 @@ namespace BOSConfig
             TreeView.SelectPath(root.Path);
             OnConnectionStatus(ConnectionStatusFormState.Connected, "Connected");
             mValuesTimer.Start();
+            ShowNewBlockedAddresses();
         }
 
         /// <summary>The node selected in the tree.</summary>

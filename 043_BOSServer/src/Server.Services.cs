@@ -160,7 +160,13 @@ namespace BOSServer
             Directory.CreateDirectory(folder);
             string file = Path.Combine(folder, Path.GetFileName(new Uri(url).LocalPath));
             await mCloud.DownloadAsync(url, file).ConfigureAwait(false);
+            await StartInstallerAsync(file).ConfigureAwait(false);
+        }
 
+        /// <summary>Starts an installer the Updates folder keeps (a Debian package through dpkg).</summary>
+        private static async Task StartInstallerAsync(string file)
+        {
+            string folder = Path.GetDirectoryName(file);
             if (file.EndsWith(".deb", StringComparison.OrdinalIgnoreCase))
             {
                 await HardwareOS.StartProcessAsync("dpkg", "-i \"" + file + "\"", folder).ConfigureAwait(false);
@@ -169,6 +175,12 @@ namespace BOSServer
             {
                 await HardwareOS.StartProcessAsync(file, "", folder).ConfigureAwait(false);
             }
+        }
+
+        /// <summary>The pull-request builds the vendor cloud offers.</summary>
+        public Task<List<UpdateData>> GetPullRequestBuildsAsync()
+        {
+            return mCloud.GetPullRequestBuildsAsync();
         }
 
         public Task<SendMessageResult> SendEmailAsync(string address, string subject, string message)

@@ -54,13 +54,19 @@ namespace BOSServer
 
         /// <summary>
         /// Answers one HTTP request: the session of its cookie is made current for the call, then
-        /// the services are asked in turn; an unknown address answers 404.
+        /// the services are asked in turn; an unknown address answers 404, a blocked one 403.
         /// </summary>
         private async Task HandleRequestAsync(ConfigService configService, HttpListenerContext context)
         {
             mCurrentSession.Value = mSessions.Get(context.Request.Cookies[SessionStore.CookieName]?.Value);
+            if (IsBlocked(context))
+            {
+                context.Response.StatusCode = 403;
+                context.Response.Close();
+                return;
+            }
 
-            if (await configService.TryHandleAsync(context).ConfigureAwait(false) || await mConfigApi.TryHandleAsync(context).ConfigureAwait(false))
+            if (await configService.TryHandleAsync(context).ConfigureAwait(false) || await mConfigApi.TryHandleAsync(context).ConfigureAwait(false) || await mSystemService.TryHandleAsync(context).ConfigureAwait(false))
             {
                 return;
             }

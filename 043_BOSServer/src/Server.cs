@@ -94,15 +94,7 @@ namespace BOSServer
 
                 PluginLoader.LoadFolder(Path.GetDirectoryName(typeof(Server).Assembly.Location), ex => Exception(ex, "Plug-in not loaded."));
                 BosSerializer.UnresolvedNodeType = typeof(DorroFen.EmptyNode);
-                Root = LoadOrCreateTree();
-                // Texts are translated by the building's Translations node.
-                mTranslator = Root.Select(host => host.NodeObject).OfType<IConfigurationTranslator>().FirstOrDefault();
-                Translator.Source = mTranslator;
-
-                await Root.StartTreeAsync().ConfigureAwait(false);
-                (Root.NodeObject as IBuilding)?.SetStarted();
-                Started = true;
-                ConfigurationLoading = false;
+                await LoadAndStartTreeAsync().ConfigureAwait(false);
 
                 if (CreatedNew)
                 {
@@ -195,6 +187,20 @@ namespace BOSServer
             {
                 File.Move(temp, file);
             }
+        }
+
+        /// <summary>Loads (or creates) the tree, starts its nodes and lets logins in (at the start and after a restore).</summary>
+        private async Task LoadAndStartTreeAsync()
+        {
+            Root = LoadOrCreateTree();
+            // Texts are translated by the building's Translations node.
+            mTranslator = Root.Select(host => host.NodeObject).OfType<IConfigurationTranslator>().FirstOrDefault();
+            Translator.Source = mTranslator;
+
+            await Root.StartTreeAsync().ConfigureAwait(false);
+            (Root.NodeObject as IBuilding)?.SetStarted();
+            Started = true;
+            ConfigurationLoading = false;
         }
 
         /// <summary>

@@ -39,17 +39,17 @@ namespace SollaRex.Common.Traits
         [SettingInfo(DisplayName = "Stop Effect")]
         public FunctionReference StopEffectFunctionReference { get; set; }
 
-        protected override void OnStart()
+        protected override async Task OnStartAsync()
         {
-            base.OnStart();
+            await base.OnStartAsync();
             // Must mirror the unsubscribe in OnStop so that repeated start and stop cycles do not
             // attach the handler more than once.
             EffectsReference.PropertyChanged += PropertyChanged;
         }
 
-        protected override void OnStop()
+        protected override async Task OnStopAsync()
         {
-            base.OnStop();
+            await base.OnStopAsync();
             EffectsReference.PropertyChanged -= PropertyChanged;
         }
         /// <summary>

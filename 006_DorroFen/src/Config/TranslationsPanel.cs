@@ -5,19 +5,22 @@ using System.Data;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Windows.Forms;
 using System.Xml;
 using BOSCommon.Config;
 using UICommon.Editors;
 using BOSCommon.Node.Common;
+using BOSCommon.Translations;
 using DorroFen.Config.Translations;
 
 namespace DorroFen.Config
 {
 	/// <summary>
-	/// Edits the "TranslationData" table of the selected node. It has read-only "index" and "text"
-	/// columns and one editable column per language.
+	/// Edits the translations of the Translations node (its TranslationDataList, one column per
+	/// language of AddedLanguages) as a table with read-only "index" and "text" columns and one
+	/// editable column per language.
 	/// </summary>
 	public class TranslationsPanel : UserControl, IConfigPanel
 	{
@@ -32,7 +35,7 @@ namespace DorroFen.Config
 		public void LoadPanel(NodeHost selectedObject)
 		{
 			mTranslationHost = selectedObject;
-			mTranslations = (DataTable)selectedObject.GetSetting("TranslationData");
+			mTranslations = ToTable((List<TranslationData>)selectedObject.GetSetting("TranslationDataList"), (List<string>)selectedObject.GetSetting("AddedLanguages"));
 
 			InitDataGrid();
 		}
@@ -55,7 +58,34 @@ namespace DorroFen.Config
 
 		public void SaveChanges()
 		{
-			mTranslationHost.SetSetting("TranslationData", mTranslations);
+			List<string> languages = Languages;
+			mTranslationHost.SetSetting("AddedLanguages", languages);
+			mTranslationHost.SetSetting("TranslationDataList", mTranslations.Rows.Cast<DataRow>().Where(r => r["text"] is string).Select(r =>
+			{
+				var data = new TranslationData((string)r["text"], r["exists"] as bool? ?? true);
+				languages.ForEach(l => data.TrySetTranslation(l, r[l] as string));
+				return data;
+			}).ToList());
+		}
+
+		/// <summary>The languages of the table's columns.</summary>
+		private List<string> Languages => mTranslations.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n != "index" && n != "exists" && n != "text").ToList();
+
+		/// <summary>The node's translations as the grid shows them: index, exists, text and a column per language.</summary>
+		private static DataTable ToTable(List<TranslationData> list, List<string> languages)
+		{
+			var table = new DataTable("Translations");
+			table.Columns.Add("index", typeof(int));
+			table.Columns.Add("exists", typeof(bool));
+			table.Columns.Add("text", typeof(string));
+			languages.ForEach(l => table.Columns.Add(l, typeof(string)));
+			for (int i = 0; i < list.Count; i++)
+			{
+				table.Rows.Add(new object[] { i, list[i].Exists, list[i].Key }.Concat(languages.Select(l => (object)list[i].GetTranslation(l) ?? DBNull.Value)).ToArray());
+			}
+
+			table.AcceptChanges();
+			return table;
 		}
 
 		private void buttonCreateTable_Click(object sender, EventArgs e)
@@ -71,15 +101,16 @@ namespace DorroFen.Config
 					cultures[i] = (CultureInfo)c.SelectedItems[i];
 				}
 
-				// The node function returns a new table, which replaces the one bound to the grid.
-				mTranslations = (DataTable)mTranslationHost.CallFunction("SelectLanguages", new object[] { cultures });
+				// The node function returns the translations, which replace the table bound to the grid.
+				List<string> languages = cultures.Select(x => x.TwoLetterISOLanguageName).ToList();
+				mTranslations = ToTable((List<TranslationData>)mTranslationHost.CallFunction("SelectLanguages", new object[] { languages }), languages);
 				InitDataGrid();
 			}
 		}
 
 		private void buttonUpdateTable_Click(object sender, EventArgs e)
 		{
-			mTranslations = (DataTable)mTranslationHost.CallFunction("RefreshTranslations");
+			mTranslations = ToTable((List<TranslationData>)mTranslationHost.CallFunction("RefreshTranslations"), Languages);
 			InitDataGrid();
 		}
 

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 
 using BOSCommon;
+using BOSCommon.Client;
 using BOSCommon.Client.Common;
 using BOSCommon.Interfaces;
 using BOSCommon.Services.Params;

@@ -48,7 +48,7 @@ namespace BOSConfig.Forms {
                 if (isLegacy == null) DialogResult = DialogResult.Retry;
                 if (isLegacy.Value) DialogResult = DialogResult.OK;
 
-                await using var zipStream = File.OpenRead(backupPath);
+                using var zipStream = File.OpenRead(backupPath);
                 using var archive = new System.IO.Compression.ZipArchive(zipStream, System.IO.Compression.ZipArchiveMode.Read);
                 await ReadMetadataAsync<ConfigurationMetadataBackupDto>(archive, info).ConfigureAwait(false);
 
@@ -69,7 +69,7 @@ namespace BOSConfig.Forms {
                 case ConfigurationFileKind.Json:
                     return false;
                 case ConfigurationFileKind.Zip:
-                    await using (var zipStream = File.OpenRead(backupPath)) {
+                    using (var zipStream = File.OpenRead(backupPath)) {
                         using var archive = new System.IO.Compression.ZipArchive(zipStream, System.IO.Compression.ZipArchiveMode.Read);
                         bool hasLegacy = false, hasModern = false;
 
@@ -110,7 +110,7 @@ namespace BOSConfig.Forms {
                 return;
             }
 
-            await using var stream = metadataEntry.Open();
+            using var stream = metadataEntry.Open();
             if (await JsonSerializer.DeserializeAsync<TMetadata>(stream).ConfigureAwait(false) is not { } meta) {
                 info.Add("Invalid metadata format.");
                 return;

@@ -163,33 +163,18 @@ namespace BOSConfig.Forms
             bool skipBackup = false;
             if (versionTypeComboBox.SelectedItem?.ToString() == "Pull Requests")
             {
-                TaskDialogButton noBackupButton = new TaskDialogButton("Yes (skip backup)", enabled: true, allowCloseDialog: true);
+                // net48 has no TaskDialog: No stands for its "Yes (skip backup)" button (the default, so
+                // pressing Enter on the pull-request prompt installs without a backup), Cancel for its No.
+                DialogResult result = MessageBox.Show(this, "Installation will restart the server. A backup of the current configuration will be created before the update. Are you sure you want to proceed?\n\nNo: proceed and skip the backup.", "", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
 
-                TaskDialogPage page = new TaskDialogPage
-                {
-                    Text = "Installation will restart the server. A backup of the current configuration will be created before the update. Are you sure you want to proceed?",
-                    Icon = TaskDialogIcon.Warning,
-                    Buttons =
-                    {
-                        noBackupButton,
-                        TaskDialogButton.Yes,
-                        TaskDialogButton.No
-                    },
-                    DefaultButton = noBackupButton
-                };
-
-                // The skip-backup button is the default, so pressing Enter on the pull-request
-                // prompt installs without a backup.
-                TaskDialogButton result = TaskDialog.ShowDialog(this, page, TaskDialogStartupLocation.CenterOwner);
-
-                if (result == TaskDialogButton.No)
+                if (result == DialogResult.Cancel)
                 {
                     return;
                 }
 
                 // Only the explicit "skip backup" button skips the backup; the standard Yes button
                 // falls through to the backup path.
-                skipBackup = result == noBackupButton;
+                skipBackup = result == DialogResult.No;
             }
             else
             {
@@ -229,16 +214,27 @@ namespace BOSConfig.Forms
 
         private void GetBOSConfig(object sender, EventArgs e)
         {
-            var ep = new UICommon.Connection.Install((ConfigPanel)Config);
+            var ep = new Connections.Install();
+            ep.SetConnectionStatus += ShowInstallStatus;
             ep.Connect(((ConfigPanel)Config).CurrentProfile);
             MessageBox.Show("Downloading Config Setup");
         }
 
         private void GetBOSClient(object sender, EventArgs e)
         {
-            var ep = new UICommon.Connection.Install(new UICommon.Common.InstallInfo(((ConfigPanel)Config).ServerVersion, UICommon.Common.InstallInfo.AppNameEnum.RenriLia ));
+            var ep = new Connections.Install { AppName = "RenriLia" };
+            ep.SetConnectionStatus += ShowInstallStatus;
             ep.Connect(((ConfigPanel)Config).CurrentProfile);
             MessageBox.Show("Downloading Client Setup");
+        }
+
+        /// <summary>Shows why a setup download failed (Connections.Install reports from its own thread).</summary>
+        private void ShowInstallStatus(BOSCommon.Client.Panels.ConnectionStatusFormState state, string message)
+        {
+            if (state != BOSCommon.Client.Panels.ConnectionStatusFormState.Normal)
+            {
+                BeginInvoke((Action)(() => MessageBox.Show(this, message)));
+            }
         }
 
         private object CallBuildingFunction(string name, object[] arguments = null)

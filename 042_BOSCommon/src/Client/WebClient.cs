@@ -19,7 +19,7 @@ namespace BOSCommon.Client
     /// (its session cookie is kept for every later call) and the configuration tree calls of
     /// /api/config. A refused call throws InvalidOperationException with the server's message.
     /// </summary>
-    public class WebClient : IDisposable
+    public partial class WebClient : IDisposable
     {
         /// <summary>Name of the server's session cookie.</summary>
         public const string SessionCookieName = "BOSSession";

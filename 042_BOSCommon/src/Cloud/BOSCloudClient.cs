@@ -61,6 +61,16 @@ namespace BOSCommon.Cloud
             }
         }
 
+        /// <summary>The builds of the pull requests under test (the updates screen's "Pull Requests" channel).</summary>
+        public async Task<List<UpdateData>> GetPullRequestBuildsAsync()
+        {
+            using (HttpResponseMessage response = await mHttp.GetAsync("api/updates/pullrequests").ConfigureAwait(false))
+            {
+                response.EnsureSuccessStatusCode();
+                return JsonConvert.DeserializeObject<List<UpdateData>>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+            }
+        }
+
         /// <summary>Downloads a file (an update installer) to <paramref name="path"/>.</summary>
         public async Task DownloadAsync(string url, string path)
         {

@@ -233,12 +233,12 @@ namespace BOSServer.Web
         }
 
         /// <summary>DorroFen's user check for every call: the session's user is still in the tree, enabled and an administrator.</summary>
-        private bool IsAdministratorSession()
+        internal bool IsAdministratorSession()
         {
             return mServer.CurrentSession?.User is User user && user.Host?.Parent != null && user.Enabled && user.Privileges == BOSCommon.Data.UserType.Administrator && !mServer.ConfigurationLoading;
         }
 
-        private static async Task WriteAsync(HttpListenerResponse response, int status, string contentType, string text)
+        internal static async Task WriteAsync(HttpListenerResponse response, int status, string contentType, string text)
         {
             byte[] body = Encoding.UTF8.GetBytes(text);
             response.StatusCode = status;

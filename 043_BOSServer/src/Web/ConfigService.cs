@@ -69,6 +69,7 @@ namespace BOSServer.Web
                 par.UserName = par.UserName ?? "";
                 par.Password = par.Password ?? "";
                 LoginResult result = mServer.LoginConfig(par, out string token);
+                mServer.Blocklist.LoginTried(request.RemoteEndPoint?.Address, result.Status != LoginResult.StatusLoginError);
                 if (token != null)
                 {
                     context.Response.Headers.Add("Set-Cookie", SessionStore.CookieName + "=" + token + "; Path=/; HttpOnly");

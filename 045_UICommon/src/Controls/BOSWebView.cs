@@ -38,6 +38,25 @@ namespace UICommon.Controls
             mLink.Text = url;
         }
 
+        /// <summary>Nothing to start: the stand-in is ready when made.</summary>
+        public Task InitAsync()
+        {
+            return Task.CompletedTask;
+        }
+
+        public void LoadUrl(string url)
+        {
+            Navigate(url);
+        }
+
+        /// <summary>Shows the page's text (its body without the markup).</summary>
+        public Task NavigateToStringAsync(string html)
+        {
+            string body = System.Text.RegularExpressions.Regex.Replace(html ?? "", "<head>.*?</head>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline);
+            mLink.Text = System.Text.RegularExpressions.Regex.Replace(WebUtility.HtmlDecode(body), @"\s+", " ").Trim();
+            return Task.CompletedTask;
+        }
+
         /// <summary>Cookies go with the system browser's own session; nothing to keep here.</summary>
         public Task AddCookieAsync(string url, Cookie cookie)
         {

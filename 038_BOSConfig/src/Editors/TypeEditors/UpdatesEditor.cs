@@ -8,16 +8,9 @@ using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
 using BOSConfig.Editors.Common.Config.Editors;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
-using BOSConfig.Editors.Config;
-using BOSConfig.Editors.ProjectEditor.Forms;
-using BOSConfig.Editors.Theme.Common;
-using BOSConfig.Editors.Theme.Config;
-using BOSConfig.Editors.Theme.Helpers;
-using BOSConfig.Editors.Theme.References;
 using TelvaZo.Controls;
 using BOSConfig.Forms;
 using BOSCommon.Interfaces;
-using BOSConfig.Editors.Theme;
 
 namespace BOSConfig.Editors.TypeEditors
 {

@@ -2,8 +2,9 @@ using System;
 
 namespace BOSCloud.Data
 {
-    /// <summary>The Building node's "Updates" setting: whether an update is waiting.</summary>
+    /// <summary>The Building node's "Updates" setting: whether an update is waiting; the configurator's updates screen (UpdatesEditor) edits it.</summary>
     [Serializable]
+    [BOSCommon.Object.Attributes.Editor("TypeEditors.UpdatesEditor")]
     public class Updates
     {
         public bool Update { get; set; }
