@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Windows.Forms;
+using BOSCommon.Interfaces;
+using BOSConfig;
+using BOSConfig.Forms;
+using Xunit;
+
+namespace Config.Tests
+{
+    /// <summary>A backup of the server's configuration downloaded through BackupForm and restored through PreRestoreForm and BackupForm.</summary>
+    public class BackupRestoreTests
+    {
+        [Fact]
+        public void Backup_ThenASettingChanged_RestoreBringsTheSettingBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "bos-backup-" + Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                using (var server = new TestServer())
+                using (var ui = new ConfiguratorUi())
+                {
+                    ConfigPanel panel = ui.ConnectAsAdmin(server);
+                    int kept = (int)server.Root.GetSetting("BackupsToKeep");
+                    BackupResult? result = null;
+                    ui.Form.BeginInvoke((Action)(() => result = panel.BackupTo(file, "Before the test")));
+                    SystemScreens.WaitForForm<BackupForm>(ui);
+                    ui.WaitUntil(() => result != null, "the backup");
+
+                    Assert.Equal(BackupResult.Success, result);
+                    using (ZipArchive zip = ZipFile.OpenRead(file))
+                    {
+                        Assert.NotNull(zip.GetEntry("BOSServer/Building/Configuration.db"));
+                        Assert.Contains("Before the test", new StreamReader(zip.GetEntry("metadata.json").Open()).ReadToEnd());
+                    }
+
+                    ui.Invoke(() => panel.Configuration.SetSetting("BackupsToKeep", kept + 2));
+                    Assert.Equal(kept + 2, (int)server.Root.GetSetting("BackupsToKeep"));
+
+                    ui.Form.BeginInvoke((Action)(() => panel.RestoreFromAsync(file)));
+                    PreRestoreForm info = SystemScreens.WaitForForm<PreRestoreForm>(ui);
+                    ui.Invoke(() =>
+                    {
+                        Assert.Contains("Before the test", SystemScreens.Field<TextBox>(info, "textBoxInformation").Text);
+                        SystemScreens.Field<Button>(info, "buttonOk").PerformClick();
+                    });
+                    // No copy of the configuration now.
+                    Assert.StartsWith("Would you like to save a copy", SystemScreens.Answer(ui, "No"));
+
+                    ui.WaitUntil(() => ui.Form.ConfigPanel != panel && ui.Form.ConfigPanel?.TreeView != null, "the login after the restore", 60);
+                    Assert.Equal(kept, (int)server.Root.GetSetting("BackupsToKeep"));
+                    Assert.Equal(kept, ui.Invoke(() => (int)ui.Form.ConfigPanel.Configuration.GetSetting("BackupsToKeep")));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}

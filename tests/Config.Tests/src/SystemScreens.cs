@@ -1,0 +1,86 @@
+using System;
+using System.Drawing.Design;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
+using BOSConfig;
+using BOSConfig.Editors.Common.Config.Editors;
+using BOSConfig.Editors.Common.Config.Helpers;
+
+namespace Config.Tests
+{
+    /// <summary>Building's system screens as the settings grid opens them, and their windows and controls.</summary>
+    internal static class SystemScreens
+    {
+        /// <summary>The editor the grid's cell gives the Building's setting (GenericCell), opened on the window's thread (its dialog stays open).</summary>
+        public static void OpenBuildingSetting(ConfiguratorUi ui, ConfigPanel panel, string setting)
+        {
+            ui.Form.BeginInvoke((Action)(() =>
+            {
+                NodeHost building = panel.Configuration;
+                NodeSettingData data = building.NodeObject.NodeSettings.First(d => d.Name == setting);
+                object editor = data.GetEditor();
+                if (editor is EditorBase editorBase)
+                {
+                    editorBase.Host = building;
+                }
+
+                ((UITypeEditor)editor).EditValue(new SettingEditorContext(building, data), null, data.Value);
+            }));
+        }
+
+        /// <summary>Waits for the window of the type and returns it.</summary>
+        public static T WaitForForm<T>(ConfiguratorUi ui) where T : Form
+        {
+            ui.WaitUntil(() => Application.OpenForms.OfType<T>().Any(), "the " + typeof(T).Name);
+            return ui.Invoke(() => Application.OpenForms.OfType<T>().First());
+        }
+
+        /// <summary>Waits for a message box and clicks its button of the text; returns the box's text.</summary>
+        public static string Answer(ConfiguratorUi ui, string button)
+        {
+            ui.WaitUntil(() => MessageBox() != null, "a message box");
+            return ui.Invoke(() =>
+            {
+                Form box = MessageBox();
+                string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box) ?? box.Text;
+                box.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
+                return text;
+            });
+        }
+
+        private static Form MessageBox()
+        {
+            return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                {
+                    return (T)field.GetValue(owner);
+                }
+            }
+
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        public static void Snap(Control control, string name)
+        {
+            control.Refresh();
+            Application.DoEvents();
+            System.Drawing.Rectangle bounds = control.RectangleToScreen(control.ClientRectangle);
+            using (var bitmap = new System.Drawing.Bitmap(bounds.Width, bounds.Height))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                graphics.CopyFromScreen(bounds.Location, System.Drawing.Point.Empty, bounds.Size);
+                bitmap.Save("/tmp/shots/" + name + ".png");
+            }
+        }
+    }
+}
