@@ -12,7 +12,7 @@ namespace BOSServer
         private Web.SystemService mSystemService => field ??= new Web.SystemService(this, mConfigApi);
 
         /// <summary>The blocklist of Building's Security setting (Blocklist.json in the data folder).</summary>
-        internal Web.Blocklist Blocklist => field ??= new Web.Blocklist(System.IO.Path.Combine(GetAppDataDir(), "Blocklist.json"));
+        public Web.Blocklist Blocklist => field ??= new Web.Blocklist(System.IO.Path.Combine(GetAppDataDir(), "Blocklist.json"));
 
         /// <summary>True when Building's BlocklistEnabled is on and the request comes from an address on the blocklist.</summary>
         private bool IsBlocked(HttpListenerContext context)

@@ -129,6 +129,27 @@ namespace BOSServer.Tests
             });
         }
 
+        [Fact]
+        public async Task WrongLoginsInARow_PutTheAddressOnTheBlocklist_RefusedWhileItIsOn()
+        {
+            await WithServerAsync(async (data, main) =>
+            {
+                for (int i = 0; i < Blocklist.FailedLoginsToBlock; i++)
+                {
+                    Assert.Equal(LoginResult.StatusLoginError, (await LoginAsync(data, DefaultTree.AdminUserName, "wrong")).Item1.Status);
+                }
+
+                Assert.Equal("127.0.0.1", main.Server.Blocklist.Get().Single().Address);
+                using (HttpClient client = data.CreateClient())
+                {
+                    Assert.Equal(HttpStatusCode.Forbidden, (await client.GetAsync(data.BaseUrl + "api/config/version")).StatusCode);
+                }
+
+                main.Server.Root.SetSetting("BlocklistEnabled", false);
+                Assert.Equal(LoginResult.StatusOk, (await LoginAsync(data, DefaultTree.AdminUserName, "Pass")).Item1.Status);
+            });
+        }
+
         /// <summary>Runs the test against a server started on a new data folder, and closes it after.</summary>
         private static async Task WithServerAsync(Func<TestDataFolder, BOSServerMain, Task> test)
         {
