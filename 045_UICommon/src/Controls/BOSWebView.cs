@@ -11,7 +11,8 @@ namespace UICommon.Controls
     /// </summary>
     public class BOSWebView : UserControl
     {
-        private readonly LinkLabel mLink = new LinkLabel { Dock = DockStyle.Fill, TextAlign = System.Drawing.ContentAlignment.MiddleCenter };
+        // Mono's LinkLabel paints no text aligned other than top left.
+        private readonly LinkLabel mLink = new LinkLabel { Dock = DockStyle.Fill };
 
         public BOSWebView()
         {
@@ -54,6 +55,8 @@ namespace UICommon.Controls
         {
             string body = System.Text.RegularExpressions.Regex.Replace(html ?? "", "<head>.*?</head>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline);
             mLink.Text = System.Text.RegularExpressions.Regex.Replace(WebUtility.HtmlDecode(body), @"\s+", " ").Trim();
+            // Plain text, no link.
+            mLink.LinkArea = new LinkArea(0, 0);
             return Task.CompletedTask;
         }
 

@@ -69,18 +69,5 @@ namespace Config.Tests
 
             throw new MissingFieldException(owner.GetType().Name, name);
         }
-
-        public static void Snap(Control control, string name)
-        {
-            control.Refresh();
-            Application.DoEvents();
-            System.Drawing.Rectangle bounds = control.RectangleToScreen(control.ClientRectangle);
-            using (var bitmap = new System.Drawing.Bitmap(bounds.Width, bounds.Height))
-            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
-            {
-                graphics.CopyFromScreen(bounds.Location, System.Drawing.Point.Empty, bounds.Size);
-                bitmap.Save("/tmp/shots/" + name + ".png");
-            }
-        }
     }
 }
