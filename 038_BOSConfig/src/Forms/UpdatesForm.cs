@@ -329,9 +329,9 @@ namespace BOSConfig.Forms
 
                 if (e != null && e.Control && e.KeyCode == Keys.A)
                 {
-                    // Ctrl+A exposes both the Alpha and Pull Requests channels and selects Alpha,
-                    // regardless of the licence check done at load time.
-                    SetVersionTypeOptions(true, true, "Alpha");
+                    // Ctrl+A exposes the Pull Requests channel and selects Alpha; Alpha stays behind
+                    // the licence's AlphaAccess, as at load time.
+                    SetVersionTypeOptions(HasAlphaAccess(), true, "Alpha");
                     await LoadDataAsync(CancellationToken.None);
                 }
             }

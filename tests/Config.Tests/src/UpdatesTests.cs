@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BOSCloudStub;
 using BOSCommon.Helpers.Instance;
@@ -35,6 +36,10 @@ namespace Config.Tests
                         Assert.Contains("offers no updates", ui.Invoke(() => SystemScreens.Field<Control>(form, "webView2").Controls[0].Text));
                         // The server keeps no older version to go back to.
                         Assert.False(ui.Invoke(() => SystemScreens.Field<ToolStripMenuItem>(form, "revertMenuItem").Visible));
+
+                        // Ctrl+A adds the pull-request builds (the stand-in has none), not Alpha.
+                        ui.Invoke(() => form.GetType().GetMethod("UpdatesForm_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, new KeyEventArgs(Keys.Control | Keys.A) }));
+                        Assert.Equal(new[] { "Release", "Beta", "Pull Requests" }, ui.Invoke(() => SystemScreens.Field<ToolStripComboBox>(form, "versionTypeComboBox").Items.Cast<string>().ToArray()));
                         ui.Invoke(() => form.Close());
                     }
                 }
