@@ -104,7 +104,7 @@ namespace BOSServer
             };
         }
 
-        /// <summary>Keeps the newest BackupsToKeep backups (none when KeepBackupsOnServer is off) besides the new one and the PreUpdate ones.</summary>
+        /// <summary>Keeps BackupsToKeep backups counting the new one (only the new one, deleted once downloaded, when KeepBackupsOnServer is off); PreUpdate ones stay.</summary>
         private static void DeleteOldBackups(Building building, string newFile)
         {
             int keep = building == null ? int.MaxValue : building.KeepBackupsOnServer ? building.BackupsToKeep : 0;
@@ -117,8 +117,8 @@ namespace BOSServer
 
         /// <summary>
         /// Restores the backup zip (or a configuration .json) in the file: the running tree is stopped
-        /// and saved, the Building folder is set aside (Building.before-restore), the backup unpacked
-        /// and started. Every session ends (the users may have changed). A file that is no backup of
+        /// and saved, the Building folder is set aside (Building.before-restore) and the backup unpacked
+        /// (a .json replaces only the configuration file; the one before is kept aside) and started. Every session ends (the users may have changed). A file that is no backup of
         /// this format throws InvalidDataException before anything is changed.
         /// </summary>
         public async Task RestoreAsync(string file, bool rollback)
@@ -148,17 +148,20 @@ namespace BOSServer
                 Directory.Delete(aside, true);
             }
 
-            Directory.Move(folder, aside);
+            string asideConfiguration = Path.Combine(aside, Path.GetFileName(ServerPaths.ConfigurationFile));
             try
             {
-                Directory.CreateDirectory(folder);
                 if (zip)
                 {
+                    Directory.Move(folder, aside);
+                    Directory.CreateDirectory(folder);
                     Unpack(file, folder);
                 }
                 else
                 {
-                    File.Copy(file, ServerPaths.ConfigurationFile);
+                    Directory.CreateDirectory(aside);
+                    File.Copy(ServerPaths.ConfigurationFile, asideConfiguration);
+                    File.Copy(file, ServerPaths.ConfigurationFile, true);
                 }
 
                 await LoadAndStartTreeAsync().ConfigureAwait(false);
@@ -167,8 +170,17 @@ namespace BOSServer
             {
                 Exception(ex, "Restored configuration did not start; the one before is put back.");
                 await (Root?.StopTreeAsync() ?? Task.CompletedTask).ConfigureAwait(false);
-                Directory.Delete(folder, true);
-                Directory.Move(aside, folder);
+                // Put back only what was set aside (it is not when setting it aside failed).
+                if (zip && Directory.Exists(aside))
+                {
+                    Directory.Delete(folder, true);
+                    Directory.Move(aside, folder);
+                }
+                else if (!zip && File.Exists(asideConfiguration))
+                {
+                    File.Copy(asideConfiguration, ServerPaths.ConfigurationFile, true);
+                }
+
                 await LoadAndStartTreeAsync().ConfigureAwait(false);
                 throw;
             }

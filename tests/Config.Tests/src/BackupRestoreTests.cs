@@ -59,5 +59,46 @@ namespace Config.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void Restore_OfNoBackup_IsRefused_AndOfOneThatDoesNotStart_IsRolledBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "bos-backup-" + Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                using (var server = new TestServer())
+                {
+                    server.Root.SetSetting("BackupsToKeep", 7);
+                    var profile = new BOSCommon.Client.Data.ConnectionProfile { Address = "127.0.0.1", Port = server.HttpPort };
+                    var client = new BOSCommon.Client.WebClient(profile);
+                    var login = new BOSCommon.Services.Params.LoginParams { UserName = BOSServer.DefaultTree.AdminUserName, Password = "Pass", DeviceName = "" };
+                    client.LoginConfig(login);
+
+                    using (ZipArchive zip = ZipFile.Open(file, ZipArchiveMode.Create))
+                    {
+                        zip.CreateEntry("metadata.json");
+                    }
+
+                    Exception refused = Assert.ThrowsAny<Exception>(() => client.RestoreServerFromBackupAsync(file, default, null, true, null).GetAwaiter().GetResult());
+                    Assert.Equal("The file is no configuration backup.", refused.Message);
+
+                    using (ZipArchive zip = ZipFile.Open(file, ZipArchiveMode.Update))
+                    using (var writer = new StreamWriter(zip.CreateEntry("BOSServer/Building/Configuration.db").Open()))
+                    {
+                        writer.Write("{ not a configuration");
+                    }
+
+                    Assert.ThrowsAny<Exception>(() => client.RestoreServerFromBackupAsync(file, default, null, true, null).GetAwaiter().GetResult());
+                    Assert.True(server.Main.Server.Started);
+                    Assert.Equal(7, (int)server.Root.GetSetting("BackupsToKeep"));
+                    // The restore ended the session: a new login is needed.
+                    Assert.Throws<UnauthorizedAccessException>(() => client.RestoreServerFromBackupAsync(file, default, null, true, null).GetAwaiter().GetResult());
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
