@@ -11,7 +11,8 @@ namespace UICommon.Controls
     /// </summary>
     public class BOSWebView : UserControl
     {
-        private readonly LinkLabel mLink = new LinkLabel { Dock = DockStyle.Fill, TextAlign = System.Drawing.ContentAlignment.MiddleCenter };
+        // Mono's LinkLabel paints no text aligned other than top left.
+        private readonly LinkLabel mLink = new LinkLabel { Dock = DockStyle.Fill };
 
         public BOSWebView()
         {
@@ -36,6 +37,27 @@ namespace UICommon.Controls
         {
             Source = new Uri(url);
             mLink.Text = url;
+        }
+
+        /// <summary>Nothing to start: the stand-in is ready when made.</summary>
+        public Task InitAsync()
+        {
+            return Task.CompletedTask;
+        }
+
+        public void LoadUrl(string url)
+        {
+            Navigate(url);
+        }
+
+        /// <summary>Shows the page's text (its body without the markup).</summary>
+        public Task NavigateToStringAsync(string html)
+        {
+            string body = System.Text.RegularExpressions.Regex.Replace(html ?? "", "<head>.*?</head>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline);
+            mLink.Text = System.Text.RegularExpressions.Regex.Replace(WebUtility.HtmlDecode(body), @"\s+", " ").Trim();
+            // Plain text, no link.
+            mLink.LinkArea = new LinkArea(0, 0);
+            return Task.CompletedTask;
         }
 
         /// <summary>Cookies go with the system browser's own session; nothing to keep here.</summary>
