@@ -164,6 +164,10 @@ namespace BOSServer.Web
                         return new ConfigNodeResult { Error = "The root can't be deleted." };
                     }
 
+                    foreach (NodeHost deleted in host)
+                    {
+                        deleted.NodeObject?.OnDeleted();
+                    }
                     host.Remove();
                     return new ConfigNodeResult { Path = host.Path };
                 case "rename":
@@ -233,12 +237,12 @@ namespace BOSServer.Web
         }
 
         /// <summary>DorroFen's user check for every call: the session's user is still in the tree, enabled and an administrator.</summary>
-        private bool IsAdministratorSession()
+        internal bool IsAdministratorSession()
         {
             return mServer.CurrentSession?.User is User user && user.Host?.Parent != null && user.Enabled && user.Privileges == BOSCommon.Data.UserType.Administrator && !mServer.ConfigurationLoading;
         }
 
-        private static async Task WriteAsync(HttpListenerResponse response, int status, string contentType, string text)
+        internal static async Task WriteAsync(HttpListenerResponse response, int status, string contentType, string text)
         {
             byte[] body = Encoding.UTF8.GetBytes(text);
             response.StatusCode = status;

@@ -4,9 +4,6 @@ using BOSCommon.Log.Common;
 using BOSCommon.Log.Data;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Common.Interfaces;
-using BOSCommon.Node.SerByVal;
-using RenriLia.Matter.Clusters.General.ScenesManagement;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Exceptions;
 using RenriLia.Matter.Models.MatterMessageModels;
@@ -269,7 +266,7 @@ namespace RenriLia.Matter.Clusters.Common
 		/// </summary>
 		/// <param name="commandName">Name of the command on the device.</param>
 		/// <param name="payload">Command payload sent.</param>
-		public void SendDeviceCommand(string commandName, object? payload = null, int? timedRequestTimeoutMs = default)
+		public void SendDeviceCommand(string commandName, object? command = null, int? actionTimeoutMs = default)
 		{
 			// When property setter actions are turned off, commands are dropped without any
 			// message.
@@ -283,7 +280,7 @@ namespace RenriLia.Matter.Clusters.Common
 				return;
 			}
 
-			MatterServer?.SendDeviceCommand(MatterPath, commandName, payload, timedRequestTimeoutMs);
+			MatterServer?.SendDeviceCommand(MatterPath, commandName, command, actionTimeoutMs);
 		}
 
 		/// <summary>
