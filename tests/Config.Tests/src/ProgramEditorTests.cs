@@ -61,7 +61,7 @@ namespace Config.Tests
 
         /// <summary>
         /// Opens the setting's panel from the grid, runs its Add handler (which opens the form), fills the form,
-        /// confirms it and closes the panel.
+        /// confirms it, closes the panel and leaves the grid's cell.
         /// </summary>
         internal static void MakeInEditor<TPanel, TForm>(ConfiguratorUi ui, ConfigPanel panel, string path, string setting, string handler, Action<TForm> fill)
             where TPanel : Control
@@ -78,6 +78,9 @@ namespace Config.Tests
             });
             ui.WaitUntil(() => OpenForm<TForm>() == null, "the " + typeof(TForm).Name + " to close");
             ui.Invoke(() => OpenPanel<TPanel>().FindForm().Close());
+            ui.WaitUntil(() => OpenPanel<TPanel>() == null, "the editor of " + setting + " to close");
+            // As the user then clicks the tree: the grid's value cell leaves edit mode.
+            ui.Invoke(() => Field<DataGridView>(panel.SettingPanel, "dgvObjects").CurrentCell = null);
         }
 
         /// <summary>Runs a handler of the open panel as its menu item does, on the window's thread (its dialog then runs there).</summary>

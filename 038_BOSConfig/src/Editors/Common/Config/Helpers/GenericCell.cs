@@ -135,6 +135,12 @@ namespace BOSConfig.Editors.Common.Config.Helpers
         }
 
         public override object DefaultNewRowValue => "";
+
+        /// <summary>The editing control hands over the value itself (GenericEditingControl), not a text to parse.</summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        {
+            return formattedValue;
+        }
         public bool IsSettable { get; set; } = false;
         protected override object GetFormattedValue(object? value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter? valueTypeConverter, TypeConverter? formattedValueTypeConverter, DataGridViewDataErrorContexts context)
         {
