@@ -40,15 +40,21 @@ namespace Config.Tests
                 ui.WaitUntil(() => ((Triggers)program.GetSetting("Triggers")).TriggerList.Count == 1, "the trigger on the server");
                 Assert.Equal(@"Tasks\Input.Value = True", ((Triggers)program.GetSetting("Triggers")).TriggerList[0].ToString());
 
-                // A command: Output's Value = 5.
+                // Two commands: a delay of one second (in the commands' settings form), then Output's Value = 5.
+                MakeInEditor<CommandTreeEditor, DelayForm>(ui, panel, program.Path, "Commands", "delayToolStripMenuItemSvg_Click", form =>
+                {
+                    GridItem time = Field<PropertyGrid>(form, "mGrid").SelectedGridItem.Parent.GridItems.Cast<GridItem>().Single(i => i.Label == "Time");
+                    time.PropertyDescriptor.SetValue(null, 1);
+                });
                 MakeInEditor<CommandTreeEditor, SetValueForm>(ui, panel, program.Path, "Commands", "setValueToolStripMenuItemSvg_Click", form =>
                 {
                     PickValue(form, output.Path, "Value");
                     Field<GenericValueEditor>(form, "ValueEditor").Value = 5;
                 });
-                ui.WaitUntil(() => ((If)program.GetSetting("Commands")).CommandList.Count == 1, "the command on the server");
+                ui.WaitUntil(() => ((If)program.GetSetting("Commands")).CommandList.Count == 2, "the commands on the server");
+                Assert.Equal(new[] { "Delay: 1 Seconds", @"Tasks\Output.Value = 5" }, ((If)program.GetSetting("Commands")).CommandList.Select(c => c.ToString()));
 
-                // The trigger fires on the server: the program sets Output.
+                // The trigger fires on the server: the program sets Output after the delay.
                 input.SetValue("Value", true);
                 ui.WaitUntil(() => Equals(output.GetValue("Value"), 5), "the program to set Output");
             }
