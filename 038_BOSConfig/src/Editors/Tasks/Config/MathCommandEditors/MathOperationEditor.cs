@@ -29,7 +29,7 @@ public class MathOperationEditor : UserControl
     public MathOperation SelectedOperation { get; set; } = null!;
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public ShowFilter Filter { get; set; } = null!;
+    public ShowFilter Filter { get; set; }
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public List<string> DataTypes { get; set; } = null!;

@@ -67,7 +67,7 @@ namespace BOSConfig.Editors.Tasks.Config.MathCommandEditors
             comboBoxFunction.SelectedItem = editedCommand.Function;
 
             // Only these numeric types can be picked as the input value.
-            propertySelectorInputProperty.ShowData(mConfig, Operation.InputProperty, parentTask, typeof(double), typeof(int), typeof(uint), typeof(long), typeof(ulong));
+            propertySelectorInputProperty.ShowData(mConfig, Operation.InputProperty, parentTask, new[] { typeof(double), typeof(int), typeof(uint), typeof(long), typeof(ulong) });
 
             // The editor's type comes from the runtime type of the stored constant.
             gvEditorConstant.EditedType = Operation.ConstantFactor.GetType();
