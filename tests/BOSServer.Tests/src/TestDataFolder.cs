@@ -24,6 +24,8 @@ namespace BOSServer.Tests
             // Web requests of the nodes (e.g. Sun's location guess) go to a closed loopback proxy,
             // so a test sends nothing off this machine.
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + FreePort() + "/");
+            // Multicast groups (the Jigsaw's KNX IP server joins 224.0.23.12) are joined on loopback.
+            Environment.SetEnvironmentVariable("BOS_MULTICAST_ADDRESS", "127.0.0.1");
 
             HttpPort = FreePort();
             HttpsPort = FreePort();

@@ -79,7 +79,7 @@ namespace Devices.Tests
             Assert.Equal("0401123400EF\r\n", Encoding.ASCII.GetString(new DSCQueueItem("PartitionDisarm", "0401123400").Data));
         }
 
-        private sealed class DropDown : IServiceProvider, IWindowsFormsEditorService
+        internal sealed class DropDown : IServiceProvider, IWindowsFormsEditorService
         {
             public int[] Items { get; private set; }
 

@@ -335,7 +335,7 @@ namespace RenriLia.Jigsaw.Drivers
             {
                 this._device.WriteDebug(
                     DebugLogSourceType.Driver,
-                    packetItem.Name + " to " + AddressHelper.GroupToString(GroupAddressesType.ThreeLayer, packetItem.Address) + " was not acknowledged by any device.");
+                    packetItem.Name + " to " + AddressHelper.GroupToString(GroupAddressesType.ThreeLevel, packetItem.Address) + " was not acknowledged by any device.");
             }
 
             await AckLastPacketAsync();

@@ -11,6 +11,9 @@ namespace RenriLia.EIB.Driver.Common
 		Response,
 		Raw,
 		Pei,
+		WriteValue,
+		ReadValue,
+		GROUP_DATA,
 		Undefined
 	}
 }

@@ -33,7 +33,7 @@ namespace BOSCommon.Helpers.Hardware
             return output.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        public static int StartProcessSync(string fileName, string arguments, string workingDirectory)
+        public static int StartProcessSync(string fileName, string arguments, string workingDirectory = "")
         {
             return Current.StartProcessSync(fileName, arguments, workingDirectory);
         }

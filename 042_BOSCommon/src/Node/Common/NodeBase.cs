@@ -323,6 +323,12 @@ namespace BOSCommon.Node.Common
             WriteDebug(sourceType, string.IsNullOrEmpty(data) ? message : message + ": " + data);
         }
 
+        /// <summary>Writes a line and bytes (as hex) to the debug log.</summary>
+        public void WriteDebug(DebugLogSourceType sourceType, string message, byte[] data)
+        {
+            WriteDebug(sourceType, message, data == null ? "" : BitConverter.ToString(data));
+        }
+
         #endregion
     }
 }

@@ -176,12 +176,6 @@ namespace BOSCommon.Node.Common
             WriteDebug(DebugLogSourceType.Exception, exception == null ? text : text + ": " + exception.Message);
         }
 
-        /// <summary>Writes a line and bytes (as hex) to the debug log.</summary>
-        public void WriteDebug(DebugLogSourceType sourceType, string message, byte[] data)
-        {
-            WriteDebug(sourceType, message, data == null ? "" : BitConverter.ToString(data));
-        }
-
         #region Discovery
 
         /// <summary>Sets the driver that searches for devices of this kind.</summary>

@@ -34,7 +34,9 @@ namespace RenriLia.EIB.Driver.KNXServer.UDP
             // share the port.
             mUDPClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             mUDPClient.Client.Bind(new IPEndPoint(listenAddress, port));
-            mUDPClient.JoinMulticastGroup(IPAddress.Parse("224.0.23.12"));
+            // BOS_MULTICAST_ADDRESS (e.g. 127.0.0.1) picks the interface that joins, as the tests aim it at loopback.
+            string local = Environment.GetEnvironmentVariable("BOS_MULTICAST_ADDRESS");
+            mUDPClient.JoinMulticastGroup(IPAddress.Parse("224.0.23.12"), string.IsNullOrEmpty(local) ? IPAddress.Any : IPAddress.Parse(local));
             mUDPClient.EnableBroadcast = true;
 
             // The receive loop runs unawaited; it owns the socket lifetime, so Start returns as
