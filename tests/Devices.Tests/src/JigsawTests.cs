@@ -72,7 +72,7 @@ namespace Devices.Tests
         }
 
         [Fact]
-        public async Task Modbus_BACnet_and_Basic_nodes_on_the_Jigsaw_connection_take_its_RS485_port()
+        public void Modbus_BACnet_and_Basic_nodes_on_the_Jigsaw_connection_take_its_RS485_port()
         {
             using var server = new ServerFixture();
             NodeHost jigsaw = server.Main.Server.Root.GetNode(@"General\Jigsaw");
@@ -82,22 +82,24 @@ namespace Devices.Tests
 
             // Each controller lends its RS485 port to one protocol. General keeps the Jigsaw only on Win/Linux
             // hardware, so the test changes the server's hardware reading after the start.
-            NodeHost modbus = await AddOnJigsawAsync(server, node, "UVR1611", new RenriLia.Modbus.Modbus(), RenriLia.Modbus.Common.ModbusConnectionType.Jigsaw);
+            NodeHost modbus = AddOnJigsaw(server, node, "UVR1611", new RenriLia.Modbus.Modbus { ConnectionType = RenriLia.Modbus.Common.ModbusConnectionType.Jigsaw });
             Assert.IsType<RenriLia.Modbus.Driver.ModbusDriver>(node.SerialDriver);
             Assert.Equal(("/dev/ttyAMA1", 19200, Parity.Even), ((string)modbus.GetSetting("SerialPort"), (int)modbus.GetSetting("BaudRate"), (Parity)modbus.GetSetting("Parity")));
 
-            NodeHost bacnet = await AddOnJigsawAsync(server, node, "Datalog Jigsaw", new RenriLia.BACnet.BACnet(), RenriLia.BACnet.Common.BACnetConnectionType.JigsawPro);
+            NodeHost bacnet = AddOnJigsaw(server, node, "Datalog Jigsaw", new RenriLia.BACnet.BACnet { ConnectionType = RenriLia.BACnet.Common.BACnetConnectionType.JigsawPro });
             Assert.IsType<RenriLia.BACnet.Driver.BACnetDriver>(node.SerialDriver);
             Assert.Equal(("/dev/ttyAMA1", 19200), ((string)bacnet.GetSetting("SerialPortMSTP"), (int)bacnet.GetSetting("BaudMSTP")));
 
-            NodeHost basic = await AddOnJigsawAsync(server, node, "BaOS Server", new RenriLia.Basic.BasicDevice(), RenriLia.Basic.BasicDevice.IpComConnectionType.JigsawPro);
+            NodeHost basic = AddOnJigsaw(server, node, "BaOS Server", new RenriLia.Basic.BasicDevice { ConnectionType = RenriLia.Basic.BasicDevice.IpComConnectionType.JigsawPro });
             Assert.IsType<RenriLia.Basic.Driver.BasicSerialDriver>(node.SerialDriver);
             Assert.Equal(("/dev/ttyAMA1", 19200, Parity.Even), ((string)basic.GetSetting("SerialPort"), (int)basic.GetSetting("BaudRate"), (Parity)basic.GetSetting("Parity")));
 
-            // The baud-rate editor the setting names (038's Common.Config.Editors.BaudRateSelector) opens on the rates.
+            // The baud-rate editor the setting names (038's Common.Config.Editors.BaudRateSelector) opens on the rates,
+            // on the configurator's window thread.
             var baud = node.NodeSettings.First(d => d.Name == "BaudRate");
             var dropDown = new DSCTests.DropDown();
-            ((UITypeEditor)baud.GetEditor()).EditValue(new SettingEditorContext(jigsaw, baud), dropDown, 19200);
+            using var ui = new Config.Tests.ConfiguratorUi();
+            ui.Invoke(() => ((UITypeEditor)baud.GetEditor()).EditValue(new SettingEditorContext(jigsaw, baud), dropDown, 19200));
             Assert.Equal(new[] { 9600, 19200, 38400, 57600, 115200 }, dropDown.Items);
         }
 
@@ -139,17 +141,16 @@ namespace Devices.Tests
         }
 
         /// <summary>
-        /// Adds the node under Devices on the hardware named, sets its Jigsaw connection and waits until it registered on
-        /// the Jigsaw (which then holds a new serial driver).
+        /// Adds the node, its connection already the Jigsaw's (so it never starts on its default one), under Devices
+        /// on the hardware named; its start registers it on the Jigsaw, which then holds a new serial driver.
         /// </summary>
-        private static async Task<NodeHost> AddOnJigsawAsync(ServerFixture server, KNXJigsaw jigsaw, string hardware, NodeBase device, object connection)
+        private static NodeHost AddOnJigsaw(ServerFixture server, KNXJigsaw jigsaw, string hardware, NodeBase device)
         {
             typeof(BOSServer.Server).GetField("mHardwareInfo", BindingFlags.Instance | BindingFlags.NonPublic)
                 .SetValue(server.Main.Server, new HardwareInfo(true, hardware, null, null, null));
             var before = jigsaw.SerialDriver;
             NodeHost host = server.Devices.AddSubnode(device.GetType().Name, device);
-            host.SetSetting("ConnectionType", connection);
-            await Wait.UntilAsync(() => jigsaw.SerialDriver != before, 10000, hardware + "'s RS485 registration");
+            Assert.NotSame(before, jigsaw.SerialDriver);
             return host;
         }
     }
