@@ -17,6 +17,7 @@ namespace Config.Tests
     public sealed class ConfiguratorUi : IDisposable
     {
         private static Control sUiThread;
+        private static Thread sThread;
         private readonly ManualResetEventSlim mShown = new ManualResetEventSlim();
 
         public ConfiguratorUi(params string[] args)
@@ -44,20 +45,22 @@ namespace Config.Tests
             {
                 lock (typeof(ConfiguratorUi))
                 {
-                    if (sUiThread == null)
+                    // A thread whose loop has ended (e.g. an exception out of a handler) is replaced.
+                    if (sThread == null || !sThread.IsAlive)
                     {
                         using var ready = new ManualResetEventSlim();
-                        var thread = new Thread(() =>
+                        sThread = new Thread(() =>
                         {
                             Application.EnableVisualStyles();
+                            Application.ThreadException += (s, e) => Console.Error.WriteLine(e.Exception);
                             sUiThread = new Control();
                             sUiThread.CreateControl();
                             ready.Set();
                             Application.Run();
                         });
-                        thread.SetApartmentState(ApartmentState.STA);
-                        thread.IsBackground = true;
-                        thread.Start();
+                        sThread.SetApartmentState(ApartmentState.STA);
+                        sThread.IsBackground = true;
+                        sThread.Start();
                         ready.Wait();
                     }
 

@@ -329,6 +329,12 @@ namespace BOSCommon.Node.Common
             WriteDebug(sourceType, message, data == null ? "" : type == Drivers.Common.DebugType.Ascii || type == Drivers.Common.DebugType.Text ? System.Text.Encoding.UTF8.GetString(data) : BitConverter.ToString(data));
         }
 
+        /// <summary>Writes a line and bytes (as hex) to the debug log.</summary>
+        public void WriteDebug(DebugLogSourceType sourceType, string message, byte[] data)
+        {
+            WriteDebug(sourceType, message, data == null ? "" : BitConverter.ToString(data));
+        }
+
         #endregion
     }
 }
