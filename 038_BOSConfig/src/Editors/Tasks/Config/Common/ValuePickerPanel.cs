@@ -6,24 +6,19 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BOSCommon;
-using BOSCommon.Common.Branding;
-using BOSCommon.Common.Controls.Icons;
 using BOSCommon.Drawing;
 using BOSCommon.Helpers;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Tasks.BOS;
 using BOSCommon.Object.Namespace;
 using BOSCommon.ValueTypes;
 using BOSConfig.Editors.Common.Config.Forms;
 using BOSConfig.Editors.Common.Config.Helpers;
 using BOSCommon.Log.Filters;
 using BOSCommon.Log.Common;
-using BOSConfig.Editors.Common.Config.Helpers.Extensions;
 using BOSConfig.Editors.Common.Config.Controls;
-using BOSCommon.ValueTypes.Numeric;
 using UICommon.Editors;
 
 
@@ -140,7 +135,7 @@ namespace BOSConfig.Editors.Tasks.Config.Common
           if(nodeHost != null)
           { 
             NodeTypeInfo? info;
-            List<NodeValueInfo>? nodeValueInfo;
+            List<System.Reflection.PropertyInfo>? nodeValueInfo;
             info = NamespaceBrowser.GetNodeTypeInfo(nodeHost.NodeObject.TypeString);
             nodeValueInfo = info.NodeValues;
 
@@ -152,10 +147,10 @@ namespace BOSConfig.Editors.Tasks.Config.Common
                 bool typeMatches = Types == null || Types.Contains(valueData.ValueType);
                 bool nameMatches = valueData.Name == valueInfoInfo.Name;
 
-                if (typeMatches && nameMatches && !valueInfoInfo.Attribute.Hidden && !valueInfoInfo.Attribute.ReadOnly)
+                if (typeMatches && nameMatches && !valueData.Attribute.Hidden && !valueData.Attribute.ReadOnly)
                 {
                   // Ensure the value is visible based on filtering rules
-                  if (!MatchesFilter(nodeHost, valueInfoInfo.Attribute))
+                  if (!MatchesFilter(nodeHost, valueData.Attribute))
                     continue;
 
                   // The row's host comes from MainNode, not from Configuration. AddRows drops the
@@ -328,7 +323,7 @@ namespace BOSConfig.Editors.Tasks.Config.Common
     private void buttonEditValues_Click(object sender, EventArgs e)
     {
       ValueSettingForm valueSettingForm = new ValueSettingForm(mSelectedNode);
-      valueSettingForm.ShowNodeValues(mSelectedNode);
+      valueSettingForm.ShowNodeValues((string)null);
       valueSettingForm.ShowDialog();
       // The grid is rebuilt after the modal dialog closes so that edited values show up.
       dgvObjects.Rows.Clear();

@@ -1,3 +1,4 @@
+using BOSCommon.Helpers;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 using BOSCommon.References;
@@ -8,7 +9,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using static BOSCommon.Helpers;
 
 namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 {

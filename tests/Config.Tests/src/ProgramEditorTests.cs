@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BOSCommon.Node.Common;
+using BOSConfig;
+using BOSConfig.Editors.Common.Config.Controls;
+using BOSConfig.Editors.Tasks.Config.TaskCommandEditors;
+using BOSConfig.Editors.Tasks.Config.TaskTriggersEditors;
+using RenriLia.Tasks.Common;
+using RenriLia.Tasks.TaskCommands;
+using RenriLia.Tasks.TaskTriggers;
+using Xunit;
+using static Config.Tests.SettingEditorTests;
+
+namespace Config.Tests
+{
+    /// <summary>008's program editors (TriggerListEditor, CommandTreeEditor and the command forms) opened from the grid against a started server.</summary>
+    public class ProgramEditorTests
+    {
+        [Fact]
+        public void Program_TriggerAndSetValueMadeInTheEditors_RunOnTheServerWhenTheTriggerFires()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                NodeHost tasks = server.Root.GetNode("Tasks");
+                NodeHost input = tasks.AddSubnode("Input", new RenriLia.Tasks.Variable.Boolean());
+                NodeHost output = tasks.AddSubnode("Output", new RenriLia.Tasks.Variable.Integer());
+                NodeHost program = tasks.AddSubnode("Program", new RenriLia.Tasks.Program());
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                // A trigger: Input's Value = true.
+                MakeInEditor<TriggerListEditor, IfTriggerForm>(ui, panel, program.Path, "Triggers", "ifTriggerToolStripMenuItemSvg_Click", form =>
+                {
+                    PickValue(form, input.Path, "Value");
+                    Field<ComboBox>(form, "mCondition").SelectedItem = IfTrigger.ConditionTypes.Equals;
+                    Field<GenericValueEditor>(form, "ValueEditor").Value = true;
+                });
+                ui.WaitUntil(() => ((Triggers)program.GetSetting("Triggers")).TriggerList.Count == 1, "the trigger on the server");
+                Assert.Equal(@"Tasks\Input.Value = True", ((Triggers)program.GetSetting("Triggers")).TriggerList[0].ToString());
+
+                // Two commands: a delay of one second (in the commands' settings form), then Output's Value = 5.
+                MakeInEditor<CommandTreeEditor, DelayForm>(ui, panel, program.Path, "Commands", "delayToolStripMenuItemSvg_Click", form =>
+                {
+                    GridItem time = Field<PropertyGrid>(form, "mGrid").SelectedGridItem.Parent.GridItems.Cast<GridItem>().Single(i => i.Label == "Time");
+                    time.PropertyDescriptor.SetValue(null, 1);
+                });
+                MakeInEditor<CommandTreeEditor, SetValueForm>(ui, panel, program.Path, "Commands", "setValueToolStripMenuItemSvg_Click", form =>
+                {
+                    PickValue(form, output.Path, "Value");
+                    Field<GenericValueEditor>(form, "ValueEditor").Value = 5;
+                });
+                ui.WaitUntil(() => ((If)program.GetSetting("Commands")).CommandList.Count == 2, "the commands on the server");
+                Assert.Equal(new[] { "Delay: 1 Seconds", @"Tasks\Output.Value = 5" }, ((If)program.GetSetting("Commands")).CommandList.Select(c => c.ToString()));
+
+                // The trigger fires on the server: the program sets Output after the delay.
+                input.SetValue("Value", true);
+                ui.WaitUntil(() => Equals(output.GetValue("Value"), 5), "the program to set Output");
+            }
+        }
+
+        internal static T OpenForm<T>()
+        {
+            return Application.OpenForms.OfType<T>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Opens the setting's panel from the grid, runs its Add handler (which opens the form), fills the form,
+        /// confirms it, closes the panel and leaves the grid's cell.
+        /// </summary>
+        internal static void MakeInEditor<TPanel, TForm>(ConfiguratorUi ui, ConfigPanel panel, string path, string setting, string handler, Action<TForm> fill)
+            where TPanel : Control
+            where TForm : Form
+        {
+            OpenEditor(ui, panel, path, setting);
+            ui.WaitUntil(() => OpenPanel<TPanel>() != null, "the editor of " + setting);
+            Click(ui, OpenPanel<TPanel>, handler);
+            ui.WaitUntil(() => OpenForm<TForm>() != null, "the " + typeof(TForm).Name);
+            ui.Invoke(() =>
+            {
+                fill(OpenForm<TForm>());
+                OpenForm<TForm>().AcceptButton.PerformClick();
+            });
+            ui.WaitUntil(() => OpenForm<TForm>() == null, "the " + typeof(TForm).Name + " to close");
+            ui.Invoke(() => OpenPanel<TPanel>().FindForm().Close());
+            ui.WaitUntil(() => OpenPanel<TPanel>() == null, "the editor of " + setting + " to close");
+            // As the user then clicks the tree: the grid's value cell leaves edit mode.
+            ui.Invoke(() => Field<DataGridView>(panel.SettingPanel, "dgvObjects").CurrentCell = null);
+        }
+
+        /// <summary>Runs a handler of the open panel as its menu item does, on the window's thread (its dialog then runs there).</summary>
+        internal static void Click<T>(ConfiguratorUi ui, Func<T> panel, string handler)
+        {
+            ui.Form.BeginInvoke((Action)(() => typeof(T).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel(), new object[] { null, EventArgs.Empty })));
+        }
+
+        /// <summary>Picks a node's value in a form's PropertySelector as the user does: the node in the tree, then the value.</summary>
+        internal static void PickValue(Control form, string path, string value)
+        {
+            PropertySelector selector = Descendants(form).OfType<PropertySelector>().First();
+            Field<NodeTreeView>(selector, "mNodeTreeView").SelectPath(path);
+            selector.comboPropertyName.SelectedItem = value;
+            Assert.Equal(path + "." + value, selector.ValueReference.ToString());
+        }
+    }
+}
