@@ -15,7 +15,8 @@ namespace BOSCommon.Config
         private const string GeneralArea = "General.";
 
         /// <summary>
-        /// The loaded type (with a parameterless constructor) whose full name ends with the string;
+        /// The loaded type (with a parameterless constructor, or one taking a value type: see
+        /// NodeSettingData.GetEditor) whose full name ends with the string;
         /// a string of the General area that the configurator has no type for finds DorroFen's own
         /// one ("DorroFen.Config.LicenseEditor"). Null when none is loaded.
         /// </summary>
@@ -27,7 +28,7 @@ namespace BOSCommon.Config
             }
 
             Type[] types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(GetTypes)
-                .Where(t => t.FullName != null && t.GetConstructor(Type.EmptyTypes) != null).ToArray();
+                .Where(t => t.FullName != null && (t.GetConstructor(Type.EmptyTypes) ?? t.GetConstructor(new[] { typeof(Type) })) != null).ToArray();
             return types.FirstOrDefault(t => t.FullName.EndsWith("." + name, StringComparison.Ordinal))
                 ?? (name.StartsWith(GeneralArea, StringComparison.Ordinal) ? types.FirstOrDefault(t => t.FullName == "DorroFen." + name.Substring(GeneralArea.Length)) : null);
         }

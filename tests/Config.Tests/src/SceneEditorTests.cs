@@ -34,14 +34,7 @@ namespace Config.Tests
                     PickValue(form, light.Path, "Value");
                     Field<GenericValueEditor>(form, "ValueEditor").Value = true;
                 });
-                MakeInEditor<SceneListControl, SceneMultipleAddForm>(ui, panel, scene.Path, "Settings", "toolStripButtonAddMultiple_Click", form =>
-                {
-                    ValuePickerPanel picker = Field<ValuePickerPanel>(form, "valuePickerPanel1");
-                    Field<NodeTreeView>(picker, "nodeTreeView1").SelectPath(level.Path);
-                    DataGridView rows = Field<DataGridView>(picker, "dgvObjects");
-                    rows.ClearSelection();
-                    rows.Rows.Cast<DataGridViewRow>().Single(r => ((NodeValueData)r.Tag).Name == "Value").Selected = true;
-                });
+                MakeInEditor<SceneListControl, SceneMultipleAddForm>(ui, panel, scene.Path, "Settings", "toolStripButtonAddMultiple_Click", form => PickRow(Field<ValuePickerPanel>(form, "valuePickerPanel1"), level.Path, "Value"));
                 ui.WaitUntil(() => ((SceneParameters)scene.GetSetting("Settings")).Values.Count == 2, "the two members on the server");
                 Assert.Equal(new[] { @"Tasks\Light.Value", @"Tasks\Level.Value" }, ((SceneParameters)scene.GetSetting("Settings")).Values.Select(v => v.Reference.ToString()));
 
@@ -56,6 +49,15 @@ namespace Config.Tests
                 ui.Invoke(() => panel.CallFunction(scene.Path, "Run"));
                 Assert.Equal(new object[] { false, 3 }, new[] { light.GetValue("Value"), level.GetValue("Value") });
             }
+        }
+
+        /// <summary>Picks a node's value in a multiple add form's ValuePickerPanel as the user does: the node in the tree, then the value's row alone.</summary>
+        internal static void PickRow(ValuePickerPanel picker, string path, string value)
+        {
+            Field<NodeTreeView>(picker, "nodeTreeView1").SelectPath(path);
+            DataGridView rows = Field<DataGridView>(picker, "dgvObjects");
+            rows.ClearSelection();
+            rows.Rows.Cast<DataGridViewRow>().Single(r => ((NodeValueData)r.Tag).Name == value).Selected = true;
         }
     }
 }

@@ -111,10 +111,10 @@ namespace Devices.Tests
                 // The form is modal: it runs after this call returns, and the test works it from outside.
                 ui.Form.BeginInvoke(new Action(() => chosen = (SpeakersGroup)editor.EditValue(new BOSConfig.Editors.Common.Config.Helpers.SettingEditorContext(host, setting), null, setting.Value)));
             });
-            ui.WaitUntil(() => System.Windows.Forms.Application.OpenForms.OfType<BOSConfig.Editors.Devices.Sonos.SpeakersForm>().Any(), "the speakers editor");
+            ui.WaitUntil(() => System.Windows.Forms.Application.OpenForms.OfType<RenriLia.Denon.TypeEditors.SpeakersForm>().Any(), "the speakers editor");
             ui.Invoke(() =>
             {
-                var form = System.Windows.Forms.Application.OpenForms.OfType<BOSConfig.Editors.Devices.Sonos.SpeakersForm>().First();
+                var form = System.Windows.Forms.Application.OpenForms.OfType<RenriLia.Denon.TypeEditors.SpeakersForm>().First();
                 var list = form.Controls.Cast<System.Windows.Forms.Control>().OfType<System.Windows.Forms.CheckedListBox>().Single();
                 Assert.Equal(new[] { @"Devices\Sonos\Speakers\Kitchen" }, list.Items.Cast<string>());
                 list.SelectedIndex = 0;

@@ -34,14 +34,15 @@ namespace BOSCommon.Node.Attributes
         /// An instance of the setting's own editor ([NodeSetting] Editor, a type name below the
         /// editors' namespace such as "General.TypeEditors.COMPortSelector", see ConfigEditorTypes;
         /// else the value type's [Editor]; else its panel, [NodeSetting] ConfigControl), or null
-        /// when it has none or the editor's part is not loaded.
+        /// when it has none or the editor's part is not loaded. A panel made for a value type (a
+        /// variable group's list of members) is given the type of the node's Value.
         /// </summary>
         public object GetEditor()
         {
             System.Type type = ConfigEditorTypes.Find(Attribute?.Editor)
                 ?? ConfigEditorTypes.Find(ValueType?.GetCustomAttribute<BOSCommon.Object.Attributes.EditorAttribute>(true)?.Editor)
                 ?? ConfigEditorTypes.Find(Attribute?.ConfigControl);
-            return type == null ? null : Activator.CreateInstance(type);
+            return type == null ? null : type.GetConstructor(System.Type.EmptyTypes) != null ? Activator.CreateInstance(type) : Activator.CreateInstance(type, NodeObject?.Host?.GetValueType("Value"));
         }
     }
 }

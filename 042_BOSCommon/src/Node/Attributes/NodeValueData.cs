@@ -20,6 +20,7 @@ namespace BOSCommon.Node.Attributes
         /// <summary>The value of the property on the node, with its current value and attribute.</summary>
         public NodeValueData(PropertyInfo info, NodeBase node) : base(info, node)
         {
+            ValueType = info.PropertyType;
         }
 
         public NodeValueData(SerializationInfo info, StreamingContext context) : base(info, context)

@@ -6,12 +6,13 @@ using BOSCommon.References;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using RenriLia.Sonos;
 using RenriLia.Sonos.Common;
+using RenriLia.Denon.TypeEditors;
 
 namespace BOSConfig.Editors.Devices.Sonos
 {
 	/// <summary>
 	/// Edits a Sonos group's Speakers: a checked list of the speakers under the group's master,
-	/// the first one the coordinator.
+	/// the first one the coordinator, in Denon's form (Denon's group keeps its speakers alike).
 	/// </summary>
 	public class SpeakersTypeEditor : UITypeEditor
 	{
@@ -30,7 +31,7 @@ namespace BOSConfig.Editors.Devices.Sonos
 			}
 
 			var speakers = master.Host.GetDescendantsNodeObjectsOfType<RenriLia.Sonos.Sonos>().Select(x => x.Host.Path).ToList();
-			var group = new SpeakersGroup();
+			var group = new RenriLia.Denon.Common.SpeakersGroup();
 			if (value is SpeakersGroup current)
 			{
 				group.Speakers = current.Speakers.Select(x => new NodeReference { ObjectName = x.ObjectName }).ToList();
@@ -40,7 +41,7 @@ namespace BOSConfig.Editors.Devices.Sonos
 			form.LoadControl(speakers, group);
 			// The form edits the copy as it is checked; closing it keeps the edit.
 			form.ShowDialog();
-			return form.SpeakersList;
+			return new SpeakersGroup { Speakers = form.SpeakersList.Speakers };
 		}
 	}
 }
