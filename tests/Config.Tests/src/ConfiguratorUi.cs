@@ -53,8 +53,13 @@ namespace Config.Tests
                         {
                             Application.EnableVisualStyles();
                             Application.ThreadException += (s, e) => Console.Error.WriteLine(e.Exception);
+                            // Mono's WindowsFormsSynchronizationContext posts through one control made on the thread that
+                            // made the process's first control, which in a test run may be another thread: awaits in
+                            // the forms would never resume. This thread's context posts through its own control.
+                            WindowsFormsSynchronizationContext.AutoInstall = false;
                             sUiThread = new Control();
                             sUiThread.CreateControl();
+                            SynchronizationContext.SetSynchronizationContext(new UiContext());
                             ready.Set();
                             Application.Run();
                         });
@@ -70,6 +75,15 @@ namespace Config.Tests
         }
 
         public MainForm Form { get; private set; }
+
+        private sealed class UiContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => sUiThread.BeginInvoke(d, state);
+
+            public override void Send(SendOrPostCallback d, object state) => sUiThread.Invoke(d, state);
+
+            public override SynchronizationContext CreateCopy() => this;
+        }
 
         /// <summary>Runs the function on the window's thread.</summary>
         public T Invoke<T>(Func<T> function)

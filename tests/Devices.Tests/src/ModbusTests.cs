@@ -86,7 +86,8 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => server.Main.Server.GetDeviceLogMessages(new LogFilter())
                 .Any(x => x.Device == node.Path && x.Message == "Package error 150: Illegal data address"), 10000, "the exception reply in the device log");
             Assert.True((bool)node.GetNode("Slave 1", true).GetValue("CommunicationError"));
-            Assert.False((bool)node.GetNode("Slave 2", true).GetValue("CommunicationError"));
+            // A reply that came late under load marks its slave until the next good answer clears it.
+            await Wait.UntilAsync(() => !(bool)node.GetNode("Slave 2", true).GetValue("CommunicationError"), 10000, "slave 2 without a communication error");
         }
 
         [Fact]

@@ -66,7 +66,8 @@ namespace Devices.Tests
             node.CallFunction("Play");
             await Wait.UntilAsync(() => device.Actions.Contains("Play"), 20000, "the refused play");
             node.CallFunction("PlayFileUrl", "http://127.0.0.1/music/song.mp3");
-            await Wait.UntilAsync(() => device.TransportState == "PLAYING" && (string)node.GetValue("Status") == "PLAYING", 20000, "the file to play");
+            await Wait.UntilAsync(() => device.TransportState == "PLAYING", 20000, "the file to play");
+            await Wait.UntilAsync(() => (string)node.GetValue("Status") == "PLAYING", 20000, "the playing state's event");
             Assert.Equal("http://127.0.0.1/music/song.mp3", device.TransportUri);
             Assert.Equal(new[] { "Play", "SetAVTransportURI", "Play" }, device.Actions.Where(x => x == "Play" || x == "SetAVTransportURI").Take(3));
             await Wait.UntilAsync(() => (string)node.GetValue("Title") == "song.mp3", 20000, "the track's title");
