@@ -29,5 +29,14 @@ namespace BOSCommon.Helpers
             stream.Position = 0;
             return formatter.Deserialize(stream);
         }
+
+        /// <summary>
+        /// Deep copy in which every object keeps its runtime type (an int in a List&lt;object&gt;
+        /// stays an int); the object graph must be [Serializable].
+        /// </summary>
+        public static object GetTypePreservingClone(object obj)
+        {
+            return GetObjectClone(obj);
+        }
     }
 }

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Helpers.Serialization;
+using BOSCommon.Object.Attributes;
 
 namespace BOSCommon.NameSpace
 {
@@ -34,6 +37,17 @@ namespace BOSCommon.NameSpace
         public bool HasTemplates
         {
             get { return Attribute.HasTemplates; }
+        }
+
+        /// <summary>The control's settings: its public properties with [SettingInfo].</summary>
+        public List<SettingInfoInfo> NodeSettings
+        {
+            get
+            {
+                return ControlType.GetProperties()
+                    .SelectMany(p => p.GetCustomAttributes<SettingInfoAttribute>(true).Select(a => new SettingInfoInfo(p.Name, a, p)))
+                    .ToList();
+            }
         }
     }
 }

@@ -47,6 +47,13 @@ namespace BOSCommon.Helpers.Namespace
             return NodeTypeInfo.GetNodeTypeInfo(BosSerializer.ResolveType(type));
         }
 
+        /// <summary>The info of a control type by its name ("Namespace.Type, Assembly"); null when unknown.</summary>
+        public static ControlTypeInfo GetControlTypeInfo(string type)
+        {
+            Type controlType = BosSerializer.ResolveType(type);
+            return controlType == null ? null : new ControlTypeInfo(controlType);
+        }
+
         /// <summary>
         /// The node types whose first parent type ([NodeInfo] Parents) is the given type, i.e.
         /// the types that belong under it in the tree of types.

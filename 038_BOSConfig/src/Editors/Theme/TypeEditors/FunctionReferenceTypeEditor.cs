@@ -10,7 +10,6 @@ using BOSCommon.References.Common;
 using BOSCommon.Node.Common;
 using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
-using BOSConfig.Editors.Theme.Common;
 using BOSConfig.Editors.Theme.Config;
 using BOSCommon.Interfaces;
 using TelvaZo.Common;

@@ -11,7 +11,6 @@ using BOSCommon.References.Common;
 using BOSCommon;
 using BOSCommon.Node.Common;
 using BOSCommon.Node.Object;
-using BOSConfig.Editors.ProjectEditor.Forms;
 using BOSConfig.Editors.Theme.Helpers;
 using BOSCommon.Interfaces;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
@@ -41,10 +40,10 @@ namespace BOSConfig.Editors.Theme.TypeEditors
 			{
 				host = ((BOSConfig.Editors.Common.Config.SettingsAdapters.ControlSettingsInfoGridAdapter)context.Instance).Host;
 			}
-			List<TelvaZo.Helpers.ModeTextClass> mtc = new List<TelvaZo.Helpers.ModeTextClass>();
+			List<TelvaZo.ModeTextClass> mtc = new List<TelvaZo.ModeTextClass>();
 			// The dialog edits a copy of the list, so Cancel keeps the stored list; value must be
 			// a non-null list.
-			mtc.AddRange((List<TelvaZo.Helpers.ModeTextClass>)value);
+			mtc.AddRange((List<TelvaZo.ModeTextClass>)value);
 			ModeTextClassEditor f = new ModeTextClassEditor(mtc);
 			f.ShowInTaskbar = false;
 			f.StartPosition = FormStartPosition.CenterParent;

@@ -12,7 +12,6 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Object;
 using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
-using BOSConfig.Editors.Theme.Common;
 using BOSConfig.Editors.Theme.Config;
 using TelvaZo.Controls;
 using BOSCommon.Interfaces;

@@ -6,14 +6,10 @@ using System.Windows.Forms.Design;
 using BOSCommon.References;
 using BOSCommon.References.Common;
 using BOSCommon.Node.Common;
-using BOSConfig.Common.Node.Common;
 
 using BOSCommon;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
-using BOSConfig.Editors.ProjectEditor.Forms;
 using BOSConfig.Editors.Theme.Config;
-using BOSConfig.Editors.Theme.References;
-using BOSConfig.Editors.Configuration.References;
 using TelvaZo.Common;
 using TelvaZo.References;
 using BOSCommon.Interfaces;

@@ -25,5 +25,11 @@ namespace BOSConfig.Editors.Common.Config.Forms
         {
             mPanel.ShowNodeValues(mHost, true, filterString);
         }
+
+        /// <summary>Shows the values of the given node and its descendants, filtered by the text (null for all).</summary>
+        public void ShowNodeValues(NodeHost host, string filterString = null)
+        {
+            mPanel.ShowNodeValues(host, true, filterString);
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System.Reflection;
-using BOSCommon.Object.Attributes;
 
-namespace BOSConfig.Editors.Common.Config.SettingsAdapters
+namespace BOSCommon.Object.Attributes
 {
     /// <summary>One [SettingInfo] property of a settings object: its name, attribute and property.</summary>
     public class SettingInfoInfo
@@ -18,5 +17,8 @@ namespace BOSConfig.Editors.Common.Config.SettingsAdapters
         public SettingInfoAttribute Attribute { get; }
 
         public PropertyInfo Property { get; }
+
+        /// <summary>A control template sets it ([SettingInfo] TemplateSettable).</summary>
+        public bool TemplateSettable => Attribute.TemplateSettable;
     }
 }

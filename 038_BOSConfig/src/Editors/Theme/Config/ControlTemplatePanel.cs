@@ -3,14 +3,14 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using NORSAVANCommon.Config.SettingsAdapters;
-using NORSAVANCommon.Interfaces;
-using NORSAVANCommon.Object.Attributes;
-using NORSAVANCommon.Helpers.Namespace;
-using NORSAVANCommon.Node.Common;
-using NORSAVANCommon.Node.Object;
-using NORSAVANCommon.Config;
-namespace TelvaZo.Config
+using BOSConfig.Editors.Common.Config.SettingsAdapters;
+using BOSCommon.Interfaces;
+using BOSCommon.Object.Attributes;
+using BOSCommon.Helpers.Namespace;
+using BOSCommon.Node.Common;
+using BOSCommon.Node.Object;
+using BOSCommon.Config;
+namespace BOSConfig.Editors.Theme.Config
 {
     public class ControlTemplatePanel : UserControl, IConfigPanel
     {

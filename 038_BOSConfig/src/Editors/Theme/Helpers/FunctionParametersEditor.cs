@@ -2,10 +2,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using NORSAVANCommon.Config.Controls;
-using NORSAVANCommon.Node.Attributes;
+using BOSConfig.Editors.Common.Config.Controls;
+using UICommon.Controls;
+using BOSCommon.Node.Common;
 
-namespace TelvaZo.Helpers
+namespace BOSConfig.Editors.Theme.Helpers
 {
     /// <summary>
     /// Parameters dialog with a single OK button that is also the accept button, so Enter closes it
@@ -13,7 +14,7 @@ namespace TelvaZo.Helpers
     /// </summary>
     public class FunctionParametersEditor : Form
     {
-		public NORSAVANCommon.Node.Common.NodeHost Host;
+		public BOSCommon.Node.Common.NodeHost Host;
 
 		private IContainer components = null;
 		private Panel panel1;

@@ -1,14 +1,16 @@
-using NORSAVANCommon.Config.Controls;
-using NORSAVANCommon.Config.SettingsAdapters;
-using NORSAVANCommon.Node.Common;
-using NORSAVANCommon.Node.Object;
+using UICommon.Controls;
+using UICommon.Editors;
+using BOSConfig.Editors.Common.Config.SettingsAdapters;
+using BOSCommon.Node.Common;
+using BOSCommon.Node.Object;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using TelvaZo.Helpers;
 
-namespace TelvaZo.Helpers
+namespace BOSConfig.Editors.Theme.Helpers
 {
     /// <summary>
     /// Edits the caller's list in place. The snapshot taken in the constructor is what Cancel puts
