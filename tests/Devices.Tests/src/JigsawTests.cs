@@ -42,6 +42,19 @@ namespace Devices.Tests
             int port = TestDataFolder.FreePort();
             jigsaw.SetSetting("COMPortTPUART", chip.SlavePath, false);
             jigsaw.SetSetting("KNXServerPort", port);
+            // The node restarts on its new port; a client that finds nothing there tries again only a minute later.
+            await Wait.UntilAsync(() =>
+            {
+                try
+                {
+                    using var probe = new System.Net.Sockets.TcpClient("127.0.0.1", port);
+                    return true;
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    return false;
+                }
+            }, 20000, "the Jigsaw's KNX IP server on its port");
             var knx = server.Devices.AddSubnode("KNX", new KNX());
             knx.SetSetting("ConnectionType", RenriLia.EIB.Common.ConnectionTypes.IP, false);
             knx.SetSetting("IPAddress1", "127.0.0.1", false);
