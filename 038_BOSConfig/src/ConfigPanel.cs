@@ -253,8 +253,11 @@ namespace BOSConfig
                 mSettingsPage.Controls.Add(NodeStrip);
             }
 
+            (NodePanel as Editors.Theme.Config.ThemeEditorWeb)?.PanelClosing();
             NodePanel?.Dispose();
             NodePanel = CreateNodeControl<IConfigPanel>(host.NodeTypeInfo?.Attribute.ConfigPanel);
+            // The theme designer shows its pages in the server's editor page.
+            (NodePanel as Editors.Theme.Config.ThemeEditorWeb)?.LoadEditor(ServerURL);
             if (NodePanel == null)
             {
                 if (mPanelPage != null && mTabs.TabPages.Contains(mPanelPage))

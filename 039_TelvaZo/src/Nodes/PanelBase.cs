@@ -450,6 +450,18 @@ public abstract class PanelBase : NodeBase, IThemePanel, IThemeContainer, ITheme
         return null;
     }
 
+    /// <summary>
+    /// The controls of a Controls list taken back from the node's setting get the panel's node
+    /// again (a control's Host is not serialized).
+    /// </summary>
+    public void RefreshNodeSettings()
+    {
+        foreach (IThemeControl control in Controls)
+        {
+            control.Host = Host;
+        }
+    }
+
     public void RegisterReference(ReferenceBase value) => this.References.Add(value);
 
     /// <summary>

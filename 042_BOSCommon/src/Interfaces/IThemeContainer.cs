@@ -6,7 +6,7 @@ namespace BOSCommon.Interfaces
     /// A theme control that holds other controls (a panel or a frame). Child IDs are the holder's ID
     /// plus the child's index ("0.1.2").
     /// </summary>
-    public interface IThemeContainer
+    public interface IThemeContainer : IThemeControl
     {
         List<IThemeControl> Controls { get; set; }
 

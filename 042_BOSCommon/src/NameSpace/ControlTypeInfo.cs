@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using BOSCommon.Object.Attributes;
 using System.Reflection;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Helpers.Serialization;
@@ -28,6 +31,15 @@ namespace BOSCommon.NameSpace
         public string DisplayName
         {
             get { return string.IsNullOrEmpty(Attribute.DisplayName) ? ControlType.Name : Attribute.DisplayName; }
+        }
+
+        /// <summary>The control type's class name.</summary>
+        public string Name => ControlType.Name;
+
+        /// <summary>The [SettingInfo] properties of the control type (one entry per attribute).</summary>
+        public List<SettingInfoInfo> NodeSettings
+        {
+            get { return ControlType.GetProperties().SelectMany(p => p.GetCustomAttributes<SettingInfoAttribute>(true).Select(a => new SettingInfoInfo(p.Name, a, p))).ToList(); }
         }
 
         /// <summary>The control has default templates.</summary>

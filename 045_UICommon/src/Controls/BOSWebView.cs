@@ -1,13 +1,19 @@
 using System;
 using System.Net;
+using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using BOSCommon.Interfaces;
 
 namespace UICommon.Controls
 {
     /// <summary>
     /// Stand-in for the WebView2 browser control (not available under Mono): a plain panel that
-    /// shows the address it was sent to as a link that opens in the system browser.
+    /// shows the address it was sent to as a link that opens in the system browser. An http(s)
+    /// address is fetched with the cookies added to the view, and the page's text is shown; the
+    /// caller it was made for (IWebViewCaller) is told when the page has loaded. It has no script
+    /// engine: CallFunction runs nothing on the page and returns null.
     /// </summary>
     public class BOSWebView : UserControl
     {
@@ -26,8 +32,12 @@ namespace UICommon.Controls
             };
         }
 
+        private readonly IWebViewCaller mCaller;
+        private readonly CookieContainer mCookies = new CookieContainer();
+
         public BOSWebView(Control owner) : this()
         {
+            mCaller = owner as IWebViewCaller;
         }
 
         /// <summary>The address shown.</summary>
@@ -48,6 +58,63 @@ namespace UICommon.Controls
         public void LoadUrl(string url)
         {
             Navigate(url);
+            if (Source.Scheme == Uri.UriSchemeHttp || Source.Scheme == Uri.UriSchemeHttps)
+            {
+                // As a web view navigates, the page is fetched once the caller's code of this pass
+                // has run (which may still add cookies).
+                Uri page = Source;
+                SynchronizationContext context = SynchronizationContext.Current;
+                if (context != null)
+                {
+                    context.Post(_ => _ = FetchAsync(page), null);
+                }
+                else
+                {
+                    _ = FetchAsync(page);
+                }
+            }
+        }
+
+        private async Task FetchAsync(Uri page)
+        {
+            string refused;
+            try
+            {
+                var request = (HttpWebRequest)WebRequest.Create(page);
+                request.CookieContainer = mCookies;
+                string html;
+                using (WebResponse response = await request.GetResponseAsync())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    html = await reader.ReadToEndAsync();
+                }
+
+                if (page == Source && !IsDisposed)
+                {
+                    await NavigateToStringAsync(html);
+                    if (mCaller != null)
+                    {
+                        await mCaller.OnLoadedAsync(page.ToString());
+                    }
+                }
+
+                return;
+            }
+            catch (WebException ex)
+            {
+                refused = ex.Response is HttpWebResponse answer ? (int)answer.StatusCode + " " + answer.StatusDescription : ex.Message;
+            }
+
+            if (page == Source && !IsDisposed)
+            {
+                mLink.Text = page + ": " + refused;
+            }
+        }
+
+        /// <summary>No script engine: nothing runs on the page; the answer is null.</summary>
+        public Task<string> CallFunction(string name, object[] args = null)
+        {
+            return Task.FromResult<string>(null);
         }
 
         /// <summary>Shows the page's text (its body without the markup).</summary>
@@ -60,9 +127,10 @@ namespace UICommon.Controls
             return Task.CompletedTask;
         }
 
-        /// <summary>Cookies go with the system browser's own session; nothing to keep here.</summary>
+        /// <summary>Keeps the cookie for the view's later requests to the address's server.</summary>
         public Task AddCookieAsync(string url, Cookie cookie)
         {
+            mCookies.Add(new Uri(url), new Cookie(cookie.Name, cookie.Value, "/"));
             return Task.CompletedTask;
         }
     }

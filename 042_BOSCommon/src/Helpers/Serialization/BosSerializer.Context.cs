@@ -7,5 +7,11 @@ namespace BOSCommon.Helpers.Serialization
         {
             return Deserialize<T>(json);
         }
+
+        /// <summary>The object as JSON for the context; every context uses the same settings.</summary>
+        public static string Serialize(object obj, BOSSerializerContextEnum context)
+        {
+            return Serialize(obj);
+        }
     }
 }

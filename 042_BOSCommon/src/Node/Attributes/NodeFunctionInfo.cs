@@ -19,6 +19,13 @@ namespace BOSCommon.Node.Attributes
 
         public NodeFunctionAttribute Attribute { get; }
 
+        public string Name => MethodInfo.Name;
+
+        /// <summary>The function's display name; the method's name when [NodeFunction] gives none.</summary>
+        public string DisplayName => string.IsNullOrEmpty(Attribute.DisplayName) ? Name : Attribute.DisplayName;
+
+        public ParameterInfo[] Parameters => MethodInfo.GetParameters();
+
         public string FilterPropertyName => Attribute.FilterPropertyName;
 
         public object FilterPropertyValue => Attribute.FilterPropertyValue;

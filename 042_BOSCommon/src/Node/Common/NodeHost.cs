@@ -853,8 +853,9 @@ namespace BOSCommon.Node.Common
         /// type). With restart, a started node whose setting has NodeSetting.Restart is then
         /// stopped, initialised again (the objects in its settings and OnInit, which builds e.g. a
         /// device's driver from the new setting) and started (in the background; errors are reported).
+        /// Returns the setting as the node now holds it.
         /// </summary>
-        public void SetSetting(string name, object value, bool restart = true)
+        public object SetSetting(string name, object value, bool restart = true)
         {
             PropertyInfo property = GetProperty(name, typeof(NodeSettingAttribute));
             ServerClient?.SetSetting(Path, name, value);
@@ -863,6 +864,8 @@ namespace BOSCommon.Node.Common
             {
                 Task.Run(() => ChangeStateAsync(false, true, true));
             }
+
+            return property.GetValue(mNodeObject, null);
         }
 
         /// <summary>Stops the node (not its children) and starts it again, when it is started. Errors are reported.</summary>

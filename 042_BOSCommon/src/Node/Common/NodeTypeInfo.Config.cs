@@ -9,6 +9,12 @@ namespace BOSCommon.Node.Common
     /// <summary>What the configurator shows of a node type: its texts for the Add form and its members a program can use.</summary>
     public partial class NodeTypeInfo
     {
+        /// <summary>The [NodeSetting] properties of the type (the theme designer's panel settings).</summary>
+        public List<PropertyInfo> NodeSettings
+        {
+            get { return NodeType.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0 && p.IsDefined(typeof(NodeSettingAttribute), true)).ToList(); }
+        }
+
         /// <summary>The class name.</summary>
         public string Name => NodeType.Name;
 

@@ -21,6 +21,7 @@ using BOSCommon.Node.Object;
 using BOSCommon.References.Common;
 using TelvaZo;
 using TelvaZo.Common;
+using TelvaZo.Config;
 using TelvaZo.Controls;
 using TelvaZo.Nodes;
 using TelvaZo.Helpers;
@@ -602,10 +603,10 @@ namespace BOSConfig.Editors.Theme.Config
             // qualify. A node also qualifies if it offers one of the two variable-group controls
             // directly.
             bool mayOffer = nodeType.NodeValues.Exists(value =>
-                !value.Attribute.Hidden && MayOfferValueForm(value.Controls)) ||
-                nodeType.NodeControls.Exists(uiType =>
-                    uiType == "RenriLia.Tasks.Controls.VariableGroup.IntegerGroup, RenriLia.Tasks" ||
-                    uiType == "RenriLia.Tasks.Controls.VariableGroup.DoubleGroup, RenriLia.Tasks");
+                !value.GetCustomAttribute<NodeValueAttribute>(true).Hidden && MayOfferValueForm(NodeTypeInfoControls.GetValueControlType(value.PropertyType))) ||
+                nodeType.GetAvailableControls().Exists(uiType =>
+                    uiType.Type == "RenriLia.Tasks.Controls.VariableGroup.IntegerGroup, RenriLia.Tasks" ||
+                    uiType.Type == "RenriLia.Tasks.Controls.VariableGroup.DoubleGroup, RenriLia.Tasks");
             _nodeTypeMayOfferValueForm[typeString] = mayOffer;
             return mayOffer;
         }
@@ -670,7 +671,7 @@ namespace BOSConfig.Editors.Theme.Config
             try
             {
                 var control = TelvaZo.Helpers.ControlBuilder.GetControl(host, controlType, host.Path, host.Name,
-                    ControlTextEnum.Value, new PanelNode(), false);
+                    ControlTextEnum.MemberName, new PanelNode(), false);
                 return ControlSupportsValueForm(control);
             }
             catch
@@ -687,20 +688,20 @@ namespace BOSConfig.Editors.Theme.Config
 
         private static bool ControlSupportsValueForm(ControlBase control)
         {
-            // Integer accepts Plain, Incremental, Dial and Mode. Double below accepts the same set
-            // except Mode.
+            // Integer accepts UpDownSetter, SliderSetter, ModeSetter and SliderForm. Double below
+            // accepts the same set except ModeSetter.
             if (control is Integer integer)
             {
-                return integer.ControlType == IntControlType.Plain ||
-                    integer.ControlType == IntControlType.Incremental ||
-                    integer.ControlType == IntControlType.Dial ||
-                    integer.ControlType == IntControlType.Mode;
+                return integer.ControlType == IntControlType.UpDownSetter ||
+                    integer.ControlType == IntControlType.SliderSetter ||
+                    integer.ControlType == IntControlType.ModeSetter ||
+                    integer.ControlType == IntControlType.SliderForm;
             }
             if (control is TelvaZo.Controls.Double number)
             {
-                return number.ControlType == DoubleControlType.Plain ||
-                    number.ControlType == DoubleControlType.Incremental ||
-                    number.ControlType == DoubleControlType.Dial;
+                return number.ControlType == DoubleControlType.UpDownSetter ||
+                    number.ControlType == DoubleControlType.SliderSetter ||
+                    number.ControlType == DoubleControlType.SliderForm;
             }
             return GroupControlSupportsValueForm(control);
         }
@@ -775,7 +776,7 @@ namespace BOSConfig.Editors.Theme.Config
 
             // The first function matching the control decides. MethodInfo's parameter count is
             // preferred. Without MethodInfo, a null Parameters array counts as having parameters.
-            foreach (var function in host.NodeTypeInfo.NodeFunctions)
+            foreach (NodeFunctionInfo function in host.NodeTypeInfo.NodeFunctions)
             {
                 if (!NodeFunctionMatchesControl(function, functionControl))
                 {
@@ -971,7 +972,7 @@ namespace BOSConfig.Editors.Theme.Config
                     // value name, functions their function name. Anything still empty falls back
                     // to the node name. A value named "Setpoint" is captioned "Setpoint".
                     string alternateText = "";
-                    ControlTextEnum textType = ControlTextEnum.None;
+                    ControlTextEnum textType = ControlTextEnum.Empty;
                     if (type is ValueControlTypeInfo valueControl)
                     {
                         if (valueControl.ValueName == "Value" && this.mTargetHost != null)
@@ -982,12 +983,12 @@ namespace BOSConfig.Editors.Theme.Config
                         {
                             alternateText = valueControl.ValueName;
                         }
-                        textType = ControlTextEnum.Value;
+                        textType = ControlTextEnum.MemberName;
                     }
                     else if (type is FunctionControlTypeInfo functionControl)
                     {
                         alternateText = functionControl.FunctionName;
-                        textType = ControlTextEnum.Value;
+                        textType = ControlTextEnum.MemberName;
                     }
 
                     if (this.mTargetHost != null)
@@ -1016,7 +1017,7 @@ namespace BOSConfig.Editors.Theme.Config
                 // re-enables the buttons.
                 if (mGroup == AddUIGroup.Other)
                 {
-                    var node = TelvaZo.Helpers.ControlBuilder.GetControl(mHost, SelectedType, "", "", ControlTextEnum.Name, null, true);
+                    var node = TelvaZo.Helpers.ControlBuilder.GetControl(mHost, SelectedType, "", "", ControlTextEnum.ObjectName, null, true);
                     node.Init(mHost, (HostObject)mParent);
                     CurrentUI = node;
                     buttonAdd.Enabled = buttonAddPlus.Enabled = true;

@@ -1,20 +1,19 @@
 using BOSCommon;
 using BOSCommon.Client;
-using BOSCommon.Config.Helpers;
-using BOSCommon.ConfigClasses;
+using BOSCommon.Config;
 using BOSCommon.Helpers;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Helpers.Serialization;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
-using BOSCommon.Node.Objects;
 using BOSCommon.Object.Attributes;
 using BOSCommon.Object.Namespace;
 using BOSConfig.Editors.Common.Config;
 using BOSConfig.Editors.Common.Config.Helpers;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using TelvaZo.Common;
+using TelvaZo.Config;
 using TelvaZo.Controls;
 using TelvaZo.Helpers;
 using TelvaZo.Nodes;
@@ -28,7 +27,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using ConfigPanel = BOSConfig.Config.ConfigPanel;
+using ConfigPanel = BOSConfig.ConfigPanel;
 
 namespace BOSConfig.Editors.Theme.Config
 {
@@ -652,7 +651,7 @@ namespace BOSConfig.Editors.Theme.Config
             }
             // Align needs at least two controls and equal spacing at least three, both only on an
             // absolutely positioned panel, because spacing divides by count minus one.
-            bool enable = (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Absolute } && SelectedControls.Count > 1);
+            bool enable = (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Free } && SelectedControls.Count > 1);
             toolStripButtonSvgAlignTop.Enabled = enable;
             toolStripButtonSvgAlignBottom.Enabled = enable;
             toolStripButtonSvgAlignMiddle.Enabled = enable;
@@ -660,7 +659,7 @@ namespace BOSConfig.Editors.Theme.Config
             toolStripButtonSvgAlignLeft.Enabled = enable;
             toolStripButtonSvgAlignRight.Enabled = enable;
 
-            enable = (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Absolute } && SelectedControls.Count > 2);
+            enable = (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Free } && SelectedControls.Count > 2);
             toolStripButtonSvgHorizontalEquidistance.Enabled = enable;
             toolStripButtonSvgVerticalEquidistance.Enabled = enable;
 
@@ -727,7 +726,7 @@ namespace BOSConfig.Editors.Theme.Config
             {
                 // On an absolute panel, new controls go to index 0 at the projected mouse
                 // position. Other holders append, leaving layout to the holder.
-                if (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Absolute })
+                if (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Free })
                 {
                     var proj = await GetCanvasProjectionAsync();
                     ui.Location = CheckBounds(proj.ToPanel(mLastMousePoint), ui);
@@ -753,7 +752,7 @@ namespace BOSConfig.Editors.Theme.Config
                 mLastMousePoint = mWebView.PointToClient(contextMenuStripRightButton.Bounds.Location);
 
             var type = NamespaceBrowser.GetControlTypeInfo("TelvaZo.Controls.Frame, TelvaZo");
-            var ui = ControlBuilder.GetControl(Node, type, "", "", ControlTextEnum.Comment, SelectedHolder as IThemeControl, true);
+            var ui = ControlBuilder.GetControl(Node, type, "", "", ControlTextEnum.Empty, SelectedHolder as IThemeControl, true);
             await AddControlAsync(ui);
         }
         private void OnAddObjectControl(object sender, EventArgs e)
@@ -912,7 +911,7 @@ namespace BOSConfig.Editors.Theme.Config
                         }
                         // Reversed because each control is inserted at index 0 below. Reversing
                         // first keeps the copied stacking order.
-                        if (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Absolute })
+                        if (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Free })
                         {
                             pastedControls.Reverse();
                         }
@@ -922,7 +921,7 @@ namespace BOSConfig.Editors.Theme.Config
                         int x = pastedPos.X, y = pastedPos.Y;
                         foreach (var pastedControl in pastedControls)
                         {
-                            if (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Absolute })
+                            if (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Free })
                             {
                                 // Keeps the copied layout relative to the paste point. Example:
                                 // paste at (100, 100), first control at (10, 10), next at (40,
@@ -1004,7 +1003,7 @@ namespace BOSConfig.Editors.Theme.Config
                         holders.Add(holder);
                     // On an absolute panel, Down sends the control to the end of the list, exactly
                     // like Bottom. Only flow holders move by one step.
-                    if (holder is PanelBase { PositioningType: PositioningTypes.Absolute })
+                    if (holder is PanelBase { PositioningType: PositioningTypes.Free })
                     {
                         int idx = holder.Controls.IndexOf(controlSettings);
                         holder.Controls.RemoveAt(idx);
@@ -1042,7 +1041,7 @@ namespace BOSConfig.Editors.Theme.Config
                         holders.Add(holder);
                     // On an absolute panel, Up moves to index 0, like Top. Flow holders move by
                     // one and stop at the start.
-                    if (holder is PanelBase { PositioningType: PositioningTypes.Absolute })
+                    if (holder is PanelBase { PositioningType: PositioningTypes.Free })
                     {
                         int idx = holder.Controls.IndexOf(controlSettings);
                         holder.Controls.RemoveAt(idx);
@@ -1272,7 +1271,7 @@ namespace BOSConfig.Editors.Theme.Config
                     if (holder == null) return;
                     if (!holders.Contains(holder))
                         holders.Add(holder);
-                    if (holder is PanelBase { PositioningType: PositioningTypes.Absolute })
+                    if (holder is PanelBase { PositioningType: PositioningTypes.Free })
                     {
                         int idx = holder.Controls.IndexOf(controlSettings);
                         holder.Controls.RemoveAt(idx);
@@ -1340,7 +1339,7 @@ namespace BOSConfig.Editors.Theme.Config
         #region Align
         private async void toolStripButtonSvgAlignTop_ClickAsync(object sender, EventArgs e)
         {
-            if (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Absolute })
+            if (SelectedHolder is PanelBase { PositioningType: PositioningTypes.Free })
             {
                 if (SelectedControls.Count > 0)
                 {
@@ -1365,7 +1364,7 @@ namespace BOSConfig.Editors.Theme.Config
 
         private async void toolStripButtonSvgAlignBottom_ClickAsync(object sender, EventArgs e)
         {
-            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Absolute })
+            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Free })
                 return;
 
             if (SelectedControls.Count > 0)
@@ -1389,7 +1388,7 @@ namespace BOSConfig.Editors.Theme.Config
 
         private async void toolStripButtonSvgAlignMiddle_ClickAsync(object sender, EventArgs e)
         {
-            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Absolute })
+            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Free })
                 return;
 
             if (SelectedControls.Count > 0)
@@ -1413,7 +1412,7 @@ namespace BOSConfig.Editors.Theme.Config
 
         private async void toolStripButtonSvgAlignCenter_ClickAsync(object sender, EventArgs e)
         {
-            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Absolute })
+            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Free })
                 return;
 
             if (SelectedControls.Count > 0)
@@ -1437,7 +1436,7 @@ namespace BOSConfig.Editors.Theme.Config
 
         private async void toolStripButtonSvgAlignLeft_ClickAsync(object sender, EventArgs e)
         {
-            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Absolute })
+            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Free })
                 return;
 
             if (SelectedControls.Count > 0)
@@ -1459,7 +1458,7 @@ namespace BOSConfig.Editors.Theme.Config
 
         private async void toolStripButtonSvgAlignRight_ClickAsync(object sender, EventArgs e)
         {
-            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Absolute })
+            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Free })
                 return;
 
             if (SelectedControls.Count > 0)
@@ -1481,7 +1480,7 @@ namespace BOSConfig.Editors.Theme.Config
 
         private async void toolStripButtonSvgVerticalEquidistance_ClickAsync(object sender, EventArgs e)
         {
-            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Absolute })
+            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Free })
                 return;
 
             if (SelectedControls.Count > 0)
@@ -1511,7 +1510,7 @@ namespace BOSConfig.Editors.Theme.Config
 
         private async void toolStripButtonSvgHorizontalEquidistance_ClickAsync(object sender, EventArgs e)
         {
-            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Absolute })
+            if (SelectedHolder is not PanelBase { PositioningType: PositioningTypes.Free })
                 return;
 
             if (SelectedControls.Count > 0)

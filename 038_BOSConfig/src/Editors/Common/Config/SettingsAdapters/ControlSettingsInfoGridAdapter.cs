@@ -3,14 +3,29 @@ using BOSCommon.Node.Common;
 
 namespace BOSConfig.Editors.Common.Config.SettingsAdapters
 {
-    /// <summary>What an editor reads of a theme control's settings in the grid: the control, its panel, node and configurator.</summary>
-    public class ControlSettingsInfoGridAdapter
+    /// <summary>
+    /// A theme control's settings in the grid (the theme designer's property grid): the control's
+    /// [SettingInfo] entries, written to the control when edited, and what an editor reads of them:
+    /// the control, its panel, node and configurator.
+    /// </summary>
+    public class ControlSettingsInfoGridAdapter : GenericSettingsInfoGridAdapter
     {
+        public ControlSettingsInfoGridAdapter(NodeHost host, List<SettingData> settings, Type controlType, object control, IThemePanel panel = null)
+            : base(control, host)
+        {
+            SettingList = settings;
+            ControlType = controlType;
+            Object = control;
+            ThemePanel = panel;
+            Config = host?.Config;
+        }
+
+        /// <summary>The control's type, whose settings are shown.</summary>
+        public Type ControlType { get; }
+
         public object Object { get; set; }
 
         public IThemePanel ThemePanel { get; set; }
-
-        public NodeHost Host { get; set; }
 
         public IConfig Config { get; set; }
     }

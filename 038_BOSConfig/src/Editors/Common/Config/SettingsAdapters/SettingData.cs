@@ -1,5 +1,6 @@
 using System.Reflection;
 using BOSCommon.Config;
+using BOSCommon.Object.Attributes;
 
 namespace BOSConfig.Editors.Common.Config.SettingsAdapters
 {

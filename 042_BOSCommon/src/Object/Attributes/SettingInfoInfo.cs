@@ -1,7 +1,6 @@
 using System.Reflection;
-using BOSCommon.Object.Attributes;
 
-namespace BOSConfig.Editors.Common.Config.SettingsAdapters
+namespace BOSCommon.Object.Attributes
 {
     /// <summary>One [SettingInfo] property of a settings object: its name, attribute and property.</summary>
     public class SettingInfoInfo
