@@ -76,7 +76,7 @@ namespace BOSServer
                 return;
             }
 
-            if (await new Web.DataFileService(this).TryHandleAsync(context).ConfigureAwait(false))
+            if (await new Web.DataFileService(this).TryHandleAsync(context).ConfigureAwait(false) || await new Web.EditorService(this).TryHandleAsync(context).ConfigureAwait(false))
             {
                 return;
             }

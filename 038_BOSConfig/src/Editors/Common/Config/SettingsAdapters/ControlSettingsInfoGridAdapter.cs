@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 
@@ -8,7 +9,7 @@ namespace BOSConfig.Editors.Common.Config.SettingsAdapters
     /// [SettingInfo] entries, written to the control when edited, and what an editor reads of them:
     /// the control, its panel, node and configurator.
     /// </summary>
-    public class ControlSettingsInfoGridAdapter : GenericSettingsInfoGridAdapter
+    public class ControlSettingsInfoGridAdapter : GenericSettingsInfoGridAdapter, ICustomTypeDescriptor
     {
         public ControlSettingsInfoGridAdapter(NodeHost host, List<SettingData> settings, Type controlType, object control, IThemePanel panel = null)
             : base(control, host)
@@ -28,5 +29,14 @@ namespace BOSConfig.Editors.Common.Config.SettingsAdapters
         public IThemePanel ThemePanel { get; set; }
 
         public IConfig Config { get; set; }
+
+        /// <summary>
+        /// The adapter owns its entries: the theme type editors find it as their context's instance, and
+        /// Mono's grid, which puts the owner in place of the selected object, still shows it after a Refresh.
+        /// </summary>
+        object ICustomTypeDescriptor.GetPropertyOwner(PropertyDescriptor pd)
+        {
+            return this;
+        }
     }
 }

@@ -1,0 +1,90 @@
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BOSCommon.Interfaces;
+using BOSCommon.NameSpace;
+using BOSCommon.Node.Common;
+using BOSConfig;
+using BOSConfig.Editors.Common.Config.Controls;
+using BOSConfig.Editors.Theme.Config;
+using TelvaZo.Controls;
+using TelvaZo.Nodes;
+using Xunit;
+using static Config.Tests.ProgramEditorTests;
+using static Config.Tests.SettingEditorTests;
+
+namespace Config.Tests
+{
+    /// <summary>039's theme designer (038 ThemeEditorWeb with its AddUI) in the Panel tab of a theme page, against a started server.</summary>
+    public class ThemeDesignerTests
+    {
+        [Fact]
+        public void ThemePage_ControlSettingChangedInTheDesigner_AndControlAddedThroughAddUI_ReachTheServer()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                NodeHost light = server.Root.GetNode("Tasks").AddSubnode("Light", new RenriLia.Tasks.Variable.Boolean());
+                NodeHost theme = server.Root.GetNode("Themes").AddSubnode("Home", new MainNode());
+                NodeHost page = theme.AddSubnode("Living Room", new PanelNode());
+                var serverPanel = (PanelNode)page.NodeObject;
+                serverPanel.Controls.Add(new TextLabel { Text = "Welcome" });
+                serverPanel.UpdateIds();
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                // The page opens in the designer in the Panel tab; its web view gets the editor page with the session cookie.
+                ui.Invoke(() => panel.SelectNode(page.Path));
+                ui.WaitUntil(() => panel.NodePanel is ThemeEditorWeb, "the designer in the Panel tab");
+                var designer = ui.Invoke(() => (ThemeEditorWeb)panel.NodePanel);
+                ui.WaitUntil(() => designer.Connected, "the editor page served to the session");
+
+                // The page reports a click on the label; its Text is changed in the designer's property grid.
+                ui.Invoke(() =>
+                {
+                    designer.OnMessageReceived(new InvokeData { Function = "SelectedControl", Data = "0.0" });
+                    PropertyGrid grid = Field<PropertyGrid>(designer, "propertyGridControl");
+                    GridItem text = Items(grid.SelectedGridItem).Single(i => i.Label == "Text");
+                    object old = text.Value;
+                    text.PropertyDescriptor.SetValue(grid.SelectedObjects[0], "Hello");
+                    typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new PropertyValueChangedEventArgs(text, old) });
+                });
+                ui.WaitUntil(() => ((TextLabel)((PanelNode)page.NodeObject).Controls[0]).Text == "Hello", "the label's text on the server");
+
+                // AddUI: the light's Boolean control, added to the page.
+                ui.Invoke(() => designer.OnMessageReceived(new InvokeData { Function = "SelectedControl", Data = "" }));
+                ui.Invoke(() => typeof(ThemeEditorWeb).GetMethod("OnAddObjectControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(designer, new object[] { null, System.EventArgs.Empty }));
+                ui.WaitUntil(() => OpenForm<AddUI>() != null || ui.DialogTexts().Length > 0, "the AddUI form");
+                Assert.Empty(ui.DialogTexts());
+                ui.Invoke(() =>
+                {
+                    AddUI form = OpenForm<AddUI>();
+                    Field<NodeTreeView>(form, "mNodeTreeView").SelectPath(light.Path);
+                    ComboBox types = Field<ComboBox>(form, "comboBoxType");
+                    types.SelectedItem = types.Items.OfType<ValueControlTypeInfo>().Single(c => c.ValueName == "Value");
+                    form.AcceptButton.PerformClick();
+                });
+                ui.WaitUntil(() => ((PanelNode)page.NodeObject).Controls.Count == 2, "the added control on the server");
+                var added = Assert.IsType<TelvaZo.Controls.Boolean>(((PanelNode)page.NodeObject).Controls[1]);
+                Assert.Equal(light.Path, added.ObjectValue.ObjectName);
+                Assert.Equal(new[] { "0.0", "0.1" }, ((PanelNode)page.NodeObject).Controls.Select(c => c.ID));
+            }
+        }
+
+        /// <summary>The grid's property rows (under their categories).</summary>
+        private static System.Collections.Generic.IEnumerable<GridItem> Items(GridItem item)
+        {
+            while (item.Parent != null)
+            {
+                item = item.Parent;
+            }
+
+            return Flatten(item);
+        }
+
+        private static System.Collections.Generic.IEnumerable<GridItem> Flatten(GridItem item)
+        {
+            return item.GridItems.Cast<GridItem>().SelectMany(i => new[] { i }.Concat(Flatten(i)));
+        }
+    }
+}
