@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BOSCommon.Object.Attributes;
 using System.Reflection;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Helpers.Serialization;
@@ -33,21 +34,19 @@ namespace BOSCommon.NameSpace
             get { return string.IsNullOrEmpty(Attribute.DisplayName) ? ControlType.Name : Attribute.DisplayName; }
         }
 
+        /// <summary>The control type's class name.</summary>
+        public string Name => ControlType.Name;
+
+        /// <summary>The [SettingInfo] properties of the control type (one entry per attribute).</summary>
+        public List<SettingInfoInfo> NodeSettings
+        {
+            get { return ControlType.GetProperties().SelectMany(p => p.GetCustomAttributes<SettingInfoAttribute>(true).Select(a => new SettingInfoInfo(p.Name, a, p))).ToList(); }
+        }
+
         /// <summary>The control has default templates.</summary>
         public bool HasTemplates
         {
             get { return Attribute.HasTemplates; }
-        }
-
-        /// <summary>The control's settings: its public properties with [SettingInfo].</summary>
-        public List<SettingInfoInfo> NodeSettings
-        {
-            get
-            {
-                return ControlType.GetProperties()
-                    .SelectMany(p => p.GetCustomAttributes<SettingInfoAttribute>(true).Select(a => new SettingInfoInfo(p.Name, a, p)))
-                    .ToList();
-            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Common;
 
@@ -18,11 +19,15 @@ namespace BOSConfig.Editors.Common.Config.SettingsAdapters
             : base(obj, host)
         {
             SettingList = settings;
+            ControlType = controlType;
             Object = obj;
             ThemePanel = panel;
             Config = host?.Config;
             Update += () => ValueChanged?.Invoke();
         }
+
+        /// <summary>The control's type, whose settings are shown.</summary>
+        public Type ControlType { get; }
 
         public object Object { get; set; }
 
