@@ -31,13 +31,7 @@ namespace Config.Tests
                 var serverPanel = (PanelNode)page.NodeObject;
                 serverPanel.Controls.Add(new TextLabel { Text = "Welcome" });
                 serverPanel.UpdateIds();
-                ConfigPanel panel = ui.ConnectAsAdmin(server);
-
-                // The page opens in the designer in the Panel tab; its web view gets the editor page with the session cookie.
-                ui.Invoke(() => panel.SelectNode(page.Path));
-                ui.WaitUntil(() => panel.NodePanel is ThemeEditorWeb, "the designer in the Panel tab");
-                var designer = ui.Invoke(() => (ThemeEditorWeb)panel.NodePanel);
-                ui.WaitUntil(() => designer.Connected, "the editor page served to the session");
+                ThemeEditorWeb designer = OpenDesigner(ui, ui.ConnectAsAdmin(server), page);
 
                 // The page reports a click on the label; its Text is changed in the designer's property grid.
                 ui.Invoke(() =>
@@ -69,6 +63,16 @@ namespace Config.Tests
                 Assert.Equal(light.Path, added.ObjectValue.ObjectName);
                 Assert.Equal(new[] { "0.0", "0.1" }, ((PanelNode)page.NodeObject).Controls.Select(c => c.ID));
             }
+        }
+
+        /// <summary>The page opens in the designer in the Panel tab; its web view gets the editor page with the session cookie.</summary>
+        internal static ThemeEditorWeb OpenDesigner(ConfiguratorUi ui, ConfigPanel panel, NodeHost page)
+        {
+            ui.Invoke(() => panel.SelectNode(page.Path));
+            ui.WaitUntil(() => panel.NodePanel is ThemeEditorWeb, "the designer in the Panel tab");
+            var designer = ui.Invoke(() => (ThemeEditorWeb)panel.NodePanel);
+            ui.WaitUntil(() => designer.Connected, "the editor page served to the session");
+            return designer;
         }
 
         /// <summary>The grid's property rows (under their categories).</summary>
