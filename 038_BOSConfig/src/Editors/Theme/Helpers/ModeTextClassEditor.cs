@@ -1,3 +1,4 @@
+using BOSConfig.Editors.Common.Config.Helpers;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using BOSCommon.Node.Common;
 using System;
@@ -19,13 +20,11 @@ namespace BOSConfig.Editors.Theme.Helpers
 
         private ListBox listBoxValues;
         private PropertyGrid propertyGrid;
-        private Panel panel1;
-        private Button buttonOK;
-        private Button buttonCancel;
 
         public ModeTextClassEditor(List<ModeTextClass> modeTextArray)
         {
             InitializeComponent();
+            DialogButtons.Add(this);
 
             listBoxValues.DataSource = modeTextArray;
         }
@@ -43,10 +42,6 @@ namespace BOSConfig.Editors.Theme.Helpers
         {
             this.listBoxValues = new ListBox();
             this.propertyGrid = new PropertyGrid();
-            this.panel1 = new Panel();
-            this.buttonOK = new Button();
-            this.buttonCancel = new Button();
-            this.panel1.SuspendLayout();
             this.SuspendLayout();
             // 
             // listBoxValues
@@ -66,46 +61,15 @@ namespace BOSConfig.Editors.Theme.Helpers
             this.propertyGrid.TabIndex = 1;
             this.propertyGrid.ToolbarVisible = false;
             // 
-            // panel1
-            // 
-            this.panel1.Controls.Add(this.buttonCancel);
-            this.panel1.Controls.Add(this.buttonOK);
-            this.panel1.Dock = DockStyle.Bottom;
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new Size(377, 50);
-            this.panel1.TabIndex = 2;
-            // 
-            // buttonCancel
-            // 
-            this.buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.buttonCancel.DialogResult = DialogResult.Cancel;
-            this.buttonCancel.Location = new Point(209, 16);
-            this.buttonCancel.Name = "buttonCancel";
-            this.buttonCancel.Size = new Size(81, 34);
-            this.buttonCancel.Text = "Cancel";
-            // 
-            // buttonOK
-            // 
-            this.buttonOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.buttonOK.DialogResult = DialogResult.OK;
-            this.buttonOK.Location = new Point(296, 16);
-            this.buttonOK.Name = "buttonOK";
-            this.buttonOK.Size = new Size(81, 34);
-            this.buttonOK.Text = "OK";
-            // 
             // ModeTextClassEditor
             // 
-            this.AcceptButton = this.buttonOK;
-            this.CancelButton = this.buttonCancel;
             this.ClientSize = new Size(397, 438);
             this.Controls.Add(this.propertyGrid);
-            this.Controls.Add(this.panel1);
             this.Controls.Add(this.listBoxValues);
             this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
             this.Name = "ModeTextClassEditor";
             this.Padding = new Padding(10);
             this.Text = "Status Values";
-            this.panel1.ResumeLayout(false);
             this.ResumeLayout(false);
         }
 
