@@ -24,7 +24,8 @@ namespace BOSConfig
     /// <summary>
     /// The configurator's session with one server (IConfig): Login runs the LoginConnection,
     /// then the server's tree is downloaded and shown (NodeTreeView) with the selected node's
-    /// settings (SettingPanel) and live values (ValueSettingPanel, refreshed every second from
+    /// own settings (SettingsGrid and its ConfigControl panels), the settings of the node and every
+    /// node below it (SettingPanel) and live values (ValueSettingPanel, refreshed every second from
     /// the server). The tree shown is a copy of the server's: every change made on it goes to
     /// the server first (NodeHost.Config.WebClient) and is kept there.
     /// </summary>
@@ -42,6 +43,7 @@ namespace BOSConfig
         private TabControl mTabs;
         private TabPage mSettingsPage;
         private TabPage mValuesPage;
+        private TabPage mAllSettingsPage;
         private LoginConnection mConnection;
         private bool mRefreshingValues;
 
@@ -175,10 +177,13 @@ namespace BOSConfig
             ValuePanel = new ValueSettingPanel { Dock = DockStyle.Fill, Name = "valueSettingPanel" };
             mSettingsPage = new TabPage("Settings") { Name = "tabSettings" };
             mValuesPage = new TabPage("Values") { Name = "tabValues" };
-            mSettingsPage.Controls.Add(SettingPanel);
+            mAllSettingsPage = new TabPage("All Settings") { Name = "tabAllSettings" };
+            mSettingsPage.Controls.Add(CreateSettingsView());
+            mAllSettingsPage.Controls.Add(SettingPanel);
             mValuesPage.Controls.Add(ValuePanel);
             mTabs = new TabControl { Dock = DockStyle.Fill, Name = "tabControl" };
             mTabs.TabPages.Add(mSettingsPage);
+            mTabs.TabPages.Add(mAllSettingsPage);
             mTabs.TabPages.Add(mValuesPage);
             mTabs.SelectedIndexChanged += (s, e) => ShowSelected();
             mSplit = new SplitContainer { Dock = DockStyle.Fill, Name = "splitContainer" };
@@ -217,9 +222,13 @@ namespace BOSConfig
             {
                 ValuePanel.ShowNodeValues(host, false);
             }
-            else
+            else if (mTabs.SelectedTab == mAllSettingsPage)
             {
                 SettingPanel.ShowNodeSettings(host, null);
+            }
+            else
+            {
+                ShowNodeOwnSettings(host);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
 
@@ -18,15 +19,18 @@ namespace BOSCommon.Config
         /// The loaded type (with a parameterless constructor, or one taking a value type: see
         /// NodeSettingData.GetEditor) whose full name ends with the string;
         /// a string of the General area that the configurator has no type for finds DorroFen's own
-        /// one ("DorroFen.Config.LicenseEditor"). Null when none is loaded.
+        /// one ("DorroFen.Config.LicenseEditor"). Null when none is loaded. Each name is looked up once
+        /// (a property grid asks for its rows' editors at every paint).
         /// </summary>
         public static Type Find(string name)
         {
-            if (string.IsNullOrEmpty(name))
-            {
-                return null;
-            }
+            return string.IsNullOrEmpty(name) ? null : sFound.GetOrAdd(name, Search);
+        }
 
+        private static readonly ConcurrentDictionary<string, Type> sFound = new ConcurrentDictionary<string, Type>();
+
+        private static Type Search(string name)
+        {
             Type[] types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(GetTypes)
                 .Where(t => t.FullName != null && (t.GetConstructor(Type.EmptyTypes) ?? t.GetConstructor(new[] { typeof(Type) })) != null).ToArray();
             return types.FirstOrDefault(t => t.FullName.EndsWith("." + name, StringComparison.Ordinal))

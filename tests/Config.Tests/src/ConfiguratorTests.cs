@@ -121,14 +121,8 @@ namespace Config.Tests
             {
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
                 bool before = (bool)server.Root.GetSetting("KeepBackupsOnServer");
-                ui.Invoke(() => panel.ShowSettings(panel.Configuration));
 
-                EditInTheGrid(ui, panel, "KeepBackupsOnServer", control =>
-                {
-                    CheckBox check = control.Controls.OfType<CheckBox>().Single();
-                    Assert.True(check.Visible);
-                    check.Checked = !before;
-                });
+                ui.Invoke(() => SettingsGridUi.Toggle(panel, "Building", "KeepBackupsOnServer"));
 
                 Assert.Equal(!before, (bool)server.Root.GetSetting("KeepBackupsOnServer"));
                 server.Restart();
@@ -137,38 +131,41 @@ namespace Config.Tests
         }
 
         [Fact]
-        public void EditingTextInTheGrid_ReachesTheServerWhenTheCellIsLeft()
+        public void EditingTextInTheGrid_ReachesTheServerWhenEnterIsPressed_APasswordShownMasked()
         {
             using (var server = new TestServer())
             using (var ui = new ConfiguratorUi())
             {
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
                 int backups = (int)server.Root.GetSetting("BackupsToKeep");
-                ui.Invoke(() => panel.ShowSettings(panel.Configuration));
 
-                // The grid edits on entering the cell; leaving it (as Tab or Enter does) ends the edit.
-                EditInTheGrid(ui, panel, "BackupsToKeep", control =>
-                {
-                    TextBox text = control.Controls.OfType<TextBox>().Single();
-                    text.Focus();
-                    text.Text = (backups + 1).ToString();
-                });
+                ui.Invoke(() => SettingsGridUi.TypeIn(panel, "Building", "BackupsToKeep", (backups + 1).ToString()));
+
+                // Messaging's SMTP Password (a PasswordField, shown once e-mail is on) is masked in its cell.
+                ui.Invoke(() => SettingsGridUi.Toggle(panel, @"General\Messaging", "EnableEmail"));
+                ui.Invoke(() => SettingsGridUi.TypeIn(panel, @"General\Messaging", "SMTPPassword", "secret"));
+                Assert.Equal("secret", server.Root.GetNode(@"General\Messaging").GetSetting("SMTPPassword"));
+                Assert.Equal('*', ui.Invoke(() => Field<TextBox>(Field<Control>(Field<Control>(panel.SettingsGrid, "property_grid_view"), "grid_textbox"), "textbox").PasswordChar));
 
                 Assert.Equal(backups + 1, (int)server.Root.GetSetting("BackupsToKeep"));
             }
         }
 
-        /// <summary>Enters the value cell of the shown setting, edits it in the grid's editing control, and leaves the cell.</summary>
-        private static void EditInTheGrid(ConfiguratorUi ui, ConfigPanel panel, string setting, Action<Control> edit)
+        [Fact]
+        public void CallFunctionSetting_AsksItsQuestion_AndNoCallsNothing()
         {
-            ui.Invoke(() =>
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
             {
-                DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
-                DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((NodeSettingData)r.Tag).Name == setting);
-                grid.CurrentCell = row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "Value"))];
-                edit(grid.EditingControl);
-                grid.CurrentCell = row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "NameValue"))];
-            });
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                SettingsGridUi.OpenEditor(ui, panel, "Building", "Reboot");
+                Assert.Equal("Are you sure you want to reboot the server?", SystemScreens.Answer(ui, "No"));
+
+                // The reboot would take the server down first (RebootServer sets ConfigurationLoading at once).
+                ui.Invoke(() => panel.SettingsGrid.Refresh());
+                Assert.False(server.Main.Server.ConfigurationLoading);
+            }
         }
 
         [Fact]
@@ -180,7 +177,7 @@ namespace Config.Tests
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
                 int before = (int)server.Root.GetSetting("BackupsToKeep");
 
-                ui.Form.BeginInvoke((Action)(() => EditSetting(panel, "Building", "BackupsToKeep", 99)));
+                ui.Form.BeginInvoke((Action)(() => SettingsGridUi.TypeIn(panel, "Building", "BackupsToKeep", "99")));
                 string message = ui.WaitForDialog("the validator's message");
 
                 Assert.Equal("Please enter a number of backups between 1 and 50.", message);
@@ -201,6 +198,8 @@ namespace Config.Tests
                     ConfigPanel panel = ui.ConnectAsAdmin(server);
                     ui.Invoke(() =>
                     {
+                        // The settings of the node and those below it, in the All Settings tab.
+                        Field<TabControl>(panel, "mTabs").SelectedTab = Field<TabPage>(panel, "mAllSettingsPage");
                         panel.TreeView.SelectPath(@"General\Users\Hall");
                         // The tree's own label edit: the edit box takes the new name, ending the edit renames.
                         panel.TreeView.RenameNode();
@@ -208,7 +207,7 @@ namespace Config.Tests
                         box.Text = "Lobby";
                         panel.TreeView.SelectedNode.EndEdit(false);
                         Assert.Equal("Lobby", panel.TreeView.SelectedNode.Text);
-                        // The settings grid shows the new path.
+                        // The settings table shows the new path.
                         DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
                         Assert.NotEmpty(grid.Rows);
                         Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.StartsWith(@"General\Users\Lobby", (string)r.Cells[0].Value));
@@ -273,17 +272,6 @@ namespace Config.Tests
                 DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((NodeValueData)r.Tag).Name == name);
                 return row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.ValuePanel, "Value"))].Value;
             });
-        }
-
-        /// <summary>Edits a setting of the node in the settings grid as the grid's cell editor does: the cell's value, then CellChanged.</summary>
-        private static void EditSetting(ConfigPanel panel, string path, string setting, object value)
-        {
-            panel.ShowSettings(panel.Configuration.GetNode(path));
-            DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
-            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => r.Tag is NodeSettingData data && data.Name == setting && data.NodeObject.Host.Path == panel.Configuration.GetNode(path).Path);
-            int column = grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "Value"));
-            grid[column, row.Index].Value = value;
-            panel.SettingPanel.CellChanged(column, row.Index);
         }
 
         private static T Field<T>(object owner, string name)

@@ -35,7 +35,7 @@ namespace Config.Tests
                 }
 
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
-                OpenEditor(ui, panel, log.Path, "Data");
+                ShowPanels(ui, panel, log.Path);
                 ui.WaitUntil(() => OpenPanel<LogPanel>()?.Grid.Rows.Count == 2, "the logged data in the panel");
                 Assert.Equal(new object[] { 21.0, 20.5 }, ui.Invoke(() => OpenPanel<LogPanel>().Grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Value"].Value).ToArray()));
 

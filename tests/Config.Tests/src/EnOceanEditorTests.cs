@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Config.Tests
 {
-    /// <summary>The EnOcean dimmer's Switches setting edited through its type editor from the settings grid's cell.</summary>
+    /// <summary>The EnOcean dimmer's Switches setting edited through its type editor from the node's settings grid.</summary>
     public class EnOceanEditorTests
     {
         [Fact]
@@ -29,23 +29,8 @@ namespace Config.Tests
                     .AddSubnode("Dimmer", (NodeBase)Reflector.CreateInstance(dimmerType));
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                // The editor the grid's cell hosts (GenericCell): the one the setting names ("EnOcean.TypeEditors.SwitchesTypeEditor")
-                // in the cell's GenericValueEditor, whose change the cell hands to the settings panel.
-                ui.Form.BeginInvoke((Action)(() =>
-                {
-                    panel.ShowSettings(panel.Configuration.GetNode(dimmer.Path));
-                    var grid = (DataGridView)panel.SettingPanel.GetType().GetField("dgvObjects", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel.SettingPanel);
-                    var row = grid.Rows.Cast<DataGridViewRow>().First(r => (r.Tag as NodeSettingData)?.Name == "Switches");
-                    var data = (NodeSettingData)row.Tag;
-                    var editor = new GenericValueEditor { Editor = (UITypeEditor)data.GetEditor(), Value = data.Value, Context = new SettingEditorContext(data.NodeObject.Host, data) };
-                    editor.ValueChanged += (s, e) =>
-                    {
-                        row.Cells[3].Value = editor.Value;
-                        panel.SettingPanel.CellChanged(3, row.Index);
-                    };
-                    grid.Parent.Controls.Add(editor);
-                    editor.Controls.OfType<Button>().Single().PerformClick();
-                }));
+                // The editor the setting names ("EnOcean.TypeEditors.SwitchesTypeEditor"), from its row in the grid.
+                SettingEditorTests.OpenEditor(ui, panel, dimmer.Path, "Switches");
                 ui.WaitUntil(() => OpenForm() != null, "the switches editor");
 
                 ui.Invoke(() =>

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Config.Tests
 {
-    /// <summary>The Hue bridge's network settings editor, opened for the configurator's copy of the node, sends its settings to the bridge.</summary>
+    /// <summary>The Hue bridge's Login (a CallFunction setting) and network settings editor, pressed in the node's settings grid.</summary>
     public class HueEditorTests
     {
         [Fact]
@@ -29,23 +29,27 @@ namespace Config.Tests
             using (var ui = new ConfiguratorUi())
             {
                 bridge.Start();
-                bridge.PressLinkButton();
                 NodeHost hue = server.Root.GetNode("Devices").AddSubnode("Hue", new RenriLia.HUE.HUE());
                 hue.SetSetting("RemoteIP", "127.0.0.1:" + port);
                 hue.SetSetting("Scheme", "http");
                 server.Restart();
                 hue = server.Root.GetNode(@"Devices\Hue");
-                hue.CallFunction("CreateUser");
-                ui.WaitUntil(() => ((RenriLia.HUE.HUE)hue.NodeObject).Connected, "the paired bridge");
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                // The editor as the grid's cell opens it (GenericCell); the grid itself lists no setting whose text holds "->".
-                ui.Form.BeginInvoke((Action)(() =>
-                {
-                    NodeHost copy = panel.Configuration.GetNode(hue.Path);
-                    NodeSettingData data = copy.NodeObject.NodeSettings.First(d => d.Name == "NetworkSettings");
-                    ((UITypeEditor)data.GetEditor()).EditValue(new SettingEditorContext(copy, data), null, data.Value);
-                }));
+                // Login asks its question, then calls the node's CreateUser on the server: before the link button the
+                // bridge refuses (the node logs its answer), after it the bridge pairs.
+                SettingEditorTests.OpenEditor(ui, panel, hue.Path, "Login");
+                Assert.Equal("Press the button on the HUE hub before continuing.", SystemScreens.Answer(ui, "Yes"));
+                ui.Invoke(() => panel.SettingsGrid.Refresh());
+                Assert.Empty(bridge.Users);
+                Assert.False(((RenriLia.HUE.HUE)hue.NodeObject).Connected);
+                bridge.PressLinkButton();
+                SettingEditorTests.OpenEditor(ui, panel, hue.Path, "Login");
+                SystemScreens.Answer(ui, "Yes");
+                ui.WaitUntil(() => ((RenriLia.HUE.HUE)hue.NodeObject).Connected, "the paired bridge");
+
+                // The bridge's "Set Network->" in its settings grid.
+                SettingEditorTests.OpenEditor(ui, panel, hue.Path, "NetworkSettings");
                 ui.WaitUntil(() => OpenForm() != null, "the network settings form");
 
                 ui.Invoke(() =>

@@ -66,14 +66,14 @@ namespace Config.Tests
         }
 
         /// <summary>
-        /// Opens the setting's panel from the grid, runs its Add handler (which opens the form), fills the form,
-        /// confirms it, closes the panel and leaves the grid's cell.
+        /// Shows the node, whose setting's panel is drawn below its settings grid, runs the panel's Add handler (which
+        /// opens the form), fills the form and confirms it.
         /// </summary>
         internal static void MakeInEditor<TPanel, TForm>(ConfiguratorUi ui, ConfigPanel panel, string path, string setting, string handler, Action<TForm> fill)
             where TPanel : Control
             where TForm : Form
         {
-            OpenEditor(ui, panel, path, setting);
+            ShowPanels(ui, panel, path);
             ui.WaitUntil(() => OpenPanel<TPanel>() != null, "the editor of " + setting);
             Click(ui, OpenPanel<TPanel>, handler);
             ui.WaitUntil(() => OpenForm<TForm>() != null, "the " + typeof(TForm).Name);
@@ -83,10 +83,6 @@ namespace Config.Tests
                 OpenForm<TForm>().AcceptButton.PerformClick();
             });
             ui.WaitUntil(() => OpenForm<TForm>() == null, "the " + typeof(TForm).Name + " to close");
-            ui.Invoke(() => OpenPanel<TPanel>().FindForm().Close());
-            ui.WaitUntil(() => OpenPanel<TPanel>() == null, "the editor of " + setting + " to close");
-            // As the user then clicks the tree: the grid's value cell leaves edit mode.
-            ui.Invoke(() => Field<DataGridView>(panel.SettingPanel, "dgvObjects").CurrentCell = null);
         }
 
         /// <summary>Runs a handler of the open panel as its menu item does, on the window's thread (its dialog then runs there).</summary>

@@ -33,7 +33,7 @@ namespace Config.Tests
                 });
 
                 // A time, 7:30, for the command.
-                OpenEditor(ui, panel, schedule.Path, "Settings");
+                ShowPanels(ui, panel, schedule.Path);
                 ui.WaitUntil(() => OpenPanel<ScheduleTimeEventsControl>() != null, "the schedule editor");
                 Click(ui, OpenPanel<ScheduleTimeEventsControl>, "buttonAdd_Click");
                 ui.WaitUntil(() => OpenPanel<ScheduleTimeControl>() != null, "the new time");
@@ -41,7 +41,6 @@ namespace Config.Tests
                 {
                     Field<NumericUpDown>(OpenPanel<ScheduleTimeControl>(), "numericUpDownHour").Value = 7;
                     Field<NumericUpDown>(OpenPanel<ScheduleTimeControl>(), "numericUpDownMinute").Value = 30;
-                    OpenPanel<ScheduleTimeControl>().FindForm().Close();
                 });
 
                 ui.WaitUntil(() => ((ScheduleParameters)schedule.GetSetting("Settings")).ScheduleTimeEvents.Exists(t => t.Time == new TimeOnly(7, 30)), "the time on the server");

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Config.Tests
 {
-    // 016's list state panel (ConfigControl "Devices.Basic.ListStatePanel"), opened as the settings grid opens it.
+    // 016's list state panel (ConfigControl "Devices.Basic.ListStatePanel"), drawn below the node's settings grid.
     public partial class SettingEditorTests
     {
         [Fact]
@@ -31,13 +31,7 @@ namespace Config.Tests
                 list.SetSetting("DescreteCommands", true);
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                ui.Form.BeginInvoke((Action)(() =>
-                {
-                    panel.ShowSettings(panel.Configuration.GetNode(list.Path));
-                    var data = Field<DataGridView>(panel.SettingPanel, "dgvObjects").Rows.Cast<DataGridViewRow>().Select(r => r.Tag).OfType<NodeSettingData>().First(d => d.Name == "DiscreteCodes");
-                    var editor = new ConfigControlEditor((ConfigControlBase)data.GetEditor(), data) { Host = data.NodeObject.Host };
-                    editor.EditValue(new SettingEditorContext(data.NodeObject.Host, data), null, data.Value);
-                }));
+                ShowPanels(ui, panel, list.Path);
                 ui.WaitUntil(() => BasicPanel() != null, "the states panel");
 
                 // Add opens the state's form (modal); it names the state and picks the device's command.

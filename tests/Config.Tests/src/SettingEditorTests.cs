@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Config.Tests
 {
-    /// <summary>A setting's own panel ([NodeSetting] ConfigControl), opened as the settings grid opens it, against a started server.</summary>
+    /// <summary>A setting's own panel ([NodeSetting] ConfigControl), drawn below the node's settings grid, against a started server.</summary>
     public partial class SettingEditorTests
     {
         [Fact]
@@ -31,7 +31,7 @@ namespace Config.Tests
                 list.SetSetting("DiscreteCodes", new List<StateWithDiscreteCode> { new StateWithDiscreteCode { State = "HDMI1" }, new StateWithDiscreteCode { State = "HDMI2" } });
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                OpenEditor(ui, panel, list.Path, "DiscreteCodes");
+                ShowPanels(ui, panel, list.Path);
                 ui.WaitUntil(() => OpenPanel<IRDeviceListStatePanel>() != null, "the states panel");
 
                 // Moves the second state up.
@@ -40,7 +40,6 @@ namespace Config.Tests
                     IRDeviceListStatePanel states = OpenPanel<IRDeviceListStatePanel>();
                     Field<ListBox>(states, "listBox1").SelectedIndex = 1;
                     states.GetType().GetMethod("buttonUp_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(states, new object[] { null, EventArgs.Empty });
-                    states.FindForm().Close();
                 });
 
                 ui.WaitUntil(() => ((List<StateWithDiscreteCode>)list.GetSetting("DiscreteCodes"))[0].State == "HDMI2", "the new order on the server");
@@ -62,14 +61,13 @@ namespace Config.Tests
                 hc.AddNode(new RenriLia.Fibaro.Node { NodeId = 2, Name = "Wall plug", DeviceType = "binarySwitch" });
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                OpenEditor(ui, panel, fibaro.Path, "Devices");
+                ShowPanels(ui, panel, fibaro.Path);
                 ui.WaitUntil(() => OpenPanel<DevicesPanel>() != null, "the devices panel");
 
                 // The rows come from the server's GetNodeInfo, in network order.
                 List<BasicNodeInfo> rows = ui.Invoke(() => Descendants(OpenPanel<DevicesPanel>()).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => (BasicNodeInfo)r.DataBoundItem).ToList());
                 Assert.Equal(new[] { 2, 4 }, rows.Select(r => r.Id));
                 Assert.Equal(new[] { @"Devices\HC\Wall plug", @"Devices\HC\Dimmer" }, rows.Select(r => r.Path));
-                ui.Invoke(() => OpenPanel<DevicesPanel>().FindForm().Close());
             }
         }
 
@@ -96,13 +94,12 @@ namespace Config.Tests
                 ui.WaitUntil(() => node.Clients.Any(c => c.ClientId == "plain-client"), "the broker node to list the client");
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                OpenEditor(ui, panel, @"Devices\Broker", "Devices");
+                ShowPanels(ui, panel, @"Devices\Broker");
                 ui.WaitUntil(() => OpenPanel<ClientsPanel>() != null, "the clients panel");
 
                 // The rows come from the broker node's GetClientIds.
                 List<string> rows = ui.Invoke(() => Descendants(OpenPanel<ClientsPanel>()).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => ((RenriLia.MQTT.Common.Client)r.DataBoundItem).ClientId).ToList());
                 Assert.Equal(new[] { "plain-client" }, rows);
-                ui.Invoke(() => OpenPanel<ClientsPanel>().FindForm().Close());
             }
         }
 
@@ -120,13 +117,8 @@ namespace Config.Tests
                     mqtt.SetSetting("SslTls", true);
                     ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                    // The editor as the grid's cell opens it (GenericCell); the grid lists no setting whose text holds "->" ("Import ->").
-                    ui.Form.BeginInvoke((Action)(() =>
-                    {
-                        NodeHost copy = panel.Configuration.GetNode(mqtt.Path);
-                        NodeSettingData data = copy.NodeObject.NodeSettings.First(d => d.Name == "CaCertificateEditor");
-                        ((System.Drawing.Design.UITypeEditor)data.GetEditor()).EditValue(new SettingEditorContext(copy, data), null, data.Value);
-                    }));
+                    // The certificate's "Change ->" in the node's settings grid.
+                    OpenEditor(ui, panel, mqtt.Path, "CaCertificateEditor");
                     Func<Form> dialog = () => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Open");
                     ui.WaitUntil(() => dialog() != null, "the file dialog");
 
@@ -151,17 +143,16 @@ namespace Config.Tests
             }
         }
 
-        /// <summary>Enters the setting's value cell in the settings grid and presses its editor button, as a user does.</summary>
+        /// <summary>Selects the setting's row in the node's settings grid and presses its editor button, as a user does.</summary>
         internal static void OpenEditor(ConfiguratorUi ui, ConfigPanel panel, string path, string setting)
         {
-            ui.Form.BeginInvoke((Action)(() =>
-            {
-                panel.ShowSettings(panel.Configuration.GetNode(path));
-                DataGridView grid = Field<DataGridView>(panel.SettingPanel, "dgvObjects");
-                DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((NodeSettingData)r.Tag).Name == setting);
-                grid.CurrentCell = row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.SettingPanel, "Value"))];
-                Field<Button>(grid.EditingControl, "mButton").PerformClick();
-            }));
+            SettingsGridUi.OpenEditor(ui, panel, path, setting);
+        }
+
+        /// <summary>Selects the node, whose ConfigControl settings' panels are drawn below its settings grid.</summary>
+        internal static void ShowPanels(ConfiguratorUi ui, ConfigPanel panel, string path)
+        {
+            ui.Invoke(() => SettingsGridUi.ShowSettings(panel, path));
         }
 
         internal static IEnumerable<Control> Descendants(Control control)

@@ -14,21 +14,10 @@ namespace Config.Tests
     /// <summary>Building's system screens as the settings grid opens them, and their windows and controls.</summary>
     internal static class SystemScreens
     {
-        /// <summary>The editor the grid's cell gives the Building's setting (GenericCell), opened on the window's thread (its dialog stays open).</summary>
+        /// <summary>The Building's setting's editor, from its row in the settings grid (its dialog stays open).</summary>
         public static void OpenBuildingSetting(ConfiguratorUi ui, ConfigPanel panel, string setting)
         {
-            ui.Form.BeginInvoke((Action)(() =>
-            {
-                NodeHost building = panel.Configuration;
-                NodeSettingData data = building.NodeObject.NodeSettings.First(d => d.Name == setting);
-                object editor = data.GetEditor();
-                if (editor is EditorBase editorBase)
-                {
-                    editorBase.Host = building;
-                }
-
-                ((UITypeEditor)editor).EditValue(new SettingEditorContext(building, data), null, data.Value);
-            }));
+            SettingsGridUi.OpenEditor(ui, panel, panel.Configuration.Path, setting);
         }
 
         /// <summary>Waits for the window of the type and returns it.</summary>

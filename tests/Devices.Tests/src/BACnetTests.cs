@@ -168,7 +168,7 @@ namespace Devices.Tests
                 var setting = host.NodeObject.NodeSettings.First(d => d.Name == "ImportBACnetObjects");
                 var editor = Assert.IsType<BACnetImportEditor>(setting.GetEditor());
                 // The form is modal: it runs after this call returns, and the test works it from outside.
-                ui.Form.BeginInvoke(new Action(() => editor.EditValue(new SettingEditorContext(host, setting), null, setting.Value)));
+                Config.Tests.SettingsGridUi.OpenEditor(ui, panel, host.Path, setting.Name);
             });
             ui.WaitUntil(() => Application.OpenForms.OfType<BACnetImportForm>().Any(f => f.Controls.OfType<DataGridView>().Single().DataSource != null), "the device's objects");
             ui.Invoke(() =>
@@ -192,7 +192,7 @@ namespace Devices.Tests
                 var host = panel.Configuration.GetNode(BACnetFixture.DevicePath);
                 var setting = host.NodeObject.NodeSettings.First(d => d.Name == "DeviceBacnetAddress");
                 var editor = Assert.IsType<BACnetAddressEditor>(setting.GetEditor());
-                ui.Form.BeginInvoke(new Action(() => address = editor.EditValue(new SettingEditorContext(host, setting), null, setting.Value)));
+                ui.Form.BeginInvoke(new Action(() => address = editor.EditValue(Config.Tests.SettingsGridUi.Select(panel, host.Path, setting.Name) as System.ComponentModel.ITypeDescriptorContext, null, setting.Value)));
             });
             ui.WaitUntil(() => Application.OpenForms.OfType<BACnetAddressEditorForm>().Any(), "the address editor");
             ui.Invoke(() =>

@@ -67,7 +67,7 @@ namespace Devices.Tests
             // The baud-rate editor the setting names (038's Devices.DSC.BaudRateSelector) opens on the panel's rates.
             var baud = dsc.NodeObject.NodeSettings.First(d => d.Name == "BaudRate");
             var dropDown = new DropDown();
-            ((UITypeEditor)baud.GetEditor()).EditValue(new SettingEditorContext(dsc, baud), dropDown, 9600);
+            ((UITypeEditor)baud.GetEditor()).EditValue(Config.Tests.SettingsGridUi.Context(dsc, "BaudRate"), dropDown, 9600);
             Assert.Equal(new[] { 9600, 19200, 38400, 57600, 115200 }, dropDown.Items);
         }
 

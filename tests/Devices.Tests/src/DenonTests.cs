@@ -90,7 +90,7 @@ namespace Devices.Tests
                         form.Close();
                     };
                     timer.Start();
-                    return (SpeakersGroup)editor.EditValue(new SettingEditorContext(group, speakers), null, speakers.Value);
+                    return (SpeakersGroup)editor.EditValue((System.ComponentModel.ITypeDescriptorContext)SettingsGridUi.Select(panel, group.Path, "Speakers"), null, speakers.Value);
                 });
                 Assert.Equal(@"Devices\Denon\Speakers\Living Room", chosen.Speakers.Single().ObjectName);
 

@@ -110,9 +110,11 @@ namespace Devices.Tests
             // The baud-rate editor the setting names (038's Common.Config.Editors.BaudRateSelector) opens on the rates,
             // on the configurator's window thread.
             var baud = node.NodeSettings.First(d => d.Name == "BaudRate");
+            // The grid shows the RS485 settings where the board has the port.
+            jigsaw.SetSetting("ShowRS485Settings", true, false);
             var dropDown = new DSCTests.DropDown();
             using var ui = new Config.Tests.ConfiguratorUi();
-            ui.Invoke(() => ((UITypeEditor)baud.GetEditor()).EditValue(new SettingEditorContext(jigsaw, baud), dropDown, 19200));
+            ui.Invoke(() => ((UITypeEditor)baud.GetEditor()).EditValue(Config.Tests.SettingsGridUi.Context(jigsaw, "BaudRate"), dropDown, 19200));
             Assert.Equal(new[] { 9600, 19200, 38400, 57600, 115200 }, dropDown.Items);
         }
 

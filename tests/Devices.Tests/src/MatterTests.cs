@@ -82,25 +82,14 @@ namespace Devices.Tests
 
             using var ui = new ConfiguratorUi();
             var panel = ui.ConnectAsAdmin(server);
-            ui.Form.BeginInvoke((Action)(() =>
-            {
-                NodeHost copy = panel.Configuration.GetNode(node.Path);
-                var data = copy.NodeObject.NodeSettings.First(d => d.Name == "CommissionJobs");
-                new ConfigControlEditor((ConfigControlBase)data.GetEditor(), data) { Host = copy }.EditValue(new SettingEditorContext(copy, data), null, data.Value);
-            }));
+            ui.Invoke(() => Config.Tests.SettingsGridUi.ShowSettings(panel, node.Path));
             ui.WaitUntil(() => Open<CommissionPanel>() != null, "the commission panel");
             var job = ui.Invoke(() => (CommissionJobInfo)Descendants(Open<CommissionPanel>()).OfType<DataGridView>().Single().Rows[0].DataBoundItem);
             Assert.Equal(LightCode, job.Code);
             Assert.Equal(CommissionJobStatus.Success, job.Status);
-            ui.Invoke(() => Open<CommissionPanel>().FindForm().Close());
 
             // The node's Multi Admin setting opens the form; Start asks the server for a commissioning window.
-            ui.Form.BeginInvoke((Action)(() =>
-            {
-                NodeHost copy = panel.Configuration.GetNode(node.Path + @"\" + LightPath);
-                var data = copy.NodeObject.NodeSettings.First(d => d.Name == "MultiAdminManager");
-                ((UITypeEditor)data.GetEditor()).EditValue(new SettingEditorContext(copy, data), null, data.Value);
-            }));
+            Config.Tests.SettingsGridUi.OpenEditor(ui, panel, node.Path + @"\" + LightPath, "MultiAdminManager");
             ui.WaitUntil(() => Open<MultiAdminManagerForm>() != null, "the multi-admin form");
             ui.Invoke(() => Descendants(Open<MultiAdminManagerForm>()).OfType<Button>().Single(b => b.Name == "StartButton").PerformClick());
             ui.WaitUntil(() => ui.Invoke(() => Descendants(Open<MultiAdminManagerForm>()).Single(c => c.Name == "labelStatus").Text) == "Open", "the open window");

@@ -58,7 +58,7 @@ namespace Devices.Tests
             // The baud-rate editor the setting names (038's Devices.Paradox.Editors.BaudRateSelector) lists the PRT3's rates.
             var baud = paradox.NodeObject.NodeSettings.First(d => d.Name == "BaudRate");
             var list = new RatePicker();
-            Assert.Equal(57600, ((UITypeEditor)baud.GetEditor()).EditValue(new SettingEditorContext(paradox, baud), list, 9600));
+            Assert.Equal(57600, ((UITypeEditor)baud.GetEditor()).EditValue(Config.Tests.SettingsGridUi.Context(paradox, "BaudRate"), list, 9600));
             Assert.Equal(new[] { 1200, 2400, 4800, 9600, 19200, 57600 }, list.Rates);
         }
 

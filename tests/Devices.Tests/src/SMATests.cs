@@ -60,7 +60,7 @@ namespace Devices.Tests
                     NodeHost host = panel.Configuration.GetNode(@"Devices\SMA");
                     NodeSettingData devices = host.NodeObject.NodeSettings.First(d => d.Name == "Devices");
                     var editor = Assert.IsType<SMAWebBoxImport>(devices.GetEditor());
-                    editor.EditValue(new SettingEditorContext(host, devices), null, devices.Value);
+                    editor.EditValue(Config.Tests.SettingsGridUi.Select(panel, host.Path, "Devices") as System.ComponentModel.ITypeDescriptorContext, null, devices.Value);
                 });
             }
 

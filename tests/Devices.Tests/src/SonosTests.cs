@@ -110,7 +110,7 @@ namespace Devices.Tests
                 var setting = host.NodeObject.NodeSettings.First(d => d.Name == "Speakers");
                 var editor = Assert.IsType<BOSConfig.Editors.Devices.Sonos.SpeakersTypeEditor>(setting.GetEditor());
                 // The form is modal: it runs after this call returns, and the test works it from outside.
-                ui.Form.BeginInvoke(new Action(() => chosen = (SpeakersGroup)editor.EditValue(new BOSConfig.Editors.Common.Config.Helpers.SettingEditorContext(host, setting), null, setting.Value)));
+                ui.Form.BeginInvoke(new Action(() => chosen = (SpeakersGroup)editor.EditValue(Config.Tests.SettingsGridUi.Select(panel, host.Path, setting.Name) as System.ComponentModel.ITypeDescriptorContext, null, setting.Value)));
             });
             ui.WaitUntil(() => System.Windows.Forms.Application.OpenForms.OfType<RenriLia.Denon.TypeEditors.SpeakersForm>().Any(), "the speakers editor");
             ui.Invoke(() =>

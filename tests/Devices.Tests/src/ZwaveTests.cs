@@ -137,38 +137,28 @@ namespace Devices.Tests
             using var server = new TestServer();
             NodeHost zwave = await ZwaveTests.DiscoverAsync(server.Root.GetNode("Devices"), controller);
             string switchPath = zwave.GetNode("Binary Switch 3", true).Path;
+            // The grid offers Wake Up Interval while the node is not online, as a sleeping device between its wake-ups.
+            zwave.GetNode("Binary Switch 3", true).SetSetting("Listening", false, false);
             using var ui = new ConfiguratorUi();
             ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-            // The Devices setting's panel lists the nodes the controller's GetNodeInfos gives.
-            ui.Form.BeginInvoke((Action)(() => Edit(panel, zwave.Path, "Devices")));
+            // The Devices setting's panel, below the node's settings grid, lists the nodes the controller's GetNodeInfos gives.
+            ui.Invoke(() => SettingsGridUi.ShowSettings(panel, zwave.Path));
             ui.WaitUntil(() => Open<DevicesPanel>() != null, "the devices panel");
             Assert.Equal(new byte[] { 1, 3 }, ui.Invoke(() => Descendants(Open<DevicesPanel>()).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => ((BasicNodeInfo)r.DataBoundItem).Id).ToArray()));
-            ui.Invoke(() => Open<DevicesPanel>().FindForm().Close());
 
             // The switch's manufacturer and product (its manufacturer specific report) pick its parameters in the export.
-            ui.Form.BeginInvoke((Action)(() => Edit(panel, switchPath, "Parameters")));
+            SettingsGridUi.OpenEditor(ui, panel, switchPath, "Parameters");
             ui.WaitUntil(() => Open<ParametersForm>() != null, "the parameters form");
             Assert.Equal(new[] { "State after power failure", "Auto off" }, ui.Invoke(() => Open<ParametersForm>().Parameters.Select(p => p.Name).ToArray()));
             ui.Invoke(() => Open<ParametersForm>().Close());
 
-            ui.Form.BeginInvoke((Action)(() => Edit(panel, switchPath, "AssocValue")));
+            SettingsGridUi.OpenEditor(ui, panel, switchPath, "AssocValue");
             ui.WaitUntil(() => Open<MultiAssociationForm>() != null, "the associations form");
             Assert.False(ui.Invoke(() => Open<MultiAssociationForm>().MultiChannel));
             ui.Invoke(() => Open<MultiAssociationForm>().Close());
 
-            Assert.Equal(3600, ui.Invoke(() => Edit(panel, switchPath, "WakeUpInterval", new DropDown(3600))));
-        }
-
-        private static object Edit(ConfigPanel panel, string path, string setting, IServiceProvider provider = null)
-        {
-            NodeHost host = panel.Configuration.GetNode(path);
-            NodeSettingData data = host.NodeObject.NodeSettings.First(d => d.Name == setting);
-            var context = new SettingEditorContext(host, data);
-            object editor = data.GetEditor();
-            return editor is ConfigControlBase control
-                ? new ConfigControlEditor(control, data) { Host = host }.EditValue(context, null, data.Value)
-                : ((UITypeEditor)editor).EditValue(context, provider, data.Value);
+            Assert.Equal(3600, ui.Invoke(() => SettingsGridUi.EditWith(panel, switchPath, "WakeUpInterval", new DropDown(3600))));
         }
 
         private static IEnumerable<Control> Descendants(Control control)

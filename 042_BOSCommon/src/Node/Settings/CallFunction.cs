@@ -1,4 +1,5 @@
 using System;
+using BOSCommon.Object.Attributes;
 
 namespace BOSCommon.Node.Settings
 {
@@ -7,6 +8,7 @@ namespace BOSCommon.Node.Settings
     /// FunctionName, after the user confirms Question when one is given.
     /// </summary>
     [Serializable]
+    [Editor("General.Settings.CallFunctionEditor")]
     public class CallFunction
     {
         public CallFunction()

@@ -67,10 +67,6 @@ namespace BOSConfig.Editors.Common.Config.Controls
             }
         }
 
-        /// <summary>The context the editor gets (the grid's setting: its node); null: none.</summary>
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public ITypeDescriptorContext Context { get; set; }
-
         /// <summary>The value can be looked at only.</summary>
         public bool ReadOnly { get; set; }
 
@@ -199,7 +195,7 @@ namespace BOSConfig.Editors.Common.Config.Controls
 
         private void RunEditor()
         {
-            object value = mEditor.EditValue(Context, this, mValue);
+            object value = mEditor.EditValue(null, this, mValue);
             if (!mShowing && value != null && ReferenceEquals(value, mValue) && !(value is string || value is ValueType))
             {
                 // An editor that changed the object in place hands the same one back (a boxed value handed back is unchanged).

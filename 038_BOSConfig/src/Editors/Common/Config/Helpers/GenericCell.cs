@@ -68,16 +68,8 @@ namespace BOSConfig.Editors.Common.Config.Helpers
                     ctl.EditedType = GetTypeOfEmptyValue(rowIndex);
 
                 if (this.DataGridView.Rows[rowIndex].Tag is NodeSettingData data) {
-                    object found = data.GetEditor();
-                    if (found is BOSConfig.Editors.Common.Config.Interfaces.ConfigControlBase panel)
-                        found = new ConfigControlEditor(panel, data);
-                    if (found is System.Drawing.Design.UITypeEditor editor)
+                    if (data.GetEditor() is System.Drawing.Design.UITypeEditor editor)
                         ctl.Editor = editor;
-                    if (mHostOfEditingObject?.NodeObject != null)
-                        ctl.Context = new SettingEditorContext(mHostOfEditingObject, data);
-                    // An editor of the configurator works on the edited node (it gets no grid context here).
-                    if (ctl.Editor is BOSConfig.Editors.Common.Config.Editors.EditorBase editorBase)
-                        editorBase.Host = mHostOfEditingObject;
                 }
                 if (this.DataGridView.Rows[rowIndex].Tag is NodeValueData value)
                 {

@@ -412,7 +412,7 @@ namespace BOSConfig.Editors.Common.Config.SettingsAdapters
 
         public object GetPropertyOwner(PropertyDescriptor pd)
         {
-            return SettingList;
+            return this;
         }
 
         public AttributeCollection GetAttributes()

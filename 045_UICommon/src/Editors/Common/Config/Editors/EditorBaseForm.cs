@@ -1,5 +1,5 @@
 using System;
-using BOSCommon.Node.Common;
+using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using System.ComponentModel;
 using System.Drawing.Design;
 
@@ -33,9 +33,7 @@ namespace BOSConfig.Editors.Common.Config.Editors
             // they are never cleared.
             if (context != null)
             {
-                // The grid's context serves its node (a NodeHost service); without it Host keeps
-                // the node the caller stored before the edit.
-                Host = context.GetService(typeof(NodeHost)) as NodeHost ?? Host;
+                Host = context.GetHostFromContext();
                 Property = context.PropertyDescriptor;
             }
 

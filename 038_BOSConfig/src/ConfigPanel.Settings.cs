@@ -1,0 +1,106 @@
+using System.ComponentModel;
+using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Common;
+using BOSConfig.Editors.Common.Config.Interfaces;
+using BOSConfig.Editors.Common.Config.SettingsAdapters;
+
+namespace BOSConfig
+{
+    /// <summary>
+    /// The Settings tab: the selected node's own settings in a property grid (SettingsInfoGridAdapter, which leaves
+    /// out hidden settings and those that have a ConfigControl), and below it the node's ConfigControl settings,
+    /// each in its own panel (ConfigControlBase.LoadControl). The grid takes the height its adapter asks for when
+    /// panels are shown; a docked panel shares the rest of the tab.
+    /// </summary>
+    public partial class ConfigPanel
+    {
+        private TableLayoutPanel mSettingsLayout;
+
+        /// <summary>The selected node's own settings.</summary>
+        public PropertyGrid SettingsGrid { get; private set; }
+
+        /// <summary>The panels of the shown node's ConfigControl settings.</summary>
+        public List<ConfigControlBase> ConfigControls { get; } = new List<ConfigControlBase>();
+
+        private Control CreateSettingsView()
+        {
+            SettingsGrid = new PropertyGrid { Dock = DockStyle.Fill, Name = "settingsGrid", ToolbarVisible = false };
+            mSettingsLayout = new TableLayoutPanel { Dock = DockStyle.Fill, Name = "settingsLayout", ColumnCount = 1 };
+            return mSettingsLayout;
+        }
+
+        private void ShowNodeOwnSettings(NodeHost host)
+        {
+            var adapter = new SettingsInfoGridAdapter(host, host.NodeObject.NodeSettings, null);
+            adapter.HeightChanged += size => SetGridHeight(size);
+            adapter.Refresh += () => SettingsGrid.Refresh();
+            adapter.SizeChangedRequired += () => SettingsGrid.Refresh();
+            adapter.RefreshConfigControl += () => ShowConfigControls(host);
+            ShowConfigControls(host);
+            // Mono's grid files a category under a row labelled as it (Multi Admin, Error Handling) and loses both:
+            // such a node's settings are listed alphabetically.
+            List<PropertyDescriptor> rows = adapter.GetProperties(new Attribute[0]).Cast<PropertyDescriptor>().ToList();
+            SettingsGrid.PropertySort = rows.Any(r => rows.Any(o => o.Category == r.DisplayName)) ? PropertySort.Alphabetical : PropertySort.CategorizedAlphabetical;
+            SettingsGrid.SelectedObject = adapter;
+        }
+
+        /// <summary>The grid's height as the adapter asks for its rows, with the grid's own help and borders.</summary>
+        private void SetGridHeight(int size)
+        {
+            if (mSettingsLayout.RowStyles.Count > 0 && mSettingsLayout.RowStyles[0].SizeType == SizeType.Absolute)
+            {
+                Control view = SettingsGrid.Controls.Cast<Control>().FirstOrDefault(c => c.Dock == DockStyle.Fill);
+                mSettingsLayout.RowStyles[0].Height = size + SettingsGrid.Height - (view?.Height ?? SettingsGrid.Height) + 4;
+            }
+        }
+
+        /// <summary>Lays out the grid and the panels of the node's shown ConfigControl settings again.</summary>
+        private void ShowConfigControls(NodeHost host)
+        {
+            mSettingsLayout.SuspendLayout();
+            foreach (ConfigControlBase control in ConfigControls)
+            {
+                control.Parent?.Dispose();
+                control.Dispose();
+            }
+
+            ConfigControls.Clear();
+            mSettingsLayout.Controls.Clear();
+            mSettingsLayout.RowStyles.Clear();
+            foreach (NodeSettingData setting in host.NodeObject.NodeSettings.Where(s => !s.Attribute.Hidden && !string.IsNullOrEmpty(s.Attribute.ConfigControl) && FilterMatches(host, s)))
+            {
+                if (setting.GetEditor() is ConfigControlBase control)
+                {
+                    control.Dock = DockStyle.Fill;
+                    control.LoadControl(this, host, setting);
+                    ConfigControls.Add(control);
+                }
+            }
+
+            mSettingsLayout.RowCount = ConfigControls.Count + 1;
+            mSettingsLayout.RowStyles.Add(ConfigControls.Count == 0 ? new RowStyle(SizeType.Percent, 100) : new RowStyle(SizeType.Absolute, SettingsGrid.Height));
+            mSettingsLayout.Controls.Add(SettingsGrid, 0, 0);
+            foreach (ConfigControlBase control in ConfigControls)
+            {
+                var box = new GroupBox { Dock = DockStyle.Fill, Text = control.Setting.DisplayName };
+                box.Controls.Add(control);
+                mSettingsLayout.RowStyles.Add(control.Docked ? new RowStyle(SizeType.Percent, 100f / ConfigControls.Count) : new RowStyle(SizeType.Absolute, control.Height + 20));
+                mSettingsLayout.Controls.Add(box, 0, mSettingsLayout.RowStyles.Count - 1);
+            }
+
+            mSettingsLayout.ResumeLayout(true);
+        }
+
+        /// <summary>A setting filtered on another setting is shown while that one holds the filter's value (as SettingsInfoGridAdapter compares them).</summary>
+        private static bool FilterMatches(NodeHost host, NodeSettingData setting)
+        {
+            if (string.IsNullOrEmpty(setting.Attribute.FilterPropertyName))
+            {
+                return true;
+            }
+
+            object value = host.NodeObject.NodeSettings.FirstOrDefault(s => s.Name == setting.Attribute.FilterPropertyName)?.Value;
+            return value is Enum ? Convert.ToInt32(value) == Convert.ToInt32(setting.Attribute.FilterPropertyValue) : value != null && value.ToString() == setting.Attribute.FilterPropertyValue?.ToString();
+        }
+    }
+}

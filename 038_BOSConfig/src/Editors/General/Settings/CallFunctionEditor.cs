@@ -1,0 +1,50 @@
+using System.ComponentModel;
+using System.Drawing.Design;
+using BOSCommon.Node.Common;
+using BOSCommon.Node.Settings;
+using BOSConfig.Editors.Common.Config.SettingsAdapters;
+
+namespace BOSConfig.Editors.General.Settings
+{
+    /// <summary>
+    /// Presses a CallFunction setting ("Login->", "Reboot->") in the settings grid: asks its Question when it has
+    /// one, then calls the node's function on the server. A refusal or an error, or a text the function answers
+    /// with, is shown to the user. The setting itself stays as it is.
+    /// </summary>
+    public class CallFunctionEditor : UITypeEditor
+    {
+        public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+        {
+            return UITypeEditorEditStyle.Modal;
+        }
+
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            NodeHost host = SettingsInfoGridAdapterHelpers.GetHostFromContext(context);
+            if (host == null || value is not CallFunction function
+                || (!string.IsNullOrEmpty(function.Question) && MessageBox.Show(function.Question, function.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes))
+            {
+                return value;
+            }
+
+            try
+            {
+                Cursor.Current = Cursors.WaitCursor;
+                if (host.CallFunction(function.FunctionName, function.Parameters ?? new object[0]) is string answer && answer.Length > 0)
+                {
+                    MessageBox.Show(answer, function.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, function.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                Cursor.Current = Cursors.Default;
+            }
+
+            return value;
+        }
+    }
+}
