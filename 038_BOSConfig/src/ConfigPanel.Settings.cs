@@ -37,9 +37,10 @@ namespace BOSConfig
             adapter.SizeChangedRequired += () => SettingsGrid.Refresh();
             adapter.RefreshConfigControl += () => ShowConfigControls(host);
             ShowConfigControls(host);
-            // Mono's grid files a category under a row labelled as it (Multi Admin, Error Handling) and loses both:
-            // such a node's settings are listed alphabetically.
+            // Mono's grid files a category under a row labelled as it (Multi Admin, Error Handling), losing both or
+            // looping for ever: such a node's settings are listed alphabetically (the sort is changed with no node shown).
             List<PropertyDescriptor> rows = adapter.GetProperties(new Attribute[0]).Cast<PropertyDescriptor>().ToList();
+            SettingsGrid.SelectedObject = null;
             SettingsGrid.PropertySort = rows.Any(r => rows.Any(o => o.Category == r.DisplayName)) ? PropertySort.Alphabetical : PropertySort.CategorizedAlphabetical;
             SettingsGrid.SelectedObject = adapter;
         }

@@ -169,6 +169,25 @@ namespace Config.Tests
         }
 
         [Fact]
+        public void SettingsGrid_ACategoryLabelledAsARow_ListsItsRows_AndTheNextNodeIsShownByCategory()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                // Modbus's Error Handling setting stands in a category of its own name.
+                server.Root.GetNode("Devices").AddSubnode("Modbus", new RenriLia.Modbus.Modbus());
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                string[] rows = ui.Invoke(() => SettingsGridUi.Items(SettingsGridUi.ShowSettings(panel, @"Devices\Modbus")).Select(i => i.PropertyDescriptor.Name).ToArray());
+                Assert.Contains("ErrorHandling", rows);
+                Assert.Contains("CSVImport", rows);
+
+                GridItem first = ui.Invoke(() => SettingsGridUi.Items(SettingsGridUi.ShowSettings(panel, "Building")).First());
+                Assert.Equal(GridItemType.Category, ui.Invoke(() => first.Parent.GridItemType));
+            }
+        }
+
+        [Fact]
         public void ChangeSetting_RefusedByItsValidator_ShowsTheMessage_AndLeavesTheServerAlone()
         {
             using (var server = new TestServer())
