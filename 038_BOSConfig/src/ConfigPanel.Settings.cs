@@ -24,7 +24,7 @@ namespace BOSConfig
 
         private Control CreateSettingsView()
         {
-            SettingsGrid = new PropertyGrid { Dock = DockStyle.Fill, Name = "settingsGrid", ToolbarVisible = false };
+            SettingsGrid = new PropertyGrid { Dock = DockStyle.Fill, Name = "settingsGrid", ToolbarVisible = false, Margin = Padding.Empty };
             mSettingsLayout = new TableLayoutPanel { Dock = DockStyle.Fill, Name = "settingsLayout", ColumnCount = 1 };
             return mSettingsLayout;
         }
@@ -45,13 +45,13 @@ namespace BOSConfig
             SettingsGrid.SelectedObject = adapter;
         }
 
-        /// <summary>The grid's height as the adapter asks for its rows, with the grid's own help and borders.</summary>
+        /// <summary>The grid's height as the adapter asks for its rows, with the grid's own help below them and its borders.</summary>
         private void SetGridHeight(int size)
         {
             if (mSettingsLayout.RowStyles.Count > 0 && mSettingsLayout.RowStyles[0].SizeType == SizeType.Absolute)
             {
-                Control view = SettingsGrid.Controls.Cast<Control>().FirstOrDefault(c => c.Dock == DockStyle.Fill);
-                mSettingsLayout.RowStyles[0].Height = size + SettingsGrid.Height - (view?.Height ?? SettingsGrid.Height) + 4;
+                mSettingsLayout.RowStyles[0].Height = size + SettingsGrid.Controls.Cast<Control>().Where(c => c.Dock == DockStyle.Bottom).Sum(c => c.Height) + 6;
+                mSettingsLayout.PerformLayout();
             }
         }
 
