@@ -100,6 +100,13 @@ namespace Config.Tests
             view.GetType().GetMethod("grid_textbox_ToggleValue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, EventArgs.Empty });
         }
 
+        /// <summary>Whether the grid's selected row shows an editor's "..." button (on the window's thread).</summary>
+        public static bool DialogButtonShown(PropertyGrid grid)
+        {
+            Control textBox = Field<Control>(View(grid), "grid_textbox");
+            return (bool)textBox.GetType().GetProperty("DialogButtonVisible").GetValue(textBox);
+        }
+
         /// <summary>The panel of the type drawn below the shown node's settings grid; null when none is.</summary>
         public static T ConfigControl<T>(ConfigPanel panel)
         {

@@ -15,6 +15,7 @@ using Config.Tests;
 using Devices.Scenarios;
 using MatterServer.StandIn;
 using Newtonsoft.Json.Linq;
+using RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Docker;
 using RenriLia.Matter.Helpers;
@@ -95,6 +96,32 @@ namespace Devices.Tests
             ui.WaitUntil(() => ui.Invoke(() => Descendants(Open<MultiAdminManagerForm>()).Single(c => c.Name == "labelStatus").Text) == "Open", "the open window");
             Assert.Contains("open_commissioning_window", matter.Commands);
             ui.Invoke(() => Open<MultiAdminManagerForm>().Close());
+        }
+
+        [Fact]
+        public async Task A_struct_setting_shows_its_members_in_the_settings_grid_without_an_editor_button()
+        {
+            using var matter = new MatterServerStandIn();
+            matter.Start();
+            using var server = new TestServer();
+            NodeHost node = await AddServerAsync(server, matter);
+            NodeHost basic = node.GetDescendantsNodeObjectsOfType<BasicInformationCluster>().First().Host;
+            matter.SetAttribute(1, "0/40/19", new JObject { ["0"] = 3, ["1"] = 4 });
+            await Wait.UntilAsync(() => basic.GetSetting("CapabilityMinima")?.ToString() == "CASE sessions 3 / subscriptions 4", 10000, "the sensor's capability minima");
+
+            // The struct type names NoButtonEditor: its row shows no button and expands to the struct's members.
+            using var ui = new ConfiguratorUi();
+            var panel = ui.ConnectAsAdmin(server);
+            ui.Invoke(() =>
+            {
+                GridItem row = Config.Tests.SettingsGridUi.Select(panel, basic.Path, "CapabilityMinima");
+                Assert.IsType<BOSConfig.Editors.TypeEditors.NoButtonEditor>(row.PropertyDescriptor.GetEditor(typeof(UITypeEditor)));
+                Assert.False(Config.Tests.SettingsGridUi.DialogButtonShown(panel.SettingsGrid));
+                row.Expanded = true;
+                string[] members = row.GridItems.Cast<GridItem>().Select(i => i.Label + ": " + i.Value).ToArray();
+                Assert.Contains("Case Sessions Per Fabric: 3", members);
+                Assert.Contains("Subscriptions Per Fabric: 4", members);
+            });
         }
 
         [Fact]

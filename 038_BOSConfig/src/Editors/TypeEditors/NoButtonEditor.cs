@@ -5,14 +5,15 @@ using System.Drawing.Design;
 namespace BOSConfig.Editors.TypeEditors
 {
 	/// <summary>
-	/// Shows the modal style but leaves the value unchanged, for properties that need the edit
-	/// style without an editor.
+	/// A value shown without an editor button (031 Matter's structs, whose members the grid
+	/// expands); it leaves the value unchanged. A modal style would put a button on the row, and
+	/// make a read-only setting's row editable.
 	/// </summary>
 	public class NoButtonEditor : UITypeEditor
 	{
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
 		{
-			return UITypeEditorEditStyle.Modal;
+			return UITypeEditorEditStyle.None;
 		}
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)

@@ -8,7 +8,7 @@ using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Object;
 using BOSCommon.Object.Attributes;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
-using BOSConfig.Editors.Common.Config.Controls.GenericValueEditor;
+using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.General.Config.Forms;
 using TelvaZo.Nodes;
 using BOSCommon.References.Common;
@@ -84,13 +84,13 @@ public class ObjectReferenceTypeEditor : UITypeEditor
                 }
             }
         }
-        else if (provider is EditorService editorService && editorService.editor.EditedType == typeof(ThemePanelReference)) // fallback when context is null
+        else if (provider is GenericValueEditor editorService && editorService.EditedType == typeof(ThemePanelReference)) // fallback when context is null
         {
             // Type names are given in "Namespace.Type, Assembly" form.
             constrainTypes.Add("TelvaZo.Nodes.PanelNode, TelvaZo");
             constrainTypes.Add("TelvaZo.Nodes.MainNode, TelvaZo");
         }
-        else if (provider is EditorService editorService2 && editorService2.editor.Parent.GetType().ToString().StartsWith("BOSConfig.Editors.Devices.Basic.ListStateForm"))
+        else if (provider is GenericValueEditor editorService2 && editorService2.Parent.GetType().ToString().StartsWith("BOSConfig.Editors.Devices.Basic.ListStateForm"))
         {
             constrainTypes.Add("RenriLia.Basic.Commands.Command, RenriLia.Basic");
             constrainTypes.Add("RenriLia.Basic.Commands.HttpCommand, RenriLia.Basic");
@@ -109,12 +109,12 @@ public class ObjectReferenceTypeEditor : UITypeEditor
             {
                 var clone = (ReferenceBase)ByteArrayUtil.GetObjectClone(value);
                 clone.ObjectName = cbForm.SelectedDeviceName;
-                // Without a context the clone is neither initialised against a host nor written
-                // back; it only reaches the caller as the return value.
+                // Without a context the clone is not initialised against a host. It reaches the
+                // setting as the return value, which the grid writes (Mono's grid neither shows nor
+                // reports a value the editor has written itself).
                 if (context != null)
                 {
                     clone.Init(target, null);
-                    context.PropertyDescriptor?.SetValue(context.Instance, clone);
                 }
                 value = clone;
             }

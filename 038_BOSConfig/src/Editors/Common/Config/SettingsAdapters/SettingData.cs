@@ -42,8 +42,8 @@ namespace BOSConfig.Editors.Common.Config.SettingsAdapters
 
         public object FilterPropertyValue => mInfo.Attribute.FilterPropertyValue;
 
-        /// <summary>The types an object reference of this setting may point at ([SettingInfo] ObjectReferenceTypeFilter, comma separated).</summary>
-        public List<string> ObjectReferenceTypes => mInfo.Attribute.ObjectReferenceTypeFilter?.Split(',').Select(x => x.Trim()).ToList();
+        /// <summary>The types ("Namespace.Type, Assembly") an object reference of this setting may point at ([SettingInfo] ObjectReferenceTypeFilter, ';' separated).</summary>
+        public List<string> ObjectReferenceTypes => mInfo.Attribute.ObjectReferenceTypeFilter?.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToList();
 
         public Type ValueType => mInfo.Property.PropertyType;
 

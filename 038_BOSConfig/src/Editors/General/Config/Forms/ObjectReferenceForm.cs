@@ -16,7 +16,7 @@ namespace BOSConfig.Editors.General.Config.Forms
         private readonly TreeView mTree = new TreeView { Dock = DockStyle.Fill, HideSelection = false, Name = "treeObjects" };
         private readonly List<string> mTypes;
 
-        public ObjectReferenceForm(IConfig config, NodeHost root, ReferenceBase value, List<string> types)
+        public ObjectReferenceForm(IConfig config, NodeHost root, object value, List<string> types)
         {
             mTypes = types ?? new List<string>();
             Name = "ObjectReferenceForm";
@@ -25,22 +25,26 @@ namespace BOSConfig.Editors.General.Config.Forms
             Controls.Add(mTree);
             Button ok = DialogButtons.Add(this);
             ok.Enabled = false;
-            mTree.AfterSelect += (s, e) => ok.Enabled = IsSelectable(e.Node.Tag as NodeHost);
+            mTree.AfterSelect += (s, e) =>
+            {
+                ok.Enabled = IsSelectable(e.Node.Tag as NodeHost);
+                SelectedDeviceName = (e.Node.Tag as NodeHost)?.Path;
+            };
 
             if (root != null)
             {
                 Add(mTree.Nodes, root)?.Expand();
             }
 
-            string current = value?.ReferencedHost?.Path;
+            string current = (value as ReferenceBase)?.ReferencedHost?.Path;
             if (current != null)
             {
                 mTree.SelectedNode = All(mTree.Nodes).FirstOrDefault(n => ((NodeHost)n.Tag).Path == current);
             }
         }
 
-        /// <summary>Path of the node chosen.</summary>
-        public string SelectedDeviceName => (mTree.SelectedNode?.Tag as NodeHost)?.Path;
+        /// <summary>Path of the node chosen (kept as it is selected: Mono's tree forgets its selection when the dialog closes).</summary>
+        public string SelectedDeviceName { get; private set; }
 
         private bool IsSelectable(NodeHost host)
         {
