@@ -9,6 +9,7 @@ namespace BOSCommon.References
     /// Reference to one value (or setting) of a node: the node's path and the property's name.
     /// </summary>
     [Serializable]
+    [Editor("Tasks.TypeEditors.PropertySelectorTypeEditor")]
     public partial class ValueReference : ReferenceBase
     {
         private string mPropertyName;

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using BOSCommon.Node.Common;
+using BOSCommon.References.Common;
+using BOSConfig;
+using BOSConfig.Editors.Common.Config.Controls;
+using BOSConfig.Editors.General.Config.Forms;
+using BOSConfig.Editors.Tasks.Config.TaskCommandEditors;
+using TelvaZo.Nodes;
+using Xunit;
+using static Config.Tests.ProgramEditorTests;
+using static Config.Tests.SettingEditorTests;
+
+namespace Config.Tests
+{
+    /// <summary>
+    /// Reference settings picked in their editors from the settings grid (008's value references in
+    /// PropertySelectorTypeEditor, a theme panel's Clone in ObjectReferenceTypeEditor), against one started server.
+    /// </summary>
+    public class ReferenceEditorTests : IClassFixture<TestServer>
+    {
+        private readonly TestServer mServer;
+
+        public ReferenceEditorTests(TestServer server)
+        {
+            mServer = server;
+        }
+
+        [Fact]
+        public void InputValue_PickedInItsEditor_IsFollowedByAnAnalogThresholdAndADataLogger()
+        {
+            NodeHost tasks = mServer.Root.GetNode("Tasks");
+            NodeHost temperature = tasks.AddSubnode("Temperature", new RenriLia.Tasks.Variable.Double());
+            NodeHost text = tasks.AddSubnode("Text", new RenriLia.Tasks.Variable.String());
+            NodeHost threshold = tasks.AddSubnode("Threshold", new RenriLia.Tasks.AnalogThreshold());
+            NodeHost log = tasks.AddSubnode("TemperatureLog", new RenriLia.Tasks.AnalogLog());
+            log.SetSetting("LimitDataBaseWrites", false);
+            threshold.SetValue("ThresholdValue", 25.0);
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(mServer);
+
+                // The threshold's setting names the editor, the logger's takes its type's (ValueReference's).
+                foreach (NodeHost node in new[] { threshold, log })
+                {
+                    OpenEditor(ui, panel, node.Path, "InputValue");
+                    ui.WaitUntil(() => OpenForm<ValueReferenceSelectorForm>() != null, "the value picker of " + node.Name);
+                    ui.Invoke(() =>
+                    {
+                        // Only nodes with values of the setting's types are offered: not the text.
+                        NodeTreeView tree = Field<NodeTreeView>(Descendants(OpenForm<ValueReferenceSelectorForm>()).OfType<PropertySelector>().First(), "mNodeTreeView");
+                        Assert.DoesNotContain(text.Path, All(tree.Nodes).Select(n => ((NodeHost)n.Tag).Path));
+                        PickValue(OpenForm<ValueReferenceSelectorForm>(), temperature.Path, "Value");
+                        OpenForm<ValueReferenceSelectorForm>().AcceptButton.PerformClick();
+                    });
+                    ui.WaitUntil(() => node.GetSetting("InputValue")?.ToString() == temperature.Path + ".Value", "the input of " + node.Name + " on the server");
+                }
+
+                temperature.SetValue("Value", 30.5);
+                ui.WaitUntil(() => Equals(threshold.GetValue("Value"), true), "the threshold to follow the temperature");
+                ui.WaitUntil(() => ((List<RenriLia.Tasks.Common.DataLogger.AnalogLogItem>)log.CallFunction("GetLogData", new BOSCommon.Log.Filters.LogFilter())).Any(r => r.Value == 30.5), "the logger to log the temperature");
+            }
+        }
+
+        [Fact]
+        public void ThemePanelClone_PickedInItsEditor_ReachesTheServer()
+        {
+            NodeHost theme = mServer.Root.GetNode("Themes").AddSubnode("Home", new MainNode());
+            NodeHost master = theme.AddSubnode("Master", new PanelNode());
+            NodeHost page = theme.AddSubnode("Kitchen", new PanelNode());
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(mServer);
+
+                OpenEditor(ui, panel, page.Path, "MasterPanel");
+                ui.WaitUntil(() => OpenForm<ObjectReferenceForm>() != null, "the panel picker");
+                ui.Invoke(() =>
+                {
+                    // The tree offers the panels (the setting's types) and the nodes above them only.
+                    TreeView tree = Field<TreeView>(OpenForm<ObjectReferenceForm>(), "mTree");
+                    Assert.DoesNotContain("Tasks", All(tree.Nodes).Select(n => ((NodeHost)n.Tag).Path));
+                    tree.SelectedNode = All(tree.Nodes).Single(n => ((NodeHost)n.Tag).Path == master.Path);
+                    OpenForm<ObjectReferenceForm>().AcceptButton.PerformClick();
+                });
+                ui.WaitUntil(() => ((ReferenceBase)page.GetSetting("MasterPanel")).ObjectName == master.Path, "the clone on the server");
+            }
+        }
+
+        private static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+        }
+    }
+}
