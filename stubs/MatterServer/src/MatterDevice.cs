@@ -45,13 +45,17 @@ namespace MatterServer.StandIn
             };
         }
 
-        /// <summary>A root endpoint (Descriptor, Basic Information) and endpoint 1 of the given device type with its clusters.</summary>
+        /// <summary>
+        /// A root endpoint (Descriptor, Access Control with the controller's administer entry, Basic Information) and
+        /// endpoint 1 of the given device type with its clusters.
+        /// </summary>
         public static JObject Attributes1(string productName, int deviceType, params (int Cluster, int Attribute, JToken Value)[] endpoint1)
         {
             var attributes = new JObject
             {
                 ["0/29/0"] = new JArray(new JObject { ["0"] = 22, ["1"] = 1 }),
-                ["0/29/1"] = new JArray(29, 40),
+                ["0/29/1"] = new JArray(29, 31, 40),
+                ["0/31/0"] = new JArray(new JObject { ["1"] = 5, ["2"] = 2, ["3"] = new JArray(112233), ["4"] = null, ["254"] = 1 }),
                 ["0/29/3"] = new JArray(1),
                 ["0/40/1"] = "Test Vendor",
                 ["0/40/2"] = 65521,

@@ -1,10 +1,11 @@
 // Stand-in for: a matter.js Matter server as its WebSocket API (ws://127.0.0.1:<port>/ws, schema 13) shows it to a client.
 // What it does: sends its server info on connect and answers each command {message_id, command, args} with
 // {message_id, result} or {message_id, error_code, details} from the fabric it keeps: a temperature sensor
-// (node 1) and an on/off light waiting to be commissioned with its setup code (or PIN). commission_with_code /
-// commission_on_network add the device to the fabric and push node_added to the clients that started listening;
-// an OnOff device_command (On, Off, Toggle) or write_attribute changes the attribute and pushes attribute_updated;
-// remove_node takes a node out and pushes node_removed. Every command received is recorded.
+// (node 1, with a Binding cluster) and an on/off light waiting to be commissioned with its setup code (or PIN).
+// commission_with_code / commission_on_network add the device to the fabric and push node_added to the clients that
+// started listening; an OnOff device_command (On, Off, Toggle), write_attribute or set_acl_entry (the root endpoint's
+// ACL) changes the attribute (a Binding list or ACL entry kept under its fields' tags, as a device reports it) and
+// pushes attribute_updated; remove_node takes a node out and pushes node_removed. Every command received is recorded.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +32,7 @@ namespace MatterServer.StandIn
         {
             mListener = new TcpListener(IPAddress.Loopback, port);
             var sensor = new MatterDevice(null, 0, MatterDevice.Attributes1("Temperature Sensor", 0x0302,
-                (1026, 0, 2150), (1026, 1, -4000), (1026, 2, 12500), (1026, 65533, 4)));
+                (1026, 0, 2150), (1026, 1, -4000), (1026, 2, 12500), (1026, 65533, 4), (30, 0, new JArray())));
             Commission(sensor);
             mDevices.Add(new MatterDevice(lightCode, lightPin, MatterDevice.Attributes1("On/Off Light", 0x0100,
                 (6, 0, false), (6, 65532, 1), (6, 65529, new JArray(0, 1, 2)), (6, 65533, 6))));
@@ -221,8 +222,12 @@ namespace MatterServer.StandIn
                     string readPath = (string)args["attribute_path"];
                     lock (mDevices) return new JObject(read.Attributes.Properties().Where(p => p.Name == readPath).Select(p => new JProperty(p.Name, p.Value)));
                 case "write_attribute":
-                    SetAttribute(Node(args).NodeId, (string)args["attribute_path"], args["value"]);
+                    string writePath = (string)args["attribute_path"];
+                    SetAttribute(Node(args).NodeId, writePath, writePath.Split('/')[1] == "30" ? Tagged(args["value"], BindingTags) : args["value"]);
                     return new JArray(new JObject { ["Path"] = args["attribute_path"], ["Status"] = 0 });
+                case "set_acl_entry":
+                    SetAttribute(Node(args).NodeId, "0/31/0", Tagged(args["entry"], AclTags));
+                    return new JArray(new JObject { ["Path"] = "0/31/0", ["Status"] = 0 });
                 case "device_command":
                     return DeviceCommand(args);
                 case "open_commissioning_window":
@@ -234,6 +239,19 @@ namespace MatterServer.StandIn
         }
 
         private JArray NodeList() => new JArray(Nodes.Select(d => d.ToJson()));
+
+        private static readonly Dictionary<string, string> BindingTags = new Dictionary<string, string> { ["node"] = "1", ["group"] = "2", ["endpoint"] = "3", ["cluster"] = "4" };
+        private static readonly Dictionary<string, string> AclTags = new Dictionary<string, string> { ["privilege"] = "1", ["auth_mode"] = "2", ["subjects"] = "3", ["targets"] = "4" };
+        private static readonly Dictionary<string, string> AclTargetTags = new Dictionary<string, string> { ["cluster"] = "0", ["endpoint"] = "1", ["device_type"] = "2" };
+
+        /// <summary>A written list of structs (Binding targets, ACL entries) as the device reports it: each field under its tag.</summary>
+        private static JToken Tagged(JToken value, Dictionary<string, string> tags)
+        {
+            return value is JArray list
+                ? new JArray(list.Select(item => new JObject(((JObject)item).Properties().Select(p =>
+                    new JProperty(tags.TryGetValue(p.Name, out string tag) ? tag : p.Name, p.Name == "targets" ? Tagged(p.Value, AclTargetTags) : p.Value)))))
+                : value;
+        }
 
         private MatterDevice Node(JObject args)
         {

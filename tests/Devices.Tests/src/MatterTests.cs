@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using BOSCommon.Drivers.Matter;
 using BOSCommon.Log.Filters;
 using BOSCommon.Node.Common;
+using BOSConfig;
 using BOSConfig.Editors.Common.Config.Helpers;
 using BOSConfig.Editors.Common.Config.Interfaces;
 using BOSConfig.Editors.Devices.Matter;
@@ -27,7 +28,8 @@ namespace Devices.Tests
     /// <summary>
     /// A Matter Server node (host type IP) against the Matter server stand-in on 127.0.0.1 (its port is the node's
     /// Matter Server Port): the fabric's sensor, a light commissioned by its setup code and switched through the
-    /// server, a wrong code, the commission panel and multi-admin form; then the message rules the driver rests on.
+    /// server, a wrong code, the commission panel and multi-admin form, an endpoint's bindings panel; then the message
+    /// rules the driver rests on.
     /// </summary>
     public class MatterTests
     {
@@ -75,13 +77,9 @@ namespace Devices.Tests
         public async Task The_commission_panel_lists_the_servers_jobs_and_the_multi_admin_form_opens_a_window_on_the_node()
         {
             using var matter = new MatterServerStandIn();
-            matter.Start();
             using var server = new TestServer();
-            NodeHost node = await AddServerAsync(server, matter);
-            await CommissionLightAsync(node);
-
             using var ui = new ConfiguratorUi();
-            var panel = ui.ConnectAsAdmin(server);
+            var (node, panel) = await ConnectWithLightAsync(matter, server, ui);
             ui.Invoke(() => Config.Tests.SettingsGridUi.ShowSettings(panel, node.Path));
             ui.WaitUntil(() => Open<CommissionPanel>() != null, "the commission panel");
             var job = ui.Invoke(() => (CommissionJobInfo)Descendants(Open<CommissionPanel>()).OfType<DataGridView>().Single().Rows[0].DataBoundItem);
@@ -95,6 +93,30 @@ namespace Devices.Tests
             ui.WaitUntil(() => ui.Invoke(() => Descendants(Open<MultiAdminManagerForm>()).Single(c => c.Name == "labelStatus").Text) == "Open", "the open window");
             Assert.Contains("open_commissioning_window", matter.Commands);
             ui.Invoke(() => Open<MultiAdminManagerForm>().Close());
+        }
+
+        [Fact]
+        public async Task The_binding_panel_binds_the_sensor_to_the_light_and_the_light_lets_the_sensor_operate_it()
+        {
+            using var matter = new MatterServerStandIn();
+            using var server = new TestServer();
+            using var ui = new ConfiguratorUi();
+            var (node, panel) = await ConnectWithLightAsync(matter, server, ui);
+
+            // The sensor's Binding cluster's panel: the light's endpoint picked and added.
+            ui.Invoke(() => Config.Tests.SettingsGridUi.ShowSettings(panel, node.Path + @"\[1] Test Vendor - Temperature Sensor\[1] TemperatureSensor\Binding"));
+            ToolStrip strip = ui.Invoke(() => Descendants(Config.Tests.SettingsGridUi.ConfigControl<BindingPanel>(panel)).OfType<ToolStrip>().Single());
+            ui.Invoke(() =>
+            {
+                var targets = (ToolStripComboBox)strip.Items["comboTargets"];
+                targets.SelectedItem = targets.Items.Cast<BindingInfo>().Single(t => t.NodeDescription == LightPath + @" / [1] OnOffLight");
+                strip.Items["buttonAdd"].PerformClick();
+            });
+
+            // The sensor's endpoint binds the light's endpoint 1; the light's ACL lets node 1 operate endpoint 1.
+            await Wait.UntilAsync(() => (ulong?)matter.GetAttribute(1, "1/30/0")?.FirstOrDefault()?["1"] == 2 && (ushort?)matter.GetAttribute(1, "1/30/0")[0]["3"] == 1, 10000, "the sensor's binding");
+            Assert.Contains(matter.GetAttribute(2, "0/31/0"), e => (int)e["1"] == 3 && e["3"].Values<ulong>().SequenceEqual(new[] { 1UL }) && (int)e["4"][0]["1"] == 1);
+            Assert.Equal(new[] { LightPath + " / [1] OnOffLight" }, ui.Invoke(() => Descendants(Config.Tests.SettingsGridUi.ConfigControl<BindingPanel>(panel)).OfType<ListBox>().Single().Items.Cast<BindingInfo>().Select(b => b.NodeDescription)));
         }
 
         [Fact]
@@ -167,6 +189,15 @@ namespace Devices.Tests
             NodeHost node = server.Root.GetNode("Devices").AddSubnode("Matter Server", matterServer);
             await Wait.UntilAsync(() => (bool)node.GetValue("Connected") && node.GetNode(SensorPath, true) != null, 20000, "the connected server's fabric");
             return node;
+        }
+
+        /// <summary>The stand-in started, its light commissioned through a Matter Server node, and the configurator logged in.</summary>
+        private static async Task<(NodeHost Node, ConfigPanel Panel)> ConnectWithLightAsync(MatterServerStandIn matter, TestServer server, ConfiguratorUi ui)
+        {
+            matter.Start();
+            NodeHost node = await AddServerAsync(server, matter);
+            await CommissionLightAsync(node);
+            return (node, ui.ConnectAsAdmin(server));
         }
 
         /// <summary>Commissions the stand-in's light by its setup code; its On/Off cluster.</summary>
