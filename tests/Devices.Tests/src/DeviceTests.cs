@@ -3,6 +3,8 @@ using BOSCommon.Client.Actions;
 using BOSCommon.References;
 using Devices.Scenarios;
 using DorroFen.ClientDevices;
+using RenriLia.Tasks.TaskCommands;
+using RenriLia.Tasks.TaskTriggers;
 using Xunit;
 
 namespace Devices.Tests
@@ -22,6 +24,26 @@ namespace Devices.Tests
             // The address is set after the node was added and started, as the configurator does.
             IRTransScenario.AddNodes(server.Devices, "127.0.0.1");
             await IRTransScenario.RunAsync(server.Devices, device);
+        }
+
+        [Fact]
+        public async Task IRTrans_command_sent_fires_a_program()
+        {
+            using var device = IRTransScenario.StartDevice("127.0.0.1");
+            using var server = new ServerFixture();
+            IRTransScenario.AddNodes(server.Devices, "127.0.0.1");
+            // A program triggered by the command's Command Sent = true sets a variable.
+            var tasks = server.Main.Server.Root.GetNode("Tasks");
+            var fired = tasks.AddSubnode("Fired", new RenriLia.Tasks.Variable.Boolean());
+            var program = (RenriLia.Tasks.Program)tasks.AddSubnode("On sent", new RenriLia.Tasks.Program()).NodeObject;
+            program.Triggers.TriggerList.Add(new IfTrigger { Reference = new ValueReference { ObjectName = server.Devices.Path + @"\IR\tv\power", PropertyName = "CommandSent" }, Value = true });
+            program.Commands.CommandList.Add(new SetValue { Reference = new ValueReference { ObjectName = fired.Path, PropertyName = "Value" }, Value = true });
+            server.Restart();
+
+            var irTrans = (RenriLia.IRTrans.IRTrans)server.Devices.GetNode("IR", true).NodeObject;
+            await Wait.UntilAsync(() => irTrans.Connected, 15000, "the IRTrans node to connect");
+            server.Devices.GetNode(@"IR\tv\power", true).CallFunction("Run");
+            await Wait.UntilAsync(() => (bool)server.Main.Server.Root.GetNode(@"Tasks\Fired").GetValue("Value"), 10000, "the program to run on Command Sent");
         }
 
         [Fact]

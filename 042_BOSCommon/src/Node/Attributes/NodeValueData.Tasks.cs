@@ -12,6 +12,9 @@ namespace BOSCommon.Node.Attributes
         [NonSerialized]
         private NodeHost mHost;
 
+        [NonSerialized]
+        private NodeBase mNode;
+
         // Display settings given to this copy (the configurator's grid); unset, they come from the
         // node's value settings, then from the attribute.
         private string mTemplate;
@@ -155,12 +158,13 @@ namespace BOSCommon.Node.Attributes
         }
 
         /// <summary>
-        /// Tells clients and references that the value changed although its setter did not run.
+        /// Tells clients and references that the value changed although its setter did not run;
+        /// they read newValue while the change is raised (a pulse whose getter keeps its rest value).
         /// </summary>
         public void ObjectValueChanged(object newValue)
         {
             Value = newValue;
-            Host?.ForcePropertyChange(Name);
+            (mNode ?? Host?.NodeObject)?.RaiseValueChanged(Name, newValue);
         }
 
         private object Setting(string settingName)

@@ -21,6 +21,7 @@ namespace BOSCommon.Node.Attributes
         public NodeValueData(PropertyInfo info, NodeBase node) : base(info, node)
         {
             ValueType = info.PropertyType;
+            mNode = node;
         }
 
         public NodeValueData(SerializationInfo info, StreamingContext context) : base(info, context)

@@ -278,6 +278,30 @@ namespace BOSCommon.Node.Common
             OnPropertyChanged(propertyName);
         }
 
+        [NonSerialized]
+        private KeyValuePair<string, object>? mChangedValue;
+
+        /// <summary>Raises the change of a value; while it is raised, the value read (NodeHost.GetValue) is the one given.</summary>
+        internal void RaiseValueChanged(string name, object value)
+        {
+            var outer = mChangedValue;
+            mChangedValue = new KeyValuePair<string, object>(name, value);
+            try
+            {
+                OnPropertyChanged(name);
+            }
+            finally
+            {
+                mChangedValue = outer;
+            }
+        }
+
+        /// <summary>The value of the [NodeValue] property: the one RaiseValueChanged gives while it raises its change.</summary>
+        internal object GetValue(PropertyInfo property)
+        {
+            return mChangedValue?.Key == property.Name ? mChangedValue.Value.Value : property.GetValue(this, null);
+        }
+
         /// <summary>Raises the change of a property whose value changed in place (its setter did not run).</summary>
         public void ForcePropertyChange(string propertyName)
         {

@@ -833,7 +833,7 @@ namespace BOSCommon.Node.Common
         /// <summary>The current value of the node's [NodeValue] property of this name.</summary>
         public object GetValue(string name)
         {
-            return GetProperty(name, typeof(NodeValueAttribute)).GetValue(mNodeObject, null);
+            return mNodeObject.GetValue(GetProperty(name, typeof(NodeValueAttribute)));
         }
 
         /// <summary>Sets the node's [NodeValue] property of this name (the value is converted to its type).</summary>
