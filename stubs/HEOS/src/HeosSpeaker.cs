@@ -1,7 +1,8 @@
 // Stand-in for: a Denon HEOS speaker (one player). The HEOS CLI on TCP port 1255 of its address:
 // "heos://group/command?key=value&..." lines answered with {"heos":{command,result,message},payload}
 // from the state the commands set (play state, volume, mute, queue position, group), change events to
-// the connections that registered for them, and an answer to an SSDP search for the Denon device type.
+// the connections that registered for them (while it plays, the song's progress every second), and an
+// answer to an SSDP search for the Denon device type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,12 +24,16 @@ namespace HEOS.StandIn
 
         private static readonly string[] Songs = { "Blue in Green", "So What", "Freddie Freeloader" };
 
+        /// <summary>Length of every song, in milliseconds.</summary>
+        private const int Duration = 300000;
+
         private readonly object mLock = new object();
         private readonly IPAddress mAddress;
         private readonly TcpListener mListener;
         private readonly UdpClient mSsdp;
         private readonly List<StreamWriter> mRegistered = new List<StreamWriter>();
         private readonly List<string> mReceived = new List<string>();
+        private int mSongPosition;
         private volatile bool mDisposed;
 
         public HeosSpeaker(IPAddress address, int ssdpPort = 0)
@@ -65,6 +70,7 @@ namespace HEOS.StandIn
             mListener.Start();
             new Thread(AcceptLoop) { IsBackground = true, Name = "HEOS accept" }.Start();
             new Thread(SsdpLoop) { IsBackground = true, Name = "HEOS SSDP" }.Start();
+            new Thread(ProgressLoop) { IsBackground = true, Name = "HEOS progress" }.Start();
         }
 
         #region The speaker's own buttons
@@ -241,6 +247,7 @@ namespace HEOS.StandIn
                     case "player/play_next":
                     case "player/play_previous":
                         QueuePosition = (QueuePosition + (command.EndsWith("next") ? 1 : Songs.Length - 1)) % Songs.Length;
+                        mSongPosition = 0;
                         message = "pid=" + Pid;
                         events.Add(() => SendEvent("player_now_playing_changed", "pid=" + Pid));
                         break;
@@ -268,6 +275,24 @@ namespace HEOS.StandIn
             Reply(writer, command, "success", message, payload);
             foreach (var send in events)
                 send();
+        }
+
+        /// <summary>While it plays, a player tells its registered connections every second where the song is.</summary>
+        private void ProgressLoop()
+        {
+            while (!mDisposed)
+            {
+                Thread.Sleep(1000);
+                string message = null;
+                lock (mLock)
+                {
+                    if (PlayState == "play")
+                        message = "pid=" + Pid + "&cur_pos=" + (mSongPosition = Math.Min(mSongPosition + 1000, Duration)) + "&duration=" + Duration;
+                }
+
+                if (message != null)
+                    SendEvent("player_now_playing_progress", message);
+            }
         }
 
         private void SendVolumeEvent()

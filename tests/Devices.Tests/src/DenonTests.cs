@@ -115,6 +115,35 @@ namespace Devices.Tests
                 DebugLog.DebugEnabled = false;
             }
         }
+
+        [Fact]
+        public async Task Next_and_Previous_skip_on_the_playing_speaker()
+        {
+            using var speaker = new HeosSpeaker(IPAddress.Parse("127.0.0.17"));
+            speaker.Start();
+            Environment.SetEnvironmentVariable("BOS_SSDP_ADDRESS", "127.0.0.17:" + speaker.SsdpPort);
+            try
+            {
+                using var server = new TestServer();
+                var master = server.Root.GetNode("Devices").AddSubnode("Denon", new DenonMaster());
+                master.CallFunction("GetDevices");
+                NodeHost node = null;
+                await Wait.UntilAsync(() => (node = master.GetNode(@"Speakers\Living Room", true)) != null && ((Denon)node.NodeObject).Connected, 15000, "the speaker to be found");
+                var denon = (Denon)node.NodeObject;
+
+                // Playing, the speaker reports the song's progress, which gives the node the duration skipping needs.
+                node.CallFunction("Play");
+                await Wait.UntilAsync(() => denon.TrackDuration > 0, 10000, "the progress events");
+                node.CallFunction("Next");
+                await Wait.UntilAsync(() => speaker.QueuePosition == 1 && denon.Title == "So What", 10000, "the next song");
+                node.CallFunction("Previous");
+                await Wait.UntilAsync(() => speaker.QueuePosition == 0 && denon.Title == "Blue in Green", 10000, "the previous song");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BOS_SSDP_ADDRESS", null);
+            }
+        }
     }
 
     /// <summary>
