@@ -84,5 +84,21 @@ namespace Devices.Tests
                 Environment.SetEnvironmentVariable("BOS_WOL_ADDRESS", null);
             }
         }
+
+        [Fact]
+        public async Task Websocket_tv_shows_power_on_while_connected_and_off_when_switched_off()
+        {
+            using var tv = new SamsungTVDevice(IPAddress.Parse("127.0.0.5"), Mac);
+            tv.Start();
+            using var server = new ServerFixture();
+            var node = server.Devices.AddSubnode("TV", new RenriLia.SamsungTV.SamsungTV());
+            node.SetSetting("ConnectionType", RenriLia.SamsungTV.SamsungTV.ConnectionTypes.WebSocket);
+            node.SetSetting("Address", "127.0.0.5");
+            var device = (RenriLia.SamsungTV.SamsungTV)node.NodeObject;
+            await Wait.UntilAsync(() => device.Connected && (bool)node.GetValue("Power"), 20000, "the websocket TV to show Power on");
+
+            node.SetValue("Power", false);
+            await Wait.UntilAsync(() => !tv.Power && !(bool)node.GetValue("Power"), 10000, "the TV to show Power off");
+        }
     }
 }

@@ -29,6 +29,8 @@ public class SamsungTVWebSocketDriver : BOSWebSocketClient, ISamsungDriver
 
     public override Task StopAsync()
     {
+        // As the TCP driver's: a closed channel (the TV switched off) reports the TV as off.
+        mDevice.UpdatePower(false);
         return Task.CompletedTask;
     }
 
@@ -59,6 +61,7 @@ public class SamsungTVWebSocketDriver : BOSWebSocketClient, ISamsungDriver
         if (message.Contains("ms.channel.connect"))
         {
 	        mDevice.ConnectionEstablished();
+	        mDevice.UpdatePower(true);
         }
 
         return Task.CompletedTask;
