@@ -171,28 +171,9 @@ namespace RenriLia.GC100.Driver
             {
                 string unknownResponse = response;
                 string errorText;
-                // The matches are substring checks, so "unknowncommand 1" also matches the reply
-                // for code 10 through 16. Because code 1 is tested first, those codes report the
-                // code-1 text.
-                if (unknownResponse.IndexOf("unknowncommand 1", StringComparison.Ordinal) != -1)
-                    errorText = "Time out occurred because carriage return <CR> not received. The request was not processed";
-                else if (unknownResponse.IndexOf("unknowncommand 2", StringComparison.Ordinal) != -1)
-                    errorText = "Invalid module address (module does not exist) received when attempting to ascertain the version number (getversion).";
-                else if (unknownResponse.IndexOf("unknowncommand 3", StringComparison.Ordinal) != -1)
-                    errorText = "Invalid module address (module does not exist).";
-                else if (unknownResponse.IndexOf("unknowncommand 4", StringComparison.Ordinal) != -1)
-                    errorText = "Invalid connector address.";
-                else if (unknownResponse.IndexOf("unknowncommand 5", StringComparison.Ordinal) != -1)
-                    errorText = "Connector address 1 is set up as “sensor in” when attempting to send an IR command.";
-                else if (unknownResponse.IndexOf("unknowncommand 6", StringComparison.Ordinal) != -1)
-                    errorText = "Connector address 2 is set up as “sensor in” when attempting to send an IR command.";
-                else if (unknownResponse.IndexOf("unknowncommand 7", StringComparison.Ordinal) != -1)
-                    errorText = "Connector address 3 is set up as “sensor in” when attempting to send an IR command.";
-                else if (unknownResponse.IndexOf("unknowncommand 8", StringComparison.Ordinal) != -1)
-                    errorText = "Offset is set to an even transition number, but should be set to an odd transition number in the IR command.";
-                else if (unknownResponse.IndexOf("unknowncommand 9", StringComparison.Ordinal) != -1)
-                    errorText = "Maximum number of transitions exceeded (256 total on/off transitions allowed).";
-                else if (unknownResponse.IndexOf("unknowncommand 10", StringComparison.Ordinal) != -1)
+                // The matches are substring checks ("unknowncommand 1" is also in the reply of code 10),
+                // so the two-digit codes are tested before the one-digit ones.
+                if (unknownResponse.IndexOf("unknowncommand 10", StringComparison.Ordinal) != -1)
                     errorText = "Number of transitions in the IR command is not even (the same number of on and off transitions is required).";
                 else if (unknownResponse.IndexOf("unknowncommand 11", StringComparison.Ordinal) != -1)
                     errorText = "Contact closure command sent to a module that is not a relay.";
@@ -210,6 +191,24 @@ namespace RenriLia.GC100.Driver
                     errorText = "Attempted to send an IR command to a non-IR module.";
                 else if (unknownResponse.IndexOf("unknowncommand 23", StringComparison.Ordinal) != -1)
                     errorText = "Command sent is not supported by this type of module.";
+                else if (unknownResponse.IndexOf("unknowncommand 1", StringComparison.Ordinal) != -1)
+                    errorText = "Time out occurred because carriage return <CR> not received. The request was not processed";
+                else if (unknownResponse.IndexOf("unknowncommand 2", StringComparison.Ordinal) != -1)
+                    errorText = "Invalid module address (module does not exist) received when attempting to ascertain the version number (getversion).";
+                else if (unknownResponse.IndexOf("unknowncommand 3", StringComparison.Ordinal) != -1)
+                    errorText = "Invalid module address (module does not exist).";
+                else if (unknownResponse.IndexOf("unknowncommand 4", StringComparison.Ordinal) != -1)
+                    errorText = "Invalid connector address.";
+                else if (unknownResponse.IndexOf("unknowncommand 5", StringComparison.Ordinal) != -1)
+                    errorText = "Connector address 1 is set up as “sensor in” when attempting to send an IR command.";
+                else if (unknownResponse.IndexOf("unknowncommand 6", StringComparison.Ordinal) != -1)
+                    errorText = "Connector address 2 is set up as “sensor in” when attempting to send an IR command.";
+                else if (unknownResponse.IndexOf("unknowncommand 7", StringComparison.Ordinal) != -1)
+                    errorText = "Connector address 3 is set up as “sensor in” when attempting to send an IR command.";
+                else if (unknownResponse.IndexOf("unknowncommand 8", StringComparison.Ordinal) != -1)
+                    errorText = "Offset is set to an even transition number, but should be set to an odd transition number in the IR command.";
+                else if (unknownResponse.IndexOf("unknowncommand 9", StringComparison.Ordinal) != -1)
+                    errorText = "Maximum number of transitions exceeded (256 total on/off transitions allowed).";
                 else
                     errorText = "Unknown error. " + unknownResponse;
 

@@ -44,6 +44,11 @@ namespace RenriLia.GC100.Driver
             return Task.CompletedTask;
         }
 
+        /// <summary>The learner's connection is not the GC-100's: its end changes only LearnerConnected (StopAsync).</summary>
+        public override void ConnectionDropped()
+        {
+        }
+
         public override Task OnReceiveAsync(byte[] response)
         {
             string returnString = Encoding.ASCII.GetString(response).TrimEnd('\r');

@@ -41,6 +41,11 @@ namespace RenriLia.GC100.Driver
             return Task.CompletedTask;
         }
 
+        /// <summary>The learner's connection is not the GC-100's: its end changes only LearnerConnected (StopAsync).</summary>
+        public override void ConnectionDropped()
+        {
+        }
+
 
         /// <summary>
         /// Parse the data into commands so we know what the response was, then process the command

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
+using BOSCommon.Log.Filters;
 using Devices.Scenarios;
 using GC100.StandIn;
 using RenriLia.GC100.Commands;
@@ -80,6 +82,54 @@ namespace Devices.Tests
             var input = gc.GetNode("DigitalInput 5-1", true);
             device.SetInput(5, 1, false);
             await Wait.UntilAsync(() => (bool)input.GetValue("Value"), 10000, "the input's statechange");
+        }
+
+        [Fact]
+        public async Task Closing_the_IR_learner_leaves_relays_and_IR_working()
+        {
+            using var device = new GC100Device(IPAddress.Parse(Address));
+            device.Start();
+            using var server = new ServerFixture();
+            var gc = server.Devices.AddSubnode("GC", new RenriLia.GC100.GC100());
+            gc.SetSetting("IP", Address);
+            var relay = gc.AddSubnode("Relay", new RelayOutput { Module = 3, Relay = 2 });
+            var power = gc.AddSubnode("IR", new IRDevice { Module = 4, Relay = 1 }).AddSubnode("power", new IRDeviceCommand { Code = "38000,1,1,96,24" });
+            var node = (RenriLia.GC100.GC100)gc.NodeObject;
+            await Wait.UntilAsync(() => node.Connected, 15000, "the GC100 node to connect");
+
+            // The learner on the GC-100's serial port (4999) opens and closes as the learn form does.
+            await gc.CallFunctionAsync("ConnectLearner", new IRLDriverSettings { Connection = IRDriverConnectionType.SerialOnDevice, IPAddress = Address });
+            await Wait.UntilAsync(() => node.LearnerConnected, 10000, "the learner to connect");
+            await gc.CallFunctionAsync("DisconnectLearner");
+            Assert.False(node.LearnerConnected);
+            Assert.True(node.Connected);
+
+            relay.SetValue("Value", true);
+            power.CallFunction("Run");
+            await Wait.UntilAsync(() => device.GetState(3, 2) && device.SentCodes.Length == 1, 10000, "the relay and the IR code right after the learner closed");
+        }
+
+        [Fact]
+        public async Task An_error_reply_logs_the_text_of_its_own_code()
+        {
+            using var device = new GC100Device(IPAddress.Parse(Address));
+            device.Start();
+            using var server = new ServerFixture();
+            server.Main.Server.Root.CallFunction("SetDebugStatus", true);
+            try
+            {
+                var gc = server.Devices.AddSubnode("GC", new RenriLia.GC100.GC100());
+                gc.SetSetting("IP", Address);
+                await Wait.UntilAsync(() => ((RenriLia.GC100.GC100)gc.NodeObject).Connected, 15000, "the GC100 node to connect");
+
+                // IR to a sensor module: the gateway answers unknowncommand 21.
+                gc.AddSubnode("Sensor", new IRDevice { Module = 5 }).AddSubnode("power", new IRDeviceCommand { Code = "38000,1,1,96,24" }).CallFunction("Run");
+                await Wait.UntilAsync(() => server.Main.Server.GetDebugLogMessages(new LogFilter()).Any(x => x.Message.EndsWith("Attempted to send an IR command to a non-IR module.")), 10000, "code 21's text in the debug log");
+            }
+            finally
+            {
+                server.Main.Server.Root.CallFunction("SetDebugStatus", false);
+            }
         }
 
         [Fact]
