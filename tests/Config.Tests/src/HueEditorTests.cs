@@ -62,7 +62,7 @@ namespace Config.Tests
                     form.GetType().GetMethod("buttonOK_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
                 });
 
-                string user = bridge.Users.Single();
+                string user = (string)hue.GetSetting("Username");
                 ui.WaitUntil(() => (string)bridge.Handle("GET", "/api/" + user + "/config", null)["ipaddress"] == "127.0.0.5", "the bridge's new address");
                 Assert.False((bool)bridge.Handle("GET", "/api/" + user + "/config", null)["dhcp"]);
             }
