@@ -121,9 +121,11 @@ namespace UICommon.Controls
         public Task NavigateToStringAsync(string html)
         {
             string body = System.Text.RegularExpressions.Regex.Replace(html ?? "", "<head>.*?</head>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline);
-            mLink.Text = System.Text.RegularExpressions.Regex.Replace(WebUtility.HtmlDecode(body), @"\s+", " ").Trim();
-            // Plain text, no link.
+            // Plain text, no link. Mono's LinkLabel loses its list of links when they are cleared while it shows no text,
+            // and its next mouse move fails (ending the program): they are cleared while it shows one.
+            mLink.Text = " ";
             mLink.LinkArea = new LinkArea(0, 0);
+            mLink.Text = System.Text.RegularExpressions.Regex.Replace(WebUtility.HtmlDecode(body), @"\s+", " ").Trim();
             return Task.CompletedTask;
         }
 

@@ -62,6 +62,10 @@ namespace Config.Tests
                 var added = Assert.IsType<TelvaZo.Controls.Boolean>(((PanelNode)page.NodeObject).Controls[1]);
                 Assert.Equal(light.Path, added.ObjectValue.ObjectName);
                 Assert.Equal(new[] { "0.0", "0.1" }, ((PanelNode)page.NodeObject).Controls.Select(c => c.ID));
+
+                // The mouse back over the designer's page (the web view shows the page's text, here none) moves on.
+                ui.Invoke(() => typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(Descendants(designer).OfType<LinkLabel>().Single(), new object[] { new MouseEventArgs(MouseButtons.None, 0, 10, 10, 0) }));
             }
         }
 
