@@ -6,6 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using BOSCommon.Dtos;
 using BOSCommon.Helpers.Instance;
+using BOSCommon.Helpers.Serialization;
+using BOSCommon.Node.Common;
 using BOSServer.Helpers;
 using DorroFen;
 using HardwareOS = BOSCommon.Helpers.Hardware.OS;
@@ -135,6 +137,10 @@ namespace BOSServer
                     }
                 }
             }
+            else if (!IsConfiguration(file))
+            {
+                throw new InvalidDataException("The file is no configuration backup.");
+            }
 
             string folder = ServerPaths.BuildingFolder;
             string aside = folder + ".before-restore";
@@ -203,6 +209,22 @@ namespace BOSServer
                     Directory.CreateDirectory(Path.GetDirectoryName(target));
                     entry.ExtractToFile(target, true);
                 }
+            }
+        }
+
+        /// <summary>True when the file holds a building's configuration tree.</summary>
+        private static bool IsConfiguration(string file)
+        {
+            try
+            {
+                using (FileStream stream = File.OpenRead(file))
+                {
+                    return BosSerializer.DeserializeStream<NodeHost>(stream)?.NodeObject is Building;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
 

@@ -64,6 +64,7 @@ namespace Config.Tests
         public void Restore_OfNoBackup_IsRefused_AndOfOneThatDoesNotStart_IsRolledBack()
         {
             string file = Path.Combine(Path.GetTempPath(), "bos-backup-" + Guid.NewGuid().ToString("N") + ".zip");
+            string text = Path.ChangeExtension(file, ".json");
             try
             {
                 using (var server = new TestServer())
@@ -82,6 +83,12 @@ namespace Config.Tests
                     Exception refused = Assert.ThrowsAny<Exception>(() => client.RestoreServerFromBackupAsync(file, default, null, true, null).GetAwaiter().GetResult());
                     Assert.Equal("The file is no configuration backup.", refused.Message);
 
+                    // A file that is no zip is taken for a configuration; one that is none is refused before the sessions end.
+                    File.WriteAllText(text, "no configuration");
+                    refused = Assert.ThrowsAny<Exception>(() => client.RestoreServerFromBackupAsync(text, default, null, true, null).GetAwaiter().GetResult());
+                    Assert.Equal("The file is no configuration backup.", refused.Message);
+                    Assert.Equal("General", client.GetNode("General").Name);
+
                     using (ZipArchive zip = ZipFile.Open(file, ZipArchiveMode.Update))
                     using (var writer = new StreamWriter(zip.CreateEntry("BOSServer/Building/Configuration.db").Open()))
                     {
@@ -98,6 +105,7 @@ namespace Config.Tests
             finally
             {
                 File.Delete(file);
+                File.Delete(text);
             }
         }
     }
