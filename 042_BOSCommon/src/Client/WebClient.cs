@@ -57,10 +57,12 @@ namespace BOSCommon.Client
             return response.Content.ReadAsStreamAsync().ConfigureAwait(false).GetAwaiter().GetResult();
         }
 
-        /// <summary>The whole configuration tree of the server (not initialised: settings and last values only).</summary>
+        /// <summary>The whole configuration tree of the server: settings and last values, its nodes not initialised (no OnInit), their references resolved.</summary>
         public NodeHost GetConfiguration()
         {
-            return BosSerializer.Deserialize<NodeHost>(Send(HttpMethod.Get, "api/config/tree", null));
+            NodeHost root = BosSerializer.Deserialize<NodeHost>(Send(HttpMethod.Get, "api/config/tree", null));
+            root.InitReferences();
+            return root;
         }
 
         /// <summary>A copy of the node at path with its subtree, as the server has it now.</summary>

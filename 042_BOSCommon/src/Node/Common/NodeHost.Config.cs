@@ -36,6 +36,21 @@ namespace BOSCommon.Node.Common
         /// <summary>The client that mirrors changes of this node; null on the server and for nodes not yet sent.</summary>
         private WebClient ServerClient => mOnServer ? Config?.WebClient : null;
 
+        /// <summary>
+        /// Resolves the references among the settings of this node and its subtree in the tree it is in (a copy the configurator
+        /// downloaded runs no node's OnInit): each finds its node, or shows its error when that node is missing.
+        /// </summary>
+        public void InitReferences()
+        {
+            foreach (NodeHost host in this.Where(h => h.mNodeObject != null))
+            {
+                foreach (PropertyInfo property in host.mNodeObject.GetSettingProperties().Where(p => typeof(ReferenceBase).IsAssignableFrom(p.PropertyType) && p.CanWrite))
+                {
+                    (property.GetValue(host.mNodeObject, null) as ReferenceBase)?.Init(host);
+                }
+            }
+        }
+
         /// <summary>Marks this node and its subtree as the server's (the configurator calls it on the tree it downloaded, after InitConfig).</summary>
         public void MarkOnServer()
         {
@@ -66,6 +81,7 @@ namespace BOSCommon.Node.Common
             }
 
             host.MarkOnServer();
+            host.InitReferences();
             foreach (NodeHost media in host.Where(h => h.MediaFile != null))
             {
                 client.SetMedia(media.Path, media.MediaFile);

@@ -89,6 +89,7 @@ namespace BOSCommon.Node.Common
                 Attach(child, -1);
                 child.InitConfig(this);
                 child.MarkOnServer();
+                child.InitReferences();
             }
         }
     }

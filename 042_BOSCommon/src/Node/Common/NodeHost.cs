@@ -911,7 +911,8 @@ namespace BOSCommon.Node.Common
                 return ServerClient.CallFunction(Path, name, args);
             }
 
-            MethodInfo method = mNodeObject?.GetFunctionMethods()
+            // The parts' configurator panels write their errors to the node's debug log as a function (WriteDebug(source, text)).
+            MethodInfo method = mNodeObject?.GetFunctionMethods().Append(typeof(NodeBase).GetMethod(nameof(NodeBase.WriteDebug), new[] { typeof(Log.Data.DebugLogSourceType), typeof(string) }))
                 .Where(m => m.Name == name)
                 .FirstOrDefault(m => m.GetParameters().Length >= args.Length && m.GetParameters().Skip(args.Length).All(p => p.IsOptional));
             if (method == null)
