@@ -15,6 +15,8 @@ using BOSCommon.Node.Common;
 using BOSCommon.References.Common;
 using System.Reflection;
 using BOSCommon.References;
+using BOSCommon.Services.Params;
+using BOSCommon.Services.Result;
 using BOSConfig.Connections;
 using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.Common.Config.Forms;
@@ -25,9 +27,10 @@ namespace BOSConfig
     /// The configurator's session with one server (IConfig): Login runs the LoginConnection,
     /// then the server's tree is downloaded and shown (NodeTreeView) with the selected node's
     /// own settings (SettingsGrid and its ConfigControl panels), the settings of the node and every
-    /// node below it (SettingPanel) and live values (ValueSettingPanel, refreshed every second from
-    /// the server). The tree shown is a copy of the server's: every change made on it goes to
-    /// the server first (NodeHost.Config.WebClient) and is kept there.
+    /// node below it (SettingPanel) and live values (ValueSettingPanel); every second the shown node's
+    /// changes on the server reach its copy and the open panels (RefreshValuesFromServer). The tree
+    /// shown is a copy of the server's: every change made on it goes to the server first
+    /// (NodeHost.Config.WebClient) and is kept there.
     /// </summary>
     public partial class ConfigPanel : UserControl, IConfig
     {
@@ -46,6 +49,8 @@ namespace BOSConfig
         private TabPage mAllSettingsPage;
         private LoginConnection mConnection;
         private bool mRefreshingValues;
+        private NodeHost mPolledHost;
+        private long mLastChange;
 
         public ConfigPanel(MainForm main)
         {
@@ -216,6 +221,11 @@ namespace BOSConfig
                 return;
             }
 
+            if (host != mPolledHost)
+            {
+                TakeValuesFromServer(host);
+            }
+
             ShowNodePanel(host);
 
             if (mTabs.SelectedTab == mValuesPage)
@@ -294,24 +304,45 @@ namespace BOSConfig
             return type != null && typeof(T).IsAssignableFrom(type) && typeof(Control).IsAssignableFrom(type) ? (Control)Activator.CreateInstance(type) : null;
         }
 
-        /// <summary>Reads the shown node's values from the server and shows the changed ones.</summary>
+        /// <summary>
+        /// Takes the shown node's values and the hidden settings the server changed into its copy, before its panels load
+        /// (they go on from the changes the server makes after this).
+        /// </summary>
+        private void TakeValuesFromServer(NodeHost host)
+        {
+            mPolledHost = host;
+            mLastChange = 0;
+            try
+            {
+                ConfigValuesResult values = WebClient.GetValues(host.Path, 0);
+                mLastChange = values.LastChange;
+                TakeValues(host, values, false);
+            }
+            catch (Exception)
+            {
+                // The server did not answer this time; the next tick takes them.
+            }
+        }
+
+        /// <summary>Reads the shown node's changes from the server, whichever tab or dialog shows, and takes them (TakeValues).</summary>
         private void RefreshValuesFromServer()
         {
-            NodeHost host = mTabs?.SelectedTab == mValuesPage ? ValuePanel.Host : null;
-            if (host == null || mRefreshingValues || WebClient == null)
+            NodeHost host = mPolledHost;
+            if (host == null || host != SelectedHost || mRefreshingValues || WebClient == null)
             {
                 return;
             }
 
             mRefreshingValues = true;
             string path = host.Path;
+            long since = mLastChange;
             WebClient client = WebClient;
             Task.Run(() =>
             {
-                Dictionary<string, object> values = null;
+                ConfigValuesResult values = null;
                 try
                 {
-                    values = client.GetValues(path);
+                    values = client.GetValues(path, since);
                 }
                 catch (Exception)
                 {
@@ -321,26 +352,42 @@ namespace BOSConfig
                 OnUiThread(() =>
                 {
                     mRefreshingValues = false;
-                    if (values != null && ValuePanel.Host == host)
+                    if (values != null && mPolledHost == host && mLastChange == since)
                     {
-                        ShowValues(host, values);
+                        mLastChange = values.LastChange;
+                        TakeValues(host, values, since > 0);
                     }
                 });
             });
         }
 
-        /// <summary>Takes the server's values into the node's copy and shows those that changed.</summary>
-        private void ShowValues(NodeHost host, Dictionary<string, object> values)
+        /// <summary>
+        /// Takes the server's values and changed hidden settings into the node's copy; with tell, those that differ are shown in the
+        /// Values tab and, with those the server set again to the same value, told to the open panels (ISubnodeManager).
+        /// </summary>
+        private void TakeValues(NodeHost host, ConfigValuesResult values, bool tell)
         {
-            foreach (KeyValuePair<string, object> value in values)
+            foreach (KeyValuePair<string, ConfigValue> change in values.Values)
             {
                 try
                 {
-                    if (!Equals(host.GetValue(value.Key), value.Value))
+                    PropertyInfo property = host.NodeObject.GetType().GetProperty(change.Key);
+                    object value = BosSerializer.ConvertValue(change.Value?.Value, property.PropertyType);
+                    object old = property.GetValue(host.NodeObject, null);
+                    bool differs = !Equals(old, value) && BosSerializer.Serialize(old) != BosSerializer.Serialize(value);
+                    if (differs && property.CanWrite)
                     {
-                        host.SetValue(value.Key, value.Value);
-                        ValuePanel.RefreshValues(value.Key, value.Value);
-                        TellSubnodeManagers(host.Path, value.Key, value.Value);
+                        property.SetValue(host.NodeObject, value, null);
+                    }
+
+                    if (tell && differs && mTabs.SelectedTab == mValuesPage && ValuePanel.Host == host)
+                    {
+                        ValuePanel.RefreshValues(change.Key, value);
+                    }
+
+                    if (tell && (differs || values.Changed.Contains(change.Key)))
+                    {
+                        TellSubnodeManagers(host.Path, change.Key, value);
                     }
                 }
                 catch (Exception)

@@ -339,8 +339,9 @@ namespace RenriLia.Zwave
             if (result == null)
             {
                 // Unknown ids get a new child named "Node <id>", so discovery and inclusion add
-                // devices the list did not know yet.
-                var node = new Node { NodeId = nodeID };
+                // devices the list did not know yet; it is being discovered (a status the devices
+                // panel can show).
+                var node = new Node { NodeId = nodeID, Status = NodeStatus.Discovery };
                 result = (Node)AddNode(node).NodeObject;
             }
             return result;

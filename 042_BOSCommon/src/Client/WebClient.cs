@@ -80,11 +80,16 @@ namespace BOSCommon.Client
             }
         }
 
-        /// <summary>The current values ([NodeValue]) of the node at path, by name.</summary>
+        /// <summary>The current values ([NodeValue]) of the node at path, with the hidden settings the server changed since it started, by name.</summary>
         public Dictionary<string, object> GetValues(string path)
         {
-            return BosSerializer.Deserialize<Dictionary<string, ConfigValue>>(Send(HttpMethod.Get, "api/config/node/values?path=" + Uri.EscapeDataString(path), null))
-                .ToDictionary(x => x.Key, x => x.Value?.Value);
+            return GetValues(path, 0).Values.ToDictionary(x => x.Key, x => x.Value?.Value);
+        }
+
+        /// <summary>The current values of the node at path with its hidden settings changed after the server's change numbered since (the LastChange of the look before), and which changed.</summary>
+        public ConfigValuesResult GetValues(string path, long since)
+        {
+            return BosSerializer.Deserialize<ConfigValuesResult>(Send(HttpMethod.Get, "api/config/node/values?path=" + Uri.EscapeDataString(path) + "&since=" + since, null));
         }
 
         /// <summary>Adds the host (with its subtree) under the node at parentPath; returns the new node's path.</summary>

@@ -21,7 +21,7 @@ namespace BOSServer.Web
     /// session opened by ConfigService's login whose user is still an enabled administrator
     /// (else 401):
     /// GET /api/config/tree (the tree), GET /api/config/node?path= (one subtree),
-    /// GET /api/config/node/values?path= (current values by name, each a ConfigValue),
+    /// GET /api/config/node/values?path=&since= (current values and the hidden settings changed after the change numbered since, a ConfigValuesResult),
     /// GET /api/config/node/media?path= (the file of a media node),
     /// POST /api/config/node/{add|remove|rename|move|setting|value|valuesettings} with a ConfigNodeParams body,
     /// POST /api/config/node/function (a [NodeFunction] of the node, its result in Data) and
@@ -94,7 +94,7 @@ namespace BOSServer.Web
                     }
                     else
                     {
-                        await WriteAsync(context.Response, 200, "application/json", BosSerializer.Serialize(call == "node" ? host : (object)GetValues(host))).ConfigureAwait(false);
+                        await WriteAsync(context.Response, 200, "application/json", BosSerializer.Serialize(call == "node" ? host : (object)GetValues(host, long.TryParse(request.QueryString["since"], out long since) ? since : 0))).ConfigureAwait(false);
                     }
 
                     return true;
@@ -213,19 +213,24 @@ namespace BOSServer.Web
             }
         }
 
-        private static Dictionary<string, ConfigValue> GetValues(NodeHost host)
+        /// <summary>
+        /// The node's values with its hidden settings changed after the change numbered since (0: since the server started):
+        /// those its panels wait for (the others are the configurator's own, edited in its grid and panels).
+        /// </summary>
+        private static ConfigValuesResult GetValues(NodeHost host, long since)
         {
-            var values = new Dictionary<string, ConfigValue>();
+            var result = new ConfigValuesResult { LastChange = NodeHost.LastChange, Changed = host.ChangedSince(since) };
             if (host.NodeObject == null)
             {
-                return values;
+                return result;
             }
 
-            foreach (PropertyInfo property in host.NodeObject.GetValueProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
+            foreach (PropertyInfo property in host.NodeObject.GetValueProperties().Concat(host.NodeObject.GetSettingProperties().Where(p => result.Changed.Contains(p.Name) && p.GetCustomAttribute<NodeSettingAttribute>(true).Hidden))
+                .Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
             {
                 try
                 {
-                    values[property.Name] = new ConfigValue { Value = property.GetValue(host.NodeObject, null) };
+                    result.Values[property.Name] = new ConfigValue { Value = property.GetValue(host.NodeObject, null) };
                 }
                 catch (Exception)
                 {
@@ -233,7 +238,7 @@ namespace BOSServer.Web
                 }
             }
 
-            return values;
+            return result;
         }
 
         /// <summary>DorroFen's user check for every call: the session's user is still in the tree, enabled and an administrator.</summary>

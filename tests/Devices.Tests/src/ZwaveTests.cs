@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Drawing.Design;
@@ -126,7 +127,8 @@ namespace Devices.Tests
     /// <summary>
     /// 038's Z-Wave editors in the configurator, for the controller and its switch: the devices
     /// panel, the parameters form filled from the products export, the associations form and the
-    /// wake-up interval drop-down. It opens configurator windows: run it alone.
+    /// wake-up interval drop-down; the open forms and panel follow the server (a parameter read from
+    /// the device, an exclusion). It opens configurator windows: run it alone.
     /// </summary>
     public class ZwaveEditorTests
     {
@@ -151,6 +153,14 @@ namespace Devices.Tests
             SettingsGridUi.OpenEditor(ui, panel, switchPath, "Parameters");
             ui.WaitUntil(() => Open<ParametersForm>() != null, "the parameters form");
             Assert.Equal(new[] { "State after power failure", "Auto off" }, ui.Invoke(() => Open<ParametersForm>().Parameters.Select(p => p.Name).ToArray()));
+
+            // A parameter's form gets the device's value: the switch's hidden ParameterValue, set on the server, reaches the forms.
+            controller.Nodes[3].Parameters[ui.Invoke(() => (byte)Open<ParametersForm>().Parameters[0].Number)] = (1, 7);
+            ui.Form.BeginInvoke((Action)(() => Field<ToolStripItem>(Open<ParametersForm>(), "toolStripButtonEditParam").PerformClick()));
+            ui.WaitUntil(() => Open<ParametersFormEdit>() != null, "the parameter's form");
+            ui.Invoke(() => Field<ToolStripItem>(Open<ParametersFormEdit>(), "toolStripButtonGet").PerformClick());
+            ui.WaitUntil(() => Field<NumericUpDown>(Open<ParametersFormEdit>(), "numericUpDownCurrent").Value == 7, "the device's value in the form");
+            ui.Invoke(() => Open<ParametersFormEdit>().Close());
             ui.Invoke(() => Open<ParametersForm>().Close());
 
             SettingsGridUi.OpenEditor(ui, panel, switchPath, "AssocValue");
@@ -159,6 +169,20 @@ namespace Devices.Tests
             ui.Invoke(() => Open<MultiAssociationForm>().Close());
 
             Assert.Equal(3600, ui.Invoke(() => SettingsGridUi.EditWith(panel, switchPath, "WakeUpInterval", new DropDown(3600))));
+
+            // Exclusion from the devices panel: it finds the controller connected, shows the procedure and loses the switch the server removes.
+            ui.Invoke(() => SettingsGridUi.ShowSettings(panel, zwave.Path));
+            ui.Form.BeginInvoke((Action)(() => Field<ToolStripItem>(Open<DevicesPanel>(), "toolStripButtonRemove").PerformClick()));
+            ui.WaitUntil(() => controller.Mode == 0x4B || ui.DialogTexts().Length > 0, "remove mode");
+            Assert.Empty(ui.DialogTexts());
+            ui.WaitUntil(() => Field<Label>(Open<DevicesPanel>(), "labelProcedure").Text.StartsWith("Exclusion"), "the exclusion shown");
+            controller.Press(3);
+            ui.WaitUntil(() => Descendants(Open<DevicesPanel>()).OfType<DataGridView>().First().Rows.Count == 1, "the switch gone from the panel");
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
         private static IEnumerable<Control> Descendants(Control control)

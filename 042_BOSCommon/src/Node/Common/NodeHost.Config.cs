@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using BOSCommon.Client;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
@@ -85,6 +86,29 @@ namespace BOSCommon.Node.Common
             foreach (NodeHost media in host.Where(h => h.MediaFile != null))
             {
                 client.SetMedia(media.Path, media.MediaFile);
+            }
+        }
+
+        private static long sLastChange;
+        private Dictionary<string, long> mChanges;
+
+        /// <summary>The number of the last property change of any node (see ChangedSince).</summary>
+        public static long LastChange => Interlocked.Read(ref sLastChange);
+
+        private void RecordChange(string propertyName)
+        {
+            lock (mNodes)
+            {
+                (mChanges ??= new Dictionary<string, long>())[propertyName ?? ""] = Interlocked.Increment(ref sLastChange);
+            }
+        }
+
+        /// <summary>The names of the node's properties changed (also set again to the same value) after the change numbered since (a LastChange read before).</summary>
+        public List<string> ChangedSince(long since)
+        {
+            lock (mNodes)
+            {
+                return mChanges?.Where(c => c.Value > since).Select(c => c.Key).ToList() ?? new List<string>();
             }
         }
 

@@ -805,6 +805,7 @@ namespace BOSCommon.Node.Common
         /// <summary>Called by the node object when one of its properties changed.</summary>
         internal void OnNodePropertyChanged(string propertyName)
         {
+            RecordChange(propertyName);
             MainNode.NodePropertyChanged?.Invoke(this, new NodePropertyChangedEventArgs(this, propertyName));
         }
 
