@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using BOSCommon.Client;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
@@ -36,6 +37,21 @@ namespace BOSCommon.Node.Common
         /// <summary>The client that mirrors changes of this node; null on the server and for nodes not yet sent.</summary>
         private WebClient ServerClient => mOnServer ? Config?.WebClient : null;
 
+        /// <summary>
+        /// Resolves the references among the settings of this node and its subtree in the tree it is in (a copy the configurator
+        /// downloaded runs no node's OnInit): each finds its node, or shows its error when that node is missing.
+        /// </summary>
+        public void InitReferences()
+        {
+            foreach (NodeHost host in this.Where(h => h.mNodeObject != null))
+            {
+                foreach (PropertyInfo property in host.mNodeObject.GetSettingProperties().Where(p => typeof(ReferenceBase).IsAssignableFrom(p.PropertyType) && p.CanWrite))
+                {
+                    (property.GetValue(host.mNodeObject, null) as ReferenceBase)?.Init(host);
+                }
+            }
+        }
+
         /// <summary>Marks this node and its subtree as the server's (the configurator calls it on the tree it downloaded, after InitConfig).</summary>
         public void MarkOnServer()
         {
@@ -66,9 +82,33 @@ namespace BOSCommon.Node.Common
             }
 
             host.MarkOnServer();
+            host.InitReferences();
             foreach (NodeHost media in host.Where(h => h.MediaFile != null))
             {
                 client.SetMedia(media.Path, media.MediaFile);
+            }
+        }
+
+        private static long sLastChange;
+        private Dictionary<string, long> mChanges;
+
+        /// <summary>The number of the last property change of any node (see ChangedSince).</summary>
+        public static long LastChange => Interlocked.Read(ref sLastChange);
+
+        private void RecordChange(string propertyName)
+        {
+            lock (mNodes)
+            {
+                (mChanges ??= new Dictionary<string, long>())[propertyName ?? ""] = Interlocked.Increment(ref sLastChange);
+            }
+        }
+
+        /// <summary>The names of the node's properties changed (also set again to the same value) after the change numbered since (a LastChange read before).</summary>
+        public List<string> ChangedSince(long since)
+        {
+            lock (mNodes)
+            {
+                return mChanges?.Where(c => c.Value > since).Select(c => c.Key).ToList() ?? new List<string>();
             }
         }
 
