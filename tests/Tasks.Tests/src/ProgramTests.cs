@@ -102,12 +102,13 @@ namespace Tasks.Tests
                 RunningServer.SetAsConfigurator(program, "Triggers", triggers);
                 RunningServer.SetAsConfigurator(program, "Commands", commands);
 
-                // The restart after the change runs in the background; the program reacts once it is done.
+                // The restart after the change runs in the background (on the thread pool, slow to grow while every test
+                // assembly starts at once); the program reacts once it is done.
                 Assert.True(RunningServer.WaitFor(() =>
                 {
                     input.SetValue("Value", (int)input.GetValue("Value") + 1);
                     return RunningServer.WaitFor(() => (int)output.GetValue("Value") == 42, 500);
-                }));
+                }, 30000));
             }
         }
 
