@@ -27,6 +27,10 @@ namespace Config.Tests
                 NodeHost log = server.Root.GetNode("Tasks").AddSubnode("TemperatureLog", new RenriLia.Tasks.AnalogLog());
                 log.SetSetting("LimitDataBaseWrites", false);
                 log.SetSetting("InputValue", new ValueReference { ObjectName = temperature.Path, PropertyName = "Value" });
+                // The logger follows its input once started with it (a restart after the setting runs in the background).
+                server.Restart();
+                temperature = server.Root.GetNode(temperature.Path);
+                log = server.Root.GetNode(log.Path);
                 foreach (double value in new[] { 20.5, 21.0 })
                 {
                     int before = Rows(log).Count;
