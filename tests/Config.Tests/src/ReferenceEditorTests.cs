@@ -57,9 +57,14 @@ namespace Config.Tests
                     ui.WaitUntil(() => node.GetSetting("InputValue")?.ToString() == temperature.Path + ".Value", "the input of " + node.Name + " on the server");
                 }
 
-                temperature.SetValue("Value", 30.5);
-                ui.WaitUntil(() => Equals(threshold.GetValue("Value"), true), "the threshold to follow the temperature");
-                ui.WaitUntil(() => ((List<RenriLia.Tasks.Common.DataLogger.AnalogLogItem>)log.CallFunction("GetLogData", new BOSCommon.Log.Filters.LogFilter())).Any(r => r.Value == 30.5), "the logger to log the temperature");
+                // Both restart with their new input in the background: the temperature changes until they follow it.
+                double value = 30;
+                ui.WaitUntil(() =>
+                {
+                    temperature.SetValue("Value", value += 0.5);
+                    return Equals(threshold.GetValue("Value"), true)
+                        && ((List<RenriLia.Tasks.Common.DataLogger.AnalogLogItem>)log.CallFunction("GetLogData", new BOSCommon.Log.Filters.LogFilter())).Any(r => r.Value > 30);
+                }, "the threshold and the logger to follow the temperature");
             }
         }
 
