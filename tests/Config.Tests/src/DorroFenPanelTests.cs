@@ -78,6 +78,10 @@ namespace Config.Tests
                 return grid.Rows.Cast<DataGridViewRow>().Select(r => (SMSMessageLog)r.DataBoundItem).Select(m => m.InOut + " " + m.Number + " " + m.Text).ToArray();
             });
             Assert.Equal(new[] { "Out +15550100123 Water leak in the cellar.", "In +15550100123 Heating ON" }, rows);
+
+            // An SMS received while the panel is shown (the node raises its MeesageLogChanged) is listed there.
+            modem.ReceiveSms("+15550100123", "Heating OFF");
+            ui.WaitUntil(() => SystemScreens.Field<DataGridView>(SettingsGridUi.ConfigControl<MessagingPanel>(panel), "mGrid").Rows.Count == 3, "the new SMS in the panel");
             messaging.SetSetting("EnableGSM", false);
         }
     }

@@ -24,7 +24,7 @@ public class PropertySelectorTypeEditor : UITypeEditor
     {
         NodeHost host = SettingsInfoGridAdapterHelpers.GetHostFromContext(context);
         NodeSettingData setting = ((SettingsInfoGridAdapter)context.Instance).SettingList.Single(s => s.Name == context.PropertyDescriptor.Name);
-        var form = new ValueReferenceSelectorForm(host.Config, host, value as ValueReference ?? new ValueReference(), setting.Attribute.ObjectListShowFilter, setting.ObjectReferenceTypes);
+        var form = new ValueReferenceSelectorForm(host.Config, host, value as ValueReference ?? new ValueReference(), setting.Attribute.ObjectListShowFilter, SettingsInfoGridAdapterHelpers.GetObjectReferenceTypes(context));
         // The picker hands back its own copy of the reference (a cleared one after Clear).
         return form.ShowDialog() == DialogResult.OK ? form.Reference : value;
     }
