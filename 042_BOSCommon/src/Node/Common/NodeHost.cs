@@ -256,7 +256,7 @@ namespace BOSCommon.Node.Common
 
         /// <summary>
         /// Finds a node by path. relative: the path starts below this node (a full path of a
-        /// descendant is also found). Otherwise the path
+        /// descendant is also found; on the root, the root's own path finds the root). Otherwise the path
         /// starts below the root (a path naming only the root returns the root) and, when no
         /// such node exists, below this node. Null when not found.
         /// </summary>
@@ -269,9 +269,10 @@ namespace BOSCommon.Node.Common
 
             if (relative)
             {
-                // A full path of a descendant is accepted as well (e.g. a path a client got from this node).
+                // A full path of a descendant is accepted as well (e.g. a path a client got from this node); the root's own path names the root.
                 string prefix = mParent == null ? null : Path + PathSeparator;
-                return Find(path) ?? (prefix != null && path.StartsWith(prefix, StringComparison.Ordinal) ? Find(path.Substring(prefix.Length)) : null);
+                return Find(path) ?? (prefix != null && path.StartsWith(prefix, StringComparison.Ordinal) ? Find(path.Substring(prefix.Length)) : null)
+                    ?? (mParent == null && path == mName ? this : null);
             }
 
             NodeHost root = MainNode;
