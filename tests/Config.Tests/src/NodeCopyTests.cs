@@ -38,6 +38,29 @@ namespace Config.Tests
         }
 
         [Fact]
+        public void Reference_ToANodeDeletedInTheTree_ShowsItsErrorAtOnce()
+        {
+            NodeHost beamer = mServer.Root.GetNode("Devices").AddSubnode("Beamer", new BasicDevice());
+            NodeHost start = beamer.AddSubnode("Start", new Command());
+            beamer.SetSetting("OnConnected", new NodeReference { ObjectName = start.Path });
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(mServer);
+                Assert.Equal(start.Path, ui.Invoke(() => Shown(panel, beamer.Path, "OnConnected")));
+
+                // As the tree's Delete does once its question (the node is linked with others) is answered Yes.
+                ui.Invoke(() =>
+                {
+                    panel.TreeView.SelectPath(start.Path);
+                    panel.TreeView.DeleteNode(panel.TreeView.SelectedNode, panel.Configuration.GetNode(start.Path));
+                });
+
+                Assert.Equal(@"[Error]Devices\Beamer\Start", ui.Invoke(() => Shown(panel, beamer.Path, "OnConnected")));
+                Assert.True(((NodeReference)beamer.GetSetting("OnConnected")).Error);
+            }
+        }
+
+        [Fact]
         public void WriteDebug_CalledOnTheCopyAsThePanelsCallIt_ReachesTheNodesDebugLog()
         {
             DebugLog.DebugEnabled = true;

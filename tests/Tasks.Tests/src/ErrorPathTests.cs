@@ -1,9 +1,15 @@
 using System;
 using BOSCommon.Node.Common;
 using BOSCommon.References;
+using BOSCommon.ValueTypes;
+using DorroFen;
+using DorroFen.Helpers;
 using RenriLia.Tasks;
+using RenriLia.Tasks.Messaging;
 using RenriLia.Tasks.TaskCommands;
 using RenriLia.Tasks.TaskTriggers;
+using ReceivedMail = SmtpStub.ReceivedMail;
+using SmtpStubServer = SmtpStub.SmtpStubServer;
 using Xunit;
 using IntegerVariable = RenriLia.Tasks.Variable.Integer;
 
@@ -69,6 +75,43 @@ namespace Tasks.Tests
                 NodeHost logger = server.Tasks.GetNode("EmptyLog", true);
                 Assert.True(RunningServer.WaitFor(() => logger.Started));
                 Assert.Empty((System.Collections.IList)logger.CallFunction("GetLogData", new BOSCommon.Log.Filters.LogFilter()));
+            }
+        }
+
+        [Fact]
+        public void UserRemovedFromTheTree_LeavesAMessagesRecipients_AndTheMailGoesToTheOthers_AlsoAfterARestart()
+        {
+            using (var smtp = new SmtpStubServer())
+            using (var server = new RunningServer())
+            {
+                smtp.Start();
+                NodeHost messaging = server.Root.MessagesHost;
+                foreach (var setting in new (string, object)[] { ("EnableEmail", true), ("SMTPServer", "127.0.0.1"), ("SMTPPort", smtp.Port), ("UseTLS", false), ("MailFrom", "bos@example.com") })
+                {
+                    messaging.SetSetting(setting.Item1, setting.Item2);
+                }
+
+                var recipients = new Addresses();
+                foreach (string name in new[] { "Ada", "Bob" })
+                {
+                    server.Root.UsersHost.AddSubnode(name, new User()).SetSetting("EmailAddress", name.ToLowerInvariant() + "@example.com");
+                    recipients.Persons.Add(new Person { ObjectName = @"General\Users\" + name, Name = name });
+                }
+
+                NodeHost message = messaging.AddSubnode("Alarm", new OutgoingMessage());
+                message.SetSetting("MessageType", OutgoingMessageType.Email);
+                message.SetSetting("Subject", new CMString("Garage"));
+                message.SetSetting("AddressBook", recipients);
+                server.Reload();
+
+                server.Root.UsersHost.GetNode("Ada", true).Remove();
+                Assert.Equal("Bob", server.Root.GetNode(message.Path).GetSetting("AddressBook").ToString());
+                server.Reload();
+                server.Root.GetNode(message.Path).CallFunction("Send");
+
+                Assert.True(smtp.Messages.TryTake(out ReceivedMail mail, 30000), "no mail reached the SMTP stand-in");
+                Assert.Equal("bob@example.com", mail.To);
+                Assert.False(smtp.Messages.TryTake(out _, 2000), "a mail to the removed user");
             }
         }
     }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,7 @@ using System.Threading;
 using BOSCommon.Client;
 using BOSCommon.Interfaces;
 using BOSCommon.Node.Attributes;
+using BOSCommon.Node.Object;
 using BOSCommon.References;
 using BOSCommon.References.Common;
 
@@ -45,9 +47,13 @@ namespace BOSCommon.Node.Common
         {
             foreach (NodeHost host in this.Where(h => h.mNodeObject != null))
             {
-                foreach (PropertyInfo property in host.mNodeObject.GetSettingProperties().Where(p => typeof(ReferenceBase).IsAssignableFrom(p.PropertyType) && p.CanWrite))
+                // Also the references held deeper (a message's recipients: an Addresses' Persons).
+                foreach (PropertyInfo property in host.mNodeObject.GetSettingProperties().Where(p => p.CanRead && p.CanWrite && (typeof(HostObject).IsAssignableFrom(p.PropertyType) || typeof(IEnumerable).IsAssignableFrom(p.PropertyType))))
                 {
-                    (property.GetValue(host.mNodeObject, null) as ReferenceBase)?.Init(host);
+                    foreach (ReferenceBase reference in ReferencesIn(property.GetValue(host.mNodeObject, null)))
+                    {
+                        reference.Init(host);
+                    }
                 }
             }
         }

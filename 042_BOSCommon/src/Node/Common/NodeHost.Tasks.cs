@@ -167,6 +167,12 @@ namespace BOSCommon.Node.Common
 
         private IEnumerable<(ReferenceBase Reference, string SettingName)> FindUsages()
         {
+            return FindUsages(new HashSet<NodeHost> { this });
+        }
+
+        /// <summary>The references in the settings of the tree this node is in (also those held deeper, as a message's recipients) that point at one of the targets.</summary>
+        private IEnumerable<(ReferenceBase Reference, string SettingName)> FindUsages(HashSet<NodeHost> targets)
+        {
             NodeHost root = BuildingNode ?? this;
             foreach (NodeHost host in root)
             {
@@ -187,7 +193,7 @@ namespace BOSCommon.Node.Common
                     }
                     foreach (ReferenceBase reference in ReferencesIn(value))
                     {
-                        if (ReferenceEquals(reference.ReferencedHost, this))
+                        if (reference.ReferencedHost != null && targets.Contains(reference.ReferencedHost))
                         {
                             yield return (reference, property.Name);
                         }
@@ -202,13 +208,24 @@ namespace BOSCommon.Node.Common
             {
                 yield return reference;
             }
+            else if (value is HostObject holder)
+            {
+                // The objects in a setting (an Addresses' Persons, a program's commands) hold references too.
+                foreach (PropertyInfo property in GenericObject.GetSettingProperties(holder.GetType()).Where(p => p.CanRead && p.CanWrite))
+                {
+                    foreach (ReferenceBase inner in ReferencesIn(property.GetValue(holder, null)))
+                    {
+                        yield return inner;
+                    }
+                }
+            }
             else if (value is IEnumerable list && !(value is string))
             {
                 foreach (object item in list)
                 {
-                    if (item is ReferenceBase itemReference)
+                    foreach (ReferenceBase inner in ReferencesIn(item as HostObject))
                     {
-                        yield return itemReference;
+                        yield return inner;
                     }
                 }
             }

@@ -411,7 +411,10 @@ namespace BOSCommon.Node.Common
             return ImportNode(import);
         }
 
-        /// <summary>Removes the node and its subtree from the tree; running nodes are stopped. False for the root.</summary>
+        /// <summary>
+        /// Removes the node and its subtree from the tree; running nodes are stopped, and the references to them left in
+        /// the tree get TargetRemoved (their settings' change is raised). False for the root.
+        /// </summary>
         public bool Remove()
         {
             NodeHost parent = mParent;
@@ -423,10 +426,17 @@ namespace BOSCommon.Node.Common
             ServerClient?.RemoveNode(Path);
 
             NodeHost root = MainNode;
+            var removed = new HashSet<NodeHost>(this);
             parent.Detach(this);
             foreach (NodeHost host in this.Reverse())
             {
                 host.StopNodeAsync();
+            }
+
+            foreach (var usage in root.FindUsages(removed).ToList())
+            {
+                usage.Reference.TargetRemoved();
+                usage.Reference.Host?.ForcePropertyChange(usage.SettingName);
             }
 
             root.NodeRemoved?.Invoke(this);
