@@ -47,7 +47,9 @@ namespace RenriLia.EIB.Common
 
         protected EIBDataPoint(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
         {
-            
+            // A new node's value of the type (the Value getters cast it): OnInit takes the saved one on the server, while the
+            // configurator's copy of the server's node runs no OnInit.
+            this.ValueObject = ((EIBDataPoint)Activator.CreateInstance(GetType())).ValueObject;
         }
 
         public virtual object ValueObject

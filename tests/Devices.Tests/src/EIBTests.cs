@@ -7,7 +7,9 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using BOSConfig;
+using BOSConfig.Editors.Common.Config.Forms;
 using BOSConfig.Editors.Devices.EIB;
 using Config.Tests;
 using Devices.Scenarios;
@@ -155,6 +157,13 @@ namespace Devices.Tests
                     var objects = (List<ImportObject>)parse.Invoke(null, new object[] { project, false });
                     using var form = new ETSImportForm(panel.Configuration.GetNode(@"Devices\KNX"), objects);
                     form.ImportNodes();
+
+                    // Show Values: the values window ETSImport opens next lists both points' values (and the KNX node's).
+                    using var values = new ValueSettingForm(panel.Configuration.GetNode(@"Devices\KNX"));
+                    values.ShowNodeValues(null);
+                    var grid = (DataGridView)typeof(ValueSettingPanel).GetField("dgvObjects", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(values.Controls[0]);
+                    Assert.Equal(new[] { @"Devices\KNX: False", @"Devices\KNX\Climate\Temperature: 0", @"Devices\KNX\Lights\Floor 1\Kitchen: False" },
+                        grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ": " + r.Cells[6].Value));
                 });
             }
             finally
