@@ -8,6 +8,7 @@ using BOSCommon.Node.Common;
 using BOSConfig;
 using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.Theme.Config;
+using TelvaZo.Common;
 using TelvaZo.Controls;
 using TelvaZo.Nodes;
 using Xunit;
@@ -45,28 +46,39 @@ namespace Config.Tests
                 });
                 ui.WaitUntil(() => ((TextLabel)((PanelNode)page.NodeObject).Controls[0]).Text == "Hello", "the label's text on the server");
 
-                // AddUI: the light's Boolean control, added to the page.
-                ui.Invoke(() => designer.OnMessageReceived(new InvokeData { Function = "SelectedControl", Data = "" }));
-                ui.Invoke(() => typeof(ThemeEditorWeb).GetMethod("OnAddObjectControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(designer, new object[] { null, System.EventArgs.Empty }));
-                ui.WaitUntil(() => OpenForm<AddUI>() != null || ui.DialogTexts().Length > 0, "the AddUI form");
-                Assert.Empty(ui.DialogTexts());
-                ui.Invoke(() =>
-                {
-                    AddUI form = OpenForm<AddUI>();
-                    Field<NodeTreeView>(form, "mNodeTreeView").SelectPath(light.Path);
-                    ComboBox types = Field<ComboBox>(form, "comboBoxType");
-                    types.SelectedItem = types.Items.OfType<ValueControlTypeInfo>().Single(c => c.ValueName == "Value");
-                    form.AcceptButton.PerformClick();
-                });
+                // AddUI: the light's Boolean control, then one for Building's Started (the root's own path), added to the page.
+                AddThroughAddUI(ui, designer, light.Path, "Value");
                 ui.WaitUntil(() => ((PanelNode)page.NodeObject).Controls.Count == 2, "the added control on the server");
                 var added = Assert.IsType<TelvaZo.Controls.Boolean>(((PanelNode)page.NodeObject).Controls[1]);
                 Assert.Equal(light.Path, added.ObjectValue.ObjectName);
                 Assert.Equal(new[] { "0.0", "0.1" }, ((PanelNode)page.NodeObject).Controls.Select(c => c.ID));
+                AddThroughAddUI(ui, designer, server.Root.Path, "Started");
+                ui.WaitUntil(() => ((PanelNode)page.NodeObject).Controls.Count == 3 || ui.DialogTexts().Length > 0, "Building's Started control on the server");
+                Assert.Empty(ui.CloseDialogs());
+                var started = Assert.IsAssignableFrom<IValueControl>(((PanelNode)page.NodeObject).Controls[2]);
+                Assert.Equal((server.Root.Path, "Started"), (started.ObjectValue.ObjectName, started.ObjectValue.PropertyName));
 
                 // The mouse back over the designer's page (the web view shows the page's text, here none) moves on.
                 ui.Invoke(() => typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(Descendants(designer).OfType<LinkLabel>().Single(), new object[] { new MouseEventArgs(MouseButtons.None, 0, 10, 10, 0) }));
             }
+        }
+
+        /// <summary>AddUI from the designer: the node at path picked with its value's control type, then Add (on the window's thread, so an error box does not block).</summary>
+        private static void AddThroughAddUI(ConfiguratorUi ui, ThemeEditorWeb designer, string path, string valueName)
+        {
+            ui.Invoke(() => designer.OnMessageReceived(new InvokeData { Function = "SelectedControl", Data = "" }));
+            ui.Invoke(() => typeof(ThemeEditorWeb).GetMethod("OnAddObjectControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(designer, new object[] { null, System.EventArgs.Empty }));
+            ui.WaitUntil(() => OpenForm<AddUI>() != null || ui.DialogTexts().Length > 0, "the AddUI form");
+            Assert.Empty(ui.DialogTexts());
+            ui.Invoke(() => designer.BeginInvoke((System.Action)(() =>
+            {
+                AddUI form = OpenForm<AddUI>();
+                Field<NodeTreeView>(form, "mNodeTreeView").SelectPath(path);
+                ComboBox types = Field<ComboBox>(form, "comboBoxType");
+                types.SelectedItem = types.Items.OfType<ValueControlTypeInfo>().First(c => c.ValueName == valueName);
+                form.AcceptButton.PerformClick();
+            })));
         }
 
         /// <summary>The page opens in the designer in the Panel tab; its web view gets the editor page with the session cookie.</summary>
