@@ -67,7 +67,7 @@ namespace Config.Tests
 
         /// <summary>
         /// Shows the node, whose setting's panel is drawn below its settings grid, runs the panel's Add handler (which
-        /// opens the form), fills the form and confirms it.
+        /// opens the form), fills the form and confirms it, and waits until the handler returned.
         /// </summary>
         internal static void MakeInEditor<TPanel, TForm>(ConfiguratorUi ui, ConfigPanel panel, string path, string setting, string handler, Action<TForm> fill)
             where TPanel : Control
@@ -75,20 +75,21 @@ namespace Config.Tests
         {
             ShowPanels(ui, panel, path);
             ui.WaitUntil(() => OpenPanel<TPanel>() != null, "the editor of " + setting);
-            Click(ui, OpenPanel<TPanel>, handler);
+            IAsyncResult clicked = Click(ui, OpenPanel<TPanel>, handler);
             ui.WaitUntil(() => OpenForm<TForm>() != null, "the " + typeof(TForm).Name);
             ui.Invoke(() =>
             {
                 fill(OpenForm<TForm>());
                 OpenForm<TForm>().AcceptButton.PerformClick();
             });
-            ui.WaitUntil(() => OpenForm<TForm>() == null, "the " + typeof(TForm).Name + " to close");
+            // The form leaves OpenForms before its ShowDialog returns: the handler, which adds what the form made, is waited for.
+            ui.WaitUntil(() => clicked.IsCompleted, "the " + typeof(TForm).Name + " to close and " + handler + " to return");
         }
 
-        /// <summary>Runs a handler of the open panel as its menu item does, on the window's thread (its dialog then runs there).</summary>
-        internal static void Click<T>(ConfiguratorUi ui, Func<T> panel, string handler)
+        /// <summary>Runs a handler of the open panel as its menu item does, on the window's thread (its dialog then runs there); completed when the handler returned.</summary>
+        internal static IAsyncResult Click<T>(ConfiguratorUi ui, Func<T> panel, string handler)
         {
-            ui.Form.BeginInvoke((Action)(() => typeof(T).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel(), new object[] { null, EventArgs.Empty })));
+            return ui.Form.BeginInvoke((Action)(() => typeof(T).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel(), new object[] { null, EventArgs.Empty })));
         }
 
         /// <summary>Picks a node's value in a form's PropertySelector as the user does: the node in the tree, then the value.</summary>

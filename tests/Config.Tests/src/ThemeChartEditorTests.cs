@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using BOSCommon.Interfaces;
@@ -36,7 +37,7 @@ namespace Config.Tests
                 ui.WaitUntil(() => OpenForm<PlotParametersForm>() != null, "the PlotParametersForm");
 
                 // Add: the analog log picked in AddDataLoggerReference's tree (the tree offers the loggers that show in a chart).
-                Click(ui, OpenForm<PlotParametersForm>, "toolStripButtonAdd_Click");
+                IAsyncResult added = Click(ui, OpenForm<PlotParametersForm>, "toolStripButtonAdd_Click");
                 ui.WaitUntil(() => OpenForm<AddDataLoggerReference>() != null, "the AddDataLoggerReference form");
                 ui.Invoke(() =>
                 {
@@ -44,7 +45,7 @@ namespace Config.Tests
                     Field<NodeTreeView>(form, "mNodeTreeView").SelectPath(log.Path);
                     form.AcceptButton.PerformClick();
                 });
-                ui.WaitUntil(() => OpenForm<AddDataLoggerReference>() == null, "the AddDataLoggerReference form to close");
+                ui.WaitUntil(() => added.IsCompleted, "the AddDataLoggerReference form to close and Add to return");
                 ui.Invoke(() =>
                 {
                     PlotParametersForm form = OpenForm<PlotParametersForm>();

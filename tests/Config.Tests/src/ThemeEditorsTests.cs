@@ -58,7 +58,7 @@ namespace Config.Tests
                     grid.SelectedObject = AllSettings(panel.Configuration.GetNode(template.Path), c);
                     return c;
                 });
-                OpenEditorOf(ui, grid, "StatusValues");
+                IAsyncResult edited = OpenEditorOf(ui, grid, "StatusValues");
                 ui.WaitUntil(() => OpenForm<ValueTextClassEditor>() != null, "the status values editor");
                 ui.Invoke(() =>
                 {
@@ -67,7 +67,7 @@ namespace Config.Tests
                     Field<ToolStripItem>(editor, "toolStripButtonAdd").PerformClick();
                     editor.AcceptButton.PerformClick();
                 });
-                ui.WaitUntil(() => OpenForm<ValueTextClassEditor>() == null, "the status values editor to close");
+                ui.WaitUntil(() => edited.IsCompleted, "the status values editor to close and hand its list over");
                 Assert.Equal(new double[] { 0, 1 }, ui.Invoke(() => ((List<ValueTextClass>)control.GetType().GetProperty("StatusValues").GetValue(control)).Select(v => v.Value).ToArray()));
             }
         }
@@ -115,10 +115,10 @@ namespace Config.Tests
             Assert.True((bool)view.GetType().GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { Keys.Enter }));
         }
 
-        /// <summary>Selects the entry and presses its editor button, as the user does.</summary>
-        private static void OpenEditorOf(ConfiguratorUi ui, PropertyGrid grid, string name)
+        /// <summary>Selects the entry and presses its editor button, as the user does; completed when the editor closed.</summary>
+        private static IAsyncResult OpenEditorOf(ConfiguratorUi ui, PropertyGrid grid, string name)
         {
-            ui.Form.BeginInvoke((Action)(() =>
+            return ui.Form.BeginInvoke((Action)(() =>
             {
                 GridItem item = Items(grid).Single(i => i.PropertyDescriptor.Name == name);
                 grid.SelectedGridItem = item;
