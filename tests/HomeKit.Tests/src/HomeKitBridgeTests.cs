@@ -66,8 +66,15 @@ namespace HomeKit.Tests
                         Assert.False(endpoints.Paired);
                         Assert.Equal(1, endpoints.FailedAuthAttempts);
 
-                        // The code the bridge shows pairs.
+                        // The code the bridge shows pairs (the bridge answers Busy, 7, until it is done with the refused
+                        // setup's connection: the controller tries again, as a controller does).
                         var paired = controller.PairSetup(() => endpoints.Password);
+                        for (int i = 0; paired.Error == 7 && i < 50; i++)
+                        {
+                            System.Threading.Thread.Sleep(100);
+                            paired = controller.PairSetup(() => endpoints.Password);
+                        }
+
                         Assert.Null(paired.Error);
                         Assert.Equal(6, paired.State);
                         Assert.True(endpoints.Paired);
