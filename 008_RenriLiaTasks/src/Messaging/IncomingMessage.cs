@@ -87,6 +87,19 @@ namespace RenriLia.Tasks.Messaging
 
 		#region Node Operation
 
+		protected override void OnCreate()
+		{
+			base.OnCreate();
+			AddressBook = new Addresses();
+		}
+
+		// A node saved without From (the former default) loads with an empty list, which lets everyone in.
+		public override void OnConvert()
+		{
+			base.OnConvert();
+			AddressBook ??= new Addresses();
+		}
+
 		protected override void OnInit()
 		{
 			base.OnInit();
@@ -193,8 +206,9 @@ namespace RenriLia.Tasks.Messaging
 			if (incomingMessage.Text.ToLowerInvariant().Equals(Text.ToLowerInvariant()))
 			{
 				// Raised through the node value rather than the property, so the value pulses as a
-				// trigger instead of being stored.
+				// trigger instead of being stored; the property's change then tells its rest value (false).
 				NodeValues.Single(x => x.Name == nameof(MessageReceived)).ObjectValueChanged(true);
+				OnPropertyChanged(nameof(MessageReceived));
 			}
 
 		}

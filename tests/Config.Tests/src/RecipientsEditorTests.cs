@@ -92,6 +92,21 @@ namespace Config.Tests
             }
         }
 
+        [Fact]
+        public void IncomingMessageFrom_OfANewNode_OpensTheEditor_AndThePickedSenderReachesTheServer()
+        {
+            using (var ui = new ConfiguratorUi())
+            {
+                mServer.Root.UsersHost.AddSubnode("Hal", new DorroFen.User()).SetSetting("GSMNumber", "+15550100124");
+                NodeHost incoming = mServer.Root.MessagesHost.AddSubnode("Incoming", new IncomingMessage());
+                ConfigPanel panel = ui.ConnectAsAdmin(mServer);
+
+                Pick(ui, panel, incoming.Path, "AddressBook", "Hal");
+                ui.WaitUntil(() => Persons(incoming, "AddressBook").Count == 1, "the sender on the server");
+                Assert.Equal("Hal", incoming.GetSetting("AddressBook").ToString());
+            }
+        }
+
         /// <summary>Opens the setting's editor, checks the users named and presses OK; returns the users the form offered.</summary>
         private static string[] Pick(ConfiguratorUi ui, ConfigPanel panel, string path, string setting, params string[] users)
         {

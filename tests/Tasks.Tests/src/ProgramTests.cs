@@ -1,6 +1,8 @@
 using System.Linq;
 using BOSCommon.Node.Common;
+using GSMModemStubServer = GSMModemStub.GSMModemStubServer;
 using RenriLia.Tasks;
+using RenriLia.Tasks.Messaging;
 using RenriLia.Tasks.Common;
 using RenriLia.Tasks.TaskCommands;
 using RenriLia.Tasks.TaskTriggers;
@@ -132,6 +134,38 @@ namespace Tasks.Tests
 
                 input.SetValue("Value", 11);
                 Assert.True(RunningServer.WaitFor(() => (int)output.GetValue("Value") == 42));
+            }
+        }
+
+        [Fact]
+        public void IncomingSms_FromAnyNumberWhileFromIsEmpty_RunsTheProgramForEachMessage()
+        {
+            using (var modem = new GSMModemStubServer())
+            using (var server = new RunningServer())
+            {
+                NodeHost messaging = server.Root.MessagesHost;
+                messaging.SetSetting("COMPort", modem.SlavePath, false);
+                messaging.SetSetting("EnableGSM", true);
+                NodeHost sms = messaging.AddSubnode("Heating", new IncomingMessage());
+                sms.SetSetting("Text", "Heating ON");
+                // As a tree saved while a new node's From was null holds it.
+                sms.SetSetting("AddressBook", null);
+                NodeHost flag = server.Tasks.AddSubnode("Flag", new BooleanVariable());
+                var program = (Program)server.Tasks.AddSubnode("Program", new Program()).NodeObject;
+                program.Triggers.TriggerList.Add(new IfTrigger { Reference = RunningServer.ValueOf(sms, "MessageReceived"), Condition = IfTrigger.ConditionTypes.Equals, Value = true });
+                program.Commands.CommandList.Add(new SetValue { Reference = RunningServer.ValueOf(flag), Value = true });
+
+                server.Reload();
+                flag = server.Tasks.GetNode("Flag", true);
+                Assert.True(RunningServer.WaitFor(() => (bool)server.Root.MessagesHost.GetValue("Connected"), 30000), "modem not connected");
+
+                // AllowRetrigger is off: the second message runs the program only if Message Received fell back to false.
+                for (int i = 0; i < 2; i++)
+                {
+                    flag.SetValue("Value", false);
+                    modem.ReceiveSms("+15550100999", "heating on");
+                    Assert.True(RunningServer.WaitFor(() => (bool)flag.GetValue("Value"), 30000), "the program did not run for SMS " + (i + 1));
+                }
             }
         }
     }
