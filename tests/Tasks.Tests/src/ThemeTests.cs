@@ -48,5 +48,21 @@ namespace Tasks.Tests
                 Assert.True(forAdmin.Nodes.Single(n => n.Path.EndsWith("Service")).Admin);
             }
         }
+
+        [Fact]
+        public void NewPanelAndControl_DefaultImages_ResolveOnAFreshServer()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost theme = server.Root.GetNode("Themes").AddSubnode("Home", new MainNode());
+                ((PanelNode)theme.AddSubnode("Hall", new PanelNode()).NodeObject).Controls.Add(new Boolean());
+
+                server.Reload();
+                var panel = (PanelNode)server.Root.GetNode(@"Themes\Home\Hall").NodeObject;
+                Assert.Equal(@"Common\Room.svg", panel.Image.ToString());
+                Assert.Equal(@"Backgrounds\Background.jpg", panel.BackgroundImage.ToString());
+                Assert.Equal("Boolean.svg", ((Boolean)panel.Controls.Single()).Image.ToString());
+            }
+        }
     }
 }
