@@ -540,15 +540,16 @@ namespace RenriLia.MQTT
         #region Clients
 
         /// <summary>
-        /// Live list of connected clients kept by the driver events below; it is changed in place,
-        /// so callers of GetClientIds see the same list object.
+        /// Live list of connected clients kept by the driver events below (on the broker's threads,
+        /// under a lock of the list); GetClientIds gives a copy, which the server's answer enumerates.
         /// </summary>
         public List<Common.Client> Clients = new List<Common.Client>();
 
         [NodeFunction(Hidden = true)]
         public List<Common.Client> GetClientIds()
         {
-            return Clients;
+            lock (Clients)
+                return Clients.ToList();
         }
 
         #endregion
@@ -669,23 +670,29 @@ namespace RenriLia.MQTT
         public void AddClient(string clientId)
         {
             var clientList = Clients;
-            // Connect events can repeat for the same ID, so an ID that is already listed is
-            // ignored to keep one entry per client.
-            var client = clientList.FirstOrDefault(x => x.ClientId == clientId);
-            if (client != null)
+            lock (clientList)
             {
-                return;
+                // Connect events can repeat for the same ID, so an ID that is already listed is
+                // ignored to keep one entry per client.
+                var client = clientList.FirstOrDefault(x => x.ClientId == clientId);
+                if (client != null)
+                {
+                    return;
+                }
+                var newClient = new Common.Client(clientId);
+                Clients.Add(newClient);
             }
-            var newClient = new Common.Client(clientId);
-            Clients.Add(newClient);
         }
 
         public void RemoveClient(string clientId)
         {
-            var client = Clients.FirstOrDefault(x => x.ClientId == clientId);
-            // Disconnecting an unknown ID does nothing.
-            if (client == null) { return; }
-            Clients.Remove(client);
+            lock (Clients)
+            {
+                var client = Clients.FirstOrDefault(x => x.ClientId == clientId);
+                // Disconnecting an unknown ID does nothing.
+                if (client == null) { return; }
+                Clients.Remove(client);
+            }
         }
 
         #endregion
@@ -696,7 +703,9 @@ namespace RenriLia.MQTT
            
             var clientList = Clients;
             // Messages from IDs that are not listed leave no stored per-client record.
-            var client = clientList.FirstOrDefault(x => x.ClientId == clientId);
+            Common.Client client;
+            lock (clientList)
+                client = clientList.FirstOrDefault(x => x.ClientId == clientId);
             if (client != null)
             {
                 client.LastTopic = applicationMessage.Topic;

@@ -91,7 +91,7 @@ namespace Config.Tests
                 ui.WaitUntil(() => node.Connected, "the broker to start");
                 using var plain = new Devices.Scenarios.PlainMqttClient(port);
                 Assert.Equal(0, plain.Connect("plain-client", "", ""));
-                ui.WaitUntil(() => node.Clients.Any(c => c.ClientId == "plain-client"), "the broker node to list the client");
+                ui.WaitUntil(() => node.GetClientIds().Any(c => c.ClientId == "plain-client"), "the broker node to list the client");
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
                 ShowPanels(ui, panel, @"Devices\Broker");
