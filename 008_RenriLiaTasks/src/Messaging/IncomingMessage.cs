@@ -91,13 +91,16 @@ namespace RenriLia.Tasks.Messaging
 		{
 			base.OnCreate();
 			AddressBook = new Addresses();
+			Text = string.Empty;
 		}
 
-		// A node saved without From (the former default) loads with an empty list, which lets everyone in.
+		// A node saved without From and Message (the former defaults) loads with an empty list, which lets
+		// everyone in, and an empty text, which matches nothing.
 		public override void OnConvert()
 		{
 			base.OnConvert();
 			AddressBook ??= new Addresses();
+			Text ??= string.Empty;
 		}
 
 		protected override void OnInit()
@@ -202,7 +205,7 @@ namespace RenriLia.Tasks.Messaging
 			// still go to an allowed sender.
 			mLastReceivedMessageSenderNumber = incomingMessage.Number;
 
-			// Case-insensitive whole-text match. A null Text or message text throws here.
+			// Case-insensitive whole-text match.
 			if (incomingMessage.Text.ToLowerInvariant().Equals(Text.ToLowerInvariant()))
 			{
 				// Raised through the node value rather than the property, so the value pulses as a

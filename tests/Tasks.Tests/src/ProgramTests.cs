@@ -146,6 +146,8 @@ namespace Tasks.Tests
                 NodeHost messaging = server.Root.MessagesHost;
                 messaging.SetSetting("COMPort", modem.SlavePath, false);
                 messaging.SetSetting("EnableGSM", true);
+                // A new message whose text is not set yet matches nothing and keeps no other from the SMS.
+                messaging.AddSubnode("Unset", new IncomingMessage());
                 NodeHost sms = messaging.AddSubnode("Heating", new IncomingMessage());
                 sms.SetSetting("Text", "Heating ON");
                 // As a tree saved while a new node's From was null holds it.
