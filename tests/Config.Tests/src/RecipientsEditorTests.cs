@@ -97,7 +97,7 @@ namespace Config.Tests
         {
             using (var ui = new ConfiguratorUi())
             {
-                mServer.Root.UsersHost.AddSubnode("Hal", new DorroFen.User()).SetSetting("GSMNumber", "+15550100124");
+                mServer.Root.UsersHost.AddSubnode("Hal", new DorroFen.User());
                 NodeHost incoming = mServer.Root.MessagesHost.AddSubnode("Incoming", new IncomingMessage());
                 ConfigPanel panel = ui.ConnectAsAdmin(mServer);
 
