@@ -87,6 +87,22 @@ namespace RenriLia.Tasks.Messaging
 
 		#region Node Operation
 
+		protected override void OnCreate()
+		{
+			base.OnCreate();
+			AddressBook = new Addresses();
+			Text = string.Empty;
+		}
+
+		// A node saved without From and Message (the former defaults) loads with an empty list, which lets
+		// everyone in, and an empty text, which matches nothing.
+		public override void OnConvert()
+		{
+			base.OnConvert();
+			AddressBook ??= new Addresses();
+			Text ??= string.Empty;
+		}
+
 		protected override void OnInit()
 		{
 			base.OnInit();
@@ -189,12 +205,13 @@ namespace RenriLia.Tasks.Messaging
 			// still go to an allowed sender.
 			mLastReceivedMessageSenderNumber = incomingMessage.Number;
 
-			// Case-insensitive whole-text match. A null Text or message text throws here.
+			// Case-insensitive whole-text match.
 			if (incomingMessage.Text.ToLowerInvariant().Equals(Text.ToLowerInvariant()))
 			{
 				// Raised through the node value rather than the property, so the value pulses as a
-				// trigger instead of being stored.
+				// trigger instead of being stored; the property's change then tells its rest value (false).
 				NodeValues.Single(x => x.Name == nameof(MessageReceived)).ObjectValueChanged(true);
+				OnPropertyChanged(nameof(MessageReceived));
 			}
 
 		}
