@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using BOSCommon.Node.Attributes;
 using BOSCommon.Node.Common;
+using BOSCommon.Object.Attributes;
 using BOSConfig.Editors.Common.Config.Interfaces;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
 
@@ -68,7 +69,7 @@ namespace BOSConfig
             ConfigControls.Clear();
             mSettingsLayout.Controls.Clear();
             mSettingsLayout.RowStyles.Clear();
-            foreach (NodeSettingData setting in host.NodeObject.NodeSettings.Where(s => !s.Attribute.Hidden && !string.IsNullOrEmpty(s.Attribute.ConfigControl) && FilterMatches(host, s)))
+            foreach (NodeSettingData setting in host.NodeObject.NodeSettings.Where(s => !s.Attribute.Hidden && !string.IsNullOrEmpty(s.Attribute.ConfigControl) && FilterMatches(host, s.Attribute)))
             {
                 if (setting.GetEditor() is ConfigControlBase control)
                 {
@@ -92,16 +93,16 @@ namespace BOSConfig
             mSettingsLayout.ResumeLayout(true);
         }
 
-        /// <summary>A setting filtered on another setting is shown while that one holds the filter's value (as SettingsInfoGridAdapter compares them).</summary>
-        private static bool FilterMatches(NodeHost host, NodeSettingData setting)
+        /// <summary>A setting (or function) filtered on a setting is shown while that one holds the filter's value (as SettingsInfoGridAdapter compares them).</summary>
+        internal static bool FilterMatches(NodeHost host, ObjectMemberAttribute attribute)
         {
-            if (string.IsNullOrEmpty(setting.Attribute.FilterPropertyName))
+            if (string.IsNullOrEmpty(attribute.FilterPropertyName))
             {
                 return true;
             }
 
-            object value = host.NodeObject.NodeSettings.FirstOrDefault(s => s.Name == setting.Attribute.FilterPropertyName)?.Value;
-            return value is Enum ? Convert.ToInt32(value) == Convert.ToInt32(setting.Attribute.FilterPropertyValue) : value != null && value.ToString() == setting.Attribute.FilterPropertyValue?.ToString();
+            object value = host.NodeObject.NodeSettings.FirstOrDefault(s => s.Name == attribute.FilterPropertyName)?.Value;
+            return value is Enum ? Convert.ToInt32(value) == Convert.ToInt32(attribute.FilterPropertyValue) : value != null && value.ToString() == attribute.FilterPropertyValue?.ToString();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace BOSConfig
     /// The configurator's session with one server (IConfig): Login runs the LoginConnection,
     /// then the server's tree is downloaded and shown (NodeTreeView) with the selected node's
     /// own settings (SettingsGrid and its ConfigControl panels), the settings of the node and every
-    /// node below it (SettingPanel) and live values (ValueSettingPanel); every second the shown node's
+    /// node below it (SettingPanel), live values (ValueSettingPanel) and its functions (FunctionPanel); every second the shown node's
     /// changes on the server reach its copy and the open panels (RefreshValuesFromServer). The tree
     /// shown is a copy of the server's: every change made on it goes to the server first
     /// (NodeHost.Config.WebClient) and is kept there.
@@ -47,6 +47,7 @@ namespace BOSConfig
         private TabPage mSettingsPage;
         private TabPage mValuesPage;
         private TabPage mAllSettingsPage;
+        private TabPage mFunctionsPage;
         private LoginConnection mConnection;
         private bool mRefreshingValues;
         private NodeHost mPolledHost;
@@ -85,6 +86,9 @@ namespace BOSConfig
         public SettingPanel SettingPanel { get; private set; }
 
         public ValueSettingPanel ValuePanel { get; private set; }
+
+        /// <summary>The Functions tab's panel: the shown node's functions, called on the server.</summary>
+        public FunctionPanel FunctionPanel { get; private set; }
 
         /// <summary>Logs in to CurrentProfile's server in the background; the status is shown meanwhile.</summary>
         public void Login()
@@ -180,16 +184,20 @@ namespace BOSConfig
             TreeView = new NodeTreeView { Dock = DockStyle.Fill, Name = "nodeTreeView" };
             SettingPanel = new SettingPanel { Dock = DockStyle.Fill, Name = "settingPanel" };
             ValuePanel = new ValueSettingPanel { Dock = DockStyle.Fill, Name = "valueSettingPanel" };
+            FunctionPanel = new FunctionPanel { Dock = DockStyle.Fill, Name = "functionPanel" };
             mSettingsPage = new TabPage("Settings") { Name = "tabSettings" };
             mValuesPage = new TabPage("Values") { Name = "tabValues" };
             mAllSettingsPage = new TabPage("All Settings") { Name = "tabAllSettings" };
+            mFunctionsPage = new TabPage("Functions") { Name = "tabFunctions" };
             mSettingsPage.Controls.Add(CreateSettingsView());
             mAllSettingsPage.Controls.Add(SettingPanel);
             mValuesPage.Controls.Add(ValuePanel);
+            mFunctionsPage.Controls.Add(FunctionPanel);
             mTabs = new TabControl { Dock = DockStyle.Fill, Name = "tabControl" };
             mTabs.TabPages.Add(mSettingsPage);
             mTabs.TabPages.Add(mAllSettingsPage);
             mTabs.TabPages.Add(mValuesPage);
+            mTabs.TabPages.Add(mFunctionsPage);
             mTabs.SelectedIndexChanged += (s, e) => ShowSelected();
             mSplit = new SplitContainer { Dock = DockStyle.Fill, Name = "splitContainer" };
             mSplit.Panel1.Controls.Add(TreeView);
@@ -235,6 +243,10 @@ namespace BOSConfig
             else if (mTabs.SelectedTab == mAllSettingsPage)
             {
                 SettingPanel.ShowNodeSettings(host, null);
+            }
+            else if (mTabs.SelectedTab == mFunctionsPage)
+            {
+                FunctionPanel.ShowNodeFunctions(host);
             }
             else
             {
@@ -484,8 +496,9 @@ namespace BOSConfig
 
         public void ShowFunctions(NodeHost host)
         {
-            // The functions panel waits for its part (FunctionParametersControl); the node's settings are shown.
-            ShowSettings(host);
+            TreeView.SelectPath(host.Path);
+            mTabs.SelectedTab = mFunctionsPage;
+            ShowSelected();
         }
 
         public void ShowHelp(string typeString)

@@ -8,6 +8,9 @@ using BOSCommon.Node.Common;
 using BOSConfig;
 using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.Common.Config.Forms;
+using DorroFen.Helpers;
+using GSMModemStub;
+using RenriLia.Tasks.Messaging;
 using Xunit;
 
 namespace Config.Tests
@@ -166,6 +169,63 @@ namespace Config.Tests
                 ui.Invoke(() => panel.SettingsGrid.Refresh());
                 Assert.False(server.Main.Server.ConfigurationLoading);
             }
+        }
+
+        [Fact]
+        public void Functions_ListTheNodesOwn_ShowAFailure_AndCallOneWithTheTextTypedInItsParameter()
+        {
+            // Building's Speed Test measures against a cloud no one listens for.
+            Environment.SetEnvironmentVariable("BOS_CLOUD_URL", "http://127.0.0.1:" + BOSServer.Tests.TestDataFolder.FreePort() + "/");
+            try
+            {
+                using (var server = new TestServer())
+                using (var modem = new GSMModemStubServer())
+                using (var ui = new ConfiguratorUi())
+                {
+                    NodeHost messaging = server.Root.MessagesHost;
+                    messaging.SetSetting("COMPort", modem.SlavePath, false);
+                    messaging.SetSetting("EnableGSM", true);
+                    NodeHost incoming = messaging.AddSubnode("Heating", new IncomingMessage());
+                    incoming.SetSetting("Text", "Heating ON");
+                    incoming.SetSetting("AddressBook", new Addresses());
+                    ui.WaitUntil(() => (bool)messaging.GetValue("Connected"), "the modem connected");
+                    modem.ReceiveSms("+15550100123", "Heating ON");
+                    ui.WaitUntil(() => (string)messaging.GetValue("LastIncomingMessage") == "Heating ON", "the SMS received");
+                    ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                    ui.Form.BeginInvoke((Action)(() => CallFunction(panel, "Building", "Speed Test", null)));
+                    Assert.NotEmpty(ui.WaitForDialog("the speed test's error"));
+
+                    // The message's hidden SendSMSReply is not listed; the reply goes with the text typed.
+                    Assert.Equal(new[] { "Send Reply" }, ui.Invoke(() => CallFunction(panel, incoming.Path, "Send Reply", "The heating is on.")));
+                    Assert.True(modem.SentSms.TryTake(out (string Number, string Text) sms, 30000), "no reply sent");
+                    Assert.Equal(("+15550100123", "The heating is on."), sms);
+                    Assert.Equal("Send Reply: done.", ui.Invoke(() => Field<TextBox>(panel.FunctionPanel, "mResult").Text));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BOS_CLOUD_URL", null);
+            }
+        }
+
+        /// <summary>Shows the node's functions from the tree's Functions item, types the text into the function's parameter (when given) and presses Call; returns the functions listed.</summary>
+        private static string[] CallFunction(ConfigPanel panel, string path, string function, string text)
+        {
+            panel.TreeView.SelectPath(path);
+            Field<ToolStripMenuItem>(panel.TreeView, "toolStripMenuItemFunctions").PerformClick();
+            ListView list = Field<ListView>(panel.FunctionPanel, "mFunctions");
+            string[] listed = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+            list.Items.Cast<ListViewItem>().Single(i => i.Text == function).Selected = true;
+            if (text != null)
+            {
+                TextBox box = Field<TextBox>(panel.FunctionPanel.Controls.Find("0", true).Single(), "mText");
+                box.Text = text;
+                typeof(TextBox).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+            }
+
+            Field<Button>(panel.FunctionPanel, "mCall").PerformClick();
+            return listed;
         }
 
         [Fact]

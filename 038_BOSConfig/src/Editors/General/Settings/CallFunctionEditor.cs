@@ -27,24 +27,33 @@ namespace BOSConfig.Editors.General.Settings
                 return value;
             }
 
+            if (Call(host, function.FunctionName, function.Parameters ?? new object[0], function.Text, out object result) && result is string answer && answer.Length > 0)
+            {
+                MessageBox.Show(answer, function.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+
+            return value;
+        }
+
+        /// <summary>Calls the node's function on the server (the wait cursor shown meanwhile); a refusal or an error is shown to the user, and false returned.</summary>
+        public static bool Call(NodeHost host, string functionName, object[] parameters, string title, out object result)
+        {
             try
             {
                 Cursor.Current = Cursors.WaitCursor;
-                if (host.CallFunction(function.FunctionName, function.Parameters ?? new object[0]) is string answer && answer.Length > 0)
-                {
-                    MessageBox.Show(answer, function.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                }
+                result = host.CallFunction(functionName, parameters);
+                return true;
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, function.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message, title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                result = null;
+                return false;
             }
             finally
             {
                 Cursor.Current = Cursors.Default;
             }
-
-            return value;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
+using BOSCommon.ValueTypes;
 
 namespace BOSConfig.Editors.Common.Config.Controls
 {
@@ -164,7 +165,8 @@ namespace BOSConfig.Editors.Common.Config.Controls
             object value;
             try
             {
-                value = type == typeof(string) || type == typeof(object) ? mText.Text : TextConverter(type).ConvertFromString(mText.Text);
+                // A message text (CMString, a function's text parameter) takes the typed text as its text.
+                value = type == typeof(string) || type == typeof(object) ? mText.Text : type == typeof(CMString) ? new CMString(mText.Text) : TextConverter(type).ConvertFromString(mText.Text);
             }
             catch (Exception)
             {
