@@ -183,11 +183,11 @@ namespace Config.Tests
                 using (var ui = new ConfiguratorUi())
                 {
                     NodeHost messaging = server.Root.MessagesHost;
+                    NodeHost incoming = messaging.AddSubnode("Heating", new IncomingMessage());
+                    incoming.SetSetting("Text", "Heating ON", false);
+                    incoming.SetSetting("AddressBook", new Addresses(), false);
                     messaging.SetSetting("COMPort", modem.SlavePath, false);
                     messaging.SetSetting("EnableGSM", true);
-                    NodeHost incoming = messaging.AddSubnode("Heating", new IncomingMessage());
-                    incoming.SetSetting("Text", "Heating ON");
-                    incoming.SetSetting("AddressBook", new Addresses());
                     ui.WaitUntil(() => (bool)messaging.GetValue("Connected"), "the modem connected");
                     modem.ReceiveSms("+15550100123", "Heating ON");
                     ui.WaitUntil(() => (string)messaging.GetValue("LastIncomingMessage") == "Heating ON", "the SMS received");
