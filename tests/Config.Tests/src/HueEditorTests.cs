@@ -14,11 +14,11 @@ using Xunit;
 
 namespace Config.Tests
 {
-    /// <summary>The Hue bridge's Login (a CallFunction setting) and network settings editor, pressed in the node's settings grid.</summary>
+    /// <summary>The Hue bridge's Login and Add Lamps (CallFunction settings) and network settings editor, pressed in the node's settings grid.</summary>
     public class HueEditorTests
     {
         [Fact]
-        public void HueNetworkSettingsEditor_Opens_AndSetsTheBridgesAddress()
+        public void HueLoginAndAddLamps_ShowTheUsernameAndLamps_AndNetworkSettingsEditorSetsTheBridgesAddress()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -48,6 +48,14 @@ namespace Config.Tests
                 SystemScreens.Answer(ui, "Yes");
                 ui.WaitUntil(() => ((RenriLia.HUE.HUE)hue.NodeObject).Connected, "the paired bridge");
 
+                // The configurator takes the node again after the call: its grid shows the Username the login stored,
+                // and after Add Lamps the tree shows the lamps the node added (the lamps' nodes are added as it starts).
+                string user = (string)hue.GetSetting("Username");
+                Assert.Equal(user, ui.Invoke(() => SettingsGridUi.Items(panel.SettingsGrid).Single(i => i.PropertyDescriptor.Name == "Username").Value));
+                ui.WaitUntil(() => hue.GetNode("Lamps").GetChildrenCount() == 2, "the lamps on the server");
+                SettingEditorTests.OpenEditor(ui, panel, hue.Path, "AddLamps");
+                ui.WaitUntil(() => ui.Invoke(() => panel.TreeView.GetNodeWithPath(hue.Path + @"\Lamps")?.Nodes.Count) == 2, "the lamps in the tree");
+
                 // The bridge's "Set Network->" in its settings grid.
                 SettingEditorTests.OpenEditor(ui, panel, hue.Path, "NetworkSettings");
                 ui.WaitUntil(() => OpenForm() != null, "the network settings form");
@@ -62,7 +70,6 @@ namespace Config.Tests
                     form.GetType().GetMethod("buttonOK_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
                 });
 
-                string user = (string)hue.GetSetting("Username");
                 ui.WaitUntil(() => (string)bridge.Handle("GET", "/api/" + user + "/config", null)["ipaddress"] == "127.0.0.5", "the bridge's new address");
                 Assert.False((bool)bridge.Handle("GET", "/api/" + user + "/config", null)["dhcp"]);
             }

@@ -9,7 +9,8 @@ namespace BOSConfig.Editors.General.Settings
     /// <summary>
     /// Presses a CallFunction setting ("Login->", "Reboot->") in the settings grid: asks its Question when it has
     /// one, then calls the node's function on the server. A refusal or an error, or a text the function answers
-    /// with, is shown to the user. The setting itself stays as it is.
+    /// with, is shown to the user; after a call that succeeded the node and its subtree are taken again from the server.
+    /// The setting itself stays as it is.
     /// </summary>
     public class CallFunctionEditor : UITypeEditor
     {
@@ -33,6 +34,19 @@ namespace BOSConfig.Editors.General.Settings
                 if (host.CallFunction(function.FunctionName, function.Parameters ?? new object[0]) is string answer && answer.Length > 0)
                 {
                     MessageBox.Show(answer, function.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                }
+
+                // The function may have changed the node (Hue's Username) or added nodes below it (the devices found):
+                // both are taken again from the server and shown.
+                try
+                {
+                    host.NodeObject.NodeSettings = host.Config.GetNodeCopy(host.Path).NodeObject.NodeSettings;
+                    host.Config.RefreshTreeNode(host);
+                    host.Config.ShowSettings(host);
+                }
+                catch (Exception)
+                {
+                    // The server no longer answers (Reboot-> and Shutdown-> take it down): the node stays as shown.
                 }
             }
             catch (Exception ex)
