@@ -282,6 +282,40 @@ namespace Config.Tests
             }
         }
 
+        [Fact]
+        public void ValuesPanel_AValueSetInTheValueForm_StaysWhenTheCellsEditingEnds()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() => panel.ShowValueSettings(panel.Configuration));
+
+                // The value's cell clicked (it is edited at once), then its right-click Value form sets the value.
+                DataGridView grid = null;
+                NodeValueData value = ui.Invoke(() =>
+                {
+                    grid = Field<DataGridView>(panel.ValuePanel, "dgvObjects");
+                    DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((NodeValueData)r.Tag).Name == "RemoteSupportActivated");
+                    grid.CurrentCell = row.Cells[grid.Columns.IndexOf(Field<DataGridViewColumn>(panel.ValuePanel, "Value"))];
+                    return (NodeValueData)row.Tag;
+                });
+                Assert.True(ui.Invoke(() => grid.IsCurrentCellInEditMode));
+                ui.Form.BeginInvoke((Action)(() => typeof(ValueSettingPanel).GetMethod("SetValue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel.ValuePanel, new object[] { value })));
+                ui.WaitUntil(() => ProgramEditorTests.OpenForm<SetValueForm>() != null, "the Value form");
+                ui.Invoke(() =>
+                {
+                    Field<GenericValueEditor>(ProgramEditorTests.OpenForm<SetValueForm>(), "mEditor").Value = true;
+                    ProgramEditorTests.OpenForm<SetValueForm>().AcceptButton.PerformClick();
+                });
+                ui.WaitUntil(() => Equals(server.Root.GetValue("RemoteSupportActivated"), true), "the value on the server");
+
+                // A click outside the grid (another node) ends the editing: the cell keeps the value set, nothing old is sent back.
+                ui.Invoke(() => grid.EndEdit());
+                Assert.Equal(true, server.Root.GetValue("RemoteSupportActivated"));
+            }
+        }
+
         /// <summary>The value the values grid shows for the value name.</summary>
         private static object ShownValue(ConfiguratorUi ui, ConfigPanel panel, string name)
         {

@@ -91,6 +91,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
                     try
                     {
                         row.Cells[dgvObjects.Columns.IndexOf(Value)].Value = value;
+                        ShowInEditor(row.Cells[dgvObjects.Columns.IndexOf(Value)]);
 
                         if (data.Value is BOSEnum)
                         {
@@ -1004,8 +1005,20 @@ namespace BOSConfig.Editors.Common.Config.Forms
                 foreach (DataGridViewRow row in GetSelectedRows())
                 {
                     row.Cells[dgvObjects.Columns.IndexOf(Value)].Value = SVF.Value;
+                    ShowInEditor(row.Cells[dgvObjects.Columns.IndexOf(Value)]);
                 }
             }
+        }
+
+        /// <summary>
+        /// A value written to the cell being edited (a value cell is edited once clicked) goes to its editor too: when the
+        /// editing ends (another node clicked) the grid takes the editor's value into the cell, and an editor still showing
+        /// the old value sent that back to the node.
+        /// </summary>
+        private void ShowInEditor(DataGridViewCell cell)
+        {
+            if (dgvObjects.IsCurrentCellInEditMode && cell == dgvObjects.CurrentCell && dgvObjects.EditingControl is IDataGridViewEditingControl editor)
+                editor.EditingControlFormattedValue = cell.Value;
         }
 
         /// <summary>
