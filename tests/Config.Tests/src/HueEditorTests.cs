@@ -50,8 +50,8 @@ namespace Config.Tests
 
                 // The configurator takes the node again after the call: its grid shows the Username the login stored,
                 // and after Add Lamps the tree shows the lamps the node added (the lamps' nodes are added as it starts).
+                ui.WaitUntil(() => Equals(hue.GetSetting("Username"), ui.Invoke(() => SettingsGridUi.Items(panel.SettingsGrid).Single(i => i.PropertyDescriptor.Name == "Username").Value)), "the Username in the grid");
                 string user = (string)hue.GetSetting("Username");
-                Assert.Equal(user, ui.Invoke(() => SettingsGridUi.Items(panel.SettingsGrid).Single(i => i.PropertyDescriptor.Name == "Username").Value));
                 ui.WaitUntil(() => hue.GetNode("Lamps").GetChildrenCount() == 2, "the lamps on the server");
                 SettingEditorTests.OpenEditor(ui, panel, hue.Path, "AddLamps");
                 ui.WaitUntil(() => ui.Invoke(() => panel.TreeView.GetNodeWithPath(hue.Path + @"\Lamps")?.Nodes.Count) == 2, "the lamps in the tree");
