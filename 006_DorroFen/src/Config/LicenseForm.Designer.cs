@@ -49,7 +49,7 @@ namespace DorroFen.Config
             // 
             // toolStrip4
             // 
-            toolStrip4.BackColor = System.Drawing.Color.Transparent;
+            toolStrip4.BackColor = System.Drawing.Color.White;
             toolStrip4.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             toolStrip4.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { toolStripButtonReport, toolStripButtonRegister, toolStripButtonUpgrade, toolStripButtonUpdate, toolStripSeparator1, toolStripButtonRefresh });
             toolStrip4.Location = new System.Drawing.Point(10, 10);

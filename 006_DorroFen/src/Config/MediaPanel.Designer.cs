@@ -43,7 +43,7 @@ namespace DorroFen.Config {
             // 
             // toolStrip2
             // 
-            toolStrip2.BackColor = System.Drawing.Color.Transparent;
+            toolStrip2.BackColor = System.Drawing.Color.White;
             toolStrip2.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             toolStrip2.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { toolStripButtonMergeDefault, toolStripButtonLoadDefault });
             toolStrip2.Location = new System.Drawing.Point(0, 0);

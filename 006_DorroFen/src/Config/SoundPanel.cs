@@ -145,7 +145,7 @@ namespace DorroFen.Config
             // 
             // toolStrip2
             // 
-            this.toolStrip2.BackColor = Color.Transparent;
+            this.toolStrip2.BackColor = Color.White;
             this.toolStrip2.GripStyle = ToolStripGripStyle.Hidden;
             this.toolStrip2.Items.AddRange(new ToolStripItem[] {
             this.toolStripButtonPlay,

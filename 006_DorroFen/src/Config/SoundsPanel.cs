@@ -190,7 +190,7 @@ namespace DorroFen.Config
             // 
             // toolStrip3
             // 
-            this.toolStrip3.BackColor = Color.Transparent;
+            this.toolStrip3.BackColor = Color.White;
             this.toolStrip3.GripStyle = ToolStripGripStyle.Hidden;
             this.toolStrip3.Items.AddRange(new ToolStripItem[] {
                 this.toolStripButton2,

@@ -31,7 +31,7 @@ namespace DorroFen.Config {
             // 
             // toolStrip1
             // 
-            toolStrip1.BackColor = System.Drawing.Color.Transparent;
+            toolStrip1.BackColor = System.Drawing.SystemColors.Control;
             toolStrip1.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             toolStrip1.ImageScalingSize = new System.Drawing.Size(18, 18);
             toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { toolStripButtonReboot, toolStripButtonShutdown });

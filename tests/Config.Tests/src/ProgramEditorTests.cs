@@ -53,6 +53,8 @@ namespace Config.Tests
                 });
                 ui.WaitUntil(() => ((If)program.GetSetting("Commands")).CommandList.Count == 2, "the commands on the server");
                 Assert.Equal(new[] { "Delay: 1 Seconds", @"Tasks\Output.Value = 5" }, ((If)program.GetSetting("Commands")).CommandList.Select(c => c.ToString()));
+                // Mono's system renderer clears a tool strip with its BackColor: a transparent one is a black bar that hides Add.
+                Assert.All(ui.Invoke(() => Descendants(panel).OfType<ToolStrip>().Where(s => s.RenderMode == ToolStripRenderMode.System).ToList()), s => Assert.Equal(255, s.BackColor.A));
 
                 // The trigger fires on the server: the program sets Output after the delay.
                 input.SetValue("Value", true);

@@ -42,6 +42,7 @@ namespace Config.Tests
                 ui.Invoke(() =>
                 {
                     AddDataLoggerReference form = OpenForm<AddDataLoggerReference>();
+                    Assert.Equal(255, Field<ToolStrip>(form, "toolStrip1").BackColor.A); // not a black bar under Mono's system renderer
                     Field<NodeTreeView>(form, "mNodeTreeView").SelectPath(log.Path);
                     form.AcceptButton.PerformClick();
                 });

@@ -205,7 +205,7 @@ namespace BOSConfig.Editors.Theme.Config
             // 
             // toolStrip1
             // 
-            this.toolStrip1.BackColor = Color.Transparent;
+            this.toolStrip1.BackColor = SystemColors.Control;
             this.toolStrip1.GripStyle = ToolStripGripStyle.Hidden;
             this.toolStrip1.Items.AddRange(new ToolStripItem[]{
             this.buttonSource,this.buttonValues});

@@ -213,7 +213,7 @@ namespace BOSConfig.Editors.Theme.Config
             // 
             // toolStripClone
             // 
-            this.toolStripClone.BackColor = System.Drawing.Color.Transparent;
+            this.toolStripClone.BackColor = System.Drawing.Color.White;
             this.toolStripClone.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripButtonClearReference,
             this.toolStripButtonEditMaster});

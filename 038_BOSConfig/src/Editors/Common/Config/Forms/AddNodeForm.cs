@@ -276,7 +276,7 @@ public class AddNodeForm : Form
         // 
         // toolStrip2
         // 
-        toolStrip2.BackColor = Color.Transparent;
+        toolStrip2.BackColor = SystemColors.Control;
         toolStrip2.GripStyle = ToolStripGripStyle.Hidden;
         toolStrip2.Items.AddRange(new ToolStripItem[]
         {

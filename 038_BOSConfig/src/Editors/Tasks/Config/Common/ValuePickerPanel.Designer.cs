@@ -164,7 +164,7 @@ namespace BOSConfig.Editors.Tasks.Config.Common
       // 
       // toolStrip1
       // 
-      this.toolStrip1.BackColor = System.Drawing.Color.Transparent;
+      this.toolStrip1.BackColor = System.Drawing.SystemColors.Control;
       this.toolStrip1.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
       this.toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.buttonSource,

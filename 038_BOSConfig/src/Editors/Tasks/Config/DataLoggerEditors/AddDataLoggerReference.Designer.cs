@@ -82,7 +82,7 @@ namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors
             // 
             // toolStrip1
             // 
-            toolStrip1.BackColor = System.Drawing.Color.Transparent;
+            toolStrip1.BackColor = System.Drawing.SystemColors.Control;
             toolStrip1.Dock = System.Windows.Forms.DockStyle.Top;
             toolStrip1.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { buttonSource });

@@ -57,7 +57,7 @@ namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors
             // 
             // toolStrip1
             // 
-            toolStrip1.BackColor = System.Drawing.Color.Transparent;
+            toolStrip1.BackColor = System.Drawing.Color.White;
             toolStrip1.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { toolStripButtonBackup, toolStripButtonRestore });
             toolStrip1.Location = new System.Drawing.Point(0, 0);

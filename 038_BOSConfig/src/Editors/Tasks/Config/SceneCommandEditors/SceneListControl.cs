@@ -899,7 +899,7 @@ namespace BOSConfig.Editors.Tasks.Config.SceneCommandEditors
             // 
             // toolStrip1
             // 
-            toolStrip1.BackColor = Color.Transparent;
+            toolStrip1.BackColor = Color.White;
             toolStrip1.GripStyle = ToolStripGripStyle.Hidden;
             toolStrip1.Items.AddRange(new ToolStripItem[] { toolStripButtonAddMultiple, toolStripButtonDelete, toolStripButtonEdit, toolStripButtonSync, toolStripSeparator2, toolStripButtonCopy, toolStripButtonPaste, toolStripButtonCut, toolStripSeparator5, toolStripButtonTop, toolStripButtonUp, toolStripButton, toolStripButtonBottom });
             toolStrip1.Location = new Point(0, 0);

@@ -48,7 +48,7 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
             // 
             // toolStripUp
             // 
-            this.toolStripUp.BackColor = System.Drawing.Color.Transparent;
+            this.toolStripUp.BackColor = System.Drawing.Color.White;
             this.toolStripUp.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripDropDownButton1,
             this.toolStripButtonEdit,

@@ -320,7 +320,7 @@ public class ScheduleTimeEventsControl : ConfigControlBase
             // 
             // toolStrip1
             // 
-            toolStrip1.BackColor = Color.Transparent;
+            toolStrip1.BackColor = Color.White;
             toolStrip1.GripStyle = ToolStripGripStyle.Hidden;
             toolStrip1.Items.AddRange(new ToolStripItem[] {toolStripButtonAdd, toolStripButtonEdit, toolStripButtonDelete});
             toolStrip1.Location = new Point(0, 0);

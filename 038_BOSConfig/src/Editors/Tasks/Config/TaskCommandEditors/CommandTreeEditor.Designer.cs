@@ -77,7 +77,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
             // 
             // toolStripUp
             // 
-            this.toolStripUp.BackColor = System.Drawing.Color.Transparent;
+            this.toolStripUp.BackColor = System.Drawing.Color.White;
             this.toolStripUp.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             this.toolStripUp.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripButtonAdd,

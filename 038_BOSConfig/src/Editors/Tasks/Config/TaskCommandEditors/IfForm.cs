@@ -752,7 +752,7 @@ public class IfForm : Form, ICommandEditor
         // 
         // toolStripTop
         // 
-        toolStripTop.BackColor = Color.Transparent;
+        toolStripTop.BackColor = SystemColors.Control;
         toolStripTop.Items.AddRange(new ToolStripItem[] { toolStripButtonAdd, toolStripButtonEdit, toolStripButtonDelete, toolStripSeparator4, toolStripButtonCopy, toolStripButtonPaste, toolStripButtonCut, toolStripSeparator5, toolStripButtonUp, toolStripButtonDown });
         toolStripTop.LayoutStyle = ToolStripLayoutStyle.Flow;
         toolStripTop.Location = new Point(0, 200);
