@@ -578,7 +578,9 @@ namespace Sonos.StandIn
                     var stream = client.GetStream();
                     var bytes = Encoding.UTF8.GetBytes(request);
                     stream.Write(bytes, 0, bytes.Length);
-                    Log?.Invoke("NOTIFY " + subscriber.Sid + " " + ReadHeader(stream).Split('\r')[0]);
+                    // Read outside Log?.Invoke, whose argument is not evaluated without a listener: the lock holds until the answer.
+                    var answer = ReadHeader(stream).Split('\r')[0];
+                    Log?.Invoke("NOTIFY " + subscriber.Sid + " " + answer);
                 }
                 catch (Exception ex)
                 {
