@@ -68,13 +68,37 @@ namespace BOSServer.Tests
             }
         }
 
+        /// <summary>
+        /// A loopback port free now, below Linux's ephemeral range (32768-60999): a port the system handed out there could be
+        /// taken by another test process's outgoing connection before the server binds it. Each port is handed out once.
+        /// </summary>
         public static int FreePort()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            lock (sHandedOut)
+            {
+                while (true)
+                {
+                    int port = sRandom.Next(20000, 32000);
+                    if (!sHandedOut.Add(port))
+                    {
+                        continue;
+                    }
+
+                    try
+                    {
+                        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+                        listener.Start();
+                        listener.Stop();
+                        return port;
+                    }
+                    catch (SocketException)
+                    {
+                    }
+                }
+            }
         }
+
+        private static readonly System.Collections.Generic.HashSet<int> sHandedOut = new System.Collections.Generic.HashSet<int>();
+        private static readonly Random sRandom = new Random(Environment.TickCount ^ System.Diagnostics.Process.GetCurrentProcess().Id << 8);
     }
 }
