@@ -48,5 +48,11 @@ namespace BOSCommon.NameSpace
         {
             get { return Attribute.HasTemplates; }
         }
+
+        /// <summary>The display name (AddUI's Control box and a new control's Name).</summary>
+        public override string ToString()
+        {
+            return DisplayName;
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace Config.Tests
             using (var ui = new ConfiguratorUi())
             {
                 NodeHost light = server.Root.GetNode("Tasks").AddSubnode("Light", new RenriLia.Tasks.Variable.Boolean());
+                NodeHost schedule = server.Root.GetNode("Tasks").AddSubnode("Sched1", new RenriLia.Tasks.Schedule());
                 NodeHost theme = server.Root.GetNode("Themes").AddSubnode("Home", new MainNode());
                 NodeHost page = theme.AddSubnode("Living Room", new PanelNode());
                 var serverPanel = (PanelNode)page.NodeObject;
@@ -58,13 +59,20 @@ namespace Config.Tests
                 var started = Assert.IsAssignableFrom<IValueControl>(((PanelNode)page.NodeObject).Controls[2]);
                 Assert.Equal((server.Root.Path, "Started"), (started.ObjectValue.ObjectName, started.ObjectValue.PropertyName));
 
+                // A control type with no value (the schedule's) is named by the type; the designer's copy (which Living's
+                // Controls editor shows) is the one the server holds, its object and image resolved.
+                AddThroughAddUI(ui, designer, schedule.Path, "Schedule");
+                ui.WaitUntil(() => ui.Invoke(() => designer.Panel.Controls.Count == 4 && !((ButtonObject)designer.Panel.Controls[3]).CMObject.Error
+                    && !((ButtonObject)designer.Panel.Controls[3]).Image.Error), "the schedule's control in the designer, resolved");
+                Assert.Equal("Schedule", ((PanelNode)page.NodeObject).Controls[3].Name);
+
                 // The mouse back over the designer's page (the web view shows the page's text, here none) moves on.
                 ui.Invoke(() => typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(Descendants(designer).OfType<LinkLabel>().Single(), new object[] { new MouseEventArgs(MouseButtons.None, 0, 10, 10, 0) }));
             }
         }
 
-        /// <summary>AddUI from the designer: the node at path picked with its value's control type, then Add (on the window's thread, so an error box does not block).</summary>
+        /// <summary>AddUI from the designer: the node at path picked with its value's control type (a type with no value by its name), then Add (on the window's thread, so an error box does not block).</summary>
         private static void AddThroughAddUI(ConfiguratorUi ui, ThemeEditorWeb designer, string path, string valueName)
         {
             ui.Invoke(() => designer.OnMessageReceived(new InvokeData { Function = "SelectedControl", Data = "" }));
@@ -76,7 +84,7 @@ namespace Config.Tests
                 AddUI form = OpenForm<AddUI>();
                 Field<NodeTreeView>(form, "mNodeTreeView").SelectPath(path);
                 ComboBox types = Field<ComboBox>(form, "comboBoxType");
-                types.SelectedItem = types.Items.OfType<ValueControlTypeInfo>().First(c => c.ValueName == valueName);
+                types.SelectedItem = types.Items.OfType<ControlTypeInfo>().First(c => ((c as ValueControlTypeInfo)?.ValueName ?? c.ToString()) == valueName);
                 form.AcceptButton.PerformClick();
             })));
         }

@@ -522,7 +522,10 @@ namespace BOSConfig.Editors.Theme.Config
         private async Task SetControlsAsync(bool restart = false)
         {
             Panel.UpdateIds();
-            Panel.Controls = (List<IThemeControl>)await mConfig.SetSettingAsync(this.Node, "Controls", Panel.Controls, CancellationToken.None, restart);
+            await mConfig.SetSettingAsync(this.Node, "Controls", Panel.Controls, CancellationToken.None, restart);
+            // AddUI builds its control uninitialised: the list is taken again as the server holds it, its references resolved.
+            Panel.Controls = ((PanelBase)mConfig.GetNodeCopy(Node.Path).NodeObject).Controls;
+            Node.InitReferences();
             Panel.RefreshNodeSettings();
             SelectControls();
             EnableButtons();
