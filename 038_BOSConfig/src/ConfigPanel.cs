@@ -507,32 +507,11 @@ namespace BOSConfig
             MessageBox.Show(this, info == null ? typeString : info.DisplayName + Environment.NewLine + Environment.NewLine + info.Info, "Help", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
+        /// <summary>The settings outside the node at path that reference it or a node below it, as the server's Remove finds them (also a message's recipients).</summary>
         public List<string> FindExternalUsages(string path)
         {
-            var usages = new List<string>();
-            foreach (NodeHost host in Configuration)
-            {
-                if (host.NodeObject == null || IsAtOrBelow(host.Path, path))
-                {
-                    continue;
-                }
-
-                foreach (PropertyInfo property in host.NodeObject.GetSettingProperties().Where(p => typeof(ReferenceBase).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0))
-                {
-                    string target = (property.GetValue(host.NodeObject, null) as ReferenceBase)?.ReferencedHost?.Path;
-                    if (target != null && IsAtOrBelow(target, path))
-                    {
-                        usages.Add(host.Path + " (" + property.Name + ")");
-                    }
-                }
-            }
-
-            return usages;
-        }
-
-        private static bool IsAtOrBelow(string path, string parentPath)
-        {
-            return path == parentPath || path.StartsWith(parentPath + NodeHost.PathSeparator);
+            var removed = new HashSet<NodeHost>(Configuration.GetNode(path));
+            return Configuration.FindUsages(removed).Where(u => !removed.Contains(u.Host)).Select(u => u.Host.Path + " (" + u.SettingName + ")").Distinct().ToList();
         }
 
         public Image GetIcon(string icon, int size)

@@ -10,6 +10,7 @@ using DorroFen.Helpers;
 using RenriLia.Tasks.Messaging;
 using SmtpStub;
 using TelvaZo.Nodes;
+using UICommon.Controls;
 using Xunit;
 using static Config.Tests.ProgramEditorTests;
 using static Config.Tests.SettingEditorTests;
@@ -104,6 +105,30 @@ namespace Config.Tests
                 Pick(ui, panel, incoming.Path, "AddressBook", "Hal");
                 ui.WaitUntil(() => Persons(incoming, "AddressBook").Count == 1, "the sender on the server");
                 Assert.Equal("Hal", incoming.GetSetting("AddressBook").ToString());
+            }
+        }
+
+        [Fact]
+        public void DeletingARecipient_InTheTree_AsksAboutItsMessage_AndNoKeepsTheUser()
+        {
+            using (var ui = new ConfiguratorUi())
+            {
+                NodeHost ivy = mServer.Root.UsersHost.AddSubnode("Ivy", new DorroFen.User());
+                NodeHost message = mServer.Root.MessagesHost.AddSubnode("Leak", new OutgoingMessage());
+                message.SetSetting("AddressBook", new Addresses { Persons = { new Person { ObjectName = ivy.Path } } });
+                ConfigPanel panel = ui.ConnectAsAdmin(mServer);
+                ui.Invoke(() =>
+                {
+                    panel.TreeView.SelectPath(ivy.Path);
+                    panel.TreeView.BeginInvoke((Action)panel.TreeView.DeleteNode);
+                });
+
+                ui.WaitUntil(() => ui.Invoke(() => OpenForm<AdvancedMessageBox>()) != null, "the linked-objects question");
+                Assert.Equal(message.Path + " (AddressBook)", ui.Invoke(() => OpenForm<AdvancedMessageBox>().Controls.OfType<TextBox>().Single().Text.Trim()));
+                ui.Invoke(() => OpenForm<AdvancedMessageBox>().CancelButton.PerformClick());
+                ui.WaitUntil(() => ui.Invoke(() => OpenForm<AdvancedMessageBox>()) == null, "the question to close");
+                Assert.NotNull(mServer.Root.GetNode(ivy.Path));
+                Assert.NotNull(ui.Invoke(() => panel.Configuration.GetNode(ivy.Path)));
             }
         }
 

@@ -165,13 +165,13 @@ namespace BOSCommon.Node.Common
             return StopTreeAsync();
         }
 
-        private IEnumerable<(ReferenceBase Reference, string SettingName)> FindUsages()
+        private IEnumerable<(NodeHost Host, ReferenceBase Reference, string SettingName)> FindUsages()
         {
             return FindUsages(new HashSet<NodeHost> { this });
         }
 
-        /// <summary>The references in the settings of the tree this node is in (also those held deeper, as a message's recipients) that point at one of the targets.</summary>
-        private IEnumerable<(ReferenceBase Reference, string SettingName)> FindUsages(HashSet<NodeHost> targets)
+        /// <summary>The references in the settings of the tree this node is in (also those held deeper, as a message's recipients) that point at one of the targets, with the node holding each.</summary>
+        public IEnumerable<(NodeHost Host, ReferenceBase Reference, string SettingName)> FindUsages(HashSet<NodeHost> targets)
         {
             NodeHost root = BuildingNode ?? this;
             foreach (NodeHost host in root)
@@ -195,7 +195,7 @@ namespace BOSCommon.Node.Common
                     {
                         if (reference.ReferencedHost != null && targets.Contains(reference.ReferencedHost))
                         {
-                            yield return (reference, property.Name);
+                            yield return (host, reference, property.Name);
                         }
                     }
                 }
