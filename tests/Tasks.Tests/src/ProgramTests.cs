@@ -115,6 +115,29 @@ namespace Tasks.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task TriggersChangedWhileRunning_RunItOnTheNewTriggerOnly()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost old = server.Tasks.AddSubnode("Old", new IntegerVariable());
+                NodeHost input = server.Tasks.AddSubnode("Input", new IntegerVariable());
+                NodeHost program = server.Tasks.AddSubnode("Program", new Program());
+                RunningServer.SetAsConfigurator(program, "Triggers", new Triggers { TriggerList = { new IfTrigger { Reference = RunningServer.ValueOf(old), Condition = IfTrigger.ConditionTypes.ValueChanged } } });
+                await program.StartTreeAsync();
+                int runs = 0;
+                server.Root.NodePropertyChanged += (sender, e) => runs += e.Node == program && e.PropertyName == "Running" && (bool)program.GetValue("Running") ? 1 : 0;
+
+                // Stopped on the old trigger, the program lets go of it; started on the new one.
+                RunningServer.SetAsConfigurator(program, "Triggers", new Triggers { TriggerList = { new IfTrigger { Reference = RunningServer.ValueOf(input), Condition = IfTrigger.ConditionTypes.ValueChanged } } });
+                await program.StartTreeAsync();
+                old.SetValue("Value", 1);
+                input.SetValue("Value", 1);
+                Assert.True(RunningServer.WaitFor(() => runs == 1));
+                Assert.False(RunningServer.WaitFor(() => runs > 1, 1000));
+            }
+        }
+
+        [Fact]
         public void Trigger_WithoutChange_DoesNotRun()
         {
             using (var server = new RunningServer())

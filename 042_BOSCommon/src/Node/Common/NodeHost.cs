@@ -716,15 +716,17 @@ namespace BOSCommon.Node.Common
         /// started node is stopped and started again. One change runs at a time per node, so a
         /// restart and a stop of the tree can't overlap. With init, a restarted node is initialised
         /// again between stop and start, its OnInit taking its current values (not the loaded ones).
+        /// set runs after the stop (at once when there is none), so the node stops as it ran.
         /// Errors are reported.
         /// </summary>
-        private async Task ChangeStateAsync(bool start, bool restart, bool init = false)
+        private async Task ChangeStateAsync(bool start, bool restart, bool init = false, Action set = null)
         {
             await mLifecycleLock.WaitAsync().ConfigureAwait(false);
             try
             {
                 if (restart ? !mStarted : mStarted == start)
                 {
+                    set?.Invoke();
                     return;
                 }
 
@@ -732,6 +734,7 @@ namespace BOSCommon.Node.Common
                 {
                     mStarted = false;
                     await RunAsync(() => mNodeObject?.StopAsync(), "Error stopping node.");
+                    set?.Invoke();
                     if (init && mNodeObject != null)
                     {
                         mNodeObject.SavedValues.Clear();
@@ -862,19 +865,25 @@ namespace BOSCommon.Node.Common
 
         /// <summary>
         /// Sets the node's [NodeSetting] property of this name (the value is converted to its
-        /// type). With restart, a started node whose setting has NodeSetting.Restart is then
-        /// stopped, initialised again (the objects in its settings and OnInit, which builds e.g. a
-        /// device's driver from the new setting) and started (in the background; errors are reported).
+        /// type). With restart, a started node whose setting has NodeSetting.Restart is first
+        /// stopped as it ran (on the old value), then set, initialised again (the objects in its settings
+        /// and OnInit, which builds e.g. a device's driver from the new setting) and started (in the
+        /// background; errors are reported).
         /// Returns the setting as the node now holds it.
         /// </summary>
         public object SetSetting(string name, object value, bool restart = true)
         {
             PropertyInfo property = GetProperty(name, typeof(NodeSettingAttribute));
             ServerClient?.SetSetting(Path, name, value);
-            SetProperty(property, value);
             if (restart && mStarted && property.GetCustomAttribute<NodeSettingAttribute>(true).Restart)
             {
-                Task.Run(() => ChangeStateAsync(false, true, true));
+                var set = new Task(() => SetProperty(property, value));
+                Task.Run(() => ChangeStateAsync(false, true, true, set.RunSynchronously));
+                set.GetAwaiter().GetResult();
+            }
+            else
+            {
+                SetProperty(property, value);
             }
 
             return property.GetValue(mNodeObject, null);
