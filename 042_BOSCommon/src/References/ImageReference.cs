@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using BOSCommon.Object.Attributes;
 using BOSCommon.References.Common;
 
 namespace BOSCommon.References
@@ -9,6 +10,7 @@ namespace BOSCommon.References
     /// in full or relative to the images folder.
     /// </summary>
     [Serializable]
+    [Editor("TypeEditors.ImagePathTypeEditor")]
     public partial class ImageReference : ReferenceBase
     {
         /// <summary>Tree path of the images folder.</summary>
@@ -21,6 +23,12 @@ namespace BOSCommon.References
         public ImageReference(string path)
         {
             ObjectName = path ?? string.Empty;
+        }
+
+        /// <summary>A copy of the reference (the image editor's pick), resolved as the original is.</summary>
+        public ImageReference(ImageReference image) : this(image?.ObjectName)
+        {
+            ReferencedHost = image?.ReferencedHost;
         }
 
         public ImageReference(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)

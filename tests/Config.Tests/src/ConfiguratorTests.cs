@@ -8,6 +8,7 @@ using BOSCommon.Node.Common;
 using BOSConfig;
 using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.Common.Config.Forms;
+using BOSConfig.Editors.Common.Config.Media;
 using DorroFen.Helpers;
 using GSMModemStub;
 using RenriLia.Tasks.Messaging;
@@ -206,6 +207,38 @@ namespace Config.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("BOS_CLOUD_URL", null);
+            }
+        }
+
+        [Fact]
+        public void UsersPlaySound_WithTheSoundPickedInItsEditor_ReachesTheServer()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                server.Root.GetNode(@"General\Files\Sounds").AddSubnode("Bell.mp3", new DorroFen.MediaFile.SoundFile());
+                var admin = (DorroFen.User)server.Root.GetNode(@"General\Users\Admin").NodeObject;
+                DateTime before = DateTime.Now.AddSeconds(-1);
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+
+                // The Play Sound parameter's "..." button opens SoundsEditor, where the sound is picked.
+                ui.Form.BeginInvoke((Action)(() =>
+                {
+                    panel.TreeView.SelectPath(@"General\Users");
+                    Field<ToolStripMenuItem>(panel.TreeView, "toolStripMenuItemFunctions").PerformClick();
+                    Field<ListView>(panel.FunctionPanel, "mFunctions").Items.Cast<ListViewItem>().Single(i => i.Text == "Play Sound").Selected = true;
+                    Field<Button>(panel.FunctionPanel.Controls.Find("0", true).Single(), "mButton").PerformClick();
+                }));
+                ui.WaitUntil(() => ProgramEditorTests.OpenForm<SoundsEditor>() != null, "the sound picker");
+                ui.Invoke(() =>
+                {
+                    Field<NodeTreeView>(Field<SoundSelector>(ProgramEditorTests.OpenForm<SoundsEditor>(), "mSelector"), "imageTreeView1").SelectPath(@"General\Files\Sounds\Bell.mp3");
+                    ProgramEditorTests.OpenForm<SoundsEditor>().AcceptButton.PerformClick();
+                });
+                ui.WaitUntil(() => ui.Invoke(() => Field<TextBox>(panel.FunctionPanel.Controls.Find("0", true).Single(), "mText").Text) == "Bell.mp3", "the sound in the parameter");
+                ui.Invoke(() => Field<Button>(panel.FunctionPanel, "mCall").PerformClick());
+
+                ui.WaitUntil(() => admin.GetClientActions(before, "").Any(a => (a.Action as BOSCommon.Client.Actions.PlaySound)?.Sound == "Bell.mp3"), "the sound played for the user on the server");
             }
         }
 

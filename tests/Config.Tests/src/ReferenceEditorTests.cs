@@ -2,9 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using BOSCommon.Node.Common;
+using BOSCommon.References;
 using BOSCommon.References.Common;
 using BOSConfig;
 using BOSConfig.Editors.Common.Config.Controls;
+using BOSConfig.Editors.Common.Config.Media;
 using BOSConfig.Editors.General.Config.Forms;
 using BOSConfig.Editors.Tasks.Config.TaskCommandEditors;
 using TelvaZo.Nodes;
@@ -16,7 +18,8 @@ namespace Config.Tests
 {
     /// <summary>
     /// Reference settings picked in their editors from the settings grid (008's value references in
-    /// PropertySelectorTypeEditor, a theme panel's Clone in ObjectReferenceTypeEditor), against one started server.
+    /// PropertySelectorTypeEditor, a theme panel's Clone in ObjectReferenceTypeEditor and its Background Image in
+    /// ImagePathTypeEditor), against one started server.
     /// </summary>
     public class ReferenceEditorTests : IClassFixture<TestServer>
     {
@@ -89,6 +92,27 @@ namespace Config.Tests
                     OpenForm<ObjectReferenceForm>().AcceptButton.PerformClick();
                 });
                 ui.WaitUntil(() => ((ReferenceBase)page.GetSetting("MasterPanel")).ObjectName == master.Path, "the clone on the server");
+            }
+        }
+
+        [Fact]
+        public void ThemePanelBackgroundImage_PickedInItsEditor_ReachesTheServer_AndShowsInTheGrid()
+        {
+            NodeHost theme = mServer.Root.GetNode("Themes").AddSubnode("Garden", new MainNode());
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(mServer);
+
+                OpenEditor(ui, panel, theme.Path, "BackgroundImage");
+                ui.WaitUntil(() => OpenForm<ImagesEditor>() != null, "the image picker");
+                ui.Invoke(() =>
+                {
+                    TreeView tree = Field<TreeView>(OpenForm<ImagesEditor>(), "mTree");
+                    tree.SelectedNode = All(tree.Nodes).Single(n => ((NodeHost)n.Tag).Path == ImageReference.ImagesPath + @"\Clock.svg");
+                    OpenForm<ImagesEditor>().AcceptButton.PerformClick();
+                });
+                ui.WaitUntil(() => ((ReferenceBase)theme.GetSetting("BackgroundImage")).ObjectName == "Clock.svg", "the background image on the server");
+                Assert.Equal("Clock.svg", ui.Invoke(() => SettingsGridUi.Items(panel.SettingsGrid).Single(i => i.PropertyDescriptor.Name == "BackgroundImage").Value.ToString()));
             }
         }
 

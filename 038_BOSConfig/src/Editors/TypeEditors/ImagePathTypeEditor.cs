@@ -7,9 +7,7 @@ using System.Windows.Forms.Design;
 using BOSConfig.Editors.Common.Config.Media;
 using BOSConfig.Editors.Common.Config.SettingsAdapters;
 using BOSCommon.Interfaces;
-using BOSConfig.Editors.ProjectEditor.Forms;
 using System.Drawing;
-using BOSCommon.Config.Helpers;
 using BOSCommon.References;
 
 namespace BOSConfig.Editors.TypeEditors
@@ -103,7 +101,7 @@ namespace BOSConfig.Editors.TypeEditors
 			{
 				ImageReference ir = (ImageReference)e.Value;
 				// The image is fetched at the cell height so it fits the preview box.
-				Bitmap image = BitmapGet.GetMedia(mConfig.Configuration, ir, e.Bounds.Height);
+				Bitmap image = mConfig.GetMedia(ir, e.Bounds.Height) as Bitmap;
 				if (image != null)
 				{
 					e.Graphics.DrawImage(image, e.Bounds);

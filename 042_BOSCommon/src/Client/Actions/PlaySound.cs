@@ -1,4 +1,5 @@
 using System;
+using BOSCommon.Object.Attributes;
 
 namespace BOSCommon.Client.Actions
 {
@@ -6,6 +7,7 @@ namespace BOSCommon.Client.Actions
     /// Client action: play a sound file of the media library.
     /// </summary>
     [Serializable]
+    [Editor("General.TypeEditors.SoundPathTypeEditor")]
     public class PlaySound
     {
         /// <summary>Path of the sound file; empty for none.</summary>

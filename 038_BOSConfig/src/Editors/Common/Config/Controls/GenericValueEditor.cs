@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
+using System.Reflection;
 using System.Windows.Forms.Design;
+using BOSCommon.Config;
 using BOSCommon.ValueTypes;
 
 namespace BOSConfig.Editors.Common.Config.Controls
@@ -44,7 +46,7 @@ namespace BOSConfig.Editors.Common.Config.Controls
 
         public event EventHandler ValueChanged;
 
-        /// <summary>Type of the values edited; null: the type of the value set.</summary>
+        /// <summary>Type of the values edited; null: the type of the value set. Its own editor (the type's [Editor]), if any, becomes Editor.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Type EditedType
         {
@@ -52,6 +54,8 @@ namespace BOSConfig.Editors.Common.Config.Controls
             set
             {
                 mEditedType = value;
+                Type editor = ConfigEditorTypes.Find(value?.GetCustomAttribute<BOSCommon.Object.Attributes.EditorAttribute>(true)?.Editor);
+                mEditor = typeof(UITypeEditor).IsAssignableFrom(editor) ? (UITypeEditor)Activator.CreateInstance(editor) : null;
                 ShowValue();
             }
         }

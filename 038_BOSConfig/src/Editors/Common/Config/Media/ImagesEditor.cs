@@ -10,6 +10,8 @@ namespace BOSConfig.Editors.Common.Config.Media
     public class ImagesEditor : Form
     {
         private readonly TreeView mTree = new TreeView { Dock = DockStyle.Fill, HideSelection = false, Name = "treeImages" };
+        // Mono's tree forgets its selected node once the dialog is closed, so the choice is kept here.
+        private NodeHost mSelected;
 
         public ImagesEditor()
         {
@@ -18,6 +20,7 @@ namespace BOSConfig.Editors.Common.Config.Media
             ClientSize = new Size(360, 420);
             Controls.Add(mTree);
             DialogButtons.Add(this);
+            mTree.AfterSelect += (s, e) => mSelected = e.Node?.Tag as NodeHost;
             mTree.NodeMouseDoubleClick += (s, e) =>
             {
                 DialogResult = DialogResult.OK;
@@ -26,12 +29,12 @@ namespace BOSConfig.Editors.Common.Config.Media
         }
 
         /// <summary>The image chosen (relative to the images folder); null when a folder or nothing is selected.</summary>
-        public ImageReference SelectedItem => mTree.SelectedNode?.Tag is NodeHost host && host.NodeObject is IMediaFile
-            ? new ImageReference(host.Path.Substring(ImageReference.ImagesPath.Length + 1))
+        public ImageReference SelectedItem => mSelected?.NodeObject is IMediaFile
+            ? new ImageReference(mSelected.Path.Substring(ImageReference.ImagesPath.Length + 1)) { ReferencedHost = mSelected }
             : null;
 
-        /// <summary>Shows the images of the session's configuration and selects the current one.</summary>
-        public void ShowData(IConfig config, ImageReference current)
+        /// <summary>Shows the images of the session's configuration and selects the current one (the same images for any setting: propertyName, the grid's row, does not change them).</summary>
+        public void ShowData(IConfig config, ImageReference current, string propertyName = null)
         {
             mTree.Nodes.Clear();
             NodeHost images = config.Configuration?.GetNode(ImageReference.ImagesPath);

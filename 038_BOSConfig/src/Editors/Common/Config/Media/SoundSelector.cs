@@ -35,7 +35,7 @@ namespace BOSConfig.Editors.Common.Config.Media
             imageTreeView1.ShowConfiguration(config, mSoundsHost,  false);
             // The tree must be filled by ShowConfiguration before SelectPath can find the node for
             // currentValue.
-            imageTreeView1.SelectPath(currentValue);
+            imageTreeView1.SelectPath(mSoundsHost.Path + "\\" + currentValue);
          }
 
         private void imageTreeView1_AfterSelect(object sender, TreeViewEventArgs e)
