@@ -368,6 +368,11 @@ namespace BOSConfig
                     {
                         mLastChange = values.LastChange;
                         TakeValues(host, values, since > 0);
+                        // A node added, removed or renamed below it on the server (the devices Get Devices finds): the tree takes them again.
+                        if (values.SubtreeStamp != host.SubtreeStamp)
+                        {
+                            RefreshTreeNode(host);
+                        }
                     }
                 });
             });

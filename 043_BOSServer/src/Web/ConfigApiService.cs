@@ -219,7 +219,7 @@ namespace BOSServer.Web
         /// </summary>
         private static ConfigValuesResult GetValues(NodeHost host, long since)
         {
-            var result = new ConfigValuesResult { LastChange = NodeHost.LastChange, Changed = host.ChangedSince(since) };
+            var result = new ConfigValuesResult { LastChange = NodeHost.LastChange, Changed = host.ChangedSince(since), SubtreeStamp = host.SubtreeStamp };
             if (host.NodeObject == null)
             {
                 return result;

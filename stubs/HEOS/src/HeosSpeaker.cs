@@ -59,6 +59,9 @@ namespace HEOS.StandIn
 
         public int SsdpPort => ((IPEndPoint)mSsdp.Client.LocalEndPoint).Port;
 
+        /// <summary>How long it waits before it answers an SSDP search, in milliseconds (a real speaker answers within the search's MX seconds).</summary>
+        public int SsdpDelay { get; set; }
+
         /// <summary>The command lines received, in order.</summary>
         public string[] Received
         {
@@ -353,6 +356,7 @@ namespace HEOS.StandIn
                 {
                     var answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nCACHE-CONTROL: max-age=180\r\nEXT:\r\nLOCATION: http://" + mAddress +
                         ":60006/upnp/desc/aios_device/aios_device.xml\r\nST: " + DeviceType + "\r\nUSN: uuid:standin-" + Pid + "::" + DeviceType + "\r\n\r\n");
+                    Thread.Sleep(SsdpDelay);
                     mSsdp.Send(answer, answer.Length, remote);
                 }
             }

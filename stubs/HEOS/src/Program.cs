@@ -6,7 +6,7 @@ namespace HEOS.StandIn
 {
     /// <summary>
     /// Runs the stand-in on the address of the first argument (default 127.0.0.1; HEOS's port 1255 is
-    /// fixed) and answers SSDP searches on the UDP port of the second (default 1900). Typing "play",
+    /// fixed) and answers SSDP searches on the UDP port of the second (default 1900), after the milliseconds of the third (default 0). Typing "play",
     /// "pause", "stop", "volume N" or "mute on|off" changes the speaker as its own buttons would and
     /// sends the events; an empty line quits.
     /// </summary>
@@ -16,6 +16,7 @@ namespace HEOS.StandIn
         {
             var address = IPAddress.Parse(args.Length > 0 ? args[0] : "127.0.0.1");
             using var speaker = new HeosSpeaker(address, args.Length > 1 ? int.Parse(args[1]) : 1900);
+            speaker.SsdpDelay = args.Length > 2 ? int.Parse(args[2]) : 0;
             speaker.Start();
             Console.WriteLine("HEOS stand-in on " + address + ":" + HeosSpeaker.Port + ", SSDP on UDP " + speaker.SsdpPort);
             string line;

@@ -5,7 +5,7 @@ using System.Net;
 namespace Sonos.StandIn
 {
     /// <summary>
-    /// Runs the stand-in: mono Sonos.StandIn.exe [address, default 127.0.0.1] [SSDP port, default 1900]. UPnP on port
+    /// Runs the stand-in: mono Sonos.StandIn.exe [address, default 127.0.0.1] [SSDP port, default 1900] [SSDP answer delay in ms, default 0]. UPnP on port
     /// 1400 of the address. Type "volume N", "mute on|off", "play", "pause" or "stop" to change the speaker by its own
     /// buttons (subscribers get the event); an empty line quits.
     /// </summary>
@@ -16,6 +16,7 @@ namespace Sonos.StandIn
             var address = IPAddress.Parse(args.Length > 0 ? args[0] : "127.0.0.1");
             using var speaker = new SonosSpeaker(address, args.Length > 1 ? int.Parse(args[1]) : 1900);
             speaker.Log += line => Console.WriteLine(line);
+            speaker.SsdpDelay = args.Length > 2 ? int.Parse(args[2]) : 0;
             speaker.Start();
             Console.WriteLine("Sonos stand-in on http://" + address + ":1400/, SSDP on UDP " + speaker.SsdpPort);
             string line;

@@ -58,6 +58,9 @@ namespace Sonos.StandIn
 
         public int SsdpPort => ((IPEndPoint)mSsdp.Client.LocalEndPoint).Port;
 
+        /// <summary>How long it waits before it answers an SSDP search, in milliseconds (a real speaker answers within the search's MX seconds).</summary>
+        public int SsdpDelay { get; set; }
+
         public string TransportState { get; private set; } = "STOPPED";
 
         public string TransportUri { get; private set; } = "";
@@ -606,6 +609,7 @@ namespace Sonos.StandIn
                         var reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nCACHE-CONTROL: max-age = 1800\r\nEXT:\r\nLOCATION: http://" + mAddress +
                                                             ":1400/xml/device_description.xml\r\nSERVER: Linux UPnP/1.0 Sonos/70.3\r\nST: " + ZonePlayer +
                                                             "\r\nUSN: uuid:" + Uuid + "::" + ZonePlayer + "\r\n\r\n");
+                        Thread.Sleep(SsdpDelay);
                         mSsdp.Send(reply, reply.Length, sender);
                     }
                 }

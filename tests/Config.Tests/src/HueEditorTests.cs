@@ -55,6 +55,10 @@ namespace Config.Tests
                 ui.WaitUntil(() => hue.GetNode("Lamps").GetChildrenCount() == 2, "the lamps on the server");
                 SettingEditorTests.OpenEditor(ui, panel, hue.Path, "AddLamps");
                 ui.WaitUntil(() => ui.Invoke(() => panel.TreeView.GetNodeWithPath(hue.Path + @"\Lamps")?.Nodes.Count) == 2, "the lamps in the tree");
+                // A node the server renames later (as Denon's "Player" once HEOS answers) is followed while the bridge shows.
+                hue.GetNode("Lamps").GetChildren()[0].Rename("Desk");
+                ui.WaitUntil(() => ui.Invoke(() => panel.TreeView.GetNodeWithPath(hue.Path + @"\Lamps\Desk")) != null, "the renamed lamp in the tree");
+                Assert.Equal(hue.Path, ui.Invoke(() => panel.SelectedHost?.Path));
 
                 // The bridge's "Set Network->" in its settings grid.
                 SettingEditorTests.OpenEditor(ui, panel, hue.Path, "NetworkSettings");

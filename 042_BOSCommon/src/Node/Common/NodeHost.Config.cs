@@ -118,6 +118,9 @@ namespace BOSCommon.Node.Common
             }
         }
 
+        /// <summary>A stamp of the paths of the nodes below this one: it changes when one is added, removed, renamed or moved (the same on the server and in the configurator's copy).</summary>
+        public int SubtreeStamp => this.Skip(1).Aggregate(17, (stamp, host) => host.Path.Aggregate(stamp * 31 + 1, (s, c) => s * 31 + c));
+
         /// <summary>The bytes of a media node's file (image, sound) as the configurator has them; null until loaded.</summary>
         public byte[] MediaFile { get; set; }
 

@@ -12,6 +12,9 @@ namespace BOSCommon.Services.Result
         /// <summary>The node's values ([NodeValue]) and the hidden settings changed since the look's change, by name.</summary>
         public Dictionary<string, ConfigValue> Values { get; set; } = new Dictionary<string, ConfigValue>();
 
+        /// <summary>The node's NodeHost.SubtreeStamp: the configurator takes the nodes below again when its copy's differs.</summary>
+        public int SubtreeStamp { get; set; }
+
         /// <summary>The names of the node's properties changed since the look's change, also those set again to the same value.</summary>
         public List<string> Changed { get; set; } = new List<string>();
     }

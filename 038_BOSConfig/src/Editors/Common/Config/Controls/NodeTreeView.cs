@@ -1118,7 +1118,8 @@ namespace BOSConfig.Editors.Common.Config.Controls
             {
                 BeginUpdate();
                 node.Nodes.Clear();
-                ConstructTreeFromHost(host, node);
+                // The node itself stays (taking it out moved the selection to the next node).
+                ConstructTreeFromHostLoop(host, node);
                 this.Sort();
                 EndUpdate();
             }
