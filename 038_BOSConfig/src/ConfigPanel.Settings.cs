@@ -84,7 +84,8 @@ namespace BOSConfig
             mSettingsLayout.Controls.Add(SettingsGrid, 0, 0);
             foreach (ConfigControlBase control in ConfigControls)
             {
-                var box = new GroupBox { Dock = DockStyle.Fill, Text = control.Setting.DisplayName };
+                // Made at its row's size: Mono's list box made less than one row high scrolls past its only item.
+                var box = new GroupBox { Dock = DockStyle.Fill, Text = control.Setting.DisplayName, Width = mSettingsLayout.Width, Height = control.Height + 20 };
                 box.Controls.Add(control);
                 mSettingsLayout.RowStyles.Add(control.Docked ? new RowStyle(SizeType.Percent, 100f / ConfigControls.Count) : new RowStyle(SizeType.Absolute, control.Height + 20));
                 mSettingsLayout.Controls.Add(box, 0, mSettingsLayout.RowStyles.Count - 1);

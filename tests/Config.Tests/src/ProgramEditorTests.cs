@@ -39,6 +39,15 @@ namespace Config.Tests
                 });
                 ui.WaitUntil(() => ((Triggers)program.GetSetting("Triggers")).TriggerList.Count == 1, "the trigger on the server");
                 Assert.Equal(@"Tasks\Input.Value = True", ((Triggers)program.GetSetting("Triggers")).TriggerList[0].ToString());
+                // Shown again with its trigger (another node in between), the list paints its row.
+                ShowPanels(ui, panel, input.Path);
+                ShowPanels(ui, panel, program.Path);
+                ui.Invoke(() =>
+                {
+                    ListBox list = Field<ListBox>(OpenPanel<TriggerListEditor>(), "listBox");
+                    using (var bitmap = new System.Drawing.Bitmap(list.Width, list.Height))
+                        list.DrawToBitmap(bitmap, list.ClientRectangle);
+                });
 
                 // Two commands: a delay of one second (in the commands' settings form), then Output's Value = 5.
                 MakeInEditor<CommandTreeEditor, DelayForm>(ui, panel, program.Path, "Commands", "delayToolStripMenuItemSvg_Click", form =>
@@ -59,6 +68,15 @@ namespace Config.Tests
                 // The trigger fires on the server: the program sets Output after the delay.
                 input.SetValue("Value", true);
                 ui.WaitUntil(() => Equals(output.GetValue("Value"), 5), "the program to set Output");
+
+                // The last trigger deleted: the list is left empty, and so is the program's Triggers on the server.
+                ShowPanels(ui, panel, program.Path);
+                ui.Invoke(() =>
+                {
+                    Field<ListBox>(OpenPanel<TriggerListEditor>(), "listBox").SelectedIndex = 0;
+                    typeof(TriggerListEditor).GetMethod("OnNodeDelete", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(OpenPanel<TriggerListEditor>(), new object[] { null, EventArgs.Empty });
+                });
+                ui.WaitUntil(() => ((Triggers)program.GetSetting("Triggers")).TriggerList.Count == 0, "the trigger deleted on the server");
             }
         }
 

@@ -125,6 +125,7 @@ namespace BOSConfig.Editors.Devices.GC100
             // Clearing DataSource first forces a rebind; assigning the same list again would not
             // show the changes.
             listBox1.DataSource = null;
+            listBox1.BindingContext = new BindingContext();
             listBox1.DataSource = mDescreteCodes;
 
             // Height follows the item count: 5 items of height 13 give 30 + 65 = 95 pixels.

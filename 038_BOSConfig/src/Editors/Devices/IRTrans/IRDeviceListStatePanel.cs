@@ -172,6 +172,7 @@ namespace BOSConfig.Editors.Devices.IRTrans
             // Assigning the same list instance again would not rebind, so clearing the DataSource
             // first forces the items to reload.
             listBox1.DataSource = null;
+            listBox1.BindingContext = new BindingContext();
             listBox1.DataSource = mDescreteCodes;
 
             // The height is 30 plus one ItemHeight per row. For example, 4 items of height 13 give

@@ -104,6 +104,7 @@ namespace BOSConfig.Editors.Theme.Helpers
             // null and back makes the list box reread the changed list.
             mValueTextArray.Sort();
             listBoxValues.DataSource = null;
+            listBoxValues.BindingContext = new BindingContext();
             listBoxValues.DataSource = mValueTextArray;
 
             EnableToolStripButtons();

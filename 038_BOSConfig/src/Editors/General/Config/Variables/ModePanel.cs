@@ -121,6 +121,7 @@ namespace BOSConfig.Editors.General.Config.Variables
         private void RefreshList()
         {
             mList.DataSource = null;
+            mList.BindingContext = new BindingContext();
             mList.DataSource = mItems;
         }
 

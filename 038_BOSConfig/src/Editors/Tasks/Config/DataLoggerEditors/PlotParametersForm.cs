@@ -50,6 +50,7 @@ namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors
         {
             // A List<T> raises no change notifications, so the list is bound again.
             listBoxReferences.DataSource = null;
+            listBoxReferences.BindingContext = new BindingContext();
             listBoxReferences.DataSource = References;
             listBoxReferences.SelectedItem = selected;
             if (selected == null)

@@ -130,6 +130,7 @@ namespace BOSConfig.Editors.Tasks.Config.MathCommandEditors
             // The list instance is unchanged, so clearing the data source first forces the list
             // box to rebind and show the new contents.
             this.listBox.DataSource = null;
+            this.listBox.BindingContext = new BindingContext();
             this.listBox.DataSource = _operations;
             // Rebinding leaves a selection behind, so it is cleared here. Callers that want one
             // re-select afterwards.

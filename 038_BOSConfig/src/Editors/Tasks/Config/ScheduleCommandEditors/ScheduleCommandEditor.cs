@@ -82,6 +82,7 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
             // Setting the same List again would not rebind, and List<T> raises no change
             // notifications. Clearing the source first forces the list box to reread mCommandList.
             listBox.DataSource = null;
+            listBox.BindingContext = new BindingContext();
             listBox.DataSource = mCommandList;
             // Selection is cleared here, so callers that want a selection restore it after
             // refreshing.

@@ -168,6 +168,7 @@ public class IfForm : Form, ICommandEditor
             mSubConditions[0].FirstCommand = true;
         }
         listBox.DataSource = null;//workaround to make the binding work (when adding an element to the list it does not appear otherwise)
+        listBox.BindingContext = new BindingContext();
         listBox.DataSource = mSubConditions;
         // Rebinding can leave the first item selected; clearing it keeps the buttons in line with
         // an explicit user selection.

@@ -101,6 +101,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
             // again would not refresh the ListBox, because a List<T> raises no change
             // notifications.
             listBox.DataSource = null;
+            listBox.BindingContext = new BindingContext();
             listBox.DataSource = CMObjectReferenceList;
 
             listBox.ClearSelected();

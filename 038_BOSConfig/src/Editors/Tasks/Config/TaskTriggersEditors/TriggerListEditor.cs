@@ -70,8 +70,10 @@ namespace BOSConfig.Editors.Tasks.Config.TaskTriggersEditors
         public void RefreshList()
         {
             // List<T> raises no change notifications, so the binding is cleared and set again to
-            // make the list box show inserts and removals.
+            // make the list box show inserts and removals; a new BindingContext drops the cached
+            // position, which Mono selects on binding even when removals put it past the end.
             listBox.DataSource = null;
+            listBox.BindingContext = new BindingContext();
             listBox.DataSource = _commandList;
             listBox.ClearSelected();
             EnableButtonsAndContextMenuStripItems();
