@@ -875,7 +875,8 @@ namespace BOSCommon.Node.Common
         {
             PropertyInfo property = GetProperty(name, typeof(NodeSettingAttribute));
             ServerClient?.SetSetting(Path, name, value);
-            if (restart && mStarted && property.GetCustomAttribute<NodeSettingAttribute>(true).Restart)
+            // A start, stop or restart under way (the lock held) may leave the node started: it decides once it ends.
+            if (restart && (mStarted || mLifecycleLock.CurrentCount == 0) && property.GetCustomAttribute<NodeSettingAttribute>(true).Restart)
             {
                 var set = new Task(() => SetProperty(property, value));
                 Task.Run(() => ChangeStateAsync(false, true, true, set.RunSynchronously));
