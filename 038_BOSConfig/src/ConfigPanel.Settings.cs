@@ -84,11 +84,11 @@ namespace BOSConfig
             mSettingsLayout.Controls.Add(SettingsGrid, 0, 0);
             foreach (ConfigControlBase control in ConfigControls)
             {
-                // Made at its row's size: Mono's list box made less than one row high scrolls past its only item.
+                // Made at its row's size: Mono's list box made less than one row high scrolls past its only item. The control goes in once the box is in the layout: put in before, it was sized before it was made, and Mono's tool strips kept an overflowed item's bounds.
                 var box = new GroupBox { Dock = DockStyle.Fill, Text = control.Setting.DisplayName, Width = mSettingsLayout.Width, Height = control.Height + 20 };
-                box.Controls.Add(control);
                 mSettingsLayout.RowStyles.Add(control.Docked ? new RowStyle(SizeType.Percent, 100f / ConfigControls.Count) : new RowStyle(SizeType.Absolute, control.Height + 20));
                 mSettingsLayout.Controls.Add(box, 0, mSettingsLayout.RowStyles.Count - 1);
+                box.Controls.Add(control);
             }
 
             mSettingsLayout.ResumeLayout(true);

@@ -126,7 +126,7 @@ namespace Devices.Tests
 
     /// <summary>
     /// 038's Z-Wave editors in the configurator, for the controller and its switch: the devices
-    /// panel, the parameters form filled from the products export, the associations form and the
+    /// panel and its strip (Learn Mode), the parameters form filled from the products export, the associations form and the
     /// wake-up interval drop-down; the open forms and panel follow the server (a parameter read from
     /// the device, an exclusion). It opens configurator windows: run it alone.
     /// </summary>
@@ -148,6 +148,17 @@ namespace Devices.Tests
             ui.Invoke(() => SettingsGridUi.ShowSettings(panel, zwave.Path));
             ui.WaitUntil(() => Open<DevicesPanel>() != null, "the devices panel");
             Assert.Equal(new byte[] { 1, 3 }, ui.Invoke(() => Descendants(Open<DevicesPanel>()).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => ((BasicNodeInfo)r.DataBoundItem).Id).ToArray()));
+
+            // Its strip shows Discovery, Inclusion, Exclusion and Controller side by side, each where a click finds it; Controller's Learn Mode reaches the controller.
+            ui.Invoke(() =>
+            {
+                ToolStrip strip = Descendants(Open<DevicesPanel>()).OfType<ToolStrip>().First();
+                Assert.All(strip.Items.Cast<ToolStripItem>(), item => Assert.Same(item, strip.GetItemAt(item.Bounds.X + item.Width / 2, item.Bounds.Y + item.Height / 2)));
+                Assert.Equal(new[] { "Discovery", "Inclusion", "Exclusion", "Controller" }, strip.Items.Cast<ToolStripItem>().OrderBy(i => i.Bounds.X).Select(i => i.Text));
+                ((ToolStripDropDownItem)strip.Items[3]).ShowDropDown();
+                Field<ToolStripItem>(Open<DevicesPanel>(), "learnModeToolStripMenuItem").PerformClick();
+            });
+            ui.WaitUntil(() => controller.Received.Any(f => f[3] == 0x50), "learn mode at the controller");
 
             // The switch's manufacturer and product (its manufacturer specific report) pick its parameters in the export.
             SettingsGridUi.OpenEditor(ui, panel, switchPath, "Parameters");
