@@ -112,9 +112,7 @@ namespace Bridges.Tests
             DateTime end = DateTime.UtcNow + timeout;
             while (true)
             {
-                List<JObject> found = File.Exists(OutboxPath)
-                    ? File.ReadAllLines(OutboxPath).Where(l => l.Trim().Length > 0).Select(JObject.Parse).Where(j => (string)j["path"] == path && (match == null || match(j))).ToList()
-                    : new List<JObject>();
+                List<JObject> found = mCloud.ReadOutbox().Split('\n').Where(l => l.Trim().Length > 0).Select(JObject.Parse).Where(j => (string)j["path"] == path && (match == null || match(j))).ToList();
                 if (found.Count > 0 || DateTime.UtcNow > end)
                 {
                     return found;

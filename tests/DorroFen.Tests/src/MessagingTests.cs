@@ -77,15 +77,15 @@ namespace DorroFen.Tests
                     {
                         server.Root.MessagesHost.CallFunction("SendEmail", "ada@example.com", "Garage", "Relayed.");
 
-                        Assert.True(RunningServer.WaitFor(() => File.ReadAllText(outbox).Contains("Relayed.")), "nothing relayed");
-                        Assert.Contains("ada@example.com", File.ReadAllText(outbox));
+                        Assert.True(RunningServer.WaitFor(() => cloud.ReadOutbox().Contains("Relayed.")), "nothing relayed");
+                        Assert.Contains("ada@example.com", cloud.ReadOutbox());
 
                         // Push notifications to a user's phone take the same relay.
                         NodeHost ada = server.Root.UsersHost.AddSubnode("Ada", new User());
                         ((User)ada.NodeObject).SetClientDevice("127.0.0.1", "AdaPhone", "Android", "push-token-1");
                         ada.CallFunction("SendAlertPush", new CMString("Window open."));
-                        Assert.True(RunningServer.WaitFor(() => File.ReadAllText(outbox).Contains("Window open.")), "no push relayed");
-                        Assert.Contains("push-token-1", File.ReadAllText(outbox));
+                        Assert.True(RunningServer.WaitFor(() => cloud.ReadOutbox().Contains("Window open.")), "no push relayed");
+                        Assert.Contains("push-token-1", cloud.ReadOutbox());
                     }
                 }
                 finally
@@ -116,8 +116,9 @@ namespace DorroFen.Tests
                 Assert.Equal(("+15550100123", "Water leak in the cellar."), sms);
 
                 modem.ReceiveSms("+15550100123", "Heating ON");
-                Assert.True(RunningServer.WaitFor(() => (string)ada.GetValue("ReceivedSMS") == "heating on"), "SMS not routed: " + string.Join(" | ", modem.Commands));
-                Assert.Equal("Heating ON", messaging.GetValue("LastIncomingMessage"));
+                // (LastIncomingMessage is set last, after the user's ReceivedSMS)
+                Assert.True(RunningServer.WaitFor(() => (string)messaging.GetValue("LastIncomingMessage") == "Heating ON"), "SMS not received: " + string.Join(" | ", modem.Commands));
+                Assert.Equal("heating on", ada.GetValue("ReceivedSMS"));
                 Assert.True(RunningServer.WaitFor(() => modem.Commands.Contains("AT+CMGD=1")), "read SMS not deleted");
 
                 messaging.CallFunction("MakeCall", "+15550100123");
