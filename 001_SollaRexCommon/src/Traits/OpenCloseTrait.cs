@@ -237,8 +237,8 @@ namespace SollaRex.Common.Traits
         {
             get
             {
-                // Only OpenClose is declared, even though OpenCloseRelative is handled above.
-                return new List<string>() { "action.devices.commands.OpenClose" };
+                // Both OpenClose and OpenCloseRelative are declared, matching the handlers above.
+                return new List<string>() { "action.devices.commands.OpenClose", "action.devices.commands.OpenCloseRelative" };
             }
         }
 
