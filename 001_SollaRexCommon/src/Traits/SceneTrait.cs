@@ -101,9 +101,9 @@ namespace SollaRex.Common.Traits
         {
             if (command.Command == "action.devices.commands.ActivateScene")
             {
-                // Throws if the request has no "deactivate" parameter, because the indexer then
-                // yields null.
-                if (command.Params["deactivate"].ToObject<bool>())
+                // A request with no "deactivate" parameter is treated as an activation, because the
+                // indexer then yields null.
+                if (command.Params["deactivate"]?.ToObject<bool>() == true)
                 {
                     // A deactivation request without a configured function is an error rather than
                     // a silent success.
