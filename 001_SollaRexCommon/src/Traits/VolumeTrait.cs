@@ -104,10 +104,10 @@ namespace SollaRex.Common.Traits
             else if (command.Command == "action.devices.commands.volumeRelative")
             {
                 int step = command.Params["relativeSteps"].ToObject<int>();
-                // Relative steps are added to the current level without clamping: 95 plus 10 gives
-                // 105 even when VolumeMaxLevel is 100.
+                // Relative steps are added to the current level and kept between 0 and
+                // VolumeMaxLevel: 95 plus 10 gives 100 when VolumeMaxLevel is 100.
                 int level = (int)this.VolumeReference.GetValue();
-                level += step;
+                level = Math.Max(0, Math.Min(level + step, this.VolumeMaxLevel));
                 this.VolumeReference.SetReferenceValue(level);
             }
 
