@@ -159,7 +159,7 @@ public class FibaroDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
                     }
 
 
-                    if (node.DeviceType.ToLower().Contains("remote"))
+                    if (node.DeviceType.ToLower().Contains("remote") && valueClass is CentralController)
                     {
                         var tsa = device["properties"]["centralSceneSupport"];
                         // The same property is parsed here only to count keys; the loop below
@@ -182,8 +182,7 @@ public class FibaroDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
                             var alreadyExists = false;
                             for (; i < valueCount; i++)
                             {
-                                var centralController = (CentralController)valueClasses[i];
-                                if (keyId == centralController.keyId)
+                                if (valueClasses[i] is CentralController centralController && keyId == centralController.keyId)
                                 {
                                     alreadyExists = true;
                                     break;
@@ -345,7 +344,7 @@ public class FibaroDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
                 // needs one.
                 if (valueClass.TypeData.DisplayName.Equals("Battery")) continue;
 
-                var centralController = (CentralController)valueClass;
+                if (!(valueClass is CentralController centralController)) continue;
                 if (centralController.Id == valueId.GetValueOrDefault() & valueId.HasValue &&
                     centralController.keyId == keyId.GetValueOrDefault() & keyId.HasValue)
                     return centralController;
