@@ -111,9 +111,9 @@ public class FibaroEventDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
                         continue;
                     }
                     var jObjectResponse = (JObject)JToken.Parse(response);
-                    // Changes are only applied when the reply holds no scene event, so a mixed
-                    // reply drops its value changes.
-                    if (!CheckEvents(jObjectResponse)) CheckChanges(jObjectResponse);
+                    // Scene events and value changes in the same reply are both applied.
+                    CheckEvents(jObjectResponse);
+                    CheckChanges(jObjectResponse);
 
                     last = jObjectResponse["last"]?.ToObject<int>();
                 }
@@ -131,11 +131,11 @@ public class FibaroEventDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
     }
 
     /// <summary>
-    /// Returns true after the first scene event handled; later events in the same reply are not
-    /// processed.
+    /// Handles every scene event in the reply; returns true if at least one was handled.
     /// </summary>
     private bool CheckEvents(JObject jObjectResponse)
     {
+        var handled = false;
         var eventsArray = (JArray)jObjectResponse["events"];
         foreach (var eventArrayElement in eventsArray)
         {
@@ -161,10 +161,10 @@ public class FibaroEventDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
                 valueNodeValue.UpdateValue((string)keyAttribute);
             }
 
-            return true;
+            handled = true;
         }
 
-        return false;
+        return handled;
     }
 
     /// <summary>
