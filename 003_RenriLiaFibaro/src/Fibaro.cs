@@ -199,7 +199,7 @@ namespace RenriLia.Fibaro
             node.Host.Rename(newName);
             // Renaming changes the name reported in DiscoveredNodes, so the panel is told to
             // refresh.
-            Host.ForcePropertyChange(nameof(DiscoveredNodes));
+            UpdateNodeList();
         }
         /// <summary>
         /// Retrieves the devices.
