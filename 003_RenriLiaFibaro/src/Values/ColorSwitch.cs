@@ -73,21 +73,28 @@ namespace RenriLia.Fibaro.Values
             get => mGreen;
             set
             {
-                // Unlike the other channels this setter does not check
-                // PropertiesSetterActionEnabled, so with hardware every assignment sends a
-                // command.
-                if (!HardwareInterface.DemoMode)
-                {
-                    if (value >= 0)
-                    {
-                        SetColor(Red, value, Blue, White);
-                    }
-                }
-                else
+                // Like the other channels, with hardware an assignment sends a command only
+                // when PropertiesSetterActionEnabled is set.
+                if (!PropertiesSetterActionEnabled)
                 {
                     mGreen = value;
                     OnPropertyChanged(nameof(Green));
-                    Host.ForcePropertyChange(nameof(Green));
+                }
+                else
+                {
+                    if (!HardwareInterface.DemoMode)
+                    {
+                        if (value >= 0)
+                        {
+                            SetColor(Red, value, Blue, White);
+                        }
+                    }
+                    else
+                    {
+                        mGreen = value;
+                        OnPropertyChanged(nameof(Green));
+                        Host.ForcePropertyChange(nameof(Green));
+                    }
                 }
             }
         }
