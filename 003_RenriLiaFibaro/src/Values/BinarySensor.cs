@@ -41,8 +41,8 @@ namespace RenriLia.Fibaro.Values
 
         public override void UpdateValue(JToken value)
         {
-            // Only the exact text "true" sets the value; "True", "1" or any other token clears it.
-            var valueBool = value.ToString() == "true";
+            // Only the text "true", in any letter case, sets the value; "1" or any other token clears it.
+            var valueBool = string.Equals(value.ToString(), "true", StringComparison.OrdinalIgnoreCase);
             Value = valueBool;
         }
     }

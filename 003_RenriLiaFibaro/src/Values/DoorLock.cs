@@ -67,8 +67,8 @@ namespace RenriLia.Fibaro.Values
         public override void UpdateValue(JToken value)
         {
             // Writes the field directly so a hub report does not send a lock command back. Only
-            // the exact text "true" reads as locked.
-            mLocked = value.ToString() == "true";
+            // the text "true", in any letter case, reads as locked.
+            mLocked = string.Equals(value.ToString(), "true", StringComparison.OrdinalIgnoreCase);
             Host.ForcePropertyChange(nameof(Locked));
         }
     }
