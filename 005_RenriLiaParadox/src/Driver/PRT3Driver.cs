@@ -117,7 +117,7 @@ public sealed class PRT3Driver : BOSSerialClient
             var partition = stringData.Substring(2, 3);
             OnPartitionArm(int.Parse(partition));
         }
-        else if (stringData.StartsWith("AA") && nak)
+        else if ((stringData.StartsWith("AA") || stringData.StartsWith("AQ")) && nak)
         {
             var partition = stringData.Substring(2, 3);
             OnArmFail(int.Parse(partition));

@@ -108,7 +108,7 @@ namespace RenriLia.Paradox.Driver
 
                 OnPartitionArm((int.Parse(partitionId)));
             }
-            else if (data.StartsWith("AA") && BOT300Fail)
+            else if ((data.StartsWith("AA") || data.StartsWith("AQ")) && BOT300Fail)
             {
                 string partitionId = data.Substring(2, 3);
                
