@@ -687,9 +687,8 @@ namespace RenriLia.Paradox
             if (PartitionNumber != areaNumber)
                 return;
 
-            // Arming and user-code disarming are not decided here, because the event alone does
-            // not say which arm type applies. They are resolved later when a status update
-            // arrives.
+            // Arming is not decided here, because the event alone does not say which arm type
+            // applies. It is resolved later when a status update arrives.
             switch (eventGroup)
             {
                 case EventGroup.Status1:
@@ -789,10 +788,11 @@ namespace RenriLia.Paradox
                 case EventGroup.DisarmAfterAlarmWithUserCode:
                 case EventGroup.DisarmAfterAlarmWithKeyswitch:
                 case EventGroup.SpecialDisarmEvents:
-                    Status = PartitionState.Disarmed;
-                    break;
-                // A user-code disarm and cancelled alarms leave state to the next status update.
                 case EventGroup.DisarmWithUserCode:
+                    Status = PartitionState.Disarmed;
+                    ExitDelay = false;
+                    break;
+                // Cancelled alarms leave state to the next status update.
                 case EventGroup.AlarmCancelledWithMaster:
                 case EventGroup.AlarmCancelledWithUserCode:
                 case EventGroup.AlarmCanceledWithKeyswitch:
@@ -897,6 +897,7 @@ namespace RenriLia.Paradox
             // Disarmed is shown at once, without waiting for the status update that clears the arm
             // flags.
             Status = PartitionState.Disarmed;
+            ExitDelay = false;
             KeypadLockout = false;
         }
 
