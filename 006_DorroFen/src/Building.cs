@@ -592,9 +592,15 @@ namespace DorroFen
                     SystemUpdateRunning = true;
                     SystemUpdateMessage = "";
                     SystemUpdateProgress = 0;
-                    await Task.Run(LinuxUpdate.Start);
-                    SystemUpdateMessage = "";
-                    SystemUpdateRunning = false;
+                    try
+                    {
+                        await Task.Run(LinuxUpdate.Start);
+                        SystemUpdateMessage = "";
+                    }
+                    finally
+                    {
+                        SystemUpdateRunning = false;
+                    }
                 }
                 else
                 {
