@@ -140,6 +140,7 @@ namespace DorroFen.Config
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
