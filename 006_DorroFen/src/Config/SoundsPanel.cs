@@ -113,7 +113,7 @@ namespace DorroFen.Config
             string[] bigFiles = Directory.GetFiles(currentDir, "*.MP3", SearchOption.TopDirectoryOnly);
             files.AddRange(smallFiles);
             files.AddRange(bigFiles);
-            foreach (var file in files)
+            foreach (var file in files.Distinct())
             {
                 // The node is named after the file name with its extension, e.g. "bell.mp3".
                 var newH = host.InsertNodeObject(System.IO.Path.GetFileName(file), new SoundFile());
