@@ -211,7 +211,7 @@ namespace DorroFen.Drivers
                 EnqueueCommand(new GSMQueueObject("SendSMS", $"AT+CMGS=\"{item.Number}\"", item));
                 // The SMS text is ended with Ctrl+Z, character 26, which tells the modem to send
                 // it.
-                EnqueueCommand(new GSMQueueObject("Ctrl+Z", $"{item.Text}" + ((char)26)));
+                EnqueueCommand(new GSMQueueObject("Ctrl+Z", $"{item.Text}" + ((char)26), item));
             }
             mSmsQueue.Clear();
 
@@ -320,7 +320,7 @@ namespace DorroFen.Drivers
                             Text = text,
                         };
                         EnqueueCommand(new GSMQueueObject("SendSMS", $"AT+CMGS=\"{number}\"", SMSObject));
-                        EnqueueCommand(new GSMQueueObject("Ctrl+Z", $"{text}" + ((char)26)));
+                        EnqueueCommand(new GSMQueueObject("Ctrl+Z", $"{text}" + ((char)26), SMSObject));
                         AddMessageToLog(new SMSMessageLog(false, SMSObject));
                     }
                     else
