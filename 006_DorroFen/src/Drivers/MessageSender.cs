@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Diagnostics;
 using DorroFen.Drivers.Common;
 
 namespace DorroFen.Drivers
@@ -8,6 +9,7 @@ namespace DorroFen.Drivers
         private Messaging mMessaging = messaging;
         private readonly Queue mWriteQueue = Queue.Synchronized(new Queue());
         private bool mSenderTaskRunning;
+        private readonly object mSenderLock = new object();
 
         public void SendEmail(string address, string subject, string message) => Write(new EmailQueueObject(address, subject, message));
 
@@ -23,29 +25,41 @@ namespace DorroFen.Drivers
         /// </summary>
         private void Write(MessageQueueObject item)
         {
-            mWriteQueue?.Enqueue(item);
-            if (!mSenderTaskRunning)
+            lock (mSenderLock)
             {
-                mSenderTaskRunning = true;
-                _ = DelayedWriterTaskAsync();
+                mWriteQueue?.Enqueue(item);
+                if (!mSenderTaskRunning)
+                {
+                    mSenderTaskRunning = true;
+                    _ = DelayedWriterTaskAsync();
+                }
             }
         }
 
         private async Task DelayedWriterTaskAsync()
         {
-            try
+            // Items are sent one at a time, in the order they were queued. The flag is cleared
+            // under the lock once the queue is empty, so the next Write call can start a new loop.
+            while (true)
             {
-                // Items are sent one at a time, in the order they were queued. The flag is cleared
-                // in finally so the next Write call can start a new loop even if sending throws.
-                while (mWriteQueue?.Count > 0)
+                MessageQueueObject? item;
+                lock (mSenderLock)
                 {
-                    var item = (MessageQueueObject?)mWriteQueue?.Dequeue();
+                    if (!(mWriteQueue?.Count > 0))
+                    {
+                        mSenderTaskRunning = false;
+                        return;
+                    }
+                    item = (MessageQueueObject?)mWriteQueue?.Dequeue();
+                }
+                try
+                {
                     await item.SendAsync(mMessaging.Host, mMessaging);
                 }
-            }
-            finally
-            {
-                mSenderTaskRunning = false;
+                catch (Exception ex)
+                {
+                    Trace.TraceError("Message send failed: {0}", ex);
+                }
             }
         }
     }
