@@ -110,7 +110,7 @@ namespace DorroFen
         }
 
         /// <summary>
-        /// An IOException is ignored, such as a file that already exists when overwrite is false;
+        /// Existing files are skipped when overwrite is false. An IOException is ignored;
         /// any other error is reported to the server.
         /// </summary>
         private void ExtractImagesFromZip(bool overwrite)
@@ -123,7 +123,26 @@ namespace DorroFen
                     // Extract the contents of the ZIP file to the specified path
                     string bdIdPath = Host.BuildingFilePath;
                     // Extracts to the building root; the zip entries supply the Media subfolder.
-                    archive.ExtractToDirectory(bdIdPath, overwrite);
+                    if (overwrite)
+                    {
+                        archive.ExtractToDirectory(bdIdPath, overwrite);
+                    }
+                    else
+                    {
+                        foreach (ZipArchiveEntry entry in archive.Entries)
+                        {
+                            string destination = Path.GetFullPath(Path.Combine(bdIdPath, entry.FullName));
+                            if (string.IsNullOrEmpty(entry.Name))
+                            {
+                                Directory.CreateDirectory(destination);
+                                continue;
+                            }
+                            if (File.Exists(destination))
+                                continue;
+                            Directory.CreateDirectory(Path.GetDirectoryName(destination));
+                            entry.ExtractToFile(destination, false);
+                        }
+                    }
                 }
             }
             catch (IOException)
