@@ -93,7 +93,7 @@ namespace DorroFen.MediaFile
                 string MedPath = newObjectPath.Replace("General\\Files\\Images", "Media\\Images").Replace('\\', System.IO.Path.DirectorySeparatorChar);
                 string newpath = System.IO.Path.Combine(Host.BuildingFilePath, MedPath, Host.Name);
                 // A file is moved only if it exists and the target differs; a failed move is
-                // swallowed and the registered path is left as it was.
+                // passed on to the caller and the registered path is left as it was.
                 if (Path != newpath && File.Exists(Path))
                 {
                     File.Move(Path, newpath);
@@ -103,6 +103,7 @@ namespace DorroFen.MediaFile
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
