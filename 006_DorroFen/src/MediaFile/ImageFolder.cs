@@ -154,9 +154,8 @@ namespace DorroFen.MediaFile
                     bool isImage = false;
                     foreach (var type in FileTypes)
                     {
-                        // This is a substring test on the whole path, so "a.png.bak", or a file
-                        // inside a directory whose name contains ".jpg", also counts as an image.
-                        if (file.Contains(type))
+                        // The file's own extension is compared, ignoring case.
+                        if (string.Equals(System.IO.Path.GetExtension(file), type, StringComparison.OrdinalIgnoreCase))
                         {
                             isImage = true;
                         }
