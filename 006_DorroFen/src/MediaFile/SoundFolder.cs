@@ -58,9 +58,9 @@ namespace DorroFen.MediaFile
                 bool flag = false;
                 foreach (NodeHost childrenOfType in host.GetChildrenOfType<SoundFile>())
                 {
-                    // Matching is by substring against the full path, not by exact file name, so a
-                    // child whose name occurs anywhere in the path counts as present.
-                    if (text.Contains(childrenOfType.Name))
+                    // Matching is by exact file name, so only a child with the same name counts as
+                    // present.
+                    if (System.IO.Path.GetFileName(text) == childrenOfType.Name)
                     {
                         flag = true;
                     }
@@ -69,11 +69,10 @@ namespace DorroFen.MediaFile
                 {
                     bool flag2 = false;
                     string[] fileTypes = FileTypes;
-                    // A file is accepted when any listed extension appears anywhere in its path,
-                    // not only at the end.
+                    // The file's own extension is compared, ignoring case.
                     foreach (string value in fileTypes)
                     {
-                        if (text.Contains(value))
+                        if (string.Equals(System.IO.Path.GetExtension(text), value, StringComparison.OrdinalIgnoreCase))
                         {
                             flag2 = true;
                         }
@@ -94,7 +93,7 @@ namespace DorroFen.MediaFile
                 string[] array = files;
                 foreach (string value2 in array)
                 {
-                    if (value2.Contains(childrenOfType2.Name))
+                    if (System.IO.Path.GetFileName(value2) == childrenOfType2.Name)
                     {
                         flag3 = true;
                     }
@@ -116,7 +115,7 @@ namespace DorroFen.MediaFile
                 bool flag4 = false;
                 foreach (NodeHost childrenOfType3 in host.GetChildrenOfType<SoundFolder>())
                 {
-                    if (text2.Contains(childrenOfType3.Name))
+                    if (System.IO.Path.GetFileName(text2) == childrenOfType3.Name)
                     {
                         flag4 = true;
                     }
@@ -134,7 +133,7 @@ namespace DorroFen.MediaFile
                 string[] array2 = directories;
                 foreach (string value3 in array2)
                 {
-                    if (value3.Contains(childrenOfType4.Name))
+                    if (System.IO.Path.GetFileName(value3) == childrenOfType4.Name)
                     {
                         flag5 = true;
                     }

@@ -43,8 +43,8 @@ namespace BOSConfig.Editors.Common.Config.Media
             // Stored relative to the sounds root, e.g. "…\Sounds\Alarms\bell.mp3" becomes
             // "Alarms\bell.mp3".
             SelectedItem = ((NodeHost)imageTreeView1.SelectedNode.Tag).Path.Replace(mSoundsHost.Path+"\\","");
-            // Play is enabled only when the full path contains ".mp3", compared case-sensitively.
-            if (((NodeHost)imageTreeView1.SelectedNode.Tag).Path.Contains(".mp3"))
+            // Play is enabled for a file whose extension is ".mp3", in any letter case.
+            if (((NodeHost)imageTreeView1.SelectedNode.Tag).Path.EndsWith(".mp3", System.StringComparison.OrdinalIgnoreCase))
             {
                 toolStripButtonPlay.Enabled = true;
             }
