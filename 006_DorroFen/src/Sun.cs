@@ -384,8 +384,8 @@ public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obso
 		}
 
 		DateTime now = UtcNow();
-		// Whole ten minutes, so due doesn't depend on the timer's schedule.
-		DateTime tenMinutes = new(now.Ticks - now.Ticks % (TimeSpan.TicksPerMinute * 10), DateTimeKind.Utc);
+		// Whole minute, so due doesn't depend on where in the minute the timer fires.
+		long minute = now.Ticks - now.Ticks % TimeSpan.TicksPerMinute;
 		TimeSpan offset = TimeSpan.FromMinutes(offsetMinutes);
 		// Days 0 to 2 are searched, so a phase from yesterday or tomorrow whose start plus offset
 		// lands on this boundary still counts.
@@ -393,7 +393,7 @@ public class Sun : NodeBase, BOSCommon.Obsolete.IConvertSettings, BOSCommon.Obso
 		{
 			SolarDay day = cache.Days[i];
 			// A phase that the day does not have is never due, whatever its stored start time.
-			if (day.Occurs(phase) && tenMinutes - day.Start(phase).Utc == offset)
+			if (day.Occurs(phase) && (day.Start(phase).Utc + offset).Ticks - (day.Start(phase).Utc + offset).Ticks % TimeSpan.TicksPerMinute == minute)
 			{
 				return true;
 			}
