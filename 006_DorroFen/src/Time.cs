@@ -875,9 +875,9 @@ dateTime.ToString("m")});
         {
             if (!OS.Linux)
             {
-                // The date is sent in dd-MM-yy form, so it depends on the system date format
-                // matching that order.
-                OS.StartProcessSync("cmd.exe", "/c date " + dateTime.ToString("dd-MM-yy"), "");
+                // The date is sent in the current culture's short date form, so its order follows
+                // the system date format.
+                OS.StartProcessSync("cmd.exe", "/c date " + dateTime.ToString(System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern, System.Globalization.CultureInfo.CurrentCulture), "");
                 OS.StartProcessSync("cmd.exe", "/c time " + dateTime.ToString("HH:mm:ss"), "");
             }
             else
