@@ -263,6 +263,11 @@ namespace DorroFen.TimeUtilities.Holidays
 
             // If the days from dw to Saturday spill into the next month, steps back one week.
             Date = date.AddDays(6 - dw).Month == m? date : date.AddDays(-7);
+
+            if (Date < startingDate)
+            {
+                HolidayLastFullWeekOfMonthCalculate(GetFirstDayOfMonth(startingDate).AddMonths(1));
+            }
         }
 
         // WeekdayOnOrAfter
@@ -402,12 +407,12 @@ namespace DorroFen.TimeUtilities.Holidays
                 result = new DateTime(dt.Year, dt.Month, day);
             }
 
-            // A result before the start date is retried from the same date one year later.
+            // A result before the start date is retried from the first day of the following month.
             if (result >= startDate)
             {
                 return result;
             }
-            return GetDateByMonthWeekWeekday(month, week, weekday, startDate.AddYears(1));
+            return GetDateByMonthWeekWeekday(month, week, weekday, GetFirstDayOfMonth(startDate).AddMonths(1));
         }
 
         public DateTime GetFirstDayOfMonth(DateTime dt)
