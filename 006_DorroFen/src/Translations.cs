@@ -151,7 +151,9 @@ namespace DorroFen
         [NodeFunction(Hidden = true)]
         public List<TranslationData> SelectLanguages(List<string> twoLetterIsoNameList)
         {
-            // While AddedLanguages is null, the selection is ignored and no entry is cleaned.
+            // A node without a stored language list starts from an empty one.
+            if (AddedLanguages == null)
+                AddedLanguages = new List<string>();
             if (AddedLanguages != null)
             {
                 // The caller's list object is stored, and its first entry becomes the default
