@@ -1303,7 +1303,7 @@ namespace DorroFen
             List<Event> messages = new List<Event>();
             if (startIndex < filteredSource.Count)
             {
-                int finishIndex = filteredSource.Count - 1 - startIndex - _displayRows;
+                int finishIndex = filteredSource.Count - startIndex - _displayRows;
 
                 if (finishIndex < 0)
                 {
