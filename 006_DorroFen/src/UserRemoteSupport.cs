@@ -40,7 +40,7 @@ namespace DorroFen
             {
                 // Reads false when the node has no host, no building node, or a building object of
                 // another type.
-                return (Host?.BuildingNode.NodeObject as Building)?.RemoteSupportActivated ?? false;
+                return (Host?.BuildingNode?.NodeObject as Building)?.RemoteSupportActivated ?? false;
             }
         }
 
