@@ -58,12 +58,14 @@ namespace ObdaLio.Common.Common
                 else
                     if (PropertyType == typeof(double) && value is int)
                     value = Convert.ToDouble(value);
-                // The node is looked up by name at write time; every failure here is swallowed, so
-                // callers cannot tell whether the write happened.
+                // The node is looked up by name at write time; every failure here is passed on, so
+                // callers can tell whether the write happened.
                 Host.MainNode.GetNode(ObjectName, true).SetValue(PropertyName, value);
             }
             catch
-            { }
+            {
+                throw;
+            }
         }
         #endregion
         #region Protected Methods
