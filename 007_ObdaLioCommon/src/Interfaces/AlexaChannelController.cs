@@ -106,7 +106,7 @@ namespace ObdaLio.Common.Interfaces
                         // not caught here.
                         ChannelNumberReference.SetValue(int.Parse(number));
                     }
-                    else if (!string.IsNullOrEmpty(directive.Payload.Channel.CallSign))
+                    else if (!string.IsNullOrEmpty(directive.Payload.Channel.CallSign) && !ChannelNamesReference.Empty)
                     {
                         // The call sign is matched against the enum item texts, ignoring case. The
                         // first match sets the mode, and no match leaves the channel unchanged
