@@ -651,14 +651,17 @@ namespace ObdaLio
 			}
 
 			// Check if there is not change allready for the same property, if its there just update the value that need to change
-			var propertyChanges = mChangedProperties.SingleOrDefault(x => x.Namespace == property.Namespace && x.Name == property.Name);
-			if (propertyChanges != null)
+			lock (mChangedProperties)
 			{
-				propertyChanges.UpdateValue(property.Value);
-			}
-			else
-			{
-				mChangedProperties.Add(property);
+				var propertyChanges = mChangedProperties.SingleOrDefault(x => x.Namespace == property.Namespace && x.Name == property.Name);
+				if (propertyChanges != null)
+				{
+					propertyChanges.UpdateValue(property.Value);
+				}
+				else
+				{
+					mChangedProperties.Add(property);
+				}
 			}
 			// Restart timer, the idea is to combine change reports that comes right after each other
 			mChangeReportDelayTimer.Stop();
@@ -713,12 +716,17 @@ namespace ObdaLio
 		/// </summary>
 		private void OnChangeReportDelay(object sender, ElapsedEventArgs e)
 		{
-			// The report is built from the pending list and the list is cleared afterwards.
-			// Reordering these steps would send an empty report. The handler runs on a timer
-			// thread, while OnValueChanged can add to the same list from the caller's thread.
-			var changeReport = new ChangeReport(this, mChangedProperties);
+			// The pending list is copied and cleared under a lock, and the report is built from
+			// the copy. The handler runs on a timer thread, while OnValueChanged can add to the
+			// same list from the caller's thread.
+			List<AlexaProperty> pendingProperties;
+			lock (mChangedProperties)
+			{
+				pendingProperties = new List<AlexaProperty>(mChangedProperties);
+				mChangedProperties.Clear();
+			}
+			var changeReport = new ChangeReport(this, pendingProperties);
 			Host.UsersHost.CallFunction("SendAlexaReport", changeReport);
-			mChangedProperties.Clear();
 		}
 
 		private string GetName()
