@@ -1048,14 +1048,19 @@ namespace RenriLia.Tasks
                 bitNumber++;
             }
 
-            bits.CopyTo(Bytes, 0);
+            var newBytes = new byte[Bytes.Length];
+            bits.CopyTo(newBytes, 0);
 
             // The result is written back in the linked type; only int and uint links can be
             // written, other types raise an error.
             if (InputValue.Value is int)
+            {
+                Bytes = newBytes;
                 InputValue.Value = System.BitConverter.ToInt32(Bytes, 0);
+            }
             else if (InputValue.Value is uint)
             {
+                Bytes = newBytes;
                 InputValue.Value = System.BitConverter.ToUInt32(Bytes, 0);
             }
             else
