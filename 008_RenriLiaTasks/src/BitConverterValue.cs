@@ -37,8 +37,6 @@ namespace RenriLia.Tasks
         public BitConverterValue(SerializationInfo info, StreamingContext ctxt)
           : base(info, ctxt)
         {
-            Endianness = BOSCommon.Common.EndiannessEnum.EndiannessHigh;
-            Signed = false;            
         }
 
         [NodeSetting(DisplayName = "Start Bit")]
