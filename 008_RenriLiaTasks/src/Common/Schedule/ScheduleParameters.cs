@@ -93,7 +93,7 @@ namespace RenriLia.Tasks.Common.Schedule
                   var value = new BOSEnum { StatusValues = statusValues, Mode = (int)jsonValueData["Mode"] };
                   timeEvent.Value = value;
                 }
-                else if(customValue.Reference.PropertyType.Name == nameof(BOSCommon.Drawing.Color))
+                else if(customValue.Reference.PropertyType?.Name == nameof(BOSCommon.Drawing.Color))
                 {
                   var value = ((JObject)timeEvent.Value).ToObject<BOSCommon.Drawing.Color>();
                   timeEvent.Value = value;
