@@ -115,14 +115,28 @@ namespace RenriLia.Tasks.Common.VariableGroup
         }
 
         /// <summary>
-        /// A client update: the values are replaced without restarting the parameters or
-        /// resubscribing. Init is given null rather than this group.
+        /// A client update: the values are replaced without restarting the parameters, and the
+        /// group listens to the new references instead of the old ones. Init is given null rather than this group.
         /// </summary>
         [NodeFunction(Hidden = true)]
         public void SetSettingsClient(VariableGroupParameters settings)
         {
+            foreach (VariableGroupValue value in GroupParameters.Values)
+            {
+                value.Reference.PropertyChanged -= Reference_PropertyChanged;
+            }
+
             GroupParameters.ConvertValues(settings);
             GroupParameters.Init(Host, null);
+
+            foreach (VariableGroupValue value in GroupParameters.Values)
+            {
+                if (value.Enabled)
+                {
+                    value.Reference.PropertyChanged += Reference_PropertyChanged;
+                }
+            }
+
             SetGroupValue();
 
             Host.ForcePropertyChange("GroupParameters");
