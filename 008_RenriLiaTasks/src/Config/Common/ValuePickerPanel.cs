@@ -77,6 +77,7 @@ namespace RenriLia.Tasks.Config.Common
             // above, even when SelectPath lands on another node.
             this.nodeTreeView1.AfterSelect += this.propertySelector1_CMObjectReferenceChanged;
 
+            this.dgvObjects.Rows.Clear();
             this.ShowNodeValues();
         }
 

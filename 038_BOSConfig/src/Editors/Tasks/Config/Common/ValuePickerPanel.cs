@@ -100,6 +100,7 @@ namespace BOSConfig.Editors.Tasks.Config.Common
       // This is attached after SelectPath, so on the first call restoring the saved path does not
       // fire it or write the path back.
       nodeTreeView1.AfterSelect += new TreeViewEventHandler(propertySelector1_CMObjectReferenceChanged);
+      dgvObjects.Rows.Clear();
       ShowNodeValues();
     }
 
