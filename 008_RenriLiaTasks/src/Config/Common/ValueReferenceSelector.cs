@@ -68,9 +68,8 @@ namespace RenriLia.Tasks.Config.Common
 
             mConfig = config;
             SelectedProperty = (ValueReference)ByteArrayUtil.GetObjectClone(cMObjectReference);
-            // Init gets the host held before mHost is reassigned below; the Type[] overload sets
-            // it first, so on that path both match.
-            SelectedProperty.Init(mHost, null);
+            // Init gets the host passed in, which mHost also takes below.
+            SelectedProperty.Init(task, null);
 
             mHost = task;
             DataTypes = dataTypes;
