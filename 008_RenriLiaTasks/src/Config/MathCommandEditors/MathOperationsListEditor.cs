@@ -341,8 +341,9 @@ namespace RenriLia.Tasks.Config.MathCommandEditors
                 {
                     OnBeforeNodeEdited();
 
-                    foreach (RenriLia.Tasks.MathCommands.MathOperation operation in (System.Collections.ArrayList)ido.GetData(ClipboardIdentifier))
+                    foreach (RenriLia.Tasks.MathCommands.MathOperation clipboardOperation in (System.Collections.ArrayList)ido.GetData(ClipboardIdentifier))
                     {
+                        RenriLia.Tasks.MathCommands.MathOperation operation = (RenriLia.Tasks.MathCommands.MathOperation)clipboardOperation.Clone();
                         // AddCommand always returns true, so every pasted entry is collected for
                         // reselection below.
                         if (AddCommand(operation, false))

@@ -367,8 +367,9 @@ namespace BOSConfig.Editors.Tasks.Config.MathCommandEditors
                 if (data.GetDataPresent(ClipboardIdentifier))
                 {
                     OnBeforeNodeEdited();
-                    foreach (MathOperation operation in (ArrayList)data.GetData(ClipboardIdentifier))
+                    foreach (MathOperation copied in (ArrayList)data.GetData(ClipboardIdentifier))
                     {
+                        MathOperation operation = (MathOperation)copied.Clone();
                         if (AddCommand(operation, false))
                         {
                             list.Add(operation);

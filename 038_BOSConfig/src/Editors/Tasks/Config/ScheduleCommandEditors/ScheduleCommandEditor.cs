@@ -370,8 +370,9 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 
                 if (dataObject.GetDataPresent(ClipboardIdentifier))
                 {
-                    foreach (ScheduleCommandBase sc in (ArrayList)dataObject.GetData(ClipboardIdentifier))
+                    foreach (ScheduleCommandBase copied in (ArrayList)dataObject.GetData(ClipboardIdentifier))
                     {
+                        ScheduleCommandBase sc = (ScheduleCommandBase)copied.Clone();
                         // This placeholder's DialogResult stays None, so a command of any other
                         // type is skipped.
                         Form editForm = new Form();

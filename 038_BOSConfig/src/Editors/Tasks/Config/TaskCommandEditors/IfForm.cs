@@ -372,8 +372,9 @@ public class IfForm : Form, ICommandEditor
             IDataObject obj = Clipboard.GetDataObject();
             if (obj != null && obj.GetDataPresent(ClipboardIdentifier))
             {
-                foreach (If f in (ArrayList)obj.GetData(ClipboardIdentifier))
+                foreach (If copied in (ArrayList)obj.GetData(ClipboardIdentifier))
                 {
+                    If f = (If)copied.Clone();
                     // Each pasted item is inserted after the selection and then selected, so the
                     // whole block lands in copied order after the original selection.
                     if (AddCommand(f, false))
