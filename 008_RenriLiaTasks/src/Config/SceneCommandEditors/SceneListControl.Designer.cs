@@ -378,6 +378,8 @@ namespace RenriLia.Tasks.Config.SceneCommandEditors
       this.dgvObjects.TabIndex = 106;
       this.dgvObjects.CellDoubleClick += new DataGridViewCellEventHandler(this.dgvObjects_CellDoubleClick);
       this.dgvObjects.CellValueChanged += new DataGridViewCellEventHandler(this.dgvObjects_CellValueChanged);
+      this.dgvObjects.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(this.dgvObjects_EditingControlShowing);
+      this.dgvObjects.CellEndEdit += new DataGridViewCellEventHandler(this.dgvObjects_CellEndEdit);
       this.dgvObjects.SelectionChanged += new System.EventHandler(this.dgvObjects_SelectionChanged);
       // 
       // Selected
@@ -823,6 +825,24 @@ namespace RenriLia.Tasks.Config.SceneCommandEditors
       }
     }
 
+    private void dgvObjects_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+    {
+      SetEditShortcuts(false);
+    }
+
+    private void dgvObjects_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+    {
+      SetEditShortcuts(true);
+    }
+
+    private void SetEditShortcuts(bool on)
+    {
+      ToolStripMenuItemSvgDelete.ShortcutKeys = on ? Keys.Delete : Keys.None;
+      ToolStripMenuItemSvgCopy.ShortcutKeys = on ? (Keys.Control | Keys.C) : Keys.None;
+      ToolStripMenuItemSvgPaste.ShortcutKeys = on ? (Keys.Control | Keys.V) : Keys.None;
+      ToolStripMenuItemSvgCut.ShortcutKeys = on ? (Keys.Control | Keys.X) : Keys.None;
+    }
+
     private void dgvObjects_SelectionChanged(object sender, EventArgs e)
     {
 
@@ -877,6 +897,7 @@ namespace RenriLia.Tasks.Config.SceneCommandEditors
 
     private void setValueToolStripMenuItemSvg_Click(object sender, EventArgs e)
     {
+      if(dgvObjects.SelectedRows.Count == 0) return;
       dgvObjects.CellValueChanged -= dgvObjects_CellValueChanged;
       BOSCommon.Config.Forms.SetValueForm svf = new BOSCommon.Config.Forms.SetValueForm();
       RenriLia.Tasks.Common.Scene.SceneValue so = (RenriLia.Tasks.Common.Scene.SceneValue)dgvObjects.SelectedRows[0].Tag;

@@ -510,6 +510,24 @@ namespace BOSConfig.Editors.Tasks.Config.SceneCommandEditors
             }
         }
 
+        // While a cell is edited, Delete and Ctrl+C/V/X edit its text instead of the rows.
+        private void dgvObjects_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            SetEditShortcuts(false);
+        }
+
+        private void dgvObjects_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        {
+            SetEditShortcuts(true);
+        }
+
+        private void SetEditShortcuts(bool on)
+        {
+            ToolStripMenuItemSvgDelete.ShortcutKeys = on ? Keys.Delete : Keys.None;
+            ToolStripMenuItemSvgCopy.ShortcutKeys = on ? (Keys.Control | Keys.C) : Keys.None;
+            ToolStripMenuItemSvgPaste.ShortcutKeys = on ? (Keys.Control | Keys.V) : Keys.None;
+            ToolStripMenuItemSvgCut.ShortcutKeys = on ? (Keys.Control | Keys.X) : Keys.None;
+        }
 
         private void dgvObjects_SelectionChanged(object sender, EventArgs e)
         {
@@ -1174,6 +1192,8 @@ namespace BOSConfig.Editors.Tasks.Config.SceneCommandEditors
             dgvObjects.TabIndex = 106;
             dgvObjects.CellDoubleClick += new DataGridViewCellEventHandler(dgvObjects_CellDoubleClick);
             dgvObjects.CellValueChanged += new DataGridViewCellEventHandler(dgvObjects_CellValueChanged);
+            dgvObjects.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(dgvObjects_EditingControlShowing);
+            dgvObjects.CellEndEdit += new DataGridViewCellEventHandler(dgvObjects_CellEndEdit);
             dgvObjects.SelectionChanged += new EventHandler(dgvObjects_SelectionChanged);
             // 
             // Selected
