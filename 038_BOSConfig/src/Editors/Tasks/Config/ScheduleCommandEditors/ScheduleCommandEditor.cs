@@ -247,10 +247,11 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
                     if (formfu.ShowDialog(this.ParentForm) == DialogResult.OK)
                     {
                         OnBeforeNodeEdited();
-                        // The edited object is taken out and re-added through AddCommand. This
-                        // reruns the duplicate check and places it after the current selection.
-                        mCommandList.Remove(command);
-                        AddCommand(command, command);
+                        // The form edited the command in place, so it keeps its place in the list;
+                        // the duplicate check only warns.
+                        CheckIfCanBeAdded(command, command);
+                        RefreshList();
+                        listBox.SelectedItem = command;
                         OnAfterNodeEdited();
                     }
                 }
@@ -263,8 +264,9 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
                     if (formfv.DialogResult == DialogResult.OK)
                     {
                         OnBeforeNodeEdited();
-                        mCommandList.Remove(command);
-                        AddCommand(command, command);
+                        CheckIfCanBeAdded(command, command);
+                        RefreshList();
+                        listBox.SelectedItem = command;
                         OnAfterNodeEdited();
                     }
                 }
@@ -277,8 +279,9 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
                     if (formv.DialogResult == DialogResult.OK)
                     {
                         OnBeforeNodeEdited();
-                        mCommandList.Remove(command);
-                        AddCommand(command, command);
+                        CheckIfCanBeAdded(command, command);
+                        RefreshList();
+                        listBox.SelectedItem = command;
                         OnAfterNodeEdited();
                     }
                 }
