@@ -530,7 +530,7 @@ namespace RenriLia.Tasks.Config.TaskCommandEditors
                     // exception is an Else, which must follow an If as its sibling.
                     if (treeView1.SelectedNode.Tag is TaskCommandHolderBase)
                     {
-                        var dataObject = lDataObject.GetData(ClipboardIdentifier);
+                        var dataObject = ByteArrayUtil.GetObjectClone(lDataObject.GetData(ClipboardIdentifier));
 
                         if (dataObject is TaskCommands.Else)
                         {
@@ -618,7 +618,7 @@ namespace RenriLia.Tasks.Config.TaskCommandEditors
                     {
                         // Pasting onto a plain command inserts the items right after it in the
                         // same parent list.
-                        var dataObject = lDataObject.GetData(ClipboardIdentifier);
+                        var dataObject = ByteArrayUtil.GetObjectClone(lDataObject.GetData(ClipboardIdentifier));
 
                         if (dataObject is TaskCommands.Else)
                         {

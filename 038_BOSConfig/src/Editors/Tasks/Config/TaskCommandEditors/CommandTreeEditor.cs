@@ -547,7 +547,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
                     // exception and goes only right after an If.
                     if (treeView1.SelectedNode.Tag is TaskCommandHolderBase)
                     {
-                        object copiedData = clipboardData.GetData(ClipboardIdentifier);
+                        object copiedData = ByteArrayUtil.GetObjectClone(clipboardData.GetData(ClipboardIdentifier));
                         // If copied command is else it can only to attached to if statemnt parent (paste peer of if statement)
                         if (copiedData is RenriLia.Tasks.TaskCommands.Else)
                         {
@@ -640,7 +640,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
                     }
                     else if (treeView1.SelectedNode.Parent.Tag is TaskCommandHolderBase)
                     {
-                        object copiedData = clipboardData.GetData(ClipboardIdentifier);
+                        object copiedData = ByteArrayUtil.GetObjectClone(clipboardData.GetData(ClipboardIdentifier));
                         // If copied command is else it can only to attached to if statemnt parent (paste peer of if statement)
                         if (copiedData is RenriLia.Tasks.TaskCommands.Else)
                         {
