@@ -190,10 +190,14 @@ namespace RenriLia.Tasks.Config.TaskTriggersEditors
                     if (CheckIfCanBeAdded(comm1, comm))
                     {
                         OnBeforeNodeEdited();
-                        // The old entry must be removed first, because AddCommand checks against
-                        // the whole list and would otherwise match it.
+                        // The old entry is removed and the edited trigger takes its place in the
+                        // list.
+                        int idx = mCommandList.IndexOf(comm);
                         mCommandList.Remove(comm);
-                        AddCommand(comm1);
+                        comm1.Init(mHost, null);
+                        mCommandList.Insert(idx, comm1);
+                        RefreshList();
+                        listBox.SelectedItem = comm1;
                         OnAfterNodeEdited();
                     }
                 }

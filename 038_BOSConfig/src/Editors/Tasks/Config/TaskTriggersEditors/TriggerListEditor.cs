@@ -185,11 +185,14 @@ namespace BOSConfig.Editors.Tasks.Config.TaskTriggersEditors
                     if (CheckIfCanBeAdded(comm, selectedSource))
                     {
                         OnBeforeNodeEdited();
-                        // Remove the original before AddCommand, because AddCommand checks for
-                        // duplicates again without excluding it and would otherwise refuse an edit
-                        // that keeps the same text.
+                        // The original is removed and the edited trigger takes its place in the
+                        // list.
+                        int index = _commandList.IndexOf(selectedSource);
                         _commandList.Remove(selectedSource);
-                        AddCommand(comm);
+                        comm.Init(_host);
+                        _commandList.Insert(index, comm);
+                        RefreshList();
+                        listBox.SelectedItem = comm;
                         OnAfterNodeEdited();
                     }
                 }
