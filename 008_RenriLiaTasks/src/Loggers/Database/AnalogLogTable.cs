@@ -361,10 +361,9 @@ public class AnalogLogTable : LogTableBase<AnalogLogItem>
                 for (int j = start; j < end; j++)
                 {
                     sumVal += items[j].Value;
-                    // Summing ticks uses long. Ticks are about 6e17 and long.MaxValue is about
-                    // 9.2e18, so a single bucket can sum only around 15 items before this
-                    // overflows.
-                    sumTime += items[j].Time.Ticks;
+                    // Ticks are summed as offsets from the first item in the bucket, so the long
+                    // sum stays small.
+                    sumTime += items[j].Time.Ticks - items[start].Time.Ticks;
                     count++;
                 }
 
@@ -373,7 +372,7 @@ public class AnalogLogTable : LogTableBase<AnalogLogItem>
                     var avgVal = sumVal / count;
                     // The bucket time is the mean of the item ticks. It therefore lies inside the
                     // bucket's time span, and the output stays in time order.
-                    var avgTime = new DateTime(sumTime / count);
+                    var avgTime = new DateTime(items[start].Time.Ticks + sumTime / count);
                     result.Add(new AnalogLogItem(avgTime, avgVal));
                 }
             }
