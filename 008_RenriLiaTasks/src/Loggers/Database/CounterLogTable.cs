@@ -112,8 +112,8 @@ namespace RenriLia.Tasks.Loggers.Database
 
         /// <summary>
         /// A re-entry flag for the correction methods below; a second call while one runs simply
-        /// returns and does nothing. It is a plain field, not a lock. If SaveChanges throws, the
-        /// flag stays set and blocks later corrections.
+        /// returns and does nothing. It is a plain field, not a lock. The flag is cleared even if
+        /// SaveChanges throws.
         /// </summary>
         private bool _block;
 
@@ -131,6 +131,8 @@ namespace RenriLia.Tasks.Loggers.Database
             }
 
             _block = true;
+            try
+            {
 
             using (DataLogDatabase<CounterLogItem> db = GetDb())
             {
@@ -158,8 +160,11 @@ namespace RenriLia.Tasks.Loggers.Database
 
                 db.SaveChanges();
             }
-
-            _block = false;
+            }
+            finally
+            {
+                _block = false;
+            }
         }
 
         /// <summary>
@@ -197,6 +202,8 @@ namespace RenriLia.Tasks.Loggers.Database
             }
 
             _block = true;
+            try
+            {
 
             using (DataLogDatabase<CounterLogItem> db = GetDb())
             {
@@ -217,8 +224,11 @@ namespace RenriLia.Tasks.Loggers.Database
                 }
                 db.SaveChanges();
             }
-
-            _block = false;
+            }
+            finally
+            {
+                _block = false;
+            }
         }
 
         /// <summary>
@@ -234,6 +244,8 @@ namespace RenriLia.Tasks.Loggers.Database
             }
 
             _block = true;
+            try
+            {
 
             using (DataLogDatabase<CounterLogItem> db = GetDb())
             {
@@ -263,8 +275,11 @@ namespace RenriLia.Tasks.Loggers.Database
 
                 db.SaveChanges();
             }
-
-            _block = false;
+            }
+            finally
+            {
+                _block = false;
+            }
         }
 
         public CounterPlotDataJS GetPlotDataJS(double time, int viewType, int writeInterval = 1)
