@@ -285,8 +285,9 @@ namespace RenriLia.Tasks.MathCommands
 			}
 			subValue *= CalculateList(0, operation.SubOperations);
 
-			// The first flag is not passed on, so the operation's own type is applied to sumVal.
-			return CalcuateSingle(false, sumVal, subValue, operation);
+			// The first flag is passed on, so the operation's own type is applied to sumVal unless
+			// it heads a group.
+			return CalcuateSingle(first, sumVal, subValue, operation);
 		}
 		public static double CalcuateSingle(bool first, double sumVal, double propertyValue, MathOperation operation)
 		{
