@@ -352,6 +352,7 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 			mBlockingEmailTimer.Stop();
 			mBlockingEmailTimer.Dispose();
 			mBlockingEmailTimer = null;
+			mEmailBlocked = false;
 		}
 	}
 
