@@ -118,6 +118,11 @@ namespace RenriLia.Tasks
 		protected override async Task OnStartAsync()
 		{
 			await base.OnStartAsync();
+			if (mTimer == null)
+			{
+				mTimer = new System.Timers.Timer(1000) { AutoReset = false };
+				mTimer.Elapsed += mTimer_Elapsed;
+			}
 			InputValue.PropertyChanged += InputPropertyChanged;
 			object val = InputValue.Value;
 			if (val is bool v)
@@ -157,8 +162,8 @@ namespace RenriLia.Tasks
 			// Restarting after a reset makes the next count occur a full second after the reset.
 			if (InputValue.Value != null && (bool)InputValue.Value)
 			{
-				mTimer.Stop();
-				mTimer.Start();
+				mTimer?.Stop();
+				mTimer?.Start();
 			}
 		}
 
