@@ -124,7 +124,7 @@ namespace RenriLia.Tasks.Parsers
                 }
 
                 var numStr = token.ToString();
-                var dVal = ParseToDouble(numStr);
+                var dVal = (token.Type == JTokenType.Float || token.Type == JTokenType.Integer) ? token.Value<double>() : ParseToDouble(numStr);
 
                 SetValueFromParser(dVal);
             }
