@@ -108,6 +108,7 @@ namespace RenriLia.Tasks
 				{
 					mRunning = false;
 					Host.ForcePropertyChange("Running");
+					UpdateStatus();
 					SwitchOff();
 				}
 			}
