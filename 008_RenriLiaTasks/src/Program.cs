@@ -50,6 +50,9 @@ namespace RenriLia.Tasks
 
 		private Thread mRunningThread;
 
+		[NonSerialized]
+		private readonly object mSync = new object();
+
 		private bool mRestartOnRetrigger;
 
 		[NodeSetting(DisplayName = "Restart On Retrigger", Description = "The Restart On Retrigger setting defines the behaviour of the program execution when program is executed while previous execution is still running.")]
@@ -195,7 +198,7 @@ namespace RenriLia.Tasks
 					{
 						Commands.Abort();
 						AbortCommands.Abort();
-						mRunningThread.Join();
+						SpinWait.SpinUntil(() => mState == ProgramState.Idle);
 					}
 					StartRunningThread();
 				}
@@ -218,7 +221,7 @@ namespace RenriLia.Tasks
 			{
 				// Runs the commands on the caller's thread, so the calling task blocks until the
 				// program finishes.
-				if (Enabled && mState == ProgramState.Idle)
+				if (Enabled && TryEnterRunning())
 				{
 					RunningThread();
 				}
@@ -243,11 +246,11 @@ namespace RenriLia.Tasks
 		{
 			if (mState == ProgramState.Running)
 			{
+				mState = ProgramState.Aborting;
 				Commands.Abort();
 			}
-			// State goes to Idle at once without waiting for the worker, so a new run can begin
+			// State stays Aborting until the worker finishes and sets Idle, so no new run can begin
 			// while the old thread is still finishing.
-			mState = ProgramState.Idle;
 			Host.ForcePropertyChange("Running");
 		}
 
@@ -257,15 +260,11 @@ namespace RenriLia.Tasks
 			base.OnAbort();
 			if (mState == ProgramState.Running)
 			{
-				if (mRunningThread.IsAlive)
-				{
-					// Aborting is set before signalling so observers see the transition; the join
-					// waits until the worker sets Idle.
-					mState = ProgramState.Aborting;
-					Commands.Abort();
-					mRunningThread.Join();
-				}
-				mState = ProgramState.Idle;
+				// Aborting is set before signalling so observers see the transition; the wait
+				// lasts until the worker sets Idle.
+				mState = ProgramState.Aborting;
+				Commands.Abort();
+				SpinWait.SpinUntil(() => mState == ProgramState.Idle);
 				Host.ForcePropertyChange("Running");
 			}
 		}
@@ -279,11 +278,21 @@ namespace RenriLia.Tasks
 		private void StartRunningThread()
 		{
 			// Idle check makes repeated starts while running no-ops.
-			if (mState == ProgramState.Idle)
+			if (TryEnterRunning())
 			{
-				mState = ProgramState.Running;
 				mRunningThread = new Thread(RunningThread);
 				mRunningThread.Start();
+			}
+		}
+
+		private bool TryEnterRunning()
+		{
+			lock (mSync)
+			{
+				if (mState != ProgramState.Idle)
+					return false;
+				mState = ProgramState.Running;
+				return true;
 			}
 		}
 		public void RunningThread()
