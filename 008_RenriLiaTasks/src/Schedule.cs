@@ -297,39 +297,59 @@ namespace RenriLia.Tasks
                         var dueEvents = new List<ScheduleTimeEvent>();
                         foreach (ScheduleTimeEvent st in Settings.ScheduleTimeEvents)
                         {
-                            if (st.ScheduleEventType != ScheduleEventType.Time)
+                            try
                             {
-                                // Sun times move day by day, so each sun event's Time is
-                                // recomputed before the due check.
-                                RefreshSunEventTimes(st);
-                            }
-
-                            if (st.Enabled)
-                            {
-                                if (IsDue(st, timeNow, SunEventDue))
+                                if (st.ScheduleEventType != ScheduleEventType.Time)
                                 {
-                                    dueEvents.Add(st);
+                                    // Sun times move day by day, so each sun event's Time is
+                                    // recomputed before the due check.
+                                    RefreshSunEventTimes(st);
                                 }
+
+                                if (st.Enabled)
+                                {
+                                    if (IsDue(st, timeNow, SunEventDue))
+                                    {
+                                        dueEvents.Add(st);
+                                    }
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                LogScheduleError(ex);
                             }
                         }
 
                         foreach (var dueEvent in dueEvents)
                         {
-                            SearchAndExecute(dueEvent.TaskName, dueEvent.Value);
-
-                            if (dueEvent.RepeatType == RepeatType.Custom)
+                            try
                             {
-                                // Only custom repeats keep the last run time, which later calls to
-                                // GetNextExecution may use.
-                                dueEvent.LastNExecuteTime = timeNow;
+                                SearchAndExecute(dueEvent.TaskName, dueEvent.Value);
+
+                                if (dueEvent.RepeatType == RepeatType.Custom)
+                                {
+                                    // Only custom repeats keep the last run time, which later calls to
+                                    // GetNextExecution may use.
+                                    dueEvent.LastNExecuteTime = timeNow;
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                LogScheduleError(ex);
                             }
                         }
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogScheduleError(ex);
             }
+        }
+
+        private void LogScheduleError(Exception ex)
+        {
+            Host.Server.LogDeviceMessage(MessageType.Warning, "RenriLia.Tasks", Host.Path, ex.Message, null);
         }
 
         public static string SunTimeName(ScheduleEventType type)
