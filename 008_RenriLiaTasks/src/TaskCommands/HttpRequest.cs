@@ -28,8 +28,8 @@ public class HttpRequest : TaskCommandBase
     private CMString data2;
 
     /// <summary>
-    /// The timeout is in milliseconds and is passed to HttpClient.Timeout by Get. An empty POSTData
-    /// makes Execute send a GET.
+    /// The timeout is in milliseconds and is passed to HttpClient.Timeout by Get and Post. An
+    /// empty POSTData makes Execute send a GET.
     /// </summary>
     public HttpRequest()
     {
@@ -182,9 +182,9 @@ public class HttpRequest : TaskCommandBase
                 handler.PreAuthenticate = true;
             }
 
-            // No timeout is set on this client, so POST requests use the HttpClient default, not
-            // the Timeout setting.
+            // The Timeout setting is applied to this client, as it is for GET requests.
             using var client = new HttpClient(handler);
+            client.Timeout = TimeSpan.FromMilliseconds(Timeout);
             client.DefaultRequestHeaders.TryAddWithoutValidation("Content-Type", ContentType);
             // Parse throws if ContentType is malformed, and the error is caught and reported like
             // a failed request.
@@ -193,10 +193,9 @@ public class HttpRequest : TaskCommandBase
 				
             foreach (var header in Headers)
             {
-                // Splitting on every colon means a value that contains a colon, such as "Date:
-                // 10:00", gives more than two parts and the header is dropped. Lines with no colon
-                // are also ignored.
-                var split = header.Split(':');
+                // Splitting on the first colon only keeps a value that contains a colon, such as
+                // "Date: 10:00", whole. Lines with no colon are ignored.
+                var split = header.Split(new[] { ':' }, 2);
                 if(split.Length == 2)
                 {
                     // Add validates the header name, so a content header name here throws and ends
