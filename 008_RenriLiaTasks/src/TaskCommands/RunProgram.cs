@@ -109,7 +109,7 @@ namespace RenriLia.Tasks.TaskCommands
         {
             // Started asynchronously: the task does not wait for the process to exit and continues
             // immediately.
-            OS.StartProcessAsync(FileName, Arguments.ToString(), WorkingDirectory);
+            OS.StartProcessAsync(FileName, Arguments?.ToString() ?? "", WorkingDirectory);
             return ExecuteResult.Continue;
         }
     }
