@@ -478,12 +478,12 @@ namespace RenriLia.Tasks
         }
 
 
-        protected override Task OnStartAsync()
+        protected async override Task OnStartAsync()
         {
-            base.OnInit();
+            await base.OnStartAsync();
             // Bound channels overwrite the color in order, so a bound red, green or blue value
-            // replaces the matching component read from ColorValue. These initial reads use the
-            // raw values with no 0-100 scaling, and the white channel is neither read nor
+            // replaces the matching component read from ColorValue. These initial reads apply the
+            // same 0-100 scaling as the channel handlers, and the white channel is neither read nor
             // subscribed here.
             if (ColorValue.ReferencedHost != null)
             {
@@ -493,20 +493,18 @@ namespace RenriLia.Tasks
             if (RedValue.ReferencedHost != null)
             {
                 RedValue.PropertyChanged +=  RedPropertyChanged;
-                _color = Color.FromArgb(_color.A, (int)RedValue.Value, _color.G, _color.B);
+                _color = Color.FromArgb(_color.A, Scaled ? (int)((int)RedValue.Value / (double)100 * 255) : (int)RedValue.Value, _color.G, _color.B);
             }
             if (GreenValue.ReferencedHost != null)
             {
                 GreenValue.PropertyChanged +=  GreenPropertyChanged;
-                _color = Color.FromArgb(_color.A, _color.R, (int)GreenValue.Value, _color.B);
+                _color = Color.FromArgb(_color.A, _color.R, Scaled ? (int)((int)GreenValue.Value / (double)100 * 255) : (int)GreenValue.Value, _color.B);
             }
             if (BlueValue.ReferencedHost != null)
             {
                 BlueValue.PropertyChanged +=  BluePropertyChanged;
-                _color = Color.FromArgb(_color.A, _color.R, _color.G, (int)BlueValue.Value);
+                _color = Color.FromArgb(_color.A, _color.R, _color.G, Scaled ? (int)((int)BlueValue.Value / (double)100 * 255) : (int)BlueValue.Value);
             }
-
-            return Task.CompletedTask;
         }
 
         protected async override Task OnStopAsync()
