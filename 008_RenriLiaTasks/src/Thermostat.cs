@@ -531,6 +531,11 @@ namespace RenriLia.Tasks
         protected override async Task OnStartAsync()
         {
             await base.OnStartAsync();
+            if (mUpdateTimer == null)
+            {
+                mUpdateTimer = new System.Timers.Timer(mTimerDelay) { AutoReset = false };
+                mUpdateTimer.Elapsed += UpdateTimerElapsed;
+            }
 
             // Check if valid InputValue is bound
             if (InputValue.ReferencedHost == null)
@@ -588,6 +593,9 @@ namespace RenriLia.Tasks
 
             // Check for new conditions
             CheckConditions();
+
+            // Start timer if it is not running yet
+            mUpdateTimer?.Start();
         }
 
         private void UpdateTimerElapsed(object? sender, ElapsedEventArgs e)
