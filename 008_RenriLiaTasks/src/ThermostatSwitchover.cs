@@ -266,18 +266,21 @@ namespace RenriLia.Tasks
             // The handler re-reads the reference instead of using the passed value, so the flag
             // matches what the reference currently holds.
             mComfort = (bool)ComfortProperty.Value;
+            mMode.Mode = GetValue();
             Host.ForcePropertyChange(nameof(SwitchoverValue));
         }
 
         private void NightPropertyChanged(string deviceName, string propertyName, object value)
         {
             mNight = (bool)NightProperty.Value;
+            mMode.Mode = GetValue();
             Host.ForcePropertyChange(nameof(SwitchoverValue));
         }
 
         private void FrostHeatPropertyChanged(string deviceName, string propertyName, object value)
         {
             mFrostHeat = (bool)FrostHeatProperty.Value;
+            mMode.Mode = GetValue();
             Host.ForcePropertyChange(nameof(SwitchoverValue));
         }
 
