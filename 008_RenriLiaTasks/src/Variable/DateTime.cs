@@ -104,9 +104,20 @@ public class DateTime : NodeBase, IConvertValues
             // changing at once cannot interleave their writes.
             lock (_valueLock)
             {
-                // Going through the property pushes the new value to every linked reference once
-                // and raises change notices for all derived parts.
-                this.Value = newValue;
+                // The field is written directly and change notices are raised for all derived
+                // parts; the loop below pushes the new value to the other linked references.
+                _value = newValue;
+                OnPropertyChanged(nameof(UnixTime));
+                OnPropertyChanged(nameof(LocalTimestamp));
+                OnPropertyChanged(nameof(TimeOfDay));
+                OnPropertyChanged(nameof(Hour));
+                OnPropertyChanged(nameof(Minute));
+                OnPropertyChanged(nameof(Second));
+                OnPropertyChanged(nameof(DayOfWeek));
+                OnPropertyChanged(nameof(Day));
+                OnPropertyChanged(nameof(Month));
+                OnPropertyChanged(nameof(Year));
+                OnPropertyChanged(nameof(Value));
 
                 foreach (var reference in this.References)
                 {
