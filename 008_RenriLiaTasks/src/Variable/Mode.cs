@@ -207,11 +207,17 @@ public class Mode : NodeBase
 
     private void Reference_PropertyChanged(string deviceName, string propertyName, object value)
     {
+        // Null or non-mode input is ignored before the lock is taken.
+        if (value is not BOSEnum)
+        {
+            return;
+        }
+
         if (!mLock)
         {
             mLock = true;
 
-            // A value that is not a BOSEnum throws on this cast, and mLock then stays true.
+            // The value is known to be a BOSEnum at this point.
             if (mValue.Mode != ((BOSEnum)value).Mode)
             {
                 mValue.Mode = ((BOSEnum)value).Mode;
@@ -223,8 +229,8 @@ public class Mode : NodeBase
                         continue;
                     }
 
-                    // Each mode link is assumed to hold a non-null BOSEnum.
-                    if (((BOSEnum)reference.Value!).Mode != ((BOSEnum)value).Mode)
+                    // A mode link that cannot be read as a mode is overwritten with the new mode.
+                    if (reference.Value is not BOSEnum referenceEnum || referenceEnum.Mode != ((BOSEnum)value).Mode)
                     {
                         reference.Value = value;
                     }
