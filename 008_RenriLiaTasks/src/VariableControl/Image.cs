@@ -104,8 +104,6 @@ namespace RenriLia.Tasks.VariableControl
 
             Url = (string?)Host.GetSavedValue(nameof(Url), Url);
 
-            base.OnInit();
-
             // The parent control may not exist yet on the first init; mControlParent then stays
             // null and no value updates are subscribed at start.
             try
