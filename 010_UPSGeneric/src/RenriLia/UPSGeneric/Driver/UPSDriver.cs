@@ -57,9 +57,10 @@ internal class UPSDriver
             mPort.ErrorReceived += OnPortErrorReceived;
             StatusReport();
         }
-        catch (Exception)
+        catch (Exception e)
         {
-            // Any failure while opening releases the port; no exception is reported on this path.
+            // Any failure while opening is reported and releases the port.
+            mDevice.OnExceptionRaised(string.Concat("Error opening COM port '", mCOMPort, "'."), e);
             Disconnect();
         }
     }
