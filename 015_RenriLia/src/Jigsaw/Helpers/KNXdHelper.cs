@@ -102,13 +102,14 @@ namespace RenriLia.Jigsaw.Helpers
                     }
                 }
 
-                // The restart runs only when the file write succeeded; an exception skips it and
-                // is only printed.
+                // The restart runs only when the file write succeeded; an exception skips it, is
+                // printed and is passed on to the caller.
                 OS.StartProcessSync("systemctl", "restart knxd.service");
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
+                throw;
             }
         }
 
