@@ -300,7 +300,7 @@ namespace RenriLia.Basic.Commands
 
         /// <summary>
         /// A format error is reported to the host and yields one zero byte, which is then still
-        /// sent. Other failures, such as an odd length, are not caught.
+        /// sent. An odd length is handled the same way.
         /// </summary>
         private byte[] StringToByteArray(string hex) {
             try
@@ -311,7 +311,7 @@ namespace RenriLia.Basic.Commands
                                  .Select(x => Convert.ToByte(hex.Substring(x, 2), 16))
                                  .ToArray();
             }
-            catch (FormatException exception)
+            catch (Exception exception) when (exception is FormatException || exception is ArgumentOutOfRangeException)
             {
                 mBasicDevice.Host.Exception("[IncorrectFormat]",exception);
                 return new byte[1];
