@@ -195,34 +195,44 @@ namespace RenriLia.Basic.Commands
 
         public void SendWantedState()
         {
-            // An index past the end of the list sends nothing; the flag must still be cleared or
-            // later sends would be blocked for good.
-            if (mWantedState >= States.Count)
+            // An index outside the list sends nothing; the flag must still be cleared or later
+            // sends would be blocked for good.
+            if (mWantedState < 0 || mWantedState >= States.Count)
             {
                 mRunning = false;
                 return;
             }
-            if (DescreteCommands)
+            try
             {
-                mBasicDevice.SendCommand(DiscreteCodes[mWantedState].DescereteCode.ReferencedHost.NodeObject, this, mWantedState);
-            }
-            else
-            {
-                // Steps forward and wraps to 0 after the last state; with 4 states, going from 2
-                // to 1 sends three steps: 3, 0, 1.
-                int currentMode = mCurrentState.Mode;
-                while (currentMode != mWantedState)
+                if (DescreteCommands)
                 {
-                    int current = currentMode;
-                    // The mode reported with each step is the state the device should be in after
-                    // that single command.
-                    currentMode = (States.Count > current + 1) ? ++currentMode : 0;
-                    mBasicDevice.SendCommand(Command.ReferencedHost.NodeObject, this, currentMode);
-                    // The delay follows every step, including the last one.
-                    Thread.Sleep(Delay);
+                    mBasicDevice.SendCommand(DiscreteCodes[mWantedState].DescereteCode.ReferencedHost.NodeObject, this, mWantedState);
+                }
+                else
+                {
+                    // Steps forward and wraps to 0 after the last state; with 4 states, going from 2
+                    // to 1 sends three steps: 3, 0, 1.
+                    int currentMode = mCurrentState.Mode;
+                    while (currentMode != mWantedState && mWantedState >= 0 && mWantedState < States.Count)
+                    {
+                        int current = currentMode;
+                        // The mode reported with each step is the state the device should be in after
+                        // that single command.
+                        currentMode = (States.Count > current + 1) ? ++currentMode : 0;
+                        mBasicDevice.SendCommand(Command.ReferencedHost.NodeObject, this, currentMode);
+                        // The delay follows every step, including the last one.
+                        Thread.Sleep(Delay);
+                    }
                 }
             }
-            mRunning = false;
+            catch (Exception)
+            {
+                // A failed send ends this attempt; later state changes may start a new one.
+            }
+            finally
+            {
+                mRunning = false;
+            }
         }
 
         /// <summary>
