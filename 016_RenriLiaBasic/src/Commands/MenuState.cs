@@ -192,7 +192,7 @@ namespace RenriLia.Basic.Commands
                 if (!mRunning)
                 {
                     mRunning = true;
-                    Thread thread = new Thread(SendWantedState);
+                    Thread thread = new Thread(RunSend);
                     thread.Start();
                 }
                 else
@@ -211,7 +211,8 @@ namespace RenriLia.Basic.Commands
         {
             // An out-of-range index sends nothing; the flag must be cleared or later sends would
             // stay blocked.
-            if (mWantedState >= States.Count)
+            int wantedState = mWantedState;
+            if (wantedState < 0 || wantedState >= States.Count)
             {
                 mRunning = false;
                 return;
@@ -222,7 +223,7 @@ namespace RenriLia.Basic.Commands
             // Leaves both indices at 0 when the wanted or current mode is outside the list.
             for (int i = 0; i < States.Count; i++)
             {
-                if (i == mWantedState)
+                if (i == wantedState)
                 {
                     currentState = i;
                 }
@@ -234,14 +235,14 @@ namespace RenriLia.Basic.Commands
             }
             // Every command reports mWantedState, so the shown state jumps to the target as soon
             // as the menu opens.
-            mBasicDevice.SendCommand(Host.GetAppObject(StartCommand.ReferencedHost.NodeObject), this, mWantedState);
+            mBasicDevice.SendCommand(Host.GetAppObject(StartCommand.ReferencedHost.NodeObject), this, wantedState);
             Thread.Sleep(Delay);
             // Up decreases the index; going from 3 to 1 sends Up twice.
             if (currentPreviousState > currentState)
             {
-                while (currentMode != mWantedState)
+                while (currentMode != wantedState)
                 {
-                    mBasicDevice.SendCommand(Host.GetAppObject(UpCommand.ReferencedHost.NodeObject), this, mWantedState);
+                    mBasicDevice.SendCommand(Host.GetAppObject(UpCommand.ReferencedHost.NodeObject), this, wantedState);
                     Thread.Sleep(Delay);
                     // Clamped at 0, so the loop ends only when the wanted index is reached.
                     if (currentPreviousState > 0)
@@ -254,9 +255,9 @@ namespace RenriLia.Basic.Commands
             }
             if (currentPreviousState < currentState)
             {
-                while (currentMode != mWantedState)
+                while (currentMode != wantedState)
                 {
-                    mBasicDevice.SendCommand(Host.GetAppObject(DownCommand.ReferencedHost.NodeObject), this, mWantedState);
+                    mBasicDevice.SendCommand(Host.GetAppObject(DownCommand.ReferencedHost.NodeObject), this, wantedState);
                     Thread.Sleep(Delay);
                     // Clamped at the last index; going from 0 to 2 sends Down twice.
                     if (currentPreviousState < States.Count - 1)
@@ -268,8 +269,24 @@ namespace RenriLia.Basic.Commands
                 }
             }
             // Sent without a trailing delay, since this finishes the move.
-            mBasicDevice.SendCommand(Host.GetAppObject(EndCommand.ReferencedHost.NodeObject), this, mWantedState);
+            mBasicDevice.SendCommand(Host.GetAppObject(EndCommand.ReferencedHost.NodeObject), this, wantedState);
             mRunning = false;
+        }
+
+        private void RunSend()
+        {
+            try
+            {
+                SendWantedState();
+            }
+            catch (Exception)
+            {
+                // A failed send ends this move; the next state change starts a new one.
+            }
+            finally
+            {
+                mRunning = false;
+            }
         }
 
         public void OnCommandSent(object state)
