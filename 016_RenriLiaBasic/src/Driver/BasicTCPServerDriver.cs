@@ -14,8 +14,8 @@ namespace RenriLia.Basic.Driver
     {
         private readonly BasicDevice mDevice;
         /// <summary>
-        /// One shared 64 KiB read buffer. Each read is copied out before forwarding, so handlers
-        /// never see bytes overwritten by the next read.
+        /// Sets the 64 KiB read buffer size; each receive loop reads into its own buffer of this size
+        /// and copies each read out before forwarding.
         /// </summary>
         private readonly byte[] mBuffer = new Byte[65536];
 
@@ -56,11 +56,13 @@ namespace RenriLia.Basic.Driver
         {
             base.BeginWebReceive(stream, address);
 
+            var buffer = new byte[mBuffer.Length];
+
             try
             {
                 while (true)
                 {
-                    var readBytes = stream.Read(mBuffer, 0, mBuffer.Length);
+                    var readBytes = stream.Read(buffer, 0, buffer.Length);
 
                     if (readBytes <= 0)
                     {
@@ -71,7 +73,7 @@ namespace RenriLia.Basic.Driver
                     // Copies exactly readBytes, for example 5 bytes read gives a 5-byte array no
                     // matter how large the buffer is.
                     var data = new byte[readBytes];
-                    Array.Copy(mBuffer, data, readBytes);
+                    Array.Copy(buffer, data, readBytes);
 
                     mDevice.OnMessageReceived(data);
                 }
