@@ -147,7 +147,7 @@ public class DenonMessage
                     {
                         CurrentTrackMetaData.AlbumArtURI = albumArtUri.InnerText;
                     }
-                    var creator = doc3.SelectSingleNode("//r:creator", nsmgr);
+                    var creator = doc3.SelectSingleNode("//dc:creator", nsmgr);
                     if (creator != null)
                     {
                         CurrentTrackMetaData.Creator = creator.InnerText;
