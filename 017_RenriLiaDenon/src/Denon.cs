@@ -135,6 +135,7 @@ namespace RenriLia.Denon
         private Denon mDenonCoordinator;
         private int mCoordinatorConnectionRetryCounter = 0;
         private CancellationTokenSource mCoordinatorConnectionRetryCt;
+        private CancellationTokenSource mHeartbeatCt;
 
         /// <summary>
         /// Default constructor
@@ -598,7 +599,7 @@ namespace RenriLia.Denon
                     // The index is shifted by one because the preset number passed to
                     // PlayFavourite starts at 1. When no title matches, FindIndex returns -1,
                     // giving "0".
-                    int index = mFavourites.FindIndex(x => x.Title == mFavouritesEnum.GetName());
+                    int index = mFavourites?.FindIndex(x => x.Title == mFavouritesEnum.GetName()) ?? -1;
                     PlayFavourite((index + 1).ToString());
                 }
             }
@@ -620,7 +621,9 @@ namespace RenriLia.Denon
                     mPlaylistsEnum.Mode = value.Mode;
                     // FirstOrDefault returns null when no playlist name matches the selected enum
                     // name.
-                    var index = mPlaylists.FirstOrDefault(x => x.Name == mPlaylistsEnum.GetName());
+                    var index = mPlaylists?.FirstOrDefault(x => x.Name == mPlaylistsEnum.GetName());
+                    if (index == null)
+                        return;
                     PlayPlaylist(index.CID);
                 }
             }
@@ -642,7 +645,9 @@ namespace RenriLia.Denon
                     mInputsEnum.Mode = value.Mode;
                     // FirstOrDefault returns null when no input name matches the selected enum
                     // name.
-                    var index = mInputs.FirstOrDefault(x => x.Name == mInputsEnum.GetName());
+                    var index = mInputs?.FirstOrDefault(x => x.Name == mInputsEnum.GetName());
+                    if (index == null)
+                        return;
                     SelectInput(index.MID);
                 }
             }
@@ -1076,8 +1081,7 @@ namespace RenriLia.Denon
 
 
 
-            // The heartbeat loop never ends and has no cancellation, so it keeps running after
-            // OnStopAsync.
+            // The heartbeat loop runs until OnStopAsync cancels it.
             StartHeartbeats();
         }
 
@@ -1097,6 +1101,9 @@ namespace RenriLia.Denon
                 _trackPositionTimer.Dispose();
                 _trackPositionTimer = null;
             }
+
+            mHeartbeatCt?.Cancel();
+            mHeartbeatCt = null;
 
             // Cancelling stops pending coordinator retry delays before the source is disposed.
             mCoordinatorConnectionRetryCt.Cancel();
@@ -1144,12 +1151,22 @@ namespace RenriLia.Denon
 
         private void StartHeartbeats(int intervalSeconds = 10)
         {
+            mHeartbeatCt?.Cancel();
+            mHeartbeatCt = new CancellationTokenSource();
+            var token = mHeartbeatCt.Token;
             _ = Task.Run(async () =>
             {
-                while (true)
+                while (!token.IsCancellationRequested)
                 {
                     DenonTCPDriver.HeartBeat();
-                    await Task.Delay(TimeSpan.FromSeconds(intervalSeconds));
+                    try
+                    {
+                        await Task.Delay(TimeSpan.FromSeconds(intervalSeconds), token);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        break;
+                    }
                 }
             });
         }
