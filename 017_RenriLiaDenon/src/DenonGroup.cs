@@ -220,7 +220,7 @@ namespace RenriLia.Denon
                     // The player numbers favourites from 1, so the zero-based index is shifted:
                     // the third entry, index 2, is sent as "3". A title that is not found gives
                     // index -1 and sends "0".
-                    var favIndex = mGroupCoordinator.Favourites.FindIndex(x => x.Title == mFavouritesEnum.GetName());
+                    var favIndex = mGroupCoordinator?.Favourites?.FindIndex(x => x.Title == mFavouritesEnum.GetName()) ?? -1;
 
                     PlayFavourite((favIndex + 1).ToString());
                 }
@@ -246,8 +246,9 @@ namespace RenriLia.Denon
                     mPlaylistsEnum.Mode = value.Mode;
 
                     // Playlists are matched by name and played by their CID.
-                    var playlist = mGroupCoordinator.Playlists.FirstOrDefault(x => x.Name == mPlaylistsEnum.GetName());
-                    PlayPlaylist(playlist.CID);
+                    var playlist = mGroupCoordinator?.Playlists?.FirstOrDefault(x => x.Name == mPlaylistsEnum.GetName());
+                    if (playlist != null)
+                        PlayPlaylist(playlist.CID);
                 }
             }
         }
@@ -271,8 +272,9 @@ namespace RenriLia.Denon
                     mInputsEnum.Mode = value.Mode;
 
                     // Inputs are matched by name and selected by their MID.
-                    var input = mGroupCoordinator.Inputs.FirstOrDefault(x => x.Name == mInputsEnum.GetName());
-                    SelectInput(input.MID);
+                    var input = mGroupCoordinator?.Inputs?.FirstOrDefault(x => x.Name == mInputsEnum.GetName());
+                    if (input != null)
+                        SelectInput(input.MID);
                 }
             }
         }
@@ -386,7 +388,7 @@ namespace RenriLia.Denon
         {
             // Returns an empty string when the coordinator is offline or has no picture; it blocks
             // on the async image fetch.
-            if (!mGroupCoordinator.Connected || string.IsNullOrEmpty(mGroupCoordinator.Thumbnail))
+            if (mGroupCoordinator == null || !mGroupCoordinator.Connected || string.IsNullOrEmpty(mGroupCoordinator.Thumbnail))
                 return String.Empty;
 
             var img = mGroupCoordinator.DenonTCPDriver.GetImageAsync(Thumbnail).GetAwaiter().GetResult();
@@ -396,12 +398,12 @@ namespace RenriLia.Denon
         [NodeFunction(Hidden = true)]
         public List<Favourite> GetCurrentFavourites()
         {
-            return mGroupCoordinator.Favourites;
+            return mGroupCoordinator?.Favourites;
         }
         [NodeFunction(Hidden = true)]
         public List<Playlist> GetCurrentPlaylists()
         {
-            return mGroupCoordinator.Playlists;
+            return mGroupCoordinator?.Playlists;
         }
         #endregion
 
@@ -452,7 +454,7 @@ namespace RenriLia.Denon
                 DenonGroupMembers.Select(x => x.PlayerID.ToString(System.Globalization.CultureInfo.InvariantCulture))
             );
             if (!areSame)
-                mGroupCoordinator.CreateDenonGroup(groupPresetPids);
+                mGroupCoordinator?.CreateDenonGroup(groupPresetPids);
         }
 
         protected override async Task OnStopAsync()
