@@ -60,6 +60,7 @@ namespace RenriLia.Denon.TypeEditors
 		{
 			// ItemCheck fires before the box changes, so CheckedItems still holds the old state
 			// and the change is applied by hand.
+			string coordinator = SpeakersList.Speakers.Count > 0 ? SpeakersList.Speakers[0].ObjectName : null;
 			SpeakersList.Speakers.Clear();
 			foreach (string x in checkedListBoxAddressBook.CheckedItems)
 			{
@@ -74,6 +75,10 @@ namespace RenriLia.Denon.TypeEditors
 			{
 				SpeakersList.Speakers.Remove(SpeakersList.Speakers.Find(x => (x.ObjectName == (string)checkedListBoxAddressBook.SelectedItem)));
 			}
+
+			if (coordinator != null && SpeakersList.Speakers.Exists(x => x.ObjectName == coordinator))
+				SpeakersList.SetMaster(new NodeReference(coordinator));
+			DisplayCoordinator();
 
 			SetGeneralCheckBox();
 		}
