@@ -53,6 +53,7 @@ namespace BOSConfig.Editors.Devices.DSC
                     mComboBoxDescriptions.SelectedIndexChanged += comboBoxLanguage_SelectedIndexChanged;
 
                     mComboBoxDescriptions.SelectedItem = value;
+                    if (value is int) mValue = (int)value;
 
                     // DropDownControl blocks until CloseDropDown is called from the selection
                     // handler or the operator dismisses the list; only then are the results below
