@@ -608,7 +608,7 @@ namespace RenriLia.EIB.Common
         {
             if (!String.IsNullOrEmpty(StatusAddress))
             {
-                KNX.ReadDataFromBus(this, StatusAddress);
+                KNX.ReadDataFromBus(this, mStatusAddressList[0]);
             }
         }
 
@@ -631,7 +631,7 @@ namespace RenriLia.EIB.Common
         {
             if ((KNX?.Connected ?? false) && !String.IsNullOrEmpty(StatusAddress))
             {
-                KNX.PollDataFromBus(this, StatusAddress);
+                KNX.PollDataFromBus(this, CyclicReadAddress);
             }
 
         }
