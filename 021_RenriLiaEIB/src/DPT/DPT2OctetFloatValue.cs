@@ -71,7 +71,7 @@ namespace RenriLia.EIB.DPT
             // Frames shorter than two bytes yield 0 instead of throwing.
             if (data.Length < 2)
             {
-                return 0;
+                return 0.0;
             }
 
             int mantissa = (data[0] & 128)>>7;

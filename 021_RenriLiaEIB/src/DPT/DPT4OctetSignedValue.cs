@@ -102,10 +102,10 @@ namespace RenriLia.EIB.DPT
         /// </example>
         public override object GetReceivedValue(byte[] data)
         {
-            // Short telegrams yield a boxed int 0, not a long.
+            // Short telegrams yield a boxed long 0.
             if (data.Length < 4)
             {
-                return 0;
+                return (long)0;
             }
 
             // The shifts are done in int, so the sign comes from the first byte. For example, FF

@@ -102,8 +102,8 @@ namespace RenriLia.EIB.DPT
         {
             if (data.Length < 4)
             {
-                // Short telegrams yield a boxed int 0, not a ulong.
-                return 0;
+                // Short telegrams yield a boxed ulong 0.
+                return (ulong)0;
             }
 
             // Each byte is widened to ulong before shifting, so the result never goes negative.

@@ -117,7 +117,7 @@ namespace RenriLia.EIB.DPT
 		{
 			if (data.Length < 3)
 			{
-				return 0;
+				return new DateTime(2000, 1, 1);
 			}
 			int year = Convert.ToInt32(data[2]) + 2000;
 			int month = Convert.ToInt32(data[1]);

@@ -172,10 +172,9 @@ namespace RenriLia.EIB.DPT
 
         public override object GetReceivedValue(byte[] data)
         {
-            // A short frame returns the int 0, not a TimeSpan, so callers must not assume the
-            // result's type.
+            // A short frame returns a zero TimeSpan.
             if (data.Length < 3)
-                return 0;
+                return TimeSpan.Zero;
 
             int secondValue = Convert.ToInt32(data[2]);
             int minuteValue = Convert.ToInt32(data[1]);
