@@ -101,10 +101,10 @@ namespace RenriLia.EIB.DPT
         public override object GetReceivedValue(byte[] data)
         {
             // The telegram carries four value bytes plus one status byte. Anything shorter yields
-            // a boxed int 0 and leaves the status untouched.
+            // a boxed long 0 and leaves the status untouched.
             if (data.Length < 5)
             {
-                return 0;
+                return (long)0;
             }
 
             // Decoded as a signed 32-bit big-endian value and widened to long. For example, 00 00
