@@ -560,12 +560,12 @@ namespace RenriLia.EIB.DPT
             // is not read.
             byte cont = incoming[5];
 
-            // Mask bits: 0x01 is white, 0x02 red, 0x04 green and 0x08 blue. Channels without their
+            // Mask bits: 0x01 is white, 0x02 blue, 0x04 green and 0x08 red. Channels without their
             // bit keep their current value.
             bool whp = (cont & 0x01) > 0;
-            bool rp = (cont & 0x02) > 0;
+            bool rp = (cont & 0x08) > 0;
             bool gp = (cont & 0x04) > 0;
-            bool bp = (cont & 0x08) > 0;
+            bool bp = (cont & 0x02) > 0;
 
             // The fields are written directly, bypassing the setters, so a received value is not
             // sent back out.
