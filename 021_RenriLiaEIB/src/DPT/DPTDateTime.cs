@@ -499,6 +499,8 @@ namespace RenriLia.EIB.DPT
 				Year = time.Year;
 				Month = time.Month;
 				DayOfMonth = time.Day;
+				// The wire value counts Monday as 1 through Sunday as 7.
+				DayOfWeek = (DPTDateTimeDayOfWeek)(time.DayOfWeek == System.DayOfWeek.Sunday ? 7 : (int)time.DayOfWeek);
 				HourOfDay = time.Hour;
 				Minutes = time.Minute;
 				Seconds = time.Second;
