@@ -86,13 +86,19 @@ namespace RenriLia.EIB.Driver
         public void Read(EIBDataPoint eibDataPoint, string address)
         {
             var eibMessageGenerator = new WriteParser();
-            Enqueue(new KNXSerialReadItem(address, EibSendMessage.GetEibMessageBytes(eibMessageGenerator.getEIBMessage(KNXMessageType.Read, address, new byte[] { }, 0), mFrameCountBit)));
+            lock (mFrameCountBitLock) {
+                Enqueue(new KNXSerialReadItem(address, EibSendMessage.GetEibMessageBytes(eibMessageGenerator.getEIBMessage(KNXMessageType.Read, address, new byte[] { }, 0), mFrameCountBit)));
+                mFrameCountBit = !mFrameCountBit;
+            }
         }
 
         public void Poll(EIBDataPoint eibDataPoint, string address)
         {
             var eibMessageGenerator = new WriteParser();
-            EnqueueRead(new KNXSerialReadItem(address, EibSendMessage.GetEibMessageBytes(eibMessageGenerator.getEIBMessage(KNXMessageType.Read, address, new byte[] { }, 0), mFrameCountBit)));
+            lock (mFrameCountBitLock) {
+                EnqueueRead(new KNXSerialReadItem(address, EibSendMessage.GetEibMessageBytes(eibMessageGenerator.getEIBMessage(KNXMessageType.Read, address, new byte[] { }, 0), mFrameCountBit)));
+                mFrameCountBit = !mFrameCountBit;
+            }
         }
 
         public void Response(EIBDataPoint dataPoint, object value) {
