@@ -84,10 +84,10 @@ namespace RenriLia.EIB.Driver
             if (mCommissioningPasswordHash != null)
             {
                 List<byte> clientPublicKey = new List<byte>();
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < 32; i++)
                 {
-                    // GetInt32's upper bound is exclusive, so each byte lies in 0..254.
-                    clientPublicKey.Add((byte)RandomNumberGenerator.GetInt32(0, 0xFF));
+                    // GetInt32's upper bound is exclusive, so each byte lies in 0..255.
+                    clientPublicKey.Add((byte)RandomNumberGenerator.GetInt32(0, 0x100));
                 }
 
                 mKNXSecureSession = new KNXSecureSession(clientPublicKey.ToArray());
