@@ -236,11 +236,11 @@ namespace RenriLia.EIB.Driver.Serial
             ushort part2 = ushort.Parse(parts[1]);  // 1 Byte
             ushort part3 = ushort.Parse(parts[2]);  // 2 Byte
 
-            // Out-of-range main or sub group parts return 0xFFF instead of throwing; that value
-            // then goes into the frame and checksum as if it were a real address.
-            if (part1 > 15 || part3 > 2047)
+            // Out-of-range parts, or a middle group whose bits would overlap or be masked away,
+            // are rejected with an exception.
+            if (part1 > 31 || part3 > 2047 || part2 > 7 || (part2 > 0 && part3 > 255))
             {
-                return 0xFFF;
+                throw new ArgumentOutOfRangeException("gadStr");
             }
 
             // Example: "1/2/3" gives part23 = 3 + (2 << 8) = 0x0203, masked to 0x203, then 1 << 11
