@@ -403,9 +403,13 @@ namespace RenriLia.EIB.Driver
             var lastpacket = await GetLastPacketAsync() as TunnelingRequestQueueItem;
             if (lastpacket != null)
             {
-                // An ack for another sequence number leaves the pending item incomplete and only
-                // raises a device exception.
-                if (ack.ConnectionHeader.SequenceCounter == lastpacket.SequenceNumber)
+                // An ack with an error status, or for another sequence number, leaves the pending
+                // item incomplete (its ack timeout sends it again) and only raises a device exception.
+                if (ack.ConnectionHeader.Status != ErrorCodes.E_NO_ERROR)
+                {
+                    mDevice.DeviceException("TunnelingAckError", null);
+                }
+                else if (ack.ConnectionHeader.SequenceCounter == lastpacket.SequenceNumber)
                 {
                     await lastpacket.OnAckAsync();
                 }

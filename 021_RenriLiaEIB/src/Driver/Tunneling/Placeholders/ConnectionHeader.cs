@@ -23,13 +23,14 @@ namespace RenriLia.EIB.Driver.Tunneling.Placeholders
         }
 
         /// <summary>
-        /// The status byte is not read when parsing, so Status stays at its default value of 0.
+        /// The status byte is read from the fourth byte when parsing.
         /// </summary>
         public ConnectionHeader(byte[] data)
         {
             StructureLength = data[0];
             CommunicationChannelId = data[1];
             SequenceCounter = data[2];
+            Status = (ErrorCodes)data[3];
         }
 
         public byte[] GetBytes()
