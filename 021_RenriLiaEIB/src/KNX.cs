@@ -483,7 +483,7 @@ namespace RenriLia.EIB
         /// <summary>
         /// Individual address - KNXnet/IP Routing
         /// </summary>
-        [NodeSetting(DisplayName = "KNX Individual Address", Description = "Individual KNX address", Category = "\tKNXnet/IP Routing (Falcon)", Validator = "Common.IPAddressValidator", FilterPropertyName = "ConnectionType", FilterPropertyValue = Common.ConnectionTypes.IPRouting)]
+        [NodeSetting(DisplayName = "KNX Individual Address", Description = "Individual KNX address", Category = "\tKNXnet/IP Routing (Falcon)", Validator = "EIB.IndividualAddressValidator", FilterPropertyName = "ConnectionType", FilterPropertyValue = Common.ConnectionTypes.IPRouting)]
         public string KNXIndividualAddress
         {
             get;
