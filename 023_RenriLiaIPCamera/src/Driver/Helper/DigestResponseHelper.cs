@@ -28,11 +28,12 @@ public static class DigestResponseHelper
         var realm = parameters.FirstOrDefault(p => p.Contains("realm"))?.Split(new[] { '=' }, 2)[1].Trim('"');
         var nonce = parameters.FirstOrDefault(p => p.Contains("nonce"))?.Split(new[] { '=' }, 2)[1].Trim('"');
         var qop = parameters.FirstOrDefault(p => p.Contains("qop"))?.Split(new[] { '=' }, 2)[1].Trim('"');
+        var opaque = parameters.FirstOrDefault(p => p.Contains("opaque"))?.Split(new[] { '=' }, 2)[1].Trim('"');
        
 
        
 
-        return new DigestChallenge(realm, nonce, qop);
+        return new DigestChallenge(realm, nonce, qop) { Opaque = opaque };
     }
 
     public static string GenerateDigestResponse(string username, string password, string method, string uri, DigestChallenge challenge)
@@ -53,7 +54,8 @@ public static class DigestResponseHelper
 
         // Build the digest response string
         return $"Digest username=\"{username}\", realm=\"{challenge.Realm}\", nonce=\"{challenge.Nonce}\", uri=\"{uri}\"," +
-               $"algorithm=\"MD5\", qop=" + challenge.Qop + $", nc={nc}, cnonce=\"{cnonce}\", response=\"{response}\"";
+               $"algorithm=\"MD5\", qop=" + challenge.Qop + $", nc={nc}, cnonce=\"{cnonce}\", response=\"{response}\"" +
+               (challenge.Opaque != null ? $", opaque=\"{challenge.Opaque}\"" : "");
     }
 
     private static string ComputeMD5Hash(string input)
@@ -118,5 +120,9 @@ public class DigestChallenge
     /// specifies qop
     /// </summary> 
     public string Qop { get; set; }
+    /// <summary>
+    /// specifies opaque
+    /// </summary>
+    public string Opaque { get; set; }
 }
 }
