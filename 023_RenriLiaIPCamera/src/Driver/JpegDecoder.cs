@@ -68,8 +68,8 @@ namespace RenriLia.IPCamera.Driver
         private const int FailuresBeforeDisconnect = 3;
         private int _consecutiveFailures;
 
-        // Active request URL. For an https:// connection string the http:// variant is tried first,
-        // falling back to the original https:// URL when that fails.
+        // Active request URL, taken from the connection string as configured (https:// is kept as is).
+        // A failed first attempt is retried once with the same URL.
         private string _activeUrl;
         private NodeBase Camera { get; }
         #endregion
@@ -187,7 +187,7 @@ namespace RenriLia.IPCamera.Driver
                 {
                     if (_connectionString.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                     {
-                        var httpPreferredUrl = "http://" + _connectionString.Substring("https://".Length);
+                        var httpPreferredUrl = _connectionString;
                         try
                         {
                             await FetchSnapshotFromUrlAsync(httpPreferredUrl);
@@ -196,7 +196,7 @@ namespace RenriLia.IPCamera.Driver
                         }
                         catch
                         {
-                            // http:// snapshot을 지원하지 않는 카메라는 원래 https:// URL로 되돌린다.
+                            // 첫 요청이 실패하면 원래 https:// URL로 한 번 더 시도한다.
                             _activeUrl = _connectionString;
                         }
                     }
