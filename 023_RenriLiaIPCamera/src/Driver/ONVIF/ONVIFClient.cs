@@ -36,6 +36,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         private readonly SOAPClient mSOAPClient;
         private Uri mMediaServiceUri;
         private Uri mEventServiceUri;
+        private Uri mPtzServiceUri;
         public string MediaProfileToken;
         private Uri mPullSubscriptionUri;
         private bool mIsMotion;
@@ -82,6 +83,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
 
             mEventServiceUri = GetEventServiceUri(capabilitiesResponse);
             Uri ptzServiceUri = GetPtzServiceUri(capabilitiesResponse);
+            mPtzServiceUri = ptzServiceUri;
             mMediaServiceUri = GetMediaUri(capabilitiesResponse);
 
             if (mMediaServiceUri == null)
@@ -207,7 +209,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (SupportsPTZ)
             {
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
-                    mDeviceServiceUri, -mMovingSpeedPTZ * 0.01, 0, 0));
+                    mPtzServiceUri, -mMovingSpeedPTZ * 0.01, 0, 0));
             }
         }
         public void PTZMoveRight()
@@ -215,7 +217,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (SupportsPTZ)
             {
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
-                    mDeviceServiceUri, mMovingSpeedPTZ * 0.01, 0, 0));
+                    mPtzServiceUri, mMovingSpeedPTZ * 0.01, 0, 0));
             }
         }
         public void PTZMoveDown()
@@ -223,7 +225,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (SupportsPTZ)
             {
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
-                    mDeviceServiceUri, 0, -mMovingSpeedPTZ * 0.01, 0));
+                    mPtzServiceUri, 0, -mMovingSpeedPTZ * 0.01, 0));
             }
         }
         public void PTZMoveUp()
@@ -231,7 +233,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (SupportsPTZ)
             {
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
-                    mDeviceServiceUri, 0, mMovingSpeedPTZ * 0.01, 0));
+                    mPtzServiceUri, 0, mMovingSpeedPTZ * 0.01, 0));
             }
         }
         public void PTZZoomIn()
@@ -239,7 +241,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (SupportsPTZ)
             {
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
-                    mDeviceServiceUri, 0, 0, mMovingSpeedPTZ * 0.01));
+                    mPtzServiceUri, 0, 0, mMovingSpeedPTZ * 0.01));
             }
         }
         public void PTZZoomOut()
@@ -247,14 +249,14 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (SupportsPTZ)
             {
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
-                    mDeviceServiceUri, 0, 0, -mMovingSpeedPTZ * 0.01));
+                    mPtzServiceUri, 0, 0, -mMovingSpeedPTZ * 0.01));
             }
         }
         public void PTZStopMoving()
         {
             if (SupportsPTZ)
             {
-                mSOAPClient.Post(SOAPEnvelopeHelper.PTZStop(MediaProfileToken, mDeviceServiceUri));
+                mSOAPClient.Post(SOAPEnvelopeHelper.PTZStop(MediaProfileToken, mPtzServiceUri));
             }
         }
         #endregion
@@ -269,7 +271,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (!SupportsPTZ)
                 return new List<Preset>();
             
-            var res = mSOAPClient.Post(SOAPEnvelopeHelper.PTZGetPresets(MediaProfileToken, mDeviceServiceUri));
+            var res = mSOAPClient.Post(SOAPEnvelopeHelper.PTZGetPresets(MediaProfileToken, mPtzServiceUri));
             return SOAPEnvelopeParserHelper.GetPresetsResponse(res);
         }
         public void PTZGoToPreset(string presetToken)
@@ -277,7 +279,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (SupportsPTZ)
             {
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZGotoPreset(MediaProfileToken, presetToken, mMovingSpeedPTZ * 0.01,
-                    mDeviceServiceUri));
+                    mPtzServiceUri));
             }
         }
         #endregion
