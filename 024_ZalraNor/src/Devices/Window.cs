@@ -194,6 +194,8 @@ namespace ZalraNor.Devices
             // Inversion is applied only at start, so toggling the setting takes effect on the next
             // start; both current and target are flipped together so they stay on the same scale.
             // With MaxValue 100, a raw 30 is reported as 70.
+            this.TargetPositionReference.InvertValue = false;
+            this.CurrentPositionReference.InvertValue = false;
             if (this.InvertCurrentAndTargetPosition)
             {
                 // Only position values are inverted; Position State keeps its meaning of going to

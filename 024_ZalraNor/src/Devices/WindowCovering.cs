@@ -276,6 +276,8 @@ namespace ZalraNor.Devices
 
             // Inversion is applied only once at start and only to positions; tilt angles, ranging
             // from -90 to 90, are never inverted. With MaxValue 100, a raw 25 is reported as 75.
+            this.TargetPositionReference.InvertValue = false;
+            this.CurrentPositionReference.InvertValue = false;
             if (this.InvertCurrentAndTargetPosition)
             {
                 // Target and current are flipped together so a target reached by the covering
