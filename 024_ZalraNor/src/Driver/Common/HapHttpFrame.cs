@@ -85,7 +85,7 @@ public class HapHttpFrame
     private static string ToHexString(int length)
     {
         string dataLengthHex = null;
-        foreach (byte dataLengthPart in BitConverter.GetBytes((ushort)length).Reverse())
+        foreach (byte dataLengthPart in BitConverter.GetBytes((uint)length).Reverse())
         {
             if (dataLengthHex == null)
             {
@@ -96,6 +96,6 @@ public class HapHttpFrame
                 dataLengthHex += dataLengthPart.ToString("X2");
             }
         }
-        return dataLengthHex;
+        return dataLengthHex.TrimStart('0').PadLeft(2, '0');
     }
 }
