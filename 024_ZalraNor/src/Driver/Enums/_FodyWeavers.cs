@@ -52,7 +52,7 @@ namespace ZalraNor.Driver.Enums
     /// </summary>
     public enum TlvMethods
     {
-        PairSetup = 1,
+        PairSetup = 0,
         PairVerify = 2,
         AddPairing = 3,
         RemovePairing = 4,
