@@ -669,26 +669,68 @@ namespace ZalraNor.Driver
 
         private byte[] DecodeData(NetworkStream stream, HAPSessionData authData)
         {
-            var buffer = new byte[10000];
-            var read = stream.Read(buffer, 0, 10000);
-            var dataRead = new byte[read];
+            var result = new List<byte>();
 
-            for (var i = 0; i < read; i++)
+            while (true)
             {
-                dataRead[i] = buffer[i];
+                var aad = ReadExact(stream, 2);
+                var length = aad[0] | (aad[1] << 8);
+                var dataRead = ReadExact(stream, length + 16);
+
+                var n = CounterToNounce(authData.GetControllerToAccessoryCounter());
+                var cipherText = dataRead.Take(length).ToArray();
+                var mac = dataRead.Skip(length).ToArray();
+
+                var cipher = new ChaCha20Poly1305(authData.ControllerToAccessoryKey);
+                var plainText = new byte[cipherText.Length];
+
+                cipher.Decrypt(n, cipherText, mac, plainText, aad);
+
+                result.AddRange(plainText);
+
+                if (IsHttpMessageComplete(result))
+                {
+                    return result.ToArray();
+                }
+            }
+        }
+
+        private static byte[] ReadExact(NetworkStream stream, int count)
+        {
+            var buffer = new byte[count];
+            var offset = 0;
+            while (offset < count)
+            {
+                var read = stream.Read(buffer, offset, count - offset);
+                if (read <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                offset += read;
+            }
+            return buffer;
+        }
+
+        private static bool IsHttpMessageComplete(List<byte> data)
+        {
+            var text = Encoding.ASCII.GetString(data.ToArray());
+            var headerEnd = text.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+            if (headerEnd < 0)
+            {
+                return false;
             }
 
-            var n = CounterToNounce(authData.GetControllerToAccessoryCounter());
-            var cipherText = dataRead.Skip(2).Take(dataRead.Length - 2 - 16).ToArray();
-            var mac = dataRead.Skip(dataRead.Length - 16).ToArray();
-            var aad = dataRead.Take(2).ToArray();
+            var contentLength = 0;
+            foreach (var line in text.Substring(0, headerEnd).Split("\r\n"))
+            {
+                var sep = line.IndexOf(':');
+                if (sep > 0 && line.Substring(0, sep).Trim().Equals("Content-Length", StringComparison.OrdinalIgnoreCase))
+                {
+                    int.TryParse(line.Substring(sep + 1).Trim(), out contentLength);
+                }
+            }
 
-            var cipher = new ChaCha20Poly1305(authData.ControllerToAccessoryKey);
-            var plainText = new byte[cipherText.Length];
-
-            cipher.Decrypt(n, cipherText, mac, plainText, aad);
-
-            return plainText;
+            return data.Count >= headerEnd + 4 + contentLength;
         }
 
         private byte[] CounterToNounce(long counter)
