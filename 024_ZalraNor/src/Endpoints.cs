@@ -232,10 +232,13 @@ public class Endpoints : NodeBase
 
     public void RemoveUser(string devicePairingId)
     {
-        // No property change is raised here, unlike AddUser and UpdateUser.
+        // A property change is raised here, as in AddUser and UpdateUser, so the removal is saved.
         var user = Users.SingleOrDefault(x => x.DevicePairingID == devicePairingId);
         if (user != null)
+        {
             Users.Remove(user);
+            ForcePropertyChange(nameof(Users));
+        }
     }
 
     public User GetUserByPairingId(string devicePairingId)
