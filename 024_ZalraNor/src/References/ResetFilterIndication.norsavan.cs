@@ -17,10 +17,10 @@ namespace ZalraNor.References
 		#region Properties
 
 		/// <summary>
-		/// The display name shown in settings is "Carbon Dioxide Detected", not the class name.
+		/// The display name shown in settings is "Reset Filter Indication".
 		/// Anyone searching the settings by name must use that label.
 		/// </summary>
-		[SettingInfo(DisplayName = "Carbon Dioxide Detected", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "Reset Filter Indication", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
 			get { return fb; }
