@@ -32,7 +32,7 @@ namespace ZalraNor.References
         protected override bool SupportsMaxValue => true;
         protected override bool SupportsStepValue => true;
 
-        [SettingInfo(DisplayName = "Rotation Speed", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+        [SettingInfo(DisplayName = "Water Level", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
         public override ValueReference ValueReference
         {
             get => valueReference;
