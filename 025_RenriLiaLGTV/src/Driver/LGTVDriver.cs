@@ -88,7 +88,7 @@ namespace RenriLia.LGTV.Driver
 
         public override async Task OnReceiveAsync(byte[] data)
         {
-            var cmd = Encoding.ASCII.GetString(data, 0, data.Length);
+            var cmd = Encoding.UTF8.GetString(data, 0, data.Length);
             mDevice.WriteDebug(DebugLogSourceType.Recv, "Received: " + cmd);
 
             JObject obj;
@@ -430,8 +430,8 @@ namespace RenriLia.LGTV.Driver
 
             var cmd = JsonConvert.SerializeObject(commandData);
 
-            if (ack) Enqueue(new LGTVQueueItemAck(id, Encoding.ASCII.GetBytes(cmd)));
-            else Enqueue(new LGTVQueueItem(id, Encoding.ASCII.GetBytes(cmd)));
+            if (ack) Enqueue(new LGTVQueueItemAck(id, Encoding.UTF8.GetBytes(cmd)));
+            else Enqueue(new LGTVQueueItem(id, Encoding.UTF8.GetBytes(cmd)));
         }
         #endregion
 
