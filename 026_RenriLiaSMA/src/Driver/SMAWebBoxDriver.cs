@@ -175,17 +175,19 @@ public class SMAWebBoxDriver : BOSHttpClientJson {
 
     #region timer callbacks
     /// <summary>
-    /// This handler is async void, so the try/catch is what keeps exceptions from being lost; after
-    /// an exception the timer is not restarted, so polling stops.
+    /// This handler is async void, so the try/catch is what keeps exceptions from being lost; the
+    /// timer is restarted after each refresh, whether or not it threw.
     /// </summary>
     async void OnRefreshTimerElapsedAsync(object sender, ElapsedEventArgs e) {
         try {
             mRefreshTimer.Stop();
             await SMAWebBoxDevice.RefreshAsync();
-            mRefreshTimer.Start();
         }
         catch (Exception ex) {
             SMAWebBoxDevice.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Application, ex.ToString());
+        }
+        finally {
+            mRefreshTimer?.Start();
         }
     }
     #endregion
