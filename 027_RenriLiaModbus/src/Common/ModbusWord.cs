@@ -108,9 +108,8 @@ namespace RenriLia.Modbus.Common
       if ((device.DataFormat == Modbus.DataFormatType.BigEndian && BitConverter.IsLittleEndian) ||
           (device.DataFormat == Modbus.DataFormatType.LittleEndian && !BitConverter.IsLittleEndian))
       {
-        // Reverses the whole buffer bit by bit, not byte by byte, so each byte's bits are also
-        // mirrored.
-        bytes = ReverseBits(new BitArray(bytes));
+        // Reverses the whole buffer byte by byte; the bits within each byte are kept.
+        bytes = bytes.Reverse().ToArray();
       }
 
       return bytes;
@@ -250,8 +249,12 @@ namespace RenriLia.Modbus.Common
 
             var bytes = Encoding.ASCII.GetBytes(chars);
 
-            // An odd byte count yields a last chunk of one byte, which BitConverter.ToUInt16
-            // rejects.
+            // An odd byte count is padded with a zero byte so that every chunk fills a whole word.
+            if (bytes.Length % 2 != 0)
+            {
+              Array.Resize(ref bytes, bytes.Length + 1);
+            }
+
             for (var i = 0; i < bytes.Length; i += 2)
             {
               var sixteenBytes = SetDataEndian(device, bytes.Skip(i).Take(2).ToArray());
