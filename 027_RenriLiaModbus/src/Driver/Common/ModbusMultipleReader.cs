@@ -113,7 +113,7 @@ namespace RenriLia.Modbus.Driver.Common
                     }
                     else
                     {
-                        currentEndAddress = endAddress;
+                        currentEndAddress = Math.Max(currentEndAddress, endAddress);
                         continue;
                     }
                 }
