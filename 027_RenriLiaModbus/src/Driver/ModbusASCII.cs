@@ -74,9 +74,10 @@ namespace RenriLia.Modbus.Driver
         {
             string dataString = Encoding.ASCII.GetString(data);
 
-            // Returns null when no ':' or no CR LF follows it, and ToByteArray on null then
-            // throws, so a reply without framing never reaches DataReceivedAsync.
+            // Returns null when no ':' or no CR LF follows it, and such a reply is dropped
+            // here, so a reply without framing never reaches DataReceivedAsync.
             string content = StringExtract(dataString, ":", "\r\n");
+            if (content == null) return;
             byte[] dataBytes = ToByteArray(content);
             // An empty payload leaves dataBytes empty, and the dataBytes[^1] read below then
             // throws.
