@@ -112,9 +112,9 @@ namespace RenriLia.Modbus.Driver
 
         private async Task ProcessReadListAsync()
         {
-            try
+            while (!mCancel.IsCancellationRequested)
             {
-                while (!mCancel.IsCancellationRequested)
+                try
                 {
                     // The data point list is read again on every pass, so points added or removed
                     // at run time are picked up on the next cycle.
@@ -144,10 +144,15 @@ namespace RenriLia.Modbus.Driver
                         }
                     }
                 }
-            }
-            catch
-            {
-                // Do Nothing
+                catch (OperationCanceledException)
+                {
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    Modbus.WriteDebug(DebugLogSourceType.Error, ex.Message);
+                    await Task.WhenAny(Task.Delay(Modbus.ReadInterval, mCancel.Token));
+                }
             }
         }
 
