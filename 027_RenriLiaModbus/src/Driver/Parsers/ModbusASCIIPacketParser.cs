@@ -18,8 +18,8 @@ namespace RenriLia.Modbus.Driver.Parsers
 
         public override bool IsCommandComplete(byte[] data, int length)
         {
-            string dataString = Encoding.ASCII.GetString(data);
-            // The whole buffer is decoded on each check, so a CR LF anywhere in it ends the frame.
+            string dataString = Encoding.ASCII.GetString(data, 0, length);
+            // The received bytes are decoded on each check, so a CR LF anywhere in them ends the frame.
             if (dataString.Contains("\r\n"))
             {
                 return true;
