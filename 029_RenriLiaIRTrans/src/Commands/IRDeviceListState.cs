@@ -292,7 +292,7 @@ namespace RenriLia.IRTrans.Commands
                 // Toggle mode steps one item at a time and wraps from the last item to 0. Example:
                 // with 4 items, going from 2 to 1 sends 3 toggles (2→3→0→1), with Delay ms after
                 // each.
-                while (currentState != mWantedState)
+                while (currentState != mWantedState && mWantedState >= 0 && mWantedState < StateList.Count)
                 {
                     if (StateList.Count > currentState + 1)
                         currentState = currentState + 1;

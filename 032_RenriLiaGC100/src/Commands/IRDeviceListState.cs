@@ -229,7 +229,7 @@ namespace RenriLia.GC100.Commands
                 // Steps forward one position per code and wraps to 0 after the last. Example: 4
                 // states, current 2, wanted 1 sends three codes with targets 3, 0 and 1.
                 int state = CurrentState.Mode;
-                while (state != mWantedState)
+                while (state != mWantedState && mWantedState >= 0 && mWantedState < States.Count)
                 {
                     int next = state;
                     if (States.Count > (next + 1))
