@@ -274,7 +274,7 @@ namespace RenriLia.IRTrans.Commands
             // select.
             if (actState > newState)
             {
-                while (CurrentState != mWantedState)
+                while (CurrentState != newState)
                 {
                     command = new Asnd(new ConnectorAddress(mIRDevice.Remote, UpCommand), null, null);
                     mIRDevice.Send(command);
@@ -287,7 +287,7 @@ namespace RenriLia.IRTrans.Commands
 
             if (actState < newState)
             {
-                while (CurrentState != mWantedState)
+                while (CurrentState != newState)
                 {
                     command = new Asnd(new ConnectorAddress(mIRDevice.Remote, DownCommand), null, null);
                     mIRDevice.Send(command);
