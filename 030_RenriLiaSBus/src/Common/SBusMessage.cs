@@ -69,9 +69,8 @@ namespace RenriLia.SBus.Common
             mLocalIP = localIP;
             this.oSubnetID = Convert.ToByte(oSubnetID);
             this.oDeviceID = Convert.ToByte(oDeviceID);
-            // Big-endian bytes of the int; only the first two are used in the packet, so the
-            // device type must fit in the high half of the value as reversed.
-            this.oDeviceType = intToByte(oDeviceType);
+            // Big-endian bytes of the low 16 bits of the int; the packet carries two bytes.
+            this.oDeviceType = new byte[] { (byte)(oDeviceType >> 8), (byte)oDeviceType };
             this.operationCode = operationCode;
             this.tSubnetID = Convert.ToByte(tSubnetID);
             this.tDeviceID = Convert.ToByte(tDeviceID);
