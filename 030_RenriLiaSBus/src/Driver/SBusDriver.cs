@@ -179,9 +179,11 @@ namespace RenriLia.SBus.Driver
                     var constructedPackage = new byte[mTotalDataLength];
                     Buffer.BlockCopy(mBuffer, 0, constructedPackage, 0, mTotalDataLength);
 
-                    // The message is built from the whole received datagram, not from the
-                    // reassembled copy.
-                    var msg = new SBusMessage(response);
+                    // The message is built from the reassembled copy behind an empty 14-byte
+                    // prefix, so each packet of a datagram is read on its own.
+                    var datagram = new byte[14 + mTotalDataLength];
+                    Buffer.BlockCopy(mBuffer, 0, datagram, 14, mTotalDataLength);
+                    var msg = new SBusMessage(datagram);
 
                     // A complete reply acknowledges whatever queued item was last sent, letting
                     // the base client move on.
@@ -196,6 +198,7 @@ namespace RenriLia.SBus.Driver
                     mDevice.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Node, "Received", constructedPackage);
 
                     mTotalDataLength = 0;
+                    mBufferIndex = 0;
                 }
             }
         }
