@@ -325,6 +325,7 @@ namespace RenriLia.SBus.Subnode
 {
     using RenriLia.SBus.Common;
     using System;
+    using System.Linq;
     using System.Runtime.Serialization;
     using System.Timers;
     using System.Threading.Tasks;
@@ -403,6 +404,7 @@ namespace RenriLia.SBus.Subnode
                         int currentVal = getBlindsValue((int)ValueObject);
                         SaveValue(currentVal);
                         mStartTime = default(DateTime);
+                        TunrOff();
                     }
 
                     // The sign of the difference picks the direction and its size the run time.
@@ -457,7 +459,11 @@ namespace RenriLia.SBus.Subnode
         [NodeValue(DisplayName = "Value", Description = "Value of relay.")]
         public bool Down
         {
-            get { return ((bool)ValueObject); }
+            get
+            {
+                var node = Host.GetChildrensNodeObjectsOfType<BooleanNode>().FirstOrDefault(x => x.Channel == ChannelDown);
+                return node != null && (bool)node.ValueObject;
+            }
             set
             {
                 if (PropertiesSetterActionEnabled)
@@ -471,7 +477,11 @@ namespace RenriLia.SBus.Subnode
         [NodeValue(DisplayName = "Value", Description = "Value of relay.")]
         public bool Up
         {
-            get { return ((bool)ValueObject); }
+            get
+            {
+                var node = Host.GetChildrensNodeObjectsOfType<BooleanNode>().FirstOrDefault(x => x.Channel == ChannelUp);
+                return node != null && (bool)node.ValueObject;
+            }
             set
             {
                 if (PropertiesSetterActionEnabled)
