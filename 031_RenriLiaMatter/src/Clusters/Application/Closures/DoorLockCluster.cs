@@ -558,7 +558,7 @@ namespace RenriLia.Matter.Clusters.Application.Closures
             }
         }
 
-        [NodeValue(DisplayName = "Open Period", Description = "Indicates the number of minutes the door has been open since the last time it transitioned from closed to open.", ReadOnly = true, FilterPropertyName = "ReportsOpenPeriod", FilterPropertyValue = true, Template = "Second")]
+        [NodeValue(DisplayName = "Open Period", Description = "Indicates the number of minutes the door has been open since the last time it transitioned from closed to open.", ReadOnly = true, FilterPropertyName = "ReportsOpenPeriod", FilterPropertyValue = true, Template = "Minute")]
         public ushort OpenPeriod
         {
             get { return _openPeriod; }
@@ -1313,7 +1313,7 @@ namespace RenriLia.Matter.Clusters.Application.Closures
         public void ClearAllRFIDCodes()
         {
             // The command is sent with no payload object.
-            SendDeviceCommand("ClearAllRFIDCodes", null, null);
+            SendDeviceCommand("ClearAllRFIDCodes", null, 10000);
         }
 
         /// <summary>
