@@ -168,11 +168,12 @@ namespace RenriLia.Matter.Clusters.Application.General
                 case nameof(GroupsCommandId.AddGroup):
                 // These complete with no data to apply.
                 case nameof(GroupsCommandId.RemoveGroup):
+                case nameof(GroupsCommandId.RemoveAllGroups):
+                case nameof(GroupsCommandId.AddGroupIfIdentifying):
                     break;
 
                 default:
-                    // Any command not listed above throws on a success reply, including
-                    // RemoveAllGroups and AddGroupIfIdentifying, which can be sent from here.
+                    // Any command not listed above throws on a success reply.
                     throw new MatterUnknownClusterSuccessResultException($"No success handler for response to device command {requestedCommandName}.");
             }
         }
