@@ -292,9 +292,8 @@ namespace RenriLia.Matter.Clusters.Application.General
         [NodeFunction(DisplayName = "Recall Scene")]
         public void RecallScene(ushort groupId, byte sceneId, uint transitionTime)
         {
-            // HandleSuccessResponse has no "RecallScene" case, so a success result for this
-            // command reaches the default branch and throws
-            // MatterUnknownClusterSuccessResultException.
+            // The command name sent must match the "RecallScene" case in HandleSuccessResponse;
+            // the device replies with a status only, so there is no response to decode.
             var command = new RenriLia.Matter.Models.Commands.ScenesManagement.Request.RecallSceneCommand(groupId, sceneId, transitionTime);
             SendDeviceCommand(nameof(RecallScene), command);
         }
@@ -405,8 +404,10 @@ namespace RenriLia.Matter.Clusters.Application.General
                 case "CopyScene":
                     successMessage.Result.To<RenriLia.Matter.Models.Commands.ScenesManagement.Response.CopySceneResponseCommand>();
                     break;
+                case "RecallScene":
+                    break;
                 default:
-                    // Reached by any command name without a case, including RecallScene.
+                    // Reached by any command name without a case.
                     throw new MatterUnknownClusterSuccessResultException($"No success handler for response to device command {commandName}.");
             }
         }
