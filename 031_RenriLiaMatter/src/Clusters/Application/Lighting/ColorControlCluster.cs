@@ -1316,9 +1316,9 @@ namespace RenriLia.Matter.Clusters.Application.Lighting
         public void MoveToSaturation(Color c)
         {
             double saturationPercent = c.GetSaturation();
-            // GetSaturation returns 0 to 1, so this multiplier maps it to 0 to 2.54. The byte cast
-            // then gives only 0, 1 or 2 rather than the device range of 0 to 254.
-            double saturationBoosted = saturationPercent * 2.54;
+            // GetSaturation returns 0 to 1, so this multiplier maps it to the device range of 0 to
+            // 254.
+            double saturationBoosted = saturationPercent * 254.0;
 
             MoveToSaturationCommand command = new MoveToSaturationCommand((byte)saturationBoosted, _transitionTime, OptionsBitmap.None, OptionsBitmap.None);
             SendDeviceCommand(nameof(MoveToSaturation), command: command);
@@ -1350,7 +1350,7 @@ namespace RenriLia.Matter.Clusters.Application.Lighting
             double saturationPercent = c.GetSaturation();
 
             byte hue = (byte)((hueInDegrees / 360.0) * 254);
-            byte saturation = (byte)(saturationPercent * 2.54);
+            byte saturation = (byte)(saturationPercent * 254.0);
             MoveToHueAndSaturationCommand command = new MoveToHueAndSaturationCommand(hue, saturation, _transitionTime, OptionsBitmap.None, OptionsBitmap.None);
             SendDeviceCommand(nameof(MoveToHueAndSaturation), command: command);
         }
@@ -1433,7 +1433,7 @@ namespace RenriLia.Matter.Clusters.Application.Lighting
             double hueInDegrees = c.GetHue();
             double saturationPercent = c.GetSaturation();
             ushort hue = (ushort)((hueInDegrees / 360.0) * 65534);
-            byte saturation = (byte)(saturationPercent * 2.54);
+            byte saturation = (byte)(saturationPercent * 254.0);
 
             EnhancedMoveToHueAndSaturationCommand command = new EnhancedMoveToHueAndSaturationCommand(hue, saturation, _transitionTime, OptionsBitmap.None, OptionsBitmap.None);
             SendDeviceCommand(nameof(EnhancedMoveToHueAndSaturation), command: command);
