@@ -184,8 +184,12 @@ namespace RenriLia.Matter.Clusters.Application.Media
 
             switch (commandName)
             {
-                // Matches only the literal name "Launcher"; the response is parsed, which fails on
-                // a malformed result, but nothing from it is stored.
+                // Matches the names sent for LaunchApp, StopApp and HideApp, and the literal name
+                // "Launcher"; the response is parsed, which fails on a malformed result, but
+                // nothing from it is stored.
+                case "LaunchApp":
+                case "StopApp":
+                case "HideApp":
                 case nameof(RespondableCommand.Launcher):
                     var response = successMessage.Result.To<LauncherResponseCommand>();
                     break;
