@@ -123,18 +123,20 @@ namespace RenriLia.Matter.Clusters.Application.Media
                 case AttributeId.InputList:
                     // Both the list and the enum choices are rebuilt from scratch so inputs
                     // removed on the device disappear here too.
-                    InputList = [];
+                    List<InputInfoStruct> newInputList = [];
                     CurrentInput.StatusValues = [];
 
                     // A null attribute value leaves both lists empty.
                     foreach (JToken itemJToken in (JArray)value ?? new JArray())
                     {
                         InputInfoStruct inputInfo = new InputInfoStruct((JObject)itemJToken);
-                        InputList.Add(inputInfo);
+                        newInputList.Add(inputInfo);
                         // Each input's Index becomes the enum value and its Name the label, so
                         // CurrentInput.Mode must hold an Index from this list to show a name.
                         CurrentInput.StatusValues.Add(new EnumItem(inputInfo.Index, inputInfo.Name));
                     }
+
+                    InputList = newInputList;
 
                     // StatusValues is changed in place on the same object, so the setter never
                     // runs and a change is raised explicitly.
