@@ -503,7 +503,18 @@ namespace RenriLia.Matter.Clusters.Application.Media
         /// </summary>
         private enum RespondableCommand
         {
-            Playback
+            Playback,
+            Play,
+            Pause,
+            Stop,
+            StartOver,
+            Previous,
+            Next,
+            Rewind,
+            FastForward,
+            SkipForward,
+            SkipBackward,
+            Seek
         }
 
         /// <inheritdoc cref="ClusterBase.HandleSuccessResponse"/>
@@ -516,13 +527,24 @@ namespace RenriLia.Matter.Clusters.Application.Media
             switch (commandName)
             {
                 case nameof(RespondableCommand.Playback):
+                case nameof(RespondableCommand.Play):
+                case nameof(RespondableCommand.Pause):
+                case nameof(RespondableCommand.Stop):
+                case nameof(RespondableCommand.StartOver):
+                case nameof(RespondableCommand.Previous):
+                case nameof(RespondableCommand.Next):
+                case nameof(RespondableCommand.Rewind):
+                case nameof(RespondableCommand.FastForward):
+                case nameof(RespondableCommand.SkipForward):
+                case nameof(RespondableCommand.SkipBackward):
+                case nameof(RespondableCommand.Seek):
                     // The result is parsed but not stored, so a response in the wrong shape still
                     // fails here with the parse error.
                     var result = successMessage.Result.To<PlaybackResponseCommand>();
                     break;
                 default:
                     // Any command not listed in RespondableCommand that returns a result ends up
-                    // here, Play and Seek included.
+                    // here.
                     throw new MatterUnknownClusterSuccessResultException($"No success handler for response to device command {commandName}.");
             }
         }
