@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 
 namespace RenriLia.Matter.Clusters.Common.Interfaces
 {
-	public interface ILabelCollection : ICluster
+	public interface ILabelCollection : ICluster, ISetAttributes
     {
         public List<LabelPair> LabelList { get; set; }
 
