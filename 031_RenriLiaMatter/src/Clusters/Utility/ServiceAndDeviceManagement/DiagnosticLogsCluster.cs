@@ -32,9 +32,8 @@ public class DiagnosticLogsCluster : ClusterBase
     private enum RespondableCommand
     {
         /// <summary>
-        /// Compared by name with the request's "command_name", while the send method passes
-        /// "RetrieveLogsRequest"; a success response is handled only when the two strings are
-        /// equal.
+        /// Names the command whose response is handled; the success handler matches the
+        /// "RetrieveLogsRequest" name that the send method passes as the request's "command_name".
         /// </summary>
         RetrieveLogs
     }
@@ -73,7 +72,7 @@ public class DiagnosticLogsCluster : ClusterBase
 
         switch (commandName)
         {
-            case nameof(RespondableCommand.RetrieveLogs):
+            case nameof(RetrieveLogsRequest):
                 // The response is converted and discarded; no log content is kept by this class.
                 _ = successMessage.Result
                     .To<RetrieveLogsResponseCommand>();
