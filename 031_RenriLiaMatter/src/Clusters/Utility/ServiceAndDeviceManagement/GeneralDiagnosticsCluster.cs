@@ -339,7 +339,7 @@ namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement
                 case "TimeSnapshot":
                     successMessage.Result.To<TimeSnapshotResponseCommand>();
                     break;
-                case "PayloadTest":
+                case "PayloadTestRequest":
                     successMessage.Result.To<PayloadTestResponseCommand>();
                     break;
                 default:
