@@ -318,13 +318,13 @@ namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement
 
         /// <summary>
         /// The method name says "To", but the command object built is RemoveACLFromNodeCommand
-        /// while the name sent is "RemoveACLToNode".
+        /// and the name sent is "RemoveACLFromNode".
         /// </summary>
         [NodeFunction(DisplayName = "Remove ACL from Node")]
         public void RemoveACLToNode(ushort listID, ulong nodeID)
         {
             RemoveACLFromNodeCommand command = new RemoveACLFromNodeCommand(listID, nodeID);
-            SendDeviceCommand("RemoveACLToNode", command);
+            SendDeviceCommand("RemoveACLFromNode", command);
         }
 
         #endregion
