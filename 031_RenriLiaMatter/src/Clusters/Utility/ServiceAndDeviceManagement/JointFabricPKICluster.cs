@@ -81,12 +81,12 @@ namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement
             string commandName = requestedCommand.GetArgument<string>("command_name");
             switch (commandName)
             {
-                case "ICACSR":
+                case "ICACSRRequest":
                     // The parsed response is thrown away; the call only checks that the result can
                     // be converted to this type.
                     successMessage.Result.To<ICACSRResponseCommand>();
                     break;
-                case "TransferAnchor":
+                case "TransferAnchorRequest":
                     successMessage.Result.To<TransferAnchorResponseCommand>();
                     break;
                 default:
