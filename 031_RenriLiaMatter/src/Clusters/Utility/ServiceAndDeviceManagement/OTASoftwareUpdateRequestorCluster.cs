@@ -170,12 +170,13 @@ public class OTASoftwareUpdateRequestorCluster : ClusterBase
         switch ((AttributeId)attributeId)
         {
             case AttributeId.DefaultOTAProviders:
-                DefaultOTAProviders = new List<ProviderLocation>();
+                List<ProviderLocation> providers = new List<ProviderLocation>();
                 foreach (JToken item in (JArray)(value ?? new JArray()))
                 {
                     ProviderLocation item2 = new ProviderLocation((JObject)item);
-                    DefaultOTAProviders.Add(item2);
+                    providers.Add(item2);
                 }
+                DefaultOTAProviders = providers;
                 break;
             case AttributeId.UpdatePossible:
                 UpdatePossible = Convert.ToBoolean(value);
