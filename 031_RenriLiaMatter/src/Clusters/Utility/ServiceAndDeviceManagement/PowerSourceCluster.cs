@@ -250,7 +250,7 @@ namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement
         }
 
         [NodeValue(DisplayName = "Wired Input Frequency", ReadOnly = true, Description = "Measured input frequency from wired power source in Hertz (Hz).", FilterPropertyName = nameof(ReportsWiredAssessedInputFrequency), FilterPropertyValue = true, Template = "Frequency [Hz]")]
-        public double? WiredAssessedInputFrequency => WiredAssessedInputFrequencyRaw == null ? null : WiredAssessedInputFrequencyRaw.Value / 100.0;
+        public double? WiredAssessedInputFrequency => WiredAssessedInputFrequencyRaw == null ? null : (double)WiredAssessedInputFrequencyRaw.Value;
 
         [NodeSetting(DisplayName = "Wired Current Type", ReadOnly = true, Description = "Type of current supplied by the wired power source (AC or DC).", FilterPropertyName = nameof(SupportsWired), FilterPropertyValue = true)]
         public WiredCurrentTypeEnum WiredCurrentType
