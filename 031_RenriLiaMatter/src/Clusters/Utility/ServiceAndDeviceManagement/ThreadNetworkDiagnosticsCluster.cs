@@ -413,9 +413,9 @@ namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement
                     break;
 
                 case EventId.NetworkFaultChange:
-                    // Deserialised with the GeneralDiagnostics event type instead of a
-                    // ThreadNetworkDiagnostics one, so the payload must fit that type's shape.
-                    Models.Events.GeneralDiagnostics.NetworkFaultChangeEvent networkFaultChangeEvent = data.To<Models.Events.GeneralDiagnostics.NetworkFaultChangeEvent>();
+                    // Deserialised with the ThreadNetworkDiagnostics event type, so fault values
+                    // are read with this cluster's fault enum.
+                    Models.Events.ThreadNetworkDiagnostics.NetworkFaultChangeEvent networkFaultChangeEvent = data.To<Models.Events.ThreadNetworkDiagnostics.NetworkFaultChangeEvent>();
 
                     if (networkFaultChangeEvent is not null)
                     {
