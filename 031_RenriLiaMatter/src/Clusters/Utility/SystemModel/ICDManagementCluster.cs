@@ -361,7 +361,7 @@ namespace RenriLia.Matter.Clusters.Utility.SystemModel
         private enum RespondableCommand
         {
             RegisterClient,
-            StayActive
+            StayActiveRequest
         }
 
         /// <summary>
@@ -382,7 +382,7 @@ namespace RenriLia.Matter.Clusters.Utility.SystemModel
 		
 					break;
 				}
-				case nameof(RespondableCommand.StayActive):
+				case nameof(RespondableCommand.StayActiveRequest):
 				{
 					StayActiveResponseCommand responseValue = successMessage.Result.To<StayActiveResponseCommand>();
 		
