@@ -73,14 +73,16 @@ namespace RenriLia.Matter.Clusters.Utility.SystemModel
                 {
 					// Each report replaces the whole label list. A null value yields an empty
 					// list, and a non-object element throws on the cast.
-					LabelList = new List<LabelStruct>();
+					List<LabelStruct> newLabelList = new List<LabelStruct>();
 				
 					foreach (JObject listItemRaw in (JArray?)value ?? new JArray())
 					{
 						LabelStruct listItem = new LabelStruct(listItemRaw);
 						
-						LabelList.Add(listItem);
+						newLabelList.Add(listItem);
 					}
+
+					LabelList = newLabelList;
 
 					break;
                 }
