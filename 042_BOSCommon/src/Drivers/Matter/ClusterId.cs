@@ -42,6 +42,7 @@ namespace BOSCommon.Drivers.Matter
         UserLabel = 0x0041,
         ProxyConfiguration = 0x0042,
         ProxyDiscovery = 0x0043,
+        ValidProxies = 0x0044,
         BooleanState = 0x0045,
         ICDManagement = 0x0046, IcdManagement = ICDManagement,
         OvenCavityOperationalState = 0x0048,

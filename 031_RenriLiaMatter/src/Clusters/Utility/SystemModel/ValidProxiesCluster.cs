@@ -21,7 +21,7 @@ namespace RenriLia.Matter.Clusters.Utility.SystemModel
     {
 
 
-        public ValidProxiesCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.ProxyDiscovery, "Proxy Discovery", attributeValueObjects)
+        public ValidProxiesCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.ValidProxies, "Valid Proxies", attributeValueObjects)
         {
         }
 
