@@ -275,9 +275,9 @@ namespace RenriLia.Matter.Driver.ResultHandlers
         private void HandlePingNode(SuccessResultMessage successMessage, CommandMessage requestedCommand)
         {
             var nodeId = requestedCommand.GetArgument<ulong>("node_id");
-            // Reachability is the boolean value of the first property in the reply; an empty
+            // The node is reachable if any property in the reply is true; an empty
             // object counts as unreachable.
-            var isReachable = ((JObject)successMessage.Result).Properties().FirstOrDefault()?.Value.Value<bool>() ?? false;
+            var isReachable = ((JObject)successMessage.Result).Properties().Any(p => p.Value.Value<bool>());
             alg.SetBOSNodeAvailability(nodeId, isReachable);
         }
 
