@@ -21,8 +21,9 @@ namespace RenriLia.Matter.Helpers
             foreach (T enumValue in Enum.GetValues(typeof(T)))
             { 
                 // HasFlag also matches a zero-valued member for every input, so a "None"-style
-                // member is always listed when the enum defines one.
-                if (flagsEnum.HasFlag(enumValue))
+                // member is listed only when the value itself has no flags set.
+                if (flagsEnum.HasFlag(enumValue)
+                    && (EqualityComparer<T>.Default.Equals(flagsEnum, default(T)) || !EqualityComparer<T>.Default.Equals(enumValue, default(T))))
                 {
                     result.Add(GetEnumDescription(enumValue));
                 }
