@@ -5,7 +5,7 @@ namespace RenriLia.Matter.Models.Enums.DoorLock
     /// </summary>
     public enum StatusCodeEnum : byte
     {
-        DUPLICATE = 0x00,
-        OCCUPIED = 0x01,
+        DUPLICATE = 0x02,
+        OCCUPIED = 0x03,
     }
 }
