@@ -169,7 +169,7 @@ namespace RenriLia.Matter.Models.Enums.KeypadInput
         /// <summary>
         /// Next Favourite key
         /// </summary>
-        NextFavourite = 0x2D,
+        NextFavourite = 0x2F,
 
         /// <summary>
         /// Channel up key
