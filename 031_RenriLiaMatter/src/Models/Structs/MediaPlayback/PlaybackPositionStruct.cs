@@ -56,9 +56,8 @@ namespace RenriLia.Matter.Models.Structs.MediaPlayback
                     UpdatedAtRaw = Convert.ToUInt64(value);
                     break;
                 case AttributeId.Position:
-                    // A null JSON value gives 0 rather than null, because Convert turns null into
-                    // 0.
-                    Position = Convert.ToUInt64(value);
+                    // A null JSON value stays null, since the position is then unknown.
+                    Position = value == null ? (ulong?)null : Convert.ToUInt64(value);
                     break;
             }
         }
