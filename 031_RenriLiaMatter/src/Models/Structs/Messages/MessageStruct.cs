@@ -102,10 +102,10 @@ namespace RenriLia.Matter.Models.Structs.Messages
                     MessageControl = (MessageControlBitmap)Convert.ToUInt16(value);
                     break;
                 case AttributeId.StartTime:
-                    StartTimeRaw = Convert.ToUInt32(value);
+                    StartTimeRaw = value == null ? null : Convert.ToUInt32(value);
                     break;
                 case AttributeId.Duration:
-                    Duration = Convert.ToUInt64(value);
+                    Duration = value == null ? null : Convert.ToUInt64(value);
                     break;
                 case AttributeId.MessageText:
                     MessageText = (string?)value ?? string.Empty;
