@@ -94,8 +94,8 @@ public class DSTOffsetStruct : StructBase
                 break;
             case AttributeId.ValidUntil:
                 // A JSON null reaches here as a null value; Convert.ToUInt64(null) yields 0, not
-                // null, so an explicit null becomes 0 and is not left open.
-                ValidUntilRaw = Convert.ToUInt64(value);
+                // null, so an explicit null is kept as null to leave the window open.
+                ValidUntilRaw = value == null ? (ulong?)null : Convert.ToUInt64(value);
                 break;
         }
     }
