@@ -10,6 +10,7 @@ namespace RenriLia.Matter.Models.Structs.WaterHeaterManagement;
 /// Boost request details, read-only in the editor; Summary shows duration and target percentage,
 /// e.g. "3600 s / 80 %".
 /// </summary>
+[Serializable]
 public class WaterHeaterBoostInfoStruct : StructBase
 {
     private uint _mDuration;
