@@ -241,7 +241,7 @@ namespace RenriLia.GC100.Commands
             // current 3, wanted 1 sends Start, Up, Up, End.
             if (current > wanted)
             {
-                while (state != mWantedState)
+                while (state != wanted)
                 {
                     sendcode = new SendCode(new ConnectorAddress(mIRDevice.Module, mIRDevice.Relay), UpCode, null, null);
                     mIRDevice.Send(sendcode);
@@ -259,7 +259,7 @@ namespace RenriLia.GC100.Commands
 
             if (current < wanted)
             {
-                while (state != mWantedState)
+                while (state != wanted)
                 {
                     sendcode = new SendCode(new ConnectorAddress(mIRDevice.Module, mIRDevice.Relay), DownCode, null, null);
                     mIRDevice.Send(sendcode);
