@@ -75,11 +75,12 @@ namespace RenriLia.GC100.Devices
         }
 
         /// <summary>
-        /// Startup read: the field is set with no change event.
+        /// Read on connect: the field is set and a change event is raised.
         /// </summary>
         public void OnGetState(bool value)
         {
             mValue = value;           
+            OnPropertyChanged("Value");
         }
 
         /// <summary>
