@@ -399,8 +399,6 @@ namespace RenriLia.GC100.Driver
                             StateChangeRecived(new ConnectorAddress(module, relay), true);
                     }
                 }
-
-                await CommandReceivedAsync();
             }
             else if (IsEqual(bytes, "serialoverflow")) //Reports that the data in the serial port buffer has exceeded the buffer size 
             {
