@@ -121,7 +121,7 @@ public class SonosMessage
                     XmlNode radioShowMdNode = doc4.SelectSingleNode("//r:radioShowMd", nsmgr);
                     XmlNode titleNode = doc4.SelectSingleNode("//dc:title", nsmgr);
                     XmlNode albumArtURINode = doc4.SelectSingleNode("//upnp:albumArtURI", nsmgr);
-                    XmlNode creatorNode = doc4.SelectSingleNode("//r:creator", nsmgr);
+                    XmlNode creatorNode = doc4.SelectSingleNode("//dc:creator", nsmgr);
 
                     CurrentTrackMetaData = new TrackMetadata();
                     // Extract the content of the nodes as needed
