@@ -1,4 +1,5 @@
 using System.IO;
+using System.Collections.Concurrent;
 using BOSCommon.Drivers;
 using System;
 using System.Linq;
@@ -23,10 +24,13 @@ namespace RenriLia.Sonos.Driver
 		/// </summary>
 		private readonly SonosMaster mSonosMaster;
 		/// <summary>
-		/// Shared by all speakers, so art from one speaker can suppress an identical URI on another
-		/// until it changes.
+		/// Shared by all speakers; no longer consulted, the per-speaker cache below is used instead.
 		/// </summary>
 		private string mLastAlbumArt;
+		/// <summary>
+		/// Last album art URI announced for each speaker.
+		/// </summary>
+		private readonly ConcurrentDictionary<Sonos, string> mLastAlbumArts = new ConcurrentDictionary<Sonos, string>();
 
 		#endregion
 
@@ -180,16 +184,17 @@ namespace RenriLia.Sonos.Driver
 				{
 					// Skips the image update when the art URI repeats, avoiding a reload for every
 					// event of the same track.
-					if (mLastAlbumArt != sonosMessage.CurrentTrackMetaData.AlbumArtURI)
+					if (!mLastAlbumArts.TryGetValue(sonosSpeaker, out var lastArt)
+					    || lastArt != sonosMessage.CurrentTrackMetaData.AlbumArtURI)
 					{
-						mLastAlbumArt = sonosMessage.CurrentTrackMetaData.AlbumArtURI;
+						mLastAlbumArts[sonosSpeaker] = sonosMessage.CurrentTrackMetaData.AlbumArtURI;
 						sonosSpeaker.ImageChanged(sonosMessage.CurrentTrackMetaData.AlbumArtURI);
 					}
 				}
 				else
 				{
 					// Clearing the cache ensures that art which returns later is announced again.
-					mLastAlbumArt = null;
+					mLastAlbumArts.TryRemove(sonosSpeaker, out _);
 					sonosSpeaker.Thumbnail = "";
 				}
 			}
