@@ -512,8 +512,11 @@ namespace RenriLia.Sonos
 
                     // FirstOrDefault returns null if the favourites list was refreshed and no
                     // longer holds the selected name.
-                    var favourite = Favourites.FirstOrDefault(x => x.Title == mFavouritesEnum.GetName());
-                    PlayFavourite(favourite.Title);
+                    var favourite = Favourites?.FirstOrDefault(x => x.Title == mFavouritesEnum.GetName());
+                    if (favourite != null)
+                    {
+                        PlayFavourite(favourite.Title);
+                    }
                 }
             }
         }
@@ -536,8 +539,11 @@ namespace RenriLia.Sonos
 
                     // This matches by title against the list built by GetPlaylists, in the same
                     // way as favourites.
-                    var playlist = Playlists.FirstOrDefault(x => x.Title == mPlaylistsEnum.GetName());
-                    PlayPlaylist(playlist.Title);
+                    var playlist = Playlists?.FirstOrDefault(x => x.Title == mPlaylistsEnum.GetName());
+                    if (playlist != null)
+                    {
+                        PlayPlaylist(playlist.Title);
+                    }
                 }
             }
         }
