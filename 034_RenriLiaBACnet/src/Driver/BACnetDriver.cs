@@ -29,6 +29,7 @@ namespace RenriLia.BACnet.Driver
         private BACnetLocalDevice _localDevice;
         private bool          _deviceIdClashLogged;
         private int _lastSubscribeId;
+        private readonly HashSet<uint> _pendingNewDevices = new();
         private System.Timers.Timer _onlineCheckTimer;
         private System.Timers.Timer _covSubscriptionTimer;
 
@@ -380,11 +381,36 @@ namespace RenriLia.BACnet.Driver
                 return;
             }
 
+            lock (_pendingNewDevices)
+            {
+                if (!_pendingNewDevices.Add(deviceId))
+                {
+                    return;
+                }
+            }
+
             _bacnetNode.WriteDebug(DebugLogSourceType.Driver, $"Adding device", deviceId.ToString());
             // Unknown devices are added on a background task after one second rather than inside
-            // the receive callback, because AddNewDevice sends a blocking read request. Two I-Am
-            // frames from the same new device within that second each add a node.
-            Task.Delay(1000).ContinueWith((_) => AddNewDevice(adr, deviceId, maxAPDU, segmentation, vendorId));
+            // the receive callback, because AddNewDevice sends a blocking read request. Further
+            // I-Am frames from the same new device are ignored while its add is pending.
+            Task.Delay(1000).ContinueWith((_) =>
+            {
+                try
+                {
+                    AddNewDevice(adr, deviceId, maxAPDU, segmentation, vendorId);
+                }
+                catch (Exception e)
+                {
+                    _bacnetNode.WriteDebug(DebugLogSourceType.Error, $"Exception while adding device {deviceId}. {e}");
+                }
+                finally
+                {
+                    lock (_pendingNewDevices)
+                    {
+                        _pendingNewDevices.Remove(deviceId);
+                    }
+                }
+            });
         }
 
         private void BACnetClient_OnCOVNotification(BacnetClient sender, BacnetAddress adr, byte invokeID, uint subscriberProcessIdentifier, BacnetObjectId initiatingDeviceIdentifier, BacnetObjectId monitoredObjectIdentifier, uint timeRemaining, bool needConfirm, ICollection<BacnetPropertyValue> values, BacnetMaxSegments maxSegments)
