@@ -65,7 +65,7 @@ namespace RenriLia.BACnet.Values
             // Keeps the raw object so callers can get the unconverted value through
             // GetOriginalValue.
             mOriginalValue = newValue;
-            Value = newValue.ToString();
+            Value = newValue?.ToString() ?? string.Empty;
         }
 
         public override void UpdateValues(List<BacnetPropertyValue> values)
