@@ -362,7 +362,7 @@ namespace RenriLia.MQTT
                     }
                     else
                     {
-                        StopPublishTimer();
+                        _publishTimer?.Stop();
                     }
                 }
             }
