@@ -119,7 +119,12 @@ namespace RenriLia.MQTT
 
             if (UseNodeName)
             {
+                if (Subscribe)
+                {
+                    UnsubscribeFromTopic();
+                }
                 Topic = Host.Name;
+                SubscribeOnChange();
             }
         }
 
@@ -286,10 +291,11 @@ namespace RenriLia.MQTT
 
                 if (PropertiesSetterActionEnabled)
                 {
-                    // The old topic is dropped before the node name replaces it. It is not
-                    // re-subscribed here.
+                    // The old topic is dropped before the node name replaces it, then the new
+                    // topic is subscribed if Subscribe is set.
                     UnsubscribeFromTopic();
                     Topic = Host.Name;
+                    SubscribeOnChange();
                 }
             }
         }
