@@ -1227,7 +1227,7 @@ namespace BOSConfig.Editors.Common.Config.Controls
             }
 
             NodeHost host = (NodeHost)SelectedNode.Tag;
-            NodeHost hostParent = (NodeHost)SelectedNode.Parent.Tag;
+            NodeHost hostParent = (NodeHost)SelectedNode.Parent?.Tag;
 
             // A node without a parent host (the root) is never renamed, and its edit stays
             // cancelled.
@@ -1268,6 +1268,10 @@ namespace BOSConfig.Editors.Common.Config.Controls
             foreach (TreeNode node in this.Nodes)
             {
                 // Only the first root node is searched, and the loop returns on its first pass.
+                if (((NodeHost)node.Tag).Path == path)
+                {
+                    return node;
+                }
                 return SearchNodeWithObjectPath(node, path);
             }
             return null;
