@@ -111,6 +111,16 @@ namespace HomeKit.Tests
                         Assert.Equal(9, (int)changed["iid"]);
                         Assert.False((bool)changed["value"]);
 
+                        // A request over 1024 bytes comes, as the protocol has it, in two frames.
+                        string write = "{\"aid\":" + lampSwitch.Aid + ",\"iid\":9,\"value\":false}";
+                        byte[] large = HapResponse.Request("PUT", "/characteristics", "application/hap+json",
+                            System.Text.Encoding.UTF8.GetBytes("{\"characteristics\":[" + string.Join(",", Enumerable.Repeat(write, 40)) + "]}"));
+                        Assert.True(large.Length > 1024);
+                        controller.WriteFrame(large.Take(1024).ToArray());
+                        controller.WriteFrame(large.Skip(1024).ToArray());
+                        Assert.Equal(204, controller.ReadEvent(Timeout).Status);
+                        Assert.False((bool)light.GetValue("Value"));
+
                         // A frame whose tag doesn't match ends the session.
                         controller.WriteFrame(HapResponse.Request("GET", "/accessories"), frame => { frame[frame.Length - 1] ^= 0xFF; return frame; });
                         Assert.True(controller.SessionClosed(Timeout));
