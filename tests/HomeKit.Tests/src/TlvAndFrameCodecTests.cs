@@ -64,6 +64,15 @@ namespace HomeKit.Tests
         }
 
         [Fact]
+        public void HttpFrame_BodyOver64KiB_KeepsItsWholeChunkSize()
+        {
+            // An accessory list of many accessories.
+            var body = Enumerable.Repeat((byte)'x', 0x10005).ToList();
+            var frame = HapHttpFrame.CreateFrame(body, HapContentType.HapJson, HttpStatusCode.OK200, HttpProtocolVersion.Http11, new Endpoints());
+            Assert.Equal(body, HapResponse.Read(new MemoryStream(frame).ReadByte).Body);
+        }
+
+        [Fact]
         public void HttpRequest_EmptyOrUnterminatedHeaderIsNotParsed()
         {
             var empty = new HttpRequestHAP();
