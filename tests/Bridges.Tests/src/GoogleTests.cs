@@ -2,7 +2,11 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using BOSCommon.Node.Common;
 using Newtonsoft.Json.Linq;
+using SollaRex;
+using SollaRex.Common.References;
+using SollaRex.Common.Traits;
 using Xunit;
 
 namespace Bridges.Tests
@@ -103,6 +107,38 @@ namespace Bridges.Tests
                 Assert.Equal(BridgeServer.Email, (string)report["body"]["agentUserId"]);
                 Assert.NotNull(report["body"]["payload"]["devices"]["states"][id]["on"]);
                 Assert.True((bool)report["body"]["payload"]["devices"]["states"][id]["online"]);
+            }
+        }
+
+        [Fact]
+        public async Task ExecuteOpenCloseRelative_MovesTheMappedValue()
+        {
+            using (var server = new BridgeServer())
+            {
+                NodeHost position = server.Root.GetNode("Tasks").AddSubnode("Position", new RenriLia.Tasks.Variable.Integer());
+                position.SetValue("Value", 30);
+                NodeHost blind = server.Root.GetNode(@"General\API\Google Smart Home\Home").AddSubnode("Blind", new Device());
+                blind.SetSetting("OpenCloseTrait", new OpenCloseTrait
+                {
+                    OpenPercentReference = new GoogleValueInteger { ObjectName = position.Path, PropertyName = "Value" }
+                });
+                string id = blind.Guid.ToString();
+
+                JToken executed = await server.PostJsonAsync("api/google", Intent("action.devices.EXECUTE", new JObject
+                {
+                    ["commands"] = new JArray(new JObject
+                    {
+                        ["devices"] = new JArray(new JObject { ["id"] = id }),
+                        ["execution"] = new JArray(new JObject
+                        {
+                            ["command"] = "action.devices.commands.OpenCloseRelative",
+                            ["params"] = new JObject { ["openRelativePercent"] = 20 },
+                        }),
+                    }),
+                }));
+
+                Assert.True((string)executed["payload"]["commands"].Single()["status"] == "SUCCESS", executed.ToString());
+                Assert.Equal(50, (int)position.GetValue("Value"));
             }
         }
 
