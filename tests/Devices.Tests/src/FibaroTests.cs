@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading.Tasks;
 using BOSServer.Tests;
 using Devices.Scenarios;
@@ -13,7 +14,7 @@ namespace Devices.Tests
     /// <summary>
     /// A Fibaro node "HC" against the Home Center stand-in, which holds a wall plug (Z-Wave node 2 with
     /// its switch 3), a dimmer (node 4 with its level 5) and a remote (node 6 with two keys of scene
-    /// controller 7).
+    /// controller 7 and its tamper sensor 8).
     /// </summary>
     public class FibaroTests
     {
@@ -29,6 +30,8 @@ namespace Devices.Tests
             var keys = JArray.Parse("[{\"keyId\":1,\"keyAttributes\":[\"Pressed\"]},{\"keyId\":2,\"keyAttributes\":[\"Pressed\",\"Pressed2\"]}]");
             hc.AddDevice(6, "Remote", "com.fibaro.zwaveDevice", "", 1, new JObject { ["zwaveCompany"] = "com.Fibargroup" });
             hc.AddDevice(7, "Keys", "com.fibaro.remoteController", "com.fibaro.remoteSceneController", 6, new JObject { ["centralSceneSupport"] = keys });
+            // A further child of the remote that is no scene controller: its tamper sensor.
+            hc.AddDevice(8, "Tamper", "com.fibaro.binarySensor", "com.fibaro.securitySensor", 6, new JObject { ["value"] = false });
             hc.Start();
 
             // The test servers send web requests to a closed proxy; the stand-in is reached directly.
@@ -66,6 +69,23 @@ namespace Devices.Tests
             hc.PressKey(7, 2, "Pressed2");
             var key = node.GetNode(@"Remote\Keys.2", true);
             await Wait.UntilAsync(() => (CentralController.CentralControllerEnum)key.GetValue("ButtonClicked") == CentralController.CentralControllerEnum.Pressed2, 10000, "the key press to show");
+
+            // The remote's sensor child is listed beside its keys and reads the Home Center's JSON true.
+            var tamper = node.GetNode(@"Remote\Tamper", true);
+            Assert.IsType<BinarySensor>(tamper?.NodeObject);
+            hc.Change(8, "value", true);
+            await Wait.UntilAsync(() => (bool)tamper.GetValue("Value"), 10000, "the sensor to read true");
+
+            // A key press and a value change in the same reply (both queued before the held request wakes): both apply.
+            lock (typeof(HomeCenter).GetField("mLock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hc))
+            {
+                hc.PressKey(7, 1, "Pressed");
+                hc.Change(8, "value", false);
+            }
+
+            var key1 = node.GetNode(@"Remote\Keys.1", true);
+            await Wait.UntilAsync(() => (CentralController.CentralControllerEnum)key1.GetValue("ButtonClicked") == CentralController.CentralControllerEnum.Pressed, 10000, "the second key press to show");
+            await Wait.UntilAsync(() => !(bool)tamper.GetValue("Value"), 5000, "the sensor change in the same reply");
         }
     }
 }
