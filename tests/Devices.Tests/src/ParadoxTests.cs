@@ -9,6 +9,7 @@ using Devices.Scenarios;
 using ParadoxPRT3.StandIn;
 using RenriLia.Paradox;
 using RenriLia.Paradox.Common;
+using RenriLia.Paradox.Driver.Data;
 using Xunit;
 
 namespace Devices.Tests
@@ -78,6 +79,19 @@ namespace Devices.Tests
             area.OnStatusRequest(1, "DOOOOOO");
             Assert.Equal(PartitionState.Disarmed, area.Status);
             Assert.False(area.Armed || area.StayArmed || area.Alarm);
+        }
+
+        [Fact]
+        public void Arming_cancelled_with_a_user_code_during_the_exit_delay_shows_disarmed()
+        {
+            // The panel's events: exit delay (G065N001), then the user's code disarms (G014); its status stays 'D'.
+            var area = new Partition { PartitionNumber = 1 };
+            area.OnSystemEventReceived(EventGroup.Status2, (int)Status2.ExitDelay, 1);
+            Assert.Equal(PartitionState.ExitDelay, area.Status);
+            area.OnSystemEventReceived(EventGroup.DisarmWithUserCode, 1, 1);
+            area.OnStatusRequest(1, "DOOOOOO");
+            Assert.Equal(PartitionState.Disarmed, area.Status);
+            Assert.False(area.ExitDelay);
         }
 
         /// <summary>The settings grid's drop-down: picks the highest rate of the list it is shown.</summary>
