@@ -117,6 +117,11 @@ namespace Devices.Tests
             Assert.Equal(2, ((BOSEnum)input.GetValue("State")).Mode);
             input.SetValue("State", new BOSEnum { Mode = 1 });
             await WaitForMenuAsync(device, "M-Start", "M-Down", "M-Down", "M-End", "M-Start", "M-Up", "M-End");
+            // An unset state (-1) moves nothing and leaves the menu free for the next move.
+            input.SetValue("State", new BOSEnum { Mode = -1 });
+            await Task.Delay(500);
+            input.SetValue("State", new BOSEnum { Mode = 0 });
+            await WaitForMenuAsync(device, "M-Start", "M-Down", "M-Down", "M-End", "M-Start", "M-Up", "M-End", "M-Start", "M-Up", "M-End");
         }
 
         /// <summary>Catalogued CRCs over "123456789" (no reflection, no final XOR), appended low byte first.</summary>
