@@ -64,10 +64,11 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => (bool)hall.GetValue("Value"), 10000, "the hall zone open");
             Assert.False((bool)dsc.GetNode(@"Zones\Kitchen Window", true).GetValue("Value"));
 
-            // The baud-rate editor the setting names (038's Devices.DSC.BaudRateSelector) opens on the panel's rates.
+            // The baud-rate editor the setting names (038's Devices.DSC.BaudRateSelector) opens on the panel's rates;
+            // dismissed without a pick, it keeps the current rate (the list's first).
             var baud = dsc.NodeObject.NodeSettings.First(d => d.Name == "BaudRate");
             var dropDown = new DropDown();
-            ((UITypeEditor)baud.GetEditor()).EditValue(Config.Tests.SettingsGridUi.Context(dsc, "BaudRate"), dropDown, 9600);
+            Assert.Equal(9600, ((UITypeEditor)baud.GetEditor()).EditValue(Config.Tests.SettingsGridUi.Context(dsc, "BaudRate"), dropDown, 9600));
             Assert.Equal(new[] { 9600, 19200, 38400, 57600, 115200 }, dropDown.Items);
         }
 
