@@ -53,6 +53,25 @@ namespace DorroFen.Tests
         }
 
         [Fact]
+        public async Task DuskEvent_DueInItsOwnMinuteOnly()
+        {
+            DateTime now = new DateTime(2024, 12, 21, 5, 30, 0, DateTimeKind.Utc);
+            Sun sun = await StartSunAsync(46.05, 14.5, now);
+            sun.UtcNow = () => now;
+
+            // The schedule asks once a minute, at any second of it.
+            var due = new System.Collections.Generic.List<TimeOnly>();
+            for (now = new DateTime(2024, 12, 21, 12, 0, 30, DateTimeKind.Utc); now.Hour < 20; now = now.AddMinutes(1))
+            {
+                if (sun.SunEventDue("DuskTime", 7))
+                {
+                    due.Add(TimeOnly.FromDateTime(now.AddSeconds(-30)));
+                }
+            }
+            Assert.Equal(new[] { sun.DuskTime.AddMinutes(7) }, due);
+        }
+
+        [Fact]
         public async Task MidnightSun_Tromso()
         {
             Sun sun = await StartSunAsync(69.65, 18.96, new DateTime(2024, 6, 21, 23, 0, 0, DateTimeKind.Utc));
