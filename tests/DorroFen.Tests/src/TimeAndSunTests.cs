@@ -68,6 +68,11 @@ namespace DorroFen.Tests
                 Assert.Equal("Easter Monday", HolidayCalculator.Calculate(holidays, new DateTime(2026, 4, 6))?.Name);
                 Assert.Equal("Thanksgiving", HolidayCalculator.Calculate(holidays, new DateTime(2025, 11, 27))?.Name);
                 Assert.Equal("Memorial Day", HolidayCalculator.Calculate(holidays, new DateTime(2024, 5, 27))?.Name);
+                // Late November, past Thanksgiving, looks a year ahead; so does the last full week once it has begun.
+                Assert.Null(HolidayCalculator.Calculate(holidays, new DateTime(2025, 11, 29)));
+                var lastFullWeek = new Holiday { Name = "Last full week", Type = HolidayType.LastFullWeekOfMonth, Month3 = 5, DayOfWeek3 = DayOfWeek.Monday };
+                HolidayCalculator.Calculate(new List<Holiday> { lastFullWeek }, new DateTime(2024, 5, 25));
+                Assert.Equal(new DateTime(2025, 5, 26), lastFullWeek.Date);
 
                 // Every day of the week is a working day once it is neither holiday nor vacation.
                 time.SetSetting("Holidays", new List<Holiday>(), false);
