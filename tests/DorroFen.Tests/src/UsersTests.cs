@@ -116,6 +116,18 @@ namespace DorroFen.Tests
                 var timeline = (System.Collections.Generic.List<Event>)ada.CallFunction("GetTimeline", 0, null, null);
                 Assert.Equal("Front door open", timeline.Single().Message);
                 Assert.Equal(0, ada.GetValue("NewAlerts"));
+
+                // Pages of 50, newest first, each event on one page only.
+                for (int i = 0; i < 60; i++)
+                {
+                    ada.CallFunction("SendAlert", new CMString("Window " + i));
+                }
+                var first = (System.Collections.Generic.List<Event>)ada.CallFunction("GetTimeline", 0, null, null);
+                var second = (System.Collections.Generic.List<Event>)ada.CallFunction("GetTimeline", 1, null, null);
+                Assert.Equal(50, first.Count);
+                Assert.Equal("Window 59", first.Last().Message);
+                Assert.Equal(11, second.Count);
+                Assert.Equal(61, first.Concat(second).Distinct().Count());
             }
         }
 
