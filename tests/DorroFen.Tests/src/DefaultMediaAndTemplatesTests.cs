@@ -38,6 +38,14 @@ namespace DorroFen.Tests
             Assert.True(Directory.Exists(Path.Combine(mFolder, "Media", "Sounds")));
             Assert.IsType<ImageFolder>(root.GetNode("Images", true).NodeObject);
             Assert.IsType<SoundFolder>(root.GetNode("Sounds", true).NodeObject);
+
+            // The next init after a version change adds the missing default files and keeps the user's.
+            string images = Path.Combine(mFolder, "Media", "Images");
+            File.Delete(Path.Combine(images, "Clock.svg"));
+            File.WriteAllText(Path.Combine(images, "Boolean.svg"), "<svg/>");
+            media.InitMedia();
+            Assert.True(File.Exists(Path.Combine(images, "Clock.svg")));
+            Assert.Equal("<svg/>", File.ReadAllText(Path.Combine(images, "Boolean.svg")));
         }
 
         [Fact]
