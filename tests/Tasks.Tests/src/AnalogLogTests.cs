@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BOSCommon.Log.Filters;
 using BOSCommon.Node.Common;
+using BOSCommon.References;
 using RenriLia.Tasks;
 using RenriLia.Tasks.Common.DataLogger;
+using RenriLia.Tasks.Loggers.Database;
 using Xunit;
 using DoubleVariable = RenriLia.Tasks.Variable.Double;
 
@@ -70,6 +73,29 @@ namespace Tasks.Tests
                 // Readings of one write interval share a row: its value is the last reading.
                 Assert.True(RunningServer.WaitFor(() => CounterRows(loggerHost).Count == 1 && CounterRows(loggerHost)[0].Value == 15.0));
                 Assert.Equal(15.0, CounterRows(loggerHost)[0].Total, 6);
+            }
+        }
+
+        [Fact]
+        public void HourChart_OfManyReadings_IsDownsampledInTimeOrder()
+        {
+            using (var folder = new BOSServer.Tests.TestDataFolder())
+            {
+                var table = new AnalogLogTable(folder.Folder, new ValueReference());
+                table.EnsureCreated();
+                // 15000 readings in the hour, so each chart point averages 15 of them.
+                var start = new DateTime(2024, 1, 1, 12, 0, 0);
+                using (var db = table.GetDb())
+                {
+                    db.Items.AddRange(Enumerable.Range(0, 15000).Select(i => new AnalogLogItem(start.AddMilliseconds(200.0 * i), i % 10)));
+                    db.SaveChanges();
+                }
+
+                List<AnalogLogItem> points = table.GetPlotData(start.AddHours(1), (int)ZoomLevel.Hour).MeasurementsData;
+
+                Assert.Equal(1000, points.Count);
+                Assert.Equal(start.AddMilliseconds(200.0 * 7), points[0].Time);
+                Assert.True(points.Zip(points.Skip(1), (a, b) => a.Time < b.Time).All(x => x));
             }
         }
 
