@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using RenriLia.Tasks.Common;
+using RenriLia.Tasks.MathCommands;
 using RenriLia.Tasks.TaskCommands;
 using RenriLia.Tasks.TaskTriggers;
 using Xunit;
@@ -63,6 +65,23 @@ namespace Tasks.Tests
 
             Assert.Equal(ExecuteResult.Abort, list.ExecuteWithoutConditions());
             Assert.Equal(3, runs);
+        }
+
+        [Fact]
+        public void MathList_GroupHeadWithSubOperations_KeepsItsOwnSign()
+        {
+            // 10 - (2 + 3) * 2 = 0: the subtraction heads a group that a multiplication follows.
+            var group = new MathOperation { OperationType = MathOpertionTypes.Subtraction };
+            group.SubOperations.Add(new MathOperation { ConstantFactor = 2 });
+            group.SubOperations.Add(new MathOperation { ConstantFactor = 3 });
+            var operations = new List<MathOperation>
+            {
+                new MathOperation { ConstantFactor = 10 },
+                group,
+                new MathOperation { OperationType = MathOpertionTypes.Multiplication, ConstantFactor = 2 },
+            };
+
+            Assert.Equal(0, MathOperation.CalculateList(0, operations), 6);
         }
 
         /// <summary>A command that runs an action each time the list reaches it.</summary>
