@@ -138,6 +138,27 @@ namespace Tasks.Tests
         }
 
         [Fact]
+        public void RunByAnotherTask_IsAbortedByAbortSync()
+        {
+            using (var server = new RunningServer())
+            {
+                var program = (Program)server.Tasks.AddSubnode("Program", new Program()).NodeObject;
+                program.Commands.CommandList.Add(new Delay { Time = 30, DelayInterval = DelayIntervalEnum.Seconds });
+
+                server.Reload();
+                program = (Program)server.Tasks.GetNode("Program", true).NodeObject;
+
+                // Run executes the commands on the calling task's thread.
+                System.Threading.Tasks.Task run = System.Threading.Tasks.Task.Run(() => program.Run());
+                Assert.True(RunningServer.WaitFor(() => program.Running));
+
+                program.AbortSync();
+                Assert.False(program.Running);
+                Assert.True(run.Wait(5000));
+            }
+        }
+
+        [Fact]
         public void Trigger_WithoutChange_DoesNotRun()
         {
             using (var server = new RunningServer())
