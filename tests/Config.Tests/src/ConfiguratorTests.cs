@@ -360,6 +360,22 @@ namespace Config.Tests
         }
 
         [Fact]
+        public void Tree_ANodeAddedOnTheServerWhileBuildingIsShown_AppearsInTheTree()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() => SettingsGridUi.ShowSettings(panel, "Building"));
+                Assert.Null(ui.Invoke(() => panel.TreeView.SelectedNode.Parent));
+
+                // Building's subtree changed on the server: the tree takes the nodes below the top node again.
+                server.Root.GetNode("Areas").AddSubnode("Garage", new DorroFen.Area());
+                ui.WaitUntil(() => ui.Invoke(() => panel.TreeView.GetNodeWithPath(@"Areas\Garage")) != null, "the new node in the tree");
+            }
+        }
+
+        [Fact]
         public void ValuesPanel_ShowsLiveValues()
         {
             using (var server = new TestServer())
