@@ -86,6 +86,51 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public async Task KNX_reads_the_first_of_several_status_addresses_and_decodes_RGBW_masks_and_short_telegrams()
+        {
+            using var gateway = new KnxGateway(IPAddress.Loopback, 0);
+            gateway.Start();
+            // The dimmer's state on the first of its two status addresses (DPT 5.001: 0x80 is 50 %).
+            gateway.Write("1/2/2", new byte[] { 0x80 }, false);
+
+            using var server = new ServerFixture();
+            var knx = server.Devices.AddSubnode("KNX", new KNX());
+            knx.SetSetting("ConnectionType", ConnectionTypes.IP);
+            knx.SetSetting("IPAddress1", "127.0.0.1");
+            knx.SetSetting("Port1", gateway.Port);
+            var dimmer = knx.AddSubnode("Dimmer", new DPT8BitUnsignedValue());
+            dimmer.SetSetting("Address", "1/2/1");
+            dimmer.SetSetting("StatusAddress", "1/2/2,1/2/3");
+            knx.AddSubnode("Strip", new DPT6ByteColorRGBW()).SetSetting("Address", "1/2/4");
+            knx.AddSubnode("Meter", new DPT4OctetSignedValue()).SetSetting("Address", "1/2/5");
+            server.Restart();
+            knx = server.Devices.GetNode("KNX", true);
+            dimmer = knx.GetNode("Dimmer", true);
+            var strip = knx.GetNode("Strip", true);
+            var meter = knx.GetNode("Meter", true);
+            await Wait.UntilAsync(() => (bool)knx.GetValue("Connected") && gateway.Connections > 0, 20000, "the tunnel connected");
+
+            // The status read (the node's function) and the cyclic read's poll both ask the first status address.
+            dimmer.CallFunction("ReadValueFromStatusAddress");
+            await Wait.UntilAsync(() => (int)dimmer.GetValue("Value") == 50, 10000, "the status read back");
+            ((EIBDataPoint)dimmer.NodeObject).PollValueFromStatusAddress();
+            await Wait.UntilAsync(() => gateway.Telegrams.Count(t => t == "read 1/2/2") == 2, 10000, "the status polled");
+
+            // DPT 251.600: the sixth byte's mask marks red by 0x08 and blue by 0x02; an unmarked channel keeps its value.
+            gateway.Write("1/2/4", new byte[] { 255, 0, 0, 0, 0, 0x08 }, false);
+            await Wait.UntilAsync(() => (int)strip.GetValue("R") == 100, 10000, "the red channel");
+            gateway.Write("1/2/4", new byte[] { 0, 0, 255, 0, 0, 0x02 }, false);
+            await Wait.UntilAsync(() => (int)strip.GetValue("B") == 100, 10000, "the blue channel");
+            Assert.Equal(100, strip.GetValue("R"));
+
+            // A telegram too short for DPT 13 reads as 0.
+            gateway.Write("1/2/5", new byte[] { 0, 0, 1, 0 }, false);
+            await Wait.UntilAsync(() => (long)meter.GetValue("Value") == 256, 10000, "the meter reading");
+            gateway.Write("1/2/5", new byte[] { 1 }, true);
+            await Wait.UntilAsync(() => (long)meter.GetValue("Value") == 0, 10000, "the short telegram");
+        }
+
+        [Fact]
         public async Task The_KNX_IP_server_tunnels_a_client_over_TCP_and_sends_it_the_bus_telegrams()
         {
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
