@@ -30,6 +30,16 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public void Digest_response_returns_the_challenges_opaque()
+        {
+            // RFC 2617 section 3.2.2: opaque comes back unchanged.
+            string header = DigestResponseHelper.GetDigestAuthorizationHeader(
+                "realm=\"testrealm@host.com\", qop=\"auth\", nonce=\"dcd98b7102dd2f0e8b11d0f600bfb0c093\", opaque=\"5ccc069c403ebaf9f0171e9517f40e41\"",
+                "Mufasa", "Circle Of Life", "GET", "/dir/index.html");
+            Assert.Contains("opaque=\"5ccc069c403ebaf9f0171e9517f40e41\"", header);
+        }
+
+        [Fact]
         public void UsernameToken_password_is_Base64_SHA1_of_nonce_bytes_created_and_password()
         {
             SOAPEnvelopeHelper.SetSoapSettings("admin", "secret", true);
