@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using BOSCommon.Log.Data;
 using BOSCommon.Log.Filters;
 using BOSServer.Tests;
 using Devices.Scenarios;
@@ -77,6 +78,34 @@ namespace Devices.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("BOS_WSD_ADDRESS", null);
+                Environment.SetEnvironmentVariable("no_proxy", null);
+            }
+        }
+
+        [Fact]
+        public async Task A_snapshot_source_given_as_https_is_not_fetched_over_plain_http()
+        {
+            Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
+            DebugLog.DebugEnabled = true;
+            using var camera = new IPCameraDevice(IPAddress.Loopback, TestDataFolder.FreePort(), "admin", "secret");
+            camera.Start();
+            try
+            {
+                using var server = new ServerFixture();
+                var host = server.Devices.AddSubnode("Camera", new RenriLia.IPCamera.IPCamera());
+                host.SetSetting("IP", "127.0.0.1");
+                host.SetSetting("Username", "admin");
+                host.SetSetting("Password", "secret");
+                host.SetSetting("UseDigest", true);
+                // The stand-in speaks plain HTTP only: the https:// source fails instead of being fetched as http://.
+                host.SetSetting("JPEGSource", "https://%ip:" + camera.Port + "/snapshot.jpg");
+                server.Restart();
+                await Wait.UntilAsync(() => server.Main.Server.GetDebugLogMessages(new LogFilter { Limit = 10000 }).Any(x => x.Message.Contains("JpegDecoder.GetImageAsync")), 20000, "the failed https request");
+                Assert.Equal(0, camera.SnapshotsServed);
+            }
+            finally
+            {
+                DebugLog.DebugEnabled = false;
                 Environment.SetEnvironmentVariable("no_proxy", null);
             }
         }
