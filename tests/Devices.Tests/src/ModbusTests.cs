@@ -117,6 +117,19 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public void A_big_endian_device_reads_and_writes_whole_bytes_and_odd_length_text_fills_its_last_word()
+        {
+            // Big endian, high byte and high word first in the registers as sent: 123456 is 0x0001E240, 4660 is 0x1234.
+            var device = new RenriLia.Modbus.Modbus { DataFormat = RenriLia.Modbus.Modbus.DataFormatType.BigEndian, LowByteFirst = true, LowWordFirst = true };
+            Assert.Equal(123456u, ModbusWord.GetValueFromWords(device, new[] { 0x0001, 0xE240 }, ModbusDataFormatEnum.Unsigned32Bit));
+            Assert.Equal((ushort)4660, ModbusWord.GetValueFromWords(device, new[] { 0x1234 }, ModbusDataFormatEnum.Unsigned16Bit));
+            Assert.Equal(new ushort[] { 0x0001, 0xE240 }, ModbusWord.GetWordFromValue(device, 123456, ModbusTableEnum.HoldingRegisters, ModbusDataFormatEnum.Unsigned32Bit));
+
+            // Three characters take two registers.
+            Assert.Equal(2, ModbusWord.GetWordFromValue(new RenriLia.Modbus.Modbus(), "ABC".ToCharArray(), ModbusTableEnum.HoldingRegisters, ModbusDataFormatEnum.ASCII).Count);
+        }
+
+        [Fact]
         public void Each_transport_sends_its_own_frame_of_the_packet()
         {
             var packet = ModbusPacket.CreateSinglePacket(0x6B, 0, 3, 0x11, 3);
