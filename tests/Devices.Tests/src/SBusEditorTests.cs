@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using BOSCommon.Node.Common;
 using BOSConfig;
@@ -36,6 +37,30 @@ namespace Devices.Tests
                 Editor().AcceptButton.PerformClick();
             });
             ui.WaitUntil(() => ((DimmerSettings)dimmer.GetSetting("DeviceSettings")).Outputs == 4, "the dimmer's outputs on the server");
+        }
+
+        [Fact]
+        public async Task A_blind_sent_back_while_moving_switches_its_first_relay_off_before_the_other_on()
+        {
+            using var gateway = SBusScenario.StartGateway();
+            using var server = new ServerFixture();
+            SBusScenario.AddNodes(server.Devices, gateway);
+            // A blinds node on channels 5 (down) and 6 (up) of relay module 1.2; BlindsNode is internal to the part.
+            var blindsType = typeof(RenriLia.SBus.SBus).Assembly.GetType("RenriLia.SBus.Subnode.BlindsNode");
+            NodeHost blinds = server.Devices.GetNode(@"SBus\Relay", true).AddSubnode("Blinds", (NodeBase)Activator.CreateInstance(blindsType, true));
+            blinds.SetSetting("Channel", 5);
+            blinds.SetSetting("ChannelDown", 5);
+            blinds.SetSetting("ChannelUp", 6);
+            blindsType.GetMethod("BuildSubNodes").Invoke(blinds.NodeObject, null);
+            await Wait.UntilAsync(() => ((RenriLia.SBus.SBus)server.Devices.GetNode("SBus", true).NodeObject).Connected, 3000, "the SBus node to connect");
+
+            // Two seconds of the 22 s run from 0 to 70 bring the blind to about 9 %, so 0 sends it back for about 2 s.
+            blinds.SetValue("Value", 70);
+            await Wait.UntilAsync(() => gateway.GetRelay(1, 2, 5), 10000, "the first relay to switch on");
+            await Task.Delay(2000);
+            blinds.SetValue("Value", 0);
+            await Wait.UntilAsync(() => gateway.GetRelay(1, 2, 6), 10000, "the other relay to switch on");
+            Assert.False(gateway.GetRelay(1, 2, 5));
         }
 
         private static Form Editor()
