@@ -178,6 +178,21 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => Convert.ToDouble(value.GetValue("Value")) == 18.25, 10000, "the plain client's value");
             Assert.Equal("home/hall/temp", ((RenriLia.MQTT.Common.Client)broker.GetValue("LastMessageInfo")).LastTopic);
         }
+
+        [Fact]
+        public async Task A_subscription_named_by_its_node_follows_a_rename_to_the_new_topic()
+        {
+            var sub = Devices.GetNode("Clients/Sub/Subscriptions", true).AddSubnode("Porch", new Subscription());
+            sub.SetSetting("Subscribe", true);
+            await Wait.UntilAsync(() => (bool)sub.GetValue("Subscribed"), 10000, "the subscription's SUBACK");
+
+            sub.Rename("Garden");
+            await Wait.UntilAsync(() => (bool)sub.GetValue("Subscribed"), 10000, "the renamed subscription's SUBACK");
+            using var plain = new PlainMqttClient(mFixture.Port);
+            Assert.Equal(0, plain.Connect("plain-rename", "bos", "secret"));
+            plain.Publish("Garden", "open");
+            await Wait.UntilAsync(() => (string)sub.GetValue("LastMessage") == "open", 10000, "the message on the new topic");
+        }
     }
 
     /// <summary>The MQTT 3.1.1 rules the part rests on: packet framing and topic filters.</summary>
