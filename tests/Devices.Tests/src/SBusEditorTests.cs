@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using BOSCommon.Node.Common;
@@ -8,6 +10,7 @@ using BOSConfig;
 using Config.Tests;
 using Devices.Scenarios;
 using RenriLia.SBus.Device;
+using SBus.StandIn;
 using Xunit;
 
 namespace Devices.Tests
@@ -61,6 +64,24 @@ namespace Devices.Tests
             blinds.SetValue("Value", 0);
             await Wait.UntilAsync(() => gateway.GetRelay(1, 2, 6), 10000, "the other relay to switch on");
             Assert.False(gateway.GetRelay(1, 2, 5));
+        }
+
+        [Fact]
+        public async Task A_relay_status_second_in_a_datagram_is_read()
+        {
+            using var gateway = SBusScenario.StartGateway();
+            using var server = new ServerFixture();
+            SBusScenario.AddNodes(server.Devices, gateway);
+            await Wait.UntilAsync(() => ((RenriLia.SBus.SBus)server.Devices.GetNode("SBus", true).NodeObject).Connected, 3000, "the SBus node to connect");
+
+            // A ping reply of module 1.9, then the status of module 1.2 with relay 3 on (bit 2 of 24 channels), in one datagram.
+            byte[] sender = { 127, 0, 0, 3 };
+            var ping = new SBusFrame { SourceSubnet = 1, SourceDevice = 9, DeviceType = 0x0A0D, OperationCode = SBusGateway.PingResponse }.ToDatagram(sender);
+            var status = new SBusFrame { SourceSubnet = 1, SourceDevice = 2, DeviceType = 0x0A0D, OperationCode = SBusGateway.RelayStatusResponse, Payload = new byte[] { 0, 24, 4, 0, 0 } }.ToDatagram(sender);
+            var datagram = ping.Concat(status.Skip(14)).ToArray();
+            using var udp = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.3"), 0));
+            udp.Send(datagram, datagram.Length, new IPEndPoint(IPAddress.Loopback, gateway.LocalEndPoint.Port));
+            await Wait.UntilAsync(() => (bool)server.Devices.GetNode(@"SBus\Relay\Rel3", true).GetValue("Value"), 5000, "relay 3 to read on");
         }
 
         private static Form Editor()
