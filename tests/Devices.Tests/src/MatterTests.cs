@@ -16,6 +16,7 @@ using Config.Tests;
 using Devices.Scenarios;
 using MatterServer.StandIn;
 using Newtonsoft.Json.Linq;
+using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Docker;
@@ -206,6 +207,31 @@ namespace Devices.Tests
             Assert.Equal("OnOffLight", endpoints[1].EndpointName);
             Assert.Equal(new[] { "Descriptor", "OnOff" }, endpoints[1].InitialClusterSnapshots.Select(s => s.Id.ToString()));
             Assert.Throws<IndexOutOfRangeException>(() => ClusterParserHelper.ParseAttributesToEndpoints(new Dictionary<string, object> { ["1/6"] = true }, 2));
+        }
+
+        [Fact]
+        public void A_success_reply_to_a_command_a_cluster_sends_is_taken_under_the_name_it_was_sent_with()
+        {
+            var none = new List<AttributeValueObject>();
+            // The command names the clusters' node functions send, each with the reply a device gives to it.
+            var sent = new (ClusterBase Cluster, string Command, string Result)[]
+            {
+                (new RenriLia.Matter.Clusters.Application.General.GroupsCluster(none), "RemoveAllGroups", "null"),
+                (new RenriLia.Matter.Clusters.Application.General.GroupsCluster(none), "AddGroupIfIdentifying", "null"),
+                (new RenriLia.Matter.Clusters.Application.General.ScenesManagementCluster(none), "RecallScene", "null"),
+                (new RenriLia.Matter.Clusters.Application.Media.MediaPlaybackCluster(none), "Play", "{\"status\":0,\"data\":\"\"}"),
+                (new RenriLia.Matter.Clusters.Application.Media.MediaPlaybackCluster(none), "Seek", "{\"status\":0,\"data\":\"\"}"),
+                (new RenriLia.Matter.Clusters.Application.Media.ApplicationLauncherCluster(none), "LaunchApp", "{\"status\":0,\"data\":\"\"}"),
+                (new DiagnosticLogsCluster(none), "RetrieveLogsRequest", "{\"status\":0,\"logContent\":\"\",\"timeSinceBoot\":12}"),
+                (new GeneralDiagnosticsCluster(none), "PayloadTestRequest", "{\"payload\":\"AAAA\"}"),
+                (new JointFabricPKICluster(none), "ICACSRRequest", "{\"statusCode\":0,\"icac\":\"\"}"),
+                (new JointFabricPKICluster(none), "TransferAnchorRequest", "{\"statusCode\":0}"),
+                (new RenriLia.Matter.Clusters.Utility.SystemModel.ICDManagementCluster(none), "StayActiveRequest", "{\"promisedActiveDuration\":30000}"),
+            };
+            var refused = sent.Where(s => Record.Exception(() => s.Cluster.HandleSuccessResponse(
+                JObject.Parse("{\"message_id\":\"7\",\"result\":" + s.Result + "}").To<SuccessResultMessage>(),
+                new CommandMessage("7", "device_command", new Dictionary<string, object> { ["command_name"] = s.Command }))) != null);
+            Assert.Empty(refused.Select(s => s.Cluster.GetType().Name + " " + s.Command));
         }
 
         /// <summary>A Matter Server node under Devices reaching the stand-in (host type IP), connected.</summary>
