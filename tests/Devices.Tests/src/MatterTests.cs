@@ -234,6 +234,21 @@ namespace Devices.Tests
             Assert.Empty(refused.Select(s => s.Cluster.GetType().Name + " " + s.Command));
         }
 
+        [Fact]
+        public void A_null_field_of_a_reported_struct_stays_unknown_and_is_not_read_as_zero()
+        {
+            // Playback position (updatedAt, position), message (id, priority, control, start, duration, text), DST offset (offset, start, until).
+            var position = new RenriLia.Matter.Models.Structs.MediaPlayback.PlaybackPositionStruct(JObject.Parse("{\"0\":1000000,\"1\":null}"));
+            var message = new RenriLia.Matter.Models.Structs.Messages.MessageStruct(JObject.Parse("{\"0\":\"AQI=\",\"1\":1,\"2\":0,\"3\":null,\"4\":null,\"5\":\"Hello\"}"));
+            var offset = new RenriLia.Matter.Models.Structs.TimeSync.DSTOffsetStruct(JObject.Parse("{\"0\":3600,\"1\":1000000,\"2\":null}"));
+            Assert.Equal(new object[] { null, null, null, null }, new object[] { position.Position, message.StartTimeRaw, message.Duration, offset.ValidUntilRaw });
+            Assert.Equal(("Hello", 3600), (message.MessageText, offset.Offset));
+
+            // A number given is kept, zero included.
+            Assert.Equal(0UL, new RenriLia.Matter.Models.Structs.MediaPlayback.PlaybackPositionStruct(JObject.Parse("{\"0\":1000000,\"1\":0}")).Position);
+            Assert.Equal(60000UL, new RenriLia.Matter.Models.Structs.Messages.MessageStruct(JObject.Parse("{\"0\":\"AQI=\",\"4\":60000}")).Duration);
+        }
+
         /// <summary>A Matter Server node under Devices reaching the stand-in (host type IP), connected.</summary>
         private static async Task<NodeHost> AddServerAsync(TestServer server, MatterServerStandIn matter)
         {
