@@ -249,6 +249,24 @@ namespace Devices.Tests
             Assert.Equal(60000UL, new RenriLia.Matter.Models.Structs.Messages.MessageStruct(JObject.Parse("{\"0\":\"AQI=\",\"4\":60000}")).Duration);
         }
 
+        [Fact]
+        public async Task A_node_that_answers_a_ping_on_any_of_its_addresses_is_available()
+        {
+            using var matter = new MatterServerStandIn();
+            matter.Start();
+            using var server = new TestServer();
+            var matterServer = (RenriLia.Matter.MatterServer)(await AddServerAsync(server, matter)).NodeObject;
+            RenriLia.Matter.MatterNode sensor = matterServer.MatterNodes.Single(n => n.Id == 1);
+            var handler = new RenriLia.Matter.Driver.ResultHandlers.SuccessResultHandler(matterServer);
+            var ping = new CommandMessage("9", "ping_node", new Dictionary<string, object> { ["node_id"] = 1UL });
+
+            // ping_node answers each of the node's addresses; one that answers is enough.
+            handler.HandleMessage(JObject.Parse("{\"message_id\":\"9\",\"result\":{\"fe80::1\":false,\"192.168.1.20\":false}}").To<SuccessResultMessage>(), ping);
+            Assert.False(sensor.Available);
+            handler.HandleMessage(JObject.Parse("{\"message_id\":\"9\",\"result\":{\"fe80::1\":false,\"192.168.1.20\":true}}").To<SuccessResultMessage>(), ping);
+            Assert.True(sensor.Available);
+        }
+
         /// <summary>A Matter Server node under Devices reaching the stand-in (host type IP), connected.</summary>
         private static async Task<NodeHost> AddServerAsync(TestServer server, MatterServerStandIn matter)
         {
