@@ -84,10 +84,10 @@ namespace RenriLia.EIB.Driver
             if (mCommissioningPasswordHash != null)
             {
                 List<byte> clientPublicKey = new List<byte>();
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < 32; i++)
                 {
-                    // GetInt32's upper bound is exclusive, so each byte lies in 0..254.
-                    clientPublicKey.Add((byte)RandomNumberGenerator.GetInt32(0, 0xFF));
+                    // GetInt32's upper bound is exclusive, so each byte lies in 0..255.
+                    clientPublicKey.Add((byte)RandomNumberGenerator.GetInt32(0, 0x100));
                 }
 
                 mKNXSecureSession = new KNXSecureSession(clientPublicKey.ToArray());
@@ -403,9 +403,13 @@ namespace RenriLia.EIB.Driver
             var lastpacket = await GetLastPacketAsync() as TunnelingRequestQueueItem;
             if (lastpacket != null)
             {
-                // An ack for another sequence number leaves the pending item incomplete and only
-                // raises a device exception.
-                if (ack.ConnectionHeader.SequenceCounter == lastpacket.SequenceNumber)
+                // An ack with an error status, or for another sequence number, leaves the pending
+                // item incomplete (its ack timeout sends it again) and only raises a device exception.
+                if (ack.ConnectionHeader.Status != ErrorCodes.E_NO_ERROR)
+                {
+                    mDevice.DeviceException("TunnelingAckError", null);
+                }
+                else if (ack.ConnectionHeader.SequenceCounter == lastpacket.SequenceNumber)
                 {
                     await lastpacket.OnAckAsync();
                 }

@@ -16,6 +16,7 @@ using Config.Tests;
 using Devices.Scenarios;
 using MatterServer.StandIn;
 using Newtonsoft.Json.Linq;
+using RenriLia.Matter.Clusters.Common;
 using RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement;
 using RenriLia.Matter.Common;
 using RenriLia.Matter.Docker;
@@ -206,6 +207,64 @@ namespace Devices.Tests
             Assert.Equal("OnOffLight", endpoints[1].EndpointName);
             Assert.Equal(new[] { "Descriptor", "OnOff" }, endpoints[1].InitialClusterSnapshots.Select(s => s.Id.ToString()));
             Assert.Throws<IndexOutOfRangeException>(() => ClusterParserHelper.ParseAttributesToEndpoints(new Dictionary<string, object> { ["1/6"] = true }, 2));
+        }
+
+        [Fact]
+        public void A_success_reply_to_a_command_a_cluster_sends_is_taken_under_the_name_it_was_sent_with()
+        {
+            var none = new List<AttributeValueObject>();
+            // The command names the clusters' node functions send, each with the reply a device gives to it.
+            var sent = new (ClusterBase Cluster, string Command, string Result)[]
+            {
+                (new RenriLia.Matter.Clusters.Application.General.GroupsCluster(none), "RemoveAllGroups", "null"),
+                (new RenriLia.Matter.Clusters.Application.General.GroupsCluster(none), "AddGroupIfIdentifying", "null"),
+                (new RenriLia.Matter.Clusters.Application.General.ScenesManagementCluster(none), "RecallScene", "null"),
+                (new RenriLia.Matter.Clusters.Application.Media.MediaPlaybackCluster(none), "Play", "{\"status\":0,\"data\":\"\"}"),
+                (new RenriLia.Matter.Clusters.Application.Media.MediaPlaybackCluster(none), "Seek", "{\"status\":0,\"data\":\"\"}"),
+                (new RenriLia.Matter.Clusters.Application.Media.ApplicationLauncherCluster(none), "LaunchApp", "{\"status\":0,\"data\":\"\"}"),
+                (new DiagnosticLogsCluster(none), "RetrieveLogsRequest", "{\"status\":0,\"logContent\":\"\",\"timeSinceBoot\":12}"),
+                (new GeneralDiagnosticsCluster(none), "PayloadTestRequest", "{\"payload\":\"AAAA\"}"),
+                (new JointFabricPKICluster(none), "ICACSRRequest", "{\"statusCode\":0,\"icac\":\"\"}"),
+                (new JointFabricPKICluster(none), "TransferAnchorRequest", "{\"statusCode\":0}"),
+                (new RenriLia.Matter.Clusters.Utility.SystemModel.ICDManagementCluster(none), "StayActiveRequest", "{\"promisedActiveDuration\":30000}"),
+            };
+            var refused = sent.Where(s => Record.Exception(() => s.Cluster.HandleSuccessResponse(
+                JObject.Parse("{\"message_id\":\"7\",\"result\":" + s.Result + "}").To<SuccessResultMessage>(),
+                new CommandMessage("7", "device_command", new Dictionary<string, object> { ["command_name"] = s.Command }))) != null);
+            Assert.Empty(refused.Select(s => s.Cluster.GetType().Name + " " + s.Command));
+        }
+
+        [Fact]
+        public void A_null_field_of_a_reported_struct_stays_unknown_and_is_not_read_as_zero()
+        {
+            // Playback position (updatedAt, position), message (id, priority, control, start, duration, text), DST offset (offset, start, until).
+            var position = new RenriLia.Matter.Models.Structs.MediaPlayback.PlaybackPositionStruct(JObject.Parse("{\"0\":1000000,\"1\":null}"));
+            var message = new RenriLia.Matter.Models.Structs.Messages.MessageStruct(JObject.Parse("{\"0\":\"AQI=\",\"1\":1,\"2\":0,\"3\":null,\"4\":null,\"5\":\"Hello\"}"));
+            var offset = new RenriLia.Matter.Models.Structs.TimeSync.DSTOffsetStruct(JObject.Parse("{\"0\":3600,\"1\":1000000,\"2\":null}"));
+            Assert.Equal(new object[] { null, null, null, null }, new object[] { position.Position, message.StartTimeRaw, message.Duration, offset.ValidUntilRaw });
+            Assert.Equal(("Hello", 3600), (message.MessageText, offset.Offset));
+
+            // A number given is kept, zero included.
+            Assert.Equal(0UL, new RenriLia.Matter.Models.Structs.MediaPlayback.PlaybackPositionStruct(JObject.Parse("{\"0\":1000000,\"1\":0}")).Position);
+            Assert.Equal(60000UL, new RenriLia.Matter.Models.Structs.Messages.MessageStruct(JObject.Parse("{\"0\":\"AQI=\",\"4\":60000}")).Duration);
+        }
+
+        [Fact]
+        public async Task A_node_that_answers_a_ping_on_any_of_its_addresses_is_available()
+        {
+            using var matter = new MatterServerStandIn();
+            matter.Start();
+            using var server = new TestServer();
+            var matterServer = (RenriLia.Matter.MatterServer)(await AddServerAsync(server, matter)).NodeObject;
+            RenriLia.Matter.MatterNode sensor = matterServer.MatterNodes.Single(n => n.Id == 1);
+            var handler = new RenriLia.Matter.Driver.ResultHandlers.SuccessResultHandler(matterServer);
+            var ping = new CommandMessage("9", "ping_node", new Dictionary<string, object> { ["node_id"] = 1UL });
+
+            // ping_node answers each of the node's addresses; one that answers is enough.
+            handler.HandleMessage(JObject.Parse("{\"message_id\":\"9\",\"result\":{\"fe80::1\":false,\"192.168.1.20\":false}}").To<SuccessResultMessage>(), ping);
+            Assert.False(sensor.Available);
+            handler.HandleMessage(JObject.Parse("{\"message_id\":\"9\",\"result\":{\"fe80::1\":false,\"192.168.1.20\":true}}").To<SuccessResultMessage>(), ping);
+            Assert.True(sensor.Available);
         }
 
         /// <summary>A Matter Server node under Devices reaching the stand-in (host type IP), connected.</summary>
