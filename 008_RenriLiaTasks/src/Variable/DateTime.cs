@@ -105,19 +105,10 @@ public class DateTime : NodeBase, IConvertValues
             lock (_valueLock)
             {
                 // The field is written directly and change notices are raised for all derived
-                // parts; the loop below pushes the new value to the other linked references.
+                // parts, as the Value setter raises them; the loop below pushes the new value to the
+                // other linked references.
                 _value = newValue;
-                OnPropertyChanged(nameof(UnixTime));
-                OnPropertyChanged(nameof(LocalTimestamp));
-                OnPropertyChanged(nameof(TimeOfDay));
-                OnPropertyChanged(nameof(Hour));
-                OnPropertyChanged(nameof(Minute));
-                OnPropertyChanged(nameof(Second));
-                OnPropertyChanged(nameof(DayOfWeek));
-                OnPropertyChanged(nameof(Day));
-                OnPropertyChanged(nameof(Month));
-                OnPropertyChanged(nameof(Year));
-                OnPropertyChanged(nameof(Value));
+                RaiseValueChanges();
 
                 foreach (var reference in this.References)
                 {
@@ -177,18 +168,26 @@ public class DateTime : NodeBase, IConvertValues
              * This enables notifications for them too.
              * This is due to 'multiple object can have same name values bombing.
             */
-            OnPropertyChanged(nameof(UnixTime));
-            OnPropertyChanged(nameof(LocalTimestamp));
-            OnPropertyChanged(nameof(TimeOfDay));
-            OnPropertyChanged(nameof(Hour));
-            OnPropertyChanged(nameof(Minute));
-            OnPropertyChanged(nameof(Second));
-            OnPropertyChanged(nameof(DayOfWeek));
-            OnPropertyChanged(nameof(Day));
-            OnPropertyChanged(nameof(Month));
-            OnPropertyChanged(nameof(Year));
-            OnPropertyChanged(nameof(Value));
+            RaiseValueChanges();
         }
+    }
+
+    /// <summary>
+    /// Raises change notices for Value and every part derived from it.
+    /// </summary>
+    private void RaiseValueChanges()
+    {
+        OnPropertyChanged(nameof(UnixTime));
+        OnPropertyChanged(nameof(LocalTimestamp));
+        OnPropertyChanged(nameof(TimeOfDay));
+        OnPropertyChanged(nameof(Hour));
+        OnPropertyChanged(nameof(Minute));
+        OnPropertyChanged(nameof(Second));
+        OnPropertyChanged(nameof(DayOfWeek));
+        OnPropertyChanged(nameof(Day));
+        OnPropertyChanged(nameof(Month));
+        OnPropertyChanged(nameof(Year));
+        OnPropertyChanged(nameof(Value));
     }
 
     /// <summary>
