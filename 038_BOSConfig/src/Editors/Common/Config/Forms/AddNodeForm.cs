@@ -28,6 +28,7 @@ public class AddNodeForm : Form
     public string? FileOpenPath;
     private NodeTypeInfo? currentType;
     private NodeHost? currentTemplate;
+    private bool itemAdded;
     private readonly NodeHost mHost;
     private readonly NodeTreeView mTree;
     private Button addButton;
@@ -399,6 +400,7 @@ public class AddNodeForm : Form
     private void okButton_Clicked(object sender, EventArgs e)
     {
         AddItem();
+        if (!itemAdded) return;
         DialogResult = DialogResult.OK;
         Close();
     }
@@ -406,6 +408,7 @@ public class AddNodeForm : Form
     private void AddItem()
     {
         FileOpenPath = "";
+        itemAdded = false;
         // Cancelling the file dialog aborts the add. Accepting it replaces the name with the file
         // name, extension included, made unique.
         if (currentType is { FileLoadOnAdd: true })
@@ -465,6 +468,7 @@ public class AddNodeForm : Form
                     NodeBase node = (NodeBase)Reflector.CreateInstance(Type.GetType(SelectedType.Type));
 
                     mTree.AddSubnode(mHost, name, node, FileOpenPath);
+                    itemAdded = true;
                 }
             }
         }
