@@ -147,7 +147,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
                     if (nodeSetting.Attribute.FilterPropertyName != null && nodeSetting.Attribute.FilterPropertyValue != null)
                     {
                         NodeSettingData relatedSetting = host.NodeObject.NodeSettings.FirstOrDefault(x => x.Name == nodeSetting.Attribute.FilterPropertyName);
-                        if (relatedSetting != null && relatedSetting.Value.ToString() != nodeSetting.Attribute.FilterPropertyValue.ToString())
+                        if (relatedSetting != null && relatedSetting.Value?.ToString() != nodeSetting.Attribute.FilterPropertyValue.ToString())
                         {
                             continue;
                         }
