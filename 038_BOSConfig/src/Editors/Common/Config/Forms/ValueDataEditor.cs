@@ -39,7 +39,9 @@ namespace BOSConfig.Editors.Common.Config.Forms
                 PropertyInfo property = typeof(NodeValueData).GetProperty(field);
                 if (property != null)
                 {
-                    mGrid.Rows.Add(field, Convert.ToString(property.GetValue(data, null)));
+                    object value = property.GetValue(data, null);
+                    // "R": double.MinValue/MaxValue (no limit set) must read back, the shortest text overflows.
+                    mGrid.Rows.Add(field, value is double number ? number.ToString("R") : Convert.ToString(value));
                 }
             }
         }

@@ -227,6 +227,8 @@ namespace BOSConfig.Editors.Common.Config.Forms
                     Path.Visible = false;
                     NameValue.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                 }
+                else
+                    Path.Visible = true;
 
                 ClearGridSelection();
             }
@@ -741,7 +743,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
             vd.MaxValue = vd2.MaxValue;
 
             var ip = (DataGridViewImageCell)row.Cells[dgvObjects.Columns.IndexOf(Image)];
-            var img = Host.MainNode.GetNode(vd.GetImage()).GetIcon(20);
+            var img = Host.MainNode.GetNode(vd.GetImage())?.GetIcon(20) ?? new Bitmap(1, 1);
             ip.Value = img;
 
             var cell = (DataGridViewTextBoxCell)row.Cells[dgvObjects.Columns.IndexOf(Unit)];
@@ -759,9 +761,9 @@ namespace BOSConfig.Editors.Common.Config.Forms
             EV.ShowData((NodeValueData)ir.Tag);
             EV.ShowDialog();
 
-            // This runs after the dialog closes, whatever its result. The units of this row are
-            // then copied to every selected row.
-            var vd = UpdateValueData(ir);
+            // This runs after the dialog closes, whatever its result. The units of this row, as the
+            // dialog left them in its data, are then copied to every selected row.
+            var vd = (NodeValueData)ir.Tag;
 
             foreach (DataGridViewRow row in GetSelectedRows())
             {
@@ -779,7 +781,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
                     Unit = vd.Unit
                 };
 
-                vd2.Host.SetValueUnits(vd.Name, a);
+                vd2.Host.SetValueUnits(vd2.Name, a);
                 UpdateValueData(row);
             }
         }
