@@ -17,7 +17,7 @@ public static class ControlResize
             return;
         }
         int headerH = grid.ColumnHeadersVisible ? grid.ColumnHeadersHeight : 0;
-        int rowsH   = grid.Rows.GetRowsHeight(DataGridViewElementStates.Displayed);
+        int rowsH   = grid.Rows.GetRowsHeight(DataGridViewElementStates.Visible);
         // Two pixels cover the top and bottom border.
         int borderH = 2;
         int gridH = headerH + rowsH + borderH;
@@ -27,8 +27,8 @@ public static class ControlResize
         // with a vertical scroll bar.
         int gridTargetH   = gridH > 480 ? 480 : gridH;
         var scrollTarget  = gridH > 480 ? ScrollBars.Vertical : ScrollBars.None;
-        // Read before the grid changes, so it reflects the layout from the previous pass.
-        int groupTargetH  = gridContainer.PreferredSize.Height;
+        // Read before the grid changes, then offset by the grid's height change to match the new layout.
+        int groupTargetH  = gridContainer.PreferredSize.Height + (gridTargetH - grid.Height);
 
         var gridParentPanel = gridContainer.Parent as Panel;
         bool gridDelta        = grid.Height            != gridTargetH;
