@@ -75,6 +75,10 @@ namespace BOSConfig.Editors.Common.Config.Helpers
                 {
                     ctl.ReadOnly = value.Attribute.ReadOnly;
                 }
+                else
+                {
+                    ctl.ReadOnly = false;
+                }
                 // With a dedicated editor the text box is read-only and values come only through
                 // that editor.
                 ctl.TextBoxReadOnly(ctl.Editor != null);
