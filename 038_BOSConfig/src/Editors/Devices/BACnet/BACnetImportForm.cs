@@ -366,26 +366,33 @@ namespace BOSConfig.Editors.Devices.BACnet
 
             SetLoadingUI(true);
 
-            for (int i = 0; i < selectedObjectsForImport.Count; i++)
+            try
             {
-                toolStripProgressBarLoading.Value = (int)((double)i / (double)(selectedObjectsForImport.Count + 1) * 100);
-                toolStripLabelLoading.Text = $"Getting object details {i}/{selectedObjectsForImport.Count}";
-
-                // Cancelling here returns before anything is added.
-                if (mCancellationTokenSource.IsCancellationRequested)
+                for (int i = 0; i < selectedObjectsForImport.Count; i++)
                 {
-                    return;
+                    toolStripProgressBarLoading.Value = (int)((double)i / (double)(selectedObjectsForImport.Count + 1) * 100);
+                    toolStripLabelLoading.Text = $"Getting object details {i}/{selectedObjectsForImport.Count}";
+
+                    // Cancelling here returns before anything is added.
+                    if (mCancellationTokenSource.IsCancellationRequested)
+                    {
+                        return;
+                    }
+
+                    // Properties are fetched only for the chosen objects, at import time.
+                    selectedObjectsForImport[i].ObjectProperties = await mBACnetDevice.Host.CallFunctionAsync("GetBACnetObjectProperties", mCancellationTokenSource.Token,
+                        new object[] { selectedObjectsForImport[i].ObjectId.Type, selectedObjectsForImport[i].ObjectId.Instance }) as List<System.IO.BACnet.BacnetPropertyValue>;
                 }
 
-                // Properties are fetched only for the chosen objects, at import time.
-                selectedObjectsForImport[i].ObjectProperties = await mBACnetDevice.Host.CallFunctionAsync("GetBACnetObjectProperties", mCancellationTokenSource.Token,
-                    new object[] { selectedObjectsForImport[i].ObjectId.Type, selectedObjectsForImport[i].ObjectId.Instance }) as List<System.IO.BACnet.BacnetPropertyValue>;
+                toolStripLabelLoading.Text = "Adding objects in BOS ...";
+                await mBACnetDevice.Host.CallFunctionAsync("AddBACnetObjects", mCancellationTokenSource.Token, new object[] { selectedObjectsForImport });
+
+                Close();
             }
-
-            toolStripLabelLoading.Text = "Adding objects in BOS ...";
-            await mBACnetDevice.Host.CallFunctionAsync("AddBACnetObjects", mCancellationTokenSource.Token, new object[] { selectedObjectsForImport });
-
-            Close();
+            catch (Exception x)
+            {
+                MessageBox.Show(x.ToString(), "Unhandled exception when importing BACnet objects.", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         protected override void OnClosing(CancelEventArgs e)
