@@ -55,9 +55,13 @@ namespace BOSConfig.Editors.Devices.EnOcean.TypeEditors
                     // surrogate.
                     bf.SurrogateSelector = ConfigurationConverterHelper.SurrogateSelector;
                     if (value != null)
+                    {
                         bf.Serialize(stream, value);
-                    stream.Position = 0;
-                    newValue = bf.Deserialize(stream);
+                        stream.Position = 0;
+                        newValue = bf.Deserialize(stream);
+                    }
+                    else
+                        newValue = new EnOceanSwitch[0];
                 }
 
                 SwitchesEditorForm form = new SwitchesEditorForm((EnOceanSwitch[])newValue);
