@@ -107,11 +107,11 @@ namespace BOSConfig.Editors.Devices.Fibaro
 
         public void PropertyChanged(string objectName, string propertyName, object value)
         {
-            // Notifications for other hosts and null values are ignored.
-            if (value == null || objectName != _fibaro.Path)
+            // Null values are ignored. Host-level properties only count for this host's path.
+            if (value == null)
                 return;
 
-            if (propertyName == "DiscoveredNodes")
+            if (objectName == _fibaro.Path && propertyName == "DiscoveredNodes")
             {
                 _nodes = (List<BasicNodeInfo>)value;
                 _nodes = _nodes.OrderBy(x => x.Id).ToList();
@@ -127,7 +127,7 @@ namespace BOSConfig.Editors.Devices.Fibaro
                 return;
             }
             else
-            if (propertyName == "NodeRemoved")
+            if (objectName == _fibaro.Path && propertyName == "NodeRemoved")
             {
                 GetAllData();
                 return;
