@@ -466,7 +466,7 @@ namespace BOSConfig.Editors.Devices.Modbus
             // set converters
             foreach (var csvObject in _modbusObjects)
             {
-                if (!string.IsNullOrEmpty(csvObject.ValueTemplate))
+                if (csvObject.Import && !string.IsNullOrEmpty(csvObject.ValueTemplate))
                 {
                     slaveAddressDictionary.TryGetValue(csvObject.SlaveId, out var slaveHost);
                     if (slaveHost != null)
