@@ -108,7 +108,7 @@ namespace BOSConfig.Editors.Devices.Zwave
             {
                 // Rows are matched to the changed node by its Path. The grid row is found by
                 // reference, so only a row bound to this same instance in _nodes is updated.
-                var node = _nodes.FirstOrDefault(x => x.Path == objectName);
+                var node = _nodes?.FirstOrDefault(x => x.Path == objectName);
                 if (node != null)
                 {
                     if (propertyName == "Status")
