@@ -44,6 +44,7 @@ namespace BOSConfig.Editors.Devices.Zwave
 			{
 				ParseJsonDatabase();
 			}
+			if (Parameters == null) Parameters = new List<Parameter>();
 
 			RefreshGrid();
 		}
