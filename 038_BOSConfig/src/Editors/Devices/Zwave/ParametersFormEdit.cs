@@ -80,12 +80,12 @@ namespace BOSConfig.Editors.Devices.Zwave
 
         /// <summary>
         /// Saving does not happen here; the edits are written back by the FormClosing handler that
-        /// Close triggers.
+        /// closing the modal dialog triggers. A second Close would run that handler again after a
+        /// cancelled close (an empty name), showing its warning twice.
         /// </summary>
         private void buttonOk_Click(object sender, EventArgs e)
         {
             DialogResult = DialogResult.OK;
-            Close();
         }
 
         private void toolStripButtonGet_Click(object sender, EventArgs e)
@@ -130,15 +130,16 @@ namespace BOSConfig.Editors.Devices.Zwave
 
         private void AddParameterForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Detached before the name check, so the dialog stops listening on every path,
-            // including the early return. With an empty name nothing below runs and mParameter
+            // Detached after the name check, so the dialog keeps listening while it stays open.
+            // With an empty name the close is cancelled, nothing below runs and mParameter
             // keeps its previous values.
-            mParametersForm.ValueChanged -= OnConfigValueChanged;
             if (string.IsNullOrEmpty(textBoxName.Text))
             {
                 MessageBox.Show("Please enter a name for the parameter", "Missing Name", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                e.Cancel = true;
                 return;
             }
+            mParametersForm.ValueChanged -= OnConfigValueChanged;
 
             List<ParameterValueInfo> valueInfos = new List<ParameterValueInfo>();
             foreach (DataGridViewRow row in dataGridViewValues.Rows)
