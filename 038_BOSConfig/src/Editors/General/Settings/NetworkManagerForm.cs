@@ -569,15 +569,31 @@ public partial class NetworkManagerForm : Form
 
     private void checkBoxAutomaticSpeedTest_CheckedChanged(object sender, EventArgs e)
     {
-        var speedtestenabled = checkBoxAutomaticSpeedTest.Checked;
-        // This runs on every change to Checked, including changes made by GetState and by the
-        // refresh timer, not only on user clicks.
-        mHost.CallFunction("SetAutoSpeedTest", speedtestenabled);
+        try
+        {
+            var speedtestenabled = checkBoxAutomaticSpeedTest.Checked;
+            // This runs on every change to Checked, including changes made by GetState and by the
+            // refresh timer, not only on user clicks.
+            mHost.CallFunction("SetAutoSpeedTest", speedtestenabled);
+        }
+        catch (Exception)
+        {
+            HandleError("An error occured with changing the speed test setting");
+        }
     }
 
     private void RefreshTimer_Tick(object sender, EventArgs e)
     {
-        var current = (bool)mHost.CallFunction("GetAutoSpeedTest");
+        bool current;
+        try
+        {
+            current = (bool)mHost.CallFunction("GetAutoSpeedTest");
+        }
+        catch (Exception)
+        {
+            // The poll is skipped; the next tick tries again.
+            return;
+        }
         if (checkBoxAutomaticSpeedTest.Checked != current)
         {
             // Assigning Checked raises CheckedChanged, which sends the value straight back through
