@@ -41,6 +41,7 @@ namespace BOSConfig.Editors.General.TypeEditors
 				comboBoxDescriptions.SelectedItem = mValue.GetItem();
 				comboBoxDescriptions.SelectedIndexChanged += new EventHandler(comboBoxLanguage_SelectedIndexChanged);
 				wfes.DropDownControl(comboBoxDescriptions);
+				comboBoxDescriptions.SelectedIndexChanged -= new EventHandler(comboBoxLanguage_SelectedIndexChanged);
 				// The clone is pushed to the property directly as well as returned, even if the
 				// selection did not change.
 				context?.PropertyDescriptor?.SetValue(context.Instance, mValue);
