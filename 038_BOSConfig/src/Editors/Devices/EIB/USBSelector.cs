@@ -57,13 +57,16 @@ namespace BOSConfig.Editors.Devices.EIB
 				}
 
 				mComboBoxDescriptions.Dock = DockStyle.Fill;
+				// The current device, or nothing when it is not listed, is preselected first.
+				mComboBoxDescriptions.SelectedIndex = mComboBoxDescriptions.Items.IndexOf(value);
+				int initialIndex = mComboBoxDescriptions.SelectedIndex;
 				// A handler is added on every edit and never removed, so handlers accumulate on
 				// the shared list box.
 				mComboBoxDescriptions.SelectedIndexChanged += new EventHandler(comboBoxLanguage_SelectedIndexChanged);
-				mComboBoxDescriptions.SelectedItem = value;
 				mWfes.DropDownControl(mComboBoxDescriptions);
-				// Whatever is selected when the drop-down closes becomes the new value, including
-				// the preselected item.
+				// Closing without a pick keeps the current device.
+				if (mComboBoxDescriptions.SelectedIndex == initialIndex)
+					return value;
 				mValue = (USBDevice)mComboBoxDescriptions.SelectedItem;
 				return mValue;            
 			}

@@ -36,12 +36,16 @@ namespace BOSConfig.Editors.General.TypeEditors
 				comboBoxDescriptions.BindingContext = new BindingContext();
 				comboBoxDescriptions.DataSource = items;
 				comboBoxDescriptions.Dock = DockStyle.Fill;
+				// Preselects the current port, or nothing when it is not in the list, before the
+				// handler is attached; so every port, the first too, can be picked.
+				comboBoxDescriptions.SelectedIndex = comboBoxDescriptions.Items.IndexOf(value);
+				int initialIndex = comboBoxDescriptions.SelectedIndex;
 				comboBoxDescriptions.SelectedIndexChanged += new EventHandler(comboBoxLanguage_SelectedIndexChanged);
-				// Preselects the current port if it appears in the list.
-				comboBoxDescriptions.SelectedItem = value;
 				wfes.DropDownControl(comboBoxDescriptions);
-				// Whatever is selected when the drop-down closes is returned, so the result is
-				// null when the list is empty.
+				// A selection made in the drop-down is returned; if nothing was chosen the
+				// current value is kept.
+				if (comboBoxDescriptions.SelectedIndex == initialIndex)
+					return value;
 				mValue = (string)comboBoxDescriptions.SelectedItem;
 				return mValue;
 			}
