@@ -72,7 +72,7 @@ namespace BOSConfig.Editors.General.TypeEditors
 			// Each keystroke rebuilds the list from scratch, so the current selection is lost.
 			searchBox.TextChanged += (s, e) => PopulateLanguages(listBox, searchBox.Text);
 			searchBox.KeyDown += (s, e) => HandleSearchBoxKeyDown(e, listBox);
-			listBox.SelectedIndexChanged += (s, e) =>
+			listBox.Click += (s, e) =>
 			{
 				if (listBox.SelectedItem is CultureInfo ci)
 				{
