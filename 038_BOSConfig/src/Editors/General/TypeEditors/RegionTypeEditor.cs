@@ -66,17 +66,18 @@ public class RegionTypeEditor : UITypeEditor
         listBox.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top | AnchorStyles.Bottom;
 
         PopulateRegions(listBox, allRegions, "");
-        // The current value is preselected before the SelectedIndexChanged handler is attached,
-        // because any selection change closes the drop-down.
+        // The current value is preselected; only a mouse click on an item or Enter commits a
+        // region and closes the drop-down.
         SelectCurrentValue(listBox, value as string);
 
         // Every keystroke rebuilds the list from the cached full set, so clearing the filter
         // brings back all regions.
         searchBox.TextChanged += (s, e) => PopulateRegions(listBox, allRegions, searchBox.Text);
         searchBox.KeyDown += (s, e) => HandleSearchBoxKeyDown(e, listBox);
-        listBox.SelectedIndexChanged += (s, e) => 
+        listBox.MouseClick += (s, e) => 
         {
-            if (listBox.SelectedItem is RegionInfo selectedRegion)
+            if (listBox.IndexFromPoint(e.Location) != ListBox.NoMatches &&
+                listBox.SelectedItem is RegionInfo selectedRegion)
             {
                 _selectedRegion = selectedRegion;
                 _wfes?.CloseDropDown();
