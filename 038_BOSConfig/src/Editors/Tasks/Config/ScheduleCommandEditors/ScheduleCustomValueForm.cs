@@ -117,7 +117,8 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
         private void propertySelector1_OnDeviceTreeviewDoubleClicked(object sender, TreeNodeMouseClickEventArgs e)
         {
             // A double-click acts as OK and goes through the same checks.
-            buttonOk_Click(this, null);
+            if (buttonOk.Enabled)
+                buttonOk_Click(this, null);
         }
 
         protected override void Dispose(bool disposing)
