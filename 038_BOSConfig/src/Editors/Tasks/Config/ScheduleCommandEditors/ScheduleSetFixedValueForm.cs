@@ -131,8 +131,11 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 
         private void propertySelector1_OnDeviceTreeviewDoubleClicked( object sender, TreeNodeMouseClickEventArgs e )
         {
-            // A double-click in the device tree runs the same validation as OK.
-            this.buttonOk_Click( this, null );
+            // A double-click in the device tree runs the same validation as OK, but only while OK is enabled.
+            if (this.buttonOk.Enabled)
+            {
+                this.buttonOk_Click( this, null );
+            }
         }
 
         protected override void Dispose( bool disposing )
