@@ -269,8 +269,9 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 			_scheduleTimeEvent.OffsetMinutes = (int)numericUpDownOffsetMinute.Value;
 			// Hour and minute are reread from the model after the offset is stored, so they follow
 			// whatever Time reports with the new offset.
-			numericUpDownHour.Value = _scheduleTimeEvent.Time.Hour;
-			numericUpDownMinute.Value = _scheduleTimeEvent.Time.Minute;
+			TimeOnly time = _scheduleTimeEvent.Time;
+			numericUpDownHour.Value = time.Hour;
+			numericUpDownMinute.Value = time.Minute;
 			DataChanged?.Invoke(_scheduleTimeEvent);
 		}
 
@@ -410,8 +411,9 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
 				// Setting these boxes raises numericUpDownHourMinute_ValueChanged, which writes
 				// Time back only when the new type is Time.
 				DataChanged?.Invoke(_scheduleTimeEvent);
-				numericUpDownHour.Value = _scheduleTimeEvent.Time.Hour;
-				numericUpDownMinute.Value = _scheduleTimeEvent.Time.Minute;
+				TimeOnly time = _scheduleTimeEvent.Time;
+				numericUpDownHour.Value = time.Hour;
+				numericUpDownMinute.Value = time.Minute;
 			}
 			catch (System.Exception)
 			{
