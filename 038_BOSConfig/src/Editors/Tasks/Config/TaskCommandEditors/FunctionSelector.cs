@@ -87,11 +87,14 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
 
             var cmObject = (NodeHost)mNodeTreeView.SelectedNode.Tag;
 
-            // An object of the same type as the last one reuses the cached function list and the
-            // previous selection instead of querying the namespace again.
+            // An object of the same type as the last one, whose filter offers the same functions,
+            // reuses the cached function list and the previous selection.
             if (mPreviousCMObjectType != null)
             {
-                if (cmObject.NodeObject.TypeString == mPreviousCMObjectType)
+                if (cmObject.NodeObject.TypeString == mPreviousCMObjectType &&
+                    NamespaceBrowser.GetNodeTypeInfo(cmObject.NodeObject.TypeString).GetTaskFunctions()
+                        .Where(f => MatchesFilter(cmObject, f)).Select(f => (object)f.Name)
+                        .SequenceEqual(mPreviousCMObjectProperties.Cast<object>()))
                 {
                     comboPropertyName.Items.Clear();
 
@@ -122,8 +125,8 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
                     return;
                 }
 
-                // The type changed, so the cache is dropped and OK is disabled until a new
-                // function is chosen.
+                // The type or the offered functions changed, so the cache is dropped and OK is
+                // disabled until a new function is chosen.
                 comboPropertyName.Enabled = false;
                 mPreviousCMObjectType = null;
                 mPreviousCMObjectProperties.Clear();
