@@ -496,6 +496,7 @@ public class IfForm : Form, ICommandEditor
         if (radioButtonSubConditions.Checked)
         {
             mCommand.SubConditions = mSubConditions;
+            mCommand.SubConditionOperation = (If.SubConditionOperationTypes)comboBoxSubConditionOperation.SelectedValue;
             if (mCommand.SubConditions.Count == 0)
             {
                 _ = MessageBox.Show(this, "No Subconditions were added.", string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -507,8 +508,6 @@ public class IfForm : Form, ICommandEditor
             mCommand.Condition = (If.ConditionTypes)comboCondition.SelectedValue;
             mCommand.ValueFromReference = radioButtonProperty.Checked;
             mCommand.SubConditionOperation = (If.SubConditionOperationTypes)comboBoxSubConditionOperation.SelectedValue;
-            // Saving a single comparison discards any sub-conditions still held by the command.
-            mCommand.SubConditions?.Clear();
 
             if (mCommand.Reference == null || mCommand.Reference.PropertyType == null)
             {
@@ -534,6 +533,9 @@ public class IfForm : Form, ICommandEditor
                     return;
                 }
             }
+
+            // Saving a single comparison discards any sub-conditions still held by the command.
+            mCommand.SubConditions?.Clear();
         }
 
         mOriginalCommand.Condition = mCommand.Condition;
