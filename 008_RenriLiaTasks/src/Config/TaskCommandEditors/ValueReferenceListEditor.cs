@@ -25,6 +25,7 @@ namespace RenriLia.Tasks.Config.TaskCommandEditors
 
         private List<string> mCompatibleTypes = null;
         private ShowFilter mShowFilter = ShowFilter.SHOW_ALL;
+        private bool mCopyFailed;
 
         public override bool Docked { get => true; }
 
@@ -76,7 +77,8 @@ namespace RenriLia.Tasks.Config.TaskCommandEditors
             // is turned off, so the index prefix and the error highlight are not drawn.
             if (Sorted)
             {
-                listBox.Sorted = true;
+                // The ListBox cannot sort while it has a DataSource, so the bound list is sorted instead.
+                CMObjectReferenceList?.Sort((a, b) => string.Compare(a?.ToString(), b?.ToString(), StringComparison.CurrentCulture));
                 toolStripButtonUp.Visible = false;
                 toolStripButtonDown.Visible = false;
                 toolStripSeparator5.Visible = false;
@@ -280,6 +282,7 @@ namespace RenriLia.Tasks.Config.TaskCommandEditors
         }
         private void OnCopy(object sender, EventArgs e)
         {
+            mCopyFailed = false;
             try
             {
                 IDataObject d = new DataObject();
@@ -298,6 +301,7 @@ namespace RenriLia.Tasks.Config.TaskCommandEditors
             }
             catch (Exception ex)
             {
+                mCopyFailed = true;
                 MessageBox.Show(this, "Error copying data from clipboard. Error message:" + Environment.NewLine + ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
@@ -345,9 +349,10 @@ namespace RenriLia.Tasks.Config.TaskCommandEditors
 
         private void OnCut(object sender, EventArgs e)
         {
-            // Copy runs first because delete removes the selection that copy reads.
+            // Copy runs first because delete removes the selection that copy reads; a failed copy keeps the entries.
             OnCopy(this, e);
-            OnDelete(this, e);
+            if (!mCopyFailed)
+                OnDelete(this, e);
         }
 
         private void UpCommand(object sender, EventArgs e)

@@ -28,6 +28,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
         private List<string> _compatibleTypes;
         private bool _allowListScroll;
         private ShowFilter _showFilter;
+        private bool _copyFailed;
 
         public ValueReferenceListEditor()
         {
@@ -90,7 +91,9 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
             // A sorted list has no manual order, so the Up and Down buttons are hidden.
             if (Sorted)
             {
-                listBox.Sorted = true;
+                // The ListBox cannot sort while it has a DataSource, so the bound list is sorted by
+                // its display text instead.
+                CMObjectReferenceList?.Sort((a, b) => string.Compare(a?.ToString(), b?.ToString(), StringComparison.CurrentCulture));
                 toolStripButtonUp.Visible = false;
                 toolStripButtonDown.Visible = false;
                 toolStripSeparator5.Visible = false;
@@ -306,6 +309,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
 
         private void OnCopy(object sender, EventArgs e)
         {
+            _copyFailed = false;
             try
             {
                 IDataObject data = new DataObject();
@@ -323,6 +327,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
             }
             catch (Exception ex)
             {
+                _copyFailed = true;
                 MessageBox.Show(this, "Error copying data from clipboard. Error message:" + Environment.NewLine + ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
@@ -370,10 +375,13 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
 
         private void OnCut(object sender, EventArgs e)
         {
-            // Cut is a copy followed by a delete. The delete still runs if the copy fails, because
-            // OnCopy catches its own errors.
+            // Cut is a copy followed by a delete. The delete is skipped if the copy fails, so the
+            // entries are kept.
             OnCopy(this, e);
-            OnDelete(this, e);
+            if (!_copyFailed)
+            {
+                OnDelete(this, e);
+            }
         }
 
         private void UpCommand(object sender, EventArgs e)
