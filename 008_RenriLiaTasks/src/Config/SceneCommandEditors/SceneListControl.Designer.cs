@@ -852,6 +852,8 @@ namespace RenriLia.Tasks.Config.SceneCommandEditors
 
     private void dgvObjects_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
     {
+      if (e.RowIndex < 0 || SelectedObject == null)
+        return;
       OnEdit(null, null);
     }
 

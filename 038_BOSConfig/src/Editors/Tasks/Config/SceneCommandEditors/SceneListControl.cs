@@ -536,6 +536,8 @@ namespace BOSConfig.Editors.Tasks.Config.SceneCommandEditors
 
         private void dgvObjects_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
+            if (e.RowIndex < 0 || SelectedObject == null)
+                return;
             OnEdit(null, null);
         }
 

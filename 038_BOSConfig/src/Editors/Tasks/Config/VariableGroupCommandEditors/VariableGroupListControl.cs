@@ -470,6 +470,10 @@ namespace BOSConfig.Editors.Tasks.Config.VariableGroupCommandEditors
 
         private void dgvObjects_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
+            if (e.RowIndex < 0 || SelectedObject == null)
+            {
+                return;
+            }
             OnEdit(null, null);
         }
 
