@@ -223,7 +223,7 @@ namespace BOSConfig.Editors.Theme.Config
             
             // Compares against the normalized Uri string, because the URL reported by the web view
             // may differ in form, for example a trailing slash, from the configured text.
-            if (mConfig != null && url == new Uri(mConfig.ServerURL).ToString() && !mLoaded)
+            if (mConfig != null && url == new Uri(mConfig.ServerURL + "Editor").ToString() && !mLoaded)
             {
                 await EditPanelAsync();
                 mLoaded = true;
