@@ -56,17 +56,17 @@ namespace BOSConfig.Editors.Theme.TypeEditors
 
 				Panel p = new Panel();
 
-				// Starts empty, so closing the drop-down without a pick returns an empty
-				// reference.
-				mTemplate = new ValueTemplateReference();
+				// Starts as the current value, so closing the drop-down without a pick keeps it.
+				mTemplate = value as ValueTemplateReference ?? new ValueTemplateReference();
 
 				NodeHost editValueTemplateHost = mConfig.Configuration.GetNode(ValueTemplateReference.GetDefaultTemplatePath(nvi.Controls), true);
 				treeView.ShowConfiguration(mConfig, editValueTemplateHost, false);
 				((Control)treeView).Dock = DockStyle.Fill;
 				treeView.HideControlStyles(treeView.Nodes[0]);
+				treeView.AfterSelect -= new TreeViewEventHandler(treeView_AfterSelect);
 				treeView.SelectPath(editValueTemplateHost.Path + "\\" + nvi.Template);
-				// A handler is added on every edit while the tree and flag are shared fields, so
-				// later edits run it more than once and skip no first event.
+				// The handler is attached once, after the preselect, so the next select is the user's pick.
+				fistSelect = false;
 				treeView.AfterSelect += new TreeViewEventHandler(treeView_AfterSelect);
 				
 				((Control)p).Controls.Add(treeView);
