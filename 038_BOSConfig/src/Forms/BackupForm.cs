@@ -220,7 +220,7 @@ namespace BOSConfig.Forms
             try
             {
                 string fileName = (string)fileNameObj;
-                using (Stream fileStream = new FileStream(fileName, FileMode.Open))
+                using (Stream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
                     fileStream.Position = 0;
 
@@ -231,6 +231,9 @@ namespace BOSConfig.Forms
 
                     for (int i = 0; i < chunks; i++)
                     {
+                        if (_cts.IsCancellationRequested)
+                            break;
+
                         long remain = fileStream.Length - (i * packetCount);
 
                         if (remain > (packetCount))
