@@ -48,6 +48,11 @@ namespace BOSConfig.Forms {
                 if (isLegacy == null) DialogResult = DialogResult.Retry;
                 if (isLegacy.Value) DialogResult = DialogResult.OK;
 
+                if (ConfigurationFileExtensions.GetKind(backupPath) != ConfigurationFileKind.Zip) {
+                    info.Add("Metadata not available.");
+                    return (isLegacy, info);
+                }
+
                 using var zipStream = File.OpenRead(backupPath);
                 using var archive = new System.IO.Compression.ZipArchive(zipStream, System.IO.Compression.ZipArchiveMode.Read);
                 await ReadMetadataAsync<ConfigurationMetadataBackupDto>(archive, info).ConfigureAwait(false);
