@@ -76,12 +76,12 @@ namespace BOSConfig.Forms
 
         private void reinstallBOSConfigToolStripMenuItemSvg_Click(object sender, EventArgs e)
         {
-            Process.Start(Config.ServerURL + "Install/BOSConfigSetup.msi");
+            Process.Start(new ProcessStartInfo(Config.ServerURL + "Install/BOSConfigSetup.msi") { UseShellExecute = true });
         }
 
         private void reinstallBOSClientToolStripMenuItemSvg_Click(object sender, EventArgs e)
         {
-            Process.Start(Config.ServerURL + "Install/BOSClientSetup.msi");
+            Process.Start(new ProcessStartInfo(Config.ServerURL + "Install/BOSClientSetup.msi") { UseShellExecute = true });
         }
 
         private void repairBOSServerToolStripMenuItemSvg_Click(object sender, EventArgs e)
