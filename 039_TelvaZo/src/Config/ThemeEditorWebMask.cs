@@ -253,9 +253,7 @@ namespace TelvaZo.Config
         {
             // DragEventArgs X and Y are screen coordinates. The drop first selects what lies under
             // it, then adds the dragged tree node's item through OnDrop.
-            this.SelectControlUnderPoint(new Point(
-                        e.X - this.PointToScreen(this.Location).X,
-                        e.Y - this.PointToScreen(this.Location).Y));
+            this.SelectControlUnderPoint(this.PointToClient(new Point(e.X, e.Y)));
             // Only TreeNode data is handled. Other formats still select under the point but add
             // nothing.
             if (e.Data.GetDataPresent(typeof(TreeNode)))
