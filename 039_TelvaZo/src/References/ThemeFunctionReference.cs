@@ -80,6 +80,9 @@ namespace TelvaZo.References
 					return new List<object>();
 				}
 
+				// A list not set yet (the function was picked after the control was made) is padded
+				// like an empty one.
+				parameters ??= new List<object>();
 				for(int i = 0; i < fnParams.Length; i++)
 				{
 					// A declared type name that Type.GetType cannot resolve stops the pass, and
@@ -90,13 +93,13 @@ namespace TelvaZo.References
 						return parameters;
 					}
 
-					if(i >= parameters.Count)
+					if(i >= parameters.Count || parameters[i] == null)
 					{
-						// Missing trailing arguments are padded. A string gets "" because
-						// Activator.CreateInstance cannot build a string; other types get their
-						// parameterless default, e.g. 0 for int.
+						// Missing trailing arguments are padded, and null ones replaced. A string gets
+						// "" because Activator.CreateInstance cannot build a string; other types get
+						// their parameterless default, e.g. 0 for int.
 						object value = pType == typeof(string) ? "" : Activator.CreateInstance(pType);
-						parameters.Add(value);
+						if(i < parameters.Count) parameters[i] = value; else parameters.Add(value);
 					}
 					else
 					{
@@ -158,6 +161,7 @@ namespace TelvaZo.References
             }
             catch (Exception)
 			{
+				throw;
 			}
 
 			return parameters;
