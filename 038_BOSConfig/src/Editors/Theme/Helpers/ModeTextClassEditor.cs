@@ -27,6 +27,10 @@ namespace BOSConfig.Editors.Theme.Helpers
             DialogButtons.Add(this);
 
             listBoxValues.DataSource = modeTextArray;
+            // The states are edited in place; a cancel puts clones of them as they were back into the same list,
+            // which the type editor hands back to the grid (as ValueTextClassEditor does).
+            List<ModeTextClass> previous = modeTextArray.ConvertAll(m => (ModeTextClass)m.Clone());
+            FormClosed += (s, e) => { if (DialogResult != DialogResult.OK) { modeTextArray.Clear(); modeTextArray.AddRange(previous); } };
         }
 
         private void listBoxValues_SelectedIndexChanged(object sender, EventArgs e)
