@@ -45,11 +45,11 @@ namespace TelvaZo.TypeEditors
             form.ShowDialog();
             if (form.DialogResult == DialogResult.OK)
             {
-                // The property is set only on OK, and the copy is returned only then; a cancel
-                // returns the original value to the grid.
+                // The property is set only on OK, yet the copy is returned either way, so edits
+                // made before a cancel still come back to the grid.
                 context.PropertyDescriptor.SetValue(context.Instance, moreClass);
             }
-            return form.DialogResult == DialogResult.OK ? moreClass : value;
+            return moreClass;
 
         }
 

@@ -24,8 +24,8 @@ namespace TelvaZo.TypeEditors
         private Type mType;
         private NodeTreeView treeView = new NodeTreeView();
         /// <summary>
-        /// The first AfterSelect comes from SelectPath preselecting the current template, not from
-        /// the user, so it is ignored.
+        /// Set while SelectPath preselects the current template, so an AfterSelect that does not
+        /// come from the user is ignored.
         /// </summary>
         private bool fistSelect = true;
         private ValueTemplateReference mTemplate;
@@ -48,17 +48,20 @@ namespace TelvaZo.TypeEditors
                 // context.Instance must be a NodeValueData, or the cast throws.
                 nvi = (NodeValueData)context.Instance;
                 Panel controlList = new Panel();               
-                // Start with an empty reference, so closing the drop-down without a pick returns
-                // an empty template.
-                mTemplate = new ValueTemplateReference();
+                // Start with no pick, so closing the drop-down without a pick returns the
+                // existing value.
+                mTemplate = null;
 
                 NodeHost valuesNode = mConfig.Configuration.GetNode(ValueTemplateReference.GetDefaultTemplatePath(nvi.Controls));
                 treeView.ShowConfiguration(mConfig, valuesNode);
                 treeView.Dock = DockStyle.Fill;
                 treeView.HideControlStyles(treeView.Nodes[0]);
                 // Preselect the current template by its path under the template node.
+                fistSelect = true;
                 treeView.SelectPath(valuesNode.Path + "\\" + nvi.Template);
-                // The handler is added on every edit, and the tree view is kept between edits.
+                fistSelect = false;
+                // The tree view is kept between edits, so the handler is attached once.
+                treeView.AfterSelect -= TreeView_AfterSelect;
                 treeView.AfterSelect += TreeView_AfterSelect;
                 controlList.Controls.Add(treeView);
                 // The height is fixed at 300, which stays under the 400 limit, so the clamp below
@@ -72,7 +75,7 @@ namespace TelvaZo.TypeEditors
                 }
 
                 wfes.DropDownControl(controlList);
-                return mTemplate;
+                return mTemplate ?? value;
 
             }
             return mTemplate;
