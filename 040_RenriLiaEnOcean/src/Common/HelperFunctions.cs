@@ -46,10 +46,9 @@ namespace RenriLia.EnOcean.Common
         {
             if (inputVars.ContainsKey("Switch ID") && inputVars.ContainsKey("Switch Button"))
             {
-                // Only a press counts here, so a telegram carrying "Switch ID" and "Switch Button"
-                // must also carry "End Transmition", or the lookup yields null and the bool cast
-                // throws.
-                if ((bool)inputVars["End Transmition"] == false)
+                // Only a press counts here; a telegram carrying "Switch ID" and "Switch Button"
+                // without "End Transmition" is treated as a press.
+                if (!true.Equals(inputVars["End Transmition"]))
                 {
                     // ID comparison ignores case; the button must match exactly. The virtual
                     // switch is checked before the linked switches.
