@@ -95,7 +95,8 @@ namespace RenriLia.Zwave.Commands.Application
 
         public override void ConfigureCommandClass()
         {
-            if (!Slave)
+            // Supported Get came with version 2; a version 1 meter is only read.
+            if (!Slave && Version >= 2)
             {
                 GetCommand(MeterCmd.SupportedGet, MeterCmd.SupportedReport, OnSupportedReport);
             }

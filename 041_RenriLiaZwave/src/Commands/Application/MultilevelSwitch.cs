@@ -273,7 +273,14 @@ namespace RenriLia.Zwave.Commands.Application
 
         public override void ConfigureCommandClass()
         {
-            GetCommand(SwitchMultilevelCmd.SupportedGet, SwitchMultilevelCmd.SupportedReport, OnSupportedReport);
+            if (Version >= 0x03)
+            {
+                GetCommand(SwitchMultilevelCmd.SupportedGet, SwitchMultilevelCmd.SupportedReport, OnSupportedReport);
+            }
+            else
+            {
+                RequestValue();
+            }
         }
 
         public override void OnStatusReceived(byte[] data)
