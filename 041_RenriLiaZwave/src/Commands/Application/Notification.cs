@@ -539,7 +539,7 @@ namespace RenriLia.Zwave.Commands.Application
                     var notification = new Notification()
                     {
                         NotificationType = type,
-                        Event = CreateEnum(NotificationType)
+                        Event = CreateEnum(type)
                     };
 
                     AddCommand(notification, notification.NotificationType);
