@@ -261,13 +261,14 @@ namespace RenriLia.Zwave.Commands.Application
 
 			if (GetStatus == GetStatusEnum.FromBasic)
 			{
-				// On a multi-instance node the basic payload goes to OnReport only for the
-				// matching instance. OnReport then reads the sensor type from data[2].
+				// On a multi-instance node the basic payload is applied only for the
+				// matching instance, with data[1] taken as the alarm level.
 				if (Node.IsMultiInstance())
 				{
 					if (Instance == instance)
 					{
-						OnReport(data);
+						Value = data[1];
+						State = Value != 0;
 					}
 				}
 				else
