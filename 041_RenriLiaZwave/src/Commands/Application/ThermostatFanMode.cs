@@ -297,7 +297,7 @@ namespace RenriLia.Zwave.Commands.Application
                 // LowBatteryBackup | Fan Mode (0 - 31)
                 byte newFanMode = (byte)(value1 & 0x1F);
                 // LowBattery Backup | Off (0 - 80)
-                byte fullOff = (byte)(value1 & 0x50);
+                byte fullOff = (byte)(value1 & 0x80);
 
                 // mFanMode is changed in place rather than through the setter, so a property
                 // change is forced below.
