@@ -44,9 +44,12 @@ namespace RenriLia.Zwave.Commands.Encapsulation
                 if (status.ClassId == 0x56 && 0x01 == status.Data[0])
                 {
                     int len = status.Data.Length - 4;
+                    ushort received = (ushort)((status.Data[status.Data.Length - 2] << 8) | status.Data[status.Data.Length - 1]);
+                    if (received != ComputeCrc16(status.Data, status.Data.Length - 2))
+                        return false;
                     var newdata = new byte[len];
                     Array.Copy(status.Data, 1, newdata, 0, len - 1);
-                    await driver.UpdateStatusAsync(new ZwaveStatus(status.NodeId, newdata[0], status.Data.ToList().GetRange(2, status.Data.Length - 2).ToArray(), 0));
+                    await driver.UpdateStatusAsync(new ZwaveStatus(status.NodeId, newdata[0], status.Data.ToList().GetRange(2, status.Data.Length - 4).ToArray(), 0));
                     return true;
                 }
             }
@@ -55,6 +58,18 @@ namespace RenriLia.Zwave.Commands.Encapsulation
                 driver.Device.DeviceException("CRC16Encap parser error.", ex);
             }
             return false;
+        }
+
+        private static ushort ComputeCrc16(byte[] data, int count)
+        {
+            ushort crc = 0x1D0F;
+            foreach (byte b in new byte[] { 0x56 }.Concat(data.Take(count)))
+            {
+                crc ^= (ushort)(b << 8);
+                for (int i = 0; i < 8; i++)
+                    crc = (crc & 0x8000) != 0 ? (ushort)((crc << 1) ^ 0x1021) : (ushort)(crc << 1);
+            }
+            return crc;
         }
     }
 }
