@@ -31,7 +31,10 @@ namespace RenriLia.Zwave.Commands.Management
         {
             Value = new ParamValues();
         }
-        public Configuration(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt) { }
+        public Configuration(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
+        {
+            md ??= new ParamValues();
+        }
         /// <summary>
         /// Returns the Command Class Id
         /// </summary>
