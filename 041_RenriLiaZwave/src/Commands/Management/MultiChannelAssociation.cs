@@ -181,7 +181,7 @@ namespace RenriLia.Zwave.Commands.Management
 					bool pastMarker = false;
 
 					// This command contains data about a speical association so don't parse until the special endpoint marker is passed
-					for (int i = 0; i < data.Length - 5; i++)
+					for (int i = 0; i < data.Length - 4; i++)
 					{
 						if (data[i + 4] == 0x00)
 						{
@@ -190,9 +190,8 @@ namespace RenriLia.Zwave.Commands.Management
 						else if (!pastMarker)
 						{
 							agi.NodeItemList.Add(new NodeItem(data[i + 4], 0));
-							i++;
 						}
-						else { 
+						else if (i + 5 < data.Length) { 
 							agi.NodeItemList.Add(new NodeItem(data[i + 4], data[i+5]));
 							i++;
 						}
