@@ -60,6 +60,12 @@ namespace RenriLia.Zwave.Driver.Common
                     }
                 }
 
+                else if (!mStartFound)
+                {
+                    readIndex++;
+                    continue;
+                }
+
                 if (mStartFound)
                 {
                     int actualLen = mBufferIndex + 1;
