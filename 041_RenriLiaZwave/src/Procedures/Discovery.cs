@@ -35,6 +35,7 @@ namespace RenriLia.Zwave.Procedures
         private void OnNodeList(List<byte> nodes)
         {
             mNodeIds = nodes;
+            mDiscoveryIndex = 0;
             Process();
         }
         public override void Stop()
