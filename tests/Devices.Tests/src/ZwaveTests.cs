@@ -262,6 +262,16 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public async Task Parser_skips_a_stray_byte_before_a_frame()
+        {
+            // Line noise outside a frame, as after a reconnect, does not shift the next frame.
+            var driver = new Recorder();
+            byte[] chunk = { 0x00, 0x01, 0x04, 0x01, 0x13, 0x01, 0xE8 };
+            await new ZwavePacketParser().ParseAsync(driver, chunk, chunk.Length);
+            Assert.Equal(new[] { "01-04-01-13-01-E8" }, driver.Received.Select(f => BitConverter.ToString(f)));
+        }
+
+        [Fact]
         public async Task Bad_checksum_is_refused_NAK_and_CAN_resend_and_callbacks_match_their_id()
         {
             using var controller = new Controller(new[] { Device.Thermometer(2), Device.BinarySwitch(3) }, new Device[0]);
