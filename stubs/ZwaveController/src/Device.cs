@@ -83,8 +83,8 @@ namespace ZwaveController.StandIn
                 case 0x2502:
                 case 0x2602:
                     return new byte[] { command[0], 0x03, Level };
-                case 0x2606:
-                    // Supported: primary switch type down/up, no secondary switch.
+                case 0x2606 when mVersions[0x26] >= 3:
+                    // Supported (version 3 on; older devices ignore it): primary switch type down/up, no secondary switch.
                     return new byte[] { 0x26, 0x07, 0x02, 0x00 };
                 case 0x3101:
                     // Supported sensor types: air temperature.

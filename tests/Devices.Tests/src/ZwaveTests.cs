@@ -18,6 +18,7 @@ using Config.Tests;
 using Devices.Scenarios;
 using RenriLia.Colibri;
 using RenriLia.Colibri.Driver;
+using RenriLia.Zwave.Commands.Management.Settings;
 using RenriLia.Zwave.Common;
 using RenriLia.Zwave.Driver.Common;
 using Xunit;
@@ -36,7 +37,7 @@ namespace Devices.Tests
         [Fact]
         public async Task Zwave_discovers_includes_switches_dims_reads_and_excludes_nodes()
         {
-            using var controller = new Controller(new[] { Device.Thermometer(2) }, new[] { Device.BinarySwitch(3), Device.Dimmer(4) });
+            using var controller = new Controller(new[] { Device.Thermometer(2), new Device(5, 0x11, 0x01, 0x26, 2, 0x86, 2) { Level = 30 } }, new[] { Device.BinarySwitch(3), Device.Dimmer(4) });
             using var server = new ServerFixture();
             NodeHost zwave = server.Devices.AddSubnode("Z-Wave", new RenriLia.Zwave.Zwave());
             zwave.SetSetting("COMPort", controller.SlavePath);
@@ -52,6 +53,8 @@ namespace Devices.Tests
             controller.Nodes[2].Temperature = -55;
             controller.Report(2, controller.Nodes[2].TemperatureReport());
             await Wait.UntilAsync(() => (double)temperature.GetValue("Value") == -5.5, 10000, "the thermometer's report");
+            // A version 2 dimmer, which has no supported report, is read at its configuration.
+            await Wait.UntilAsync(() => (int)zwave.GetNode(@"Multilevel Switch 5\Multilevel Switch", true).GetValue("Value") == 30, 10000, "the version 2 dimmer's level");
 
             // Inclusion: add mode, the switch's button, the new node's protocol info and configuration.
             Assert.True((bool)zwave.CallFunction("StartProcedure", "Inclusion"));
@@ -69,6 +72,14 @@ namespace Devices.Tests
             controller.Nodes[3].Level = 0;
             binary.CallFunction("Get");
             await Wait.UntilAsync(() => !(bool)binary.GetValue("Value"), 10000, "the switch's report");
+
+            // The tree saved and loaded again: a parameter the switch reports reaches its node.
+            controller.Nodes[3].Parameters[5] = (1, 7);
+            server.Restart();
+            zwave = server.Devices.GetNode("Z-Wave");
+            await Wait.UntilAsync(() => (bool)zwave.GetValue("Connected"), 15000, "the controller after the restart");
+            zwave.GetNode("Binary Switch 3", true).CallFunction("GetConfigurationValue", 5);
+            await Wait.UntilAsync(() => (zwave.GetNode("Binary Switch 3", true).GetSetting("ParameterValue") as ParamValues)?.Value == 7, 10000, "the parameter after the restart");
 
             zwave.CallFunction("StartProcedure", "Inclusion");
             await Wait.UntilAsync(() => controller.Mode == 0x4A, 10000, "add mode");
@@ -288,6 +299,14 @@ namespace Devices.Tests
             controller.Report(2, controller.Nodes[2].TemperatureReport());
             await Wait.UntilAsync(() => (double)temperature.GetValue("Value") == 30.0, 10000, "the report sent again");
             Assert.Equal(new[] { Controller.Nak, Controller.Ack }, controller.Answers.Skip(answers).Take(2));
+
+            // A CRC-16 encapsulated report is taken unwrapped, but not one whose payload no longer matches its CRC.
+            var values = new System.Collections.Concurrent.ConcurrentQueue<double>();
+            server.Devices.MainNode.NodePropertyChanged += (s, e) => { if (e.Node == temperature && e.PropertyName == "Value") values.Enqueue((double)temperature.GetValue("Value")); };
+            controller.Report(2, new byte[] { 0x56, 0x01, 0x31, 0x05, 0x01, 0x22, 0x00, 0x64, 0x9D, 0xDA });
+            controller.Report(2, new byte[] { 0x56, 0x01, 0x31, 0x05, 0x01, 0x22, 0x00, 0xC8, 0x9D, 0xDA });
+            await Wait.UntilAsync(() => (double)temperature.GetValue("Value") == 20.0, 10000, "the CRC-16 report");
+            Assert.DoesNotContain(10.0, values);
 
             // The controller refuses the driver's send data (NAK, then CAN): the driver sends the same frame again.
             controller.NakNext = 1;
