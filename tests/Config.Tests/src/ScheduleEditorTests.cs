@@ -23,6 +23,9 @@ namespace Config.Tests
                 NodeHost tasks = server.Root.GetNode("Tasks");
                 NodeHost lamp = tasks.AddSubnode("Lamp", new RenriLia.Tasks.Variable.Boolean());
                 NodeHost schedule = tasks.AddSubnode("Schedule", new RenriLia.Tasks.Schedule());
+                // A dawn time 90 minutes late whose Time was worked out on an earlier day.
+                NodeHost early = tasks.AddSubnode("Early", new RenriLia.Tasks.Schedule());
+                ((ScheduleParameters)early.GetSetting("Settings")).ScheduleTimeEvents.Add(new ScheduleTimeEvent { ScheduleEventType = ScheduleEventType.Dawn, Time = new TimeOnly(7, 37), OffsetMinutes = 90 });
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
                 // A command: Lamp's Value = true.
@@ -51,6 +54,12 @@ namespace Config.Tests
                 // The schedule runs the time's command on the server.
                 ui.Invoke(() => panel.CallFunction(schedule.Path, "ExecuteLastCommand"));
                 Assert.Equal(true, lamp.GetValue("Value"));
+
+                // The dawn time made a Time keeps its own 7:37, not the minute of the dawn shown in its boxes.
+                ShowPanels(ui, panel, early.Path);
+                ui.WaitUntil(() => OpenPanel<ScheduleTimeControl>() is { } row && Field<ScheduleTimeEvent>(row, "_scheduleTimeEvent").ScheduleEventType == ScheduleEventType.Dawn, "the dawn time");
+                ui.Invoke(() => Field<ComboBox>(OpenPanel<ScheduleTimeControl>(), "comboBoxScheduleEventType").SelectedItem = "Time");
+                ui.WaitUntil(() => ((ScheduleParameters)early.GetSetting("Settings")).ScheduleTimeEvents[0] is { ScheduleEventType: ScheduleEventType.Time } t && t.Time == new TimeOnly(7, 37), "7:37 on the server");
             }
         }
     }
