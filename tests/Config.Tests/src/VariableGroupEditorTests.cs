@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using BOSCommon.Node.Common;
 using BOSConfig;
 using BOSConfig.Editors.Tasks.Config.Common;
@@ -37,6 +39,14 @@ namespace Config.Tests
                 Assert.Equal(new object[] { true, true }, new[] { hall.GetValue("Value"), porch.GetValue("Value") });
                 porch.SetValue("Value", false);
                 ui.WaitUntil(() => Equals(group.GetValue("Value"), false), "the group to follow its member");
+
+                // A double-click on a column header with no row selected opens no edit (there is nothing to edit).
+                ui.Invoke(() =>
+                {
+                    DataGridView grid = Field<DataGridView>(OpenPanel<VariableGroupListControl>(), "dgvObjects");
+                    grid.ClearSelection();
+                    typeof(VariableGroupListControl).GetMethod("dgvObjects_CellDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(OpenPanel<VariableGroupListControl>(), new object[] { grid, new DataGridViewCellEventArgs(2, -1) });
+                });
             }
         }
     }
