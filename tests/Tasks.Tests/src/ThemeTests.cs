@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using BOSCommon.Data;
@@ -62,6 +63,28 @@ namespace Tasks.Tests
                 Assert.Equal(@"Common\Room.svg", panel.Image.ToString());
                 Assert.Equal(@"Backgrounds\Background.jpg", panel.BackgroundImage.ToString());
                 Assert.Equal("Boolean.svg", ((Boolean)panel.Controls.Single()).Image.ToString());
+            }
+        }
+
+        [Fact]
+        public void RunFunction_NullOrUnsetParameters_TakeTheDefault_AndThePanelInitialises()
+        {
+            using (var server = new RunningServer())
+            {
+                string user = server.Root.UsersHost.GetChildren().First().Path;
+                var panel = (PanelNode)server.Root.GetNode("Themes").AddSubnode("Home", new MainNode()).AddSubnode("Hall", new PanelNode()).NodeObject;
+                foreach (var parameters in new[] { new List<object> { null }, null })
+                {
+                    var run = new RunFunction();
+                    run.ObjectFunction.ObjectName = user;
+                    run.ObjectFunction.FunctionName = "SetRegionFromString";
+                    run.Parameters = parameters;
+                    panel.Controls.Add(run);
+                }
+
+                server.Reload();
+                panel = (PanelNode)server.Root.GetNode(@"Themes\Home\Hall").NodeObject;
+                Assert.All(panel.Controls, c => Assert.Equal(new object[] { "" }, ((RunFunction)c).Parameters));
             }
         }
     }
