@@ -28,6 +28,8 @@ namespace Config.Tests
             using (var ui = new ConfiguratorUi())
             {
                 NodeHost template = server.Root.GetNode(@"General\Templates").AddSubnode("Integer", new ControlType { Type = "TelvaZo.Controls.Integer, TelvaZo" });
+                NodeHost mode = server.Root.GetNode(@"General\Templates").AddSubnode("Mode", new ControlType { Type = "TelvaZo.Controls.Mode, TelvaZo" });
+                ((TelvaZo.Controls.Mode)mode.GetSetting("Control")).StatusValues.Add(new TelvaZo.ModeTextClass { Value = 1, Text = "On" });
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
                 ui.Invoke(() => panel.TreeView.SelectPath(template.Path));
                 ui.WaitUntil(() => panel.NodePanel is ControlTemplatePanel, "the control template panel");
@@ -69,6 +71,27 @@ namespace Config.Tests
                 });
                 ui.WaitUntil(() => edited.IsCompleted, "the status values editor to close and hand its list over");
                 Assert.Equal(new double[] { 0, 1 }, ui.Invoke(() => ((List<ValueTextClass>)control.GetType().GetProperty("StatusValues").GetValue(control)).Select(v => v.Value).ToArray()));
+
+                // A Mode's state changed in its editor and cancelled: the control keeps it as it was.
+                ui.Invoke(() => panel.TreeView.SelectPath(mode.Path));
+                ui.WaitUntil(() => Field<object>(panel.NodePanel, "mThemeControl") is TelvaZo.Controls.Mode, "the Mode template's panel");
+                var states = ui.Invoke(() =>
+                {
+                    grid = ((ControlTemplatePanel)panel.NodePanel).propertyGridThemePanel;
+                    var c = Field<TelvaZo.Controls.Mode>(panel.NodePanel, "mThemeControl");
+                    grid.SelectedObject = AllSettings(panel.Configuration.GetNode(mode.Path), c);
+                    return c;
+                });
+                edited = OpenEditorOf(ui, grid, "StatusValues");
+                ui.WaitUntil(() => OpenForm<ModeTextClassEditor>() != null, "the Mode states editor");
+                ui.Invoke(() =>
+                {
+                    ModeTextClassEditor editor = OpenForm<ModeTextClassEditor>();
+                    ((TelvaZo.ModeTextClass)Field<ListBox>(editor, "listBoxValues").Items[0]).Text = "Off";
+                    ((Button)editor.CancelButton).PerformClick();
+                });
+                ui.WaitUntil(() => edited.IsCompleted, "the Mode states editor to close");
+                Assert.Equal("On", ui.Invoke(() => states.StatusValues.Single().Text));
             }
         }
 
