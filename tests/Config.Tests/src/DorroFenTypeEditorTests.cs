@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BOSCommon.Node.Common;
 using BOSConfig;
@@ -25,16 +26,18 @@ namespace Config.Tests
                 NodeHost sun = server.Root.GetNode(@"General\Sun");
                 ConfigPanel panel = ui.ConnectAsAdmin(server);
 
-                // The language and the region are picked in the drop-down list of their cell's editor.
+                // The language and the region are picked in the drop-down list of their cell's editor: the search
+                // box's arrow keys move through the list, Enter takes the item.
                 OpenEditor(ui, panel, user.Path, "LanguageEnglishName");
                 ui.WaitUntil(() => DropDownList() != null, "the languages");
-                ui.Invoke(() => DropDownList().SelectedItem = DropDownList().Items.Cast<CultureInfo>().Single(c => c.Name == "de"));
+                Type(ui, "Germ", Keys.Down, Keys.Enter);
                 ui.WaitUntil(() => (string)user.GetSetting("LanguageEnglishName") == "German", "the language on the server");
 
                 OpenEditor(ui, panel, user.Path, "RegionEnglishName");
                 ui.WaitUntil(() => DropDownList() != null, "the regions of the language");
-                ui.Invoke(() => DropDownList().SelectedItem = DropDownList().Items.Cast<RegionInfo>().Single(r => r.Name == "AT"));
-                ui.WaitUntil(() => (string)user.GetSetting("RegionEnglishName") == "Austria", "the region on the server");
+                ui.Invoke(() => Assert.Equal("DE", ((RegionInfo)DropDownList().SelectedItem).Name));
+                Type(ui, "", Keys.Down, Keys.Down, Keys.Enter);
+                ui.WaitUntil(() => (string)user.GetSetting("RegionEnglishName") == "Luxembourg", "the region on the server");
 
                 // The location is set in the Sun's location form.
                 OpenEditor(ui, panel, sun.Path, "Latitude");
@@ -53,6 +56,19 @@ namespace Config.Tests
         private static ListBox DropDownList()
         {
             return Application.OpenForms.Cast<Form>().SelectMany(Descendants).OfType<ListBox>().FirstOrDefault(l => l.Items.Count > 0);
+        }
+
+        /// <summary>Types the text into the drop-down's search box, then presses the keys there one by one.</summary>
+        private static void Type(ConfiguratorUi ui, string text, params Keys[] keys)
+        {
+            TextBox search = ui.Invoke(() => DropDownList().Parent.Controls.OfType<TextBox>().Single());
+            ui.Invoke(() => search.Text = text);
+            foreach (Keys key in keys)
+            {
+                ui.Invoke(() => typeof(TextBox).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(search, new object[] { new KeyEventArgs(key) }));
+                // Only Enter takes the item and closes the drop-down.
+                Assert.Equal(key != Keys.Enter, ui.Invoke(() => search.FindForm()?.Visible == true));
+            }
         }
     }
 }
