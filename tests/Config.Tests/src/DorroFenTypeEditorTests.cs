@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using BOSCommon.Node.Common;
 using BOSConfig;
 using BOSConfig.Editors.General.Config.Forms;
@@ -50,12 +51,27 @@ namespace Config.Tests
                 });
                 ui.WaitUntil(() => (double)sun.GetSetting("Longitude") == 14.5, "the location on the server");
                 Assert.Equal(46.05, (double)sun.GetSetting("Latitude"));
+
+                // The GSM modem's COM port list closed without a pick keeps the port set, whatever ports the machine lists.
+                NodeHost messaging = server.Root.GetNode(@"General\Messaging");
+                string port = (string)messaging.GetSetting("COMPort");
+                ui.Invoke(() => panel.Configuration.GetNode(messaging.Path).SetSetting("EnableGSM", true));
+                Assert.Equal(port, ui.Invoke(() => SettingsGridUi.EditWith(panel, messaging.Path, "COMPort", new UnpickedDropDown())));
             }
         }
 
         private static ListBox DropDownList()
         {
             return Application.OpenForms.Cast<Form>().SelectMany(Descendants).OfType<ListBox>().FirstOrDefault(l => l.Items.Count > 0);
+        }
+
+        /// <summary>The grid's drop-down service as a user works it who closes the drop-down without a pick.</summary>
+        private sealed class UnpickedDropDown : IServiceProvider, IWindowsFormsEditorService
+        {
+            public object GetService(Type serviceType) => this;
+            public void DropDownControl(Control control) { }
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form dialog) => DialogResult.Cancel;
         }
 
         /// <summary>Types the text into the drop-down's search box, then presses the keys there one by one.</summary>
