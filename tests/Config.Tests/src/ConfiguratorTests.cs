@@ -109,6 +109,17 @@ namespace Config.Tests
                 });
 
                 ui.WaitUntil(() => panel.Configuration.GetNode(@"Areas\Kitchen") != null, "the new node in the configurator");
+                // The name now taken: a warning, and the form stays open for another name.
+                AddNodeForm again = ui.Invoke(() =>
+                {
+                    var form = new AddNodeForm(false, panel.TreeView, panel.Configuration.GetNode("Areas"));
+                    form.Show(panel);
+                    form.deviceName.Text = "Kitchen";
+                    return form;
+                });
+                ui.Form.BeginInvoke((Action)(() => Field<Button>(again, "okButton").PerformClick()));
+                Assert.Equal("An object with that name already exists in the configuration.", ui.WaitForDialog("the name's warning"));
+                Assert.True(ui.Invoke(() => !again.IsDisposed && again.Visible));
                 Assert.Equal("DorroFen.Area, DorroFen", server.Root.GetNode(@"Areas\Kitchen")?.NodeObject.TypeString);
                 Assert.Equal(@"Areas\Kitchen", ui.Invoke(() => panel.SelectedHost.Path));
 
@@ -422,6 +433,36 @@ namespace Config.Tests
                 // A click outside the grid (another node) ends the editing: the cell keeps the value set, nothing old is sent back.
                 ui.Invoke(() => grid.EndEdit());
                 Assert.Equal(true, server.Root.GetValue("RemoteSupportActivated"));
+            }
+        }
+
+        [Fact]
+        public void ValuesPanel_UnitsEditedForTwoSelectedValues_ReachEachValueOnTheServer()
+        {
+            using (var server = new TestServer())
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(server);
+                ui.Invoke(() => panel.ShowValueSettings(panel.Configuration));
+
+                // Two rows selected, the right-click Unit form edits the first and its units go to each row's own value.
+                DataGridViewRow first = ui.Invoke(() =>
+                {
+                    DataGridView grid = Field<DataGridView>(panel.ValuePanel, "dgvObjects");
+                    DataGridViewRow[] rows = grid.Rows.Cast<DataGridViewRow>().Where(r => ((NodeValueData)r.Tag).Name is "CPUUsage" or "MemoryUsage").ToArray();
+                    grid.ClearSelection();
+                    Array.ForEach(rows, r => r.Cells[1].Selected = true);
+                    return rows[0];
+                });
+                ui.Form.BeginInvoke((Action)(() => typeof(ValueSettingPanel).GetMethod("EditValue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel.ValuePanel, new object[] { first })));
+                ui.WaitUntil(() => ProgramEditorTests.OpenForm<ValueDataEditor>() != null, "the Unit form");
+                ui.Invoke(() =>
+                {
+                    Field<DataGridView>(ProgramEditorTests.OpenForm<ValueDataEditor>(), "mGrid").Rows[0].Cells[1].Value = "pct";
+                    ((Button)ProgramEditorTests.OpenForm<ValueDataEditor>().Controls.Find("okButton", true)[0]).PerformClick();
+                });
+
+                ui.WaitUntil(() => new[] { "CPUUsage", "MemoryUsage" }.All(v => Equals(server.Root.GetValueSetting(v, "Unit"), "pct")), "the unit of each value on the server", 10);
             }
         }
 
