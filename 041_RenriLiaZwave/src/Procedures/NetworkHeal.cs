@@ -33,7 +33,6 @@ namespace RenriLia.Zwave.Procedures
             mRunning = true;
             // A snapshot, so devices added or removed during the heal do not change the order.
             mNodes = Device.Nodes.ToList();
-            mDiscoveryIndex = 0;
             Process();
         }
         public override void Stop()
