@@ -135,7 +135,7 @@ namespace BOSConfig.Editors.Devices.Fibaro
 
             // Anything else is a per-node update matched by path. Paths not in the list are
             // dropped.
-            var node = _nodes.FirstOrDefault(x => x.Path == objectName);
+            var node = _nodes?.FirstOrDefault(x => x.Path == objectName);
 
             if (node != null)
             {
