@@ -11,7 +11,7 @@ using ZalraNor.Devices;
 namespace HomeKit.Tests
 {
     /// <summary>
-    /// Issue 6: a HomeKit controller pairs with the bridge of the started server and switches a
+    /// A HomeKit controller pairs with the bridge of the started server and switches a
     /// variable through a Switch accessory.
     /// </summary>
     public class HomeKitBridgeTests
