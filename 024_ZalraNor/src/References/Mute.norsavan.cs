@@ -19,10 +19,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "Mute", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return el; }
-			set { el = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference el;
+		private ValueReference valueReference;
 
 		public override string Format => "bool";
 

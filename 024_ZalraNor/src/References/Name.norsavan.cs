@@ -33,10 +33,10 @@ namespace ZalraNor.References
 
 		public override ValueReference ValueReference
 		{
-			get { return em; }
-			set { em = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference em;
+		private ValueReference valueReference;
 
 		protected override bool IsDouble => false;
 

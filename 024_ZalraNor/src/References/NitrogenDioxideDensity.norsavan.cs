@@ -19,10 +19,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "Nitrogen Dioxide Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return en; }
-			set { en = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference en;
+		private ValueReference valueReference;
 
 		/// <summary>
 		/// The source filter is Int32, but the advertised format is float. Only whole numbers reach

@@ -19,10 +19,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "Obstruction Detected", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return eo; }
-			set { eo = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference eo;
+		private ValueReference valueReference;
 
 		public override string Format => "bool";
 

@@ -23,10 +23,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "On", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib")]
 		public override ValueReference ValueReference
 		{
-			get { return eq; }
-			set { eq = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference eq;
+		private ValueReference valueReference;
 
 		public override string Format => "bool";
 

@@ -19,10 +19,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "Outlet In Use", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return er; }
-			set { er = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference er;
+		private ValueReference valueReference;
 
 		public override string Format => "bool";
 

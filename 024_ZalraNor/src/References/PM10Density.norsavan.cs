@@ -19,10 +19,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "PM10 Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return et; }
-			set { et = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference et;
+		private ValueReference valueReference;
 
 		/// <summary>
 		/// The advertised format is float, but the source filter is Int32, so only whole numbers

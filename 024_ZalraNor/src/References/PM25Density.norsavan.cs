@@ -19,10 +19,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "PM25 Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return eu; }
-			set { eu = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference eu;
+		private ValueReference valueReference;
 
 		/// <summary>
 		/// The advertised format is float, but the source filter is Int32, so only whole numbers

@@ -23,10 +23,10 @@ namespace ZalraNor.References
         [SettingInfo(DisplayName = "Rotation Speed", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
         public override ValueReference ValueReference
         {
-            get { return ey; }
-            set { ey = value; OnPropertyChanged("ValueReference"); }
+            get { return valueReference; }
+            set { valueReference = value; OnPropertyChanged("ValueReference"); }
         }
-        private ValueReference ey;
+        private ValueReference valueReference;
 
         /// <summary>
         /// The advertised format is float, but the Int32 filter and the step of 1 mean only whole

@@ -19,10 +19,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "Remaining Duration", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return fa; }
-			set { fa = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference fa;
+		private ValueReference valueReference;
 
 		public override string Format => "uint32";
 

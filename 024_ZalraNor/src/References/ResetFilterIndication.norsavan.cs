@@ -23,10 +23,10 @@ namespace ZalraNor.References
 		[SettingInfo(DisplayName = "Reset Filter Indication", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return fb; }
-			set { fb = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference fb;
+		private ValueReference valueReference;
 
 		public override string Format => "uint8";
 

@@ -19,10 +19,10 @@ namespace ZalraNor.References
         [SettingInfo(DisplayName = "Rotation Direction", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
         public override ValueReference ValueReference
         {
-            get { return fc; }
-            set { fc = value; OnPropertyChanged("ValueReference"); }
+            get { return valueReference; }
+            set { valueReference = value; OnPropertyChanged("ValueReference"); }
         }
-        private ValueReference fc;
+        private ValueReference valueReference;
 
         /// <summary>
         /// Unlike the other integer characteristics here, the format is "int" rather than "uint8".
