@@ -46,11 +46,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mf;
+                return _rangeReference;
             }
             set
             {
-                mf = value;
+                _rangeReference = value;
                 OnPropertyChanged(nameof(RangeReference));
             }
         }
@@ -60,11 +60,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mg;
+                return _minimumValue;
             }
             set
             {
-                mg = value;
+                _minimumValue = value;
                 OnPropertyChanged(nameof(MinimumValue));
             }
         }
@@ -74,11 +74,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mh;
+                return _maximumValue;
             }
             set
             {
-                mh = value;
+                _maximumValue = value;
                 OnPropertyChanged(nameof(MaximumValue));
             }
         }
@@ -88,11 +88,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mi;
+                return _assetSetting;
             }
             set
             {
-                mi = value;
+                _assetSetting = value;
                 OnPropertyChanged(nameof(AssetSetting));
             }
         }
@@ -106,11 +106,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mj;
+                return _friendlyName;
             }
             set
             {
-                mj = value;
+                _friendlyName = value;
                 OnPropertyChanged(nameof(FriendlyName));
             }
         }
@@ -120,11 +120,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mk;
+                return _semanticsSetting;
             }
             set
             {
-                mk = value;
+                _semanticsSetting = value;
                 OnPropertyChanged(nameof(SemanticsSetting));
             }
         }
@@ -134,11 +134,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return ml;
+                return _openValue;
             }
             set
             {
-                ml = value;
+                _openValue = value;
                 OnPropertyChanged(nameof(OpenValue));
             }
         }
@@ -148,11 +148,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mm;
+                return _closeValue;
             }
             set
             {
-                mm = value;
+                _closeValue = value;
                 OnPropertyChanged(nameof(CloseValue));
             }
         }
@@ -162,11 +162,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mn;
+                return _raiseValue;
             }
             set
             {
-                mn = value;
+                _raiseValue = value;
                 OnPropertyChanged(nameof(RaiseValue));
             }
         }
@@ -176,11 +176,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mo;
+                return _lowerValue;
             }
             set
             {
-                mo = value;
+                _lowerValue = value;
                 OnPropertyChanged(nameof(LowerValue));
             }
         }
@@ -407,16 +407,16 @@ namespace ObdaLio.Common.Interfaces
         #endregion Private Method
 
         #region Private Properties
-        private AlexaIntegerProperty mf;
-        private int mg;
-        private int mh;
-        private AlexaAssetSettingEnum mi;
-        private string mj;
-        private SemanticsSettingEnum mk;
-        private int ml;
-        private int mm;
-        private int mn;
-        private int mo;
+        private AlexaIntegerProperty _rangeReference;
+        private int _minimumValue;
+        private int _maximumValue;
+        private AlexaAssetSettingEnum _assetSetting;
+        private string _friendlyName;
+        private SemanticsSettingEnum _semanticsSetting;
+        private int _openValue;
+        private int _closeValue;
+        private int _raiseValue;
+        private int _lowerValue;
 
         private string Instance
         {

@@ -54,11 +54,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return mz;
+                return _sceneReference;
             }
             set
             {
-                mz = value;
+                _sceneReference = value;
                 OnPropertyChanged(nameof(SceneReference));
             }
         }
@@ -127,6 +127,6 @@ namespace ObdaLio.Common.Interfaces
 
         #endregion Private Method
 
-        private FunctionReference mz;
+        private FunctionReference _sceneReference;
 	}
 }

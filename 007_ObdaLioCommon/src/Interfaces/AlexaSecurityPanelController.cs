@@ -45,11 +45,11 @@ namespace ObdaLio.Common.Interfaces
         {
             get
             {
-                return na;
+                return _armStateReference;
             }
             set
             {
-                na = value;
+                _armStateReference = value;
                 OnPropertyChanged(nameof(ArmStateReference));
             }
         }
@@ -59,11 +59,11 @@ namespace ObdaLio.Common.Interfaces
 		{
 			get
 			{
-				return nb;
+				return _alarmReference;
 			}
 			set
 			{
-				nb = value;
+				_alarmReference = value;
 				OnPropertyChanged(nameof(AlarmReference));
 			}
 		}
@@ -73,11 +73,11 @@ namespace ObdaLio.Common.Interfaces
 		{
 			get
 			{
-				return nc;
+				return _alarmType;
 			}
 			set
 			{
-				nc = value;
+				_alarmType = value;
 				OnPropertyChanged(nameof(AlarmType));
 			}
 		}
@@ -279,9 +279,9 @@ namespace ObdaLio.Common.Interfaces
 
         }
 
-        private AlexaBOSEnumProperty na;
-        private AlexaBooleanProperty nb;
-        private AlexaAlarmType nc;
+        private AlexaBOSEnumProperty _armStateReference;
+        private AlexaBooleanProperty _alarmReference;
+        private AlexaAlarmType _alarmType;
 
         #endregion Private Properties
     }

@@ -45,11 +45,11 @@ namespace ObdaLio.Common.Interfaces
         {
 	        get
 	        {
-		        return nn;
+		        return _volumeReference;
 	        }
 	        set
 	        {
-		        nn = value;
+		        _volumeReference = value;
 		        OnPropertyChanged(nameof(VolumeReference));
 	        }
         }
@@ -59,11 +59,11 @@ namespace ObdaLio.Common.Interfaces
         {
 	        get
 	        {
-		        return no;
+		        return _muteReference;
 	        }
 	        set
 	        {
-		        no = value;
+		        _muteReference = value;
 		        OnPropertyChanged(nameof(MuteReference));
 	        }
         }
@@ -183,8 +183,8 @@ namespace ObdaLio.Common.Interfaces
 
 		#region Private Properties
 
-		private AlexaIntegerProperty nn;
-		private AlexaBooleanProperty no;
+		private AlexaIntegerProperty _volumeReference;
+		private AlexaBooleanProperty _muteReference;
 
         private void MuteReference_PropertyChanged(string deviceName, string propertyName, object value)
         {
