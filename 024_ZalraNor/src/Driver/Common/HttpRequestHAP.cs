@@ -6,15 +6,15 @@ namespace ZalraNor.Driver.Common;
 public class HttpRequestHAP : BosHttpRequest
 {
     public byte[] Data2 { get; set; }
-    private byte[] mLine2;
+    private byte[] mReceived;
 
     public void FromBytes(byte[] data)
     {
         bool isData = false;
         int headerIndex = 0;
         int dataIndex = 0;
-        mLine2 = data;
-        int maxLenth = mLine2.Length;
+        mReceived = data;
+        int maxLenth = mReceived.Length;
 
         if (maxLenth == 0)
         {
@@ -27,7 +27,7 @@ public class HttpRequestHAP : BosHttpRequest
             {
                 if (headerIndex < HeaderBuffer.Length)
                 {
-                    HeaderBuffer[headerIndex] = mLine2[index];
+                    HeaderBuffer[headerIndex] = mReceived[index];
                     if (headerIndex > 3 && HeaderBuffer[headerIndex] == 0x0A && HeaderBuffer[headerIndex - 1] == 0x0D &&
                         HeaderBuffer[headerIndex - 2] == 0x0A && HeaderBuffer[headerIndex - 3] == 0x0D)
                     {
@@ -46,7 +46,7 @@ public class HttpRequestHAP : BosHttpRequest
                 {
                     return;
                 }
-                Buffer[dataIndex] = mLine2[index];
+                Buffer[dataIndex] = mReceived[index];
                 dataIndex++;
             }
         }

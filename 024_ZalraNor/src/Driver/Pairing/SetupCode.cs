@@ -8,10 +8,10 @@ internal class SetupCode
 {
     public static string GenerateSetupCode()
     {
-        int tmp1 = RandomNumberGenerator.GetInt32(100, 999);
-        int tmp2 = RandomNumberGenerator.GetInt32(10, 99);
-        int tmp3 = RandomNumberGenerator.GetInt32(100, 999);
-        string setupCode = $"{tmp1.ToString()}-{tmp2.ToString()}-{tmp3.ToString()}";
+        int firstGroup = RandomNumberGenerator.GetInt32(100, 999);
+        int middleGroup = RandomNumberGenerator.GetInt32(10, 99);
+        int lastGroup = RandomNumberGenerator.GetInt32(100, 999);
+        string setupCode = $"{firstGroup.ToString()}-{middleGroup.ToString()}-{lastGroup.ToString()}";
         if (InvalidSetupCodes.Contains(setupCode))
         {
             return GenerateSetupCode();
