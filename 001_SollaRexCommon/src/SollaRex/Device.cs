@@ -854,211 +854,211 @@ public class Device : NodeBase, IConvertSettings
     public List<NodeSettingData> ConvertSettings(List<NodeSettingData> input)
     {
         // When several entries share the name, only the first one is converted.
-        var s1 = input.FirstOrDefault(x => x.Name == "DeviceType");
-        if (s1 is { })
+        var deviceTypeSetting = input.FirstOrDefault(x => x.Name == "DeviceType");
+        if (deviceTypeSetting is { })
         {
             // Unboxing requires Value to hold an int, or an enum whose underlying type is int. Any
             // other stored type throws here.
-            var index = (int)s1.Value;
+            var index = (int)deviceTypeSetting.Value;
             // An index with no case keeps its value as it is, but the entry is still renamed
             // below.
             switch (index)
             {
                 case 0:
-                    s1.Value = DeviceTypes.AirConditioningUnit;
+                    deviceTypeSetting.Value = DeviceTypes.AirConditioningUnit;
                     break;
                 case 1:
-                    s1.Value = DeviceTypes.AirPurifier;
+                    deviceTypeSetting.Value = DeviceTypes.AirPurifier;
                     break;
                 case 2:
-                    s1.Value = DeviceTypes.CoffeeMaker;
+                    deviceTypeSetting.Value = DeviceTypes.CoffeeMaker;
                     break;
                 case 3:
-                    s1.Value = DeviceTypes.Dishwasher;
+                    deviceTypeSetting.Value = DeviceTypes.Dishwasher;
                     break;
                 case 4:
-                    s1.Value = DeviceTypes.Dryer;
+                    deviceTypeSetting.Value = DeviceTypes.Dryer;
                     break;
                 case 5:
-                    s1.Value = DeviceTypes.Fan;
+                    deviceTypeSetting.Value = DeviceTypes.Fan;
                     break;
                 case 6:
-                    s1.Value = DeviceTypes.Kettle;
+                    deviceTypeSetting.Value = DeviceTypes.Kettle;
                     break;
                 case 7:
-                    s1.Value = DeviceTypes.Light;
+                    deviceTypeSetting.Value = DeviceTypes.Light;
                     break;
                 case 8:
-                    s1.Value = DeviceTypes.Outlet;
+                    deviceTypeSetting.Value = DeviceTypes.Outlet;
                     break;
                 case 9:
-                    s1.Value = DeviceTypes.Oven;
+                    deviceTypeSetting.Value = DeviceTypes.Oven;
                     break;
                 case 10:
-                    s1.Value = DeviceTypes.Refrigerator;
+                    deviceTypeSetting.Value = DeviceTypes.Refrigerator;
                     break;
                 case 11:
-                    s1.Value = DeviceTypes.Scene;
+                    deviceTypeSetting.Value = DeviceTypes.Scene;
                     break;
                 case 12:
-                    s1.Value = DeviceTypes.Sprinkler;
+                    deviceTypeSetting.Value = DeviceTypes.Sprinkler;
                     break;
                 case 13:
-                    s1.Value = DeviceTypes.Switch;
+                    deviceTypeSetting.Value = DeviceTypes.Switch;
                     break;
                 case 14:
-                    s1.Value = DeviceTypes.Thermostat;
+                    deviceTypeSetting.Value = DeviceTypes.Thermostat;
                     break;
                 case 15:
-                    s1.Value = DeviceTypes.Vacuum;
+                    deviceTypeSetting.Value = DeviceTypes.Vacuum;
                     break;
                 case 16:
-                    s1.Value = DeviceTypes.Washer;
+                    deviceTypeSetting.Value = DeviceTypes.Washer;
                     break;
             }
 
             // After the rename, the lookup for "DeviceType2" below finds this same entry, so the
             // second mapping step also runs on it.
-            s1.Name = "DeviceType2";
+            deviceTypeSetting.Name = "DeviceType2";
         }
 
         // Settings saved under "DeviceType2" enter the chain here; settings already named
         // "DeviceType3" are left untouched.
-        var s2 = input.FirstOrDefault(x => x.Name == "DeviceType2");
-        if (s2 is { })
+        var deviceType2Setting = input.FirstOrDefault(x => x.Name == "DeviceType2");
+        if (deviceType2Setting is { })
         {
-            var index = (int)s2.Value;
+            var index = (int)deviceType2Setting.Value;
             // The second-generation numbering starts at 1. An index of 0, or one above 41, keeps
             // its value and is only renamed.
             switch (index)
             {
                 case 1:
-                    s2.Value = DeviceTypes.AirFreshener;
+                    deviceType2Setting.Value = DeviceTypes.AirFreshener;
                     break;
                 case 2:
-                    s2.Value = DeviceTypes.AirPurifier;
+                    deviceType2Setting.Value = DeviceTypes.AirPurifier;
                     break;
                 case 3:
-                    s2.Value = DeviceTypes.Awning;
+                    deviceType2Setting.Value = DeviceTypes.Awning;
                     break;
                 case 4:
-                    s2.Value = DeviceTypes.Bathtub;
+                    deviceType2Setting.Value = DeviceTypes.Bathtub;
                     break;
                 case 5:
-                    s2.Value = DeviceTypes.Blinds;
+                    deviceType2Setting.Value = DeviceTypes.Blinds;
                     break;
                 case 6:
-                    s2.Value = DeviceTypes.Boiler;
+                    deviceType2Setting.Value = DeviceTypes.Boiler;
                     break;
                 case 7:
-                    s2.Value = DeviceTypes.CoffeeMaker;
+                    deviceType2Setting.Value = DeviceTypes.CoffeeMaker;
                     break;
                 case 8:
-                    s2.Value = DeviceTypes.Curtain;
+                    deviceType2Setting.Value = DeviceTypes.Curtain;
                     break;
                 case 9:
-                    s2.Value = DeviceTypes.Dehumidifier;
+                    deviceType2Setting.Value = DeviceTypes.Dehumidifier;
                     break;
                 case 10:
-                    s2.Value = DeviceTypes.Dishwasher;
+                    deviceType2Setting.Value = DeviceTypes.Dishwasher;
                     break;
                 case 11:
-                    s2.Value = DeviceTypes.Door;
+                    deviceType2Setting.Value = DeviceTypes.Door;
                     break;
                 case 12:
-                    s2.Value = DeviceTypes.Dryer;
+                    deviceType2Setting.Value = DeviceTypes.Dryer;
                     break;
                 case 13:
-                    s2.Value = DeviceTypes.Fan;
+                    deviceType2Setting.Value = DeviceTypes.Fan;
                     break;
                 case 14:
-                    s2.Value = DeviceTypes.Faucet;
+                    deviceType2Setting.Value = DeviceTypes.Faucet;
                     break;
                 case 15:
-                    s2.Value = DeviceTypes.Fireplace;
+                    deviceType2Setting.Value = DeviceTypes.Fireplace;
                     break;
                 case 16:
-                    s2.Value = DeviceTypes.GarageDoor;
+                    deviceType2Setting.Value = DeviceTypes.GarageDoor;
                     break;
                 case 17:
-                    s2.Value = DeviceTypes.Gate;
+                    deviceType2Setting.Value = DeviceTypes.Gate;
                     break;
                 case 18:
-                    s2.Value = DeviceTypes.Heater;
+                    deviceType2Setting.Value = DeviceTypes.Heater;
                     break;
                 case 19:
-                    s2.Value = DeviceTypes.Hood;
+                    deviceType2Setting.Value = DeviceTypes.Hood;
                     break;
                 case 20:
-                    s2.Value = DeviceTypes.Humidifier;
+                    deviceType2Setting.Value = DeviceTypes.Humidifier;
                     break;
                 case 21:
-                    s2.Value = DeviceTypes.Kettle;
+                    deviceType2Setting.Value = DeviceTypes.Kettle;
                     break;
                 case 22:
-                    s2.Value = DeviceTypes.Light;
+                    deviceType2Setting.Value = DeviceTypes.Light;
                     break;
                 case 23:
-                    s2.Value = DeviceTypes.Lock;
+                    deviceType2Setting.Value = DeviceTypes.Lock;
                     break;
                 case 24:
-                    s2.Value = DeviceTypes.Mop;
+                    deviceType2Setting.Value = DeviceTypes.Mop;
                     break;
                 case 25:
-                    s2.Value = DeviceTypes.Microwave;
+                    deviceType2Setting.Value = DeviceTypes.Microwave;
                     break;
                 case 26:
-                    s2.Value = DeviceTypes.Outlet;
+                    deviceType2Setting.Value = DeviceTypes.Outlet;
                     break;
                 case 27:
-                    s2.Value = DeviceTypes.Oven;
+                    deviceType2Setting.Value = DeviceTypes.Oven;
                     break;
                 case 28:
-                    s2.Value = DeviceTypes.Pergola;
+                    deviceType2Setting.Value = DeviceTypes.Pergola;
                     break;
                 case 29:
-                    s2.Value = DeviceTypes.Refrigerator;
+                    deviceType2Setting.Value = DeviceTypes.Refrigerator;
                     break;
                 case 30:
-                    s2.Value = DeviceTypes.Scene;
+                    deviceType2Setting.Value = DeviceTypes.Scene;
                     break;
                 case 31:
-                    s2.Value = DeviceTypes.SecuritySystem;
+                    deviceType2Setting.Value = DeviceTypes.SecuritySystem;
                     break;
                 case 32:
-                    s2.Value = DeviceTypes.Shutter;
+                    deviceType2Setting.Value = DeviceTypes.Shutter;
                     break;
                 case 33:
-                    s2.Value = DeviceTypes.Shower;
+                    deviceType2Setting.Value = DeviceTypes.Shower;
                     break;
                 case 34:
-                    s2.Value = DeviceTypes.Sprinkler;
+                    deviceType2Setting.Value = DeviceTypes.Sprinkler;
                     break;
                 case 35:
-                    s2.Value = DeviceTypes.Switch;
+                    deviceType2Setting.Value = DeviceTypes.Switch;
                     break;
                 case 36:
-                    s2.Value = DeviceTypes.Thermostat;
+                    deviceType2Setting.Value = DeviceTypes.Thermostat;
                     break;
                 case 37:
-                    s2.Value = DeviceTypes.Vacuum;
+                    deviceType2Setting.Value = DeviceTypes.Vacuum;
                     break;
                 case 38:
-                    s2.Value = DeviceTypes.Valve;
+                    deviceType2Setting.Value = DeviceTypes.Valve;
                     break;
                 case 39:
-                    s2.Value = DeviceTypes.Washer;
+                    deviceType2Setting.Value = DeviceTypes.Washer;
                     break;
                 case 40:
-                    s2.Value = DeviceTypes.WaterHeater;
+                    deviceType2Setting.Value = DeviceTypes.WaterHeater;
                     break;
                 case 41:
-                    s2.Value = DeviceTypes.Window;
+                    deviceType2Setting.Value = DeviceTypes.Window;
                     break;
             }
 
             // The renamed entry binds to the DeviceType3 property.
-            s2.Name = "DeviceType3";
+            deviceType2Setting.Name = "DeviceType3";
         }
 
         return input;

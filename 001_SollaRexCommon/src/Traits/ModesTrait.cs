@@ -178,12 +178,12 @@ namespace SollaRex.Common.Traits
             {
                 // The cast is redundant, because ToObject already returns the dictionary. A
                 // missing updateModeSettings key throws before any lookup runs.
-                Dictionary<string, string> diction = (Dictionary<string, string>)command.Params["updateModeSettings"].ToObject<Dictionary<string, string>>();
+                Dictionary<string, string> updateModeSettings = (Dictionary<string, string>)command.Params["updateModeSettings"].ToObject<Dictionary<string, string>>();
                 // Only this trait's own mode name is honoured. A request that names only other
                 // modes is an ERROR, not a silent success.
-                if (diction.ContainsKey(ModesReference.ReferencedHost.Name))
+                if (updateModeSettings.ContainsKey(ModesReference.ReferencedHost.Name))
                 {
-                    ModesReference.SetReferenceValue(diction[ModesReference.ReferencedHost.Name]);
+                    ModesReference.SetReferenceValue(updateModeSettings[ModesReference.ReferencedHost.Name]);
                 }
                 else
                 {
