@@ -176,9 +176,8 @@ namespace SollaRex.Common.Traits
         {
             if (command.Command == "action.devices.commands.SetModes")
             {
-                // The cast is redundant, because ToObject already returns the dictionary. A
-                // missing updateModeSettings key throws before any lookup runs.
-                Dictionary<string, string> updateModeSettings = (Dictionary<string, string>)command.Params["updateModeSettings"].ToObject<Dictionary<string, string>>();
+                // A missing updateModeSettings key throws before any lookup runs.
+                Dictionary<string, string> updateModeSettings = command.Params["updateModeSettings"].ToObject<Dictionary<string, string>>();
                 // Only this trait's own mode name is honoured. A request that names only other
                 // modes is an ERROR, not a silent success.
                 if (updateModeSettings.ContainsKey(ModesReference.ReferencedHost.Name))

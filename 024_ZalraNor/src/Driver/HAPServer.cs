@@ -93,17 +93,17 @@ namespace ZalraNor.Driver
                         var state = reqTlv[TlvType.State][0];
 
                         var toSend = Array.Empty<byte>();
-                        if (state == (byte)0x01)
+                        if (state == 0x01)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pairing M1");
                             toSend = pairSetup.HandleM1();
                         }
-                        if (state == (byte)0x03)
+                        if (state == 0x03)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pairing M3");
                             toSend = pairSetup.HandleM3(reqTlv);
                         }
-                        if (state == (byte)0x05)
+                        if (state == 0x05)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pairing M5");
                             toSend = pairSetup.HandleM5(reqTlv);
@@ -523,13 +523,13 @@ namespace ZalraNor.Driver
                         var state = reqTlv[TlvType.State][0];
 
                         var toSend = Array.Empty<byte>();
-                        if (state == (byte)0x01)
+                        if (state == 0x01)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pair Verify M1");
                             toSend = pairVerify.HandleM1(reqTlv);
                         }
 
-                        if (state == (byte)0x03)
+                        if (state == 0x03)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pair Verify M3");
                             toSend = pairVerify.HandleM3(reqTlv);
