@@ -364,7 +364,6 @@ public class Endpoints : NodeBase
         var ran = new Random();
         var buf = new byte[6];
         ran.NextBytes(buf);
-        var result = string.Concat(buf.Select(x => $"{x:X2}:").ToArray()).TrimEnd(':');
-        return result;
+        return string.Concat(buf.Select(x => $"{x:X2}:").ToArray()).TrimEnd(':');
     }
 }

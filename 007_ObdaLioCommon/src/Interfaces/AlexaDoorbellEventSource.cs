@@ -78,8 +78,7 @@ namespace ObdaLio.Common.Interfaces
         /// </summary>
         public override List<AlexaProperty> GetProperties()
         {
-            List<AlexaProperty> properties = new List<AlexaProperty>();
-            return properties;
+            return new List<AlexaProperty>();
         }
 
         void PropertyChanged(string deviceName, string propertyName, object value)

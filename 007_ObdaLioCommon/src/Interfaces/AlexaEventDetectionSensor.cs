@@ -122,9 +122,7 @@ namespace ObdaLio.Common.Interfaces
         /// </summary>
         public override List<AlexaProperty> GetProperties()
         {
-            List<AlexaProperty> properties = new List<AlexaProperty>();
-
-            return properties;
+            return new List<AlexaProperty>();
         }
 
         protected override bool IsSet()

@@ -253,9 +253,7 @@ public class AlexaPlaybackController : AlexaCapabilityInterface
 
 	public override List<AlexaProperty> GetProperties ()
 	{
-		var properties = new List<AlexaProperty> ();
-
-		return properties;
+		return new List<AlexaProperty> ();
 	}
 
 	/// <summary>

@@ -239,8 +239,7 @@ namespace ZalraNor.Devices.Base
                 stringChars[i] = chars[random.Next(chars.Length)];
             }
 
-            var finalString = new String(stringChars);
-            return finalString;
+            return new String(stringChars);
         }
         private ReferenceBase GetReferenceByIid(uint iid)
         {

@@ -195,8 +195,7 @@ namespace System.IO.BACnet.Serialize
                     Encoding encoding = b[0] == 4 ? Encoding.BigEndianUnicode : b[0] == 5 ? Encoding.GetEncoding(28591) : Encoding.UTF8;
                     return encoding.GetString(b, 1, b.Length - 1);
                 case BacnetApplicationTags.BACNET_APPLICATION_TAG_BIT_STRING:
-                    var bits = new BacnetBitString { bits_used = (byte)((b.Length - 1) * 8 - b[0]), value = b.Skip(1).Select(Asn1.Reverse).ToArray() };
-                    return bits;
+                    return new BacnetBitString { bits_used = (byte)((b.Length - 1) * 8 - b[0]), value = b.Skip(1).Select(Asn1.Reverse).ToArray() };
                 case BacnetApplicationTags.BACNET_APPLICATION_TAG_DATE:
                     // 255 is "any": the earliest such date is taken.
                     return new DateTime(b[0] == 255 ? 1 : 1900 + b[0], b[1] is >= 1 and <= 12 ? b[1] : 1, 1).AddDays((b[2] is >= 1 and <= 31 ? b[2] : 1) - 1);
