@@ -290,7 +290,7 @@ public class Endpoints : NodeBase
         {
             Aid = aid,
             Iid = iid,
-            Status = -70409
+            Status = (int)Driver.Enums.HAPStatusCodes.DoesNotExists
         };
 
         var accessory = GetAccessory();

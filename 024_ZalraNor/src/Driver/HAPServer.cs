@@ -348,7 +348,7 @@ namespace ZalraNor.Driver
                                                 }
                                                 else
                                                 {
-                                                    chTmp.Status = -70409; //Device not present
+                                                    chTmp.Status = (int)HAPStatusCodes.DoesNotExists; //Device not present
                                                 }
                                             }
 
