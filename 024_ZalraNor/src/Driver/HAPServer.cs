@@ -325,7 +325,7 @@ namespace ZalraNor.Driver
                                                 result = HAPStatusCodes.InvalidValue;
                                             }
 
-                                            var chTmp = new HAPCharacteristicInt
+                                            var responseCharacteristic = new HAPCharacteristicInt
                                             {
                                                 Aid = ch.Aid,
                                                 Iid = ch.Iid
@@ -338,21 +338,21 @@ namespace ZalraNor.Driver
 
                                             if (result != null)
                                             {
-                                                chTmp.Status = (int)result;
+                                                responseCharacteristic.Status = (int)result;
                                             }
                                             else
                                             {
                                                 if (ch.Aid == 1)
                                                 {
-                                                    chTmp.Status = 0;
+                                                    responseCharacteristic.Status = 0;
                                                 }
                                                 else
                                                 {
-                                                    chTmp.Status = (int)HAPStatusCodes.DoesNotExists; //Device not present
+                                                    responseCharacteristic.Status = (int)HAPStatusCodes.DoesNotExists; //Device not present
                                                 }
                                             }
 
-                                            chaList.Add(chTmp);
+                                            chaList.Add(responseCharacteristic);
                                         }
                                     }
 

@@ -155,11 +155,11 @@ namespace ZalraNor.Driver.Pairing
                 return PairingHelpers.AuthenticationError(6, mEndpoints);
             }
 
-            byte[] salt2 = Encoding.ASCII.GetBytes("Pair-Setup-Controller-Sign-Salt");
-            byte[] info2 = Encoding.ASCII.GetBytes("Pair-Setup-Controller-Sign-Info");
+            byte[] controllerSignSalt = Encoding.ASCII.GetBytes("Pair-Setup-Controller-Sign-Salt");
+            byte[] controllerSignInfo = Encoding.ASCII.GetBytes("Pair-Setup-Controller-Sign-Info");
 
-            byte[] prk2 = hkdf.Extract(mSrpSession.Key.ToByteArray(), salt2);
-            byte[] hash = hkdf.Expand(prk2, 32, info2);
+            byte[] controllerSignPrk = hkdf.Extract(mSrpSession.Key.ToByteArray(), controllerSignSalt);
+            byte[] hash = hkdf.Expand(controllerSignPrk, 32, controllerSignInfo);
             // The controller signs its HKDF output, then its identifier, then its public key, and
             // the check rebuilds that same order.
             var served = hash.Concat(subTlvs[TlvType.Identifier]).Concat(subTlvs[TlvType.PublicKey]);
@@ -187,32 +187,32 @@ namespace ZalraNor.Driver.Pairing
                 byte[] accessoryLTPK = accessoryLTSK.Export(KeyBlobFormat.RawPublicKey);
                 mEndpoints.SetAccessoryLTSK(accessoryLTSK.Export(KeyBlobFormat.RawPrivateKey));
 
-                byte[] salt3 = Encoding.ASCII.GetBytes("Pair-Setup-Accessory-Sign-Salt");
-                byte[] info3 = Encoding.ASCII.GetBytes("Pair-Setup-Accessory-Sign-Info");
+                byte[] accessorySignSalt = Encoding.ASCII.GetBytes("Pair-Setup-Accessory-Sign-Salt");
+                byte[] accessorySignInfo = Encoding.ASCII.GetBytes("Pair-Setup-Accessory-Sign-Info");
 
-                byte[] prk3 = hkdf.Extract(mSrpSession.Key.ToByteArray(), salt3);
-                byte[] hkdfEnc = hkdf.Expand(prk3, 32, info3);
+                byte[] accessorySignPrk = hkdf.Extract(mSrpSession.Key.ToByteArray(), accessorySignSalt);
+                byte[] hkdfEnc = hkdf.Expand(accessorySignPrk, 32, accessorySignInfo);
                 byte[] _accessoryPairingID = Encoding.ASCII.GetBytes(mEndpoints.AccessoryPairingID);
 
-                var plaintext2 = hkdfEnc.Concat(_accessoryPairingID).Concat(accessoryLTPK);
-                byte[] clientProof = SignatureAlgorithm.Ed25519.Sign(accessoryLTSK, plaintext2.ToArray());
+                var accessoryInfo = hkdfEnc.Concat(_accessoryPairingID).Concat(accessoryLTPK);
+                byte[] clientProof = SignatureAlgorithm.Ed25519.Sign(accessoryLTSK, accessoryInfo.ToArray());
 
                 List<byte> subTlvList = new List<byte>();
                 subTlvList.AddRange(Tlv.Encode(TlvType.Identifier, _accessoryPairingID.ToList()));
                 subTlvList.AddRange(Tlv.Encode(TlvType.PublicKey, accessoryLTPK.ToList()));
                 subTlvList.AddRange(Tlv.Encode(TlvType.Signature, clientProof.ToList()));
 
-                var nonce2 = Encoding.ASCII.GetBytes("PS-Msg06").ToList();
-                nonce2.Insert(0, 0x00);
-                nonce2.Insert(0, 0x00);
-                nonce2.Insert(0, 0x00);
-                nonce2.Insert(0, 0x00);
+                var m6Nonce = Encoding.ASCII.GetBytes("PS-Msg06").ToList();
+                m6Nonce.Insert(0, 0x00);
+                m6Nonce.Insert(0, 0x00);
+                m6Nonce.Insert(0, 0x00);
+                m6Nonce.Insert(0, 0x00);
 
                 byte[] encrypted = new byte[subTlvList.Count];
                 byte[] mac = new byte[16];
                 // The M5 session key is reused with a different nonce label, so the key and nonce
                 // pair is never repeated.
-                chacha.Encrypt(nonce2.ToArray(), subTlvList.ToArray(), encrypted, mac, null);
+                chacha.Encrypt(m6Nonce.ToArray(), subTlvList.ToArray(), encrypted, mac, null);
 
                 List<byte> body = new List<byte>();
                 body.AddRange(Tlv.Encode(TlvType.State, new List<byte> { 0x06 }));

@@ -54,8 +54,8 @@ internal class PairVerify(Endpoints endpoints)
         byte[] salt = Encoding.ASCII.GetBytes("Pair-Verify-Encrypt-Salt");
         byte[] info = Encoding.ASCII.GetBytes("Pair-Verify-Encrypt-Info");
         Hkdf hkdf = new Hkdf(HashAlgorithmName.SHA512);
-        byte[] key2 = hkdf.Extract(mSharedSecret, salt);
-        mSessionKey = hkdf.Expand(key2, 32, info);
+        byte[] prk = hkdf.Extract(mSharedSecret, salt);
+        mSessionKey = hkdf.Expand(prk, 32, info);
         List<byte> nonce = Encoding.ASCII.GetBytes("PV-Msg02").ToList();
         nonce.Insert(0, 0);
         nonce.Insert(0, 0);
