@@ -103,19 +103,19 @@ public class InputSelectorTrait : TraitBase
         var lInputs = InputsReference.Value;
         if (lInputs is BOSEnum oInputsBE)
         {
-            var l = new List<KeyValue>();
+            var availableInputs = new List<KeyValue>();
             foreach (var eInput in oInputsBE.StatusValues)
             {
-                var x = new KeyValue
+                var input = new KeyValue
                 {
                     Key = eInput.Text
                 };
-                var y = new NameValue(SynonymsLanguageEnum);
-                y.NameSynonym.Add(eInput.Text);
-                x.NameValues.Add(y);
-                l.Add(x);
+                var names = new NameValue(SynonymsLanguageEnum);
+                names.NameSynonym.Add(eInput.Text);
+                input.NameValues.Add(names);
+                availableInputs.Add(input);
             }
-            device.Attributes.Add("availableInputs", JToken.FromObject(l));
+            device.Attributes.Add("availableInputs", JToken.FromObject(availableInputs));
         }
 
         // Flags are added only when true, so false leaves the attribute absent.
