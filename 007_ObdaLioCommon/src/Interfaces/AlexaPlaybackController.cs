@@ -245,10 +245,10 @@ public class AlexaPlaybackController : AlexaCapabilityInterface
 		}
 
 
-		var r = AlexaResponseHelper.CreateAlexaResponse (directive, "Response", "Alexa");
+		var response = AlexaResponseHelper.CreateAlexaResponse (directive, "Response", "Alexa");
 		// The property list is always empty here, since playback exposes no state.
-		r.Context.Properties = GetProperties ();
-		return r;
+		response.Context.Properties = GetProperties ();
+		return response;
 	}
 
 	public override List<AlexaProperty> GetProperties ()

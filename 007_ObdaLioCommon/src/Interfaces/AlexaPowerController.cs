@@ -121,10 +121,10 @@ public class AlexaPowerController : AlexaCapabilityInterface
 			// which accepts unknown names.
 			return AlexaErrorResponseHelper.CreateErrorResponse (directive, AlexaErrorResponseEnum.INVALID_DIRECTIVE, "Directive is not valid.");
 		}
-		var r = AlexaResponseHelper.CreateAlexaResponse (directive, "Response", "Alexa");
-		r.Context.Properties = GetProperties ();
+		var response = AlexaResponseHelper.CreateAlexaResponse (directive, "Response", "Alexa");
+		response.Context.Properties = GetProperties ();
 
-		return r;
+		return response;
 	}
 
 	public override List<AlexaProperty> GetProperties ()
