@@ -251,8 +251,7 @@ public class Endpoints : NodeBase
     /// </summary>
     public void SetAccessoryLTSK(byte[] ltsk)
     {
-        var clientLTPK = BitConverter.ToString(ltsk).Replace("-", string.Empty);
-        AccessoryLTSK = clientLTPK;
+        AccessoryLTSK = BitConverter.ToString(ltsk).Replace("-", string.Empty);
     }
 
     /// <summary>

@@ -56,8 +56,7 @@ namespace ZalraNor.References
 		/// </summary>
 		public override void SetValue(object value)
 		{
-			string tt = Convert.ToString(value);
-			FirmwareRevisionValue = tt;
+			FirmwareRevisionValue = Convert.ToString(value);
 		}
 
 		public override object GetValue()

@@ -58,8 +58,7 @@ namespace ZalraNor.References
 		/// </summary>
 		public override void SetValue(object value)
 		{
-			bool tt = Convert.ToBoolean(value);
-			IdentifyValue = tt;
+			IdentifyValue = Convert.ToBoolean(value);
 		}
 	}
 }

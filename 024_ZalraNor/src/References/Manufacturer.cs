@@ -56,8 +56,7 @@ namespace ZalraNor.References
 		/// </summary>
 		public override void SetValue(object value)
 		{
-			string tt = Convert.ToString(value);
-			ManufacturerValue = tt;
+			ManufacturerValue = Convert.ToString(value);
 		}
 
 		public override object GetValue()

@@ -81,8 +81,7 @@ namespace ZalraNor.References
         /// </summary>
         public override void SetValue(object value)
         {
-            string valConvt = System.Convert.ToString(value);
-            SerialNumberValue = valConvt;
+            SerialNumberValue = System.Convert.ToString(value);
         }
 
         public override object GetValue()
