@@ -68,9 +68,8 @@ namespace DorroFen.MediaFile
                 if (!flag)
                 {
                     bool flag2 = false;
-                    string[] fileTypes = FileTypes;
                     // The file's own extension is compared, ignoring case.
-                    foreach (string value in fileTypes)
+                    foreach (string value in FileTypes)
                     {
                         if (string.Equals(System.IO.Path.GetExtension(text), value, StringComparison.OrdinalIgnoreCase))
                         {
@@ -90,8 +89,7 @@ namespace DorroFen.MediaFile
             foreach (NodeHost childrenOfType2 in host.GetChildrenOfType<SoundFile>())
             {
                 bool flag3 = false;
-                string[] array = files;
-                foreach (string value2 in array)
+                foreach (string value2 in files)
                 {
                     if (System.IO.Path.GetFileName(value2) == childrenOfType2.Name)
                     {
@@ -130,8 +128,7 @@ namespace DorroFen.MediaFile
             foreach (NodeHost childrenOfType4 in host.GetChildrenOfType<SoundFolder>())
             {
                 bool flag5 = false;
-                string[] array2 = directories;
-                foreach (string value3 in array2)
+                foreach (string value3 in directories)
                 {
                     if (System.IO.Path.GetFileName(value3) == childrenOfType4.Name)
                     {
