@@ -120,15 +120,15 @@ namespace DorroFen.MediaFile
             var imageFoldersToRemove = new System.Collections.Generic.List<NodeHost>();
             foreach (var imgSun in host.GetChildrenOfType<ImageFolder>())
             {
-                bool flag = false;
+                bool exists = false;
                 foreach (var f in dirs)
                 {
                     if (System.IO.Path.GetFileName(f) == imgSun.Name)
                     {
-                        flag = true;
+                        exists = true;
                     }
                 }
-                if (!flag)
+                if (!exists)
                     imageFoldersToRemove.Add(imgSun);
             }
             foreach (var rf in imageFoldersToRemove)
@@ -141,15 +141,15 @@ namespace DorroFen.MediaFile
             string[] files = Directory.GetFiles(imagesDir);
             foreach (string file in files)
             {
-                bool fg = false;
+                bool known = false;
                 foreach (var imgF in host.GetChildrenOfType<ImageFile>())
                 {
                     if (System.IO.Path.GetFileName(file) == imgF.Name)
                     {
-                        fg = true;
+                        known = true;
                     }
                 }
-                if (!fg)
+                if (!known)
                 {
                     bool isImage = false;
                     foreach (var type in FileTypes)
@@ -173,15 +173,15 @@ namespace DorroFen.MediaFile
             // that file exists.
             foreach (var imgf in host.GetChildrenOfType<ImageFile>())
             {
-                bool flag = false;
+                bool exists = false;
                 foreach (var f in files)
                 {
                     if (System.IO.Path.GetFileName(f) == imgf.Name)
                     {
-                        flag = true;
+                        exists = true;
                     }
                 }
-                if (!flag)
+                if (!exists)
                     imageFilesToRemove.Add(imgf);
             }
             foreach (var rf in imageFilesToRemove)

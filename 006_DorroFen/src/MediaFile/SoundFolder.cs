@@ -43,106 +43,106 @@ namespace DorroFen.MediaFile
             BuildImagesFromSubDir(base.Host, this.Path);
         }
         /// <summary>
-        /// Brings the children of host in line with imagesDir. If the directory is missing, nothing
+        /// Brings the children of host in line with soundsDir. If the directory is missing, nothing
         /// is added and nothing is removed.
         /// </summary>
-        public static void BuildImagesFromSubDir(NodeHost host, string imagesDir)
+        public static void BuildImagesFromSubDir(NodeHost host, string soundsDir)
         {
-            if (!Directory.Exists(imagesDir))
+            if (!Directory.Exists(soundsDir))
             {
                 return;
             }
-            string[] files = Directory.GetFiles(imagesDir);
-            foreach (string text in files)
+            string[] files = Directory.GetFiles(soundsDir);
+            foreach (string file in files)
             {
-                bool flag = false;
-                foreach (NodeHost childrenOfType in host.GetChildrenOfType<SoundFile>())
+                bool known = false;
+                foreach (NodeHost child in host.GetChildrenOfType<SoundFile>())
                 {
                     // Matching is by exact file name, so only a child with the same name counts as
                     // present.
-                    if (System.IO.Path.GetFileName(text) == childrenOfType.Name)
+                    if (System.IO.Path.GetFileName(file) == child.Name)
                     {
-                        flag = true;
+                        known = true;
                     }
                 }
-                if (!flag)
+                if (!known)
                 {
-                    bool flag2 = false;
+                    bool isSound = false;
                     // The file's own extension is compared, ignoring case.
-                    foreach (string value in FileTypes)
+                    foreach (string type in FileTypes)
                     {
-                        if (string.Equals(System.IO.Path.GetExtension(text), value, StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(System.IO.Path.GetExtension(file), type, StringComparison.OrdinalIgnoreCase))
                         {
-                            flag2 = true;
+                            isSound = true;
                         }
                     }
-                    if (flag2)
+                    if (isSound)
                     {
-                        string name = System.IO.Path.GetFileName(text);
+                        string name = System.IO.Path.GetFileName(file);
                         host.AddSubnode(name, new SoundFile());
                     }
                 }
             }
             // Stale children are collected first and removed after the loop, because removing them
             // while enumerating the children would change the sequence being walked.
-            List<NodeHost> list = new List<NodeHost>();
-            foreach (NodeHost childrenOfType2 in host.GetChildrenOfType<SoundFile>())
+            List<NodeHost> filesToRemove = new List<NodeHost>();
+            foreach (NodeHost child in host.GetChildrenOfType<SoundFile>())
             {
-                bool flag3 = false;
-                foreach (string value2 in files)
+                bool exists = false;
+                foreach (string file in files)
                 {
-                    if (System.IO.Path.GetFileName(value2) == childrenOfType2.Name)
+                    if (System.IO.Path.GetFileName(file) == child.Name)
                     {
-                        flag3 = true;
+                        exists = true;
                     }
                 }
-                if (!flag3)
+                if (!exists)
                 {
-                    list.Add(childrenOfType2);
+                    filesToRemove.Add(child);
                 }
             }
-            foreach (NodeHost item in list)
+            foreach (NodeHost item in filesToRemove)
             {
                 item.Remove();
             }
             // Folders are handled after files. A new subfolder is filled recursively right away,
             // but subfolders already present are not rescanned here.
-            string[] directories = Directory.GetDirectories(imagesDir);
-            foreach (string text2 in directories)
+            string[] directories = Directory.GetDirectories(soundsDir);
+            foreach (string dir in directories)
             {
-                bool flag4 = false;
-                foreach (NodeHost childrenOfType3 in host.GetChildrenOfType<SoundFolder>())
+                bool known = false;
+                foreach (NodeHost child in host.GetChildrenOfType<SoundFolder>())
                 {
-                    if (System.IO.Path.GetFileName(text2) == childrenOfType3.Name)
+                    if (System.IO.Path.GetFileName(dir) == child.Name)
                     {
-                        flag4 = true;
+                        known = true;
                     }
                 }
-                if (!flag4)
+                if (!known)
                 {
-                    string text3 = System.IO.Path.GetFileName(text2);
-                    BuildImagesFromSubDir(host.AddSubnode(text3, new SoundFolder()), text2);
+                    string name = System.IO.Path.GetFileName(dir);
+                    BuildImagesFromSubDir(host.AddSubnode(name, new SoundFolder()), dir);
                 }
             }
-            List<NodeHost> list2 = new List<NodeHost>();
-            foreach (NodeHost childrenOfType4 in host.GetChildrenOfType<SoundFolder>())
+            List<NodeHost> foldersToRemove = new List<NodeHost>();
+            foreach (NodeHost child in host.GetChildrenOfType<SoundFolder>())
             {
-                bool flag5 = false;
-                foreach (string value3 in directories)
+                bool exists = false;
+                foreach (string dir in directories)
                 {
-                    if (System.IO.Path.GetFileName(value3) == childrenOfType4.Name)
+                    if (System.IO.Path.GetFileName(dir) == child.Name)
                     {
-                        flag5 = true;
+                        exists = true;
                     }
                 }
-                if (!flag5)
+                if (!exists)
                 {
-                    list2.Add(childrenOfType4);
+                    foldersToRemove.Add(child);
                 }
             }
-            foreach (NodeHost item2 in list2)
+            foreach (NodeHost item in foldersToRemove)
             {
-                item2.Remove();
+                item.Remove();
             }
         }
         /// <summary>
