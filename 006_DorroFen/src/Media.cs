@@ -178,17 +178,17 @@ namespace DorroFen
             {
                 return imageData;
             }
-            foreach (NodeHost node2 in node.GetChildren())
+            foreach (NodeHost child in node.GetChildren())
             {
-                if (node2.NodeObject is ImageFolder)
+                if (child.NodeObject is ImageFolder)
                 {
-                    imageData.Folders.Add(node2.Path);
+                    imageData.Folders.Add(child.Path);
                 }
-                else if (node2.NodeObject is ImageFile)
+                else if (child.NodeObject is ImageFile)
                 {
                     ImageReference item = new ImageReference
                     {
-                        ObjectName = node2.Path
+                        ObjectName = child.Path
                     };
                     imageData.Images.Add(item);
                 }

@@ -202,8 +202,8 @@ namespace DorroFen.Config
 
 		private string TranslateFree(string text, string langcode)
 		{
-			string lang1 = "en";
-			string lang2 = langcode;
+			string sourceLanguage = "en";
+			string targetLanguage = langcode;
 			// A single space is returned unchanged without sending a request.
 			if (text == " ") return " ";
 
@@ -211,7 +211,7 @@ namespace DorroFen.Config
 
 			string url = "http://translate.google.com/translate_a/t?client=t&text={0}&hl=en&sl={1}&tl={2}&ie=UTF-8&oe=UTF-8&multires=1&otf=2&ssel=0&tsel=0&sc=1";
 
-			string fullURL = string.Format(url, escapedText, lang1, lang2);
+			string fullURL = string.Format(url, escapedText, sourceLanguage, targetLanguage);
 
 			WebRequest Translate = WebRequest.Create(fullURL);
 
