@@ -747,12 +747,12 @@ namespace DorroFen
 
             mail.Seen = true;
 
-            SendEvent2(mail);
+            DeliverEvent(mail);
         }
 
         private void MessageReceived(Event internalMail)
         {
-            SendEvent2(internalMail);
+            DeliverEvent(internalMail);
         }
 
         [NodeFunction(DisplayName = "Send Alert", Description = "Send alert message to user.")]
@@ -765,7 +765,7 @@ namespace DorroFen
                 Message = message.GetTranslatedString(Culture)
             };
 
-            SendEvent2(mbi);
+            DeliverEvent(mbi);
         }
 
         [NodeFunction(DisplayName = "Send Critical Alert", Description = "Send critical alert message to user.")]
@@ -778,7 +778,7 @@ namespace DorroFen
                 Message = message.GetTranslatedString(Culture)
             };
 
-            SendEvent2(mbi);
+            DeliverEvent(mbi);
         }
 
         [NodeFunction(Hidden = true, DisplayName = "Send Alert Message", Description = "Send alert message to user.")]
@@ -797,7 +797,7 @@ namespace DorroFen
                 TTSDelay = ttsDelay
             };
 
-            SendEvent2(mbi);
+            DeliverEvent(mbi);
         }
 
         [NodeFunction(DisplayName = "Send Event", Description = "Send event message to user.")]
@@ -810,7 +810,7 @@ namespace DorroFen
                 Time = DateTime.Now
             };
 
-            SendEvent2(mbi);
+            DeliverEvent(mbi);
         }
 
         [NodeFunction(DisplayName = "Send Event Message",Description = "Send event message to user.")]
@@ -829,10 +829,10 @@ namespace DorroFen
                 TTSDelay = ttsDelay
             };
 
-            SendEvent2(mbi);
+            DeliverEvent(mbi);
         }
 
-        private void SendEvent2(Event mbi)
+        private void DeliverEvent(Event mbi)
         {
             LastEvent = mbi;
 
