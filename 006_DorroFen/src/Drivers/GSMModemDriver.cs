@@ -395,22 +395,22 @@ namespace DorroFen.Drivers
                                 if ((mLastCharInBuffer == '\r' && lastChar[0] == '\n')
                                     || (mLastCharInBuffer == '>' && lastChar[0] == ' '))
                                 {
-                                    var getM = new byte[mBufferIndex + 1];
+                                    var lineBytes = new byte[mBufferIndex + 1];
 
                                     for (int i = 0; i < mBufferIndex + 1; i++)
                                     {
-                                        getM[i] = mBuf[i];
+                                        lineBytes[i] = mBuf[i];
                                     }
                                     bufferFlag = false;
 
-                                    var m = Encoding.ASCII.GetString(getM);
+                                    var line = Encoding.ASCII.GetString(lineBytes);
 
                                     // A bare blank line and a leftover echo of ATE are dropped so
                                     // they neither acknowledge nor fail the pending command.
-                                    if (m != "\r\n" && m != "ATE\r\r\n")
+                                    if (line != "\r\n" && line != "ATE\r\r\n")
                                     {
-                                        mDevice.WriteDebug(DebugLogSourceType.Receive, "Receive", m);
-                                        await ProcessCommandAsync(m);
+                                        mDevice.WriteDebug(DebugLogSourceType.Receive, "Receive", line);
+                                        await ProcessCommandAsync(line);
                                     }
                                 }
                                 break;
