@@ -121,17 +121,17 @@ namespace DorroFen
                 using (ZipArchive archive = new ZipArchive(stream))
                 {
                     // Extract the contents of the ZIP file to the specified path
-                    string bdIdPath = Host.BuildingFilePath;
+                    string buildingPath = Host.BuildingFilePath;
                     // Extracts to the building root; the zip entries supply the Media subfolder.
                     if (overwrite)
                     {
-                        archive.ExtractToDirectory(bdIdPath, overwrite);
+                        archive.ExtractToDirectory(buildingPath, overwrite);
                     }
                     else
                     {
                         foreach (ZipArchiveEntry entry in archive.Entries)
                         {
-                            string destination = Path.GetFullPath(Path.Combine(bdIdPath, entry.FullName));
+                            string destination = Path.GetFullPath(Path.Combine(buildingPath, entry.FullName));
                             if (string.IsNullOrEmpty(entry.Name))
                             {
                                 Directory.CreateDirectory(destination);
