@@ -644,7 +644,7 @@ namespace DorroFen
         [NodeFunction(Hidden = true)]
         public UserData GetUserData()
         {
-            UserData _userData = new UserData
+            UserData userData = new UserData
             {
                 UserType = (int)Privileges,
                 UserPath = UserPath,
@@ -667,13 +667,13 @@ namespace DorroFen
 
                 if (clientDevice != null)
                 {
-                    _userData.ForwardAlert = clientDevice.ForwardAlert;
-                    _userData.ForwardEvent = clientDevice.ForwardEvent;
-                    _userData.EnablePush = clientDevice.EnablePush;
+                    userData.ForwardAlert = clientDevice.ForwardAlert;
+                    userData.ForwardEvent = clientDevice.ForwardEvent;
+                    userData.EnablePush = clientDevice.EnablePush;
                 }
             }
 
-            return _userData;
+            return userData;
         }
 
         [NodeFunction(Hidden = true)]
