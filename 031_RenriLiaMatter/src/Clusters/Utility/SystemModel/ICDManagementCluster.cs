@@ -65,7 +65,7 @@ namespace RenriLia.Matter.Clusters.Utility.SystemModel
 
         private Features SupportedFeatures => (Features)FeatureMap;
         #endregion
-        #region Aclusters
+        #region BOS Cluster Base
         [NodeSetting(DisplayName = "Cluster Type", Category = "Info", ReadOnly = true, Hidden = true)]
         public override ClusterType ClusterType => ClusterType.Utility;
         #endregion

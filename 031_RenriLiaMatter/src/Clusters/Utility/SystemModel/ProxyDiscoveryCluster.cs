@@ -31,7 +31,7 @@ namespace RenriLia.Matter.Clusters.Utility.SystemModel
         [NodeSetting(DisplayName = "BOS Supported Cluster Revision", Category = "Info", ReadOnly = true)]
         public override ushort BOSSupportedClusterRevision => 1;
 
-        #region Aclusters
+        #region BOS Cluster Base
         [NodeSetting(DisplayName = "Cluster Type", Category = "Info", ReadOnly = true, Hidden = true)]
         public override ClusterType ClusterType => ClusterType.Utility;
         #endregion
