@@ -284,16 +284,16 @@ public class NodeOperationalCredentialsCluster : ClusterBase
                 foreach (JToken item in (JArray)(value ?? new JArray()))
                 {
                     // The cast throws if an element is not a JSON object.
-                    NOCStruct item2 = new NOCStruct((JObject)item);
-                    NOCs.Add(item2);
+                    NOCStruct noc = new NOCStruct((JObject)item);
+                    NOCs.Add(noc);
                 }
                 break;
             case AttributeId.Fabrics:
                 Fabrics = new List<FabricDescriptorStruct>();
-                foreach (JToken item3 in (JArray)(value ?? new JArray()))
+                foreach (JToken fabricToken in (JArray)(value ?? new JArray()))
                 {
-                    FabricDescriptorStruct item4 = new FabricDescriptorStruct((JObject)item3);
-                    Fabrics.Add(item4);
+                    FabricDescriptorStruct fabric = new FabricDescriptorStruct((JObject)fabricToken);
+                    Fabrics.Add(fabric);
                 }
                 break;
             case AttributeId.SupportedFabrics:
@@ -306,11 +306,11 @@ public class NodeOperationalCredentialsCluster : ClusterBase
                 break;
             case AttributeId.TrustedRootCertificates:
                 TrustedRootCertificates = new List<string>();
-                foreach (JToken item5 in (JArray)(value ?? new JArray()))
+                foreach (JToken certificateToken in (JArray)(value ?? new JArray()))
                 {
                     // A null certificate entry is stored as an empty string so the list keeps its
                     // element count.
-                    string item = ((JValue)item5).Value<string>() ?? string.Empty;
+                    string item = ((JValue)certificateToken).Value<string>() ?? string.Empty;
                     TrustedRootCertificates.Add(item);
                 }
                 break;

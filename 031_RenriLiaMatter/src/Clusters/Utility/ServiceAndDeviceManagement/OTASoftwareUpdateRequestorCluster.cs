@@ -173,8 +173,8 @@ public class OTASoftwareUpdateRequestorCluster : ClusterBase
                 List<ProviderLocation> providers = new List<ProviderLocation>();
                 foreach (JToken item in (JArray)(value ?? new JArray()))
                 {
-                    ProviderLocation item2 = new ProviderLocation((JObject)item);
-                    providers.Add(item2);
+                    ProviderLocation provider = new ProviderLocation((JObject)item);
+                    providers.Add(provider);
                 }
                 DefaultOTAProviders = providers;
                 break;

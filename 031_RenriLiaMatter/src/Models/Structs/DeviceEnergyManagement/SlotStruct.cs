@@ -340,8 +340,8 @@ namespace RenriLia.Matter.Models.Structs.DeviceEnergyManagement
                 {
                     // A null value casts to null and is treated as an empty array, leaving Costs
                     // unchanged; a non-array value throws on the cast.
-                    var czek = (JArray) value;
-                    foreach (var item in czek ?? new JArray())
+                    var costArray = (JArray) value;
+                    foreach (var item in costArray ?? new JArray())
                     {
                         // Each element must be a JSON object or the cast throws.
                         var cost = new CostStruct((JObject) item);
