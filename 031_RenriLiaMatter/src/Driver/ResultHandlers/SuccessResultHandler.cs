@@ -395,7 +395,7 @@ namespace RenriLia.Matter.Driver.ResultHandlers
         {
             // The cluster id is taken from the request arguments, not the reply, so the reply is
             // routed to the cluster the command was sent to.
-            var clusterId = (ClusterId)requestedCommand.GetArgument<ClusterId>("cluster_id");
+            var clusterId = requestedCommand.GetArgument<ClusterId>("cluster_id");
             var nodeId = requestedCommand.GetArgument<ulong>("node_id");
             var endPointId = requestedCommand.GetArgument<ushort>("endpoint_id");
 

@@ -39,7 +39,7 @@ namespace RenriLia.Matter.Clusters.Application.HVAC
 
 		}
 
-		public ThermostatUserInterfaceConfigurationCluster(List<AttributeValueObject> attributeValueObjects) : base((ClusterId)ClusterId.ThermostatUserInterfaceConfiguration, "Thermostat User Interface Configuration", attributeValueObjects)
+		public ThermostatUserInterfaceConfigurationCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.ThermostatUserInterfaceConfiguration, "Thermostat User Interface Configuration", attributeValueObjects)
 		{
 
 		}

@@ -201,7 +201,7 @@ namespace RenriLia.Matter.Clusters.Application.HVAC
 
 		}
 
-		public ValveConfigurationAndControlCluster(List<AttributeValueObject> attributeValueObjects) : base((ClusterId)ClusterId.ValveConfigurationAndControl, "Valve Configuration and Control", attributeValueObjects)
+		public ValveConfigurationAndControlCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.ValveConfigurationAndControl, "Valve Configuration and Control", attributeValueObjects)
 		{
 
 		}

@@ -20,7 +20,7 @@ namespace RenriLia.Matter.Clusters.Application.HomeAppliances
 
 		}
 
-		public DishwasherAlarmCluster(List<AttributeValueObject> attributeValueObjects) : base((ClusterId)ClusterId.DishwasherAlarm, "Dishwasher Alarm", attributeValueObjects)
+		public DishwasherAlarmCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.DishwasherAlarm, "Dishwasher Alarm", attributeValueObjects)
 		{
 
 		}

@@ -21,7 +21,7 @@ namespace RenriLia.Matter.Clusters.Application.HomeAppliances
 
 		}
 
-		public DishwasherModeCluster(List<AttributeValueObject> attributeValueObjects) : base((ClusterId)ClusterId.DishwasherMode, "Dishwasher Mode", attributeValueObjects)
+		public DishwasherModeCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.DishwasherMode, "Dishwasher Mode", attributeValueObjects)
 		{
 
 		}

@@ -181,7 +181,7 @@ namespace RenriLia.Matter.Clusters.Application.HomeAppliances
                 case AttributeId.TemperatureSetpoint:
                     // Writes the field directly instead of using the setter, because the setter
                     // would send a command back to the device.
-                    _temperatureSetpoint = (float)((TypeHelper.ConvertFromTemperature((long?)value)).Value);
+                    _temperatureSetpoint = TypeHelper.ConvertFromTemperature((long?)value).Value;
                     // Raises the change even if the value is equal, so the shown value matches
                     // what the device reports.
                     ForcePropertyChange(nameof(TemperatureSetpoint));

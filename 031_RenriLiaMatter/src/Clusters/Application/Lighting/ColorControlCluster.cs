@@ -512,7 +512,7 @@ namespace RenriLia.Matter.Clusters.Application.Lighting
                 // Values are clamped to 0 to 100, then mapped back to mireds with the same
                 // inversion. Example: with a range of 153 to 500, 0 percent sends 500 and 100
                 // percent sends 153.
-                value = (ushort)Math.Clamp(value, (ushort)0, (ushort)100);
+                value = Math.Clamp(value, (ushort)0, (ushort)100);
                 ushort colorTemperatureValue = (ushort)TypeHelper.MapRange(value, 0, 100, ColorTempPhysicalMaxMireds, ColorTempPhysicalMinMireds);
                 MoveToColorTemperature(colorTemperatureValue);
                 OnPropertyChanged();
@@ -536,7 +536,7 @@ namespace RenriLia.Matter.Clusters.Application.Lighting
                 // The clamp uses kelvin bounds derived from the physical mireds range. If a mireds
                 // bound is still 0, the division gives infinity and the ushort cast is not
                 // meaningful.
-                value = (ushort)Math.Clamp(value, ColorTempPhysicalMinKelvin, ColorTempPhysicalMaxKelvin);
+                value = Math.Clamp(value, ColorTempPhysicalMinKelvin, ColorTempPhysicalMaxKelvin);
                 // Example: 2700 K gives 370.37, which truncates to 370 mireds.
                 ushort colorTemperatureValue = (ushort)(1000000.0 / value);
                 MoveToColorTemperature(colorTemperatureValue);

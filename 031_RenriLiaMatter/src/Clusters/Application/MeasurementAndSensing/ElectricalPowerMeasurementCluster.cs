@@ -91,7 +91,7 @@ namespace RenriLia.Matter.Clusters.Application.MeasurementAndSensing
             : base() { }
 
         [NodeSettingAttribute(DisplayName = "BOS Supported Cluster Revision", Category = "Info", ReadOnly = true)]
-        public override ushort BOSSupportedClusterRevision => (ushort)3;
+        public override ushort BOSSupportedClusterRevision => 3;
 
         [NodeSettingAttribute(DisplayName = "Supported Features", Category = "Info", Description = "Cluster features supported by the device", ReadOnly = true)]
         public string FeaturesString => EnumHelper.GetFlagsDescriptionsString<Features>(SupportedFeatures);

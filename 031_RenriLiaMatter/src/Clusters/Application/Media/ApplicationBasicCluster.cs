@@ -25,7 +25,7 @@ namespace RenriLia.Matter.Clusters.Application.Media
         /// </summary>
         /// <param name="attributeValueObjects"></param>
         public ApplicationBasicCluster(List<AttributeValueObject> attributeValueObjects)
-            : base((ClusterId)ClusterId.ApplicationBasic, "Application Basic", attributeValueObjects) { }
+            : base(ClusterId.ApplicationBasic, "Application Basic", attributeValueObjects) { }
 
         /// <summary>
         /// Constructs a new Application Basic Cluster.

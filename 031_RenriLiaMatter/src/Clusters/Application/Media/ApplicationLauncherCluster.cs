@@ -27,7 +27,7 @@ namespace RenriLia.Matter.Clusters.Application.Media
         /// </summary>
         /// <param name="attributeValueObjects"></param>
         public ApplicationLauncherCluster(List<AttributeValueObject> attributeValueObjects)
-            : base((ClusterId)ClusterId.ApplicationLauncher, "Application Launcher", attributeValueObjects) { }
+            : base(ClusterId.ApplicationLauncher, "Application Launcher", attributeValueObjects) { }
 
         /// <summary>
         /// Constructs a new Application Launcher Cluster.

@@ -25,7 +25,7 @@ namespace RenriLia.Matter.Clusters.Application.Media
         /// </summary>
         /// <param name="attributeValueObjects"></param>
         public AudioOutputCluster(List<AttributeValueObject> attributeValueObjects)
-            : base((ClusterId)ClusterId.AudioOutput, "Audio Output", attributeValueObjects) { }
+            : base(ClusterId.AudioOutput, "Audio Output", attributeValueObjects) { }
 
         /// <summary>
         /// Constructs a new Audio Output Cluster.

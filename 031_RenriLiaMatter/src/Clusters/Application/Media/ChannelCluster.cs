@@ -28,7 +28,7 @@ namespace RenriLia.Matter.Clusters.Application.Media
         /// </summary>
         /// <param name="attributeValueObjects"></param>
         public ChannelCluster(List<AttributeValueObject> attributeValueObjects)
-            : base((ClusterId)ClusterId.Channel, "Channel", attributeValueObjects) { }
+            : base(ClusterId.Channel, "Channel", attributeValueObjects) { }
 
         /// <summary>
         /// Constructs a new Channel Cluster.

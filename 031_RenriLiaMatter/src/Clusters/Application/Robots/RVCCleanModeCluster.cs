@@ -26,7 +26,7 @@ public class RVCCleanModeCluster : ModeBaseCluster<RVCCleanModeTag, RVCCleanMode
         DIRECTMODECH = 1 << 20
     }
 
-    public RVCCleanModeCluster(List<AttributeValueObject> attributeValueObjects) : base((ClusterId)ClusterId.RvcCleanMode, "RVC Clean Mode", attributeValueObjects)
+    public RVCCleanModeCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.RvcCleanMode, "RVC Clean Mode", attributeValueObjects)
     {
     }
 

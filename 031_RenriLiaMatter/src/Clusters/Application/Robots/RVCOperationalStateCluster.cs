@@ -31,7 +31,7 @@ public class RVCOperationalStateCluster
 
     /// <param name="attributeValueObjects">The attribute values to initialize with.</param>
     public RVCOperationalStateCluster(List<AttributeValueObject> attributeValueObjects)
-        : base((ClusterId)ClusterId.RvcOperationalState, "RVC Operational State", attributeValueObjects)
+        : base(ClusterId.RvcOperationalState, "RVC Operational State", attributeValueObjects)
     {
     }
 

@@ -26,7 +26,7 @@ public class RVCRunModeCluster : ModeBaseCluster<RVCRunModeTag, RVCRunModeStatus
         DIRECTMODECH = 1 << 20
     }
 
-    public RVCRunModeCluster(List<AttributeValueObject> attributeValueObjects) : base((ClusterId)ClusterId.RvcRunMode, "RVC Run Mode", attributeValueObjects)
+    public RVCRunModeCluster(List<AttributeValueObject> attributeValueObjects) : base(ClusterId.RvcRunMode, "RVC Run Mode", attributeValueObjects)
     {
     }
 

@@ -369,20 +369,20 @@ namespace RenriLia.Matter.Clusters.Utility.ServiceAndDeviceManagement
                     // The result is converted to the response type for this command. The parsed
                     // value is not stored on the cluster, so no attribute changes here.
                     var armFailSafeResponse =
-                        ((JToken)successMessage.Result).To<ArmFailSafeResponseCommand>();
+                        successMessage.Result.To<ArmFailSafeResponseCommand>();
                     break;
                 case nameof(SetRegulatoryConfig):
                     var setRegulatoryConfigResponse =
-                        ((JToken)successMessage.Result).To<SetRegulatoryConfigResponseCommand>();
+                        successMessage.Result.To<SetRegulatoryConfigResponseCommand>();
                     break;
                 case nameof(CommissioningComplete):
                     var commissioningCompleteResponse =
-                        ((JToken)successMessage.Result).To
+                        successMessage.Result.To
                         <CommissioningCompleteResponseCommand>();
                     break;
                 case nameof(SetTCAcknowledgements):
                     var tCAcknowledgementsResponse =
-                        ((JToken)successMessage.Result).To
+                        successMessage.Result.To
                         <SetTCAcknowledgementsResponseCommand>();
                     break;
 

@@ -79,7 +79,7 @@ public class TrackPreferenceStruct : StructBase
                 {
                     // Each element must be a JValue that converts to a byte. Anything out of range
                     // throws, and unknown bytes pass through the enum cast unchecked.
-                    var val = (byte) ((JValue) param).Value<byte>();
+                    var val = ((JValue) param).Value<byte>();
                     Characteristics.Add((CharacteristicEnum) val);
                 }
                 break;
