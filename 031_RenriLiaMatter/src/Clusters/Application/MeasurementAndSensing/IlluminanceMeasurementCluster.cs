@@ -67,8 +67,7 @@ namespace RenriLia.Matter.Clusters.Application.MeasurementAndSensing
         // Inverse of the encoding. Dividing by 10000.0 keeps the arithmetic in floating point;
         // integer division would truncate the exponent. For example, (20001 - 1) / 10000.0 = 2,
         // which gives 100 lux.
-        double result = Math.Pow(10, (MeasuredValue.Value - 1) / 10000.0);
-        return result;
+        return Math.Pow(10, (MeasuredValue.Value - 1) / 10000.0);
       }
     }
 
