@@ -78,7 +78,7 @@ public static class ClusterParserHelper
         // SingleOrDefault throws InvalidOperationException when more than one entry matches. This
         // can happen when two differently written keys parse to the same ids. When nothing
         // matches, the parts list is left as the bridged endpoint has it.
-        EndpointClusterAttributeValueObject? partsListAttribute = ecavObjects.SingleOrDefault(x => x.ClusterId == 29 && x.AttributeValueObject.AttributeId == 3);
+        EndpointClusterAttributeValueObject? partsListAttribute = ecavObjects.SingleOrDefault(x => x.ClusterId == (uint)ClusterId.Descriptor && x.AttributeValueObject.AttributeId == 3);
 
         // Only a JArray value is read. Any other value, or null, leaves PartsList untouched rather
         // than clearing it.

@@ -148,7 +148,7 @@ namespace RenriLia.Matter.Clusters.Application.General
                 // Mode 100 is the local marker for a null StartUpOnOff and is written as null. Any
                 // other value is cast to byte. The local enum is not changed here; it waits for
                 // the device's report.
-                WriteAttribute((uint)AttributeId.StartUpOnOff, value.Mode == 100 ? null : (byte)value.Mode);
+                WriteAttribute((uint)AttributeId.StartUpOnOff, value.Mode == (int)StartUpOnOffEnum.ReturnToPrevious ? null : (byte)value.Mode);
                 OnPropertyChanged(nameof(StartUpOnOff));
             }
         }
@@ -208,7 +208,7 @@ namespace RenriLia.Matter.Clusters.Application.General
                 case AttributeId.StartUpOnOff:
                     // A null StartUpOnOff is stored as 100, the same marker that the setter turns
                     // back into null.
-                    _startUpOnOff.Mode = value is null ? 100 : Convert.ToInt32(value);
+                    _startUpOnOff.Mode = value is null ? (int)StartUpOnOffEnum.ReturnToPrevious : Convert.ToInt32(value);
                     ForcePropertyChange(nameof(StartUpOnOff));
                     break;
                 default:

@@ -189,7 +189,7 @@ public class FanControlCluster : ClusterBase
     /// Indicates that the device accepts step commands.
     /// </summary>
     [NodeSetting(Hidden = true)]
-    public bool AcceptsStep => SupportsStep && HasCommand(0x00);
+    public bool AcceptsStep => SupportsStep && HasCommand((uint)CommandId.Step);
 
     /// <summary>
     /// Backing variable for storing the <see cref="FanMode"/> property value.

@@ -1512,26 +1512,26 @@ namespace RenriLia.Matter.Clusters.Application.Lighting
 
             switch (mode)
             {
-                case 0: // HueSaturation
+                case (int)EnhancedColorModeEnum.CurrentHueAndCurrentSaturation:
                     // Hue and saturation are on a 0 to 254 scale. Example: hue 127 maps to 180
                     // degrees, and saturation 254 maps to 1.0.
                     SetBosColorValue(ColorFromHsv(CurrentHue * 360.0 / 254.0, CurrentSaturation / 254.0));
                     break;
 
-                case 1: // XY
+                case (int)EnhancedColorModeEnum.CurrentXAndCurrentY:
                     // X and Y are divided by 65536, the same factor MoveToColor multiplies by.
                     // Example: 20971 becomes about 0.32.
                     SetBosColorValue(ColorFromCieXy(CurrentX / 65536.0, CurrentY / 65536.0));
                     break;
 
-                case 2: // ColorTemperature
+                case (int)EnhancedColorModeEnum.ColorTemperatureMireds:
                     // Until a mireds report has arrived there is nothing to convert, so the colour
                     // stays as it was.
                     if (_colorTemperatureMireds.HasValue)
                         SetBosColorValue(ColorFromKelvin(1_000_000.0 / _colorTemperatureMireds.Value));
                     break;
 
-                case 3: // EnhancedColorMode
+                case (int)EnhancedColorModeEnum.EnhancedCurrentHueAndCurrentSaturation:
                     // The enhanced hue is divided by 65534, the same factor
                     // EnhancedMoveToHueAndSaturation uses. EnhancedMoveToHue uses 65535, so the
                     // two differ by one step at the top of the range.

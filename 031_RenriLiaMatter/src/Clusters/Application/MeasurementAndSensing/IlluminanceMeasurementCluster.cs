@@ -235,10 +235,10 @@ namespace RenriLia.Matter.Clusters.Application.MeasurementAndSensing
       if (type < 64)
         switch (type)
         {
-          case 0x00:
+          case (byte)IlluminanceMeasurement.LightSensorTypeEnum.Photodiode:
             return IlluminanceMeasurement.LightSensorTypeEnum.Photodiode;
 
-          case 0x01:
+          case (byte)IlluminanceMeasurement.LightSensorTypeEnum.CMOS:
             return IlluminanceMeasurement.LightSensorTypeEnum.CMOS;
 
           default:

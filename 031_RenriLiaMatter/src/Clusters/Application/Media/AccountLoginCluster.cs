@@ -28,8 +28,7 @@ namespace RenriLia.Matter.Clusters.Application.Media
       GetSetupPIN,
     }
     /// <summary>
-    /// Documents the event ID; HandleEvent matches on the literal 0 rather than this enum, so both
-    /// must change together.
+    /// The event IDs HandleEvent matches on.
     /// </summary>
     private enum EventId
     {
@@ -78,7 +77,7 @@ namespace RenriLia.Matter.Clusters.Application.Media
     {
       switch (eventId)
       {
-        case 0:
+        case (uint)EventId.LoggedOut:
           // The event data is converted to LoggedOutEvent and then dropped; a malformed payload
           // throws here.
           data.To<LoggedOutEvent>();

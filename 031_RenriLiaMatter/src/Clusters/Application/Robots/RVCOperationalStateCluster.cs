@@ -43,7 +43,7 @@ public class RVCOperationalStateCluster
     public override ushort BOSSupportedClusterRevision => 0x0003;
 
     [NodeSetting(Hidden = true)]
-    public bool AcceptsGoHome => HasCommand(0x80);
+    public bool AcceptsGoHome => HasCommand((uint)CommandId.GoHome);
 
     [NodeFunction(DisplayName = "Go Home", FilterPropertyName = nameof(AcceptsGoHome), FilterPropertyValue = true)]
     public void GoHome()

@@ -121,7 +121,7 @@ public class BindingCluster : ClusterBase
   {
     switch (attributeId)
     {
-      case 0x00:
+      case (uint)AttributeId.Binding:
         Binding = [];
         foreach (JToken element in (JArray?)value ?? [])
         {
