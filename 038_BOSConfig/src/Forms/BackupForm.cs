@@ -188,7 +188,7 @@ namespace BOSConfig.Forms
 				// Created on a thread-pool thread, so callbacks run there too and must marshal
 				// through ShowStatusText and DisableCancel.
 				var progress = new Progress<int>((percent) => ShowStatusText($"Uploading backup file: {percent}%"));
-				var progress2 = new Progress<int>((_) =>
+				var restoreProgress = new Progress<int>((_) =>
 				{
 					ShowStatusText("Restoring configuration...");
 					// Once the restore phase is reported, cancel is disabled, and FormClosing
@@ -196,7 +196,7 @@ namespace BOSConfig.Forms
 					DisableCancel();
 				});
 
-				await ConfigPanel.AspClient.RestoreServerFromBackupAsync(fileName, _cts.Token, progress, createBackup, progress2);
+				await ConfigPanel.AspClient.RestoreServerFromBackupAsync(fileName, _cts.Token, progress, createBackup, restoreProgress);
 				CloseConnection();
 			}
 			catch (OperationCanceledException)

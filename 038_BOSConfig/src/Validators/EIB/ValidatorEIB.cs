@@ -19,7 +19,7 @@ public class AddressValidator : Attribute, IValidationAttribute, IAutoCorrectAtt
             var address = (string)value;
             var patternMatch = new Regex(@"^(3[0-1]|[0-2][0-9]|[0-9])/[0-7]/([0-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])$");
 
-            if (patternMatch.IsMatch(address) || address == string.Empty || UInt16.TryParse(address, out var value2))
+            if (patternMatch.IsMatch(address) || address == string.Empty || UInt16.TryParse(address, out _))
                 return true;
         }
         catch (Exception)

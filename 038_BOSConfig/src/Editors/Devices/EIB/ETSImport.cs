@@ -88,10 +88,10 @@ namespace BOSConfig.Editors.Devices.EIB
             document.Load(fileName);
             // Only top-level nodes are examined, so "GroupAddress-Export" must be the root
             // element.
-            foreach (XmlNode node1 in document.ChildNodes)
+            foreach (XmlNode node in document.ChildNodes)
             {
-                if (node1.Name == "GroupAddress-Export")
-                    importObjects.AddRange(ParseXMLNodeList(node1.ChildNodes, null));
+                if (node.Name == "GroupAddress-Export")
+                    importObjects.AddRange(ParseXMLNodeList(node.ChildNodes, null));
             }
             return importObjects;
         }

@@ -1050,9 +1050,9 @@ namespace BOSConfig.Editors.Devices.EIB
                             if (dgvObjects.Rows.Count > firstRow.Index + i)
                             {
                                 var row = dgvObjects.Rows[firstRow.Index + i];
-                                var importObj2 = (ImportObject)row.Tag;
+                                var importObj = (ImportObject)row.Tag;
                                 var newStatusAddress = CopyAddresses[i];
-                                importObj2.EIBStatusAddress = newStatusAddress;
+                                importObj.EIBStatusAddress = newStatusAddress;
                                 row.Cells[EIBStatusAddress.Index].Value = newStatusAddress;
                             }
                         }

@@ -69,11 +69,11 @@ public class ObjectReferenceTypeEditor : UITypeEditor
                     }
                 }
             }
-            else if (context.Instance is ControlSettingsInfoGridAdapter adapter2) // if settings base on a control
+            else if (context.Instance is ControlSettingsInfoGridAdapter controlAdapter) // if settings base on a control
             {
                 List<SettingData> tmpList = new List<SettingData>();
-                tmpList.AddRange(adapter2.SettingList);
-                target = adapter2.Host;
+                tmpList.AddRange(controlAdapter.SettingList);
+                target = controlAdapter.Host;
 
                 foreach (var setting in tmpList)
                 {

@@ -776,12 +776,12 @@ namespace BOSConfig.Editors.Theme.Config
                 return;
             }
 
-            var f1 = new AddUI(mConfig);
-            f1.Init(this.Node, SelectedHolder, AddUIGroup.Object, this);
+            var addForm = new AddUI(mConfig);
+            addForm.Init(this.Node, SelectedHolder, AddUIGroup.Object, this);
             if (!String.IsNullOrEmpty(selectedPath))
-                f1.SelectObjectWithPath(selectedPath);
+                addForm.SelectObjectWithPath(selectedPath);
             else
-                f1.SelectLastSelected();
+                addForm.SelectLastSelected();
             mIsDialogOpen = true;
             // The dialog opens through Post so the current handler, possibly a web-view message,
             // returns before the modal loop starts. The flag is cleared even if the dialog throws.
@@ -789,7 +789,7 @@ namespace BOSConfig.Editors.Theme.Config
             {
                 try
                 {
-                    f1.ShowDialog();
+                    addForm.ShowDialog();
                 }
                 finally
                 {
@@ -808,14 +808,14 @@ namespace BOSConfig.Editors.Theme.Config
                 mLastMousePoint = new Point(0, 0);
             if (sender == contextStripButtonAddOtherCtrl)
                 mLastMousePoint = mWebView.PointToClient(contextMenuStripRightButton.Bounds.Location);
-            var f1 = new AddUI(mConfig);
-            f1.Init(this.Node, SelectedHolder, AddUIGroup.Other, this);
+            var addForm = new AddUI(mConfig);
+            addForm.Init(this.Node, SelectedHolder, AddUIGroup.Other, this);
             mIsDialogOpen = true;
             mSyncContext.Post(_ =>
             {
                 try
                 {
-                    f1.ShowDialog(this.ParentForm);
+                    addForm.ShowDialog(this.ParentForm);
                 }
                 finally
                 {
@@ -1175,31 +1175,31 @@ namespace BOSConfig.Editors.Theme.Config
                     return;
                 }
 
-                var f1 = new AddUI(mConfig);
-                f1.Init(Node, SelectedHolder, AddUIGroup.Object, this);
+                var addForm = new AddUI(mConfig);
+                addForm.Init(Node, SelectedHolder, AddUIGroup.Object, this);
                 var objCtrl = SelectedControls[0] as IObjectControl;
                 if (objCtrl != null)
-                    f1.EditObject(Node, (IThemeControl)objCtrl, objCtrl.CMObject, "Edit");
+                    addForm.EditObject(Node, (IThemeControl)objCtrl, objCtrl.CMObject, "Edit");
                 var valueCtrl = SelectedControls[0] as IValueControl;
                 if (valueCtrl != null)
-                    f1.EditObject(Node, (IThemeControl)valueCtrl, valueCtrl.ObjectValue, "Edit");
+                    addForm.EditObject(Node, (IThemeControl)valueCtrl, valueCtrl.ObjectValue, "Edit");
                 var funcCtrl = SelectedControls[0] as IFunctionControl;
                 if (funcCtrl != null)
-                    f1.EditObject(Node, (IThemeControl)funcCtrl, funcCtrl.ObjectFunction, "Edit");
+                    addForm.EditObject(Node, (IThemeControl)funcCtrl, funcCtrl.ObjectFunction, "Edit");
                 var targetCtrl = SelectedControls[0] as ILinkControl;
                 if (targetCtrl != null)
-                    f1.EditObject(Node, (IThemeControl)targetCtrl, targetCtrl.TargetPanel, "Edit");
+                    addForm.EditObject(Node, (IThemeControl)targetCtrl, targetCtrl.TargetPanel, "Edit");
                 mIsDialogOpen = true;
                 mSyncContext.Post(_ =>
                 {
                     try
                     {
-                        f1.ShowDialog();
+                        addForm.ShowDialog();
                         // Copies back only the bindings the edited result implements, then saves
                         // with a restart.
-                        if (f1.DialogResult == DialogResult.OK)
+                        if (addForm.DialogResult == DialogResult.OK)
                         {
-                            var currentChangedUI = f1.CurrentUI;
+                            var currentChangedUI = addForm.CurrentUI;
                             if (currentChangedUI is IObjectControl ucmdRes)
                                 ((IObjectControl)SelectedControls[0]).CMObject = ucmdRes.CMObject;
                             if (currentChangedUI is IValueControl uvRes)

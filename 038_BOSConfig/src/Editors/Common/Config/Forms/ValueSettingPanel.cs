@@ -152,8 +152,8 @@ namespace BOSConfig.Editors.Common.Config.Forms
                     {
                         foreach (var v in s.Values)
                         {
-                            var host2 = host.Config.Configuration.GetNode(s.Path, true);
-                            var vd = host2.NodeObject?.GetValueData(v.Name);
+                            var valueHost = host.Config.Configuration.GetNode(s.Path, true);
+                            var vd = valueHost.NodeObject?.GetValueData(v.Name);
                             if (vd !=null)
                             {
                                 // Filter if filter is set
@@ -193,7 +193,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
                                 vd.Template = v.Template;
                                 vd.Unit = v.Unit;
                                 vd.Image = v.Image;
-                                v.Host = host2;
+                                v.Host = valueHost;
                                 AddRows(vd);
                             }
                         }
@@ -571,8 +571,8 @@ namespace BOSConfig.Editors.Common.Config.Forms
             var firstType = vd.Type;
             foreach (var r in rows)
             {
-                var vd2 = (NodeValueData)r.Tag;
-                var type = vd2.Type;
+                var rowData = (NodeValueData)r.Tag;
+                var type = rowData.Type;
                 if (firstType != type)
                     multiChange = false;
             }
@@ -729,18 +729,18 @@ namespace BOSConfig.Editors.Common.Config.Forms
             // Re-reads the settings from the host so the row shows what the host stored. Only the
             // Image and Unit cells are redrawn here. Returns the row's own Tag object.
             var vd = (NodeValueData)row.Tag;
-            var vd2 = vd.Host.GetValueData(vd.Name);
+            var stored = vd.Host.GetValueData(vd.Name);
 
-            vd.Value = vd2.Value;
-            vd.Template = vd2.Template;
-            vd.Image = vd2.Image;
-            vd.TextTrue = vd2.TextTrue;
-            vd.TextFalse = vd2.TextFalse;
-            vd.Unit = vd2.Unit;
-            vd.DecimalPlaces = vd2.DecimalPlaces;
-            vd.Descriptions = vd2.Descriptions;
-            vd.MinValue = vd2.MinValue;
-            vd.MaxValue = vd2.MaxValue;
+            vd.Value = stored.Value;
+            vd.Template = stored.Template;
+            vd.Image = stored.Image;
+            vd.TextTrue = stored.TextTrue;
+            vd.TextFalse = stored.TextFalse;
+            vd.Unit = stored.Unit;
+            vd.DecimalPlaces = stored.DecimalPlaces;
+            vd.Descriptions = stored.Descriptions;
+            vd.MinValue = stored.MinValue;
+            vd.MaxValue = stored.MaxValue;
 
             var ip = (DataGridViewImageCell)row.Cells[dgvObjects.Columns.IndexOf(Image)];
             var img = Host.MainNode.GetNode(vd.GetImage())?.GetIcon(20) ?? new Bitmap(1, 1);
@@ -767,11 +767,11 @@ namespace BOSConfig.Editors.Common.Config.Forms
 
             foreach (DataGridViewRow row in GetSelectedRows())
             {
-                var vd2 = (NodeValueData)row.Tag;
+                var rowData = (NodeValueData)row.Tag;
                 var a = new BOSCommon.Services.Params.SetValueUnitsParams()
                 {
-                    objectName = vd2.Host.Path,
-                    valueName = vd2.Name,
+                    objectName = rowData.Host.Path,
+                    valueName = rowData.Name,
                     Descriptions = vd.Descriptions,
                     DecimalPlaces = vd.DecimalPlaces,
                     MaxValue = vd.MaxValue,
@@ -781,7 +781,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
                     Unit = vd.Unit
                 };
 
-                vd2.Host.SetValueUnits(vd2.Name, a);
+                rowData.Host.SetValueUnits(rowData.Name, a);
                 UpdateValueData(row);
             }
         }

@@ -223,10 +223,10 @@ namespace BOSConfig.Editors.Tasks.Config.Common
       string imagepath = vd.GetImage();
       if (!string.IsNullOrEmpty(imagepath))
       {
-        NodeHost host1 = mSelectedNode.MainNode.GetNode(imagepath, true);
-        if (host1 != null && host1 != mSelectedNode.MainNode)
+        NodeHost imageHost = mSelectedNode.MainNode.GetNode(imagepath, true);
+        if (imageHost != null && imageHost != mSelectedNode.MainNode)
         {
-          System.Drawing.Image icon = host1.GetIcon(20);
+          System.Drawing.Image icon = imageHost.GetIcon(20);
           imageCell.Value = icon;
           imageCell.Tag = imagepath;
         }

@@ -621,29 +621,29 @@ public class IfForm : Form, ICommandEditor
         string str = ((ListBox)sender).Items[e.Index].ToString();
         Rectangle rectangle = new(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
         Color color;
-        Color color2;
+        Color textColor;
         // Selection colours take precedence. Otherwise items whose text contains "[Error]" get a
         // light coral background.
         if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
         {
             color = e.BackColor;
-            color2 = Color.White;
+            textColor = Color.White;
         }
         else if (str.Contains("[Error]"))
         {
             color = Color.LightCoral;
-            color2 = Color.Black;
+            textColor = Color.Black;
         }
         else
         {
             color = e.BackColor;
-            color2 = e.ForeColor;
+            textColor = e.ForeColor;
         }
         using (SolidBrush brush = new(color))
         {
             e.Graphics.FillRectangle(brush, rectangle);
         }
-        TextRenderer.DrawText(e.Graphics, str, e.Font, rectangle, color2, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+        TextRenderer.DrawText(e.Graphics, str, e.Font, rectangle, textColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         e.DrawFocusRectangle();
     }
 

@@ -650,9 +650,9 @@ namespace BOSConfig.Editors.Tasks.Config.VariableGroupCommandEditors
 
             List<VariableGroupValue> previus = SelectedObjects.ToList();
 
-            int index2 = (_groupParameters.Values.Count - 1);
+            int targetIndex = (_groupParameters.Values.Count - 1);
             OnBeforeNodeEdited();
-            // Descending order, with index2 counting down, keeps relative order. In six values,
+            // Descending order, with targetIndex counting down, keeps relative order. In six values,
             // selected 1 and 3 end at 4 and 5. Only the first, highest index can already be last,
             // and then the method returns before anything moves.
             foreach (int index in SelectedList.Reverse())
@@ -661,7 +661,7 @@ namespace BOSConfig.Editors.Tasks.Config.VariableGroupCommandEditors
                 {
                     VariableGroupValue val = _groupParameters.Values[index];
                     _groupParameters.Values.RemoveAt(index);
-                    _groupParameters.Values.Insert(index2--, val);
+                    _groupParameters.Values.Insert(targetIndex--, val);
                 }
                 else
                 {
