@@ -164,10 +164,10 @@ namespace BOSConfig.Editors.Theme.Helpers
 
 			// Rebinding can move the item and drop the selection. Setting null and then the same
 			// object raises the selection change again, so the grid gets a new adapter for it.
-			object obj = listBoxValues.SelectedItem;
+			object selected = listBoxValues.SelectedItem;
 			this.UpdateListBox();
 			listBoxValues.SelectedItem = null;
-			listBoxValues.SelectedItem = obj;
+			listBoxValues.SelectedItem = selected;
 		}
 
 		protected override void Dispose(bool disposing)

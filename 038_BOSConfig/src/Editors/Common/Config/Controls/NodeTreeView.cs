@@ -1405,11 +1405,11 @@ namespace BOSConfig.Editors.Common.Config.Controls
                     MediaFiles = CollectMedia(hostClone, "")
                 });
 
-                DataObject obj = new DataObject();
+                DataObject dataObject = new DataObject();
                 // The custom format "CCTreeNode" with autoConvert false is the only format
                 // PasteNode and OnAfterSelect read back.
-                obj.SetData("CCTreeNode", false, xml);
-                Clipboard.SetDataObject(obj);
+                dataObject.SetData("CCTreeNode", false, xml);
+                Clipboard.SetDataObject(dataObject);
             }
             catch (Exception copyEx)
             {

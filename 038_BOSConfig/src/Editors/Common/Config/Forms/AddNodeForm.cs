@@ -129,8 +129,8 @@ public class AddNodeForm : Form
         {
             if (listView1.SelectedItems.Count > 0)
             {
-                var obj = listView1.SelectedItems[0].Tag;
-                if (obj is NodeTypeInfo info) return info;
+                var tag = listView1.SelectedItems[0].Tag;
+                if (tag is NodeTypeInfo info) return info;
             }
 
             return null;

@@ -272,14 +272,14 @@ namespace BOSConfig.Editors.Common.Config.Forms
                 }
             }
 
-            ToolStripMenuItemSvg col0 = new();
-            col0.Name = "SetValue";
-            col0.Text = "Set Value";
-            col0.Tag = svItem;
+            ToolStripMenuItemSvg setValueItem = new();
+            setValueItem.Name = "SetValue";
+            setValueItem.Text = "Set Value";
+            setValueItem.Tag = svItem;
             // Set Value is offered only when every selected row has the same type and none is
             // read-only.
-            col0.Enabled = allSelectRowAreOfSameType && !anySelectedIsReadOnly;
-            contextMenuStripType.Items.Add(col0);
+            setValueItem.Enabled = allSelectRowAreOfSameType && !anySelectedIsReadOnly;
+            contextMenuStripType.Items.Add(setValueItem);
 
             if (allSelectRowAreOfSameType)
             {
@@ -287,12 +287,12 @@ namespace BOSConfig.Editors.Common.Config.Forms
                 // their full type names.
                 if (type == "RenriLia.Tasks.Common.Scene.SceneParameters, RenriLia.Tasks" || type == "RenriLia.Tasks.Common.VariableGroup.VariableGroupParameters, RenriLia.Tasks")
                 {
-                    ToolStripMenuItemSvg col1 = new();
-                    col1.Name = "Sync_" + svItem.NodeObject.TypeString;
-                    col1.Text = "Sync With Reference";
-                    col1.Tag = svItem;
-                    col1.Enabled = allSelectRowAreOfSameType;
-                    contextMenuStripType.Items.Add(col1);
+                    ToolStripMenuItemSvg syncItem = new();
+                    syncItem.Name = "Sync_" + svItem.NodeObject.TypeString;
+                    syncItem.Text = "Sync With Reference";
+                    syncItem.Tag = svItem;
+                    syncItem.Enabled = allSelectRowAreOfSameType;
+                    contextMenuStripType.Items.Add(syncItem);
                 }
             }
         }

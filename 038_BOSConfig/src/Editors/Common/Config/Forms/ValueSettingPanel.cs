@@ -703,17 +703,17 @@ namespace BOSConfig.Editors.Common.Config.Forms
         {
             // The chosen image is stored on every selected row, but only when the dialog returns
             // OK with an item selected.
-            var EV = new ImagesEditor();
-            EV.ShowData(Host.Config, ir);
-            EV.ShowDialog();
+            var editor = new ImagesEditor();
+            editor.ShowData(Host.Config, ir);
+            editor.ShowDialog();
 
-            if (EV.DialogResult == DialogResult.OK)
+            if (editor.DialogResult == DialogResult.OK)
             {
-                if (EV.SelectedItem != null)
+                if (editor.SelectedItem != null)
                     foreach (DataGridViewRow row in GetSelectedRows())
                     {
                         var vd = (NodeValueData)row.Tag;
-                        vd.Host.SetValueSetting(vd.Name, "Image", EV.SelectedItem.ObjectName);
+                        vd.Host.SetValueSetting(vd.Name, "Image", editor.SelectedItem.ObjectName);
                         UpdateValueData(row);
                     }
             }
@@ -757,9 +757,9 @@ namespace BOSConfig.Editors.Common.Config.Forms
         /// <param name="ir">The ir.</param>
         private void EditValue(DataGridViewRow ir)
         {
-            var EV = new ValueDataEditor();
-            EV.ShowData((NodeValueData)ir.Tag);
-            EV.ShowDialog();
+            var editor = new ValueDataEditor();
+            editor.ShowData((NodeValueData)ir.Tag);
+            editor.ShowDialog();
 
             // This runs after the dialog closes, whatever its result. The units of this row, as the
             // dialog left them in its data, are then copied to every selected row.
@@ -768,7 +768,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
             foreach (DataGridViewRow row in GetSelectedRows())
             {
                 var rowData = (NodeValueData)row.Tag;
-                var a = new BOSCommon.Services.Params.SetValueUnitsParams()
+                var unitsParams = new BOSCommon.Services.Params.SetValueUnitsParams()
                 {
                     objectName = rowData.Host.Path,
                     valueName = rowData.Name,
@@ -781,7 +781,7 @@ namespace BOSConfig.Editors.Common.Config.Forms
                     Unit = vd.Unit
                 };
 
-                rowData.Host.SetValueUnits(rowData.Name, a);
+                rowData.Host.SetValueUnits(rowData.Name, unitsParams);
                 UpdateValueData(row);
             }
         }

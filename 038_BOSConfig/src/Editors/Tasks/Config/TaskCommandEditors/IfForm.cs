@@ -369,10 +369,10 @@ public class IfForm : Form, ICommandEditor
 
         try
         {
-            IDataObject obj = Clipboard.GetDataObject();
-            if (obj != null && obj.GetDataPresent(ClipboardIdentifier))
+            IDataObject dataObject = Clipboard.GetDataObject();
+            if (dataObject != null && dataObject.GetDataPresent(ClipboardIdentifier))
             {
-                foreach (If copied in (ArrayList)obj.GetData(ClipboardIdentifier))
+                foreach (If copied in (ArrayList)dataObject.GetData(ClipboardIdentifier))
                 {
                     If f = (If)copied.Clone();
                     // Each pasted item is inserted after the selection and then selected, so the
