@@ -537,7 +537,7 @@ namespace BOSConfig.Editors.Theme.Config
             await this.mWebView.CallFunction("RefreshOverlaySelectedObjects", new object[] { selectedIds });
         }
 
-        private async Task RefreshControl2Async(IThemeControl ctrlSettings, string direction)
+        private async Task RefreshReorderedControlAsync(IThemeControl ctrlSettings, string direction)
         {
             await RefreshMainAsync(ctrlSettings);
             string[] selectedIds = SelectedControls.Select(x => x.ID).ToArray();
@@ -1027,7 +1027,7 @@ namespace BOSConfig.Editors.Theme.Config
                 SetControls(true);
                 foreach (var h in holders)
                 {
-                    await RefreshControl2Async(h, "Down");
+                    await RefreshReorderedControlAsync(h, "Down");
                 }
             }
         }
@@ -1064,7 +1064,7 @@ namespace BOSConfig.Editors.Theme.Config
                 SetControls(true);
                 foreach (var h in holders)
                 {
-                    await RefreshControl2Async(h, "Up");
+                    await RefreshReorderedControlAsync(h, "Up");
                 }
             }
         }
@@ -1255,7 +1255,7 @@ namespace BOSConfig.Editors.Theme.Config
                 SetControls(true);
                 foreach (var h in holders)
                 {
-                    await RefreshControl2Async(h, "Top");
+                    await RefreshReorderedControlAsync(h, "Top");
                 }
             }
         }
@@ -1293,7 +1293,7 @@ namespace BOSConfig.Editors.Theme.Config
                 SetControls(true);
                 foreach (var h in holders)
                 {
-                    await RefreshControl2Async(h, "Bottom");
+                    await RefreshReorderedControlAsync(h, "Bottom");
                 }
             }
         }

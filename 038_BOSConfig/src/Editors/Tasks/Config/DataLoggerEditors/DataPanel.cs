@@ -25,7 +25,7 @@ namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors
             // used.
             mHost = selectedObject;
             // Host is assigned first because AddColumns reads its node type, and columns must
-            // exist before rows are loaded, since SetRow2 addresses cells by column name.
+            // exist before rows are loaded, since SetLogItemRow addresses cells by column name.
             counterLogPanel1.Host = selectedObject;
             counterLogPanel1.AddColumns();
             counterLogPanel1.LoadData(configuration);

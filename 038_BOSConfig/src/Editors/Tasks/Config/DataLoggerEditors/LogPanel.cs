@@ -46,7 +46,7 @@ namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors
                 AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill,
             };
 
-            // This substring test is repeated in DownloadData and SetRow2, and all three must
+            // This substring test is repeated in DownloadData and SetLogItemRow, and all three must
             // agree or the casts and cell names fail.
             if (Host.NodeObject.TypeString.Contains("Analog"))
             {
@@ -96,7 +96,7 @@ namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors
                 ).ToList();
             }
 
-            ShowData2(newList);
+            ShowLogItems(newList);
         }
 
         public override void ClearLog()
@@ -106,7 +106,7 @@ namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors
             GetData(true);
         }
 
-        public void ShowData2(List<LogDataBase> list)
+        public void ShowLogItems(List<LogDataBase> list)
         {
 
             foreach (LogDataBase x in list)
@@ -114,11 +114,11 @@ namespace BOSConfig.Editors.Tasks.Config.DataLoggerEditors
                 // Rows.Add returns the index of the new row; an empty list adds none.
                 var i = Grid.Rows.Add();
 
-                SetRow2(x, dataGridViewEvents.Rows[i]);
+                SetLogItemRow(x, dataGridViewEvents.Rows[i]);
             }
         }
 
-        public void SetRow2(LogDataBase data, DataGridViewRow theRow)
+        public void SetLogItemRow(LogDataBase data, DataGridViewRow theRow)
         {
             if (Host.NodeObject.TypeString.Contains("Analog"))
             {
