@@ -1302,8 +1302,7 @@ namespace BOSConfig.Editors.Theme.Config
         #region IHolderUi members
         public IThemeContainer GetHolderForControl(IThemeControl controlSettings)
         {
-            var holder = SearchControlHolderLoop(Panel, controlSettings);
-            return holder;
+            return SearchControlHolderLoop(Panel, controlSettings);
         }
         #endregion
 
