@@ -87,7 +87,7 @@ namespace BOSConfig.Editors.Tasks.Config.Common
       nodeTreeView1.ShowConfigurationClone(config, null);
       if (Types != null)
       {
-        nodeTreeView1.UpdateDevicesStyle(config, parentTask, null, (ShowFilter)3, TypesAsStringArray);
+        nodeTreeView1.UpdateDevicesStyle(config, parentTask, null, ShowFilter.WriteableProperty, TypesAsStringArray);
       }
       nodeTreeView1.Nodes[0].Expand();
 
