@@ -380,7 +380,7 @@ internal sealed partial class MonitorWindow
         {
         IntPtr button = Native.CreateWindowExW(0, "BUTTON", text,
             Native.WS_CHILD | Native.WS_VISIBLE | Native.WS_TABSTOP | kind,
-            Scale(Margin + left), Scale(295), Scale(86), Scale(28),
+            Scale(Margin + left), Scale(295), Scale(ButtonWidth), Scale(28),
             _window, id, instance, 0);
         Native.SendMessageW(button, Native.WM_SETFONT, _buttonFont, 1);
         return button;
