@@ -132,7 +132,7 @@ namespace BOSConfig.Forms {
             info.Add(Environment.NewLine + "Software Information");
             // A missing or unparsable version leaves bosVersion null. Such backups are shown as
             // predating versioned metadata.
-            SemanticVersion.TryParse((string?)meta.BosVersion, out var bosVersion); // Not important if fails to parse
+            SemanticVersion.TryParse(meta.BosVersion, out var bosVersion); // Not important if fails to parse
             info.Add("bOS Version: " + (bosVersion?.ToString() ?? "earlier than 4.12.0"));
 
             // --- Controller Info ---

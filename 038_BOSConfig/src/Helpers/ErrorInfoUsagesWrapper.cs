@@ -12,7 +12,7 @@ public class ErrorInfoUsagesWrapper
     {
         // Shows the host path and the count, e.g. "path (3)" for three usages. Throws
         // InvalidCastException if Reference is not a HostObject.
-        return ((HostObject)Reference).Host.Path + " (" + Count + ")";
+        return Reference.Host.Path + " (" + Count + ")";
     }
 
     public ErrorInfoUsagesWrapper(ReferenceBase reference)

@@ -61,7 +61,7 @@ public partial class NetworkManagerForm : Form
     private void GetState()
     {
         var speedtestenabled = (bool)mHost.CallFunction("GetAutoSpeedTest");
-        checkBoxAutomaticSpeedTest.Checked = (bool)speedtestenabled;
+        checkBoxAutomaticSpeedTest.Checked = speedtestenabled;
         
         bool interfacestate = (bool)mHost.CallFunction("GetWlanInterfaceState", ((NetworkInterface)comboBoxInterfaces.SelectedValue).Name);
         if (interfacestate)

@@ -31,7 +31,7 @@ namespace BOSConfig.Editors.General.TypeEditors
 				// result that is not a List<string> gives null, and the list shows empty.
 				var items =
 					System.Threading.Tasks.Task.Run(() =>
-						(System.Threading.Tasks.Task<object>)config.CallFunctionAsync("", "GetCOMPorts")).GetAwaiter().GetResult() as List<string>;
+						config.CallFunctionAsync("", "GetCOMPorts")).GetAwaiter().GetResult() as List<string>;
 
 				comboBoxDescriptions.BindingContext = new BindingContext();
 				comboBoxDescriptions.DataSource = items;

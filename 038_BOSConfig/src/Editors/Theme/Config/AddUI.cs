@@ -121,7 +121,7 @@ namespace BOSConfig.Editors.Theme.Config
             this.toolStrip1.SuspendLayout();
             this.panel2.SuspendLayout();
             this.SuspendLayout();
-            this.buttonAdd.Anchor = ((AnchorStyles)(AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.buttonAdd.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
             this.buttonAdd.DialogResult = DialogResult.OK;
             this.buttonAdd.Location = new Point(276, 16);
             this.buttonAdd.Name = "buttonAdd";
@@ -132,7 +132,7 @@ namespace BOSConfig.Editors.Theme.Config
             // 
             // buttonCancel
             // 
-            this.buttonCancel.Anchor = ((AnchorStyles)(AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.buttonCancel.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
             this.buttonCancel.DialogResult = DialogResult.Cancel;
             this.buttonCancel.Location = new Point(82, 16);
             this.buttonCancel.Name = "buttonCancel";
@@ -153,7 +153,7 @@ namespace BOSConfig.Editors.Theme.Config
             // 
             // buttonAddPlus
             // 
-            this.buttonAddPlus.Anchor = ((AnchorStyles)(AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.buttonAddPlus.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
             this.buttonAddPlus.Location = new Point(179, 16);
             this.buttonAddPlus.Name = "buttonAddPlus";
             this.buttonAddPlus.Size = new Size(90, 43);
@@ -262,7 +262,7 @@ namespace BOSConfig.Editors.Theme.Config
             this.Controls.Add(this.panel2);
             this.Controls.Add(this.panel1);
             this.FormBorderStyle = FormBorderStyle.SizableToolWindow;
-            this.Icon = ((Icon)((Icon)(resources.GetObject("$this.Icon"))));
+            this.Icon = ((Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Padding = new Padding(10);
@@ -354,7 +354,7 @@ namespace BOSConfig.Editors.Theme.Config
             }
             else if (reference is ThemeValueReference themeValueReference)
             {
-                this.SelectCMObjectProperty(reference.ObjectName, (string)themeValueReference.PropertyName);
+                this.SelectCMObjectProperty(reference.ObjectName, themeValueReference.PropertyName);
             }
             else if (reference is ThemeFunctionReference themeFunctionReference)
             {

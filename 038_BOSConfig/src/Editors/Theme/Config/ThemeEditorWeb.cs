@@ -254,7 +254,7 @@ namespace BOSConfig.Editors.Theme.Config
                 foreach (var id in url)
                 {
                     if (id != "undefined" && !String.IsNullOrEmpty(id))
-                        SelectedControls.Add((IThemeControl)Panel.GetControlByID(id));
+                        SelectedControls.Add(Panel.GetControlByID(id));
                 }
                 SelectControls();
             }
@@ -404,7 +404,7 @@ namespace BOSConfig.Editors.Theme.Config
         {
             // The cast assumes SelectedHolder is also an IThemeControl, which includes the panel
             // itself.
-            this.SelectedHolder = Panel.GetControlByID(((IThemeControl)SelectedHolder).ID) as IThemeContainer;
+            this.SelectedHolder = Panel.GetControlByID(SelectedHolder.ID) as IThemeContainer;
             if (SelectedHolder == null)
                 this.SelectedHolder = Panel;
             SelectedControls = SelectedControls.Select(x => Panel.GetControlByID(x.ID)).Where(y => y != null).ToList();
@@ -755,7 +755,7 @@ namespace BOSConfig.Editors.Theme.Config
                 mLastMousePoint = mWebView.PointToClient(contextMenuStripRightButton.Bounds.Location);
 
             var type = NamespaceBrowser.GetControlTypeInfo("TelvaZo.Controls.Frame, TelvaZo");
-            var ui = ControlBuilder.GetControl(Node, type, "", "", ControlTextEnum.Empty, SelectedHolder as IThemeControl, true);
+            var ui = ControlBuilder.GetControl(Node, type, "", "", ControlTextEnum.Empty, SelectedHolder, true);
             await AddControlAsync(ui);
         }
         private void OnAddObjectControl(object sender, EventArgs e)
@@ -910,7 +910,7 @@ namespace BOSConfig.Editors.Theme.Config
                         {
                             var idx = pastedControls.IndexOf(itemUi);
                             if (idx != -1)
-                                pastedControls[idx] = (IThemeControl)itemUi.ShallowCopy();
+                                pastedControls[idx] = itemUi.ShallowCopy();
                         }
                         // Reversed because each control is inserted at index 0 below. Reversing
                         // first keeps the copied stacking order.
@@ -1124,25 +1124,25 @@ namespace BOSConfig.Editors.Theme.Config
         private async void toolStripButtonScrollUp_ClickAsync(object sender, EventArgs e)
         {
             if (SelectedHolder is Frame)
-                await mWebView.CallFunction("ScrollFrameUp", new object[] { ((IThemeControl)SelectedHolder).ID });
+                await mWebView.CallFunction("ScrollFrameUp", new object[] { SelectedHolder.ID });
         }
 
         private async void toolStripButtonScrollDown_ClickAsync(object sender, EventArgs e)
         {
             if (SelectedHolder is Frame)
-                await mWebView.CallFunction("ScrollFrameDown", new object[] { ((IThemeControl)SelectedHolder).ID });
+                await mWebView.CallFunction("ScrollFrameDown", new object[] { SelectedHolder.ID });
         }
 
         private async void toolStripButtonScrollLeft_ClickAsync(object sender, EventArgs e)
         {
             if (SelectedHolder is Frame)
-                await mWebView.CallFunction("ScrollFrameLeft", new object[] { ((IThemeControl)SelectedHolder).ID });
+                await mWebView.CallFunction("ScrollFrameLeft", new object[] { SelectedHolder.ID });
         }
 
         private async void toolStripButtonScrollRight_ClickAsync(object sender, EventArgs e)
         {
             if (SelectedHolder is Frame)
-                await mWebView.CallFunction("ScrollFrameRight", new object[] { ((IThemeControl)SelectedHolder).ID });
+                await mWebView.CallFunction("ScrollFrameRight", new object[] { SelectedHolder.ID });
         }
 
         public void ShowControlObjectSettings()

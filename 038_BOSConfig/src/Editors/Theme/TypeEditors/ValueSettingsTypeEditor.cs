@@ -42,7 +42,7 @@ namespace BOSConfig.Editors.Theme.TypeEditors
 			{
 				// The first selected object must be a value control whose value is a
 				// ThemeValueReference.
-				ThemeValueReference vr = (ThemeValueReference)((IValueControl)objects[0]).ObjectValue;
+				ThemeValueReference vr = ((IValueControl)objects[0]).ObjectValue;
 				NodeHost h = host.MainNode.GetNode(vr.ObjectName, true);
 				ValueSettingForm vs = new ValueSettingForm(host);
 				vs.ShowNodeValues(h);

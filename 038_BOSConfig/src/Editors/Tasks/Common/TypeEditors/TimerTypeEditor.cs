@@ -34,7 +34,7 @@ namespace BOSConfig.Editors.Tasks.Common.TypeEditors
 				lb.DisplayMember = "DisplayName";
 				// Any selection closes the drop-down at once, so a single click commits.
 				lb.SelectedIndexChanged += new EventHandler(lb_SelectedIndexChanged);
-				var timerCommands = (IEnumerable<ScheduleCommandBase>)(object)item.GetSetting("TimerCommands");
+				var timerCommands = (IEnumerable<ScheduleCommandBase>)item.GetSetting("TimerCommands");
 				foreach (ScheduleCommandBase task in timerCommands)
 				{
 					lb.Items.Add(task);

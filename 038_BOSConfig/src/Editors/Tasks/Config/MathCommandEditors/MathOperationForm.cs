@@ -82,7 +82,7 @@ namespace BOSConfig.Editors.Tasks.Config.MathCommandEditors
         private void buttonOk_Click(object sender, EventArgs e)
         {
             // Stores a clone, not the selector's own object.
-            Operation.InputProperty = (ValueReference)((GenericObject)propertySelectorInputProperty.SelectedProperty).Clone();
+            Operation.InputProperty = (ValueReference)propertySelectorInputProperty.SelectedProperty.Clone();
             // This unboxing cast needs the editor to hold a boxed double.
             Operation.ConstantFactor = (double)gvEditorConstant.Value;
             Operation.OperationType = (MathOpertionTypes)comboBoxOperationType.SelectedValue;

@@ -40,7 +40,7 @@ namespace BOSConfig.Editors.Tasks.Config.ScheduleCommandEditors
             mSetValueCommand = new Run()
             {
                 Reference = mRunFunction.Reference,
-                Parameters = (List<object>)mRunFunction.Parameters,
+                Parameters = mRunFunction.Parameters,
             };
 
             functionSelector1.ShowData(config, mSetValueCommand, parentTask);

@@ -290,7 +290,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
                     {
                         OnBeforeNodeEdited();
 
-                        TaskCommandBase command = (TaskCommandBase)parent.CommandList[i];
+                        TaskCommandBase command = parent.CommandList[i];
                         // If command is else do not change position.
                         if (command is RenriLia.Tasks.TaskCommands.Else)
                             return;
@@ -301,12 +301,12 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
                         TreeNode curNode = treeView1.SelectedNode.Parent.Nodes[i];
                         TreeNode parentNode = treeView1.SelectedNode.Parent;
 
-                        TaskCommandBase aboveCommand = (TaskCommandBase)parent.CommandList[i - 1];
+                        TaskCommandBase aboveCommand = parent.CommandList[i - 1];
 
                         // If if ELSE structure detected and its swaped with some other command ELSE must be moved alongside if statement!
                         if (command is RenriLia.Tasks.TaskCommands.If && i < parent.CommandList.Count - 1 && treeView1.SelectedNode.Parent.Nodes[i + 1].Tag is RenriLia.Tasks.TaskCommands.Else)
                         {
-                            TaskCommandBase elseCommand = (TaskCommandBase)parent.CommandList[i + 1];
+                            TaskCommandBase elseCommand = parent.CommandList[i + 1];
                             TreeNode elseNode = treeView1.SelectedNode.Parent.Nodes[i + 1];
 
                             // An If/Else pair that sits below another pair jumps over that whole
@@ -414,7 +414,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
                 {
                     OnBeforeNodeEdited();
 
-                    TaskCommandBase command = (TaskCommandBase)parent.CommandList[i];
+                    TaskCommandBase command = parent.CommandList[i];
                     // If command is else do not change position.
                     if (command is RenriLia.Tasks.TaskCommands.Else)
                         return;
@@ -422,7 +422,7 @@ namespace BOSConfig.Editors.Tasks.Config.TaskCommandEditors
                     TreeNode curNode = treeView1.SelectedNode.Parent.Nodes[i];
                     TreeNode parentNode = treeView1.SelectedNode.Parent;
 
-                    TaskCommandBase belowCommand = (TaskCommandBase)parent.CommandList[i + 1];
+                    TaskCommandBase belowCommand = parent.CommandList[i + 1];
                     TreeNode belowNode = treeView1.SelectedNode.Parent.Nodes[i + 1];
 
                     // Here the selected command is the If of a pair, since an Else follows it, and
