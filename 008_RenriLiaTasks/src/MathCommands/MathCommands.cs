@@ -102,12 +102,11 @@ public class Derivative : ISerializable, IMathFunction
 
 	public double Calculate(double value)
 	{
-		double num = value;
 		// The first call after creation or Init only records a baseline and returns the previous
 		// result: 0, or the value passed to Init.
 		if (mPreviousTime == DateTime.MinValue)
 		{
-			mPreviousValue = num;
+			mPreviousValue = value;
 			mPreviousTime = DateTime.Now;
 		}
 		else
@@ -122,12 +121,12 @@ public class Derivative : ISerializable, IMathFunction
 			double totalSeconds = (now - mPreviousTime).TotalSeconds;
 			if (totalSeconds > 0.0)
 			{
-				double num2 = num - mPreviousValue;
+				double num2 = value - mPreviousValue;
 				// For example, a change from 10 to 16 over 2 s gives 3.
 				mValue = num2 / totalSeconds;
 			}
 			mPreviousTime = now;
-			mPreviousValue = Convert.ToDouble(value);
+			mPreviousValue = value;
 		}
 		return mValue;
 	}
@@ -188,19 +187,18 @@ public class Integral : ISerializable, IMathFunction
 
 	public double Calculate(double value)
 	{
-		double num = value;
 		DateTime now = DateTime.Now;
 		if (mPreviousTime > now)
 		{
 			mPreviousTime = now;
 		}
 		double totalSeconds = (now - mPreviousTime).TotalSeconds;
-		double num2 = num + mPreviousValue;
+		double num2 = value + mPreviousValue;
 		// For example, values 4 then 6 over 10 s add ConstantFactor * 10 * 10 / 2 = ConstantFactor
 		// * 50.
 		mValue += ConstantFactor * totalSeconds * num2 / 2.0;
 		mPreviousTime = now;
-		mPreviousValue = Convert.ToDouble(value);
+		mPreviousValue = value;
 		return mValue;
 	}
 }
