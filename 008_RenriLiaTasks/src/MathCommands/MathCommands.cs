@@ -121,9 +121,9 @@ public class Derivative : ISerializable, IMathFunction
 			double totalSeconds = (now - mPreviousTime).TotalSeconds;
 			if (totalSeconds > 0.0)
 			{
-				double num2 = value - mPreviousValue;
+				double change = value - mPreviousValue;
 				// For example, a change from 10 to 16 over 2 s gives 3.
-				mValue = num2 / totalSeconds;
+				mValue = change / totalSeconds;
 			}
 			mPreviousTime = now;
 			mPreviousValue = value;
@@ -193,10 +193,10 @@ public class Integral : ISerializable, IMathFunction
 			mPreviousTime = now;
 		}
 		double totalSeconds = (now - mPreviousTime).TotalSeconds;
-		double num2 = value + mPreviousValue;
+		double sum = value + mPreviousValue;
 		// For example, values 4 then 6 over 10 s add ConstantFactor * 10 * 10 / 2 = ConstantFactor
 		// * 50.
-		mValue += ConstantFactor * totalSeconds * num2 / 2.0;
+		mValue += ConstantFactor * totalSeconds * sum / 2.0;
 		mPreviousTime = now;
 		mPreviousValue = value;
 		return mValue;
