@@ -54,9 +54,7 @@ namespace RenriLia.Tasks.Loggers
             
             // The parent node is cast to CounterLog, so this node only works under a counter log;
             // any other parent throws InvalidCastException.
-            StatisticsData stats = ((CounterLog)Host.Parent.NodeObject).GetReportStatistics(startTime, endTime, detailLevel);
-            
-            return stats;
+            return ((CounterLog)Host.Parent.NodeObject).GetReportStatistics(startTime, endTime, detailLevel);
         }
 
         /// <summary>

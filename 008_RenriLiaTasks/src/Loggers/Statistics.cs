@@ -309,8 +309,7 @@ namespace RenriLia.Tasks.Loggers
         {
             // The parent must be an AnalogLog; CounterStatistics overrides this method to query a
             // CounterLog instead.
-            StatisticsData stats = ((AnalogLog)Host.Parent.NodeObject).GetReportStatistics(startTime, endTime);
-            return stats;
+            return ((AnalogLog)Host.Parent.NodeObject).GetReportStatistics(startTime, endTime);
         }    
     }
 }

@@ -39,7 +39,7 @@ namespace RenriLia.Tasks.Common.DataLogger
                     // Minutes round down to a multiple of minuteRange, e.g. 10:37 with 15 gives
                     // 10:30. A value of 60 or more gives the full hour. A value of 0 throws
                     // DivideByZeroException.
-                    int roundedMinute = minuteRange >= 60 ? 0 : ((int)dtToTrim.Minute / minuteRange * minuteRange);
+                    int roundedMinute = minuteRange >= 60 ? 0 : (dtToTrim.Minute / minuteRange * minuteRange);
                     retVal = new DateTime(dtToTrim.Year, dtToTrim.Month, dtToTrim.Day, dtToTrim.Hour, roundedMinute, 0);
                     break;
 
