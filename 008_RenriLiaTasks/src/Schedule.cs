@@ -125,19 +125,19 @@ namespace RenriLia.Tasks
                 schduledEventData = customValue.Value;
             }
 
-            var event1 = new ScheduleTimeEvent()
+            var timeEvent = new ScheduleTimeEvent()
             {
                 TaskName = Settings.ScheduleCommands?.FirstOrDefault()?.DisplayName,
                 Value = schduledEventData,
             };
             // A new event may default to a sun event type; its Time is filled from the Sun node so
             // the list sorts and displays correctly.
-            if (event1.ScheduleEventType != ScheduleEventType.Time)
+            if (timeEvent.ScheduleEventType != ScheduleEventType.Time)
             {
-                RefreshSunEventTimes(event1);
+                RefreshSunEventTimes(timeEvent);
             }
 
-            Settings.ScheduleTimeEvents.Add(event1);
+            Settings.ScheduleTimeEvents.Add(timeEvent);
             UpdateList();
         }
 

@@ -380,10 +380,10 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 			return;
 		}
 		// Critical alerts always require acknowledgement, whatever the setting says.
-		bool flag = AcknowledgmentRequired;
+		bool acknowledge = AcknowledgmentRequired;
 		if (MessageType == OutgoingMessageType.CriticalAlert)
 		{
-			flag = true;
+			acknowledge = true;
 		}
 		// A single id is shared by every recipient of one alert. Events instead get a fresh id for
 		// each call and never ask for acknowledgement.
@@ -394,11 +394,11 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 		{
 			if (MessageType == OutgoingMessageType.Alert)
 			{
-				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.Normal, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.Normal, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, acknowledge);
 			}
 			else if (MessageType == OutgoingMessageType.CriticalAlert)
 			{
-				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.AlarmSecurity, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
+				((DorroFen.Users)base.Host.UsersHost.NodeObject).SendEventMessage(EventType.AlarmSecurity, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, acknowledge);
 			}
 			if (MessageType == OutgoingMessageType.Event)
 			{
@@ -429,11 +429,11 @@ public class OutgoingMessage : NodeBase, IConvertSettings
 			{
 				if (MessageType == OutgoingMessageType.Alert)
 				{
-					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.Normal, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.Normal, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, acknowledge);
 				}
 				else if (MessageType == OutgoingMessageType.CriticalAlert)
 				{
-					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.AlarmSecurity, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, flag);
+					((DorroFen.User)person.ReferencedHost.NodeObject).SendEventMessage(EventType.AlarmSecurity, Subject, Image, Text, Sound, TTSText, TTSDelay, guid, acknowledge);
 				}
 				if (MessageType == OutgoingMessageType.Event)
 				{

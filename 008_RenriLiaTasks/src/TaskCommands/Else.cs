@@ -138,13 +138,13 @@ public class Else : TaskCommandHolderBase
             foreach (TaskCommandBase command in CommandList)
             {
                 // execute command or associate nested else command with previous if
-                Else command2 = command as Else;
-                if (command2 != null)
+                Else elseCommand = command as Else;
+                if (elseCommand != null)
                 {
                     // execute nested Else if preceding condition was not met otherwise continue
                     if (lastExecutedIfCommand is If i)
                     {
-                        ExecuteResult result = command2.ExecuteElse(i);
+                        ExecuteResult result = elseCommand.ExecuteElse(i);
                         // Any result other than Continue, such as Abort or Restart, stops this
                         // block and is passed up to the caller.
                         if (result != ExecuteResult.Continue)

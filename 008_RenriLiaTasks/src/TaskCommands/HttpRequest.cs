@@ -22,10 +22,10 @@ public class HttpRequest : TaskCommandBase
     private string password;
     private bool useBasicAuth;
     private int timeout;
-    private CMString httpString2;
+    private CMString httpString;
     private string[] headers;
     private string contentType;
-    private CMString data2;
+    private CMString postData;
 
     /// <summary>
     /// The timeout is in milliseconds and is passed to HttpClient.Timeout by Get and Post. An
@@ -75,7 +75,7 @@ public class HttpRequest : TaskCommandBase
     /// Http request
     /// </summary>
     [SettingInfo(DisplayName="URL", Description="Http request string. Parameters '%u' and '%p' can be used to insert username and password into the url string.", OldSerName = "HttpString2")]
-    public CMString URL { get => httpString2; set { httpString2 = value; OnPropertyChanged("URL");}}
+    public CMString URL { get => httpString; set { httpString = value; OnPropertyChanged("URL");}}
     
     /// <summary>
     /// Custom POST headers, one per line
@@ -93,7 +93,7 @@ public class HttpRequest : TaskCommandBase
     /// Data to post with request
     /// </summary>
     [SettingInfo(DisplayName = "POST Data", Description = "Data to POST with request.", OldSerName = "Data2")]
-    public CMString POSTData { get => data2; set { data2 = value; OnPropertyChanged("POSTData");}}
+    public CMString POSTData { get => postData; set { postData = value; OnPropertyChanged("POSTData");}}
     
     #region ExecuteCommand
 

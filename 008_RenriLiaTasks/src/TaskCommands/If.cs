@@ -488,13 +488,13 @@ public class If : TaskCommandHolderBase
         foreach (TaskCommandBase command in CommandList)
         {
             // execute command or associate nested else command with previous if
-            Else command2 = command as Else;
-            if (command2 != null)
+            Else elseCommand = command as Else;
+            if (elseCommand != null)
             {
                 // execute nested Else if preceding condition was not met otherwise continue
                 if (lastExecutedCommand is If i)
                 {
-                    ExecuteResult result = command2.ExecuteElse(i);
+                    ExecuteResult result = elseCommand.ExecuteElse(i);
                     if (result != ExecuteResult.Continue)
                     {
                         return result;

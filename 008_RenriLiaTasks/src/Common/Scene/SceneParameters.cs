@@ -149,21 +149,21 @@ namespace RenriLia.Tasks.Common.Scene
             // position.
             foreach (var value in this.Values)
             {
-                SceneValue temp = settings.Values[Values.IndexOf(value)];
+                SceneValue storedValue = settings.Values[Values.IndexOf(value)];
                 // Entries whose object names differ are left untouched.
-                if (value.Reference.ObjectName == temp.Reference.ObjectName)
+                if (value.Reference.ObjectName == storedValue.Reference.ObjectName)
                 {
-                    value.Enabled = temp.Enabled;
+                    value.Enabled = storedValue.Enabled;
                     if (value.Reference.PropertyType == typeof(BOSEnum))
                     {
-                        BOSEnum temp1;
-                        temp1 = (BOSEnum)value.Reference.Value;
-                        BOSEnum temp2;
-                        temp2 = (BOSEnum)temp.Value;
+                        BOSEnum liveEnum;
+                        liveEnum = (BOSEnum)value.Reference.Value;
+                        BOSEnum storedEnum;
+                        storedEnum = (BOSEnum)storedValue.Value;
                         
                         // Status values come from the live reference and Mode comes from the
                         // stored scene.
-                        value.Value = new BOSEnum() { StatusValues = temp1.StatusValues, Mode = temp2.Mode };
+                        value.Value = new BOSEnum() { StatusValues = liveEnum.StatusValues, Mode = storedEnum.Mode };
                     }
                     else if (value.Reference.PropertyType != null)
                     {
@@ -172,7 +172,7 @@ namespace RenriLia.Tasks.Common.Scene
                             // The Nullable wrapper is removed because Convert.ChangeType cannot
                             // target a Nullable type.
                             var t = Nullable.GetUnderlyingType(value.Reference.PropertyType) ?? value.Reference.PropertyType;
-                            value.Value = Convert.ChangeType(temp.Value, t);
+                            value.Value = Convert.ChangeType(storedValue.Value, t);
                         }
                         catch (Exception)
                         {
