@@ -335,22 +335,22 @@ namespace TelvaZo.Common
         public override void SetTemplate(IThemeControl ctl, bool image)
         {
             base.SetTemplate(ctl, image);
-            ButtonWithStatusBase obj = (ButtonWithStatusBase)ctl;
+            ButtonWithStatusBase template = (ButtonWithStatusBase)ctl;
 
-            BackColorTrue = obj.BackColorTrue;
-            ShowStatusLight = obj.ShowStatusLight;
-            StatusLightColorOn = obj.StatusLightColorOn;
-            StatusLightColorOff = obj.StatusLightColorOff;
-            TextColorTrue = obj.TextColorTrue;
-            ImageTrue = obj.ImageTrue;
-            ShowFilledOnImage = obj.ShowFilledOnImage;
-            TextTrue = obj.TextTrue;
-            TextFalse = obj.TextFalse;
+            BackColorTrue = template.BackColorTrue;
+            ShowStatusLight = template.ShowStatusLight;
+            StatusLightColorOn = template.StatusLightColorOn;
+            StatusLightColorOff = template.StatusLightColorOff;
+            TextColorTrue = template.TextColorTrue;
+            ImageTrue = template.ImageTrue;
+            ShowFilledOnImage = template.ShowFilledOnImage;
+            TextTrue = template.TextTrue;
+            TextFalse = template.TextFalse;
 
-            ShowStatusText = obj.ShowStatusText;
-            StatusColorOff = obj.StatusColorOff;
-            StatusColorOn = obj.StatusColorOn;
-            StatusDisplay = obj.StatusDisplay;
+            ShowStatusText = template.ShowStatusText;
+            StatusColorOff = template.StatusColorOff;
+            StatusColorOn = template.StatusColorOn;
+            StatusDisplay = template.StatusDisplay;
         }
 
         private StatusDisplayType statusDisplay;

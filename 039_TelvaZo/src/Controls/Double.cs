@@ -436,25 +436,25 @@ namespace TelvaZo.Controls
             base.SetTemplate(ctl, image);
             // The cast assumes the template is a Double; any other IThemeControl throws
             // InvalidCastException after the base template has already been applied.
-            Double ctl2 = (Double)ctl;
+            Double template = (Double)ctl;
             // ControlType is copied first so its dependent visibility flags are current before the
             // filtered properties below are copied.
-            this.ControlType = ctl2.ControlType;
-            this.Unit = ctl2.Unit;
-            this.DecimalPlaces = ctl2.DecimalPlaces;
-            this.DeltaValue = ctl2.DeltaValue;
-            this.MaxValue = ctl2.MaxValue;
-            this.MinValue = ctl2.MinValue;
-            this.ArrowColor = ctl2.ArrowColor;
-            this.ArrowOffset = ctl2.ArrowOffset;
-            this.EndArrowWidth = ctl2.EndArrowWidth;
-            this.InverseArrow = ctl2.InverseArrow;
-            this.StatusBarMin = ctl2.StatusBarMin;
-            this.StatusBarMax = ctl2.StatusBarMax;
-            this.ShowValue = ctl2.ShowValue;
+            this.ControlType = template.ControlType;
+            this.Unit = template.Unit;
+            this.DecimalPlaces = template.DecimalPlaces;
+            this.DeltaValue = template.DeltaValue;
+            this.MaxValue = template.MaxValue;
+            this.MinValue = template.MinValue;
+            this.ArrowColor = template.ArrowColor;
+            this.ArrowOffset = template.ArrowOffset;
+            this.EndArrowWidth = template.EndArrowWidth;
+            this.InverseArrow = template.InverseArrow;
+            this.StatusBarMin = template.StatusBarMin;
+            this.StatusBarMax = template.StatusBarMax;
+            this.ShowValue = template.ShowValue;
             // SliderSetterType is copied last, so its status bar colour adjustment sees the values
             // already copied above.
-            this.SliderSetterType = ctl2.SliderSetterType;
+            this.SliderSetterType = template.SliderSetterType;
 
         }
         #endregion

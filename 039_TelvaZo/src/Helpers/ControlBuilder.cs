@@ -217,10 +217,10 @@ namespace TelvaZo.Helpers
                 linkControl.TargetPanel = panel;
                 linkControl.Text = objectName;
 
-                var o = host.BuildingNode.GetNode(objectPath, true);
-                if (o != null)
+                var nodeHost = host.BuildingNode.GetNode(objectPath, true);
+                if (nodeHost != null)
                 {
-                    ((ButtonBase)ctrl).Image = (ImageReference)o.GetSetting("Image");
+                    ((ButtonBase)ctrl).Image = (ImageReference)nodeHost.GetSetting("Image");
                 }
             }
 

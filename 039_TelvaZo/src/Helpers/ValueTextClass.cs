@@ -109,8 +109,8 @@ namespace TelvaZo.Helpers
         /// </summary>
         public int CompareTo(object obj)
         {
-            double value2 = ((ValueTextClass)obj).Value;
-            return Value.CompareTo(value2);
+            double otherValue = ((ValueTextClass)obj).Value;
+            return Value.CompareTo(otherValue);
         }        
         #endregion        
     }
