@@ -60,30 +60,30 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Value", Category = "\t\t\t\t\t\t\t\t\t\t\t\tValue", Description = "Object's value controlled by this user control.", TemplateIgnore = true, OldSerName = "CMObjectPropertyName")]
         public ThemeValueReference ObjectValue
         {
-            get => gs;
+            get => objectValue;
             set
             {
-                gs = value;
+                objectValue = value;
                 OnPropertyChanged("ObjectValue");
             }
         }
         [SettingInfo(Hidden = true)]
         public bool HasTemplate
         {
-            get => gt;
+            get => hasTemplate;
             set
             {
-                gt = value;
+                hasTemplate = value;
                 OnPropertyChanged("HasTemplate");
             }
         }
         [SettingInfo(DisplayName = "Template", Category = "\t\t\t\t\t\t\t\t\t\t\t\tValue", Description = "Object's value controlled by this user control.", Editor = "Theme.TypeEditors.ValueSettingsTypeEditor", TemplateIgnore = true)]
         public string ValueTemplate
         {
-            get => gu;
+            get => valueTemplate;
             set
             {
-                gu = value;
+                valueTemplate = value;
                 OnPropertyChanged("ValueTemplate");
             }
         }
@@ -109,9 +109,9 @@ namespace TelvaZo.Common
 
         #region Private Fields
 
-        private ThemeValueReference gs;
-        private bool gt;
-        private string gu;
+        private ThemeValueReference objectValue;
+        private bool hasTemplate;
+        private string valueTemplate;
 
         #endregion Private Fields
     }

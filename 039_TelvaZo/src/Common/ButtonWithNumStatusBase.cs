@@ -120,12 +120,12 @@ namespace TelvaZo.Common
         [SettingInfo(Hidden = true)]
         public virtual bool ShowStatusBarSettings
         {
-            get => gv;
+            get => showStatusBarSettings;
             // The slider handle, colour change, fore colour and gradient visibility flags are
             // computed from this value, so their notifications are raised here as well.
             set
             {
-                gv = value;
+                showStatusBarSettings = value;
                 OnPropertyChanged("ShowSliderHandleSetting");
                 OnPropertyChanged("ShowChangeColorSettings");
                 OnPropertyChanged("ShowStatusBarForeColor");
@@ -141,10 +141,10 @@ namespace TelvaZo.Common
         [SettingInfo(Hidden = true)]
         public virtual bool ShowBarSetting
         {
-            get => gw;
+            get => showBarSetting;
             set
             {
-                gw = value;
+                showBarSetting = value;
                 OnPropertyChanged("ShowBarSetting");
             }
         }
@@ -178,10 +178,10 @@ namespace TelvaZo.Common
         /// </summary>
         public Color BackColorTrue
         {
-            get => gx;
+            get => backColorTrue;
             set
             {
-                gx = value;
+                backColorTrue = value;
                 OnPropertyChanged("BackColorTrue");
             }
         }
@@ -191,10 +191,10 @@ namespace TelvaZo.Common
         [SettingInfo(Hidden = true)]
         public Color TextColorTrue
         {
-            get => gy;
+            get => textColorTrue;
             set
             {
-                gy = value;
+                textColorTrue = value;
                 OnPropertyChanged("TextColorTrue");
             }
         }
@@ -224,10 +224,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Show Text", Category = "\tStatus", Description = "Show status text on button.", FilterPropertyName = "ShowStatusTextSetting", FilterPropertyValue = true)]
         public bool ShowStatusText
         {
-            get => gz;
+            get => showStatusText;
             set
             {
-                gz = value;
+                showStatusText = value;
                 OnPropertyChanged("ShowStatusText");
             }
         }
@@ -237,10 +237,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Status Values", Category = "\tStatus", Description = "Text descriptions corresponding to controlled property's values.", Editor = "Theme.TypeEditors.ValueTextClassTypeEditor", OldSerName = "ValueTextArray")]
         public List<ValueTextClass> StatusValues
         {
-            get => ha;
+            get => statusValues;
             set
             {
-                ha = value;
+                statusValues = value;
                 OnPropertyChanged("StatusValues");
             }
         }
@@ -250,10 +250,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Show Bar", Category = "\tStatus", Description = "Show status bar.", FilterPropertyName = "ShowBarSetting", FilterPropertyValue = true)]
         public bool ShowStatusBar
         {
-            get => hb;
+            get => showStatusBar;
             set
             {
-                hb = value;
+                showStatusBar = value;
                 OnPropertyChanged("ShowStatusBar");
             }
         }
@@ -264,10 +264,10 @@ namespace TelvaZo.Common
         [Browsable(true)]
         public int StatusBarSteps
         {
-            get => hc;
+            get => statusBarSteps;
             set
             {
-                hc = value;
+                statusBarSteps = value;
                 OnPropertyChanged("StatusBarSteps");
             }
         }
@@ -277,10 +277,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Bar Type", Category = "\tStatus", Description = "Order of displayed values on PercentSetter's form.", FilterPropertyName = "ShowBarType", FilterPropertyValue = true, TemplateSettable = true)]
         public BarType PercentBarType
         {
-            get => hd;
+            get => percentBarType;
             set
             {
-                hd = value;
+                percentBarType = value;
                 OnPropertyChanged("PercentBarType");
             }
         }
@@ -290,10 +290,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Slider Handle", Category = "\tStatus", Description = "Show slider handle", FilterPropertyName = "ShowSliderHandleSetting", FilterPropertyValue = true, TemplateSettable = true)]
         public bool SliderHandle
         {
-            get => he;
+            get => sliderHandle;
             set
             {
-                he = value;
+                sliderHandle = value;
                 OnPropertyChanged("SliderHandle");
             }
         }
@@ -303,10 +303,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Form Slider Handle", Category = "\tStatus", Description = "Use custom color for round slider handle.", FilterPropertyName = "ShowFormSliderHandleSetting", FilterPropertyValue = true, TemplateSettable = true)]
         public bool FormSliderHandle
         {
-            get => hf;
+            get => formSliderHandle;
             set
             {
-                hf = value;
+                formSliderHandle = value;
                 // The handle colour setting is visible only when this flag is set, so its
                 // visibility is refreshed first.
                 OnPropertyChanged("ShowHandleColorSetting");
@@ -319,10 +319,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Read Only", Category = "\tStatus", Description = "Show round slider as read-only gauge.", FilterPropertyName = "ShowRoundSliderSetting", FilterPropertyValue = true, TemplateSettable = true)]
         public bool ReadOnly
         {
-            get => hg;
+            get => readOnly;
             set
             {
-                hg = value;
+                readOnly = value;
                 OnPropertyChanged("ReadOnly");
             }
         }
@@ -348,10 +348,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Bar Background Color", Category = "\tStatus", Description = "Icon color for value false.", FilterPropertyName = "ShowStatusBarSettings", FilterPropertyValue = true, TemplateSettable = true, OldSerName = "StatusLightColorOff")]
         public Color StatusBarBackColor
         {
-            get => hh;
+            get => statusBarBackColor;
             set
             {
-                hh = value;
+                statusBarBackColor = value;
                 OnPropertyChanged("StatusBarBackColor");
             }
         }
@@ -361,10 +361,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Bar Foreground / Gradient End Color", Category = "\tStatus", Description = "Solid status bar color, or end color when a gradient is enabled.", FilterPropertyName = "ShowStatusBarForeColor", FilterPropertyValue = true, TemplateSettable = true, OldSerName = "StatusLightColorOn")]
         public Color StatusBarForeColor
         {
-            get => hi;
+            get => statusBarForeColor;
             set
             {
-                hi = value;
+                statusBarForeColor = value;
                 OnPropertyChanged("StatusBarForeColor");
             }
         }
@@ -374,10 +374,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Form Slider Handle Color", Category = "\tStatus", Description = "Color for round slider handle.", FilterPropertyName = "ShowHandleColorSetting", FilterPropertyValue = true, TemplateSettable = true)]
         public Color HandleColor
         {
-            get => hj;
+            get => handleColor;
             set
             {
-                hj = value;
+                handleColor = value;
                 OnPropertyChanged("HandleColor");
             }
         }
@@ -432,10 +432,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Gradient Start Color", Category = "\tStatus", Description = "Start of gradient color.", FilterPropertyName = "ShowGradientStart", FilterPropertyValue = true, TemplateSettable = true)]
         public Color StatusBarGradientStartColor
         {
-            get => hk;
+            get => statusBarGradientStartColor;
             set
             {
-                hk = value;
+                statusBarGradientStartColor = value;
                 OnPropertyChanged("StatusBarGradientStartColor");
             }
         }
@@ -445,10 +445,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Gradient Middle Color", Category = "\tStatus", Description = "Middle of gradient color.", FilterPropertyName = "ShowGradientMiddle", FilterPropertyValue = true, TemplateSettable = true)]
         public Color StatusBarGradientMiddleColor
         {
-            get => hl;
+            get => statusBarGradientMiddleColor;
             set
             {
-                hl = value;
+                statusBarGradientMiddleColor = value;
                 OnPropertyChanged("StatusBarGradientMiddleColor");
             }
         }
@@ -458,10 +458,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Change Back Color", Category = "\tStatus", FilterPropertyName = "ShowChangeColorSettings", FilterPropertyValue = true)]
         public bool ChangeBackColor
         {
-            get => hm;
+            get => changeBackColor;
             set
             {
-                hm = value;
+                changeBackColor = value;
                 OnPropertyChanged("ChangeBackColor");
             }
         }
@@ -471,10 +471,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Change Text Color", Category = "\tStatus", FilterPropertyName = "ShowChangeColorSettings", FilterPropertyValue = true)]
         public bool ChangeTextColor
         {
-            get => hn;
+            get => changeTextColor;
             set
             {
-                hn = value;
+                changeTextColor = value;
                 OnPropertyChanged("ChangeTextColor");
             }
         }
@@ -484,10 +484,10 @@ namespace TelvaZo.Common
         [SettingInfo(DisplayName = "Update Values While Sliding", Category = "Operation", Description = "The percent slider sends values while sliding.", FilterPropertyName = "ShowStatusBarSettings", FilterPropertyValue = true, TemplateSettable = true)]
         public bool UpdateValuesWhileSliding
         {
-            get => ho;
+            get => updateValuesWhileSliding;
             set
             {
-                ho = value;
+                updateValuesWhileSliding = value;
                 OnPropertyChanged("UpdateValuesWhileSliding");
             }
         }
@@ -623,26 +623,26 @@ namespace TelvaZo.Common
 
         private GradientType _gradientType;
         private int _arcSize;
-        private bool gv;
-        private bool gw;
-        private Color gx;
-        private Color gy;
-        private bool gz;
-        private List<ValueTextClass> ha;
-        private bool hb;
-        private int hc;
-        private BarType hd;
-        private bool he;
-        private bool hf;
-        private bool hg;
-        private Color hh;
-        private Color hi;
-        private Color hj;
-        private Color hk;
-        private Color hl;
-        private bool hm;
-        private bool hn;
-        private bool ho;
+        private bool showStatusBarSettings;
+        private bool showBarSetting;
+        private Color backColorTrue;
+        private Color textColorTrue;
+        private bool showStatusText;
+        private List<ValueTextClass> statusValues;
+        private bool showStatusBar;
+        private int statusBarSteps;
+        private BarType percentBarType;
+        private bool sliderHandle;
+        private bool formSliderHandle;
+        private bool readOnly;
+        private Color statusBarBackColor;
+        private Color statusBarForeColor;
+        private Color handleColor;
+        private Color statusBarGradientStartColor;
+        private Color statusBarGradientMiddleColor;
+        private bool changeBackColor;
+        private bool changeTextColor;
+        private bool updateValuesWhileSliding;
         private int _roundSliderLabels;
 
         #endregion Private Fields
