@@ -595,26 +595,26 @@ namespace TelvaZo.Common
             base.SetTemplate(ctl, image);
             // StatusValues, ChangeBackColor, ChangeTextColor and the true colours are not copied
             // here.
-            var me = ctl as ButtonWithNumStatusBase;
-            ReadOnly = me.ReadOnly;
-            ShowStatusBar = me.ShowStatusBar;
-            StatusBarForeColor = me.StatusBarForeColor;
-            StatusBarBackColor = me.StatusBarBackColor;
-            ShowStatusText = me.ShowStatusText;
+            var template = ctl as ButtonWithNumStatusBase;
+            ReadOnly = template.ReadOnly;
+            ShowStatusBar = template.ShowStatusBar;
+            StatusBarForeColor = template.StatusBarForeColor;
+            StatusBarBackColor = template.StatusBarBackColor;
+            ShowStatusText = template.ShowStatusText;
             // Copied raw; it is snapped to a divisor of 100 only when OnInit runs.
-            StatusBarSteps = me.StatusBarSteps;
-            PercentBarType = me.PercentBarType;
-            SliderHandle = me.SliderHandle;
-            FormSliderHandle = me.FormSliderHandle;
-            HandleColor = me.HandleColor;
+            StatusBarSteps = template.StatusBarSteps;
+            PercentBarType = template.PercentBarType;
+            SliderHandle = template.SliderHandle;
+            FormSliderHandle = template.FormSliderHandle;
+            HandleColor = template.HandleColor;
             // Assigned before RoundSliderLabels; the label setter clamps only to 1..30, so the arc
             // limit is re-applied in OnInit.
-            ArcSize = me.ArcSize;
-            GradientType = me.GradientType;
-            UpdateValuesWhileSliding = me.UpdateValuesWhileSliding;
-            RoundSliderLabels = me.RoundSliderLabels;
-            StatusBarGradientStartColor = me.StatusBarGradientStartColor;
-            StatusBarGradientMiddleColor = me.StatusBarGradientMiddleColor;
+            ArcSize = template.ArcSize;
+            GradientType = template.GradientType;
+            UpdateValuesWhileSliding = template.UpdateValuesWhileSliding;
+            RoundSliderLabels = template.RoundSliderLabels;
+            StatusBarGradientStartColor = template.StatusBarGradientStartColor;
+            StatusBarGradientMiddleColor = template.StatusBarGradientMiddleColor;
         }
 
         #endregion Public Methods
