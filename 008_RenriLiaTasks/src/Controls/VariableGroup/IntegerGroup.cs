@@ -314,20 +314,20 @@ namespace RenriLia.Tasks.Controls.VariableGroup
         public override void SetTemplate(IThemeControl ctl, bool image)
         {
             base.SetTemplate(ctl, image);
-            var grp = (Integer)ctl;
+            var template = (Integer)ctl;
 
             // ControlType is copied first, so the filter flags it raises are current before the
             // dependent values arrive.
-            ControlType = grp.ControlType;
-            Unit = grp.Unit;
-            DeltaValue = grp.DeltaValue;
-            MaxValue = grp.MaxValue;
-            MinValue = grp.MinValue;
-            PercentBarType = grp.PercentBarType;
-            FixedValue = grp.FixedValue;
-            UpdateValuesWhileSliding = grp.UpdateValuesWhileSliding;
-            SliderSetterType = grp.SliderSetterType;
-            ShowValue = grp.ShowValue;
+            ControlType = template.ControlType;
+            Unit = template.Unit;
+            DeltaValue = template.DeltaValue;
+            MaxValue = template.MaxValue;
+            MinValue = template.MinValue;
+            PercentBarType = template.PercentBarType;
+            FixedValue = template.FixedValue;
+            UpdateValuesWhileSliding = template.UpdateValuesWhileSliding;
+            SliderSetterType = template.SliderSetterType;
+            ShowValue = template.ShowValue;
         }
 
         #endregion Settings
