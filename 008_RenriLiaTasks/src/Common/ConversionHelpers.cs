@@ -90,9 +90,9 @@ namespace RenriLia.Tasks.Common
         {
             if (value == null) return 0d;
 
-            if (value is bool s)
+            if (value is bool boolean)
             {
-                return s ? 1 : 0;
+                return boolean ? 1 : 0;
             }
 
             if (value is BOSEnum be)
@@ -100,10 +100,10 @@ namespace RenriLia.Tasks.Common
                 return be.Mode;
             }
 
-            if (value is DateTime timeEvent)
+            if (value is DateTime dateTime)
             {
                 // DateTime maps to ticks, counted in 100 ns units. One second is 10,000,000.
-                return timeEvent.Ticks;
+                return dateTime.Ticks;
             }
 
             if (value is TimeSpan timeSpan)
