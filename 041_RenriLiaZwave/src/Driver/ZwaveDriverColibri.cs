@@ -257,8 +257,8 @@ namespace RenriLia.Zwave.Driver
                         byte destinationNodeId = data[6];
                         byte ackRssi = data[8];
 
-                        byte[] upd = data.ToList().GetRange(9, length).ToArray();
-                        await StatusReceivedAsync(new ZwaveStatus(destinationNodeId, ackRssi, upd));
+                        byte[] transmitData = data.ToList().GetRange(9, length).ToArray();
+                        await StatusReceivedAsync(new ZwaveStatus(destinationNodeId, ackRssi, transmitData));
                         break;
 
                     default:

@@ -206,10 +206,10 @@ namespace RenriLia.Zwave.Commands.Application
         private bool OnMeterCmdReport(byte[] data)
         {
             int meterType = (data[1] & 0x0F);
-            byte tmp1 = (byte)((data[1] & 0x80) >> 7);
+            byte scaleHighBit = (byte)((data[1] & 0x80) >> 7);
             // The scale is split across two bytes: bits 3..4 of the third byte plus bit 7 of the
             // second as the high bit, so 0x80 with 0x08 gives scale 5.
-            int meterScale = ((data[2] & 0x18) >> 3) | (tmp1 << 2);
+            int meterScale = ((data[2] & 0x18) >> 3) | (scaleHighBit << 2);
 
             if (meterType == (int)MeterType && meterScale == MeterScale)
             {

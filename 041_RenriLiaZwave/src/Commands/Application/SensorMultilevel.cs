@@ -207,10 +207,10 @@ public class SensorMultilevel : CommandClassValue
 				}
 				if ((data[i] & (1 << j)) != 0)
 				{
-					int num = (i - 1) * 8 + j + 1;
-					if (!supportedSensors.Contains((SensorTypes)num))
+					int sensorTypeId = (i - 1) * 8 + j + 1;
+					if (!supportedSensors.Contains((SensorTypes)sensorTypeId))
 					{
-						supportedSensors.Add((SensorTypes)num);
+						supportedSensors.Add((SensorTypes)sensorTypeId);
 					}
 				}
 			}
@@ -246,62 +246,62 @@ public class SensorMultilevel : CommandClassValue
 		{
 			return true;
 		}
-		byte b = data[1];
+		byte reportedType = data[1];
 		// Before version 5 the reported type is not compared with SensorType. Units still follow
-		// the reported type b.
-		if ((int)SensorType == b || Version < 5)
+		// the reported type.
+		if ((int)SensorType == reportedType || Version < 5)
 		{
-			byte[] array = new byte[data.Length - 2];
-			int num = 0;
+			byte[] valueData = new byte[data.Length - 2];
+			int index = 0;
 			for (int i = 2; i < data.Length; i++)
 			{
-				array[num] = data[i];
-				num++;
+				valueData[index] = data[i];
+				index++;
 			}
 			// Bits 0-2 give the size in bytes, bits 3-4 the scale and bits 5-7 the decimal places.
 			// For example, 0x22 gives size 2, scale 0 and precision 1.
-			int num2 = array[0] & 0x7;
-			int num3 = (array[0] & 0xE0) >> 5;
-			int num4 = (array[0] & 0x18) >> 3;
-			string sensorUnits = GetSensorUnits((SensorTypes)b, num4);
-			byte b2 = 1;
-			uint num5 = 0u;
+			int size = valueData[0] & 0x7;
+			int precision = (valueData[0] & 0xE0) >> 5;
+			int scale = (valueData[0] & 0x18) >> 3;
+			string sensorUnits = GetSensorUnits((SensorTypes)reportedType, scale);
+			byte offset = 1;
+			uint rawValue = 0u;
 			// Value bytes are big-endian. If the frame is shorter than the size, the bytes still
 			// missing leave zeros in the low end.
-			for (int num6 = 0; num6 < num2; num6++)
+			for (int byteIndex = 0; byteIndex < size; byteIndex++)
 			{
-				num5 <<= 8;
-				if (num6 + b2 >= array.Length)
+				rawValue <<= 8;
+				if (byteIndex + offset >= valueData.Length)
 				{
 					break;
 				}
-				num5 |= array[num6 + b2];
+				rawValue |= valueData[byteIndex + offset];
 			}
 			// Reading the hex back at the frame's width makes sizes 1 and 2 signed. For example,
 			// FF38 with size 2 gives -200, and precision 1 turns that into -20.0. Sizes 0 and
 			// above 4 leave the value at 0.
-			string text = num5.ToString("X");
-			int num7 = 0;
-			if (num2 == 1)
+			string hex = rawValue.ToString("X");
+			int signedValue = 0;
+			if (size == 1)
 			{
-				num7 = Convert.ToSByte(text, 16);
+				signedValue = Convert.ToSByte(hex, 16);
 			}
-			else if (num2 == 2)
+			else if (size == 2)
 			{
-				num7 = Convert.ToInt16(text, 16);
+				signedValue = Convert.ToInt16(hex, 16);
 			}
-			else if (num2 <= 4)
+			else if (size <= 4)
 			{
-				num7 = Convert.ToInt32(text, 16);
+				signedValue = Convert.ToInt32(hex, 16);
 			}
-			double num8;
-			if (num3 != 0)
+			double scaledValue;
+			if (precision != 0)
 			{
-				num8 = (double)num7 / Math.Pow(10.0, num3);
+				scaledValue = (double)signedValue / Math.Pow(10.0, precision);
 			}
 			else
 			{
-				num8 = num7;
+				scaledValue = signedValue;
 			}
 			// The unit is written only once and UnitSet is persisted, so a later change of scale
 			// does not update the unit shown.
@@ -310,7 +310,7 @@ public class SensorMultilevel : CommandClassValue
 				base.Host.SetValueSetting("Value", "Unit", sensorUnits);
 				UnitSet = true;
 			}
-			mValue = num8;
+			mValue = scaledValue;
 			base.Host.ForcePropertyChange("Value");
 			SetConfigured();
 		}
@@ -319,12 +319,12 @@ public class SensorMultilevel : CommandClassValue
 
 	private string GetSensorUnits(SensorTypes sensorType, int scale)
 	{
-		string[] array = new string[3] { "l", "cbm", "gal" };
-		string[] array2 = new string[3] { "m", "cm", "ft" };
-		string[] array3 = new string[3] { "%", "deg N", "deg S" };
-		string[] array4 = new string[4] { "mercalli", "EU macroseismic", "liedu", "shindo" };
-		string[] array5 = new string[4] { "local", "moment", "surface wave", "body wave" };
-		string[] array6 = new string[4] { "%", "content", "k ohms", "water activity" };
+		string[] tankCapacityUnits = new string[3] { "l", "cbm", "gal" };
+		string[] distanceUnits = new string[3] { "m", "cm", "ft" };
+		string[] anglePositionUnits = new string[3] { "%", "deg N", "deg S" };
+		string[] seismicIntensityUnits = new string[4] { "mercalli", "EU macroseismic", "liedu", "shindo" };
+		string[] seismicMagnitudeUnits = new string[4] { "local", "moment", "surface wave", "body wave" };
+		string[] moistureUnits = new string[4] { "%", "content", "k ohms", "water activity" };
 		// Scale picks the unit. For two-unit types any nonzero scale gives the second unit, and
 		// types not listed give an empty string.
 		switch (sensorType)
@@ -428,11 +428,11 @@ public class SensorMultilevel : CommandClassValue
 			}
 			return "cfm";
 		case SensorTypes.TankCapacity:
-			return UnitAt(array, scale);
+			return UnitAt(tankCapacityUnits, scale);
 		case SensorTypes.Distance:
-			return UnitAt(array2, scale);
+			return UnitAt(distanceUnits, scale);
 		case SensorTypes.AnglePosition:
-			return UnitAt(array3, scale);
+			return UnitAt(anglePositionUnits, scale);
 		case SensorTypes.Rotation:
 			if (scale == 0)
 			{
@@ -452,9 +452,9 @@ public class SensorMultilevel : CommandClassValue
 			}
 			return "F";
 		case SensorTypes.SeismicIntensity:
-			return UnitAt(array4, scale);
+			return UnitAt(seismicIntensityUnits, scale);
 		case SensorTypes.SeismicMagnitude:
-			return UnitAt(array5, scale);
+			return UnitAt(seismicMagnitudeUnits, scale);
 		case SensorTypes.Ultraviolet:
 			return "";
 		case SensorTypes.ElectricalResistivity:
@@ -468,7 +468,7 @@ public class SensorMultilevel : CommandClassValue
 			}
 			return "dBA";
 		case SensorTypes.Moisture:
-			return UnitAt(array6, scale);
+			return UnitAt(moistureUnits, scale);
 		}
 	}
 

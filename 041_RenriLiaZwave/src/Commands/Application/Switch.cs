@@ -137,11 +137,11 @@ public class Switch : CommandClassValueSet
 	{
 		if (value is bool)
 		{
-			bool num = (bool)value;
+			bool state = (bool)value;
 			// A change is only raised when the state really flips.
-			if (mValue != num)
+			if (mValue != state)
 			{
-				mValue = num;
+				mValue = state;
 				base.Host.ForcePropertyChange("Value");
 			}
 		}

@@ -88,28 +88,28 @@ namespace RenriLia.Zwave.Commands.Encapsulation
             if (Value.IsComplete == true)
             {
                 Node.MultinstanceValue = Value;
-                foreach (var ep2 in Value.EndpointList)
+                foreach (var endpointEntry in Value.EndpointList)
                 {
-                    foreach (var cls in ep2.Classes)
+                    foreach (var cls in endpointEntry.Classes)
                     {
-                        var cc = Node.ValueNodes.FirstOrDefault(x => x.CommandClassId == cls && x.Instance == ep2.EndPoint);
+                        var cc = Node.ValueNodes.FirstOrDefault(x => x.CommandClassId == cls && x.Instance == endpointEntry.EndPoint);
                         if (cc == null)
                         {
-                            var cc2 = Node.ValueNodes.FirstOrDefault(x => x.CommandClassId == cls && x.Instance == 0);
-                            if (cc2 != null)
+                            var rootValue = Node.ValueNodes.FirstOrDefault(x => x.CommandClassId == cls && x.Instance == 0);
+                            if (rootValue != null)
                             {
-                                cc2.Instance = (byte)ep2.EndPoint;
-                                cc2.Host.ForcePropertyChange(nameof(CommandClassValue.Instance));
-                                cc2.Host.Rename(cc2.Host.Name + " " + cc2.Instance);
+                                rootValue.Instance = (byte)endpointEntry.EndPoint;
+                                rootValue.Host.ForcePropertyChange(nameof(CommandClassValue.Instance));
+                                rootValue.Host.Rename(rootValue.Host.Name + " " + rootValue.Instance);
                             }
                             else
                             {
-                                var b = Helpers.CommandClassHelper.CreateValueNode(cls, Node);
-                                if (b is CommandClassValue bb)
+                                var created = Helpers.CommandClassHelper.CreateValueNode(cls, Node);
+                                if (created is CommandClassValue createdValue)
                                 {
-                                    bb.Instance = (byte)ep2.EndPoint;
-                                    Node.Host.AddSubnode(b.Name + " " + bb.Instance, bb);
-                                    Node.AddCommandClass(bb);
+                                    createdValue.Instance = (byte)endpointEntry.EndPoint;
+                                    Node.Host.AddSubnode(created.Name + " " + createdValue.Instance, createdValue);
+                                    Node.AddCommandClass(createdValue);
                                 }
                             }
                         }

@@ -160,8 +160,8 @@ namespace RenriLia.Zwave.Commands.Management
                     if (data.Length > 4)
                     {
                         // For example, 7 bytes carry 3 node ids.
-                        int holder = data.Length - 4;
-                        agi.NumberOfAssocs = holder;
+                        int nodeCount = data.Length - 4;
+                        agi.NumberOfAssocs = nodeCount;
                         // Cleared only when the previous report said none follow, so a group split
                         // over several reports accumulates its nodes.
                         if (Value.LastNumOfReportsToFollow == 0)
@@ -169,7 +169,7 @@ namespace RenriLia.Zwave.Commands.Management
                             agi.NodeItemList.Clear();
                         }
 
-                        for (int d = 0; d < holder; d++)
+                        for (int d = 0; d < nodeCount; d++)
                         {
                             agi.NodeItemList.Add(new NodeItem((byte)data[d + 4], 0));
                         }

@@ -30,24 +30,24 @@ namespace RenriLia.Zwave.Driver.Commands
         {
 
             var result = "";
-            var valor = data[4];
+            var capabilities = data[4];
 
             // With a node ID server present the report lists SIS detail and skips the
             // primary/secondary wording; without one it says which role the stick has.
-            if ((valor & (int)ControllerCapabilities.NodeidServerPresent) != 0)
+            if ((capabilities & (int)ControllerCapabilities.NodeidServerPresent) != 0)
             {
                 result += "SIS Controller";
-                if ((valor & (int)ControllerCapabilities.IsSUC) != 0)
+                if ((capabilities & (int)ControllerCapabilities.IsSUC) != 0)
                 {
                     result += " - SUC Controller";
                 }
 
-                if ((valor & (int)ControllerCapabilities.OnOtherNetwork) != 0)
+                if ((capabilities & (int)ControllerCapabilities.OnOtherNetwork) != 0)
                 {
                     result += " - Using home ID from another network.";
                 }
 
-                if ((valor & (int)ControllerCapabilities.IsRealPrimary) != 0)
+                if ((capabilities & (int)ControllerCapabilities.IsRealPrimary) != 0)
                 {
                     result += " - Was primary before SIS was added.";
                 }
@@ -57,12 +57,12 @@ namespace RenriLia.Zwave.Driver.Commands
                 result += "No SIS on this network";
 
                 // Primary is assumed whenever the secondary bit is clear.
-                result += ((valor & (int)ControllerCapabilities.IsSecondary) != 0) ? " - Secondary controller" : " - Primary controller";
-                if ((valor & (int)ControllerCapabilities.IsSUC) != 0)
+                result += ((capabilities & (int)ControllerCapabilities.IsSecondary) != 0) ? " - Secondary controller" : " - Primary controller";
+                if ((capabilities & (int)ControllerCapabilities.IsSUC) != 0)
                 {
                     result += " - SUC Controller";
                 }
-                if ((valor & (int)ControllerCapabilities.OnOtherNetwork) != 0)
+                if ((capabilities & (int)ControllerCapabilities.OnOtherNetwork) != 0)
                 {
                     result += " - Using home ID from another network.";
                 }

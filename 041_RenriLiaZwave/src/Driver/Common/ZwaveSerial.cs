@@ -315,13 +315,13 @@ namespace RenriLia.Zwave.Driver.Common
                     case (byte)MessageSerialType.TransmitStatus:
                         // Same layout as above, shifted one byte later: length at 7, class at 6,
                         // command at 8, data from 9.
-                        var amount2 = data[7] - 1;
-                        if (amount2 <= 0)
+                        var transmitAmount = data[7] - 1;
+                        if (transmitAmount <= 0)
                             break;
 
                         var commandClassTransmit = data[6];
                         var commandClassCommandTransmit = data[8];
-                        var messageTransmit = data.ToList().GetRange(9, amount2).ToArray();
+                        var messageTransmit = data.ToList().GetRange(9, transmitAmount).ToArray();
                         await StatusReceivedAsync(new ZwaveStatus(commandClassTransmit, commandClassCommandTransmit, messageTransmit));
                         
                         break;

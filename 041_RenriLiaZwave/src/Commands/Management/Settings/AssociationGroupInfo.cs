@@ -84,10 +84,10 @@ namespace RenriLia.Zwave.Commands.Management.Settings
         /// </summary>
         private string GetName(SerializationInfo info, string name)
         {
-            var enun = info.GetEnumerator();
-            while (enun.MoveNext())
+            var enumerator = info.GetEnumerator();
+            while (enumerator.MoveNext())
             {
-                var serializationEntry = enun.Current;
+                var serializationEntry = enumerator.Current;
                 if (serializationEntry.Name == name)
                     return name;
                 if (serializationEntry.Name == string.Format("<{0}>k__BackingField", name))
