@@ -18,7 +18,7 @@ namespace RenriLia.EIB.Driver
 	{
 
         private KNX mKNX;
-		private IKNXJigsaw mKNXJigsaw2;
+		private IKNXJigsaw mKNXJigsaw;
 
 #if !WIN_ARM
         public KNXJigsawDriver(KNX knx) : base(knx)
@@ -33,8 +33,8 @@ namespace RenriLia.EIB.Driver
             var kjDevice = mKNX.Host.GeneralHost.GetNode("Jigsaw", true).NodeObject;
 			if(kjDevice != null)
 			{
-                mKNXJigsaw2 = (IKNXJigsaw)kjDevice;
-                mKNXJigsaw2.RegisterKNXDriver(mKNX);
+                mKNXJigsaw = (IKNXJigsaw)kjDevice;
+                mKNXJigsaw.RegisterKNXDriver(mKNX);
                 ConnectionEstablished();
             }
             else
@@ -46,7 +46,7 @@ namespace RenriLia.EIB.Driver
 
         public override Task StopAsync()
         {
-			mKNXJigsaw2?.RemoveKNXDriver();
+			mKNXJigsaw?.RemoveKNXDriver();
             return Task.CompletedTask;
         }
 
@@ -57,22 +57,22 @@ namespace RenriLia.EIB.Driver
 
         public void Write(EIBDataPoint dataPoint, object value)
         {
-			mKNXJigsaw2.WriteDataToBus(dataPoint, value);
+			mKNXJigsaw.WriteDataToBus(dataPoint, value);
         }
 
         public void Read(EIBDataPoint eibDataPoint, string address)
         {
-			mKNXJigsaw2.ReadDataFromBus(eibDataPoint, address);
+			mKNXJigsaw.ReadDataFromBus(eibDataPoint, address);
         }
 
         public void Poll(EIBDataPoint eibDataPoint, string address)
         {
-			mKNXJigsaw2.PollDataFromBus(eibDataPoint, address);
+			mKNXJigsaw.PollDataFromBus(eibDataPoint, address);
         }
 
         public void Response(EIBDataPoint dataPoint, object value)
         {
-            mKNXJigsaw2.WriteResponseToBus(dataPoint, value);
+            mKNXJigsaw.WriteResponseToBus(dataPoint, value);
         }
 
         #endregion IKNXDriver
@@ -84,7 +84,7 @@ namespace RenriLia.EIB.Driver
 
         public void EnqueueCemi(CEMIMessage cemiMessage)
 		{
-			mKNXJigsaw2.EnqueueCemi(cemiMessage);
+			mKNXJigsaw.EnqueueCemi(cemiMessage);
         }
 #endif
 
