@@ -123,9 +123,9 @@ namespace RenriLia.EIB.DPT
         {
             // Bus bytes arrive most significant first, while BitConverter reads in machine order.
             // Reversing them assumes a little-endian host.
-            var dataW = ReverseByteArray(data);
+            var reversedData = ReverseByteArray(data);
             // Only the first four bytes are read. Fewer than four bytes makes BitConverter throw.
-            return (double)BitConverter.ToSingle(dataW, 0);
+            return (double)BitConverter.ToSingle(reversedData, 0);
         }
 
         /// <summary>

@@ -125,13 +125,13 @@ namespace RenriLia.EIB.DPT
         {
             // Expects at least six bytes: four for the counter, one for ValInfField and one for
             // the status. A shorter array throws.
-            byte[] datas = (byte[])newValue;
+            byte[] data = (byte[])newValue;
 
             // Decoded as a signed 32-bit big-endian counter. For example, 00 00 03 E8 gives 1000.
-            int val = (datas[0] << 24) + (datas[1] << 16) + (datas[2] << 8) + datas[3];
-            byte valinf = datas[4];
+            int val = (data[0] << 24) + (data[1] << 16) + (data[2] << 8) + data[3];
+            byte valinf = data[4];
             // The status byte is parsed before the properties are updated.
-            ParseStatusField(datas[5]);
+            ParseStatusField(data[5]);
 
             CountVal = val;
             ValInfField = valinf;

@@ -558,14 +558,14 @@ namespace RenriLia.EIB.DPT
             byte w = incoming[3];
             // The sixth byte is a mask marking which channels the telegram carries. The fifth byte
             // is not read.
-            byte cont = incoming[5];
+            byte mask = incoming[5];
 
             // Mask bits: 0x01 is white, 0x02 blue, 0x04 green and 0x08 red. Channels without their
             // bit keep their current value.
-            bool whp = (cont & 0x01) > 0;
-            bool rp = (cont & 0x08) > 0;
-            bool gp = (cont & 0x04) > 0;
-            bool bp = (cont & 0x02) > 0;
+            bool whp = (mask & 0x01) > 0;
+            bool rp = (mask & 0x08) > 0;
+            bool gp = (mask & 0x04) > 0;
+            bool bp = (mask & 0x02) > 0;
 
             // The fields are written directly, bypassing the setters, so a received value is not
             // sent back out.

@@ -127,11 +127,11 @@ namespace RenriLia.EIB.DPT
                 latitudeBytes = ReverseByteArray(latitudeBytes);
             }
 
-            var dataS = new byte[8];
-            Array.Copy(longitudeBytes, 0, dataS, 0, 4);
-            Array.Copy(latitudeBytes, 0, dataS, 4, 4);
+            var sendData = new byte[8];
+            Array.Copy(longitudeBytes, 0, sendData, 0, 4);
+            Array.Copy(latitudeBytes, 0, sendData, 4, 4);
 
-            return dataS;
+            return sendData;
         }
 
         /// <summary>

@@ -231,24 +231,24 @@ namespace RenriLia.EIB.DPT
         {
             // The payload must hold at least six bytes; a shorter or non-byte-array value throws
             // here.
-            var data_ = (byte[])newValue;
+            var data = (byte[])newValue;
 
-            var logNumber = (int)data_[0];
+            var logNumber = (int)data[0];
             // Enum.ToObject accepts any byte, so a priority outside the defined enum values is
             // kept as an unnamed value.
-            var alarmPriority = (DPTAlarmInfoPriority)Enum.ToObject(typeof(DPTAlarmInfoPriority), data_[1]);
-            var applicationArea = (int)data_[2];
-            var errorClass = (int)data_[3];
+            var alarmPriority = (DPTAlarmInfoPriority)Enum.ToObject(typeof(DPTAlarmInfoPriority), data[1]);
+            var applicationArea = (int)data[2];
+            var errorClass = (int)data[3];
             // Byte 4 holds the four "supported" flags in bits 0 to 3; higher bits are ignored.
-            var ackSup = (data_[4] & 0x01) > 0;
-            var tsSup = (data_[4] & 0x02) > 0;
-            var atSup = (data_[4] & 0x04) > 0;
-            var ecSup = (data_[4] & 0x08) > 0;
+            var ackSup = (data[4] & 0x01) > 0;
+            var tsSup = (data[4] & 0x02) > 0;
+            var atSup = (data[4] & 0x04) > 0;
+            var ecSup = (data[4] & 0x08) > 0;
 
             // Byte 5 holds the alarm state flags in bits 0 to 2.
-            var inAlarm = (data_[5] & 0x01) > 0;
-            var alarmUnAck = (data_[5] & 0x02) > 0;
-            var locked = (data_[5] & 0x04) > 0;
+            var inAlarm = (data[5] & 0x01) > 0;
+            var alarmUnAck = (data[5] & 0x02) > 0;
+            var locked = (data[5] & 0x04) > 0;
 
             // Each setter raises its own property change, so listeners see the fields update one
             // by one.

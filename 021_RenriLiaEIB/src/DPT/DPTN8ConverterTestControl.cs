@@ -164,13 +164,13 @@ public sealed class DPTN8ConverterTestControl : EIBDataPoint
 	{
 		// The value is cast directly, so a null or non-array value throws, and so does an empty
 		// array.
-		byte[] array = (byte[])newValue;
-		StartFunctionTestValue = array[0] == 1;
-		StartDurationTestValue = array[0] == 2;
-		StartPartialDurationTestValue = array[0] == 3;
-		StopTestValue = array[0] == 4;
-		ResetFunctionTestDoneFlagValue = array[0] == 5;
-		ResetDurationTestDoneValue = array[0] == 6;
+		byte[] data = (byte[])newValue;
+		StartFunctionTestValue = data[0] == 1;
+		StartDurationTestValue = data[0] == 2;
+		StartPartialDurationTestValue = data[0] == 3;
+		StopTestValue = data[0] == 4;
+		ResetFunctionTestDoneFlagValue = data[0] == 5;
+		ResetDurationTestDoneValue = data[0] == 6;
 		base.DataChanged(newValue);
 	}
 

@@ -94,15 +94,15 @@ public sealed class DPTPrioritisedModeControl : EIBDataPoint
 
 	public override void DataChanged(object newValue)
 	{
-		byte[] array = (byte[])newValue;
-		bool d = ((array[0] & 0x80) > 0);
+		byte[] data = (byte[])newValue;
+		bool deactivation = ((data[0] & 0x80) > 0);
 		// Example: 0xA5 gives D = true, P = 2, M = 5.
-		byte b = (byte)(array[0] & 0x70);
-		b = (byte)(b >> 4);
-		byte b2 = (byte)(array[0] & 0xF);
-		D = d;
-		P = b;
-		M = b2;
+		byte priority = (byte)(data[0] & 0x70);
+		priority = (byte)(priority >> 4);
+		byte mode = (byte)(data[0] & 0xF);
+		D = deactivation;
+		P = priority;
+		M = mode;
 	}
 
 	public override object GetReceivedValue(byte[] data)
@@ -112,26 +112,26 @@ public sealed class DPTPrioritisedModeControl : EIBDataPoint
 
 	public override byte[] GetSendData(object value)
 	{
-		byte[] array = new byte[1];
+		byte[] sendData = new byte[1];
 		// Clamping writes back through the properties, so an out-of-range P or M is changed to 7
 		// or 15 and a change notification is raised.
 		if (P > 7)
 		{
 			P = 7;
 		}
-		array[0] = (byte)(P << 4);
+		sendData[0] = (byte)(P << 4);
 		if (M > 15)
 		{
 			M = 15;
 		}
 		// The additions cannot carry between fields, because P and M are already clamped into
 		// their own bits.
-		array[0] += M;
+		sendData[0] += M;
 		if (D)
 		{
-			array[0] += 128;
+			sendData[0] += 128;
 		}
-		return array;
+		return sendData;
 	}
 
 	public override void SetValueType(int typeNumber)

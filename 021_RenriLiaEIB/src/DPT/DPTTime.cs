@@ -182,10 +182,10 @@ namespace RenriLia.EIB.DPT
 
             // Byte 0 holds the weekday in its top 3 bits (0 to 7) and the hour in its low 5 bits.
             // For example, 0x2E gives day 1, hour 14.
-            int value1 = byteValue1 >> 5;
-            int value2 = byteValue1 & 0x1f;
+            int dayValue = byteValue1 >> 5;
+            int hourValue = byteValue1 & 0x1f;
 
-            return new TimeSpan(value1, value2, minuteValue, secondValue);
+            return new TimeSpan(dayValue, hourValue, minuteValue, secondValue);
         }
 
         public override byte[] GetSendData(object value)

@@ -92,8 +92,8 @@ namespace RenriLia.Jigsaw.Helpers
                         // are always rewritten to the fixed values.
                         if (line.StartsWith("KNXD_OPTS="))
                         {
-                            string content2 = "KNXD_OPTS=\"-n '" + settings.PhysicalName + "' -e " + settings.PhysicalAddress + " -E " + settings.GetAddressRange() + " -D -T -S -b tpuarts:/dev/ttyKNX1\"";
-                            sw.WriteLine(content2);
+                            string optionsLine = "KNXD_OPTS=\"-n '" + settings.PhysicalName + "' -e " + settings.PhysicalAddress + " -E " + settings.GetAddressRange() + " -D -T -S -b tpuarts:/dev/ttyKNX1\"";
+                            sw.WriteLine(optionsLine);
                         }
                         else
                         {

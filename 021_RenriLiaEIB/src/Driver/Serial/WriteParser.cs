@@ -322,21 +322,21 @@ namespace RenriLia.EIB.Driver.Serial
                 // that the checksum includes.
                 outputMessage[8] = 0x00;
                 outputMessage[9] = i.getAPCIShortUserData();
-                byte length2 = i.getRoutingCounterLengthOnlyLength();
-                if (length2 > 1)
+                byte payloadLength = i.getRoutingCounterLengthOnlyLength();
+                if (payloadLength > 1)
                 {
-                    Buffer.BlockCopy(i.getUserData(), 0, this.outputMessage, 10, length2 - 1);
+                    Buffer.BlockCopy(i.getUserData(), 0, this.outputMessage, 10, payloadLength - 1);
                 }
                 // Example: length nibble 3 gives 9 + 1 + 3 - 1 = 12 bytes, namely the header
                 // through index 9 and two user data bytes.
-                outputMessageLength = (uint)(9 + 1 + length2 - 1);
+                outputMessageLength = (uint)(9 + 1 + payloadLength - 1);
             }
             // A fresh array is returned so the caller doesn't share the reused 128-byte working
             // buffer, which is overwritten on each call and makes this method unsafe to call from
             // several threads at once.
-            byte[] outputMessage2 = new byte[outputMessageLength];
-            Buffer.BlockCopy(outputMessage, 0, outputMessage2, 0, (int)outputMessageLength);
-            return outputMessage2;
+            byte[] message = new byte[outputMessageLength];
+            Buffer.BlockCopy(outputMessage, 0, message, 0, (int)outputMessageLength);
+            return message;
         }
     }
 }
