@@ -219,7 +219,7 @@ namespace RenriLia.Zwave.Driver
                 {
                     case (byte)MessageSerialType.SERIAL_APPLICATION_COMMAND_HANDLER:
                         // A response-type frame (type 1) carries no command payload here.
-                        if (data[2] == 1) break;
+                        if (data[2] == (byte)CommandType.Response) break;
                         // Byte 6 counts the payload and one more byte, e.g. 0x03 means 2 payload
                         // bytes read from index 8.
                         int length = data[6] - 1;
@@ -248,7 +248,7 @@ namespace RenriLia.Zwave.Driver
 
                         break;
 
-                    case 0xA8:
+                    case (byte)MessageSerialType.TransmitStatus:
                         // Same layout as the handler case shifted by one: length at 7, node at 6,
                         // RSSI at 8, payload from 9.
                         length = data[7] - 1;

@@ -132,7 +132,7 @@ namespace RenriLia.Zwave.Commands.Application
         {
             // Set frames (1) are handled like Report frames (3), so the value carried in data[1]
             // is applied in both cases.
-            if (data[0] == 3 || data[0] == 1)
+            if (data[0] == (byte)BasicCmd.Report || data[0] == (byte)BasicCmd.Set)
             {
                 OnReportWithInstance(instance, data);
             }
@@ -171,7 +171,7 @@ namespace RenriLia.Zwave.Commands.Application
             }
 
             // The node receives a frame rebuilt as a Report (0x03) carrying the received value.
-            Node.BasicStatusReceived(instance, new byte[] { 0x03, value });
+            Node.BasicStatusReceived(instance, new byte[] { (byte)BasicCmd.Report, value });
         }
 
 
@@ -194,7 +194,7 @@ namespace RenriLia.Zwave.Commands.Application
                 byte basicValue = (byte)value;
 
                 UpdateValue(basicValue);
-                Node.BasicStatusReceived(Instance, new byte[] { 0x03, basicValue });
+                Node.BasicStatusReceived(Instance, new byte[] { (byte)BasicCmd.Report, basicValue });
             }
         }
 

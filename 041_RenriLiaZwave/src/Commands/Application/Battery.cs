@@ -105,7 +105,7 @@ namespace RenriLia.Zwave.Commands.Application
         /// </summary>
         public override void OnStatusReceived(byte[] data)
         {
-            if (data[0] == 3)
+            if (data[0] == (byte)BatteryCmd.Report)
             {
                 OnReport(data);
             }

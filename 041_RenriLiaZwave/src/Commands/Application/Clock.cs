@@ -147,7 +147,7 @@ namespace RenriLia.Zwave.Commands.Application
         /// </summary>
         public override void OnStatusReceived(byte[] data)
         {
-            if (data[0] == 6)
+            if (data[0] == (byte)ClockCmd.Report)
             {
                 OnReport(data);
             }

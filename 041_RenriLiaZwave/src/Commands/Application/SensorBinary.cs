@@ -106,7 +106,7 @@ namespace RenriLia.Zwave.Commands.Application
 		public override void OnStatusReceived(byte[] data)
 		{
 			// 0x03 is the Binary Report command, and other status frames are ignored.
-			if (data[0] == 0x03)
+			if (data[0] == (byte)SensorBinaryCmd.Report)
 			{
 				OnReport(data);
 			}

@@ -185,7 +185,7 @@ public class SensorMultilevel : CommandClassValue
 	public override void OnStatusReceived(byte[] data)
 	{
 		// Only unsolicited Report frames (command 5) are handled; anything else is ignored.
-		if (data.Length > 0 && data[0] == 5)
+		if (data.Length > 0 && data[0] == (byte)SensorMultilevelCmd.Report)
 		{
 			OnReport(data);
 		}

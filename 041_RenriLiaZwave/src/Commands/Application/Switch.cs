@@ -109,7 +109,7 @@ public class Switch : CommandClassValueSet
 
 	public override void OnStatusReceived(byte[] data)
 	{
-		if (data.Length > 0 && data[0] == 3)
+		if (data.Length > 0 && data[0] == (byte)SwitchBinaryCmd.Report)
 		{
 			OnReport(data);
 		}

@@ -81,12 +81,12 @@ namespace RenriLia.Zwave.Commands.Management
 
             // data[0] is the command byte, matching AssociationCmd: 6 is a groupings report and 3
             // is a group report. Other commands are ignored.
-            if (data[0] == 6)
+            if (data[0] == (byte)AssociationCmd.GroupingsReport)
             {
                 OnGroupingsReport(data);
             }
 
-            if (data[0] == 3)
+            if (data[0] == (byte)AssociationCmd.Report)
             {
                 OnReport(data);
             }

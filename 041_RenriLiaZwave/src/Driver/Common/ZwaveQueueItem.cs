@@ -101,7 +101,7 @@ namespace RenriLia.Zwave.Driver.Common
             {
                 // With a callback, only a request-type frame whose byte 4 carries this item's
                 // callback id completes it.
-                if (data[2] == 0 && data[4] == CallbackByte)
+                if (data[2] == (byte)CommandType.Request && data[4] == CallbackByte)
                 {
                     await CheckResponseAsync(data);
                 }

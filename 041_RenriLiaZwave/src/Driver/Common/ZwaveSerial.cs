@@ -283,7 +283,7 @@ namespace RenriLia.Zwave.Driver.Common
                     case (byte)MessageSerialType.ApplicationCommandHandler:
                         // Byte 2 equal to 1 is skipped here; other values go on to be parsed as a
                         // command report.
-                        if (data[2] != 1)
+                        if (data[2] != (byte)CommandType.Response)
                         {
                             // Byte 6 is the payload length including the command byte, so the
                             // extra data is one shorter; a length of 1 or 0 means no extra bytes
