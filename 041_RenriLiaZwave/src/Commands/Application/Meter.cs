@@ -248,7 +248,7 @@ namespace RenriLia.Zwave.Commands.Application
                 iValue <<= 8;
                 if (i + offset >= data.Length)
                     break;
-                iValue |= (byte)(data[i + offset]);
+                iValue |= data[i + offset];
             }
             // signed value
             if ((data[offset] & 0x80) != 0)

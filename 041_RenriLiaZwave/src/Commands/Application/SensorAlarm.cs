@@ -196,7 +196,7 @@ namespace RenriLia.Zwave.Commands.Application
 						break;
 					}
 					//Check if bit from sensor type bit mask is set
-					if ((int)(data[bitMaskLength + 2] & (1 << bit)) != 0)
+					if ((data[bitMaskLength + 2] & (1 << bit)) != 0)
 					{
 						// The bit index becomes the sensor type, so only types 0 to 7 can be
 						// found. For example, mask byte 0x22 gives types 1 and 5, but a set bit in

@@ -171,7 +171,7 @@ namespace RenriLia.Zwave.Commands.Management
 
                         for (int d = 0; d < nodeCount; d++)
                         {
-                            agi.NodeItemList.Add(new NodeItem((byte)data[d + 4], 0));
+                            agi.NodeItemList.Add(new NodeItem(data[d + 4], 0));
                         }
                         Value.LastNumOfReportsToFollow = reportsLeft;
                         if (reportsLeft == 0)

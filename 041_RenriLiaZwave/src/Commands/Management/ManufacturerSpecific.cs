@@ -101,13 +101,13 @@ namespace RenriLia.Zwave.Commands.Management
             // present. For example, 0x01 0x0F gives 271. A field missing from a short report keeps
             // its previous value.
             if (data.Length > 2)
-                Value.ManufacturerId = (int)(data[2] | data[1] << 8);
+                Value.ManufacturerId = data[2] | data[1] << 8;
 
             if (data.Length > 4)
-                Value.ProductType = (int)(data[4] | data[3] << 8);
+                Value.ProductType = data[4] | data[3] << 8;
 
             if (data.Length > 6)
-                Value.ProductID = (int)(data[6] | data[5] << 8);
+                Value.ProductID = data[6] | data[5] << 8;
 
             // Update Node
             Node.ManufacturerValue = Value;
