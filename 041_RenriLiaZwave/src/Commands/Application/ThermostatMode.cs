@@ -20,7 +20,7 @@ namespace RenriLia.Zwave.Commands.Application
     public class ThermostatMode : CommandClassValueSet
     {
         #region Configuration Command Class
-        private enum ThermostatSetpointCmd
+        private enum ThermostatModeCmd
         {
             Set = 0x01,
             Get,
@@ -121,7 +121,7 @@ namespace RenriLia.Zwave.Commands.Application
         [NodeFunction]
         public void SupportedGet()
         {
-            GetCommand(ThermostatSetpointCmd.SupportedGet, ThermostatSetpointCmd.SupportedReport, OnSupportedReport);
+            GetCommand(ThermostatModeCmd.SupportedGet, ThermostatModeCmd.SupportedReport, OnSupportedReport);
         }
 
         #endregion
@@ -140,17 +140,17 @@ namespace RenriLia.Zwave.Commands.Application
         {
             // Configuration asks for the supported modes first. OnSupportedReport then requests
             // the current mode, so the list is filled before the value.
-            GetCommand(ThermostatSetpointCmd.SupportedGet, ThermostatSetpointCmd.SupportedReport, OnSupportedReport);
+            GetCommand(ThermostatModeCmd.SupportedGet, ThermostatModeCmd.SupportedReport, OnSupportedReport);
         }
 
         public override void RequestValue()
         {
-            GetCommand(ThermostatSetpointCmd.Get, ThermostatSetpointCmd.Report, OnReport);
+            GetCommand(ThermostatModeCmd.Get, ThermostatModeCmd.Report, OnReport);
         }
 
         public override void PollValue()
         {
-            PollCommand(ThermostatSetpointCmd.Get, ThermostatSetpointCmd.Report, OnReport);
+            PollCommand(ThermostatModeCmd.Get, ThermostatModeCmd.Report, OnReport);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace RenriLia.Zwave.Commands.Application
         {
             switch (data[0])
             {
-                case (byte)ThermostatSetpointCmd.Report:
+                case (byte)ThermostatModeCmd.Report:
                     OnReport(data);
                     break;
             }
@@ -289,7 +289,7 @@ namespace RenriLia.Zwave.Commands.Application
             var sendData = new List<byte>(1);
             sendData.Add(value);
 
-            SetValue(ThermostatSetpointCmd.Set, sendData.ToArray(), value);
+            SetValue(ThermostatModeCmd.Set, sendData.ToArray(), value);
         }
 
         /// <summary>
