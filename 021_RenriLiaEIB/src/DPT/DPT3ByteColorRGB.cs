@@ -269,9 +269,9 @@ public sealed class DPT3ByteColorRGB : Common.EIBDataPoint
 
         // Three-byte frame in R, G, B order; alpha is dropped, so ARGB 128,10,20,30 is sent as
         // 10,20,30.
-        result[0] = (byte)color.R;
-        result[1] = (byte)color.G;
-        result[2] = (byte)color.B;
+        result[0] = color.R;
+        result[1] = color.G;
+        result[2] = color.B;
 
         return result;
     }

@@ -539,10 +539,10 @@ namespace RenriLia.EIB.DPT
                 // Builds a telegram from a colour with a mask byte of 255, so every channel counts
                 // as present.
                 incoming = [
-                    (byte)color.R,
-                    (byte)color.G,
-                    (byte)color.B,
-                    (byte)color.A,
+                    color.R,
+                    color.G,
+                    color.B,
+                    color.A,
                     0,
                     255
                 ];

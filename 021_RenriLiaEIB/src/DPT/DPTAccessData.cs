@@ -215,7 +215,7 @@ namespace RenriLia.EIB.DPT
             // masking.
             acData = (Byte)(acData | Index);
 
-            dataByte[3] = (Byte)acData;
+            dataByte[3] = acData;
 
             return dataByte;
         }

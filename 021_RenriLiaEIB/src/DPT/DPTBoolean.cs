@@ -51,7 +51,7 @@ namespace RenriLia.EIB.DPT
         #region OnLoaded
         protected override void OnCreate()
         {
-            this.ValueObject = (bool)false;
+            this.ValueObject = false;
             this.ValueType = DPTBooleanType.Switch;
             base.OnCreate();
         }

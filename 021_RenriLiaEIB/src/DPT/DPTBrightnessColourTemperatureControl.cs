@@ -46,7 +46,7 @@ namespace RenriLia.EIB.DPT
         {
             get => _stepCodeColourTemp;
             // Step codes are limited to 3 bits; larger values are stored as 7.
-            set => SetFieldAndSend(ref _stepCodeColourTemp, (byte)Math.Min(value, (byte)0b111));
+            set => SetFieldAndSend(ref _stepCodeColourTemp, Math.Min(value, (byte)0b111));
         }
 
         [NodeValue(DisplayName = "CB", Description = "Increase or decrease the brightness.")]
@@ -60,7 +60,7 @@ namespace RenriLia.EIB.DPT
         public byte StepCodeBrightness
         {
             get => _stepCodeBrightness;
-            set => SetFieldAndSend(ref _stepCodeBrightness, (byte)Math.Min(value, (byte)0b111));
+            set => SetFieldAndSend(ref _stepCodeBrightness, Math.Min(value, (byte)0b111));
         }
 
         [NodeValue(DisplayName = "CCT And Step Code Colour Validity", Description = "Validity of the fields CCT and Step Code Colour Temparature.")]

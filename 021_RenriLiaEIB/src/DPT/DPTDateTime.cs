@@ -349,7 +349,7 @@ namespace RenriLia.EIB.DPT
 			int day_of_month = data[2] & 0x1F;
 			// Byte 3 packs the day of week in the top three bits and the hour in the low five
 			// bits. For example, 0x6E gives day 3 and hour 14.
-			int day_of_week = (int)(data[3] & 0xE0) >> 5;
+			int day_of_week = (data[3] & 0xE0) >> 5;
 			int hour = data[3] & 0x1F;
 			int minutes = data[4] & 0x3F;
 			int seconds = data[5] & 0x3F;

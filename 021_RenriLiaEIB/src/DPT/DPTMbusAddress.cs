@@ -90,7 +90,7 @@ public sealed class DPTMbusAddress : EIBDataPoint
         // The telegram is built from the stored fields, not from the value argument. Example:
         // manufacturer ID 0x1234 gives bytes 0x12, 0x34.
         var mf = (ushort)Math.Clamp((int)_manufactId, 0, 65535);
-        var ident = (uint)Math.Clamp(_identNumber, 0, uint.MaxValue);
+        var ident = Math.Clamp(_identNumber, 0, uint.MaxValue);
         var ver = (byte)Math.Clamp((int)_version, 0, 255);
 
         return new[]

@@ -412,7 +412,7 @@ public sealed class DPTN8Value : EIBDataPoint
 		base.OnInit();
 		// The saved Mode may have been stored under another value type. Its status values are
 		// replaced so that the names always match the current ValueType.
-		mMode = (BOSEnum)base.Host.GetSavedValue("Mode", CreateEnum(ValueType));
+		mMode = base.Host.GetSavedValue("Mode", CreateEnum(ValueType));
 		mMode.StatusValues = CreateEnum(ValueType).StatusValues;
 	}
 

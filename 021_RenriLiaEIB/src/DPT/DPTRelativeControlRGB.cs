@@ -64,7 +64,7 @@ namespace RenriLia.EIB.DPT
             get => _stepCodeColourRed;
             // Setters clamp to 7 because only three bits are sent; 9 becomes 7 rather than
             // wrapping to 1.
-            set => SetFieldAndSend(ref _stepCodeColourRed, (byte)Math.Min(value, (byte)7));
+            set => SetFieldAndSend(ref _stepCodeColourRed, Math.Min(value, (byte)7));
         }
 
         [NodeValue(DisplayName = "CG", Description = "Shall specify whether the colour component green shall be increased or decreased.")]
@@ -78,7 +78,7 @@ namespace RenriLia.EIB.DPT
         public byte StepCodeColourGreen
         {
             get => _stepCodeColourGreen;
-            set => SetFieldAndSend(ref _stepCodeColourGreen, (byte)Math.Min(value, (byte)7));
+            set => SetFieldAndSend(ref _stepCodeColourGreen, Math.Min(value, (byte)7));
         }
 
         [NodeValue(DisplayName = "CB", Description = "Shall specify whether the colour component blue shall be increased or decreased..")]
@@ -92,7 +92,7 @@ namespace RenriLia.EIB.DPT
         public byte StepCodeColourBlue
         {
             get => _stepCodeColourBlue;
-            set => SetFieldAndSend(ref _stepCodeColourBlue, (byte)Math.Min(value, (byte)7));
+            set => SetFieldAndSend(ref _stepCodeColourBlue, Math.Min(value, (byte)7));
         }
 
 

@@ -67,7 +67,7 @@ namespace RenriLia.EIB.DPT
         {
             get => _stepCodeColourRed;
             // Clamped to 7 because the step code has only three bits on the wire.
-            set => SetFieldAndSend(ref _stepCodeColourRed, (byte)Math.Min(value, (byte)7));
+            set => SetFieldAndSend(ref _stepCodeColourRed, Math.Min(value, (byte)7));
         }
 
         [NodeValue(DisplayName = "CG", Description = "Shall specify whether the colour component green shall be increased or decreased..")]
@@ -81,7 +81,7 @@ namespace RenriLia.EIB.DPT
         public byte StepCodeColourGreen
         {
             get => _stepCodeColourGreen;
-            set => SetFieldAndSend(ref _stepCodeColourGreen, (byte)Math.Min(value, (byte)7));
+            set => SetFieldAndSend(ref _stepCodeColourGreen, Math.Min(value, (byte)7));
         }
 
         [NodeValue(DisplayName = "CB", Description = "Shall specify whether the colour component blue shall be increased or decreased.")]
@@ -95,7 +95,7 @@ namespace RenriLia.EIB.DPT
         public byte StepCodeColourBlue
         {
             get => _stepCodeColourBlue;
-            set => SetFieldAndSend(ref _stepCodeColourBlue, (byte)Math.Min(value, (byte)7));
+            set => SetFieldAndSend(ref _stepCodeColourBlue, Math.Min(value, (byte)7));
         }
 
         [NodeValue(DisplayName = "CW", Description = "Shall specify whether the colour component white shall be increased or decreased..")]
@@ -109,7 +109,7 @@ namespace RenriLia.EIB.DPT
         public byte StepCodeColourWhite
         {
             get => _stepCodeColourWhite;
-            set => SetFieldAndSend(ref _stepCodeColourWhite, (byte)Math.Min(value, (byte)7));
+            set => SetFieldAndSend(ref _stepCodeColourWhite, Math.Min(value, (byte)7));
         }
 
         /// <summary>

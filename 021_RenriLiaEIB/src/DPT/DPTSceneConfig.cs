@@ -170,7 +170,7 @@ namespace RenriLia.EIB.DPT
 
                     // Clamped to 0x3F so the number cannot spill into the flag bits. Because of
                     // this, adding 0x40 and 0x80 works the same as setting those bits.
-                    dataBytes[0] = (byte)Math.Min(_sceneNumber, (byte)0x3F);
+                    dataBytes[0] = Math.Min(_sceneNumber, (byte)0x3F);
 
                     if (_sceneActivation)
                         dataBytes[0] += 0x40;
@@ -183,7 +183,7 @@ namespace RenriLia.EIB.DPT
                 case DPTSceneConfigType.DaliDiagnostics:
 
                     // Example: address 70 with lamp failure set is sent as 63 + 0x40 = 0x7F.
-                    dataBytes[0] = (byte)Math.Min(_deviceAddress, (byte)0x3F);
+                    dataBytes[0] = Math.Min(_deviceAddress, (byte)0x3F);
 
                     if (_lampFailure)
                         dataBytes[0] += 0x40;

@@ -71,7 +71,7 @@ namespace RenriLia.EIB.DPT
             byte[] bytes = (byte[])newValue;
 
             var newSceneInactive = (bytes[0] & 0x40) > 0;
-            var newSceneNumber = (int)(bytes[0] & 0x3F);
+            var newSceneNumber = bytes[0] & 0x3F;
 
             SceneInactive = newSceneInactive;
             SceneNumber = newSceneNumber;

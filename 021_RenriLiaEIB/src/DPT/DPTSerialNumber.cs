@@ -120,7 +120,7 @@ namespace RenriLia.EIB.DPT
 
             byte[] mcBytes = BitConverter.GetBytes(ManufacturerCode).Reverse().ToArray();
 
-            byte[] indNumBytes = BitConverter.GetBytes((UInt32)IncrementedNumber).Reverse().ToArray();
+            byte[] indNumBytes = BitConverter.GetBytes(IncrementedNumber).Reverse().ToArray();
 
             mcBytes.CopyTo(databytes, 0);
             indNumBytes.CopyTo(databytes, 2);

@@ -38,7 +38,7 @@ namespace RenriLia.EIB.Driver.Common
             {
                 // Bit 0 of control field 1 (cEMI byte 2 with no additional info) is the confirm
                 // error flag, which IsFailedConfirmation reads.
-                cemiMessage[2] = (byte)(byte)(cemiMessage[2] | 0x01);
+                cemiMessage[2] = (byte)(cemiMessage[2] | 0x01);
             }
             return cemiMessage;
         }
@@ -242,7 +242,7 @@ namespace RenriLia.EIB.Driver.Common
             }
             else if (dataLength == 2)
             {
-                return new byte[] { (byte)(apdu[2]) };
+                return new byte[] { apdu[2] };
             }
 
             // Longer payloads skip the TPCI and APCI bytes. Example: a 4-byte APDU gives 2 data
