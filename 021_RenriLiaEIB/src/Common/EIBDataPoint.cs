@@ -422,8 +422,7 @@ namespace RenriLia.EIB.Common
             {
                 return null;
             }
-            GroupValue v = new GroupValue(GetSendData(value));
-            return v;
+            return new GroupValue(GetSendData(value));
         }
 
 

@@ -189,8 +189,7 @@ namespace RenriLia.EIB.DPT
 		{
 			// Only the first byte is read, and an empty array throws. The control bit and the
 			// 3-bit step stay together as a single int from 0 to 15.
-			object val = System.Convert.ChangeType((int)data[0], typeof(int));
-			return val;
+			return System.Convert.ChangeType((int)data[0], typeof(int));
 		}
 
 		/// <summary>
