@@ -425,7 +425,7 @@ namespace RenriLia.EIB.Driver
             var datagram = new TunnelingRequest(data);
             // TCP tunnelling has no tunnelling ack, so an L_Data.con (message code 0x2e) completes
             // the pending request instead. This check runs before the channel filter.
-            if (datagram.CemiFrameBytes[0] == 0x2e && mHostProtocol == HostProtocol.TCP)
+            if (datagram.CemiFrameBytes[0] == (byte)CemiMessageCodes.L_Data_con && mHostProtocol == HostProtocol.TCP)
             {
                 mDevice.WriteDebug(DebugLogSourceType.Receive, "Received L_Data.con");
                 var lastpacket = await GetLastPacketAsync() as TunnelingRequestQueueItem;

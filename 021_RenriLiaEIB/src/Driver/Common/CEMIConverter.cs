@@ -153,7 +153,7 @@ namespace RenriLia.EIB.Driver.Common
         /// <summary>
         /// 0x2E is the L_Data.con message code; bit 0 set marks a negative confirmation.
         /// </summary>
-        public bool IsFailedConfirmation => MessageCode == 0x2E && (ControlField1 & 0x01) != 0;
+        public bool IsFailedConfirmation => MessageCode == (byte)CemiMessageCodes.L_Data_con && (ControlField1 & 0x01) != 0;
 
         public string DestinationAddressText
         {
@@ -286,7 +286,7 @@ namespace RenriLia.EIB.Driver.Common
             }
 
             var message = new byte[totalLength];
-            message[0] = 0x11; // CEMI MessageCode: L_Data.Req
+            message[0] = (byte)CemiMessageCodes.L_Data_req; // CEMI MessageCode: L_Data.Req
             message[1] = 0; // AdditionalInfoLength
 
             // ControlField1 and 2
