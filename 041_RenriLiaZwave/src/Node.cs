@@ -1028,7 +1028,7 @@ namespace RenriLia.Zwave
         public bool IsMultiInstance()
         {
             // Command class 0x60 marks a node that exposes several instances or endpoints.
-            return mAllCommandClasses.FirstOrDefault(x => x.CommandClassId == 0x60) != null;
+            return mAllCommandClasses.FirstOrDefault(x => x.CommandClassId == (byte)CommandClasses.MULTI_INSTANCE) != null;
         }
 
         #region IConvertSettings

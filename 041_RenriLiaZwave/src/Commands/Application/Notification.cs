@@ -392,7 +392,7 @@ namespace RenriLia.Zwave.Commands.Application
 
         public override byte CommandClassId
         {
-            get { return 0x71; } // 113
+            get { return (byte)CommandClasses.NOTIFICATION; } // 113
         }
 
         #region NodeValues

@@ -43,7 +43,7 @@ namespace RenriLia.Zwave.Commands.Application
 
         public override byte CommandClassId
         {
-            get { return 0x75; } // 117
+            get { return (byte)CommandClasses.PROTECTION; } // 117
         }
 
         #region Node Values

@@ -14,7 +14,7 @@ namespace RenriLia.Zwave.Commands.Application
     {
         public override byte CommandClassId
         {
-            get { return 0x2B; } // 43
+            get { return (byte)CommandClasses.SCENE_ACTIVATION; } // 43
         }
 
         #region Enums

@@ -13,7 +13,7 @@ namespace RenriLia.Zwave.Commands.Application
 	public class SensorAlarm : CommandClassValue
 	{
 
-		public override byte CommandClassId { get { return 0x9C; } }
+		public override byte CommandClassId { get { return (byte)CommandClasses.SENSOR_ALARM; } }
 
 
 		private enum SensorAlarmCmd

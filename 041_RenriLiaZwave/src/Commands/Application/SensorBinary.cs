@@ -11,7 +11,7 @@ namespace RenriLia.Zwave.Commands.Application
 	[Serializable()]
 	public class SensorBinary : CommandClassValue
 	{
-		public override byte CommandClassId { get { return 0x30; } }
+		public override byte CommandClassId { get { return (byte)CommandClasses.SENSOR_BINARY; } }
 
 		private enum SensorBinaryCmd
 		{

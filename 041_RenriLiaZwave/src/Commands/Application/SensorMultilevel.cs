@@ -126,7 +126,7 @@ public class SensorMultilevel : CommandClassValue
 		}
 	}
 
-	public override byte CommandClassId => 49;
+	public override byte CommandClassId => (byte)CommandClasses.SENSOR_MULTILEVEL;
 
 	[NodeValue(DisplayName = "Value", Description = "Sensor level.", ReadOnly = true, Template = "Label")]
 	public double Value => mValue;

@@ -26,7 +26,7 @@ public class SoundSwitch : CommandClassValue
 		TonPlayReport = 16
 	}
 
-	public override byte CommandClassId => 121;
+	public override byte CommandClassId => (byte)CommandClasses.SOUND_SWITCH;
 
 	public SoundSwitch()
 	{

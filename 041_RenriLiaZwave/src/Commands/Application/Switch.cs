@@ -22,7 +22,7 @@ public class Switch : CommandClassValueSet
 
 	private GetStatusEnum mGetStatus;
 
-	public override byte CommandClassId => 37;
+	public override byte CommandClassId => (byte)CommandClasses.SWITCH_BINARY;
 
 	[NodeSetting(DisplayName = "Status From Basic", Category = "Status", Hidden = true)]
 	public bool StatusFromBasic

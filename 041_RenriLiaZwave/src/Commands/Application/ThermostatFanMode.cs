@@ -75,7 +75,7 @@ namespace RenriLia.Zwave.Commands.Application
 
         public override byte CommandClassId
         {
-            get { return 0x44; }
+            get { return (byte)CommandClasses.THERMOSTAT_FAN_MODE; }
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace RenriLia.Zwave.Commands.Application
 
         public override byte CommandClassId
         {
-            get { return 0x45; }
+            get { return (byte)CommandClasses.THERMOSTAT_FAN_STATE; }
         }
 
         [NodeValue(DisplayName = "Fan State",

@@ -83,7 +83,7 @@ namespace RenriLia.Zwave.Commands.Application
 
         public override byte CommandClassId
         {
-            get { return 0x40; }
+            get { return (byte)CommandClasses.THERMOSTAT_MODE; }
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace RenriLia.Zwave.Commands.Application
 
         public override byte CommandClassId
         {
-            get { return 0x42; }
+            get { return (byte)CommandClasses.THERMOSTAT_OPERATING_STATE; }
         }
 
         /// <summary>

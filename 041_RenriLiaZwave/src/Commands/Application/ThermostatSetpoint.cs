@@ -37,7 +37,7 @@ namespace RenriLia.Zwave.Commands.Application
             SetpointType = 1;
         }
 
-        public override byte CommandClassId => 0x43;
+        public override byte CommandClassId => (byte)CommandClasses.THERMOSTAT_SETPOINT;
 
         [NodeSetting(DisplayName = "Setpoint Type", Category = "Settings", Description = "1 heating, 2 cooling, 7 furnace, 8 dry air, 9 moist air, 10 auto changeover, 11 energy save heating, 12 energy save cooling, 13 away heating.")]
         public byte SetpointType

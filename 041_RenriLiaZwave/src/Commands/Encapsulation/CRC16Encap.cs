@@ -19,7 +19,7 @@ namespace RenriLia.Zwave.Commands.Encapsulation
         /// <param name="ctxt"></param>
         public CRC16Encap(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt) { }
 
-        public override byte CommandClassId => 0x56;
+        public override byte CommandClassId => (byte)CommandClasses.CRC_16_ENCAP;
 
         private enum CRC16EncapCmd
         {
@@ -41,7 +41,7 @@ namespace RenriLia.Zwave.Commands.Encapsulation
         {
             try
             {
-                if (status.ClassId == 0x56 && 0x01 == status.Data[0])
+                if (status.ClassId == (byte)CommandClasses.CRC_16_ENCAP && (byte)CRC16EncapCmd.Encap == status.Data[0])
                 {
                     int len = status.Data.Length - 4;
                     ushort received = (ushort)((status.Data[status.Data.Length - 2] << 8) | status.Data[status.Data.Length - 1]);
@@ -63,7 +63,7 @@ namespace RenriLia.Zwave.Commands.Encapsulation
         private static ushort ComputeCrc16(byte[] data, int count)
         {
             ushort crc = 0x1D0F;
-            foreach (byte b in new byte[] { 0x56 }.Concat(data.Take(count)))
+            foreach (byte b in new byte[] { (byte)CommandClasses.CRC_16_ENCAP }.Concat(data.Take(count)))
             {
                 crc ^= (ushort)(b << 8);
                 for (int i = 0; i < 8; i++)

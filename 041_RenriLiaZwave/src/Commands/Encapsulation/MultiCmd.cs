@@ -18,7 +18,7 @@ namespace RenriLia.Zwave.Commands.Encapsulation
         /// <param name="ctxt"></param>
         public MultiCmd(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt) { }
 
-        public override byte CommandClassId => 0x8F;
+        public override byte CommandClassId => (byte)CommandClasses.MULTI_CMD;
 
         private enum MultiCmdCmd
         {
@@ -40,7 +40,7 @@ namespace RenriLia.Zwave.Commands.Encapsulation
         {
             try
             {
-                if (status.ClassId == 0x8F && 0x01 == status.Data[0])
+                if (status.ClassId == (byte)CommandClasses.MULTI_CMD && (byte)MultiCmdCmd.Encap == status.Data[0])
                 {
                     int _base = 2;
                     for (int i = 0; i < status.Data[1]; i++)

@@ -22,7 +22,7 @@ namespace RenriLia.Zwave.Commands.Encapsulation
         /// <param name="ctxt"></param>
         public MultiInstance(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt) { }
 
-        public override byte CommandClassId => 0x60;
+        public override byte CommandClassId => (byte)CommandClasses.MULTI_INSTANCE;
 
 
         public enum MultiInstanceCmd
@@ -130,7 +130,7 @@ namespace RenriLia.Zwave.Commands.Encapsulation
         {
             try
             {
-                if (status.ClassId == 0x60 && status.Data[0] == 0x0D && status.Data.Length > 3)
+                if (status.ClassId == (byte)CommandClasses.MULTI_INSTANCE && status.Data[0] == (byte)MultiInstanceCmd.Encap && status.Data.Length > 3)
                 {
                     byte endpoint = (byte)(status.Data[1] & 0b01111111);
                     byte classid = status.Data[3];

@@ -38,7 +38,7 @@ namespace RenriLia.Zwave.Commands.Management
 
         #region Public Properties
 
-        public override byte CommandClassId => 0x85;
+        public override byte CommandClassId => (byte)CommandClasses.ASSOCIATION;
 
         public AssociationInfo Value
         {

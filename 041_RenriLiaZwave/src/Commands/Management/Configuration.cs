@@ -38,7 +38,7 @@ namespace RenriLia.Zwave.Commands.Management
         /// <summary>
         /// Returns the Command Class Id
         /// </summary>
-        public override byte CommandClassId { get { return 0x70; } }
+        public override byte CommandClassId { get { return (byte)CommandClasses.CONFIGURATION; } }
 
 
         [SettingInfo]

@@ -39,7 +39,7 @@ namespace RenriLia.Zwave.Commands.Management
         /// <summary>
         /// Returns the Command Class Id
         /// </summary>
-        public override byte CommandClassId { get { return 0x72; } }
+        public override byte CommandClassId { get { return (byte)CommandClasses.MANUFACTURER_SPECIFIC; } }
 
         /// <summary>
         /// Returns the manufacturer specific data

@@ -32,7 +32,7 @@ namespace RenriLia.Zwave.Commands.Management
         /// <summary>
         /// Returns the Command Class Id
         /// </summary>
-        public override byte CommandClassId { get { return 0x86; } }
+        public override byte CommandClassId { get { return (byte)CommandClasses.VERSION; } }
         /// <summary>
         /// Holds one pending waiter per command class id. Each waiter is completed once, with the
         /// reported version or with null.

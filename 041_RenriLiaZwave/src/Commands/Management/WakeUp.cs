@@ -23,7 +23,7 @@ namespace RenriLia.Zwave.Commands.Management
         /// <summary>
         /// Returns the Commmand Class Id
         /// </summary>
-        public override byte CommandClassId { get { return 0x84; } }
+        public override byte CommandClassId { get { return (byte)CommandClasses.WAKE_UP; } }
 
         // Stores the wakeup interval
         public int WakeUpInterval = -1;

@@ -19,7 +19,7 @@ namespace RenriLia.Zwave.Commands.Management
         /// <summary>
         /// Returns the Command Class Id
         /// </summary>
-        public override byte CommandClassId { get { return 0x5E; } }
+        public override byte CommandClassId { get { return (byte)CommandClasses.ZWAVEPLUS_INFO; } }
 
         public ZwavePlusInfo()
         {
