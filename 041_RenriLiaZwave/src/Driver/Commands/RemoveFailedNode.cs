@@ -19,13 +19,13 @@ namespace RenriLia.Zwave.Driver.Commands
 
         public override async Task CheckResponseAsync(byte[] data)
         {
-            if (1 == data[5])
+            if ((byte)FailedNodeStatus.Removed == data[5])
             {
                 // Only a confirmed removal takes the node out of the device's list.
                 ZwaveDriver.RemoveReceived(Node.NodeId);
                 await ResumeAsync();
             }
-            else if (data[5] == 0 || 2 == data[5])
+            else if (data[5] == (byte)FailedNodeStatus.Ok || (byte)FailedNodeStatus.NotRemoved == data[5])
             {
                 await ResumeAsync();
             }

@@ -18,7 +18,7 @@ namespace RenriLia.Zwave.Driver.Commands
         }
         public override async Task CheckResponseAsync(byte[] data)
         {
-            if (4 == data[5])
+            if ((byte)FailedNodeReplaceStatus.Done == data[5])
             {
                 ZwaveDriver.RemoveReceived(NodeId);
                 await ResumeAsync();

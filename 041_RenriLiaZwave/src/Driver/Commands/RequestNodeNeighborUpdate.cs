@@ -31,18 +31,18 @@ namespace RenriLia.Zwave.Driver.Commands
             var mPos = 5; // Callback
             // 0x21 started: the command keeps waiting. 0x23 failed: the heal skips to the next
             // node. 0x22 done: routing info is fetched next.
-            if (data[mPos] == 0x21)
+            if (data[mPos] == (byte)NeighborUpdateStatus.Started)
             {
                 ZwaveDriver.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Network, "Neighbor update started",data);
 
             }
-            else if (data[mPos] == 0x23)
+            else if (data[mPos] == (byte)NeighborUpdateStatus.Failed)
             {
                 ZwaveDriver.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Network, "Neighbor update failed",data);
                 mHeal?.Process();
                 await ResumeAsync();
             }
-            else if (data[mPos] == 0x22)
+            else if (data[mPos] == (byte)NeighborUpdateStatus.Done)
             {
                 ZwaveDriver.WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Network, "Neighbor update done",data);
                 Node.GetRoutingInfo(mHeal);

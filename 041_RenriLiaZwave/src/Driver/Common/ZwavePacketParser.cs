@@ -42,12 +42,12 @@ namespace RenriLia.Zwave.Driver.Common
                 byte currentByte = buffer[readIndex];
 
                 // SOF
-                if (currentByte == 0x01 && !mStartFound)
+                if (currentByte == SOF && !mStartFound)
                 {
                     mStartFound = true;
                 }
                 // ACK, CAN, NAK
-                else if (currentByte == 0x06 || currentByte == 0x18 || currentByte == 0x15)
+                else if (currentByte == ACK || currentByte == CAN || currentByte == NACK)
                 {
                     // ACK, CAN and NAK are single-byte frames only when outside a frame; inside
                     // one they are data bytes.
