@@ -71,7 +71,7 @@ namespace RenriLia.Zwave.Commands.Application
                     OnPropertyChanged("LocalProtectionState");
                 }
                 else
-                    SetValue(value.Mode, (int)RFProtectionState.Mode);
+                    SetValue(value.Mode, RFProtectionState.Mode);
             }
         }
 
@@ -88,7 +88,7 @@ namespace RenriLia.Zwave.Commands.Application
                     OnPropertyChanged("RFProtectionState");
                 }
                 else
-                    SetValue((int)LocalProtectionState.Mode, value.Mode);
+                    SetValue(LocalProtectionState.Mode, value.Mode);
             }
         }
         #endregion
@@ -151,7 +151,7 @@ namespace RenriLia.Zwave.Commands.Application
 
             // Each state is cut to its low nibble before sending. Example: local 0x12 is sent as
             // 0x02.
-            byte[] lpData = new byte[] { (byte)(((byte)lValue) & 0x0f), (byte)(((byte)rfValue) & 0x0f) };
+            byte[] lpData = new byte[] { (byte)(lValue & 0x0f), (byte)(rfValue & 0x0f) };
             // UpdateValue reads the same two-byte layout: local state first, RF state second.
             SetValue(ProtectionCmd.Set, lpData, lpData);
         }

@@ -300,7 +300,7 @@ namespace RenriLia.Zwave.Commands.Application
         {
             if (value is byte value1)
             {
-                byte newMode = (byte)value1;
+                byte newMode = value1;
 
                 // mMode is changed in place rather than through the setter, so a property change
                 // is forced below.

@@ -227,13 +227,13 @@ namespace RenriLia.Zwave.Driver.Common
 
                         // ACK goes out before the frame is handled, so slow handling cannot hold
                         // up the stick's wait for it.
-                        await WriteAsync("ACK", new[] { (byte)ZwavePacketParser.ACK });
+                        await WriteAsync("ACK", new[] { ZwavePacketParser.ACK });
                         await CommandReceivedAsync(data);
                     }
                     else
                     {
                         Device.WriteDebug(DebugLogSourceType.Network,"Received message with a bad checksum", data);
-                        await WriteAsync("NACK", new[] { (byte)ZwavePacketParser.NACK });
+                        await WriteAsync("NACK", new[] { ZwavePacketParser.NACK });
                     }
                     break;
                 case ZwavePacketParser.ACK:
