@@ -123,8 +123,8 @@ namespace RenriLia.EIB.DPT
             // The low six bits give the scene number or device address, a range of 0..63.
             var dataByte = (byte)(dataBytes[0] & 0x3F);
 
-            var tmpBit = (dataBytes[0] & 0x40) > 0;
-            var tmpBit2 = (dataBytes[0] & 0x80) > 0;
+            var bit6 = (dataBytes[0] & 0x40) > 0;
+            var bit7 = (dataBytes[0] & 0x80) > 0;
 
             // Decoded fields go to whichever sub type is currently selected; the fields of the
             // other sub type are left unchanged.
@@ -133,8 +133,8 @@ namespace RenriLia.EIB.DPT
                 case DPTSceneConfigType.SceneConfig:
 
                     _sceneNumber = dataByte;
-                    _sceneActivation = tmpBit;
-                    _storageFunction = tmpBit2;
+                    _sceneActivation = bit6;
+                    _storageFunction = bit7;
 
                     Host.ForcePropertyChange(nameof(SceneNumber));
                     Host.ForcePropertyChange(nameof(SceneActivation));
@@ -145,8 +145,8 @@ namespace RenriLia.EIB.DPT
                 case DPTSceneConfigType.DaliDiagnostics:
 
                     _deviceAddress = dataByte;
-                    _lampFailure = tmpBit;
-                    _ballastFailure = tmpBit2;
+                    _lampFailure = bit6;
+                    _ballastFailure = bit7;
 
                     Host.ForcePropertyChange(nameof(DeviceAddress));
                     Host.ForcePropertyChange(nameof(LampFailure));

@@ -292,12 +292,12 @@ namespace RenriLia.Zwave.Commands.Application
         /// <param name="value"></param>
         protected override void UpdateValue(object value)
         {
-            if (value is byte value1)
+            if (value is byte fanModeByte)
             {
                 // LowBatteryBackup | Fan Mode (0 - 31)
-                byte newFanMode = (byte)(value1 & 0x1F);
+                byte newFanMode = (byte)(fanModeByte & 0x1F);
                 // LowBattery Backup | Off (0 - 80)
-                byte fullOff = (byte)(value1 & 0x80);
+                byte fullOff = (byte)(fanModeByte & 0x80);
 
                 // mFanMode is changed in place rather than through the setter, so a property
                 // change is forced below.

@@ -298,9 +298,9 @@ namespace RenriLia.Zwave.Commands.Application
         /// <param name="value"></param>
         protected override void UpdateValue(object value)
         {
-            if (value is byte value1)
+            if (value is byte modeByte)
             {
-                byte newMode = value1;
+                byte newMode = modeByte;
 
                 // mMode is changed in place rather than through the setter, so a property change
                 // is forced below.
