@@ -208,7 +208,7 @@ namespace RenriLia.EIB.Driver
 
 			if (knxMessageType == KNXMessageType.Write)
 				debugLogSourceType = DebugLogSourceType.Send;
-			else if ((int)knxMessageType == 0)
+			else if (knxMessageType == KNXMessageType.Read)
 				debugLogSourceType = DebugLogSourceType.Info;
 			
 			mDevice.WriteDebug(debugLogSourceType, $"Group {returnData.MessageType} {returnData.Address} (from {e.SourceAddress})", value);
