@@ -105,38 +105,38 @@ namespace RenriLia.Zwave
 
         #region Node settings
 
-        private byte bt = 0x00;
+        private byte mGenericClassId = 0x00;
         [NodeSetting(DisplayName = "Generic Class ID", Category = "Info", ReadOnly = true, Description = "")]
         public byte GenericClassId
         {
-            get { return bt; }
+            get { return mGenericClassId; }
             // ClassName is derived from this ID, so its change is raised too.
-            set { bt = value; OnPropertyChanged("ClassName");
+            set { mGenericClassId = value; OnPropertyChanged("ClassName");
                 OnPropertyChanged("GenericClassId"); }
         }
 
-        private byte bu;
+        private byte mSpecificClassId;
         [NodeSetting(DisplayName = "Specific Class ID", Category = "Info", ReadOnly = true, Description = "")]
         public byte SpecificClassId
         {
-            get { return bu; }
-            set { bu = value; OnPropertyChanged("SpecificClassId"); }
+            get { return mSpecificClassId; }
+            set { mSpecificClassId = value; OnPropertyChanged("SpecificClassId"); }
         }
 
-        private byte bv;
+        private byte mBasicClassId;
         [NodeSetting(DisplayName = "Basic Class ID", Category = "Info", ReadOnly = true, Description = "")]
         public byte BasicClassId
         {
-            get { return bv; }
-            set { bv = value; OnPropertyChanged("BasicClassId"); }
+            get { return mBasicClassId; }
+            set { mBasicClassId = value; OnPropertyChanged("BasicClassId"); }
         }
 
-        private byte bw;
+        private byte mNodeId;
         [NodeSetting(DisplayName = "Node ID", Category = "Info", ReadOnly = true, Description = "Network ID of the node.")]
         public byte NodeId
         {
-            get { return bw; }
-            set { bw = value; OnPropertyChanged("NodeId"); }
+            get { return mNodeId; }
+            set { mNodeId = value; OnPropertyChanged("NodeId"); }
         }
 
         [NodeSetting(DisplayName = "Node Name", Category = "Info", ReadOnly = true)]
@@ -160,14 +160,14 @@ namespace RenriLia.Zwave
             get { return CommandClassHelper.GetGenericClassName(GenericClassId); }
         }
 
-        private bool bx;
+        private bool mListening;
         [NodeSetting(DisplayName = "Listening", Category = "Info", ReadOnly = true, Description = "")]
         public bool Listening
         {
-            get { return bx; }
+            get { return mListening; }
             // Online, Receiving and Sleeping all depend on Listening, so their changes are raised
             // together with it.
-            set { bx = value;
+            set { mListening = value;
                 OnPropertyChanged("Online");
                 OnPropertyChanged("Receiving");
                 OnPropertyChanged("Sleeping");
@@ -184,14 +184,14 @@ namespace RenriLia.Zwave
             }
         }
 
-        private bool bz;
+        private bool mFlirs;
         [NodeSetting(DisplayName = "FLIRS", Category = "Info", ReadOnly = true, Description = "")]
         public bool Flirs
         {
-            get { return bz; }
+            get { return mFlirs; }
             set
             {
-                bz = value;
+                mFlirs = value;
                 OnPropertyChanged("Online");
                 OnPropertyChanged("Receiving");
                 OnPropertyChanged("Sleeping");
@@ -199,93 +199,93 @@ namespace RenriLia.Zwave
             }
         }
 
-        private NodeStatus ca;
+        private NodeStatus mStatus;
         [NodeSetting(DisplayName = "Status", Category = "Info", ReadOnly = true)]
         public NodeStatus Status
         {
-            get { return ca; }
-            set { ca = value; OnPropertyChanged("Status"); }
+            get { return mStatus; }
+            set { mStatus = value; OnPropertyChanged("Status"); }
         }
 
-        private ManufacturerSpecificData cb;
+        private ManufacturerSpecificData mManufacturerValue;
         [NodeSetting(DisplayName = "Manufacturer", Category = "Info", ReadOnly = true)]
         public ManufacturerSpecificData ManufacturerValue
         {
-            get { return cb; }
-            set { cb = value; OnPropertyChanged("ManufacturerValue"); }
+            get { return mManufacturerValue; }
+            set { mManufacturerValue = value; OnPropertyChanged("ManufacturerValue"); }
         }
 
-        private string cc;
+        private string mVersionValue;
         [NodeSetting(DisplayName = "Version", Category = "Info", ReadOnly = true)]
         public string VersionValue
         {
-            get { return cc; }
-            set { cc = value; OnPropertyChanged("VersionValue"); }
+            get { return mVersionValue; }
+            set { mVersionValue = value; OnPropertyChanged("VersionValue"); }
         }
 
 
-        private List<Parameter> cd;
+        private List<Parameter> mParameters;
         [NodeSetting(DisplayName = "Parameters", Category = "Node Settings", Editor = "Devices.Zwave.ParametersTypeEditor")]
         public List<Parameter> Parameters
         {
-            get { return cd; }
-            set { cd = value; OnPropertyChanged("Parameters"); }
+            get { return mParameters; }
+            set { mParameters = value; OnPropertyChanged("Parameters"); }
         }
 
-        private AssociationInfo ce;
+        private AssociationInfo mAssocValue;
         [NodeSetting(DisplayName = "Associations", Category = "Node Settings", Editor = "Devices.Zwave.AssociationTypeEditor")]
         public AssociationInfo AssocValue
         {
-            get { return ce; }
-            set { ce = value; OnPropertyChanged("AssocValue"); }
+            get { return mAssocValue; }
+            set { mAssocValue = value; OnPropertyChanged("AssocValue"); }
         }
 
-        private AssociationInfo cf;
+        private AssociationInfo mMultiAssocValue;
         [NodeSetting(DisplayName = "Multichannel Associations", Category = "Node Settings", Editor = "Devices.Zwave.MultiAssociationTypeEditor")]
         public AssociationInfo MultiAssocValue
         {
-            get { return cf; }
-            set { cf = value; OnPropertyChanged("MultiAssocValue"); }
+            get { return mMultiAssocValue; }
+            set { mMultiAssocValue = value; OnPropertyChanged("MultiAssocValue"); }
         }
 
-        private int cg;
+        private int mWakeUpInterval;
         [NodeSetting(DisplayName = "Wake Up Interval", Category = "Node Settings", Editor = "Devices.Zwave.WakeupIntervalTypeEditor", FilterPropertyName = "Online", FilterPropertyValue = false)]
         public int WakeUpInterval
         {
-            get { return cg; }
-            set { cg = value; OnPropertyChanged("WakeUpInterval"); }
+            get { return mWakeUpInterval; }
+            set { mWakeUpInterval = value; OnPropertyChanged("WakeUpInterval"); }
         }
 
-        private bool ch;
+        private bool mCheckReachable;
         [NodeSetting(DisplayName = "Check Reachable", Category = "Settings", Description = "Periodically check if device is reachable.", FilterPropertyName = "Online", FilterPropertyValue = true)]
         public bool CheckReachable
         {
-            get { return ch; }
-            set { ch = value; OnPropertyChanged("CheckReachable"); }
+            get { return mCheckReachable; }
+            set { mCheckReachable = value; OnPropertyChanged("CheckReachable"); }
         }
 
-        private int ci;
+        private int mCheckReachableInterval;
         [NodeSetting(DisplayName = "Check Reachable Interval", Category = "Settings", Description = "Check reachable interval in minutes.", FilterPropertyName = "Online", FilterPropertyValue = true)]
         public int CheckReachableInterval
         {
-            get { return ci; }
-            set { ci = value; OnPropertyChanged("CheckReachableInterval"); }
+            get { return mCheckReachableInterval; }
+            set { mCheckReachableInterval = value; OnPropertyChanged("CheckReachableInterval"); }
         }
 
-        private bool cj;
+        private bool mReachable;
         [NodeValue(DisplayName = "Reachable", ReadOnly = true, Description = "Reachable value for online nodes.")]
         public bool Reachable
         {
-            get { return cj; }
-            set { cj = value; OnPropertyChanged("Reachable"); }
+            get { return mReachable; }
+            set { mReachable = value; OnPropertyChanged("Reachable"); }
         }
 
-        private bool ck;
+        private bool mAwake;
         [NodeValue(DisplayName = "Awake", ReadOnly = true, Description = "Awake value for offline nodes.")]
         public bool Awake
         {
-            get { return ck; }
-            set { ck = value;
+            get { return mAwake; }
+            set { mAwake = value;
                 OnPropertyChanged("Receiving");
                 OnPropertyChanged("Sleeping");
                 OnPropertyChanged("Awake"); }
@@ -295,20 +295,20 @@ namespace RenriLia.Zwave
 
         #region Node information properties
 
-        private List<CommandClassInternal> cl;
+        private List<CommandClassInternal> mInternalCommandClasses;
         [NodeSetting(Hidden = true)]
         public List<CommandClassInternal> InternalCommandClasses
         {
-            get { return cl; }
-            set { cl = value; OnPropertyChanged("InternalCommandClasses"); }
+            get { return mInternalCommandClasses; }
+            set { mInternalCommandClasses = value; OnPropertyChanged("InternalCommandClasses"); }
         }
 
-        private DeviceInfo cm;
+        private DeviceInfo mInfo;
         [NodeSetting(Hidden = true)]
         public DeviceInfo Info
         {
-            get { return cm; }
-            set { cm = value; OnPropertyChanged("Info"); }
+            get { return mInfo; }
+            set { mInfo = value; OnPropertyChanged("Info"); }
         }
 
         [NodeSetting(Hidden = true)]
@@ -321,20 +321,20 @@ namespace RenriLia.Zwave
         }
 
         // Hidden
-        private MultiInstanceValue cn;
+        private MultiInstanceValue mMultinstanceValue;
         [NodeSetting(Hidden=true)]
         public MultiInstanceValue MultinstanceValue
         {
-            get { return cn; }
-            set { cn = value; OnPropertyChanged("MultinstanceValue"); }
+            get { return mMultinstanceValue; }
+            set { mMultinstanceValue = value; OnPropertyChanged("MultinstanceValue"); }
         }
 
-        private ParamValues co;
+        private ParamValues mParameterValue;
         [NodeSetting(Hidden = true)]
         public ParamValues ParameterValue
         {
-            get { return co; }
-            set { co = value; OnPropertyChanged("ParameterValue"); }
+            get { return mParameterValue; }
+            set { mParameterValue = value; OnPropertyChanged("ParameterValue"); }
         }
 
         #endregion
@@ -972,20 +972,20 @@ namespace RenriLia.Zwave
             return mPendingMsgs.Cast<ZwaveCommand>().Any(x => x.IsTheSameAs(zwPacket));
         }
 
-        private List<byte> cp;
+        private List<byte> mNeighbors;
         [NodeSetting(Hidden = true)]
         public List<byte> Neighbors
         {
-            get { return cp; }
-            set { cp = value; OnPropertyChanged("Neighbors"); }
+            get { return mNeighbors; }
+            set { mNeighbors = value; OnPropertyChanged("Neighbors"); }
         }
 
-        private string cq;
+        private string mNeighborsString;
         [NodeSetting(DisplayName = "Neighbors", Category = "Info", ReadOnly = true)]
         public string NeighborsString
         {
-            get { return cq; }
-            set { cq = value; OnPropertyChanged("NeighborsString"); }
+            get { return mNeighborsString; }
+            set { mNeighborsString = value; OnPropertyChanged("NeighborsString"); }
         }
 
         [NodeFunction(DisplayName = "Request Neighbor Update", Description = "Gets neighbors from a node in string format.")]

@@ -65,9 +65,9 @@ public class WindowCoveringChild : CommandClassValueSet
 
     #region Members
 
-    private ParameterIDs pn;
+    private ParameterIDs mParameterID;
     private byte mValue;
-    private byte po;
+    private byte mDuration;
 
     #endregion
 
@@ -87,10 +87,10 @@ public class WindowCoveringChild : CommandClassValueSet
     [NodeSetting(DisplayName = "Parameter ID", Category = "Settings", Description = "Parameter for which the status is requested.", ReadOnly = true)]
     public ParameterIDs ParameterID
     {
-        get => pn;
+        get => mParameterID;
         set
         {
-            pn = value;
+            mParameterID = value;
             OnPropertyChanged(nameof(ParameterID));
         }
     }
@@ -121,10 +121,10 @@ public class WindowCoveringChild : CommandClassValueSet
     [NodeValue(DisplayName = "Duration", Description = "Time needed to reach the Target Value at the actual transition rate. The Duration is defined as the interval from start of the transition until the Target Value is reached.", Hidden = true)]
     public byte Duration
     {
-        get => po;
+        get => mDuration;
         set
         {
-            po = value;
+            mDuration = value;
             OnPropertyChanged(nameof(Duration));
         }
     }

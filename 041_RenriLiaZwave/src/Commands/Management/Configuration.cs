@@ -25,7 +25,7 @@ namespace RenriLia.Zwave.Commands.Management
             Report = 0x06
         }
 
-        private ParamValues md;
+        private ParamValues mValue;
 
         public Configuration()
         {
@@ -33,7 +33,7 @@ namespace RenriLia.Zwave.Commands.Management
         }
         public Configuration(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
         {
-            md ??= new ParamValues();
+            mValue ??= new ParamValues();
         }
         /// <summary>
         /// Returns the Command Class Id
@@ -46,11 +46,11 @@ namespace RenriLia.Zwave.Commands.Management
         {
             get
             {
-                return md;
+                return mValue;
             }
             set
             {
-                md = value;
+                mValue = value;
                 OnPropertyChanged("Value");
             }
         }

@@ -22,7 +22,7 @@ namespace RenriLia.Zwave.Commands.Management
             Report = 0x05,
         }
 
-        private ManufacturerSpecificData md;
+        private ManufacturerSpecificData mValue;
 
         public ManufacturerSpecific()
         {
@@ -49,11 +49,11 @@ namespace RenriLia.Zwave.Commands.Management
         {
             get
             {
-                return md;
+                return mValue;
             }
             set
             {
-                md = value;
+                mValue = value;
                 OnPropertyChanged("Value");
             }
         }

@@ -17,7 +17,7 @@ namespace RenriLia.Zwave.Commands.Management
 		#endregion
 
 		#region Variables
-		private AssociationInfo me;
+		private AssociationInfo mValue;
 		#endregion
 
 		#region Constructors
@@ -62,11 +62,11 @@ namespace RenriLia.Zwave.Commands.Management
 		{
 			get
 			{
-				return me;
+				return mValue;
 			}
 			set
 			{
-				me = value;
+				mValue = value;
 				OnPropertyChanged("Value");
 			}
 		}

@@ -27,7 +27,7 @@ namespace RenriLia.Zwave.Commands.Management
         }
 
         // Stores the version value
-        private string mf;
+        private string mValue;
 
         /// <summary>
         /// Returns the Command Class Id
@@ -52,11 +52,11 @@ namespace RenriLia.Zwave.Commands.Management
         {
             get
             {
-                return mf;
+                return mValue;
             }
             set
             {
-                mf = value;
+                mValue = value;
                 OnPropertyChanged("Value");
             }
         }
