@@ -335,9 +335,9 @@ namespace RenriLia.Zwave.Common
         /// required.</param>
         public void GetCommand(Enum commandType, Enum responseType, StatusHandlerDelegate statusHandler, byte[] bytes = null)
         {
-            byte zr = Convert.ToByte(responseType);
+            byte rt = Convert.ToByte(responseType);
             ZwaveCommand command = new ZwaveCommand(this, commandType, ZwavePacketType.Get, 
-                bytes, zr, statusHandler);
+                bytes, rt, statusHandler);
             Node.Send(command);
         }
 
