@@ -114,7 +114,7 @@ namespace RenriLia.Http.Values
             {
                 // A null token makes the cast throw. Numeric strings in the reply are converted
                 // with invariant culture by the cast.
-                mValue = (double)(double)responseObject.SelectToken(JsonTokenName.ToString());
+                mValue = (double)responseObject.SelectToken(JsonTokenName.ToString());
                 Host.PropertyChanged("Value", mValue);
             }
             catch (Exception ex)
@@ -129,7 +129,7 @@ namespace RenriLia.Http.Values
             {
                 // The same conversion as for JSON, applied to the XML reply converted to a
                 // JObject.
-                mValue = (double)(double)responseObject.SelectToken(XmlTokenName.ToString());
+                mValue = (double)responseObject.SelectToken(XmlTokenName.ToString());
                 Host.PropertyChanged("Value", mValue);
             }
             catch (Exception ex)
