@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Specialized;
 using System.Net;
 using System.Threading.Tasks;
 using BOSCommon.Drivers;
@@ -101,7 +100,7 @@ namespace RenriLia.XBMC.Driver
 
         public async Task<byte[]> GetImageAsync(string uri, string username, string password)
         {
-            return await BOSHttpClient.GetBytesAsync(uri, (NameValueCollection)null, new NetworkCredential(username, password));
+            return await BOSHttpClient.GetBytesAsync(uri, null, new NetworkCredential(username, password));
         }
     }
 }

@@ -11,7 +11,7 @@ namespace RenriLia.Basic.Driver
     {
         private readonly BasicDevice mDevice;
 
-        public BasicSerialDriver(BasicDevice basicDevice) : base((BOSCommon.Node.Common.NodeBase)basicDevice, basicDevice.SerialPort, basicDevice.BaudRate, basicDevice.DataBits, basicDevice.Parity, basicDevice.StopBits, basicDevice.Handshake)
+        public BasicSerialDriver(BasicDevice basicDevice) : base(basicDevice, basicDevice.SerialPort, basicDevice.BaudRate, basicDevice.DataBits, basicDevice.Parity, basicDevice.StopBits, basicDevice.Handshake)
         {           
             mDevice = basicDevice;
         }

@@ -5,7 +5,6 @@ using BOSCommon.Drivers.Discovery;
 using BOSCommon.Helpers.Namespace;
 using BOSCommon.Object.Attributes;
 using BOSCommon.References;
-using BOSCommon.References.Common;
 using TelvaZo.Common;
 using TelvaZo.Controls;
 using TelvaZo.References;
@@ -59,7 +58,7 @@ namespace RenriLia.IPCamera.Controls
             {
                 // Returns null while no camera host is linked; the cast throws if the linked node
                 // object is not a camera.
-                return (RenriLia.IPCamera.IPCamera)((ReferenceBase)CMObject).ReferencedHost?.NodeObject;
+                return (RenriLia.IPCamera.IPCamera)CMObject.ReferencedHost?.NodeObject;
             }
         }
 

@@ -208,7 +208,7 @@ namespace RenriLia.UPS
         {
             if (NoBattery && !mNoBattery)
             {
-                base.Host.Exception("No system battery installed.", (System.Exception)null);
+                base.Host.Exception("No system battery installed.", null);
             }
             mNoBattery = NoBattery;
         }
