@@ -391,8 +391,7 @@ namespace RenriLia.Denon
             if (mGroupCoordinator == null || !mGroupCoordinator.Connected || string.IsNullOrEmpty(mGroupCoordinator.Thumbnail))
                 return String.Empty;
 
-            var img = mGroupCoordinator.DenonTCPDriver.GetImageAsync(Thumbnail).GetAwaiter().GetResult();
-            return img;
+            return mGroupCoordinator.DenonTCPDriver.GetImageAsync(Thumbnail).GetAwaiter().GetResult();
         }
 
         [NodeFunction(Hidden = true)]
@@ -501,9 +500,7 @@ namespace RenriLia.Denon
             var speakers = GetGroupSpeakers();
             if (speakers.Count > 0)
             {
-                var coord = speakers[0];
-
-                return coord;
+                return speakers[0];
             }
 
             return null;

@@ -261,8 +261,7 @@ public class BasicHttp : NodeBaseDevice
 		}
 		// If Host is null this yields null and the loop below throws.
 		HttpCommand[] httpCommands = base.Host?.GetDescendantsNodeObjectsOfType<HttpCommand>();
-		HttpCommand[] array = httpCommands;
-		foreach (HttpCommand command in array)
+		foreach (HttpCommand command in httpCommands)
 		{
 			command.StartSendTimer();
 		}

@@ -353,9 +353,8 @@ public class FibaroDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
         return node.GetValueClasses().FirstOrDefault(gc =>
         {
             var id = gc.Id;
-            var valueId1 = valueId;
 
-            return id == valueId1.GetValueOrDefault() & valueId1.HasValue;
+            return id == valueId.GetValueOrDefault() & valueId.HasValue;
         });
     }
     #endregion

@@ -332,9 +332,7 @@ namespace RenriLia.Basic.Commands
                 InitialValue = initialValue
             };
             var crc = CRCFactory.Instance.Create(config);
-            var hashBytes = crc.ComputeHash(dataBytes.ToArray()).Hash;
-
-            return hashBytes;
+            return crc.ComputeHash(dataBytes.ToArray()).Hash;
         }
     }
 }

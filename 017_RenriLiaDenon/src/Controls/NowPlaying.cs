@@ -1,7 +1,6 @@
 using BOSCommon.Drawing;
 using BOSCommon.Object.Attributes;
 using TelvaZo.Common;
-using TelvaZo.References;
 using System;
 using System.Collections.Generic;
 using BOSCommon.Helpers.Namespace;
@@ -79,11 +78,9 @@ namespace RenriLia.Denon.Controls
         {
             base.OnInit();
 
-            ThemeObjectReference m_object = CMObject;
-
             // Names of the live values this panel subscribes to; each must match a value name the
             // driver exposes, or that value never reaches the control.
-            m_object.ReadValues = new List<string>()
+            CMObject.ReadValues = new List<string>()
             {
                 "PlayingStatus",
                 "Playlists",

@@ -213,8 +213,7 @@ public class HUEDriver : BOSHttpClientJson
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var json = await response.Content.ReadAsStringAsync();
-                        return json;
+                        return await response.Content.ReadAsStringAsync();
                     }
                 }
             }

@@ -69,11 +69,10 @@ public class IPCameraDriver: IDriver
         _jpegDecoder?.Disconnect();
         _jpegDecoder = null;
 
-        IPCamera cameraModule = _device;
         // Motion is cleared on disconnect so a stale motion state does not remain while the camera
         // is offline.
-        cameraModule.SetMotion(false);
-        cameraModule.ConnectionDropped();
+        _device.SetMotion(false);
+        _device.ConnectionDropped();
 
         return Task.CompletedTask;
     }
