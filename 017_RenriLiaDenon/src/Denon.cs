@@ -861,7 +861,7 @@ namespace RenriLia.Denon
 
             // The container is browsed before the queue is replaced. The call is made even when
             // the playlist is not found in mPlaylists, in which case the queue is left untouched.
-            _driver.BrowseSourceContainer("1025", playlistNumber);
+            _driver.BrowseSourceContainer(DenonTCPDriver.PlaylistsSid, playlistNumber);
 
             var result = mPlaylists.FirstOrDefault(x => x.CID == playlistNumber);
             if (result == null)
@@ -869,7 +869,7 @@ namespace RenriLia.Denon
             _driver.ClearQueue();
             // The queue is cleared first, so the playlist replaces the current content instead of
             // being appended to it.
-            _driver.AddContainerToQueue("1025", result.CID, "1");
+            _driver.AddContainerToQueue(DenonTCPDriver.PlaylistsSid, result.CID, "1");
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace RenriLia.Denon.Driver
     /// </summary>
     public class DenonTCPDriver : BOSTcpClient
     {
-        private const string PlaylistsSid = "1025";
+        internal const string PlaylistsSid = "1025";
         private const string FavouritesSid = "1028";
 
         private readonly Denon mDenon;
