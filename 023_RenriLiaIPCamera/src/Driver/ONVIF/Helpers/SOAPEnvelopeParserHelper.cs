@@ -198,14 +198,14 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
 				return -1.0;
 			}
 			XmlNamespaceManager namespaceManager = GetNamespaceManager(xmlDocument);
-			XmlNode xmlNode = documentElement.SelectSingleNode("/s:Envelope/s:Body/tev:CreatePullPointSubscriptionResponse/wsnt:CurrentTime", namespaceManager);
-			XmlNode xmlNode2 = documentElement.SelectSingleNode("/s:Envelope/s:Body/tev:CreatePullPointSubscriptionResponse/wsnt:TerminationTime", namespaceManager);
-			if (xmlNode != null && xmlNode2 != null)
+			XmlNode currentTimeNode = documentElement.SelectSingleNode("/s:Envelope/s:Body/tev:CreatePullPointSubscriptionResponse/wsnt:CurrentTime", namespaceManager);
+			XmlNode terminationTimeNode = documentElement.SelectSingleNode("/s:Envelope/s:Body/tev:CreatePullPointSubscriptionResponse/wsnt:TerminationTime", namespaceManager);
+			if (currentTimeNode != null && terminationTimeNode != null)
 			{
 				// Both times come from the camera's own clock, so the difference does not depend
 				// on local clock skew; DateTime.Parse throws on text it cannot read.
-				DateTime dateTime = DateTime.Parse(xmlNode.InnerText);
-				return (DateTime.Parse(xmlNode2.InnerText) - dateTime).TotalMilliseconds;
+				DateTime dateTime = DateTime.Parse(currentTimeNode.InnerText);
+				return (DateTime.Parse(terminationTimeNode.InnerText) - dateTime).TotalMilliseconds;
 			}
 			return -1.0;
 		}
@@ -425,15 +425,15 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
 		/// </summary>
 		private static string CalculateNetMask(uint startIndex, uint length)
 		{
-			uint num = 255u;
+			uint mask = 255u;
 			if (length - startIndex != 8)
 			{
 				uint exponent = length - startIndex;
-				uint num2 = (uint)(256.0 / Math.Pow(2.0, exponent));
-				num = 256 - num2;
+				uint blockSize = (uint)(256.0 / Math.Pow(2.0, exponent));
+				mask = 256 - blockSize;
 			}
 			// A span of 0 gives 256 - 256 = 0; the byte mask keeps the result in 0..255.
-			return ((byte)(num & 0xFF)).ToString();
+			return ((byte)(mask & 0xFF)).ToString();
 		}
 	}
 }
