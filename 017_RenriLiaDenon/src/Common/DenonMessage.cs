@@ -52,23 +52,23 @@ public class DenonMessage
                 // LastChange carries a second XML document as escaped text, so it is decoded and
                 // parsed on its own.
                 string decodedLastChangeEventXml = System.Web.HttpUtility.HtmlDecode(lastChange.InnerXml);
-                var doc2 = new XmlDocument();
-                doc2.LoadXml(decodedLastChangeEventXml);
+                var lastChangeDoc = new XmlDocument();
+                lastChangeDoc.LoadXml(decodedLastChangeEventXml);
 
-                XmlNode transportStatus = doc2.SelectSingleNode("//x:Volume[@channel='Master']", nsmgr);
+                XmlNode volume = lastChangeDoc.SelectSingleNode("//x:Volume[@channel='Master']", nsmgr);
 
-                XmlNode mute = doc2.SelectSingleNode("//x:Mute[@channel='Master']", nsmgr);
-                XmlNode bass = doc2.SelectSingleNode("//x:Bass", nsmgr);
-                XmlNode treble = doc2.SelectSingleNode("//x:Treble", nsmgr);
-                XmlNode loudness = doc2.SelectSingleNode("//x:Loudness", nsmgr);
+                XmlNode mute = lastChangeDoc.SelectSingleNode("//x:Mute[@channel='Master']", nsmgr);
+                XmlNode bass = lastChangeDoc.SelectSingleNode("//x:Bass", nsmgr);
+                XmlNode treble = lastChangeDoc.SelectSingleNode("//x:Treble", nsmgr);
+                XmlNode loudness = lastChangeDoc.SelectSingleNode("//x:Loudness", nsmgr);
                 // Created whenever LastChange exists, even if none of the tone or volume elements
                 // are present; in that case all its values remain null.
                 DenonStatus = new DenonSystemStatus();
-                if (transportStatus != null)
+                if (volume != null)
                 {
                     // On a non-numeric value TryParse yields 0, so Volume becomes 0 rather than
                     // staying null.
-                    Int32.TryParse(transportStatus.Attributes?["val"].Value, out var vol);
+                    Int32.TryParse(volume.Attributes?["val"].Value, out var vol);
                     DenonStatus.Volume = vol;
                 }
                 if (mute != null)
@@ -91,63 +91,63 @@ public class DenonMessage
                     DenonStatus.Loudness = loudness.Attributes?["val"].Value == "1";
                 }
                 
-                var transportState = doc2.SelectSingleNode("//y:TransportState", nsmgr);
+                var transportState = lastChangeDoc.SelectSingleNode("//y:TransportState", nsmgr);
                 if (transportState != null)
                 {
                     TransportState = transportState.Attributes?["val"].Value;
                 }
                 // Kept as raw strings; callers parse them if they need numbers.
-                var queueCurrentPosition = doc2.SelectSingleNode("//y:CurrentTrack", nsmgr);
+                var queueCurrentPosition = lastChangeDoc.SelectSingleNode("//y:CurrentTrack", nsmgr);
                 if (queueCurrentPosition != null)
                 {
                     QueueCurrentPosition = queueCurrentPosition.Attributes?["val"].Value;
                 }
-                var queueNumberOfTracks = doc2.SelectSingleNode("//y:NumberOfTracks", nsmgr);
+                var queueNumberOfTracks = lastChangeDoc.SelectSingleNode("//y:NumberOfTracks", nsmgr);
                 if (queueNumberOfTracks != null)
                 {
                     QueueNumberOfTracks = queueNumberOfTracks.Attributes?["val"].Value;
                 }
-                var avTransportUri = doc2.SelectSingleNode("//y:AVTransportURI", nsmgr);
+                var avTransportUri = lastChangeDoc.SelectSingleNode("//y:AVTransportURI", nsmgr);
                 if (avTransportUri != null)
                 {
                     AvTransportURI = avTransportUri.Attributes?["val"].Value;
                 }
                 
                 
-                var currentTrackMeta = doc2.SelectSingleNode("//y:CurrentTrackMetaData", nsmgr);
+                var currentTrackMeta = lastChangeDoc.SelectSingleNode("//y:CurrentTrackMetaData", nsmgr);
                 // Empty or missing metadata leaves CurrentTrackMetaData null instead of an empty
                 // object.
                 if (!String.IsNullOrEmpty(currentTrackMeta?.Attributes?["val"].Value))
                 {
                     var trackMetadataXml = currentTrackMeta.Attributes?["val"].Value;
-                    var doc3 = new XmlDocument();
+                    var trackMetadataDoc = new XmlDocument();
                     // The metadata is a third nested XML document (DIDL-Lite) stored in the val
                     // attribute.
-                    doc3.LoadXml(trackMetadataXml);
+                    trackMetadataDoc.LoadXml(trackMetadataXml);
 
                     CurrentTrackMetaData = new TrackMetadata();
 
-                    var streamContent = doc3.SelectSingleNode("//r:streamContent", nsmgr);
+                    var streamContent = trackMetadataDoc.SelectSingleNode("//r:streamContent", nsmgr);
                     if (streamContent != null)
                     {
                         CurrentTrackMetaData.StreamContent = streamContent.InnerText;
                     }
-                    var radioShowMd = doc3.SelectSingleNode("//r:radioShowMd", nsmgr);
+                    var radioShowMd = trackMetadataDoc.SelectSingleNode("//r:radioShowMd", nsmgr);
                     if (radioShowMd != null)
                     {
                         CurrentTrackMetaData.RadioShowMd = radioShowMd.InnerText;
                     }
-                    var title = doc3.SelectSingleNode("//dc:title", nsmgr);
+                    var title = trackMetadataDoc.SelectSingleNode("//dc:title", nsmgr);
                     if (title != null)
                     {
                         CurrentTrackMetaData.Title = title.InnerText;
                     }
-                    var albumArtUri = doc3.SelectSingleNode("//upnp:albumArtURI", nsmgr);
+                    var albumArtUri = trackMetadataDoc.SelectSingleNode("//upnp:albumArtURI", nsmgr);
                     if(albumArtUri != null)
                     {
                         CurrentTrackMetaData.AlbumArtURI = albumArtUri.InnerText;
                     }
-                    var creator = doc3.SelectSingleNode("//dc:creator", nsmgr);
+                    var creator = trackMetadataDoc.SelectSingleNode("//dc:creator", nsmgr);
                     if (creator != null)
                     {
                         CurrentTrackMetaData.Creator = creator.InnerText;
@@ -155,13 +155,13 @@ public class DenonMessage
                 }
                 // Parsed after the track metadata, so a failure here still keeps the track details
                 // already set.
-                var avTransportUriMetadata = doc2.SelectSingleNode("//y:AVTransportURIMetaData", nsmgr);
+                var avTransportUriMetadata = lastChangeDoc.SelectSingleNode("//y:AVTransportURIMetaData", nsmgr);
                 if (!String.IsNullOrEmpty(avTransportUriMetadata?.Attributes?["val"].Value))
                 {
                     AvTransportURIMetaData = avTransportUriMetadata.Attributes?["val"].Value;
-                    var doc4 = new XmlDocument();
-                    doc4.LoadXml(AvTransportURIMetaData);
-                    var title = doc4.SelectSingleNode("//dc:title", nsmgr);
+                    var uriMetadataDoc = new XmlDocument();
+                    uriMetadataDoc.LoadXml(AvTransportURIMetaData);
+                    var title = uriMetadataDoc.SelectSingleNode("//dc:title", nsmgr);
                     // If the metadata has no dc:title, this throws and the catch leaves
                     // TransportURITitle null.
                     TransportURITitle = title.InnerText;
