@@ -200,17 +200,17 @@ namespace RenriLia.HUE
         }
         public void SetLampStateComplete(OnOffLight lamp, string json)
         {
-            var json2 = JObject.Parse(json);
+            var state = JObject.Parse(json);
 
             var lampId = lamp.HueLightNumber;
 
-            var on = json2["on"];
-            var hue = json2["hue"];
-            var bri = json2["bri"];
-            var sat = json2["sat"];
+            var on = state["on"];
+            var hue = state["hue"];
+            var bri = state["bri"];
+            var sat = state["sat"];
             // Demo reports always mark the lamp as reachable.
             var r = new JValue(true);
-            var ct = json2["ct"];
+            var ct = state["ct"];
 
             OnStatusReceived(lampId, on, hue, sat, bri, ct, r);
         }
@@ -233,15 +233,15 @@ namespace RenriLia.HUE
         }
         public void SetGroupStateComplete(Group group, string json)
         {
-            var json2 = JObject.Parse(json);
+            var state = JObject.Parse(json);
 
                 var groupId = group.HueGroupNumber;
 
-            var on = json2["on"];
-            var hue = json2["hue"];
-            var bri = json2["bri"];
-            var sat = json2["sat"];
-            var ct = json2["ct"];
+            var on = state["on"];
+            var hue = state["hue"];
+            var bri = state["bri"];
+            var sat = state["sat"];
+            var ct = state["ct"];
 
                 OnGroupStatusReceived(groupId, on, hue, sat, bri, ct);
             }

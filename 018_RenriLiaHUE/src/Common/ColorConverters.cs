@@ -12,29 +12,29 @@ static class ColorConverters
     /// <returns>hue, saturation, value</returns>
     public static double[] RGBtoHSV(Color color)
     {
-        double[] fxy = new double[3];
+        double[] hueSatBri = new double[3];
 
         var hsv = ColorHandler.RGBtoHSV(new ColorHandler.RGB(color.R, color.G, color.B));
 
-        fxy[0] = hsv.Hue * 65535 / 255d;
-        fxy[1] = hsv.Saturation;
-        fxy[2] = hsv.value;
+        hueSatBri[0] = hsv.Hue * 65535 / 255d;
+        hueSatBri[1] = hsv.Saturation;
+        hueSatBri[2] = hsv.value;
 
-        return fxy;
+        return hueSatBri;
     }
 
     /// <summary>
     /// Convert from HSV to RGB colorspace
     /// </summary>
-    /// <param name="x1">Hue</param>
-    /// <param name="y1">Saturation</param>
+    /// <param name="hue">Hue</param>
+    /// <param name="sat">Saturation</param>
     /// <param name="bri">Brightness</param>
     /// <returns>rgb color</returns>
-    public static byte[] HSVtoRGB(double x1, double y1, double bri)
+    public static byte[] HSVtoRGB(double hue, double sat, double bri)
     {
         byte[] rgb = new byte[3];
 
-        ColorHandler.HSV hsv = new ColorHandler.HSV((int)x1, (int)y1, (int)bri);
+        ColorHandler.HSV hsv = new ColorHandler.HSV((int)hue, (int)sat, (int)bri);
 
         hsv.Hue = (int)(hsv.Hue / 65535d * 255d);
         hsv.Saturation = (byte)hsv.Saturation;
