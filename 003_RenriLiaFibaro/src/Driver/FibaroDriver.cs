@@ -111,13 +111,13 @@ public class FibaroDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
                     var zwaveVersionValue = device["properties"]["zwaveVersion"]?.ToString();
                     var deviceState = device["properties"]["deviceState"]?.ToString();
                     var newNode = mDevice.AddNode(new Node { NodeId = deviceId, Name = deviceName, ZwaveCompany = zwaveCompany, ZwaveVersion = zwaveVersionValue, DeviceState = deviceState });
-                    var node1 = (Node)newNode.NodeObject;
+                    var addedNode = (Node)newNode.NodeObject;
 
                     // Device doesn't have battery value. Skipping
                     if (batteryBaseValue == null) return;
 
                     // Adding battery value support
-                    var battery = (Battery)node1.AddSubnode(new Battery(), "Battery").NodeObject;
+                    var battery = (Battery)addedNode.AddSubnode(new Battery(), "Battery").NodeObject;
                     // Battery is a value on the node itself, later found by the node's own id with
                     // FindValue(node, 0, -1).
                     battery.BaseType = "Battery";
@@ -161,10 +161,10 @@ public class FibaroDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
 
                     if (node.DeviceType.ToLower().Contains("remote") && valueClass is CentralController)
                     {
-                        var tsa = device["properties"]["centralSceneSupport"];
+                        var centralSceneSupport = device["properties"]["centralSceneSupport"];
                         // The same property is parsed here only to count keys; the loop below
                         // reads the raw token.
-                        var supportedKeys = (JArray)JsonConvert.DeserializeObject(tsa.ToString());
+                        var supportedKeys = (JArray)JsonConvert.DeserializeObject(centralSceneSupport.ToString());
 
                         // Check if node already has some values
                         var valueClasses = node.GetValueClasses();
@@ -172,7 +172,7 @@ public class FibaroDriver(Fibaro fibaro) : BOSHttpClientJson(fibaro)
 
                         // Go throung all supported keys provided in the centralSceneSupport property
 
-                        foreach (var supportedKey in tsa)
+                        foreach (var supportedKey in centralSceneSupport)
                         {
                             var keyId = (int)supportedKey["keyId"];
 

@@ -58,8 +58,8 @@ public class Shutter : ValueClass
                     var command = value ? "open" : "close";
                     HardwareInterface.WriteAsync($"/devices/{Id}/action/{command}", null).GetAwaiter().GetResult();
 
-                    var value1 = value ? 99 : 0;
-                    SetValueAsync(value1).GetAwaiter().GetResult();
+                    var level = value ? 99 : 0;
+                    SetValueAsync(level).GetAwaiter().GetResult();
 
                     return;
                 }

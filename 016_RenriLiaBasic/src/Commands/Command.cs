@@ -264,10 +264,10 @@ namespace RenriLia.Basic.Commands
                 // The line ending is hex; "0D0A" gives 0x0D, 0x0A after "ABC". A malformed value
                 // becomes a single zero byte.
                 var newline = StringToByteArray(NewLine);
-                var tmp = new byte[result.Length + newline.Length];
-                System.Buffer.BlockCopy(result, 0, tmp, 0, result.Length);
-                System.Buffer.BlockCopy(newline, 0, tmp, result.Length, newline.Length);
-                data = tmp.ToList();
+                var withNewline = new byte[result.Length + newline.Length];
+                System.Buffer.BlockCopy(result, 0, withNewline, 0, result.Length);
+                System.Buffer.BlockCopy(newline, 0, withNewline, result.Length, newline.Length);
+                data = withNewline.ToList();
             }
 
             // Spaces are allowed between hex pairs, so "01 02" gives 0x01, 0x02.

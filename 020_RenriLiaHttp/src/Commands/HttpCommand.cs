@@ -364,7 +364,7 @@ namespace RenriLia.Http.Commands
             StatusCode = status;
             
             // CommandSent trigger should not ignite triggers, if this command was raised by this node
-            var tmp = _commandSentRaisedBy;
+            var previousRaisedBy = _commandSentRaisedBy;
             // The static is [ThreadStatic], so the guard holds only for triggers fired
             // synchronously on this thread while CommandSent is raised; OnTriggerTriggered skips a
             // send when it sees this node, so a command whose own Command Sent value is among its
@@ -379,7 +379,7 @@ namespace RenriLia.Http.Commands
                 // The previous value is restored rather than cleared, so a nested OnCommandSent
                 // from another command on the same thread leaves the outer guard in place when it
                 // returns.
-                _commandSentRaisedBy = tmp;
+                _commandSentRaisedBy = previousRaisedBy;
             }
 
             WriteDebug(BOSCommon.Log.Data.DebugLogSourceType.Body, ResponseData);

@@ -40,13 +40,13 @@ namespace RenriLia.UPS.Driver
                 }
             }
 
-            RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel flag = (RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel)status.BatteryFlag;
-            if (flag == RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel.Unknown)
+            RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel batteryFlag = (RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel)status.BatteryFlag;
+            if (batteryFlag == RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel.Unknown)
             {
                 return;
             }
 
-            bool noBattery = (flag & RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel.NoSystemBattery) != 0;
+            bool noBattery = (batteryFlag & RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel.NoSystemBattery) != 0;
             if (all || mLastNoBattery != noBattery)
             {
                 mLastNoBattery = noBattery;
@@ -58,7 +58,7 @@ namespace RenriLia.UPS.Driver
                 return;
             }
 
-            bool batteryLow = (flag & (RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel.BatteryLow | RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel.BatteryCritical)) != 0;
+            bool batteryLow = (batteryFlag & (RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel.BatteryLow | RenriLia.UPS.Driver.Win32APIImports.PowerBatteryLevel.BatteryCritical)) != 0;
             if (all || mLastBatteryLow != batteryLow)
             {
                 mLastBatteryLow = batteryLow;
