@@ -20,9 +20,9 @@ namespace RenriLia.Basic.Common
         {
         }
 
-        protected virtual void RaiseOnReceiveEvent(string o)
+        protected virtual void RaiseOnReceiveEvent(string received)
         {
-            DataReceived?.Invoke(o);
+            DataReceived?.Invoke(received);
         }
 
         /// <summary>

@@ -47,9 +47,9 @@ namespace RenriLia.Basic.Common
         /// The payload must be a byte array and is decoded as ASCII. An empty InputContains matches
         /// everything, but null makes Contains throw.
         /// </summary>
-        public bool InputContainsString(object o)
+        public bool InputContainsString(object payload)
         {
-            bool contains = Encoding.ASCII.GetString((byte[])o).Contains(InputContains);
+            bool contains = Encoding.ASCII.GetString((byte[])payload).Contains(InputContains);
             // CommandReceived is only ever set to true here; nothing in this class resets it.
             if (contains || InputContains == "")
             {
