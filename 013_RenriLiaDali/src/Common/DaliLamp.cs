@@ -196,9 +196,9 @@ namespace RenriLia.Dali.Common
         {
             if (address == Address)
             {
-                // 144 is the status query; each bit of the reply maps to one flag, bit 0 ballast
+                // The status query: each bit of the reply maps to one flag, bit 0 ballast
                 // failure up to bit 7 power failure.
-                if (command == 144)
+                if (command == (int)QueryCommand.QueryStatus)
                 {
                     var value = (data & 0x01) > 0;
                     // Setting only on change avoids change notifications for every poll.
@@ -226,7 +226,7 @@ namespace RenriLia.Dali.Common
                     if (value != PowerFailure)
                         PowerFailure = value;
                 }
-                else if (command == 160)
+                else if (command == (int)QueryCommand.QueryActualLevel)
                 {
                     if (ActualLevel != data)
                         ActualLevel = data;

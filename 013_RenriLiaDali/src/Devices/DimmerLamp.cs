@@ -157,8 +157,8 @@ namespace RenriLia.Dali.Devices
         public override void UpdateStatus(byte data, byte command, byte address)
         {
             base.UpdateStatus(data, command, address);
-            // 0xA0 is the actual-level query; e.g. level 127 becomes 50 percent.
-            if (address == Address && command == 0xA0)
+            // The actual-level query; e.g. level 127 becomes 50 percent.
+            if (address == Address && command == (int)QueryCommand.QueryActualLevel)
             {
                 mBrightness = (int)Math.Round((data / 254d) * 100d);
                 Host.ForcePropertyChange(nameof(Brightness));
