@@ -165,7 +165,7 @@ namespace RenriLia.MQTT.Values
       {
         // The decimal mark does not apply here. A missing, null or non-numeric token throws and
         // the value is kept.
-        mValue = (double)(double)responseObject.SelectToken(JsonTokenName.ToString());
+        mValue = (double)responseObject.SelectToken(JsonTokenName.ToString());
 
         Host.PropertyChanged("Value", mValue);
       }
@@ -182,7 +182,7 @@ namespace RenriLia.MQTT.Values
       try
       {
         // Same conversion for XML payloads, which arrive as a JObject.
-        mValue = (double)(double)responseObject.SelectToken(XmlTokenName.ToString());
+        mValue = (double)responseObject.SelectToken(XmlTokenName.ToString());
 
         Host.PropertyChanged("Value", mValue);
       }
