@@ -570,7 +570,7 @@ namespace RenriLia.Modbus
         /// </summary>
         private void MoveNodeToSlave(ModbusDataPoint modbusDptNode)
         {
-            var slaveAddressOld = ((ModbusDataPoint)modbusDptNode).SlaveAddressOld;
+            var slaveAddressOld = modbusDptNode.SlaveAddressOld;
 
             // Find existing slave path
             var rootFolder = Host.GetChildren().Where(x => x.NodeObject.TypeString == "RenriLia.Modbus.ModbusSlave, RenriLia.Modbus")
@@ -585,7 +585,7 @@ namespace RenriLia.Modbus
             // The nearest ModbusFolder above the point is collected first, then each ModbusFolder
             // parent above it, which gives a bottom-to-top list; a point with no folder above it
             // goes straight under the slave.
-            var path = ((ModbusDataPoint)modbusDptNode).Host.GetParentNode(typeof(ModbusFolder)); // Find top parent.
+            var path = modbusDptNode.Host.GetParentNode(typeof(ModbusFolder)); // Find top parent.
             if (path != null)
             { 
                 oldParent.Add(path);
@@ -621,7 +621,7 @@ namespace RenriLia.Modbus
             }
 
             // Move node.
-            ((ModbusDataPoint)modbusDptNode).Host.Move(parent.Path);
+            modbusDptNode.Host.Move(parent.Path);
         }
         #endregion
     }
