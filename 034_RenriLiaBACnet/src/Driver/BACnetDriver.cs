@@ -415,7 +415,7 @@ namespace RenriLia.BACnet.Driver
 
         private void BACnetClient_OnCOVNotification(BacnetClient sender, BacnetAddress adr, byte invokeID, uint subscriberProcessIdentifier, BacnetObjectId initiatingDeviceIdentifier, BacnetObjectId monitoredObjectIdentifier, uint timeRemaining, bool needConfirm, ICollection<BacnetPropertyValue> values, BacnetMaxSegments maxSegments)
         {
-            var device = _bacnetNode.Host.GetDescendantsNodeObjectsOfType<BACnetDevice>().FirstOrDefault(x => x.DeviceId == (uint)initiatingDeviceIdentifier.instance);
+            var device = _bacnetNode.Host.GetDescendantsNodeObjectsOfType<BACnetDevice>().FirstOrDefault(x => x.DeviceId == initiatingDeviceIdentifier.instance);
             // Appending an empty string turns a missing device into an empty name for the log.
             var deviceName = device?.Host.Name + string.Empty;
 
