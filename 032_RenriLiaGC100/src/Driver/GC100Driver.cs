@@ -28,7 +28,7 @@ namespace RenriLia.GC100.Driver
         /// are turned into devices only then, so the periodic ping does not add the modules again.
         /// </summary>
         private bool mParseGetDevices;
-        private const byte CarriageReturn = (byte)13;
+        private const byte CarriageReturn = 13;
         
 
         public override DebugType DebugEncoding => DebugType.Ascii;

@@ -16,7 +16,7 @@ namespace RenriLia.GC100.Driver
     public class IRLIPDriver : BOSCommon.Drivers.BOSTcpClient
     {
         private readonly GC100 mDevice;
-        private const byte CarriageReturn = (byte)13;
+        private const byte CarriageReturn = 13;
 
         public override DebugType DebugEncoding => DebugType.Ascii;
 

@@ -374,7 +374,7 @@ namespace RenriLia.GC100.Driver.Commands
                 i++;
                 j++;
             }
-            b[j] = (byte)CarriageReturn;
+            b[j] = CarriageReturn;
             
             return b;
         }
@@ -555,7 +555,7 @@ namespace RenriLia.GC100.Driver.Commands
 			if (k > 0)	// Did loop at least once
 				j--;
 
-			b[j] = (byte)0x0D;
+			b[j] = 0x0D;
 
 			return b;
 		}
