@@ -583,10 +583,10 @@ namespace RenriLia.SBus.Subnode
 
         public override byte[] GetSendData(object value)
         {
-            byte[] Data = new byte[]{(byte)0,
+            byte[] Data = new byte[]{0,
              ((bool)value)? ((byte)100) : ((byte)0),
-              (byte)0,
-              (byte)0};
+              0,
+              0};
 
             return Data;
         }
