@@ -583,12 +583,10 @@ namespace RenriLia.SBus.Subnode
 
         public override byte[] GetSendData(object value)
         {
-            byte[] Data = new byte[]{0,
+            return new byte[]{0,
              ((bool)value)? ((byte)100) : ((byte)0),
               0,
               0};
-
-            return Data;
         }
 
         public override void GetReceivedValue(SBusMessage data)
@@ -927,8 +925,7 @@ namespace RenriLia.SBus.Subnode
         public override byte[] GetSendData(object value)
         {
             // Convert.ToByte throws for an IRNumber outside 0..255.
-            byte[] Data = { Convert.ToByte(IRNumber), 0 };
-            return Data;
+            return new byte[] { Convert.ToByte(IRNumber), 0 };
         }
 
         public override byte[] GetSendOperationCode()

@@ -115,7 +115,6 @@ namespace RenriLia.SBus.Device
 
                     if (int1 != null)
                     {
-                        var n = int1;
                         // Channel 3 is AcOn, the power switch, so its value is stored as a
                         // boolean; the rest stay integers.
                         if (int1.Channel == 3)
@@ -127,7 +126,7 @@ namespace RenriLia.SBus.Device
                             val = Convert.ToInt32(val);
                         }
 
-                        n.SaveValue(val);
+                        int1.SaveValue(val);
                     }
                 }
             }

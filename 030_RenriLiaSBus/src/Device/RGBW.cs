@@ -206,9 +206,7 @@ namespace RenriLia.SBus.Device
         {
             // All four levels are sent together followed by two zero bytes, so changing one colour
             // resends the others.
-            var data = new byte[] { Convert.ToByte(Red), Convert.ToByte(Green), Convert.ToByte(Blue), Convert.ToByte(White), 0, 0 };
-
-            return data;
+            return new byte[] { Convert.ToByte(Red), Convert.ToByte(Green), Convert.ToByte(Blue), Convert.ToByte(White), 0, 0 };
         }
 
         /// <summary>
