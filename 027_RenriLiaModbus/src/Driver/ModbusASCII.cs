@@ -56,8 +56,7 @@ namespace RenriLia.Modbus.Driver
             // hex characters before the CR LF terminator.
             byte lrc = CalculateLRC(data);
             dataString += lrc.ToString("X2");
-            byte[] message = Encoding.ASCII.GetBytes(":" + dataString + "\r\n");
-            return message;
+            return Encoding.ASCII.GetBytes(":" + dataString + "\r\n");
         }
 
         protected override bool OneSenderAtATime
