@@ -19,7 +19,7 @@ namespace RenriLia.IRTrans;
 public class IRTrans : NodeBaseDeviceDemo
 {
     private string ip;
-    private IRTransDriver mGC100;
+    private IRTransDriver mDriver;
 
     [NodeSetting(DisplayName = "IP", Validator = "Common.IPAddressValidator", Description = "IP address of the IRTrans device.")]
     public string IP
@@ -32,7 +32,7 @@ public class IRTrans : NodeBaseDeviceDemo
         get => ip;
     }
 
-    public override IDriver Driver => mGC100;
+    public override IDriver Driver => mDriver;
 
     public IRTrans()
     {
@@ -54,7 +54,7 @@ public class IRTrans : NodeBaseDeviceDemo
         base.OnInit();
         // The driver is built in OnInit, so SendCommand and Driver are null until initialisation
         // has run.
-        mGC100 = new IRTransDriver(this);
+        mDriver = new IRTransDriver(this);
     }
 
     public void SendCommand(RenriLia.IRTrans.Driver.Common.IRTransQueueItem messageToEmitter)
@@ -63,7 +63,7 @@ public class IRTrans : NodeBaseDeviceDemo
         // NotConnectedException.
         if (Connected)
         {
-            mGC100.SendCommand(messageToEmitter);
+            mDriver.SendCommand(messageToEmitter);
             return;
         }
         throw new NotConnectedException(Host.Path, "[DeviceNotConnected]");
