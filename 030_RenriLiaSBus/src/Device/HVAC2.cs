@@ -111,13 +111,13 @@ namespace RenriLia.SBus.Device
                     var val = (object)retData.additionalContent[1];
 
                     // Find first one that has the specified channel.
-                    var int1 = Host.GetDescendantsNodeObjectsOfType<SBusNode>().FirstOrDefault(x => x.Channel == retData.additionalContent[0]);
+                    var channelNode = Host.GetDescendantsNodeObjectsOfType<SBusNode>().FirstOrDefault(x => x.Channel == retData.additionalContent[0]);
 
-                    if (int1 != null)
+                    if (channelNode != null)
                     {
                         // Channel 3 is AcOn, the power switch, so its value is stored as a
                         // boolean; the rest stay integers.
-                        if (int1.Channel == 3)
+                        if (channelNode.Channel == 3)
                         {
                             val = Convert.ToBoolean(val);
                         }
@@ -126,7 +126,7 @@ namespace RenriLia.SBus.Device
                             val = Convert.ToInt32(val);
                         }
 
-                        int1.SaveValue(val);
+                        channelNode.SaveValue(val);
                     }
                 }
             }
