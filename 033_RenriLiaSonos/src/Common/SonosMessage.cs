@@ -43,14 +43,14 @@ public class SonosMessage
                 // LastChange carries an XML-escaped document that is decoded and then parsed as a
                 // second document.
                 string parseString = System.Web.HttpUtility.HtmlDecode(main.InnerXml);
-                var doc1 = new XmlDocument();
-                doc1.LoadXml(parseString);
+                var lastChangeDoc = new XmlDocument();
+                lastChangeDoc.LoadXml(parseString);
 
-                XmlNode volumeNode = doc1.SelectSingleNode("//x:Volume[@channel='Master']", nsmgr);
-                XmlNode muteNode = doc1.SelectSingleNode("//x:Mute[@channel='Master']", nsmgr);
-                XmlNode bassNode = doc1.SelectSingleNode("//x:Bass", nsmgr);
-                XmlNode trebleNode = doc1.SelectSingleNode("//x:Treble", nsmgr);
-                XmlNode loudnessNode = doc1.SelectSingleNode("//x:Loudness", nsmgr);
+                XmlNode volumeNode = lastChangeDoc.SelectSingleNode("//x:Volume[@channel='Master']", nsmgr);
+                XmlNode muteNode = lastChangeDoc.SelectSingleNode("//x:Mute[@channel='Master']", nsmgr);
+                XmlNode bassNode = lastChangeDoc.SelectSingleNode("//x:Bass", nsmgr);
+                XmlNode trebleNode = lastChangeDoc.SelectSingleNode("//x:Treble", nsmgr);
+                XmlNode loudnessNode = lastChangeDoc.SelectSingleNode("//x:Loudness", nsmgr);
 
                 SonosStatus = new SonosSystemStatus();
                 if (volumeNode != null)
@@ -84,44 +84,44 @@ public class SonosMessage
                 }
 
                 //TransportState
-                XmlNode transportStateNode = doc1.SelectSingleNode("//y:TransportState", nsmgr);
+                XmlNode transportStateNode = lastChangeDoc.SelectSingleNode("//y:TransportState", nsmgr);
                 if (transportStateNode != null)
                 {
                     TransportState = transportStateNode.Attributes?["val"].Value;
                 }
 
                 // Queue information
-                XmlNode currentTrackNode = doc1.SelectSingleNode("//y:CurrentTrack", nsmgr);
+                XmlNode currentTrackNode = lastChangeDoc.SelectSingleNode("//y:CurrentTrack", nsmgr);
                 if (currentTrackNode != null)
                 {
                     QueueCurrentPosition = currentTrackNode.Attributes?["val"].Value;
                 }
-                XmlNode numberOfTracksNode = doc1.SelectSingleNode("//y:NumberOfTracks", nsmgr);
+                XmlNode numberOfTracksNode = lastChangeDoc.SelectSingleNode("//y:NumberOfTracks", nsmgr);
                 if (numberOfTracksNode != null)
                 {
                     QueueNumberOfTracks = numberOfTracksNode.Attributes?["val"].Value;
                 }
-                XmlNode avTransportURINode = doc1.SelectSingleNode("//y:AVTransportURI", nsmgr);
+                XmlNode avTransportURINode = lastChangeDoc.SelectSingleNode("//y:AVTransportURI", nsmgr);
                 if (avTransportURINode != null)
                 {
                     AvTransportURI = avTransportURINode.Attributes?["val"].Value;
                 }
 
-                XmlNode currentTrackMetaDataNode = doc1.SelectSingleNode("//y:CurrentTrackMetaData", nsmgr);
+                XmlNode currentTrackMetaDataNode = lastChangeDoc.SelectSingleNode("//y:CurrentTrackMetaData", nsmgr);
                 // The metadata is itself XML held in an attribute; it is parsed only when it is
                 // present and not empty.
                 if (!string.IsNullOrEmpty(currentTrackMetaDataNode?.Attributes?["val"].Value))
                 {
                     string currentTrackMetaData = currentTrackMetaDataNode.Attributes?["val"].Value;
-                    var doc4 = new XmlDocument();
-                    doc4.LoadXml(currentTrackMetaData);
+                    var trackMetaDataDoc = new XmlDocument();
+                    trackMetaDataDoc.LoadXml(currentTrackMetaData);
 
                     // Extract the title, albumArtURI, and other relevant information
-                    XmlNode streamContentNode = doc4.SelectSingleNode("//r:streamContent", nsmgr);
-                    XmlNode radioShowMdNode = doc4.SelectSingleNode("//r:radioShowMd", nsmgr);
-                    XmlNode titleNode = doc4.SelectSingleNode("//dc:title", nsmgr);
-                    XmlNode albumArtURINode = doc4.SelectSingleNode("//upnp:albumArtURI", nsmgr);
-                    XmlNode creatorNode = doc4.SelectSingleNode("//dc:creator", nsmgr);
+                    XmlNode streamContentNode = trackMetaDataDoc.SelectSingleNode("//r:streamContent", nsmgr);
+                    XmlNode radioShowMdNode = trackMetaDataDoc.SelectSingleNode("//r:radioShowMd", nsmgr);
+                    XmlNode titleNode = trackMetaDataDoc.SelectSingleNode("//dc:title", nsmgr);
+                    XmlNode albumArtURINode = trackMetaDataDoc.SelectSingleNode("//upnp:albumArtURI", nsmgr);
+                    XmlNode creatorNode = trackMetaDataDoc.SelectSingleNode("//dc:creator", nsmgr);
 
                     CurrentTrackMetaData = new TrackMetadata();
                     // Extract the content of the nodes as needed
@@ -133,15 +133,15 @@ public class SonosMessage
                 }
 
                 //Radio Merging
-                XmlNode avTransportURIMetaData = doc1.SelectSingleNode("//y:AVTransportURIMetaData", nsmgr);
+                XmlNode avTransportURIMetaData = lastChangeDoc.SelectSingleNode("//y:AVTransportURIMetaData", nsmgr);
                 if (!string.IsNullOrEmpty(avTransportURIMetaData?.Attributes?["val"].Value))
                 {
                     AvTransportURIMetaData = avTransportURIMetaData.Attributes?["val"].Value;
-                    var doc3 = new XmlDocument();
-                    doc3.LoadXml(AvTransportURIMetaData);
+                    var uriMetaDataDoc = new XmlDocument();
+                    uriMetaDataDoc.LoadXml(AvTransportURIMetaData);
 
                     //Extract the title, albumArtURI, and other relvant information
-                    XmlNode titleNode = doc3.SelectSingleNode("//dc:title", nsmgr);
+                    XmlNode titleNode = uriMetaDataDoc.SelectSingleNode("//dc:title", nsmgr);
 
                     // Throws if there is no dc:title. The catch then stops parsing, but fields set
                     // earlier keep their values.
