@@ -68,20 +68,20 @@ namespace RenriLia.GC100.Driver.Common
         public int CalculateNumberOfBytesInTransitions()
         {
             int ii;
-            int num = 0;
+            int byteCount = 0;
             // count number of on/off
             for (ii = 0; ii < Transitions.Count; ii++)
             {
-                num = num + ((Transition)Transitions[ii]).On.ToString(CultureInfo.InvariantCulture).Length;
-                num++;
-                num = num + ((Transition)Transitions[ii]).Off.ToString(CultureInfo.InvariantCulture).Length;
-                num++;
+                byteCount = byteCount + ((Transition)Transitions[ii]).On.ToString(CultureInfo.InvariantCulture).Length;
+                byteCount++;
+                byteCount = byteCount + ((Transition)Transitions[ii]).Off.ToString(CultureInfo.InvariantCulture).Length;
+                byteCount++;
             }
             // one less for the comma between last off and first on
-            if (num > 0)
-                num--;
+            if (byteCount > 0)
+                byteCount--;
 
-            return num;
+            return byteCount;
         }
 
 
@@ -137,10 +137,10 @@ namespace RenriLia.GC100.Driver.Common
                     i = ccf.Length;
             }
 
-            int tmp = n;
+            int groupCount = n;
 
             // There must be at least the four header words before any transitions.
-            if (tmp < 4) return false;
+            if (groupCount < 4) return false;
 
             if (dec[1] == 0) return false;
 
@@ -154,7 +154,7 @@ namespace RenriLia.GC100.Driver.Common
 
             // Pairs are read from index 4 onward. With an odd group count, the last pair reads one
             // entry past n, which is still 0 in the array.
-            for (n = 4; n < tmp; n = n + 2)
+            for (n = 4; n < groupCount; n = n + 2)
                 Transitions.Add(new Transition(dec[n], dec[n + 1]));
 
             return true;
