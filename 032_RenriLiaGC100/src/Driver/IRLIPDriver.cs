@@ -75,29 +75,29 @@ namespace RenriLia.GC100.Driver
 
             //Split into an array by commas
             string[] strArray = str.Substring(str.IndexOf(',')).Replace("A", "").Replace("B", "").Replace("C", "").Replace("D", "").Split(',');
-            string temp1 = "";
-            string temp2 = "";
-            string temp3 = "";
-            string temp4 = "";
+            string pairA = "";
+            string pairB = "";
+            string pairC = "";
+            string pairD = "";
             //Replace the values
             for (int i = 1; i + 1 < strArray.Length; i++)
             {
                 if (i == 1)
-                    temp1 = "," + strArray[i] + "," + strArray[i + 1];
+                    pairA = "," + strArray[i] + "," + strArray[i + 1];
                 if (i == 3)
-                    temp2 = "," + strArray[i] + "," + strArray[i + 1];
+                    pairB = "," + strArray[i] + "," + strArray[i + 1];
                 if (i == 5)
-                    temp3 = "," + strArray[i] + "," + strArray[i + 1];
+                    pairC = "," + strArray[i] + "," + strArray[i + 1];
                 if (i == 7)
-                    temp4 = "," + strArray[i] + "," + strArray[i + 1];
+                    pairD = "," + strArray[i] + "," + strArray[i + 1];
 
             }
 
             //Rebuild the string
-            uncompressedString += str.Substring(str.IndexOf(',')).Replace("A", temp1);
-            uncompressedString = uncompressedString.Replace("B", temp2);
-            uncompressedString = uncompressedString.Replace("C", temp3);
-            uncompressedString = uncompressedString.Replace("D", temp4);
+            uncompressedString += str.Substring(str.IndexOf(',')).Replace("A", pairA);
+            uncompressedString = uncompressedString.Replace("B", pairB);
+            uncompressedString = uncompressedString.Replace("C", pairC);
+            uncompressedString = uncompressedString.Replace("D", pairD);
             return uncompressedString;
         }
 
