@@ -15,17 +15,17 @@ namespace RenriLia.MQTT.Helpers
                 return true;
             }
 
-            var arrayDepth1 = publishedTopic.Split('/');
-            var arrayDepth2 = subscribedTopic.Split('/');
+            var publishedLevels = publishedTopic.Split('/');
+            var subscribedLevels = subscribedTopic.Split('/');
 
-            int arrayDepth1Depth = arrayDepth1.Length;
-            int arrayDepth2Depth = arrayDepth2.Length;
+            int publishedDepth = publishedLevels.Length;
+            int subscribedDepth = subscribedLevels.Length;
 
             // A '#' is treated as standing in the last level of the filter. The levels before it
             // must match exactly or be '+'. It also matches the parent level ("home/#" matches "home").
-            if (arrayDepth1Depth >= arrayDepth2Depth - 1 && subscribedTopic.Contains('#'))
+            if (publishedDepth >= subscribedDepth - 1 && subscribedTopic.Contains('#'))
             {
-                int manyLevelMonitoringPosition = arrayDepth2Depth - 1;
+                int manyLevelMonitoringPosition = subscribedDepth - 1;
 
                 // A filter that is a single level containing '#' matches any topic.
                 if (manyLevelMonitoringPosition == 0)
@@ -38,11 +38,11 @@ namespace RenriLia.MQTT.Helpers
                 // least 1.
                 for (int i = 0; i < manyLevelMonitoringPosition; i++)
                 {
-                    topicIdenticallyBool = arrayDepth2[i].Equals(arrayDepth1[i]);
+                    topicIdenticallyBool = subscribedLevels[i].Equals(publishedLevels[i]);
 
                     if (!topicIdenticallyBool)
                     {
-                        topicIdenticallyBool = arrayDepth2[i].Equals("+");
+                        topicIdenticallyBool = subscribedLevels[i].Equals("+");
 
                         if (!topicIdenticallyBool) break;
                     }
@@ -53,17 +53,17 @@ namespace RenriLia.MQTT.Helpers
 
             // Without '#', both topics need the same depth. For example, "a/+/c" matches "a/b/c"
             // but not "a/b".
-            if (arrayDepth1Depth == arrayDepth2Depth)
+            if (publishedDepth == subscribedDepth)
             {
                 bool topicIdenticallyBool = false;
 
-                for (int i = 0; i < arrayDepth2Depth; i++)
+                for (int i = 0; i < subscribedDepth; i++)
                 {
-                    topicIdenticallyBool = arrayDepth2[i].Equals(arrayDepth1[i]);
+                    topicIdenticallyBool = subscribedLevels[i].Equals(publishedLevels[i]);
 
                     if (!topicIdenticallyBool)
                     {
-                        topicIdenticallyBool = arrayDepth2[i].Equals("+");
+                        topicIdenticallyBool = subscribedLevels[i].Equals("+");
 
                         if (!topicIdenticallyBool) break;
                     }
