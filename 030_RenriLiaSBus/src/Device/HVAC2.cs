@@ -117,7 +117,7 @@ namespace RenriLia.SBus.Device
                     {
                         // Channel 3 is AcOn, the power switch, so its value is stored as a
                         // boolean; the rest stay integers.
-                        if (channelNode.Channel == 3)
+                        if (channelNode.Channel == (int)HvacCommandType.AcOn)
                         {
                             val = Convert.ToBoolean(val);
                         }

@@ -69,7 +69,7 @@ namespace RenriLia.SBus.Device
                     mAudioSource.Mode = value.Mode;
                     // The device numbers sources from 1 and the enum index starts at 0, so the
                     // index is sent plus one.
-                    OnDataSend(1, mAudioSource.Mode + 1, 0, 0);
+                    OnDataSend((int)ZAudioControlType.AudioSource, mAudioSource.Mode + 1, 0, 0);
                 }
             }
         }
@@ -93,7 +93,7 @@ namespace RenriLia.SBus.Device
                 if (value.Mode >= 0 && value.Mode <= 3)
                 {
                     mRepeat.Mode = value.Mode;
-                    OnDataSend(2, value.Mode + 1, 0, 0);
+                    OnDataSend((int)ZAudioControlType.Repeat, value.Mode + 1, 0, 0);
                 }
             }
         }
@@ -119,7 +119,7 @@ namespace RenriLia.SBus.Device
                     // The device counts attenuation from 0 to 79, with 0 as loudest, so 100 % maps
                     // to 0 and 0 % to 79; for example 60 % gives (int)(0.79 * 40) = 31.
                     int parameter3 = (int)(0.79f * (100 - value));
-                    OnDataSend(5, 1, 3, parameter3);
+                    OnDataSend((int)ZAudioControlType.Volume, 1, 3, parameter3);
 
                 }
             }
@@ -130,14 +130,14 @@ namespace RenriLia.SBus.Device
         public void PlaySource()
         {
 
-            OnDataSend(4, 3, 0, 0);
+            OnDataSend((int)ZAudioControlType.PlayControl, 3, 0, 0);
         }
 
         [NodeFunction(DisplayName = "Stop Source",
                       Description = "Stop current source.")]
         public void StopSource()
         {
-            OnDataSend(4, 4, 0, 0);
+            OnDataSend((int)ZAudioControlType.PlayControl, 4, 0, 0);
         }
 
         [NodeFunction(DisplayName = "Next",
@@ -147,9 +147,9 @@ namespace RenriLia.SBus.Device
             // Mode 3 is FM Radio, where next and previous step stations through command 3 instead
             // of tracks through command 4.
             if (AudioSource.Mode == 3)
-                OnDataSend(3, 5, 0, 0);
+                OnDataSend((int)ZAudioControlType.AlbumControl, 5, 0, 0);
             else
-                OnDataSend(4, 2, 0, 0);
+                OnDataSend((int)ZAudioControlType.PlayControl, 2, 0, 0);
         }
 
         [NodeFunction(DisplayName = "Previous",
@@ -157,9 +157,9 @@ namespace RenriLia.SBus.Device
         public void Previous()
         {
             if (AudioSource.Mode == 3)
-                OnDataSend(3, 4, 0, 0);
+                OnDataSend((int)ZAudioControlType.AlbumControl, 4, 0, 0);
             else
-                OnDataSend(4, 1, 0, 0);
+                OnDataSend((int)ZAudioControlType.PlayControl, 1, 0, 0);
         }
 
         public void OnDataSend(int command, int parameter1, int parameter2, int parameter3)
