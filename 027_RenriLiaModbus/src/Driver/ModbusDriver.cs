@@ -227,8 +227,8 @@ namespace RenriLia.Modbus.Driver
         public void ReadCoil(ushort startingAddress, ushort quantity, byte slave, bool singleDataPointRead,
             ModbusDataPoint dataPoint)
         {
-            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), quantity, slave, 1);
-            ModbusQueueItem mi = new ModbusQueueItem($"Read coil from slave {slave} on address {startingAddress}, quantity {quantity}", startingAddress, GetBytes(packet), 1, singleDataPointRead, quantity, dataPoint, Timeout);
+            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), quantity, slave, (byte)ModbusFunctionCode.ReadCoils);
+            ModbusQueueItem mi = new ModbusQueueItem($"Read coil from slave {slave} on address {startingAddress}, quantity {quantity}", startingAddress, GetBytes(packet), (byte)ModbusFunctionCode.ReadCoils, singleDataPointRead, quantity, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 
@@ -237,8 +237,8 @@ namespace RenriLia.Modbus.Driver
         /// </summary>
         public void ReadInput(ushort startingAddress, ushort quantity, byte slave, bool singleDataPointRead, ModbusDataPoint dataPoint)
         {
-            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), quantity, slave, 2);
-            ModbusQueueItem mi = new ModbusQueueItem($"Read discrete inputs from slave {slave} on address {startingAddress}, quantity {quantity}", startingAddress, GetBytes(packet), 2, singleDataPointRead, quantity, dataPoint, Timeout);
+            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), quantity, slave, (byte)ModbusFunctionCode.ReadDiscreteInputs);
+            ModbusQueueItem mi = new ModbusQueueItem($"Read discrete inputs from slave {slave} on address {startingAddress}, quantity {quantity}", startingAddress, GetBytes(packet), (byte)ModbusFunctionCode.ReadDiscreteInputs, singleDataPointRead, quantity, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 
@@ -248,8 +248,8 @@ namespace RenriLia.Modbus.Driver
         public void ReadHoldingRegister(ushort startingAddress, ushort quantity, byte slave, bool singleDataPointRead,
             ModbusDataPoint dataPoint)
         {
-            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), quantity, slave, 3);
-            ModbusQueueItem mi = new ModbusQueueItem($"Read {quantity} holding registers from slave {slave} on address {startingAddress}, quantity {quantity}", startingAddress, GetBytes(packet), 3, singleDataPointRead, quantity, dataPoint, Timeout);
+            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), quantity, slave, (byte)ModbusFunctionCode.ReadHoldingRegisters);
+            ModbusQueueItem mi = new ModbusQueueItem($"Read {quantity} holding registers from slave {slave} on address {startingAddress}, quantity {quantity}", startingAddress, GetBytes(packet), (byte)ModbusFunctionCode.ReadHoldingRegisters, singleDataPointRead, quantity, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 
@@ -259,8 +259,8 @@ namespace RenriLia.Modbus.Driver
         public void ReadInputRegister(ushort startingAddress, ushort quantity, byte slave, bool singleDataPointRead,
             ModbusDataPoint dataPoint)
         {
-            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), quantity, slave, 4);
-            ModbusQueueItem mi = new ModbusQueueItem($"Read input registers from slave {slave} on address {startingAddress}, quantity {quantity}", startingAddress, GetBytes(packet), 4, singleDataPointRead, quantity, dataPoint, Timeout);
+            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), quantity, slave, (byte)ModbusFunctionCode.ReadInputRegister);
+            ModbusQueueItem mi = new ModbusQueueItem($"Read input registers from slave {slave} on address {startingAddress}, quantity {quantity}", startingAddress, GetBytes(packet), (byte)ModbusFunctionCode.ReadInputRegister, singleDataPointRead, quantity, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 
@@ -272,9 +272,9 @@ namespace RenriLia.Modbus.Driver
         {
             byte[] packet = ModbusPacket.CreateMultipleReadWritePacket(startingAddressRead, startingAddressWrite,
                 GetAddressOffset(), slave,
-                values, 23,
+                values, (byte)ModbusFunctionCode.ReadWriteMultipleRegisters,
                 quantityRead);
-            ModbusQueueItem mi = new ModbusQueueItem($"Read multiple registers from slave {slave} on address {startingAddressRead}, quantity {quantityRead} and write values to {startingAddressWrite}", startingAddressRead, GetBytes(packet), 23, true, 0, dataPoint, Timeout);
+            ModbusQueueItem mi = new ModbusQueueItem($"Read multiple registers from slave {slave} on address {startingAddressRead}, quantity {quantityRead} and write values to {startingAddressWrite}", startingAddressRead, GetBytes(packet), (byte)ModbusFunctionCode.ReadWriteMultipleRegisters, true, 0, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 
@@ -288,8 +288,8 @@ namespace RenriLia.Modbus.Driver
             byte byteCount = (byte) (values.Length / 8 + 1);
             byte[] length = BitConverter.GetBytes(7 + values.Length / 8 + 1);
             int capacity = 16 + values.Length / 8;
-            byte[] packet = ModbusPacket.CreateMultiplePacket(startingAddress, GetAddressOffset(), values, slave, byteCount, length, 15, capacity);
-            ModbusQueueItem mi = new ModbusQueueItem($"Write multiple coils to slave {slave} on address {startingAddress}", startingAddress, GetBytes(packet), 15, true, 0, dataPoint, Timeout);
+            byte[] packet = ModbusPacket.CreateMultiplePacket(startingAddress, GetAddressOffset(), values, slave, byteCount, length, (byte)ModbusFunctionCode.WriteMultipleCoils, capacity);
+            ModbusQueueItem mi = new ModbusQueueItem($"Write multiple coils to slave {slave} on address {startingAddress}", startingAddress, GetBytes(packet), (byte)ModbusFunctionCode.WriteMultipleCoils, true, 0, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 
@@ -301,8 +301,8 @@ namespace RenriLia.Modbus.Driver
             byte byteCount = (byte) (values.Length * 2);
             byte[] length = BitConverter.GetBytes(7 + values.Length * 2);
             int capacity = 15 + values.Length * 2;
-            byte[] packet = ModbusPacket.CreateMultiplePacket(startingAddress, GetAddressOffset(), values, slave, byteCount, length, 16, capacity);
-            ModbusQueueItem mi = new ModbusQueueItem($"Write multiple registers to slave {slave} on address {startingAddress}", startingAddress, GetBytes(packet), 16, true, 0, dataPoint, Timeout);
+            byte[] packet = ModbusPacket.CreateMultiplePacket(startingAddress, GetAddressOffset(), values, slave, byteCount, length, (byte)ModbusFunctionCode.WriteMultipleRegisters, capacity);
+            ModbusQueueItem mi = new ModbusQueueItem($"Write multiple registers to slave {slave} on address {startingAddress}", startingAddress, GetBytes(packet), (byte)ModbusFunctionCode.WriteMultipleRegisters, true, 0, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 
@@ -318,8 +318,8 @@ namespace RenriLia.Modbus.Driver
                 data = 0xFF00;
             }
 
-            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), data, slave, 5);
-            ModbusQueueItem mi = new ModbusQueueItem($"Write coil to slave {slave} on address {startingAddress}", startingAddress, GetBytes(packet), 5, false, 0, dataPoint, Timeout);
+            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), data, slave, (byte)ModbusFunctionCode.WriteSingleCoil);
+            ModbusQueueItem mi = new ModbusQueueItem($"Write coil to slave {slave} on address {startingAddress}", startingAddress, GetBytes(packet), (byte)ModbusFunctionCode.WriteSingleCoil, false, 0, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 
@@ -328,8 +328,8 @@ namespace RenriLia.Modbus.Driver
         /// </summary>
         public void WriteHoldingRegister(ushort startingAddress, ushort value, byte slave, ModbusDataPoint dataPoint)
         {
-            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), value, slave, 6);
-            ModbusQueueItem mi = new ModbusQueueItem($"Write holding register to slave {slave} on address {startingAddress}", startingAddress, GetBytes(packet), 6, false, 0, dataPoint, Timeout);
+            byte[] packet = ModbusPacket.CreateSinglePacket(startingAddress, GetAddressOffset(), value, slave, (byte)ModbusFunctionCode.WriteSingleRegister);
+            ModbusQueueItem mi = new ModbusQueueItem($"Write holding register to slave {slave} on address {startingAddress}", startingAddress, GetBytes(packet), (byte)ModbusFunctionCode.WriteSingleRegister, false, 0, dataPoint, Timeout);
             EnqueueCommand(mi);
         }
 

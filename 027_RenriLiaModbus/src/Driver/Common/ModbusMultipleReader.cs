@@ -132,19 +132,19 @@ namespace RenriLia.Modbus.Driver.Common
         /// </summary>
         public void UpdateDataPoints(List<ModbusDataPoint> dataPoints, object data, byte functionCode, int dataStartingAddress, byte slaveAddress, ushort quantity)
         {
-            if (functionCode == 1)
+            if (functionCode == (byte)ModbusFunctionCode.ReadCoils)
             {
                 dataPoints = dataPoints.Where(x => x.ReadTableType == ModbusTableEnum.Coils).ToList();
             }
-            else if (functionCode == 2)
+            else if (functionCode == (byte)ModbusFunctionCode.ReadDiscreteInputs)
             {
                 dataPoints = dataPoints.Where(x => x.ReadTableType == ModbusTableEnum.Inputs).ToList();
             }
-            else if (functionCode == 3)
+            else if (functionCode == (byte)ModbusFunctionCode.ReadHoldingRegisters)
             {
                 dataPoints = dataPoints.Where(x => x.ReadTableType == ModbusTableEnum.HoldingRegisters).ToList();
             }
-            else if (functionCode == 4)
+            else if (functionCode == (byte)ModbusFunctionCode.ReadInputRegister)
             {
                 dataPoints = dataPoints.Where(x => x.ReadTableType == ModbusTableEnum.InputRegisters).ToList();
             }
@@ -153,7 +153,7 @@ namespace RenriLia.Modbus.Driver.Common
                 return;
             }
             dataPoints = dataPoints.Where(x => x.SlaveAddress == slaveAddress).ToList();
-            if (functionCode == 1 || functionCode == 2)
+            if (functionCode == (byte)ModbusFunctionCode.ReadCoils || functionCode == (byte)ModbusFunctionCode.ReadDiscreteInputs)
             {
                 bool[] b1Array = (bool[])data;
                 for (int i = 0; i < quantity; i++)
