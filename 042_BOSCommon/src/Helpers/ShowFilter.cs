@@ -3,7 +3,6 @@ namespace BOSCommon.Helpers
     /// <summary>
     /// Which members of a node the configurator's object picker lists (for a setting's
     /// ObjectListShowFilter): values, functions, readable or writable properties, and so on.
-    /// WriteableProperty stands fourth: the value picker asks for it as (ShowFilter)3.
     /// </summary>
     public enum ShowFilter
     {
