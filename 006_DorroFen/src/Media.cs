@@ -121,17 +121,17 @@ namespace DorroFen
                 using (ZipArchive archive = new ZipArchive(stream))
                 {
                     // Extract the contents of the ZIP file to the specified path
-                    string bdIdPath = Host.BuildingFilePath;
+                    string buildingPath = Host.BuildingFilePath;
                     // Extracts to the building root; the zip entries supply the Media subfolder.
                     if (overwrite)
                     {
-                        archive.ExtractToDirectory(bdIdPath, overwrite);
+                        archive.ExtractToDirectory(buildingPath, overwrite);
                     }
                     else
                     {
                         foreach (ZipArchiveEntry entry in archive.Entries)
                         {
-                            string destination = Path.GetFullPath(Path.Combine(bdIdPath, entry.FullName));
+                            string destination = Path.GetFullPath(Path.Combine(buildingPath, entry.FullName));
                             if (string.IsNullOrEmpty(entry.Name))
                             {
                                 Directory.CreateDirectory(destination);
@@ -178,17 +178,17 @@ namespace DorroFen
             {
                 return imageData;
             }
-            foreach (NodeHost node2 in node.GetChildren())
+            foreach (NodeHost child in node.GetChildren())
             {
-                if (node2.NodeObject is ImageFolder)
+                if (child.NodeObject is ImageFolder)
                 {
-                    imageData.Folders.Add(node2.Path);
+                    imageData.Folders.Add(child.Path);
                 }
-                else if (node2.NodeObject is ImageFile)
+                else if (child.NodeObject is ImageFile)
                 {
                     ImageReference item = new ImageReference
                     {
-                        ObjectName = node2.Path
+                        ObjectName = child.Path
                     };
                     imageData.Images.Add(item);
                 }

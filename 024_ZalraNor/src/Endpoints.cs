@@ -251,8 +251,7 @@ public class Endpoints : NodeBase
     /// </summary>
     public void SetAccessoryLTSK(byte[] ltsk)
     {
-        var clientLTPK = BitConverter.ToString(ltsk).Replace("-", string.Empty);
-        AccessoryLTSK = clientLTPK;
+        AccessoryLTSK = BitConverter.ToString(ltsk).Replace("-", string.Empty);
     }
 
     /// <summary>
@@ -290,7 +289,7 @@ public class Endpoints : NodeBase
         {
             Aid = aid,
             Iid = iid,
-            Status = -70409
+            Status = (int)Driver.Enums.HAPStatusCodes.DoesNotExists
         };
 
         var accessory = GetAccessory();
@@ -364,7 +363,6 @@ public class Endpoints : NodeBase
         var ran = new Random();
         var buf = new byte[6];
         ran.NextBytes(buf);
-        var result = string.Concat(buf.Select(x => $"{x:X2}:").ToArray()).TrimEnd(':');
-        return result;
+        return string.Concat(buf.Select(x => $"{x:X2}:").ToArray()).TrimEnd(':');
     }
 }

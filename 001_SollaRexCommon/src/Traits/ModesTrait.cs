@@ -176,14 +176,13 @@ namespace SollaRex.Common.Traits
         {
             if (command.Command == "action.devices.commands.SetModes")
             {
-                // The cast is redundant, because ToObject already returns the dictionary. A
-                // missing updateModeSettings key throws before any lookup runs.
-                Dictionary<string, string> diction = (Dictionary<string, string>)command.Params["updateModeSettings"].ToObject<Dictionary<string, string>>();
+                // A missing updateModeSettings key throws before any lookup runs.
+                Dictionary<string, string> updateModeSettings = command.Params["updateModeSettings"].ToObject<Dictionary<string, string>>();
                 // Only this trait's own mode name is honoured. A request that names only other
                 // modes is an ERROR, not a silent success.
-                if (diction.ContainsKey(ModesReference.ReferencedHost.Name))
+                if (updateModeSettings.ContainsKey(ModesReference.ReferencedHost.Name))
                 {
-                    ModesReference.SetReferenceValue(diction[ModesReference.ReferencedHost.Name]);
+                    ModesReference.SetReferenceValue(updateModeSettings[ModesReference.ReferencedHost.Name]);
                 }
                 else
                 {

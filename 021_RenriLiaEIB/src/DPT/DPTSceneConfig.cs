@@ -123,8 +123,8 @@ namespace RenriLia.EIB.DPT
             // The low six bits give the scene number or device address, a range of 0..63.
             var dataByte = (byte)(dataBytes[0] & 0x3F);
 
-            var tmpBit = (dataBytes[0] & 0x40) > 0;
-            var tmpBit2 = (dataBytes[0] & 0x80) > 0;
+            var bit6 = (dataBytes[0] & 0x40) > 0;
+            var bit7 = (dataBytes[0] & 0x80) > 0;
 
             // Decoded fields go to whichever sub type is currently selected; the fields of the
             // other sub type are left unchanged.
@@ -133,8 +133,8 @@ namespace RenriLia.EIB.DPT
                 case DPTSceneConfigType.SceneConfig:
 
                     _sceneNumber = dataByte;
-                    _sceneActivation = tmpBit;
-                    _storageFunction = tmpBit2;
+                    _sceneActivation = bit6;
+                    _storageFunction = bit7;
 
                     Host.ForcePropertyChange(nameof(SceneNumber));
                     Host.ForcePropertyChange(nameof(SceneActivation));
@@ -145,8 +145,8 @@ namespace RenriLia.EIB.DPT
                 case DPTSceneConfigType.DaliDiagnostics:
 
                     _deviceAddress = dataByte;
-                    _lampFailure = tmpBit;
-                    _ballastFailure = tmpBit2;
+                    _lampFailure = bit6;
+                    _ballastFailure = bit7;
 
                     Host.ForcePropertyChange(nameof(DeviceAddress));
                     Host.ForcePropertyChange(nameof(LampFailure));
@@ -170,7 +170,7 @@ namespace RenriLia.EIB.DPT
 
                     // Clamped to 0x3F so the number cannot spill into the flag bits. Because of
                     // this, adding 0x40 and 0x80 works the same as setting those bits.
-                    dataBytes[0] = (byte)Math.Min(_sceneNumber, (byte)0x3F);
+                    dataBytes[0] = Math.Min(_sceneNumber, (byte)0x3F);
 
                     if (_sceneActivation)
                         dataBytes[0] += 0x40;
@@ -183,7 +183,7 @@ namespace RenriLia.EIB.DPT
                 case DPTSceneConfigType.DaliDiagnostics:
 
                     // Example: address 70 with lamp failure set is sent as 63 + 0x40 = 0x7F.
-                    dataBytes[0] = (byte)Math.Min(_deviceAddress, (byte)0x3F);
+                    dataBytes[0] = Math.Min(_deviceAddress, (byte)0x3F);
 
                     if (_lampFailure)
                         dataBytes[0] += 0x40;

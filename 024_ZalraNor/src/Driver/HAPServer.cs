@@ -93,17 +93,17 @@ namespace ZalraNor.Driver
                         var state = reqTlv[TlvType.State][0];
 
                         var toSend = Array.Empty<byte>();
-                        if (state == (byte)0x01)
+                        if (state == 0x01)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pairing M1");
                             toSend = pairSetup.HandleM1();
                         }
-                        if (state == (byte)0x03)
+                        if (state == 0x03)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pairing M3");
                             toSend = pairSetup.HandleM3(reqTlv);
                         }
-                        if (state == (byte)0x05)
+                        if (state == 0x05)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pairing M5");
                             toSend = pairSetup.HandleM5(reqTlv);
@@ -325,7 +325,7 @@ namespace ZalraNor.Driver
                                                 result = HAPStatusCodes.InvalidValue;
                                             }
 
-                                            var chTmp = new HAPCharacteristicInt
+                                            var responseCharacteristic = new HAPCharacteristicInt
                                             {
                                                 Aid = ch.Aid,
                                                 Iid = ch.Iid
@@ -338,21 +338,21 @@ namespace ZalraNor.Driver
 
                                             if (result != null)
                                             {
-                                                chTmp.Status = (int)result;
+                                                responseCharacteristic.Status = (int)result;
                                             }
                                             else
                                             {
                                                 if (ch.Aid == 1)
                                                 {
-                                                    chTmp.Status = 0;
+                                                    responseCharacteristic.Status = 0;
                                                 }
                                                 else
                                                 {
-                                                    chTmp.Status = -70409; //Device not present
+                                                    responseCharacteristic.Status = (int)HAPStatusCodes.DoesNotExists; //Device not present
                                                 }
                                             }
 
-                                            chaList.Add(chTmp);
+                                            chaList.Add(responseCharacteristic);
                                         }
                                     }
 
@@ -523,13 +523,13 @@ namespace ZalraNor.Driver
                         var state = reqTlv[TlvType.State][0];
 
                         var toSend = Array.Empty<byte>();
-                        if (state == (byte)0x01)
+                        if (state == 0x01)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pair Verify M1");
                             toSend = pairVerify.HandleM1(reqTlv);
                         }
 
-                        if (state == (byte)0x03)
+                        if (state == 0x03)
                         {
                             mEndpoints.WriteDebug(DebugLogSourceType.Driver, "Handle Pair Verify M3");
                             toSend = pairVerify.HandleM3(reqTlv);

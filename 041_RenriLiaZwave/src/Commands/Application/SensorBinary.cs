@@ -11,7 +11,7 @@ namespace RenriLia.Zwave.Commands.Application
 	[Serializable()]
 	public class SensorBinary : CommandClassValue
 	{
-		public override byte CommandClassId { get { return 0x30; } }
+		public override byte CommandClassId { get { return (byte)CommandClasses.SENSOR_BINARY; } }
 
 		private enum SensorBinaryCmd
 		{
@@ -106,7 +106,7 @@ namespace RenriLia.Zwave.Commands.Application
 		public override void OnStatusReceived(byte[] data)
 		{
 			// 0x03 is the Binary Report command, and other status frames are ignored.
-			if (data[0] == 0x03)
+			if (data[0] == (byte)SensorBinaryCmd.Report)
 			{
 				OnReport(data);
 			}

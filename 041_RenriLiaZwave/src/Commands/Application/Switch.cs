@@ -22,7 +22,7 @@ public class Switch : CommandClassValueSet
 
 	private GetStatusEnum mGetStatus;
 
-	public override byte CommandClassId => 37;
+	public override byte CommandClassId => (byte)CommandClasses.SWITCH_BINARY;
 
 	[NodeSetting(DisplayName = "Status From Basic", Category = "Status", Hidden = true)]
 	public bool StatusFromBasic
@@ -109,7 +109,7 @@ public class Switch : CommandClassValueSet
 
 	public override void OnStatusReceived(byte[] data)
 	{
-		if (data.Length > 0 && data[0] == 3)
+		if (data.Length > 0 && data[0] == (byte)SwitchBinaryCmd.Report)
 		{
 			OnReport(data);
 		}
@@ -137,11 +137,11 @@ public class Switch : CommandClassValueSet
 	{
 		if (value is bool)
 		{
-			bool num = (bool)value;
+			bool state = (bool)value;
 			// A change is only raised when the state really flips.
-			if (mValue != num)
+			if (mValue != state)
 			{
-				mValue = num;
+				mValue = state;
 				base.Host.ForcePropertyChange("Value");
 			}
 		}

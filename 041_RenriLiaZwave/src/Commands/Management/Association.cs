@@ -38,7 +38,7 @@ namespace RenriLia.Zwave.Commands.Management
 
         #region Public Properties
 
-        public override byte CommandClassId => 0x85;
+        public override byte CommandClassId => (byte)CommandClasses.ASSOCIATION;
 
         public AssociationInfo Value
         {
@@ -81,12 +81,12 @@ namespace RenriLia.Zwave.Commands.Management
 
             // data[0] is the command byte, matching AssociationCmd: 6 is a groupings report and 3
             // is a group report. Other commands are ignored.
-            if (data[0] == 6)
+            if (data[0] == (byte)AssociationCmd.GroupingsReport)
             {
                 OnGroupingsReport(data);
             }
 
-            if (data[0] == 3)
+            if (data[0] == (byte)AssociationCmd.Report)
             {
                 OnReport(data);
             }
@@ -160,8 +160,8 @@ namespace RenriLia.Zwave.Commands.Management
                     if (data.Length > 4)
                     {
                         // For example, 7 bytes carry 3 node ids.
-                        int holder = data.Length - 4;
-                        agi.NumberOfAssocs = holder;
+                        int nodeCount = data.Length - 4;
+                        agi.NumberOfAssocs = nodeCount;
                         // Cleared only when the previous report said none follow, so a group split
                         // over several reports accumulates its nodes.
                         if (Value.LastNumOfReportsToFollow == 0)
@@ -169,9 +169,9 @@ namespace RenriLia.Zwave.Commands.Management
                             agi.NodeItemList.Clear();
                         }
 
-                        for (int d = 0; d < holder; d++)
+                        for (int d = 0; d < nodeCount; d++)
                         {
-                            agi.NodeItemList.Add(new NodeItem((byte)data[d + 4], 0));
+                            agi.NodeItemList.Add(new NodeItem(data[d + 4], 0));
                         }
                         Value.LastNumOfReportsToFollow = reportsLeft;
                         if (reportsLeft == 0)

@@ -25,7 +25,7 @@ namespace RenriLia.Zwave.Commands.Management
             Report = 0x06
         }
 
-        private ParamValues md;
+        private ParamValues mValue;
 
         public Configuration()
         {
@@ -33,12 +33,12 @@ namespace RenriLia.Zwave.Commands.Management
         }
         public Configuration(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
         {
-            md ??= new ParamValues();
+            mValue ??= new ParamValues();
         }
         /// <summary>
         /// Returns the Command Class Id
         /// </summary>
-        public override byte CommandClassId { get { return 0x70; } }
+        public override byte CommandClassId { get { return (byte)CommandClasses.CONFIGURATION; } }
 
 
         [SettingInfo]
@@ -46,11 +46,11 @@ namespace RenriLia.Zwave.Commands.Management
         {
             get
             {
-                return md;
+                return mValue;
             }
             set
             {
-                md = value;
+                mValue = value;
                 OnPropertyChanged("Value");
             }
         }

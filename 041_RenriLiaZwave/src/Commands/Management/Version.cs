@@ -27,12 +27,12 @@ namespace RenriLia.Zwave.Commands.Management
         }
 
         // Stores the version value
-        private string mf;
+        private string mValue;
 
         /// <summary>
         /// Returns the Command Class Id
         /// </summary>
-        public override byte CommandClassId { get { return 0x86; } }
+        public override byte CommandClassId { get { return (byte)CommandClasses.VERSION; } }
         /// <summary>
         /// Holds one pending waiter per command class id. Each waiter is completed once, with the
         /// reported version or with null.
@@ -52,11 +52,11 @@ namespace RenriLia.Zwave.Commands.Management
         {
             get
             {
-                return mf;
+                return mValue;
             }
             set
             {
-                mf = value;
+                mValue = value;
                 OnPropertyChanged("Value");
             }
         }

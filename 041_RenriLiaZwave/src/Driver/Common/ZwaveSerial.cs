@@ -227,13 +227,13 @@ namespace RenriLia.Zwave.Driver.Common
 
                         // ACK goes out before the frame is handled, so slow handling cannot hold
                         // up the stick's wait for it.
-                        await WriteAsync("ACK", new[] { (byte)ZwavePacketParser.ACK });
+                        await WriteAsync("ACK", new[] { ZwavePacketParser.ACK });
                         await CommandReceivedAsync(data);
                     }
                     else
                     {
                         Device.WriteDebug(DebugLogSourceType.Network,"Received message with a bad checksum", data);
-                        await WriteAsync("NACK", new[] { (byte)ZwavePacketParser.NACK });
+                        await WriteAsync("NACK", new[] { ZwavePacketParser.NACK });
                     }
                     break;
                 case ZwavePacketParser.ACK:
@@ -283,7 +283,7 @@ namespace RenriLia.Zwave.Driver.Common
                     case (byte)MessageSerialType.ApplicationCommandHandler:
                         // Byte 2 equal to 1 is skipped here; other values go on to be parsed as a
                         // command report.
-                        if (data[2] != 1)
+                        if (data[2] != (byte)CommandType.Response)
                         {
                             // Byte 6 is the payload length including the command byte, so the
                             // extra data is one shorter; a length of 1 or 0 means no extra bytes
@@ -315,13 +315,13 @@ namespace RenriLia.Zwave.Driver.Common
                     case (byte)MessageSerialType.TransmitStatus:
                         // Same layout as above, shifted one byte later: length at 7, class at 6,
                         // command at 8, data from 9.
-                        var amount2 = data[7] - 1;
-                        if (amount2 <= 0)
+                        var transmitAmount = data[7] - 1;
+                        if (transmitAmount <= 0)
                             break;
 
                         var commandClassTransmit = data[6];
                         var commandClassCommandTransmit = data[8];
-                        var messageTransmit = data.ToList().GetRange(9, amount2).ToArray();
+                        var messageTransmit = data.ToList().GetRange(9, transmitAmount).ToArray();
                         await StatusReceivedAsync(new ZwaveStatus(commandClassTransmit, commandClassCommandTransmit, messageTransmit));
                         
                         break;

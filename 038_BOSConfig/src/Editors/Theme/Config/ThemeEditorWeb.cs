@@ -254,7 +254,7 @@ namespace BOSConfig.Editors.Theme.Config
                 foreach (var id in url)
                 {
                     if (id != "undefined" && !String.IsNullOrEmpty(id))
-                        SelectedControls.Add((IThemeControl)Panel.GetControlByID(id));
+                        SelectedControls.Add(Panel.GetControlByID(id));
                 }
                 SelectControls();
             }
@@ -404,7 +404,7 @@ namespace BOSConfig.Editors.Theme.Config
         {
             // The cast assumes SelectedHolder is also an IThemeControl, which includes the panel
             // itself.
-            this.SelectedHolder = Panel.GetControlByID(((IThemeControl)SelectedHolder).ID) as IThemeContainer;
+            this.SelectedHolder = Panel.GetControlByID(SelectedHolder.ID) as IThemeContainer;
             if (SelectedHolder == null)
                 this.SelectedHolder = Panel;
             SelectedControls = SelectedControls.Select(x => Panel.GetControlByID(x.ID)).Where(y => y != null).ToList();
@@ -537,7 +537,7 @@ namespace BOSConfig.Editors.Theme.Config
             await this.mWebView.CallFunction("RefreshOverlaySelectedObjects", new object[] { selectedIds });
         }
 
-        private async Task RefreshControl2Async(IThemeControl ctrlSettings, string direction)
+        private async Task RefreshReorderedControlAsync(IThemeControl ctrlSettings, string direction)
         {
             await RefreshMainAsync(ctrlSettings);
             string[] selectedIds = SelectedControls.Select(x => x.ID).ToArray();
@@ -755,7 +755,7 @@ namespace BOSConfig.Editors.Theme.Config
                 mLastMousePoint = mWebView.PointToClient(contextMenuStripRightButton.Bounds.Location);
 
             var type = NamespaceBrowser.GetControlTypeInfo("TelvaZo.Controls.Frame, TelvaZo");
-            var ui = ControlBuilder.GetControl(Node, type, "", "", ControlTextEnum.Empty, SelectedHolder as IThemeControl, true);
+            var ui = ControlBuilder.GetControl(Node, type, "", "", ControlTextEnum.Empty, SelectedHolder, true);
             await AddControlAsync(ui);
         }
         private void OnAddObjectControl(object sender, EventArgs e)
@@ -776,12 +776,12 @@ namespace BOSConfig.Editors.Theme.Config
                 return;
             }
 
-            var f1 = new AddUI(mConfig);
-            f1.Init(this.Node, SelectedHolder, AddUIGroup.Object, this);
+            var addForm = new AddUI(mConfig);
+            addForm.Init(this.Node, SelectedHolder, AddUIGroup.Object, this);
             if (!String.IsNullOrEmpty(selectedPath))
-                f1.SelectObjectWithPath(selectedPath);
+                addForm.SelectObjectWithPath(selectedPath);
             else
-                f1.SelectLastSelected();
+                addForm.SelectLastSelected();
             mIsDialogOpen = true;
             // The dialog opens through Post so the current handler, possibly a web-view message,
             // returns before the modal loop starts. The flag is cleared even if the dialog throws.
@@ -789,7 +789,7 @@ namespace BOSConfig.Editors.Theme.Config
             {
                 try
                 {
-                    f1.ShowDialog();
+                    addForm.ShowDialog();
                 }
                 finally
                 {
@@ -808,14 +808,14 @@ namespace BOSConfig.Editors.Theme.Config
                 mLastMousePoint = new Point(0, 0);
             if (sender == contextStripButtonAddOtherCtrl)
                 mLastMousePoint = mWebView.PointToClient(contextMenuStripRightButton.Bounds.Location);
-            var f1 = new AddUI(mConfig);
-            f1.Init(this.Node, SelectedHolder, AddUIGroup.Other, this);
+            var addForm = new AddUI(mConfig);
+            addForm.Init(this.Node, SelectedHolder, AddUIGroup.Other, this);
             mIsDialogOpen = true;
             mSyncContext.Post(_ =>
             {
                 try
                 {
-                    f1.ShowDialog(this.ParentForm);
+                    addForm.ShowDialog(this.ParentForm);
                 }
                 finally
                 {
@@ -910,7 +910,7 @@ namespace BOSConfig.Editors.Theme.Config
                         {
                             var idx = pastedControls.IndexOf(itemUi);
                             if (idx != -1)
-                                pastedControls[idx] = (IThemeControl)itemUi.ShallowCopy();
+                                pastedControls[idx] = itemUi.ShallowCopy();
                         }
                         // Reversed because each control is inserted at index 0 below. Reversing
                         // first keeps the copied stacking order.
@@ -1027,7 +1027,7 @@ namespace BOSConfig.Editors.Theme.Config
                 SetControls(true);
                 foreach (var h in holders)
                 {
-                    await RefreshControl2Async(h, "Down");
+                    await RefreshReorderedControlAsync(h, "Down");
                 }
             }
         }
@@ -1064,7 +1064,7 @@ namespace BOSConfig.Editors.Theme.Config
                 SetControls(true);
                 foreach (var h in holders)
                 {
-                    await RefreshControl2Async(h, "Up");
+                    await RefreshReorderedControlAsync(h, "Up");
                 }
             }
         }
@@ -1124,25 +1124,25 @@ namespace BOSConfig.Editors.Theme.Config
         private async void toolStripButtonScrollUp_ClickAsync(object sender, EventArgs e)
         {
             if (SelectedHolder is Frame)
-                await mWebView.CallFunction("ScrollFrameUp", new object[] { ((IThemeControl)SelectedHolder).ID });
+                await mWebView.CallFunction("ScrollFrameUp", new object[] { SelectedHolder.ID });
         }
 
         private async void toolStripButtonScrollDown_ClickAsync(object sender, EventArgs e)
         {
             if (SelectedHolder is Frame)
-                await mWebView.CallFunction("ScrollFrameDown", new object[] { ((IThemeControl)SelectedHolder).ID });
+                await mWebView.CallFunction("ScrollFrameDown", new object[] { SelectedHolder.ID });
         }
 
         private async void toolStripButtonScrollLeft_ClickAsync(object sender, EventArgs e)
         {
             if (SelectedHolder is Frame)
-                await mWebView.CallFunction("ScrollFrameLeft", new object[] { ((IThemeControl)SelectedHolder).ID });
+                await mWebView.CallFunction("ScrollFrameLeft", new object[] { SelectedHolder.ID });
         }
 
         private async void toolStripButtonScrollRight_ClickAsync(object sender, EventArgs e)
         {
             if (SelectedHolder is Frame)
-                await mWebView.CallFunction("ScrollFrameRight", new object[] { ((IThemeControl)SelectedHolder).ID });
+                await mWebView.CallFunction("ScrollFrameRight", new object[] { SelectedHolder.ID });
         }
 
         public void ShowControlObjectSettings()
@@ -1175,31 +1175,31 @@ namespace BOSConfig.Editors.Theme.Config
                     return;
                 }
 
-                var f1 = new AddUI(mConfig);
-                f1.Init(Node, SelectedHolder, AddUIGroup.Object, this);
+                var addForm = new AddUI(mConfig);
+                addForm.Init(Node, SelectedHolder, AddUIGroup.Object, this);
                 var objCtrl = SelectedControls[0] as IObjectControl;
                 if (objCtrl != null)
-                    f1.EditObject(Node, (IThemeControl)objCtrl, objCtrl.CMObject, "Edit");
+                    addForm.EditObject(Node, (IThemeControl)objCtrl, objCtrl.CMObject, "Edit");
                 var valueCtrl = SelectedControls[0] as IValueControl;
                 if (valueCtrl != null)
-                    f1.EditObject(Node, (IThemeControl)valueCtrl, valueCtrl.ObjectValue, "Edit");
+                    addForm.EditObject(Node, (IThemeControl)valueCtrl, valueCtrl.ObjectValue, "Edit");
                 var funcCtrl = SelectedControls[0] as IFunctionControl;
                 if (funcCtrl != null)
-                    f1.EditObject(Node, (IThemeControl)funcCtrl, funcCtrl.ObjectFunction, "Edit");
+                    addForm.EditObject(Node, (IThemeControl)funcCtrl, funcCtrl.ObjectFunction, "Edit");
                 var targetCtrl = SelectedControls[0] as ILinkControl;
                 if (targetCtrl != null)
-                    f1.EditObject(Node, (IThemeControl)targetCtrl, targetCtrl.TargetPanel, "Edit");
+                    addForm.EditObject(Node, (IThemeControl)targetCtrl, targetCtrl.TargetPanel, "Edit");
                 mIsDialogOpen = true;
                 mSyncContext.Post(_ =>
                 {
                     try
                     {
-                        f1.ShowDialog();
+                        addForm.ShowDialog();
                         // Copies back only the bindings the edited result implements, then saves
                         // with a restart.
-                        if (f1.DialogResult == DialogResult.OK)
+                        if (addForm.DialogResult == DialogResult.OK)
                         {
-                            var currentChangedUI = f1.CurrentUI;
+                            var currentChangedUI = addForm.CurrentUI;
                             if (currentChangedUI is IObjectControl ucmdRes)
                                 ((IObjectControl)SelectedControls[0]).CMObject = ucmdRes.CMObject;
                             if (currentChangedUI is IValueControl uvRes)
@@ -1255,7 +1255,7 @@ namespace BOSConfig.Editors.Theme.Config
                 SetControls(true);
                 foreach (var h in holders)
                 {
-                    await RefreshControl2Async(h, "Top");
+                    await RefreshReorderedControlAsync(h, "Top");
                 }
             }
         }
@@ -1293,7 +1293,7 @@ namespace BOSConfig.Editors.Theme.Config
                 SetControls(true);
                 foreach (var h in holders)
                 {
-                    await RefreshControl2Async(h, "Bottom");
+                    await RefreshReorderedControlAsync(h, "Bottom");
                 }
             }
         }
@@ -1302,8 +1302,7 @@ namespace BOSConfig.Editors.Theme.Config
         #region IHolderUi members
         public IThemeContainer GetHolderForControl(IThemeControl controlSettings)
         {
-            var holder = SearchControlHolderLoop(Panel, controlSettings);
-            return holder;
+            return SearchControlHolderLoop(Panel, controlSettings);
         }
         #endregion
 

@@ -87,7 +87,7 @@ namespace BOSConfig.Editors.Tasks.Config.Common
       nodeTreeView1.ShowConfigurationClone(config, null);
       if (Types != null)
       {
-        nodeTreeView1.UpdateDevicesStyle(config, parentTask, null, (ShowFilter)3, TypesAsStringArray);
+        nodeTreeView1.UpdateDevicesStyle(config, parentTask, null, ShowFilter.WriteableProperty, TypesAsStringArray);
       }
       nodeTreeView1.Nodes[0].Expand();
 
@@ -223,10 +223,10 @@ namespace BOSConfig.Editors.Tasks.Config.Common
       string imagepath = vd.GetImage();
       if (!string.IsNullOrEmpty(imagepath))
       {
-        NodeHost host1 = mSelectedNode.MainNode.GetNode(imagepath, true);
-        if (host1 != null && host1 != mSelectedNode.MainNode)
+        NodeHost imageHost = mSelectedNode.MainNode.GetNode(imagepath, true);
+        if (imageHost != null && imageHost != mSelectedNode.MainNode)
         {
-          System.Drawing.Image icon = host1.GetIcon(20);
+          System.Drawing.Image icon = imageHost.GetIcon(20);
           imageCell.Value = icon;
           imageCell.Tag = imagepath;
         }

@@ -369,10 +369,10 @@ public class IfForm : Form, ICommandEditor
 
         try
         {
-            IDataObject obj = Clipboard.GetDataObject();
-            if (obj != null && obj.GetDataPresent(ClipboardIdentifier))
+            IDataObject dataObject = Clipboard.GetDataObject();
+            if (dataObject != null && dataObject.GetDataPresent(ClipboardIdentifier))
             {
-                foreach (If copied in (ArrayList)obj.GetData(ClipboardIdentifier))
+                foreach (If copied in (ArrayList)dataObject.GetData(ClipboardIdentifier))
                 {
                     If f = (If)copied.Clone();
                     // Each pasted item is inserted after the selection and then selected, so the
@@ -621,29 +621,29 @@ public class IfForm : Form, ICommandEditor
         string str = ((ListBox)sender).Items[e.Index].ToString();
         Rectangle rectangle = new(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
         Color color;
-        Color color2;
+        Color textColor;
         // Selection colours take precedence. Otherwise items whose text contains "[Error]" get a
         // light coral background.
         if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
         {
             color = e.BackColor;
-            color2 = Color.White;
+            textColor = Color.White;
         }
         else if (str.Contains("[Error]"))
         {
             color = Color.LightCoral;
-            color2 = Color.Black;
+            textColor = Color.Black;
         }
         else
         {
             color = e.BackColor;
-            color2 = e.ForeColor;
+            textColor = e.ForeColor;
         }
         using (SolidBrush brush = new(color))
         {
             e.Graphics.FillRectangle(brush, rectangle);
         }
-        TextRenderer.DrawText(e.Graphics, str, e.Font, rectangle, color2, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+        TextRenderer.DrawText(e.Graphics, str, e.Font, rectangle, textColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         e.DrawFocusRectangle();
     }
 

@@ -38,7 +38,7 @@ namespace RenriLia.EIB.Driver.Common
             {
                 // Bit 0 of control field 1 (cEMI byte 2 with no additional info) is the confirm
                 // error flag, which IsFailedConfirmation reads.
-                cemiMessage[2] = (byte)(byte)(cemiMessage[2] | 0x01);
+                cemiMessage[2] = (byte)(cemiMessage[2] | 0x01);
             }
             return cemiMessage;
         }
@@ -153,7 +153,7 @@ namespace RenriLia.EIB.Driver.Common
         /// <summary>
         /// 0x2E is the L_Data.con message code; bit 0 set marks a negative confirmation.
         /// </summary>
-        public bool IsFailedConfirmation => MessageCode == 0x2E && (ControlField1 & 0x01) != 0;
+        public bool IsFailedConfirmation => MessageCode == (byte)CemiMessageCodes.L_Data_con && (ControlField1 & 0x01) != 0;
 
         public string DestinationAddressText
         {
@@ -242,7 +242,7 @@ namespace RenriLia.EIB.Driver.Common
             }
             else if (dataLength == 2)
             {
-                return new byte[] { (byte)(apdu[2]) };
+                return new byte[] { apdu[2] };
             }
 
             // Longer payloads skip the TPCI and APCI bytes. Example: a 4-byte APDU gives 2 data
@@ -286,7 +286,7 @@ namespace RenriLia.EIB.Driver.Common
             }
 
             var message = new byte[totalLength];
-            message[0] = 0x11; // CEMI MessageCode: L_Data.Req
+            message[0] = (byte)CemiMessageCodes.L_Data_req; // CEMI MessageCode: L_Data.Req
             message[1] = 0; // AdditionalInfoLength
 
             // ControlField1 and 2

@@ -8,33 +8,33 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes a boolean value as a read-only, notifying characteristic with type code 26. It has
+	/// Exposes a boolean value as a read-only, notifying characteristic with type code 24. It has
 	/// no range limits.
 	/// </summary>
 	[Serializable]
-	public class OutletInUse : BoolReference
+	public class ObstructionDetected : BoolReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "Outlet In Use", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "Obstruction Detected", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return er; }
-			set { er = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference er;
+		private ValueReference valueReference;
 
 		public override string Format => "bool";
 
-		public override string Type => "26";
+		public override string Type => "24";
 
 		protected override bool IsDouble => false;
 
 		protected override bool SupportsRead => true;
 
 		/// <summary>
-		/// Read-only, so the value shows what the bound source reports and cannot be set by a
-		/// client.
+		/// Read-only, so a client cannot clear an obstruction. The value changes only through the
+		/// bound source.
 		/// </summary>
 		public override bool SupportsWrite => false;
 
@@ -49,11 +49,11 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public OutletInUse()
+		public ObstructionDetected()
 		{ }
 
 		// This constructor is needed for serialization.
-		public OutletInUse(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public ObstructionDetected(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
 		#endregion
 	}

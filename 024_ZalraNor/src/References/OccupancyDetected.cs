@@ -8,25 +8,25 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer as a uint8 event characteristic with values 0, 1 and 2. It can be read
-	/// and notified, but GetValue does not return the bound value.
+	/// Exposes an integer as a uint8 characteristic. OnCreate limits it to 0 or 1, so it acts like
+	/// a flag that can be read and notified.
 	/// </summary>
 	[Serializable]
-	public class ProgrammableSwitchEvent : IntReference
+	public class OccupancyDetected : IntReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "Programmable Switch Event", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "Occupancy Detected", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return ew; }
-			set { ew = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference ew;
+		private ValueReference valueReference;
 
 		public override string Format => "uint8";
 
-		public override string Type => "73";
+		public override string Type => "71";
 
 		protected override bool IsDouble => false;
 
@@ -45,14 +45,13 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public ProgrammableSwitchEvent()
+		public OccupancyDetected()
 		{ }
 
 		// This constructor is needed for serialization.
-		public ProgrammableSwitchEvent(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public OccupancyDetected(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
         #endregion
-
         /// <summary>
         /// Call base.OnCreate first so these limits replace the base defaults.
         /// </summary>
@@ -60,18 +59,11 @@ namespace ZalraNor.References
         {
             base.OnCreate();
 
+            // With a step of 1, the range 0 to 1 allows only two values. Any other source value
+            // falls outside the declared range.
             MinValue = 0;
-            MaxValue = 2;
+            MaxValue = 1;
             StepValue = 1;
-        }
-
-        /// <summary>
-        /// Overrides the base read and always returns the string "null", whatever the bound source
-        /// holds. Callers that read this characteristic never get a number from this method.
-        /// </summary>
-        public override object GetValue()
-        {
-            return "null";
         }
     }
 }

@@ -8,25 +8,21 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer as a writable float characteristic with type code CA. Its range is 0 to
+	/// Exposes an integer as a writable float characteristic with type code 29. Its range is 0 to
 	/// 100 in steps of 1.
 	/// </summary>
 	[Serializable]
-	public class RelativeHumidityHumidifierThreshold : IntReference
+	public class RotationSpeed : IntReference
     {
         #region Properties
 
-        /// <summary>
-        /// The display name shown in settings is "Rotation Speed", not the class name. Anyone
-        /// searching the settings by name must use that label.
-        /// </summary>
         [SettingInfo(DisplayName = "Rotation Speed", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
         public override ValueReference ValueReference
         {
-            get { return ez; }
-            set { ez = value; OnPropertyChanged("ValueReference"); }
+            get { return valueReference; }
+            set { valueReference = value; OnPropertyChanged("ValueReference"); }
         }
-        private ValueReference ez;
+        private ValueReference valueReference;
 
         /// <summary>
         /// The advertised format is float, but the Int32 filter and the step of 1 mean only whole
@@ -34,7 +30,7 @@ namespace ZalraNor.References
         /// </summary>
         public override string Format => "float";
 
-        public override string Type => "CA";
+        public override string Type => "29";
 
         protected override bool IsDouble => false;
 
@@ -53,11 +49,11 @@ namespace ZalraNor.References
 
         #region Constructors
 
-        public RelativeHumidityHumidifierThreshold()
+        public RotationSpeed()
 		{ }
 
 		// This constructor is needed for serialization.
-		public RelativeHumidityHumidifierThreshold(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public RotationSpeed(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
         #endregion
 
@@ -68,11 +64,10 @@ namespace ZalraNor.References
         {
             base.OnCreate();
 
+			// A step of 1 over 0 to 100 gives 101 allowed values.
 			MinValue = 0;
 			MaxValue = 100;
 			StepValue = 1;
         }
-
-
     }
 }

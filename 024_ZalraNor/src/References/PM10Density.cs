@@ -8,36 +8,36 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer source as a read-only, notifying float characteristic. OnCreate limits
-	/// the value to the range 0 to 1000.
+	/// Exposes an integer source as a read-only, notifying float characteristic with type code C7,
+	/// in the range 0 to 1000.
 	/// </summary>
 	[Serializable]
-	public class NitrogenDioxideDensity : IntReference
+	public class PM10Density : IntReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "Nitrogen Dioxide Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "PM10 Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return en; }
-			set { en = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference en;
+		private ValueReference valueReference;
 
 		/// <summary>
-		/// The source filter is Int32, but the advertised format is float. Only whole numbers reach
-		/// the client.
+		/// The advertised format is float, but the source filter is Int32, so only whole numbers
+		/// are sent.
 		/// </summary>
 		public override string Format => "float";
 
-		public override string Type => "C4";
+		public override string Type => "C7";
 
 		protected override bool IsDouble => false;
 
 		protected override bool SupportsRead => true;
 
 		public override bool SupportsWrite => false;
-		
+
 		protected override bool SupportsNotify => true;
 		protected override bool SupportsMinValue => true;
 
@@ -48,28 +48,23 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public NitrogenDioxideDensity()
+		public PM10Density()
 		{ }
 
 		// This constructor is needed for serialization.
-		public NitrogenDioxideDensity(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public PM10Density(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
         #endregion
-
-
         /// <summary>
-        /// Call base.OnCreate first so these limits are applied after the base defaults and are not
-        /// overwritten by them.
+        /// Call base.OnCreate first so these limits are set after the base defaults.
         /// </summary>
         protected override void OnCreate()
         {
             base.OnCreate();
 
-			MinValue = 0.0;
+            MinValue = 0.0;
 
-			MaxValue = 1000.0;
-		}
-
-
+            MaxValue = 1000.0;
+        }
     }
 }

@@ -8,21 +8,21 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer source as a read-only, notifying float characteristic with type code C7,
+	/// Exposes an integer source as a read-only, notifying float characteristic with type code C6,
 	/// in the range 0 to 1000.
 	/// </summary>
 	[Serializable]
-	public class PM10Density : IntReference
+	public class PM25Density : IntReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "PM10 Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "PM25 Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return et; }
-			set { et = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference et;
+		private ValueReference valueReference;
 
 		/// <summary>
 		/// The advertised format is float, but the source filter is Int32, so only whole numbers
@@ -30,7 +30,7 @@ namespace ZalraNor.References
 		/// </summary>
 		public override string Format => "float";
 
-		public override string Type => "C7";
+		public override string Type => "C6";
 
 		protected override bool IsDouble => false;
 
@@ -48,13 +48,14 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public PM10Density()
+		public PM25Density()
 		{ }
 
 		// This constructor is needed for serialization.
-		public PM10Density(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public PM25Density(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
         #endregion
+
         /// <summary>
         /// Call base.OnCreate first so these limits are set after the base defaults.
         /// </summary>
@@ -62,9 +63,10 @@ namespace ZalraNor.References
         {
             base.OnCreate();
 
-            MinValue = 0.0;
+			MinValue = 0.0;
 
-            MaxValue = 1000.0;
-        }
+			MaxValue = 1000.0;
+		}
+
     }
 }

@@ -8,25 +8,25 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer as a uint8 characteristic. OnCreate limits it to 0 or 1, so it acts like
-	/// a flag that can be read and notified.
+	/// Exposes an integer as a read-only uint8 characteristic. OnCreate limits it to three values:
+	/// 0, 1 and 2.
 	/// </summary>
 	[Serializable]
-	public class OccupancyDetected : IntReference
+	public class PositionState : IntReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "Occupancy Detected", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "Position State", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return ep; }
-			set { ep = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference ep;
+		private ValueReference valueReference;
 
 		public override string Format => "uint8";
 
-		public override string Type => "71";
+		public override string Type => "72";
 
 		protected override bool IsDouble => false;
 
@@ -45,11 +45,11 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public OccupancyDetected()
+		public PositionState()
 		{ }
 
 		// This constructor is needed for serialization.
-		public OccupancyDetected(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public PositionState(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
         #endregion
         /// <summary>
@@ -59,10 +59,9 @@ namespace ZalraNor.References
         {
             base.OnCreate();
 
-            // With a step of 1, the range 0 to 1 allows only two values. Any other source value
-            // falls outside the declared range.
+            // With a step of 1 from 0 to 2, the allowed values are exactly 0, 1 and 2.
             MinValue = 0;
-            MaxValue = 1;
+            MaxValue = 2;
             StepValue = 1;
         }
     }

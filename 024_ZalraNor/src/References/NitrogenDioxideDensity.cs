@@ -8,36 +8,36 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer source as a read-only, notifying float characteristic with type code C3,
-	/// in the range 0 to 1000.
+	/// Exposes an integer source as a read-only, notifying float characteristic. OnCreate limits
+	/// the value to the range 0 to 1000.
 	/// </summary>
 	[Serializable]
-	public class OzoneDensity : IntReference
+	public class NitrogenDioxideDensity : IntReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "Ozone Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "Nitrogen Dioxide Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return es; }
-			set { es = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference es;
+		private ValueReference valueReference;
 
 		/// <summary>
-		/// The advertised format is float, but the source filter is Int32, so only whole numbers
-		/// are sent.
+		/// The source filter is Int32, but the advertised format is float. Only whole numbers reach
+		/// the client.
 		/// </summary>
 		public override string Format => "float";
 
-		public override string Type => "C3";
+		public override string Type => "C4";
 
 		protected override bool IsDouble => false;
 
 		protected override bool SupportsRead => true;
 
 		public override bool SupportsWrite => false;
-
+		
 		protected override bool SupportsNotify => true;
 		protected override bool SupportsMinValue => true;
 
@@ -48,16 +48,18 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public OzoneDensity()
+		public NitrogenDioxideDensity()
 		{ }
 
 		// This constructor is needed for serialization.
-		public OzoneDensity(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public NitrogenDioxideDensity(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
-
         #endregion
+
+
         /// <summary>
-        /// Call base.OnCreate first so these limits are set after the base defaults.
+        /// Call base.OnCreate first so these limits are applied after the base defaults and are not
+        /// overwritten by them.
         /// </summary>
         protected override void OnCreate()
         {
@@ -67,6 +69,7 @@ namespace ZalraNor.References
 
 			MaxValue = 1000.0;
 		}
+
 
     }
 }

@@ -8,33 +8,33 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes a boolean value as a read-only, notifying characteristic with type code 24. It has
+	/// Exposes a boolean value as a read-only, notifying characteristic with type code 26. It has
 	/// no range limits.
 	/// </summary>
 	[Serializable]
-	public class ObstructionDetected : BoolReference
+	public class OutletInUse : BoolReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "Obstruction Detected", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "Outlet In Use", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return eo; }
-			set { eo = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference eo;
+		private ValueReference valueReference;
 
 		public override string Format => "bool";
 
-		public override string Type => "24";
+		public override string Type => "26";
 
 		protected override bool IsDouble => false;
 
 		protected override bool SupportsRead => true;
 
 		/// <summary>
-		/// Read-only, so a client cannot clear an obstruction. The value changes only through the
-		/// bound source.
+		/// Read-only, so the value shows what the bound source reports and cannot be set by a
+		/// client.
 		/// </summary>
 		public override bool SupportsWrite => false;
 
@@ -49,11 +49,11 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public ObstructionDetected()
+		public OutletInUse()
 		{ }
 
 		// This constructor is needed for serialization.
-		public ObstructionDetected(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public OutletInUse(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
 		#endregion
 	}

@@ -8,35 +8,36 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes a boolean value as a characteristic with type code 11A that can be read, written and
-	/// notified. It has no range limits, so the min, max and step flags are all off.
+	/// Exposes a boolean value as a characteristic with type code 25 that can be read, written and
+	/// notified.
 	/// </summary>
 	[Serializable]
-	public class Mute : BoolReference
+	public class On : BoolReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "Mute", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib;")]
+		/// <summary>
+		/// Unlike the other filters, this one has no trailing semicolon. Keep that in mind if the
+		/// filter strings are compared or split.
+		/// </summary>
+		[SettingInfo(DisplayName = "On", ObjectReferenceTypeFilter = "System.Boolean, System.Private.CoreLib")]
 		public override ValueReference ValueReference
 		{
-			get { return el; }
-			set { el = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference el;
+		private ValueReference valueReference;
 
 		public override string Format => "bool";
 
-		/// <summary>
-		/// The type code is sent as given. Changing it changes which characteristic a client sees.
-		/// </summary>
-		public override string Type => "11A";
+		public override string Type => "25";
 
 		protected override bool IsDouble => false;
 
 		protected override bool SupportsRead => true;
 
 		/// <summary>
-		/// Writable, so a client may change the bound boolean value.
+		/// Writable, so a client can switch the bound value on and off.
 		/// </summary>
 		public override bool SupportsWrite => true;
 
@@ -51,12 +52,12 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public Mute()
+		public On()
 		{ }
 
 		// This constructor is needed for serialization.
-		public Mute(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public On(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
-		#endregion
-	}
+        #endregion
+    }
 }

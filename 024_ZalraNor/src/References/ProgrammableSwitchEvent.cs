@@ -8,25 +8,25 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer as a read-only uint8 characteristic. OnCreate limits it to three values:
-	/// 0, 1 and 2.
+	/// Exposes an integer as a uint8 event characteristic with values 0, 1 and 2. It can be read
+	/// and notified, but GetValue does not return the bound value.
 	/// </summary>
 	[Serializable]
-	public class PositionState : IntReference
+	public class ProgrammableSwitchEvent : IntReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "Position State", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "Programmable Switch Event", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return ev; }
-			set { ev = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference ev;
+		private ValueReference valueReference;
 
 		public override string Format => "uint8";
 
-		public override string Type => "72";
+		public override string Type => "73";
 
 		protected override bool IsDouble => false;
 
@@ -45,13 +45,14 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public PositionState()
+		public ProgrammableSwitchEvent()
 		{ }
 
 		// This constructor is needed for serialization.
-		public PositionState(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public ProgrammableSwitchEvent(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
         #endregion
+
         /// <summary>
         /// Call base.OnCreate first so these limits replace the base defaults.
         /// </summary>
@@ -59,10 +60,18 @@ namespace ZalraNor.References
         {
             base.OnCreate();
 
-            // With a step of 1 from 0 to 2, the allowed values are exactly 0, 1 and 2.
             MinValue = 0;
             MaxValue = 2;
             StepValue = 1;
+        }
+
+        /// <summary>
+        /// Overrides the base read and always returns the string "null", whatever the bound source
+        /// holds. Callers that read this characteristic never get a number from this method.
+        /// </summary>
+        public override object GetValue()
+        {
+            return "null";
         }
     }
 }

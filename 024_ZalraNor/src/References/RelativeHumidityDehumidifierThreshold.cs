@@ -8,21 +8,25 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer as a writable float characteristic with type code 29. Its range is 0 to
+	/// Exposes an integer as a writable float characteristic with type code C9. Its range is 0 to
 	/// 100 in steps of 1.
 	/// </summary>
 	[Serializable]
-	public class RotationSpeed : IntReference
+	public class RelativeHumidityDehumidifierThreshold : IntReference
     {
         #region Properties
 
+        /// <summary>
+        /// The display name shown in settings is "Rotation Speed", not the class name. Anyone
+        /// searching the settings by name must use that label.
+        /// </summary>
         [SettingInfo(DisplayName = "Rotation Speed", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
         public override ValueReference ValueReference
         {
-            get { return fd; }
-            set { fd = value; OnPropertyChanged("ValueReference"); }
+            get { return valueReference; }
+            set { valueReference = value; OnPropertyChanged("ValueReference"); }
         }
-        private ValueReference fd;
+        private ValueReference valueReference;
 
         /// <summary>
         /// The advertised format is float, but the Int32 filter and the step of 1 mean only whole
@@ -30,7 +34,7 @@ namespace ZalraNor.References
         /// </summary>
         public override string Format => "float";
 
-        public override string Type => "29";
+        public override string Type => "C9";
 
         protected override bool IsDouble => false;
 
@@ -49,14 +53,13 @@ namespace ZalraNor.References
 
         #region Constructors
 
-        public RotationSpeed()
+        public RelativeHumidityDehumidifierThreshold()
 		{ }
 
 		// This constructor is needed for serialization.
-		public RotationSpeed(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public RelativeHumidityDehumidifierThreshold(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
         #endregion
-
         /// <summary>
         /// Call base.OnCreate first so these limits replace the base defaults.
         /// </summary>
@@ -64,7 +67,6 @@ namespace ZalraNor.References
         {
             base.OnCreate();
 
-			// A step of 1 over 0 to 100 gives 101 allowed values.
 			MinValue = 0;
 			MaxValue = 100;
 			StepValue = 1;

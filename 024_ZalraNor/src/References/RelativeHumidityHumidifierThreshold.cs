@@ -8,11 +8,11 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer as a writable float characteristic with type code C9. Its range is 0 to
+	/// Exposes an integer as a writable float characteristic with type code CA. Its range is 0 to
 	/// 100 in steps of 1.
 	/// </summary>
 	[Serializable]
-	public class RelativeHumidityDehumidifierThreshold : IntReference
+	public class RelativeHumidityHumidifierThreshold : IntReference
     {
         #region Properties
 
@@ -23,10 +23,10 @@ namespace ZalraNor.References
         [SettingInfo(DisplayName = "Rotation Speed", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
         public override ValueReference ValueReference
         {
-            get { return ey; }
-            set { ey = value; OnPropertyChanged("ValueReference"); }
+            get { return valueReference; }
+            set { valueReference = value; OnPropertyChanged("ValueReference"); }
         }
-        private ValueReference ey;
+        private ValueReference valueReference;
 
         /// <summary>
         /// The advertised format is float, but the Int32 filter and the step of 1 mean only whole
@@ -34,7 +34,7 @@ namespace ZalraNor.References
         /// </summary>
         public override string Format => "float";
 
-        public override string Type => "C9";
+        public override string Type => "CA";
 
         protected override bool IsDouble => false;
 
@@ -53,13 +53,14 @@ namespace ZalraNor.References
 
         #region Constructors
 
-        public RelativeHumidityDehumidifierThreshold()
+        public RelativeHumidityHumidifierThreshold()
 		{ }
 
 		// This constructor is needed for serialization.
-		public RelativeHumidityDehumidifierThreshold(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public RelativeHumidityHumidifierThreshold(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
         #endregion
+
         /// <summary>
         /// Call base.OnCreate first so these limits replace the base defaults.
         /// </summary>
@@ -71,5 +72,7 @@ namespace ZalraNor.References
 			MaxValue = 100;
 			StepValue = 1;
         }
+
+
     }
 }

@@ -8,21 +8,21 @@ using ZalraNor.References.Base;
 namespace ZalraNor.References
 {
 	/// <summary>
-	/// Exposes an integer source as a read-only, notifying float characteristic with type code C6,
+	/// Exposes an integer source as a read-only, notifying float characteristic with type code C3,
 	/// in the range 0 to 1000.
 	/// </summary>
 	[Serializable]
-	public class PM25Density : IntReference
+	public class OzoneDensity : IntReference
 	{
 		#region Properties
 
-		[SettingInfo(DisplayName = "PM25 Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
+		[SettingInfo(DisplayName = "Ozone Density", ObjectReferenceTypeFilter = "System.Int32, System.Private.CoreLib;")]
 		public override ValueReference ValueReference
 		{
-			get { return eu; }
-			set { eu = value; OnPropertyChanged("ValueReference"); }
+			get { return valueReference; }
+			set { valueReference = value; OnPropertyChanged("ValueReference"); }
 		}
-		private ValueReference eu;
+		private ValueReference valueReference;
 
 		/// <summary>
 		/// The advertised format is float, but the source filter is Int32, so only whole numbers
@@ -30,7 +30,7 @@ namespace ZalraNor.References
 		/// </summary>
 		public override string Format => "float";
 
-		public override string Type => "C6";
+		public override string Type => "C3";
 
 		protected override bool IsDouble => false;
 
@@ -48,14 +48,14 @@ namespace ZalraNor.References
 
 		#region Constructors
 
-		public PM25Density()
+		public OzoneDensity()
 		{ }
 
 		// This constructor is needed for serialization.
-		public PM25Density(SerializationInfo info, StreamingContext contex) : base(info, contex)
+		public OzoneDensity(SerializationInfo info, StreamingContext contex) : base(info, contex)
 		{ }
-        #endregion
 
+        #endregion
         /// <summary>
         /// Call base.OnCreate first so these limits are set after the base defaults.
         /// </summary>
