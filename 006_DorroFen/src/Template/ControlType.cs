@@ -38,14 +38,13 @@ namespace DorroFen.Template
         public IThemeControl GetControl(string templateName)
         {
             // The name "Default" selects this node's own Control; any other name is searched for
-            // in child ControlType nodes.
+            // among the child templates by their Template Name.
             if(templateName == "Default")
             {
                 return Control;
             }
-            // Returns the first child's answer even when it is null, so a match in a later child
-            // is never reached; with no children the result is null.
-            return Host.GetChildrensNodeObjectsOfType<ControlType>().Select(set => set.GetControl(templateName)).FirstOrDefault();
+            // The first child template of that name gives its Control; with none the result is null.
+            return Host.GetChildrensNodeObjectsOfType<ControlTemplate>().FirstOrDefault(set => set.TemplateName == templateName)?.Control;
         }
     }
 }
