@@ -1408,7 +1408,7 @@ namespace DorroFen
             FirstName = "";
             LastName = "";
             GSMNumber = "";
-            SetPasswordFromUnhashed("");
+            SetPasswordFromHashed("");
             LanguageEnglishName = "English";
 
             return true;
