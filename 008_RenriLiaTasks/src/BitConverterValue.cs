@@ -127,16 +127,14 @@ namespace RenriLia.Tasks
                 reduceBitArray = new BitArray(reduceBitArray.Cast<bool>().Reverse().ToArray());
             }
             int[] array;
-            // With Signed set, bit 0 of the field is the sign. The remaining bits give the
-            // magnitude, so bits 1,1,0 read as -(1) = -1 rather than a two's complement value.
-            if (Signed && reduceBitArray[0] == true)
+            // With Signed set, the field's most significant bit is the sign of its two's complement
+            // value, so bits 0,1,1,1 (least significant first) read as 14 - 16 = -2.
+            if (Signed && reduceBitArray[reduceBitArray.Length - 1] == true)
             {
-                reduceBitArray = new BitArray(reduceBitArray.Cast<bool>().Skip(1).ToArray());
                 array = new int[1];
-                // CopyTo into one int only works while the field, after any sign bit is dropped,
-                // is 32 bits or fewer.
+                // CopyTo into one int only works while the field is 32 bits or fewer.
                 reduceBitArray.CopyTo(array, 0);
-                Value = -array[0];
+                Value = (int)(array[0] - (1L << reduceBitArray.Length));
             }
             else
             {
