@@ -48,7 +48,7 @@ namespace RenriLia.Tasks.Controls
 				ModeTextClass disabledText = new() {Value = 0, Text = "[Disabled]", TextColor = new Color("Disabled")};
 				ModeTextClass blockedText = new() {Value = 1, Text = "[Blocked]", TextColor = new Color("Disabled")};
 				ModeTextClass dayModeText = new()     {Value = 2, Text = "[Day]"};
-				ModeTextClass readyModeText = new()     {Value = 2, Text = "[Ready]"};
+				ModeTextClass readyModeText = new()     {Value = 3, Text = "[Ready]"};
 
 				modeControl.StatusValues = [disabledText, blockedText, dayModeText, readyModeText];
 				modeControl.LongPressAction = TelvaZo.Common.LongPressAction.FormOnly;
