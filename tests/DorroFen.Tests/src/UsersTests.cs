@@ -43,6 +43,10 @@ namespace DorroFen.Tests
                 // Cleared, the account can no longer log in (the administrator "admin" remains).
                 Assert.True((bool)ada.CallFunction("ClearUser"));
                 Assert.Equal(LoginResult.StatusLoginError, (await LoginAsync(server, "ada", "Secret-123")).Status);
+
+                // Also after a restart, which gives the cleared user its node name as Username again.
+                server.Restart();
+                Assert.Equal(LoginResult.StatusLoginError, (await LoginAsync(server, "Ada", "")).Status);
             }
         }
 

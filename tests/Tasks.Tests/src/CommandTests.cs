@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using BOSCommon.Node.Common;
+using RenriLia.Tasks;
 using RenriLia.Tasks.Common;
 using RenriLia.Tasks.MathCommands;
 using RenriLia.Tasks.TaskCommands;
@@ -82,6 +84,20 @@ namespace Tasks.Tests
             };
 
             Assert.Equal(0, MathOperation.CalculateList(0, operations), 6);
+        }
+
+        [Theory]
+        [InlineData(0x0F, -1)]
+        [InlineData(0x0E, -2)]
+        [InlineData(0x05, 5)]
+        public void BitConverterValue_Signed_ReadsTwosComplement(byte bits, int expected)
+        {
+            var value = new BitConverterValue { StartBit = 0, StopBit = 3, Signed = true };
+            NodeHost.CreateRoot("Bits", new RenriLia.Tasks.BitConverter(), null, null).AddSubnode("Low", value);
+
+            value.ValueChanged(new byte[] { bits, 0, 0, 0 });
+
+            Assert.Equal(expected, value.Value);
         }
 
         /// <summary>A command that runs an action each time the list reaches it.</summary>

@@ -67,6 +67,23 @@ namespace Tasks.Tests
         }
 
         [Fact]
+        public void ControlType_GetControl_FindsTheNamedTemplate()
+        {
+            using (var server = new RunningServer())
+            {
+                NodeHost integer = server.Root.GetNode(@"General\Templates\Theme\Integer");
+                var type = (DorroFen.Template.ControlType)integer.NodeObject;
+                integer.AddSubnode("Small", new DorroFen.Template.ControlTemplate { TemplateName = "Small" });
+                NodeHost big = integer.AddSubnode("Big", new DorroFen.Template.ControlTemplate { TemplateName = "Big" });
+
+                Assert.IsType<Integer>(type.GetControl("Big"));
+                Assert.Same(big.GetSetting("Control"), type.GetControl("Big"));
+                Assert.Same(type.Control, type.GetControl("Default"));
+                Assert.Null(type.GetControl("Huge"));
+            }
+        }
+
+        [Fact]
         public void RunFunction_NullOrUnsetParameters_TakeTheDefault_AndThePanelInitialises()
         {
             using (var server = new RunningServer())
