@@ -109,8 +109,10 @@ namespace ObdaLio.Common.Interfaces
                 return null;
 
             // The arm state reference must hold a BOSEnum; any other value type fails this
-            // cast.
+            // cast. A reference whose node is gone holds none, and is not advertised.
             BOSEnum enumValue = (BOSEnum)ArmStateReference.Value;
+            if (enumValue == null)
+                return null;
 
             // Cannot support this if any of the values are not supported.
             foreach(EnumItem item in enumValue.StatusValues)
@@ -242,14 +244,16 @@ namespace ObdaLio.Common.Interfaces
 
         private void PropertyChanged_ArmStateReference(string deviceName, string propertyName, object value)
         {
-            this.Endpoint.OnValueChanged(GetAlarmStateProperty(), this);
+            var stateProperty = ArmStateReference.GetProperty(InterfaceName, "armState");
+            if (ValidateArmStateValue((string)stateProperty.Value))
+                this.Endpoint.OnValueChanged(stateProperty, this);
         }
 
         private void PropertyChanged_AlarmReference(string deviceName, string propertyName, object value)
         {
-            var stateProperty = ArmStateReference.GetProperty(InterfaceName, "armState");
-            if (ValidateArmStateValue((string)stateProperty.Value))
-                this.Endpoint.OnValueChanged(stateProperty, this);
+            // As in GetProperties, the alarm state is reported only while the alarm flag is true.
+            if ((bool)AlarmReference.GetValue())
+                this.Endpoint.OnValueChanged(GetAlarmStateProperty(), this);
         }
 
         /// <summary>
@@ -271,8 +275,8 @@ namespace ObdaLio.Common.Interfaces
 
         protected override bool IsSet()
         {
-            // Only one of the two references has to be set, but GetProperties reads both.
-            if (ArmStateReference.Empty && AlarmReference.Empty)
+            // The arm state is required: GetCapability and the directives read it; the alarm may stay empty.
+            if (ArmStateReference.Empty)
                 return false;
 
             return true;
