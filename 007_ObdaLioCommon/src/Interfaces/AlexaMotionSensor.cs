@@ -90,7 +90,7 @@ namespace ObdaLio.Common.Interfaces
             }
             AlexaCapability capability = new AlexaCapability(this.InterfaceName);
 
-            
+            capability.Properties.Supported.Add(new AlexaSupportedProperty() { Name = "detectionState" });
             // ProactivelyReported is fixed to true here rather than read from the setting, to
             // match DisableProactivelyReportedSetting.
             capability.Properties.ProactivelyReported = true;
