@@ -1,9 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using BOSCommon.Node.Common;
+using BOSCommon.ValueTypes;
 using Newtonsoft.Json.Linq;
+using ObdaLio;
+using ObdaLio.Common.Common;
+using ObdaLio.Common.Interfaces;
+using ObdaLio.Common.Properties;
 using Xunit;
 
 namespace Bridges.Tests
@@ -90,6 +97,62 @@ namespace Bridges.Tests
 
                 await server.PostJsonAsync("api/alexa", Directive("Alexa.PowerController", "TurnOff", id));
                 Assert.False((bool)server.Light.GetValue("Value"));
+            }
+        }
+
+        /// <summary>
+        /// Adds endpoint Home\{name} with the controller set as the configurator's import does it
+        /// (settings first, then attached, initialised and started).
+        /// </summary>
+        private static NodeHost ImportEndpoint(BridgeServer server, string name, string setting, AlexaCapabilityInterface controller)
+        {
+            var import = new NodeHost("Import", new Endpoints());
+            import.AddSubnode(name, new Endpoint()).SetSetting(setting, controller);
+            server.Root.GetNode(@"General\API\Alexa\Home").ImportNode(import);
+            return server.Root.GetNode(@"General\API\Alexa\Home\" + name);
+        }
+
+        [Fact]
+        public async Task Discover_MotionSensorListsDetectionState_AndAPanelWithNoArmStateIsLeftOut()
+        {
+            using (var server = new BridgeServer())
+            {
+                ImportEndpoint(server, "Motion", "MotionSensor", new AlexaMotionSensor { MotionDetectedReference = new AlexaEventDetectionProperty { ObjectName = @"Tasks\Light", PropertyName = "Value" } });
+                ImportEndpoint(server, "Panel", "SecurityPanelController", new AlexaSecurityPanelController { AlarmReference = new AlexaBooleanProperty { ObjectName = @"Tasks\Light", PropertyName = "Value" } });
+                ImportEndpoint(server, "Gone", "SecurityPanelController", new AlexaSecurityPanelController { ArmStateReference = new AlexaBOSEnumProperty { ObjectName = @"Tasks\Gone", PropertyName = "Value" } });
+
+                JToken answer = await server.PostJsonAsync("api/alexa", Directive("Alexa.Discovery", "Discover", group: "Home"));
+
+                JToken motion = answer["event"]["payload"]["endpoints"].Single(e => (string)e["friendlyName"] == "Motion");
+                Assert.Equal("detectionState", (string)motion["capabilities"].Single(c => (string)c["interface"] == "Alexa.MotionSensor")["properties"]["supported"].Single()["name"]);
+                // A panel with only an alarm, or whose arm state's node is gone, is left out.
+                Assert.Empty(answer["event"]["payload"]["endpoints"].Single(e => (string)e["friendlyName"] == "Panel")["capabilities"]);
+                Assert.Empty(answer["event"]["payload"]["endpoints"].Single(e => (string)e["friendlyName"] == "Gone")["capabilities"]);
+            }
+        }
+
+        [Fact]
+        public async Task SecurityPanel_ReportsAnArmChangeAsArmState_AndAnAlarmAsTheAlarm()
+        {
+            using (var server = new BridgeServer())
+            {
+                NodeHost armState = server.Root.GetNode("Tasks").AddSubnode("ArmState", new RenriLia.Tasks.Variable.Mode { Value = new BOSEnum(new List<string> { "DISARMED", "ARMED_AWAY" }) });
+                string id = ImportEndpoint(server, "Panel", "SecurityPanelController", new AlexaSecurityPanelController
+                {
+                    ArmStateReference = new AlexaBOSEnumProperty { ObjectName = @"Tasks\ArmState", PropertyName = "Value" },
+                    AlarmReference = new AlexaBooleanProperty { ObjectName = @"Tasks\Light", PropertyName = "Value" },
+                    ProactivelyReported = true
+                }).Guid.ToString();
+
+                Func<string, Func<JObject, bool>> changeOf = name => r => (string)r["body"]["report"]["event"]["endpoint"]["endpointId"] == id
+                    && r["body"]["report"]["event"]["payload"]["change"]["properties"].Any(p => (string)p["name"] == name);
+                armState.SetValue("Value", new BOSEnum { Mode = 1 });
+                JObject armed = (await server.WaitForCloudAsync("/api/Alexa/ChangeReport", TimeSpan.FromSeconds(15), changeOf("armState"))).FirstOrDefault();
+                Assert.Equal("ARMED_AWAY", (string)armed?["body"]["report"]["event"]["payload"]["change"]["properties"].Single()["value"]);
+
+                server.Light.SetValue("Value", true);
+                JObject alarm = (await server.WaitForCloudAsync("/api/Alexa/ChangeReport", TimeSpan.FromSeconds(15), changeOf("burglaryAlarm"))).FirstOrDefault();
+                Assert.Equal("ALARM", (string)alarm?["body"]["report"]["event"]["payload"]["change"]["properties"].Single()["value"]["value"]);
             }
         }
 
