@@ -1009,10 +1009,10 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
             // The mustUnderstand attribute is in the SOAP 1.2 envelope namespace with the value
             // "1", matching the envelope namespace used in GenerateBody.
             lSecurity.SetAttribute("mustUnderstand", "http://www.w3.org/2003/05/soap-envelope", "1");
-            XmlElement lToken = (XmlElement)lSecurity.AppendChild(doc.CreateElement("UsernameToken"));
-            XmlNode lUsername = lToken.AppendChild(doc.CreateElement("Username"));
-            XmlElement lPassword = (XmlElement)lToken.AppendChild(doc.CreateElement("Password"));
-            XmlElement lNonceElement = (XmlElement)lToken.AppendChild(doc.CreateElement("Nonce"));
+            XmlElement lToken = (XmlElement)lSecurity.AppendChild(doc.CreateElement("wsse", "UsernameToken", lSecurity.NamespaceURI));
+            XmlNode lUsername = lToken.AppendChild(doc.CreateElement("wsse", "Username", lSecurity.NamespaceURI));
+            XmlElement lPassword = (XmlElement)lToken.AppendChild(doc.CreateElement("wsse", "Password", lSecurity.NamespaceURI));
+            XmlElement lNonceElement = (XmlElement)lToken.AppendChild(doc.CreateElement("wsse", "Nonce", lSecurity.NamespaceURI));
             XmlElement lCreatedElement = (XmlElement)lToken.AppendChild(doc.CreateElement("wsu", "Created", "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-utility-1.0.xsd"));
 
             lUsername.InnerText = mUsername;
