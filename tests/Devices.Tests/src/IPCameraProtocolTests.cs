@@ -58,6 +58,20 @@ namespace Devices.Tests
             }
         }
 
+        [Fact]
+        public void UsernameToken_and_its_children_are_in_the_WS_Security_namespace()
+        {
+            SOAPEnvelopeHelper.SetSoapSettings("admin", "secret", true);
+            var document = new XmlDocument();
+            document.LoadXml(SOAPEnvelopeHelper.GetCapabilities(new Uri("http://127.0.0.1/onvif/device_service")).EnvelopeString);
+            var names = new XmlNamespaceManager(document.NameTable);
+            names.AddNamespace("wsse", "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd");
+            foreach (string name in new[] { "Username", "Password", "Nonce" })
+            {
+                Assert.NotNull(document.SelectSingleNode("//wsse:Security/wsse:UsernameToken/wsse:" + name, names));
+            }
+        }
+
         private static string Md5(string text)
         {
             using var md5 = MD5.Create();
