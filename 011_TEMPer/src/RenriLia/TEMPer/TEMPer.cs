@@ -222,6 +222,13 @@ namespace RenriLia.TEMPer
             // Reset to the no-reading marker on every start, so old values are not reused.
             Temperature = double.MinValue;
 
+            // A stop disposes the timer, so a start after it (the node staying loaded) makes it anew.
+            if (mReadTimer == null)
+            {
+                mReadTimer = new() { AutoReset = false, Interval = 10000 };
+                mReadTimer.Elapsed += OnReadTimerElapsed;
+            }
+
             if (Enabled)
                 ConnectToTEMPerHardware(COMPort);
         }
@@ -247,8 +254,19 @@ namespace RenriLia.TEMPer
 
         private void OnReadTimerElapsed(object sender, ElapsedEventArgs e)
         {
-            // Read temperature
-            Temperature = mTemperDevice.ReadTEMP();
+            // Read temperature; a failed read (e.g. the device unplugged) shows as not connected
+            // and is tried again at the next tick.
+            try
+            {
+                Temperature = mTemperDevice.ReadTEMP();
+                Connected = true;
+            }
+            catch (Exception)
+            {
+                Connected = false;
+                mReadTimer.Start();
+                return;
+            }
 
             // Send temperature when it changed enough
             if (Math.Abs(mLastSentTemperature - Temperature) > .5)
