@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using BOSCommon.Log.Filters;
 using BOSCommon.Node.Common;
@@ -82,6 +84,29 @@ namespace Devices.Tests
             await mFixture.LoggedAsync("TEMPer", "[ErrorConnecting]");
             Assert.False((bool)mFixture.Server.Devices.GetNode("TEMPer", true).GetValue("Connected"));
         }
+
+        /// <summary>
+        /// Stopped and started again while loaded, the TEMPer still reads: a read that fails (its port
+        /// gone) shows it not connected and the next read is still scheduled.
+        /// </summary>
+        [Fact]
+        public async Task TEMPer_started_again_and_after_a_failed_read_keeps_reading()
+        {
+            NodeHost host = mFixture.Server.Devices.GetNode("TEMPer", true);
+            await host.RestartAsync();
+            var temper = (RenriLia.TEMPer.TEMPer)host.NodeObject;
+            var device = (TEMPerInterface)FormatterServices.GetUninitializedObject(typeof(TEMPerInterface));
+            typeof(TEMPerInterface).GetField("mComPort", Private).SetValue(device, HostDevicesFixture.MissingPort);
+            typeof(RenriLia.TEMPer.TEMPer).GetField("mTemperDevice", Private).SetValue(temper, device);
+            temper.Connected = true;
+            typeof(RenriLia.TEMPer.TEMPer).GetMethod("OnReadTimerElapsed", Private).Invoke(temper, new object[] { null, null });
+            Assert.False(temper.Connected);
+            var timer = (System.Timers.Timer)typeof(RenriLia.TEMPer.TEMPer).GetField("mReadTimer", Private).GetValue(temper);
+            Assert.True(timer.Enabled);
+            timer.Stop();
+        }
+
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
         [Fact]
         public Task UPSGeneric_on_a_missing_port_says_so()
