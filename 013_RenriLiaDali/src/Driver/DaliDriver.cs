@@ -124,8 +124,17 @@ namespace RenriLia.Dali.Driver
                         await Task.Delay(mDali.ReadInterval);
                     foreach (var lamp in lampsList)
                     {
-                        lamp.GetStatus();
-                        lamp.GetActualLevel();
+                        // A lamp that fails (one just added, whose driver is not set yet) is
+                        // skipped for this pass, so the others are still read.
+                        try
+                        {
+                            lamp.GetStatus();
+                            lamp.GetActualLevel();
+                        }
+                        catch (Exception)
+                        {
+
+                        }
 
                         // One interval per lamp, so a full pass over n lamps takes about n times
                         // ReadInterval.
