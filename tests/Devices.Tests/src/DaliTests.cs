@@ -48,6 +48,37 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public async Task A_lamp_read_while_it_is_being_added_does_not_end_the_cyclical_read_of_the_others()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "lw14-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".sock");
+            using var lw14 = new LW14Interface(path, new byte[] { 3 });
+            lw14.Start();
+            using var server = new ServerFixture();
+            var dali = server.Devices.AddSubnode("Dali", new RenriLia.Dali.Dali());
+            dali.SetSetting("BusFileName", path);
+            dali.AddSubnode("Lamp3", new OnOffLamp { Address = 3 });
+            server.Restart();
+            dali = server.Devices.GetNode("Dali", true);
+            var lamp = dali.GetNode("Lamp3", true);
+            await Wait.UntilAsync(() => (bool)dali.GetValue("Connected"), 30000, "the Dali node to connect");
+
+            // The new lamp is in the tree, not yet initialised, for longer than a read pass.
+            dali.AddSubnode("Lamp5", new SlowLamp { Address = 5 });
+            lw14.GetLamp(3).Level = 77;
+            await Wait.UntilAsync(() => (byte)lamp.GetValue("ActualLevel") == 77, 10000, "Lamp3's level read cyclically");
+        }
+
+        /// <summary>A lamp whose creation takes a while, as one added while the server is busy.</summary>
+        public class SlowLamp : OnOffLamp
+        {
+            protected override void OnCreate()
+            {
+                base.OnCreate();
+                System.Threading.Thread.Sleep(1500);
+            }
+        }
+
+        [Fact]
         public void Address_byte_carries_short_or_group_address_and_command_bit()
         {
             Assert.Equal(0x0B, new DaliAddress(DeviceAddressType.Short, 5).GetAddress(SelectionBit.Command));
