@@ -14,7 +14,7 @@ public sealed class DPT2Octet1OctetUnsigned : EIBDataPoint
     /// <summary>
     ///     Time value
     /// </summary>
-    private ushort _timeValue;
+    private uint _timeValue;
 
     /// <summary>
     ///     Percent or tariff
@@ -61,7 +61,7 @@ public sealed class DPT2Octet1OctetUnsigned : EIBDataPoint
     /// </summary>
     [NodeValue(DisplayName = "Time Value",
         Description = "First two most significant bytes. It could be time period or delay time.")]
-    public ushort TimeValue
+    public uint TimeValue
     {
         get => _timeValue;
         set
@@ -120,12 +120,11 @@ public sealed class DPT2Octet1OctetUnsigned : EIBDataPoint
         }
 
         var bytes = (byte[])newValue;
-        // time value is 2 bytes, so we need to convert it to ushort
-        var timeValue = (ushort)(bytes[1] + (bytes[0] << 8));
+        // time value is 2 bytes; uint, as scaling speed's 100 ms steps reach 6553500
+        var timeValue = (uint)(bytes[1] + (bytes[0] << 8));
         if (ValueType == DPT2Octet1OctetUnsignedType.ScalingSpeed)
         {
-            // In ScalingSpeed the ushort result wraps above 65535. Example: raw 700 × 100 = 70000,
-            // stored as 4464.
+            // Example: raw 700 × 100 = 70000.
             timeValue *= 100;
         }
 
@@ -161,6 +160,10 @@ public sealed class DPT2Octet1OctetUnsigned : EIBDataPoint
             // as 1200.
             timeValue /= 100;
         }
+
+        // check the range of the value: the telegram holds 2 bytes
+        if (timeValue > ushort.MaxValue)
+            timeValue = ushort.MaxValue;
 
         // convert the time value to 2 bytes
         var timeValueBytes = BitConverter.GetBytes(timeValue);
@@ -201,7 +204,7 @@ public sealed class DPT2Octet1OctetUnsigned : EIBDataPoint
         }
     }
 
-    private void UpdateValueObject(ushort? timeValue = null, double? percentOrTariff = null)
+    private void UpdateValueObject(uint? timeValue = null, double? percentOrTariff = null)
     {
         // Keeps the half that is not being set, so updating the time value leaves the percent
         // untouched.
@@ -216,9 +219,9 @@ public sealed class DPT2Octet1OctetUnsigned : EIBDataPoint
     /// As a struct, it is copied on every read of ValueObject, so changes must be written back as
     /// UpdateValueObject does.
     /// </summary>
-    private struct SendData(ushort timeValue, double percentOrTariff)
+    private struct SendData(uint timeValue, double percentOrTariff)
     {
-        internal ushort TimeValue = timeValue;
+        internal uint TimeValue = timeValue;
         internal double PercentOrTariff = percentOrTariff;
     }
 }
