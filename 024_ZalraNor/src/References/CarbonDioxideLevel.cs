@@ -7,7 +7,7 @@ using BOSCommon.Object.Attributes;
 namespace ZalraNor.References;
 
 /// <summary>
-/// Carbon-dioxide level characteristic with type "90". It is reported in "float" format but fed
+/// Carbon-dioxide level characteristic with type "93". It is reported in "float" format but fed
 /// from an Int32 source. It can be read and notified and takes 0 to 100000.
 /// </summary>
 [Serializable]
@@ -23,7 +23,7 @@ public class CarbonDioxideLevel : IntReference
 
     public override string Format => "float";
 
-    public override string Type => "90"; // CarbonDioxideLevel
+    public override string Type => "93"; // CarbonDioxideLevel
 
     protected override bool IsDouble => false;
 
