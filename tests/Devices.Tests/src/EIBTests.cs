@@ -103,11 +103,13 @@ namespace Devices.Tests
             dimmer.SetSetting("StatusAddress", "1/2/2,1/2/3");
             knx.AddSubnode("Strip", new DPT6ByteColorRGBW()).SetSetting("Address", "1/2/4");
             knx.AddSubnode("Meter", new DPT4OctetSignedValue()).SetSetting("Address", "1/2/5");
+            knx.AddSubnode("Speed", new DPT2Octet1OctetUnsigned()).SetSetting("Address", "1/2/6");
             server.Restart();
             knx = server.Devices.GetNode("KNX", true);
             dimmer = knx.GetNode("Dimmer", true);
             var strip = knx.GetNode("Strip", true);
             var meter = knx.GetNode("Meter", true);
+            var speed = knx.GetNode("Speed", true);
             await Wait.UntilAsync(() => (bool)knx.GetValue("Connected") && gateway.Connections > 0, 20000, "the tunnel connected");
 
             // The status read (the node's function) and the cyclic read's poll both ask the first status address.
@@ -128,6 +130,10 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => (long)meter.GetValue("Value") == 256, 10000, "the meter reading");
             gateway.Write("1/2/5", new byte[] { 1 }, true);
             await Wait.UntilAsync(() => (long)meter.GetValue("Value") == 0, 10000, "the short telegram");
+
+            // DPT 225.001 (scaling speed): 700 steps of 100 ms are 70000 ms.
+            gateway.Write("1/2/6", new byte[] { 0x02, 0xBC, 0x80 }, false);
+            await Wait.UntilAsync(() => Convert.ToInt64(speed.GetValue("TimeValue")) == 70000, 10000, "the scaling speed");
         }
 
         [Fact]

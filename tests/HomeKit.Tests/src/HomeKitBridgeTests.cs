@@ -37,6 +37,14 @@ namespace HomeKit.Tests
                 ValueReference onReference = ((Switch)lamp.NodeObject).OnReference.ValueReference;
                 onReference.ObjectName = light.Path;
                 onReference.PropertyName = "Value";
+                // A carbon dioxide sensor whose detected flag and level read one variable.
+                NodeHost level = root.GetNode("Tasks").AddSubnode("CO2", new RenriLia.Tasks.Variable.Integer());
+                NodeHost sensor = bridge.AddSubnode("CO2 Sensor", new CarbonDioxideSensor());
+                foreach (ValueReference reference in new[] { ((CarbonDioxideSensor)sensor.NodeObject).CarbonDioxideDetectedReference.ValueReference, ((CarbonDioxideSensor)sensor.NodeObject).CarbonDioxideLevelReference.ValueReference })
+                {
+                    reference.ObjectName = level.Path;
+                    reference.PropertyName = "Value";
+                }
                 main.Close();
 
                 main = data.Start();
@@ -47,6 +55,7 @@ namespace HomeKit.Tests
                     light = root.GetNode(light.Path);
                     Endpoints endpoints = (Endpoints)bridge.NodeObject;
                     Switch lampSwitch = (Switch)root.GetNode(lamp.Path).NodeObject;
+                    CarbonDioxideSensor co2Sensor = (CarbonDioxideSensor)root.GetNode(sensor.Path).NodeObject;
                     Assert.True(bridge.Started);
                     Assert.NotEqual(0, endpoints.Port);
 
@@ -87,7 +96,10 @@ namespace HomeKit.Tests
                         Assert.Equal(200, accessories.Status);
                         Assert.Equal("application/hap+json", accessories.Headers["Content-Type"]);
                         JObject database = JObject.Parse(accessories.Text);
-                        Assert.Equal(new uint[] { 1, lampSwitch.Aid }, database["accessories"].Select(x => (uint)x["aid"]).ToArray());
+                        Assert.Equal(new uint[] { 1, lampSwitch.Aid, co2Sensor.Aid }, database["accessories"].Select(x => (uint)x["aid"]).ToArray());
+                        // The sensor's level (iid 14) goes out as Carbon Dioxide Level (93), not Carbon Monoxide Level (90).
+                        JToken co2Service = database["accessories"][2]["services"].Single(x => (string)x["type"] == "97");
+                        Assert.Equal("93", (string)co2Service["characteristics"].Single(x => (int)x["iid"] == 14)["type"]);
                         JToken on = database["accessories"][1]["services"].Single(x => (string)x["type"] == "49")["characteristics"].Single(x => (string)x["type"] == "25");
                         Assert.Equal(9, (int)on["iid"]);
                         Assert.False((bool)on["value"]);
