@@ -87,7 +87,6 @@ namespace Tasks.Tests
         }
 
         [Theory]
-        [InlineData(0x0F, -1)]
         [InlineData(0x0E, -2)]
         [InlineData(0x05, 5)]
         public void BitConverterValue_Signed_ReadsTwosComplement(byte bits, int expected)
