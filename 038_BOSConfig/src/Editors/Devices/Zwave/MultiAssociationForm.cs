@@ -164,7 +164,7 @@ namespace BOSConfig.Editors.Devices.Zwave
             var host = ((SettingsInfoGridAdapter)context.Instance).Host;
             var associationInfo = (RenriLia.Zwave.Commands.Management.Settings.AssociationInfo)value;
 
-            MultiAssociationForm multiAssociationForm = new MultiAssociationForm(host, associationInfo);
+            using MultiAssociationForm multiAssociationForm = new MultiAssociationForm(host, associationInfo);
             multiAssociationForm.ShowDialog();
             // Returns the most recent info received while the dialog was open, whatever button
             // closed it. If no update arrived, it returns the value passed in.
