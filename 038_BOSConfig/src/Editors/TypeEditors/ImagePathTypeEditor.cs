@@ -35,6 +35,8 @@ namespace BOSConfig.Editors.TypeEditors
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
 			mConfig = SettingsInfoGridAdapterHelpers.GetIConfigFromContext(context);
+			object original = value;
+			isString = false;
 			// A null value is edited as an empty ImageReference, so the dialog always has an
 			// object to show.
 			if (value == null)
@@ -73,15 +75,14 @@ namespace BOSConfig.Editors.TypeEditors
 						}
 						else
 						{
-							return f.SelectedItem;
+							return f.SelectedItem.ObjectName;
 						}
 					}
 				}
 
 			}
-			// Cancel or no selection hands back the value as edited, so a string input comes back
-			// wrapped in an ImageReference.
-			return value;
+			// Cancel or no selection hands back the value as it was given.
+			return original;
 		}
 
 		public override bool GetPaintValueSupported(ITypeDescriptorContext context)
