@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using BOSCommon.Node.Common;
@@ -9,6 +12,7 @@ using BOSConfig.Editors.Common.Config.Controls;
 using BOSConfig.Editors.Common.Config.Media;
 using BOSConfig.Editors.General.Config.Forms;
 using BOSConfig.Editors.Tasks.Config.TaskCommandEditors;
+using BOSConfig.Editors.TypeEditors;
 using TelvaZo.Nodes;
 using Xunit;
 using static Config.Tests.ProgramEditorTests;
@@ -114,6 +118,47 @@ namespace Config.Tests
                 ui.WaitUntil(() => ((ReferenceBase)theme.GetSetting("BackgroundImage")).ObjectName == "Clock.svg", "the background image on the server");
                 Assert.Equal("Clock.svg", ui.Invoke(() => SettingsGridUi.Items(panel.SettingsGrid).Single(i => i.PropertyDescriptor.Name == "BackgroundImage").Value.ToString()));
             }
+        }
+
+        [Fact]
+        public void ImageEditor_Cancelled_GivesBackTheValueAsGiven_AndAPickComesBackOfTheKindGiven()
+        {
+            NodeHost theme = mServer.Root.GetNode("Themes").AddSubnode("Porch", new MainNode());
+            using (var ui = new ConfiguratorUi())
+            {
+                ConfigPanel panel = ui.ConnectAsAdmin(mServer);
+                // One editor, as the grid's row keeps it, on the row of the theme's Background Image.
+                var editor = new ImagePathTypeEditor();
+                var context = ui.Invoke(() => (ITypeDescriptorContext)SettingsGridUi.Select(panel, theme.Path, "BackgroundImage"));
+
+                // Cancelled, a null or a string comes back as it was given.
+                Assert.Null(EditImage(ui, editor, context, null, null));
+                Assert.Equal("Clock.svg", EditImage(ui, editor, context, "Clock.svg", null));
+                // A pick comes back as a string for a string, and after it as a reference, painted, for a reference.
+                Assert.Equal("Clock.svg", EditImage(ui, editor, context, @"Common\Room.svg", "Clock.svg"));
+                Assert.Equal("Clock.svg", Assert.IsType<ImageReference>(EditImage(ui, editor, context, new ImageReference(@"Common\Room.svg"), "Clock.svg")).ObjectName);
+                Assert.True(editor.GetPaintValueSupported(context));
+            }
+        }
+
+        /// <summary>Runs the image editor on the value (on the window's thread) and picks the image in its dialog, or cancels it (image null).</summary>
+        private static object EditImage(ConfiguratorUi ui, UITypeEditor editor, ITypeDescriptorContext context, object value, string image)
+        {
+            IAsyncResult edited = ui.Form.BeginInvoke((Func<object>)(() => editor.EditValue(context, null, value)));
+            ui.WaitUntil(() => OpenForm<ImagesEditor>() != null, "the image picker");
+            ui.Invoke(() =>
+            {
+                ImagesEditor picker = OpenForm<ImagesEditor>();
+                if (image != null)
+                {
+                    TreeView tree = Field<TreeView>(picker, "mTree");
+                    tree.SelectedNode = All(tree.Nodes).Single(n => ((NodeHost)n.Tag).Path == ImageReference.ImagesPath + @"\" + image);
+                }
+
+                ((Button)(image == null ? picker.CancelButton : picker.AcceptButton)).PerformClick();
+            });
+            ui.WaitUntil(() => edited.IsCompleted, "the image picker to close");
+            return ui.Form.EndInvoke(edited);
         }
 
         private static IEnumerable<TreeNode> All(TreeNodeCollection nodes)

@@ -190,6 +190,13 @@ namespace Devices.Tests
             Assert.False(ui.Invoke(() => Open<MultiAssociationForm>().MultiChannel));
             ui.Invoke(() => Open<MultiAssociationForm>().Close());
 
+            // The multichannel associations' form, closed, is disposed: the host drops it and tells it no more of the node's values.
+            SettingsGridUi.OpenEditor(ui, panel, switchPath, "MultiAssocValue");
+            ui.WaitUntil(() => Open<MultiAssociationForm>() != null, "the multichannel associations form");
+            MultiAssociationForm multiChannel = ui.Invoke(() => Open<MultiAssociationForm>());
+            ui.Invoke(() => multiChannel.Close());
+            ui.WaitUntil(() => ui.Invoke(() => multiChannel.IsDisposed), "the closed multichannel associations form disposed");
+
             Assert.Equal(3600, ui.Invoke(() => SettingsGridUi.EditWith(panel, switchPath, "WakeUpInterval", new DropDown(3600))));
 
             // Exclusion from the devices panel: it finds the controller connected, shows the procedure and loses the switch the server removes.
