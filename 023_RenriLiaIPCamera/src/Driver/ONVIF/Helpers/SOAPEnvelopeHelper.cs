@@ -16,11 +16,12 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
     {
         /// <summary>
         /// The credentials are only read when mUseDigest is true. With the defaults, no Security
-        /// header is added at all.
+        /// header is added at all. Each thread has its own settings, so each camera's client sets
+        /// its own before building envelopes on a thread.
         /// </summary>
-        private static string mUsername = "";
-        private static string mPassword = "";
-        private static bool mUseDigest = false;
+        [ThreadStatic] private static string mUsername;
+        [ThreadStatic] private static string mPassword;
+        [ThreadStatic] private static bool mUseDigest;
 
         /// <summary>
         /// Invokes the GetCapabilities method on the device service
@@ -117,7 +118,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
                 lDay.InnerText = $"{newUtc?.Day}";
             }
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/schema/SetSystemDateAndTime");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/device/wsdl/SetSystemDateAndTime");
         }
 
 
@@ -242,13 +243,13 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
 
                 XmlNode lType = lNTPManual.AppendChild(lSOAPEnvelope.CreateElement("Type", "http://www.onvif.org/ver10/schema"));
 
-                // The element name comes from the type. "DNS" becomes "DNSname" and "IPv4" becomes
-                // "IPv4Address". Any other type, for example "IPv6", is used unchanged as the
-                // element name.
+                // The element name comes from the type. "DNS" becomes "DNSname", "IPv4" becomes
+                // "IPv4Address" and "IPv6" becomes "IPv6Address". Any other type is used unchanged as
+                // the element name.
                 string extra = ntpType;
                 if (ntpType == "DNS")
                     extra += "name";
-                else if (ntpType == "IPv4")
+                else if (ntpType == "IPv4" || ntpType == "IPv6")
                     extra += "Address";
 
                 // The type element is appended before the address element, so Type always comes
@@ -337,7 +338,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
 
             lBody.AppendChild(lSOAPEnvelope.CreateElement("SystemReboot", "http://www.onvif.org/ver10/device/wsdl"));
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/schema/SystemReboot");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/device/wsdl/SystemReboot");
         }
 
         /// <summary>
@@ -357,7 +358,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
             // "Hard" is sent only when asked for. The default false gives a soft reset.
             lFactoryDefault.InnerText = isHardReset ? "Hard" : "Soft";
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/schema/SetSystemFactoryDefault");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/device/wsdl/SetSystemFactoryDefault");
         }
 
         /// <summary>
@@ -370,7 +371,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
 
             lBody.AppendChild(lSOAPEnvelope.CreateElement("GetUsers", "http://www.onvif.org/ver10/device/wsdl"));
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/schema/GetUsers");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/device/wsdl/GetUsers");
         }
         /// <summary>
         /// The user is written as Username, Password and UserLevel in that order. The password goes
@@ -392,7 +393,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
             lPassword.InnerText = password;
             lUserLevel.InnerText = userRole;
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/schema/SetUser");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/device/wsdl/SetUser");
         }
 
         /// <summary>
@@ -415,7 +416,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
             lPassword.InnerText = password;
             lUserLevel.InnerText = userRole;
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/schema/CreateUsers");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/device/wsdl/CreateUsers");
         }
 
         public static SOAPMessage DeleteUsers(Uri deviceService, string username)
@@ -429,7 +430,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
             XmlNode lUsername = lDeleteUsers.AppendChild(lSOAPEnvelope.CreateElement("Username"));
             lUsername.InnerText = username;
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/schema/DeleteUser");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver10/device/wsdl/DeleteUsers");
         }
 
         /// <summary>
@@ -457,7 +458,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
             XmlElement lVideoSourceToken = (XmlElement)lGetImagingSettings.AppendChild(lSOAPEnvelope.CreateElement("VideoSourceToken", "http://www.onvif.org/ver20/imaging/wsdl"));
             lVideoSourceToken.InnerText = videoSourceToken;
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, imagingServiceUri, "http://www.onvif.org/ver10/media/wsdlGetProfile/");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, imagingServiceUri, "http://www.onvif.org/ver20/imaging/wsdl/GetImagingSettings");
         }
         /// <summary>
         /// Invokes the GetSnapshotUri method on the media service
@@ -525,7 +526,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
             XmlElement lProfileToken = (XmlElement)lGetProfile.AppendChild(lSOAPEnvelope.CreateElement("ProfileToken", "http://www.onvif.org/ver10/media/wsdl"));
             lProfileToken.InnerText = mediaProfileToken;
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, mediaServiceUri, "http://www.onvif.org/ver20/imaging/wsdl/GetProfile");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, mediaServiceUri, "http://www.onvif.org/ver10/media/wsdl/GetProfile");
         }
 
         /// <summary>
@@ -706,7 +707,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
 
             lBody.AppendChild(lSOAPEnvelope.CreateElement("GetConfigurations", "http://www.onvif.org/ver20/ptz/wsdl"));
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver20/ptz/wsdl/PTZGetConfigurations");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver20/ptz/wsdl/GetConfigurations");
         }
         /// <summary>
         /// Invokes the CreatePresetTour method on the device service
@@ -721,7 +722,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
 
             lProfileToken.InnerText = mediaProfile;
 
-            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver20/ptz/wsdl/GetPresetTours");
+            return new SOAPMessage(lSOAPEnvelope.OuterXml, deviceService, "http://www.onvif.org/ver20/ptz/wsdl/CreatePresetTour");
         }
 
         /// <summary>
@@ -911,7 +912,8 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
             lStartPoint.InnerText = startTime.ToString("o");
             if (endTime.HasValue)
             {
-                XmlNode lEndPointFindEvents = lFindEvents.AppendChild(lSOAPEnvelope.CreateElement("EndPoint", "http://www.w3.org/2001/XMLSchema"));
+                // The optional EndPoint goes right after StartPoint, before Scope.
+                XmlNode lEndPointFindEvents = lFindEvents.InsertAfter(lSOAPEnvelope.CreateElement("EndPoint", "http://www.w3.org/2001/XMLSchema"), lStartPoint);
                 lEndPointFindEvents.InnerText = endTime.Value.ToString("o");
             }
             lIncludedRecordings.InnerText = recordingToken;
@@ -1069,9 +1071,8 @@ namespace RenriLia.IPCamera.Driver.ONVIF.Helpers
         }
         #endregion
         /// <summary>
-        /// These settings are static and shared across the process. Every envelope built after this
-        /// call uses them. Nothing here locks, so a change made while another thread is building an
-        /// envelope can mix old and new values.
+        /// These settings belong to the calling thread. Every envelope built on it after this call
+        /// uses them; envelopes built on other threads keep their own.
         /// </summary>
         public static void SetSoapSettings(string user, string password, bool useDigest)
         {
