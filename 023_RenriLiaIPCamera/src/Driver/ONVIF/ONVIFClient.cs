@@ -13,6 +13,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
 
         public ONVIFClient(IPCamera camera)
         {
+            mCamera = camera;
             mCameraIP = camera.IP;
             mCameraPort = camera.Port;
             mMovingSpeedPTZ = camera.MovingSpeedPTZ;
@@ -29,6 +30,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         #endregion
         #region PRIVATE_VARIABLES
 
+        private readonly IPCamera mCamera;
         private int mMovingSpeedPTZ;
         private string mCameraIP;
         private int mCameraPort;
@@ -208,6 +210,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         {
             if (SupportsPTZ)
             {
+                UseOwnSettings();
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
                     mPtzServiceUri, -mMovingSpeedPTZ * 0.01, 0, 0));
             }
@@ -216,6 +219,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         {
             if (SupportsPTZ)
             {
+                UseOwnSettings();
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
                     mPtzServiceUri, mMovingSpeedPTZ * 0.01, 0, 0));
             }
@@ -224,6 +228,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         {
             if (SupportsPTZ)
             {
+                UseOwnSettings();
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
                     mPtzServiceUri, 0, -mMovingSpeedPTZ * 0.01, 0));
             }
@@ -232,6 +237,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         {
             if (SupportsPTZ)
             {
+                UseOwnSettings();
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
                     mPtzServiceUri, 0, mMovingSpeedPTZ * 0.01, 0));
             }
@@ -240,6 +246,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         {
             if (SupportsPTZ)
             {
+                UseOwnSettings();
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
                     mPtzServiceUri, 0, 0, mMovingSpeedPTZ * 0.01));
             }
@@ -248,6 +255,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         {
             if (SupportsPTZ)
             {
+                UseOwnSettings();
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZContinuousMove(MediaProfileToken,
                     mPtzServiceUri, 0, 0, -mMovingSpeedPTZ * 0.01));
             }
@@ -256,6 +264,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         {
             if (SupportsPTZ)
             {
+                UseOwnSettings();
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZStop(MediaProfileToken, mPtzServiceUri));
             }
         }
@@ -271,6 +280,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             if (!SupportsPTZ)
                 return new List<Preset>();
             
+            UseOwnSettings();
             var res = mSOAPClient.Post(SOAPEnvelopeHelper.PTZGetPresets(MediaProfileToken, mPtzServiceUri));
             return SOAPEnvelopeParserHelper.GetPresetsResponse(res);
         }
@@ -278,6 +288,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         {
             if (SupportsPTZ)
             {
+                UseOwnSettings();
                 mSOAPClient.Post(SOAPEnvelopeHelper.PTZGotoPreset(MediaProfileToken, presetToken, mMovingSpeedPTZ * 0.01,
                     mPtzServiceUri));
             }
@@ -318,6 +329,8 @@ namespace RenriLia.IPCamera.Driver.ONVIF
                 if (!SupportsEvents)
                     throw new Exception("ONVIF events are not supported.");
 
+                UseOwnSettings();
+
                 var createSubscriptionResponse = 
                     mSOAPClient.Post(SOAPEnvelopeHelper.CreatePullPointSubscription(mEventServiceUri));
                 mPullSubscriptionUri = SOAPEnvelopeParserHelper.GetSubscriptionPullPointUri(createSubscriptionResponse);
@@ -350,6 +363,13 @@ namespace RenriLia.IPCamera.Driver.ONVIF
         }
         #endregion
         #endregion
+
+        // The envelope helper's credentials are per thread: each thread that builds this camera's
+        // envelopes sets them from this camera first, so another camera's client can't replace them.
+        private void UseOwnSettings()
+        {
+            SOAPEnvelopeHelper.SetSoapSettings(mCamera.Username, mCamera.Password, mCamera.UseDigest);
+        }
 
         private void SoapWriteDebug(BOSCommon.Log.Data.DebugLogSourceType type, string msg)
         {
