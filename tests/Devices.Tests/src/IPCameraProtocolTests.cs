@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 using RenriLia.IPCamera.Driver.Helper;
+using RenriLia.IPCamera.Driver.ONVIF;
 using RenriLia.IPCamera.Driver.ONVIF.Helpers;
 using Xunit;
 
@@ -70,6 +71,44 @@ namespace Devices.Tests
             {
                 Assert.NotNull(document.SelectSingleNode("//wsse:Security/wsse:UsernameToken/wsse:" + name, names));
             }
+        }
+
+        [Fact]
+        public void Each_action_is_its_operations_namespace_and_name()
+        {
+            var uri = new Uri("http://127.0.0.1/onvif/service");
+            foreach (var message in new[]
+            {
+                SOAPEnvelopeHelper.GetImagingSettings(uri, "VideoSource_1"), SOAPEnvelopeHelper.GetProfile("Profile_1", uri),
+                SOAPEnvelopeHelper.PTZCreatePresetTour("Profile_1", uri), SOAPEnvelopeHelper.PTZGetConfigurations(uri),
+                SOAPEnvelopeHelper.SetSystemDateTime(uri, "NTP", "UTC0", false), SOAPEnvelopeHelper.Reboot(uri),
+                SOAPEnvelopeHelper.SetSystemFactoryDefault(uri), SOAPEnvelopeHelper.GetUsers(uri),
+                SOAPEnvelopeHelper.SetUser(uri, "guest", "User", "pw"), SOAPEnvelopeHelper.CreateUsers(uri, "guest", "User", "pw"),
+                SOAPEnvelopeHelper.DeleteUsers(uri, "guest"),
+            })
+            {
+                var operation = Body(message).FirstChild;
+                Assert.Equal(operation.NamespaceURI + "/" + operation.LocalName, message.ActionUrl);
+            }
+        }
+
+        [Fact]
+        public void FindEvents_and_SetNTP_write_the_schemas_elements_in_its_order()
+        {
+            var uri = new Uri("http://127.0.0.1/onvif/service");
+            var find = Body(SOAPEnvelopeHelper.FindEvents(uri, "Recording_1", DateTime.UtcNow.AddHours(-1), DateTime.UtcNow)).FirstChild;
+            Assert.Equal(new[] { "StartPoint", "EndPoint", "Scope", "SearchFilter", "IncludeStartState", "MaxMatches", "KeepAliveTime" },
+                find.ChildNodes.Cast<XmlNode>().Select(x => x.LocalName));
+
+            var manual = Body(SOAPEnvelopeHelper.SetNtp(uri, false, "2001:db8::1", "IPv6")).SelectSingleNode("//*[local-name()='NTPManual']");
+            Assert.Equal(new[] { "Type", "IPv6Address" }, manual.ChildNodes.Cast<XmlNode>().Select(x => x.LocalName));
+        }
+
+        private static XmlNode Body(SOAPMessage message)
+        {
+            var document = new XmlDocument();
+            document.LoadXml(message.EnvelopeString);
+            return document.GetElementsByTagName("Body", "http://www.w3.org/2003/05/soap-envelope")[0];
         }
 
         private static string Md5(string text)

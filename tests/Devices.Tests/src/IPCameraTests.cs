@@ -74,6 +74,13 @@ namespace Devices.Tests
                 Assert.True(camera.Refused > refused);
                 Assert.Contains(server.Main.Server.GetDeviceLogMessages(new LogFilter()), x => x.Device == wrong.Path && x.Message == "Error getting capabilities.");
                 Assert.Null(wrong.GetSetting("JPEGSource"));
+
+                // Porch's client set its credentials: Camera's requests still carry Camera's own.
+                double pan = camera.Position.Pan;
+                host.CallFunction("MoveRight");
+                await Task.Delay(500);
+                host.CallFunction("StopMoving");
+                Assert.True(camera.Position.Pan > pan + 0.1, "pan " + camera.Position.Pan);
             }
             finally
             {
