@@ -98,6 +98,7 @@ namespace RenriLia.Zwave.Commands.Management
             // Get Group Name
             GetName(2);
 
+            SetConfigured();
             return true;
         }
 
