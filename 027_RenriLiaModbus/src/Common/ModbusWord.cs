@@ -255,14 +255,12 @@ namespace RenriLia.Modbus.Common
               Array.Resize(ref bytes, bytes.Length + 1);
             }
 
-            for (var i = 0; i < bytes.Length; i += 2)
+            // As for the numbers: the whole text takes the data order, then words go from the last
+            // position to the first, so reading the words back gives the same text.
+            bytes = SetDataEndian(device, bytes);
+            for (var i = bytes.Length - 2; i >= 0; i -= 2)
             {
-              var sixteenBytes = SetDataEndian(device, bytes.Skip(i).Take(2).ToArray());
-              sixteenBytes.CopyTo(bytes, i);
-
-              var val = BitConverter.ToUInt16(sixteenBytes, 0);
-
-              addrs.Add(val);
+              addrs.Add(GetWordFromBytes(device, bytes, i));
             }
 
 
