@@ -137,7 +137,7 @@ namespace RenriLia.MQTT.Driver
                 if (_mqttDevice.UseLastWillMessage)
                 {
                     optionBuilder.WithWillTopic(_mqttDevice.LastWillTopic);
-                    optionBuilder.WithWillPayload(Encoding.UTF8.GetBytes(_mqttDevice.LastWillPayloadCmString?.ToString()));
+                    optionBuilder.WithWillPayload(Encoding.UTF8.GetBytes(_mqttDevice.LastWillPayloadCmString?.ToString() ?? string.Empty));
                     optionBuilder.WithWillRetain(_mqttDevice.LastWillRetain);
                     optionBuilder.WithWillQualityOfServiceLevel(_mqttDevice.LastWillQoS);
 
@@ -197,7 +197,7 @@ namespace RenriLia.MQTT.Driver
             {
                 var applicationMessage = new MqttApplicationMessageBuilder()
                     .WithTopic(_mqttDevice.BirthMessageTopic)
-                    .WithPayload(_mqttDevice.BirthMessagePayload.ToString())
+                    .WithPayload(_mqttDevice.BirthMessagePayload?.ToString())
                     .WithQualityOfServiceLevel(_mqttDevice.BirthMessageQoS)
                     .WithRetainFlag(_mqttDevice.BirthMessageRetain)
                     .Build();
