@@ -24,7 +24,7 @@ namespace Devices.Tests
 {
     /// <summary>
     /// One MQTT node runs the internal broker on a free loopback port (user "bos", password "secret");
-    /// Client nodes "Sub" and "Pub" under a second MQTT node (external broker 127.0.0.1) publish and
+    /// Client nodes "Sub", "Pub" and "Will" under a second MQTT node (external broker 127.0.0.1) publish and
     /// subscribe through it.
     /// </summary>
     public sealed class MQTTFixture : IDisposable
@@ -64,6 +64,12 @@ namespace Devices.Tests
             var door = Server.Main.Server.Root.GetNode("Tasks").AddSubnode("Door", new RenriLia.Tasks.Variable.Integer());
             var message = (PublishMessage)AddMessage(messages, "Status", "home/kitchen/status", "door=open temp=19.5").NodeObject;
             message.Triggers.TriggerList.Add(new IfTrigger { Reference = new ValueReference { ObjectName = door.Path, PropertyName = "Value" }, Condition = IfTrigger.ConditionTypes.ValueChanged });
+            // Last will and birth message on, their payloads left empty.
+            var will = AddClient(clients, "Will");
+            will.SetSetting("UseLastWillMessage", true);
+            will.SetSetting("LastWillTopic", "home/will/gone");
+            will.SetSetting("UseBirthMessage", true);
+            will.SetSetting("BirthMessageTopic", "home/will/born");
             Server.Restart();
 
             var brokerNode = (MQTT)Server.Devices.GetNode("Broker", true).NodeObject;
@@ -192,6 +198,14 @@ namespace Devices.Tests
             Assert.Equal(0, plain.Connect("plain-rename", "bos", "secret"));
             plain.Publish("Garden", "open");
             await Wait.UntilAsync(() => (string)sub.GetValue("LastMessage") == "open", 10000, "the message on the new topic");
+        }
+
+        [Fact]
+        public async Task A_client_with_its_last_will_and_birth_payloads_left_empty_connects_and_sends_its_birth_message()
+        {
+            var broker = Devices.GetNode("Broker", true);
+            await Wait.UntilAsync(() => ((List<RenriLia.MQTT.Common.Client>)broker.CallFunction("GetClientIds")).Any(c => c.ClientId == "Will-client" && c.LastTopic == "home/will/born"),
+                45000, "the client to connect and send its birth message");
         }
     }
 

@@ -127,6 +127,14 @@ namespace Devices.Tests
 
             // Three characters take two registers.
             Assert.Equal(2, ModbusWord.GetWordFromValue(new RenriLia.Modbus.Modbus(), "ABC".ToCharArray(), ModbusTableEnum.HoldingRegisters, ModbusDataFormatEnum.ASCII).Count);
+
+            // Text written reads back the same in every data, word and byte order.
+            for (int i = 0; i < 8; i++)
+            {
+                var order = new RenriLia.Modbus.Modbus { DataFormat = (RenriLia.Modbus.Modbus.DataFormatType)(i & 1), LowWordFirst = (i & 2) != 0, LowByteFirst = (i & 4) != 0 };
+                var words = ModbusWord.GetWordFromValue(order, "ABCDEF".ToCharArray(), ModbusTableEnum.HoldingRegisters, ModbusDataFormatEnum.ASCII);
+                Assert.Equal("ABCDEF", ModbusWord.GetValueFromWords(order, words.Select(w => (int)w).ToArray(), ModbusDataFormatEnum.ASCII));
+            }
         }
 
         [Fact]
