@@ -53,6 +53,15 @@ namespace Devices.Tests
             controller.Nodes[2].Temperature = -55;
             controller.Report(2, controller.Nodes[2].TemperatureReport());
             await Wait.UntilAsync(() => (double)temperature.GetValue("Value") == -5.5, 10000, "the thermometer's report");
+            // Association group information, on the thermometer, is configured once its info report arrives.
+            var info = new RenriLia.Zwave.Commands.Management.AssociationGroupInformation { Slave = true };
+            info.Init((RenriLia.Zwave.Node)zwave.GetNode("Multilevel Sensor 2", true).NodeObject);
+            Task configuring = info.ConfigureAsync(CancellationToken.None);
+            await Wait.UntilAsync(() => controller.Nodes[2].Received.Any(c => c[0] == 0x59 && c[1] == 0x03), 10000, "the info get");
+            // One group: group 1, mode 0, profile general lifeline, reserved, event 0.
+            controller.Report(2, new byte[] { 0x59, 0x04, 0x01, 0x01, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00 });
+            await configuring;
+            Assert.True(info.Configured);
             // A version 2 dimmer, which has no supported report, is read at its configuration.
             await Wait.UntilAsync(() => (int)zwave.GetNode(@"Multilevel Switch 5\Multilevel Switch", true).GetValue("Value") == 30, 10000, "the version 2 dimmer's level");
 
@@ -118,22 +127,6 @@ namespace Devices.Tests
             {
                 Environment.SetEnvironmentVariable("BOS_HARDWARE", null);
             }
-        }
-
-        [Fact]
-        public async Task Association_group_information_configures_on_its_info_report()
-        {
-            using var controller = new Controller(new[] { Device.Thermometer(2) }, new Device[0]);
-            using var server = new ServerFixture();
-            NodeHost zwave = await DiscoverAsync(server.Devices, controller);
-            var info = new RenriLia.Zwave.Commands.Management.AssociationGroupInformation { Slave = true };
-            info.Init((RenriLia.Zwave.Node)zwave.GetNode("Multilevel Sensor 2", true).NodeObject);
-            Task configuring = info.ConfigureAsync(CancellationToken.None);
-            await Wait.UntilAsync(() => controller.Nodes[2].Received.Any(c => c[0] == 0x59 && c[1] == 0x03), 10000, "the info get");
-            // One group: group 1, mode 0, profile general lifeline, reserved, event 0.
-            controller.Report(2, new byte[] { 0x59, 0x04, 0x01, 0x01, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00 });
-            await configuring;
-            Assert.True(info.Configured);
         }
 
         internal static NodeStatus? Status(NodeHost node) => (NodeStatus?)node?.GetSetting("Status");
