@@ -207,7 +207,7 @@ namespace SollaRex.Common.Traits
                     openPercent = 100 - openPercent;
                 }
 
-                OpenPercentReference.SetReferenceValue(openPercent);
+                return OpenPercentReference.SetReferenceValue(openPercent);
             }
             else if (command.Command == "action.devices.commands.OpenCloseRelative")
             {
@@ -220,12 +220,13 @@ namespace SollaRex.Common.Traits
                 }
 
                 int currentOpenPercent = (int)OpenPercentReference.GetValue();
-                // The sum is not clamped. With a current value of 90 and a change of +20, 110 is
-                // written.
-                OpenPercentReference.SetReferenceValue(currentOpenPercent + openRelativePercent);
+                // The sum is kept between 0 and 100. With a current value of 90 and a change of +20,
+                // 100 is written.
+                return OpenPercentReference.SetReferenceValue(Math.Max(0, Math.Min(currentOpenPercent + openRelativePercent, 100)));
             }
 
-            // SUCCESS is returned whatever the reference writes produced.
+            // The result of the write is returned above, so a failed write reaches the assistant;
+            // any other command reports success.
             return ExecuteStateEnum.SUCCESS;
         }
 
