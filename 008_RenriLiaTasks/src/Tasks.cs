@@ -164,9 +164,8 @@ namespace RenriLia.Tasks
                         GreenValue.Value = (int)(_color.G / (double)255 * 100);
                         BlueValue.Value = (int)(_color.B / (double)255 * 100);
                         WhiteValue.Value = (int)(_color.A / (double)255 * 100);
-                        // ColorValue also receives the 0-100 percentages packed into a color in
-                        // scaled mode, so its components differ from _color itself.
-                        ColorValue.Value = Color.FromArgb((int)(_color.A / (double)255 * 100), (int)(_color.R / (double)255 * 100), (int)(_color.G / (double)255 * 100), (int)(_color.B / (double)255 * 100));
+                        // ColorValue is a color, read back unscaled, so it receives _color itself.
+                        ColorValue.Value = _color;
                     }
                     else
                     {
