@@ -50,6 +50,18 @@ namespace Bridges.Tests
             });
         }
 
+        private static JObject Command(string deviceId, string command, JObject parameters)
+        {
+            return Intent("action.devices.EXECUTE", new JObject
+            {
+                ["commands"] = new JArray(new JObject
+                {
+                    ["devices"] = new JArray(new JObject { ["id"] = deviceId }),
+                    ["execution"] = new JArray(new JObject { ["command"] = "action.devices.commands." + command, ["params"] = parameters }),
+                }),
+            });
+        }
+
         private static JObject Query(string deviceId)
         {
             return Intent("action.devices.QUERY", new JObject { ["devices"] = new JArray(new JObject { ["id"] = deviceId }) });
@@ -111,7 +123,7 @@ namespace Bridges.Tests
         }
 
         [Fact]
-        public async Task ExecuteOpenCloseRelative_MovesTheMappedValue()
+        public async Task ExecuteOpenClose_MovesTheMappedValue_AndAFailedWriteIsAnError()
         {
             using (var server = new BridgeServer())
             {
@@ -139,6 +151,18 @@ namespace Bridges.Tests
 
                 Assert.True((string)executed["payload"]["commands"].Single()["status"] == "SUCCESS", executed.ToString());
                 Assert.Equal(50, (int)position.GetValue("Value"));
+
+                // Fully open is 100: 50 + 60 stops there.
+                await server.PostJsonAsync("api/google", Command(id, "OpenCloseRelative", new JObject { ["openRelativePercent"] = 60 }));
+                Assert.Equal(100, (int)position.GetValue("Value"));
+
+                // A write to a node that is not in the tree fails, and the assistant is told so.
+                blind.SetSetting("OpenCloseTrait", new OpenCloseTrait { OpenPercentReference = new GoogleValueInteger { ObjectName = @"Tasks\Gone", PropertyName = "Value" } });
+                foreach (JObject command in new[] { Command(id, "OpenClose", new JObject { ["openPercent"] = 40 }), Command(id, "OpenCloseRelative", new JObject { ["openRelativePercent"] = 20 }) })
+                {
+                    executed = await server.PostJsonAsync("api/google", command);
+                    Assert.True((string)executed["payload"]["commands"].Single()["status"] == "ERROR", executed.ToString());
+                }
             }
         }
 
