@@ -53,15 +53,6 @@ namespace Devices.Tests
             controller.Nodes[2].Temperature = -55;
             controller.Report(2, controller.Nodes[2].TemperatureReport());
             await Wait.UntilAsync(() => (double)temperature.GetValue("Value") == -5.5, 10000, "the thermometer's report");
-            // Association group information, on the thermometer, is configured once its info report arrives.
-            var info = new RenriLia.Zwave.Commands.Management.AssociationGroupInformation { Slave = true };
-            info.Init((RenriLia.Zwave.Node)zwave.GetNode("Multilevel Sensor 2", true).NodeObject);
-            Task configuring = info.ConfigureAsync(CancellationToken.None);
-            await Wait.UntilAsync(() => controller.Nodes[2].Received.Any(c => c[0] == 0x59 && c[1] == 0x03), 10000, "the info get");
-            // One group: group 1, mode 0, profile general lifeline, reserved, event 0.
-            controller.Report(2, new byte[] { 0x59, 0x04, 0x01, 0x01, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00 });
-            await configuring;
-            Assert.True(info.Configured);
             // A version 2 dimmer, which has no supported report, is read at its configuration.
             await Wait.UntilAsync(() => (int)zwave.GetNode(@"Multilevel Switch 5\Multilevel Switch", true).GetValue("Value") == 30, 10000, "the version 2 dimmer's level");
 
@@ -106,6 +97,16 @@ namespace Devices.Tests
             await Wait.UntilAsync(() => zwave.GetNode("Binary Switch 3", true) == null, 10000, "the switch removed");
             await Wait.UntilAsync(() => (string)zwave.GetValue("Procedure") == "", 10000, "the exclusion finished");
             Assert.NotNull(zwave.GetNode("Multilevel Switch 4", true));
+
+            // Association group information, on the thermometer, is configured once its info report arrives.
+            var info = new RenriLia.Zwave.Commands.Management.AssociationGroupInformation { Slave = true };
+            info.Init((RenriLia.Zwave.Node)zwave.GetNode("Multilevel Sensor 2", true).NodeObject);
+            Task configuring = info.ConfigureAsync(CancellationToken.None);
+            await Wait.UntilAsync(() => controller.Nodes[2].Received.Any(c => c[0] == 0x59 && c[1] == 0x03), 10000, "the info get");
+            // One group: group 1, mode 0, profile general lifeline, reserved, event 0.
+            controller.Report(2, new byte[] { 0x59, 0x04, 0x01, 0x01, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00 });
+            await configuring;
+            Assert.True(info.Configured);
         }
 
         [Fact]
