@@ -24,7 +24,7 @@ namespace RenriLia.IPCamera.Driver.ONVIF
             mSOAPClient = new SOAPClient(camera, mCancellationToken);
             mSOAPClient.WriteDebug += SoapWriteDebug;
 
-            SOAPEnvelopeHelper.SetSoapSettings(camera.Username, camera.Password, camera.UseDigest);
+            UseOwnSettings();
         }
 
         #endregion
