@@ -36,18 +36,7 @@ namespace Bridges.Tests
 
         private static JObject Execute(string deviceId, bool on)
         {
-            return Intent("action.devices.EXECUTE", new JObject
-            {
-                ["commands"] = new JArray(new JObject
-                {
-                    ["devices"] = new JArray(new JObject { ["id"] = deviceId }),
-                    ["execution"] = new JArray(new JObject
-                    {
-                        ["command"] = "action.devices.commands.OnOff",
-                        ["params"] = new JObject { ["on"] = on },
-                    }),
-                }),
-            });
+            return Command(deviceId, "OnOff", new JObject { ["on"] = on });
         }
 
         private static JObject Command(string deviceId, string command, JObject parameters)
@@ -136,18 +125,7 @@ namespace Bridges.Tests
                 });
                 string id = blind.Guid.ToString();
 
-                JToken executed = await server.PostJsonAsync("api/google", Intent("action.devices.EXECUTE", new JObject
-                {
-                    ["commands"] = new JArray(new JObject
-                    {
-                        ["devices"] = new JArray(new JObject { ["id"] = id }),
-                        ["execution"] = new JArray(new JObject
-                        {
-                            ["command"] = "action.devices.commands.OpenCloseRelative",
-                            ["params"] = new JObject { ["openRelativePercent"] = 20 },
-                        }),
-                    }),
-                }));
+                JToken executed = await server.PostJsonAsync("api/google", Command(id, "OpenCloseRelative", new JObject { ["openRelativePercent"] = 20 }));
 
                 Assert.True((string)executed["payload"]["commands"].Single()["status"] == "SUCCESS", executed.ToString());
                 Assert.Equal(50, (int)position.GetValue("Value"));
